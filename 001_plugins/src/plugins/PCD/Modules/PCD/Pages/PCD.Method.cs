@@ -1,0 +1,270 @@
+using zalvoTro.PCD;
+using AlriTec;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.JSInterop;
+using MudBlazor;
+using Resources;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading.Tasks;
+using static MudBlazor.CategoryTypes;
+using static MudBlazor.Colors;
+
+
+namespace zalvoTro.PCD.Pages
+{
+    public partial class PcdPage
+    {
+        private async Task GetAccounts(string target)
+        {
+            var account = new AccountDto();
+            var result = new List<AccountDto>();
+            var field = string.Empty;
+            var include = true;
+            var sign = 1;
+            var line = myApp.CompanyId;
+            var ses = currentUser?.SessionId;
+            var clientHttp = myApp.ApiHttpClient;
+
+            //loading
+            isLoadingAccounts = true;
+            accounts = result;
+            await InvokeAsync(StateHasChanged);
+
+            foreach (var pr in cSet.GetType().GetProperties())
+            {
+                if (pr.Name.Equals(target))
+                {
+                    string? value = pr.GetValue(cSet)?.ToString();
+                    field = value;
+                }
+            }
+
+            titleText = T(StringTable.AccountsTitle()) + StringTable.Separator() + field;
+            if (!string.IsNullOrEmpty(Costcenter)) { titleText += $"{StringTable.DetailOpen()}{T(StringTable.CostcenterLabel())}{StringTable.Separator()}{Costcenter}{StringTable.DetailClose()}"; }
+            if (!string.IsNullOrEmpty(Project)) { titleText += $"{StringTable.DetailOpen()}{T(StringTable.ProjectLabel())}{StringTable.Separator()}{Project}{StringTable.DetailClose()}"; }
+            if (!string.IsNullOrEmpty(Extra)) { titleText += $"{StringTable.DetailOpen()}{T(StringTable.ExtraLabel())}{StringTable.Separator()}{Extra}{StringTable.DetailClose()}"; }
+
+            if (!string.IsNullOrEmpty(field))
+            {
+                // Split into item codes
+                var itemCodes = field.Split('|');
+                var text = StringTable.Empty();
+                var item = StringTable.Empty();
+                var period = int.Parse(Period);
+                if (period.Equals(0))
+                {
+                    period = 24;
+                }
+
+                switch (target)
+                {
+                    case var p1 when p1 == StringTable.PositiveTarget1():
+                    case var p2 when p2 == StringTable.PositiveTarget2():
+                    case var p3 when p3 == StringTable.PositiveTarget3():
+                    case var p4 when p4 == StringTable.PositiveTarget4():
+                    case var p5 when p5 == StringTable.PositiveTarget5():
+                    case var p6 when p6 == StringTable.PositiveTarget6():
+                    case var p7 when p7 == StringTable.PositiveTarget7():
+                    case var p8 when p8 == StringTable.PositiveTarget8():
+                    case var p9 when p9 == StringTable.PositiveTarget9():
+                        sign = 1; break;
+                    case var n1 when n1 == StringTable.NegativeTarget1():
+                    case var n2 when n2 == StringTable.NegativeTarget2():
+                    case var n3 when n3 == StringTable.NegativeTarget3():
+                    case var n4 when n4 == StringTable.NegativeTarget4():
+                    case var n5 when n5 == StringTable.NegativeTarget5():
+                    case var n6 when n6 == StringTable.NegativeTarget6():
+                    case var n7 when n7 == StringTable.NegativeTarget7():
+                        sign = -1; break;
+                }
+
+                // create a new garp socket to pull multiple info
+                var garp = new GarpSocket(clientHttp, ses, line);
+                try
+                {
+                    var set = await GarpTable.InitTableAsync(garp, StringTable.TransactionTable(), new List<string>
+                    {
+                        StringTable.CompanyField(), StringTable.YearField(), StringTable.AccountField(), StringTable.PeriodField(),
+                        StringTable.RecordTypeField(), StringTable.CostcenterField(), StringTable.ProjectField(), StringTable.ExtraField(), StringTable.DateField(), StringTable.AmountField()
+                    });
+
+                    var sets = await GarpTable.InitTableAsync(garp, StringTable.AccountTable(), new List<string>
+                    {
+                        StringTable.CompanyField(), StringTable.RecordTypeField(), StringTable.NumberField(), StringTable.TextField()
+                    });
+
+                    foreach (var v in itemCodes)
+                    {
+                        text = v.Substring(0, v.IndexOf('-')).Trim();
+                        item = v.Substring(v.IndexOf('-') + 1).Trim();
+
+                        #region Account names
+                        var index = new Dictionary<string, string>();
+                        sets.Range(line + StringTable.AccountKeyPrefix() + text.PadRight(9, ' ') + StringTable.AccountKeySuffix(), line + StringTable.AccountKeyPrefix() + item.PadRight(9, ' ') + StringTable.AccountKeySuffix());
+                        sets.bufferRead = true;
+                        sets.bufferReadCounter = 1;
+                        await sets.First().ConfigureAwait(false);
+
+                        while (!sets.Eof)
+                        {
+                            sets.bufferRead = true;
+                            sets.bufferReadCounter = 5;
+                            foreach (var rw in sets.bufferTable)
+                            {
+                                index.Add(rw[StringTable.NumberField()].Trim(), rw[StringTable.TextField()].Trim());
+                            }
+                            await sets.Next().ConfigureAwait(false);
+                        }
+
+                        #endregion
+
+                        set.Range(line + Year + text.PadRight(6, ' '), line + Year + item.PadRight(6, ' '));
+                        set.bufferRead = true;
+                        set.bufferReadCounter = 1;
+                        await set.First().ConfigureAwait(false);
+
+                        while (!set.Eof)
+                        {
+                            set.bufferRead = true;
+                            set.bufferReadCounter = 5;
+                            foreach (var row in set.bufferTable)
+                            {
+                                var current = int.Parse(row[StringTable.PeriodField()]);
+                                include = row[StringTable.RecordTypeField()].Equals(SelectedOption);
+                                if (current > period) { include = false; }
+                                if (!string.IsNullOrEmpty(Costcenter) && !row[StringTable.CostcenterField()].Equals(Costcenter)) { include = false; }
+                                if (!string.IsNullOrEmpty(Project) && !row[StringTable.ProjectField()].Equals(Project)) { include = false; }
+                                if (!string.IsNullOrEmpty(Extra) && !row[StringTable.ExtraField()].Equals(Extra)) { include = false; }
+                                if (include)
+                                {
+                                    account = new AccountDto
+                                    {
+                                        AccountNumber = row[StringTable.AccountField()],
+                                        Name = index[row[StringTable.AccountField()]],
+                                        Period2 = row[StringTable.PeriodField()],
+                                        CostCenter = row[StringTable.CostcenterField()],
+                                        Project2 = row[StringTable.ProjectField()],
+                                        Extra2 = row[StringTable.ExtraField()],
+                                        Date = row[StringTable.DateField()],
+                                        Amount = (decimal.Parse(row[StringTable.AmountField()], NumberStyles.Any, NumberFormatInfo.InvariantInfo) * sign).ToString(StringTable.AmountFormat()).Replace(StringTable.AmountSearch(), StringTable.AmountReplacement()),
+                                        Type = row[StringTable.RecordTypeField()]
+                                    };
+                                    result.Add(account);
+                                }
+                            }
+                            await set.Next().ConfigureAwait(false);
+                        }
+
+                    }
+                }
+                finally
+                {
+                    garp.Dispose();
+                }
+
+            }
+            accountList = new AccountListDto { Data = result };
+            isLoading = false;
+            accounts = result;
+            await InvokeAsync(StateHasChanged);
+        }
+
+        private async Task GetDimensions(string target)
+        {
+            var dimension = new DimensionDto();
+            var result = new List<DimensionDto>();
+            var include = true;
+            var line = myApp.CompanyId;
+            var ses = currentUser?.SessionId;
+            var clientHttp = myApp.ApiHttpClient;
+            var range = string.Empty;
+            var flag = string.Empty;
+
+            //loading
+            isLoadingDimensions = true;
+            dimensions = result;
+            await InvokeAsync(StateHasChanged);
+
+            switch (target.ToLower())
+            {
+                case var t when t == StringTable.CostcenterTarget():
+                    subtitleText = T(StringTable.CostcenterSubtitle());
+                    range = StringTable.CostcenterTable();
+                    flag = StringTable.CostcenterRecordType();
+                    break;
+                case var t when t == StringTable.ProjectTarget():
+                    subtitleText = T(StringTable.ProjectSubtitle());
+                    range = StringTable.ProjectTable();
+                    flag = StringTable.ProjectRecordType();
+                    break;
+                case var t when t == StringTable.ExtraTarget():
+                    subtitleText = T(StringTable.ExtraSubtitle());
+                    range = StringTable.ExtraTable();
+                    flag = StringTable.ExtraRecordType();
+                    break;
+
+            }
+                // create a new garp socket to pull multiple info
+                var garp = new GarpSocket(clientHttp, ses, line);
+            try
+            {
+                    var set = await GarpTable.InitTableAsync(garp, range, new List<string>
+                {
+                    StringTable.CompanyField(), StringTable.RecordTypeField(), StringTable.NumberField(), StringTable.TextField(), StringTable.Text2Field(), StringTable.Group1Field(), StringTable.GroupField()
+                });
+
+                await set.FindNext(line).ConfigureAwait(false);
+                while (!set.Eof)
+                {
+                    try
+                    {
+                        include = true;
+                        
+                        include = !set.GetFieldByName(StringTable.GroupField()).Value().ToLower().Equals(StringTable.ExcludedGroup());
+
+                        if (!set.GetFieldByName(StringTable.CompanyField()).Value().Equals(line)) { break; }
+                        if (!set.GetFieldByName(StringTable.RecordTypeField()).Value().Equals(flag)) { break; }
+
+                        if (include)
+                        {
+                            dimension = new DimensionDto
+                            {
+                                Number = set.GetFieldByName(StringTable.NumberField()).Value(),
+                                Name = set.GetFieldByName(StringTable.TextField()).Value(),
+                                Note = set.GetFieldByName(StringTable.Text2Field()).Value(),
+                                Sign = set.GetFieldByName(StringTable.Group1Field()).Value(),
+                                Type = flag
+                            };
+                            result.Add(dimension);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        dimension = new DimensionDto
+                        {
+                            Number = set.GetFieldByName(StringTable.NumberField()).Value(),
+                            Name = ex.Message,
+                            Note = StringTable.ErrorText(),
+                            Sign = StringTable.Empty(),
+                            Type = flag
+                        };
+                        result.Add(dimension);
+                    }
+                    await set.Next().ConfigureAwait(false);
+                }
+            }
+            finally
+            {
+                garp.Dispose();
+            }
+            dimensionList = new DimensionListDto { Data = result };
+            isLoading = false;
+            dimensions = result;
+            await InvokeAsync(StateHasChanged);
+        }
+    }
+}

@@ -1,0 +1,239 @@
+namespace zalvoTro.PCD.Pages
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Threading.Tasks;
+
+    using AlriTec;
+
+    using Resources;
+
+    public partial class PcdPage : Microsoft.AspNetCore.Components.ComponentBase, IDisposable
+    {
+        private async Task<string> GetDataSetValueAsync(string key)
+        {
+            string result = string.Empty;
+
+            var sessionId = this.AppState?.SessionId;
+            var httpClient = this.CompanyApi.ApiHttpClient;
+            using var connection = new GarpSocket(httpClient, sessionId, this.CompanyApi.CompanyId);
+
+            GarpDataSet table = await GarpTable.InitTableAsync(
+                connection,
+                StringTable.LookupTable(),
+                new System.Collections.Generic.List<string>
+            {
+                    StringTable.LookupKeyField(),
+                    StringTable.NameField(),
+                    StringTable.LookupValueField(),
+            }).ConfigureAwait(true);
+
+            if (await table.Find($"{StringTable.LookupPrefix()}{key}").ConfigureAwait(true))
+            {
+                result = table.GetFieldByName(StringTable.LookupValueField()).Value().Substring(29, 1).Trim();
+            }
+
+            return result;
+        }
+
+        private async Task LoadData(string account)
+        {
+            AccountDto item;
+            var dtoList = new List<AccountDto>();
+            string rowSelected = string.Empty;
+            var multipli = 1;
+
+            var companyId = this.CompanyApi.CompanyId;
+            var sessionId = this.AppState?.SessionId;
+            var httpClient = this.CompanyApi.ApiHttpClient;
+            this.IsByRange = true;
+            this.accounts = dtoList;
+            await this.InvokeAsync(this.StateHasChanged);
+
+            foreach (var prop in this.Config.GetType().GetProperties())
+            {
+                if (prop.Name.Equals(account))
+                {
+                    var value = prop.GetValue(this.Config)?.ToString();
+                    rowSelected = value;
+                }
+            }
+
+            this.titleText = $"{this.Localize(StringTable.AccountLabelKey())}{StringTable.KeyValueSeparator()}{rowSelected}";
+
+            if (!string.IsNullOrEmpty(this.Costcenter))
+            {
+                this.titleText += $"{StringTable.SegmentSeparator()}{this.Localize(StringTable.CostCenterLabelKey())}{StringTable.KeyValueSeparator()}{this.Costcenter}{StringTable.SegmentSuffix()}";
+            }
+
+            if (!string.IsNullOrEmpty(this.Project))
+            {
+                this.titleText += $"{StringTable.SegmentSeparator()}{this.Localize(StringTable.ProjectLabelKey())}{StringTable.KeyValueSeparator()}{this.Project}{StringTable.SegmentSuffix()}";
+            }
+
+            if (!string.IsNullOrEmpty(this.Extra))
+            {
+                this.titleText += $"{StringTable.SegmentSeparator()}{this.Localize(StringTable.ExtraLabelKey())}{StringTable.KeyValueSeparator()}{this.Extra}{StringTable.SegmentSuffix()}";
+            }
+
+            if (!string.IsNullOrEmpty(rowSelected))
+            {
+                var sectionsArray = rowSelected.Split('|');
+
+                var monthStart = StringTable.DefaultMonth();
+                var monthEnd = StringTable.DefaultMonth();
+                var monthsNumbNow = int.Parse(this.Period);
+                if (monthsNumbNow.Equals(0))
+                {
+                    monthsNumbNow = 24;
+                }
+
+                switch (account)
+                {
+                    case var _ when account == StringTable.PositiveAccountKey1():
+                        multipli = 1;
+                        break;
+                    case var _ when account == StringTable.PositiveAccountKey2():
+                        multipli = 1;
+                        break;
+                    case var _ when account == StringTable.PositiveAccountKey3():
+                        multipli = 1;
+                        break;
+                    case var _ when account == StringTable.PositiveAccountKey4():
+                        multipli = 1;
+                        break;
+                    case var _ when account == StringTable.PositiveAccountKey5():
+                        multipli = 1;
+                        break;
+                    case var _ when account == StringTable.PositiveAccountKey6():
+                        multipli = 1;
+                        break;
+                    case var _ when account == StringTable.PositiveAccountKey7():
+                        multipli = 1;
+                        break;
+                    case var _ when account == StringTable.PositiveAccountKey8():
+                        multipli = 1;
+                        break;
+                    case var _ when account == StringTable.PositiveAccountKey9():
+                        multipli = 1;
+                        break;
+                    case var _ when account == StringTable.NegativeAccountKey1():
+                        multipli = -1;
+                        break;
+                    case var _ when account == StringTable.NegativeAccountKey2():
+                        multipli = -1;
+                        break;
+                    case var _ when account == StringTable.NegativeAccountKey3():
+                        multipli = -1;
+                        break;
+                    case var _ when account == StringTable.NegativeAccountKey4():
+                        multipli = -1;
+                        break;
+                    case var _ when account == StringTable.NegativeAccountKey5():
+                        multipli = -1;
+                        break;
+                    case var _ when account == StringTable.NegativeAccountKey6():
+                        multipli = -1;
+                        break;
+                    case var _ when account == StringTable.NegativeAccountKey7():
+                        multipli = -1;
+                        break;
+                }
+
+                using var connection = new GarpSocket(httpClient, sessionId, companyId);
+
+                GarpDataSet tableAcctmph = await GarpTable.InitTableAsync(
+                    connection,
+                    StringTable.AccountBalanceTable(),
+                    new System.Collections.Generic.List<string>
+                {
+                        StringTable.PrefixField(),
+                        StringTable.BalanceKeyField(),
+                        StringTable.AccountNumberField(),
+                        StringTable.PeriodField(),
+                        StringTable.TypeField(),
+                        StringTable.CostCenterField(),
+                        StringTable.ProjectField(),
+                        StringTable.ExtraField(),
+                        StringTable.DateField(),
+                        StringTable.AmountField(),
+                });
+
+                GarpDataSet tableAcctCav = await GarpTable.InitTableAsync(
+                    connection,
+                    StringTable.AccountTable(),
+                    new System.Collections.Generic.List<string>
+                {
+                        StringTable.PrefixField(),
+                        StringTable.TypeField(),
+                        StringTable.AccountKeyField(),
+                        StringTable.NameField(),
+                });
+
+                foreach (var section in sectionsArray)
+                {
+                    monthStart = section.Substring(0, section.IndexOf('-')).Trim();
+                    monthEnd = section.Substring(section.IndexOf('-') + 1).Trim();
+
+                    tableAcctmph.Range($"{companyId}{this.Year}{monthStart.PadRight(6, ' ')}", $"{companyId}{this.Year}{monthEnd.PadRight(6, ' ')}");
+                    await tableAcctmph.First().ConfigureAwait(false);
+                    while (!tableAcctmph.Eof)
+                    {
+                        bool showRow = true;
+
+                        var month = int.Parse(tableAcctmph.GetFieldByName(StringTable.PeriodField()).Value());
+                        showRow = tableAcctmph.GetFieldByName(StringTable.TypeField()).Value().Equals(this.SelectedOption);
+                        if (month > monthsNumbNow)
+                        {
+                            showRow = false;
+                        }
+
+                        if (!string.IsNullOrEmpty(this.Costcenter) && !tableAcctmph.GetFieldByName(StringTable.CostCenterField()).Value().Equals(this.Costcenter))
+                        {
+                            showRow = false;
+                        }
+
+                        if (!string.IsNullOrEmpty(this.Project) && !tableAcctmph.GetFieldByName(StringTable.ProjectField()).Value().Equals(this.Project))
+                        {
+                            showRow = false;
+                        }
+
+                        if (!string.IsNullOrEmpty(this.Extra) && !tableAcctmph.GetFieldByName(StringTable.ExtraField()).Value().Equals(this.Extra))
+                        {
+                            showRow = false;
+                        }
+
+                        if (showRow)
+                        {
+                            await tableAcctCav.Find($"{companyId}{StringTable.AccountFindPrefix()}{tableAcctmph.GetFieldByName(StringTable.AccountNumberField()).Value().PadRight(9, ' ')}{StringTable.AccountFindSuffix()}");
+                            item = new AccountDto()
+                            {
+                                AccountNumber = tableAcctmph.GetFieldByName(StringTable.AccountNumberField()).Value(),
+                                Name = tableAcctCav.GetFieldByName(StringTable.NameField()).Value(),
+                                Period2 = tableAcctmph.GetFieldByName(StringTable.PeriodField()).Value(),
+                                CostCenter = tableAcctmph.GetFieldByName(StringTable.CostCenterField()).Value(),
+                                Project2 = tableAcctmph.GetFieldByName(StringTable.ProjectField()).Value(),
+                                Extra2 = tableAcctmph.GetFieldByName(StringTable.ExtraField()).Value(),
+                                Date = tableAcctmph.GetFieldByName(StringTable.DateField()).Value(),
+                                Amount = (decimal.Parse(tableAcctmph.GetFieldByName(StringTable.AmountField()).Value(), System.Globalization.NumberStyles.Any, System.Globalization.NumberFormatInfo.InvariantInfo) * multipli).ToString(StringTable.AmountFormat()).Replace(StringTable.AmountSearchText(), StringTable.AmountReplaceText()),
+                                Type = tableAcctmph.GetFieldByName(StringTable.TypeField()).Value(),
+                            };
+                            dtoList.Add(item);
+                        }
+
+                        await tableAcctmph.Next().ConfigureAwait(false);
+                    }
+                }
+            }
+
+            this.accountList = new AccountListDto
+            {
+                Data = dtoList,
+            };
+
+            this.isLoading = false;
+            this.accounts = dtoList;
+            await this.InvokeAsync(this.StateHasChanged);
+        }
+    }
+}

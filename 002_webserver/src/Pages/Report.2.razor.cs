@@ -1,0 +1,166 @@
+using AlriTec;
+using AlriTec.ReportGenerator;
+using zalvoTro.Report.Etc;
+using zalvoTro.Report.Models;
+using zalvoTro.Report.Views;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
+using MudBlazor;
+using Plugin.Shared;
+using System.Collections.Concurrent;
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Json;
+
+
+namespace zalvoTro.Report.Pages;
+
+public partial class Report : ComponentBase, IDisposable
+{
+    async Task UpdateChartImageAsync()
+    {
+        using var socket = new GarpSocket(plugin.ApiHttpClient, userSession.SessionId, plugin.CompanyId);
+
+        GarpSystem system = new(socket);
+        var companyId = Defaults.pageId.nocompany;
+        jsonSerialized = JsonSerializer.Serialize(model);
+        string? path = Defaults.pageId.pathdefault;
+
+        GarpDataSet poses = new();
+        poses = await GarpTable.InitTableAsync(socket, Defaults.pageId.poseTableName, [Defaults.pageId.poseTableId,
+                                                                                        Defaults.pageId.poseTableTitle,
+                                                                                        Defaults.pageId.poseTableImageField,
+                                                                                        Defaults.pageId.poseTableFolderField]).ConfigureAwait(true);
+        var res = await poses.Find(Defaults.pageId.getPoseById + socket.company).ConfigureAwait(true);
+        if (res)
+        {
+            var value = poses.GetFieldByName(Defaults.pageId.poseTableFolderField).Value();
+            res = await poses.Find(Defaults.pageId.getChartById + socket.company + value).ConfigureAwait(true);
+            if (res)
+            {
+
+                path = poses.GetFieldByName(Defaults.pageId.poseTableTitle).Value().Trim();
+                path += poses.GetFieldByName(Defaults.pageId.poseTableImageField).Value().Trim();
+            }
+        }
+
+        system.path = path;
+        var image = await GetImageIsolated(companyId).ConfigureAwait(true);
+
+        if(image != null)
+        {
+            var base64Image = Convert.ToBase64String(image);
+        }
+    }
+    async Task UpdateRowImagesAsync()
+    {
+        var pathToChart = Path.Combine(pluginInfo.PluginPath, Plugins.defaultFolder.chart + Plugins.defaultFolder.imageFile);
+        var result = await plugin.ApiHttpClient.GetByteArrayAsync(pathToChart).ConfigureAwait(true);
+        foreach (var dynamicRow in tableRows)
+        {
+            if (dynamicRow.Values.TryGetValue(valueId.ToString(), out var value) && !string.IsNullOrWhiteSpace(value))
+            {
+                try
+                {
+                    var requestCompany = new HttpRequestMessage(new HttpMethod(Defaults.httpMethods.Post), Defaults.dashboardDefault.dashboardList)
+                    {
+                        Content = new StringContent("", Encoding.UTF8, Defaults.httpMethods.mediaType)
+                    };
+
+                    var responseCompany = await plugin.ApiHttpClient.SendAsync(requestCompany).ConfigureAwait(true);
+
+                    var content = await responseCompany.Content.ReadAsStringAsync();
+
+                    sessionResult = JsonSerializer.Deserialize<SessionDto>(content);
+
+                    var session = sessionResult?.SessionId;
+
+                    if (value.StartsWith(Defaults.strSeparator.space))
+                    {
+                        value = value.Substring(1).Trim();
+                    }
+
+                    if (value.Contains(Defaults.strSeparator.slash))
+                    {
+                        var parts = value.Split(Defaults.strSeparator.slash);
+                        if(parts.Length > 1)
+                        {
+                            var secondPart = parts[1] + Defaults.strSeparator.newLine.ToString();
+                        }
+
+                        if(parts.Length > 2)
+                        {
+                            var thirdPart = parts[2] + Defaults.strSeparator.newLine;
+                        }
+
+                        value = value.Substring(0, value.IndexOf(Defaults.strSeparator.slash)).Trim();
+
+                        value = value.Replace(Defaults.strSeparator.quote, string.Empty);
+                    }
+
+                    var responseImage = await GetImageIsolated(value).ConfigureAwait(true);
+
+                    var requestImageId = new HttpRequestMessage(new HttpMethod(Defaults.httpMethods.Patch), $"{Defaults.dashboardDefault.dashboardBaseUrl}{session}")
+                    {
+                        Content = new StringContent("", Encoding.UTF8, Defaults.httpMethods.mediaType)
+                    };
+
+                    _ = plugin.ApiHttpClient.SendAsync(requestImageId);
+
+                    if (responseImage != null && responseImage.Length > 0)
+                    {
+                        var base64Image = Convert.ToBase64String(responseImage);
+                        var contentBuffer = $"<img loading=\"lazy\" style=\"{Defaults.general.imageStyle}\" src=\"data:image/png;base64,{base64Image}\" />\n<span>{value}</span>\n";
+
+                        dynamicRow.Values[$"{valueId}"] = contentBuffer;
+                    }
+                    else
+                    {
+                        dynamicRow.Values[$"{valueId}"] = Defaults.general.emptyString;
+                    }
+
+
+                    await InvokeAsync(StateHasChanged);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine(e.Message);
+                }
+            }
+        }
+
+        await table.ReloadServerData();
+    }
+
+    async void OnColumnSelectedAsync(string colName)
+    {
+    if (!columnGroups.ContainsKey(colName))
+    {
+        columnGroups[colName] = 1;
+    }
+
+    if (selectedImageColumn == colName)
+    {
+        selectedImageColumn = null;
+    }
+    else
+    {
+        selectedImageColumn = colName;
+        var selectedColumn = columnFilter.FirstOrDefault(p => p.Name == colName);
+        if (selectedColumn != null)
+        {
+            selectedValue = selectedColumn.Value;
+            selectedOperator = selectedColumn.Operator;
+        }
+        else
+        {
+            selectedValue = string.Empty;
+            selectedOperator = 1;
+        }
+    }
+
+    await InvokeAsync(StateHasChanged);
+    }
+}

@@ -1,0 +1,192 @@
+using System.IO.Compression;
+using System.Text.Json;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.JSInterop;
+using MudBlazor;
+using zalvoTro.Report.Data;
+using Plugin.Shared.Models;
+using Plugin.Shared.Interfaces;
+
+namespace zalvoTro.Report.Pages;
+
+public partial class @Report_Settings
+{
+    private void TitleContent(RenderTreeBuilder c)
+    {
+        c.AddContent(807, 잕(a.ho.자쟌()));
+    }
+
+    private void FirstTextFragment(RenderTreeBuilder c)
+    {
+        c.OpenComponent<MudText>(812);
+        c.AddAttribute(813, a.ho.쟄(), (RenderFragment)FirstTextContent);
+        c.CloseComponent();
+    }
+
+    private void FirstTextContent(RenderTreeBuilder c)
+    {
+        c.AddContent(814, 잕(a.ho.자잪()));
+    }
+
+    private void SecondTextFragment(RenderTreeBuilder c)
+    {
+        c.OpenComponent<MudText>(819);
+        c.AddAttribute(820, a.ho.쟄(), (RenderFragment)SecondTextContent);
+        c.CloseComponent();
+    }
+
+    private void SecondTextContent(RenderTreeBuilder c)
+    {
+        c.AddContent(821, 잕(a.ho.자잏()));
+    }
+
+    private void ThirdTextFragment(RenderTreeBuilder c)
+    {
+        c.OpenComponent<MudText>(826);
+        c.AddComponentParameter(827, a.ho.쟉(), a.ho.잕쟖());
+        c.AddAttribute(828, a.ho.쟄(), (RenderFragment)ThirdTextContent);
+        c.CloseComponent();
+        if (쟊())
+        {
+            c.OpenComponent<MudText>(830);
+            c.AddAttribute(831, a.ho.쟄(), (RenderFragment)NoteContent);
+            c.CloseComponent();
+        }
+    }
+
+    private void ThirdTextContent(RenderTreeBuilder c)
+    {
+        c.AddContent(829, 잕(a.ho.자쟟()));
+    }
+
+    private void NoteContent(RenderTreeBuilder c)
+    {
+        c.AddContent(832, 잕(a.ho.자잟()));
+    }
+
+    private void IconTextFragment(RenderTreeBuilder c)
+    {
+        c.OpenComponent<MudText>(841);
+        c.AddComponentParameter(842, a.ho.쟴쟄(), Typo.body2);
+        c.AddAttribute(843, a.ho.쟄(), (RenderFragment)IconTextContent);
+        c.CloseComponent();
+    }
+
+    private void IconTextContent(RenderTreeBuilder c)
+    {
+        c.OpenComponent<MudIcon>(844);
+        c.AddComponentParameter(845, a.ho.쟑(), a.ho.잕쟷());
+        c.AddComponentParameter(846, a.ho.쟴잱(), Size.Small);
+        c.CloseComponent();
+        c.AddMarkupContent(847, a.ho.자잭());
+        c.AddContent(848, 잕(a.ho.잕장()));
+    }
+
+    private void FourthContent(RenderTreeBuilder c)
+    {
+        c.AddContent(858, 잕(a.ho.잕쟆()));
+    }
+
+    private void FifthContent(RenderTreeBuilder c)
+    {
+        c.AddContent(867, 잕(a.ho.잕잺()));
+    }
+
+    async Task ClearAndNavigateAsync()
+    {
+        await 쟋잲!.InvokeVoidAsync(a.ho.쟊쟎(), a.ho.쟔쟥(), a.ho.잕잦());
+        쟋쟥!.NavigateTo(a.ho.쟄잽(), false, false);
+    }
+
+    async Task ResetSettings()
+    {
+        try
+        {
+            var confirmed = await 쟋잤!.ShowMessageBox(잕(a.ho.쟙잓())!, (MarkupString)잕(a.ho.쟙재()).Replace(a.ho.쟴쟣(), 쟋잔.UserId)!, 잕(a.ho.쟙작())!, 잕(a.ho.쟍잿())!);
+
+            if (confirmed == true)
+            {
+                await 쟋쟣!.SaveFile(쟋잔, string.Empty, 자());
+            }
+        }
+        catch
+        {
+        }
+        쟴잇 = a.ho.쟊잻();
+        쟴잘 = 잿(쟴잢);
+    }
+
+    async Task 리포트변경그룹() 
+    {
+        try
+        {
+            try
+            {
+                쟴쟦 = true;
+
+                await InvokeAsync(StateHasChanged);
+
+                List<string> fileNames = new List<string>() { a.ho.쟍쟴(), $"{a.ho.쟍잕()}{쟋잔.UserId}{a.ho.읻()}", $"{a.ho.쟙잭()}{쟋잔.UserId}{a.ho.읻()}", $"{a.ho.쟙쟭()}{쟋잔.UserId}{a.ho.읻()}" };
+                var now = DateTime.Now;
+                var timestamp = now.ToString(a.ho.쟍쟊());
+                string backupName = $"{a.ho.쟍자()}{쟋잔.UserId}{a.ho.쟙쟲()}{timestamp}{a.ho.쟊잮()}";
+                List<object> files = new List<object>();
+                foreach (string fileName in fileNames)
+                {
+                    try
+                    {
+                        string path = $"{a.ho.쟄쟵()}{fileName}";
+                        string? content = await 쟋쟣!.GetFile(쟋잔, path);
+                        if (!string.IsNullOrWhiteSpace(content))
+                        {
+                            byte[] contentBytes = System.Text.Encoding.UTF8.GetBytes(content);
+                            files.Add(new { name = fileName, content = Convert.ToBase64String(contentBytes) });
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine($"{a.ho.쟍쟫()}{fileName}{a.ho.재()}{e.Message}");
+                    }
+                }
+                if (files.Any())
+                {
+                    await 쟋잲!.InvokeVoidAsync(a.ho.쟍쟄(),
+                        backupName, files);
+                    await 쟋잤!.ShowMessageBox(
+                        잕(a.ho.쟍쟓()),
+                        잕(a.ho.쟍쟔()).Replace(a.ho.쟴쟊(), files.Count.ToString()),
+                        잕(a.ho.쟫쟅())
+                    );
+                }
+                else
+                {
+                    await 쟋잤!.ShowMessageBox(
+                        잕(a.ho.쟍쟙()),
+                        잕(a.ho.쟍쟍()),
+                        잕(a.ho.쟫쟅())
+                    );
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine($"{a.ho.쟍잴()}{e.Message}");
+                await 쟋잤!.ShowMessageBox(
+                    잕(a.ho.쟍쟏()),
+                    잕(a.ho.쟍쟉()) + a.ho.장() + e.Message,
+                    잕(a.ho.쟫쟅())
+                );
+            }
+        }
+        finally
+        {
+            쟴쟦 = false;
+            await InvokeAsync(StateHasChanged);
+        }
+    }
+
+    private void Close()
+    {
+        쟴쟠 = false;
+    }
+}

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+
+namespace PluginSettings
+{
+    public class Settings
+    {
+        public string License { get; set; } = string.Empty;
+        public MagicSettings Magic { get; set; } = new MagicSettings();
+        public Dictionary<string, string> PartsColor { get; set; } = new Dictionary<string, string>();
+        public Dictionary<string, string> SourceColor { get; set; } = new Dictionary<string, string>();
+        public Dictionary<string, string> MappedColor { get; set; } = new Dictionary<string, string>();
+        public ReportSettings Report { get; set; } = new ReportSettings();
+        public FavoriteSettings Favorite { get; set; } = new FavoriteSettings();
+        public ExportSettings Export { get; set; } = new ExportSettings();
+        public ConfigSettings Config { get; set; } = new ConfigSettings();
+    }
+
+    public class MagicSettings
+    {
+        public int BreakAfterPage { get; set; } = 4;
+        public int CandidateStartPart { get; set; } = 1;
+        public int CandidateEndPart { get; set; } = 8;
+        public int DistinctCount { get; set; } = 2;
+        public double HoldFactor { get; set; } = 3.0;
+    }
+
+    public class ReportSettings
+    {
+        public int RowsPerPage { get; set; } = 10;
+        public string SummaryBackgroundColor { get; set; } = a.ho.쟥();
+        public string SummaryTextColor { get; set; } = a.ho.잲();
+        public bool ValidationOnRun { get; set; } = true;
+        public bool GridDense { get; set; } = true;
+        public bool GridHover { get; set; } = true;
+        public bool GridBordered { get; set; } = true;
+        public bool GridStriped { get; set; } = true;
+        public int GridElevation { get; set; } = 4;
+        public string GridClass { get; set; } = a.ho.잿();
+    }
+
+    public class FavoriteSettings
+    {
+        public bool ShowGroupingReport { get; set; } = true;
+        public bool GridDense { get; set; } = true;
+        public bool GridHover { get; set; } = true;
+        public bool GridBordered { get; set; } = true;
+        public bool GridStriped { get; set; } = true;
+    }
+
+    public class ExportSettings
+    {
+        public bool AutoSizeExcel { get; set; } = true;
+        public bool ButtonExcel { get; set; } = true;
+        public bool ButtonPDF { get; set; } = true;
+        public bool ButtonJSON { get; set; } = true;
+    }
+
+    public class ConfigSettings
+    {
+        public bool GridDense { get; set; } = true;
+        public bool GridHover { get; set; } = true;
+        public bool GridBordered { get; set; } = true;
+        public bool GridStriped { get; set; } = true;
+        public string TextRowBackgroundColor { get; set; } = a.ho.잯();
+        public string TextRowTextColor { get; set; } = a.ho.잔();
+        public bool UseBufferReading { get; set; } = true;
+        public int BufferRecordSize { get; set; } = 5;
+    }
+}

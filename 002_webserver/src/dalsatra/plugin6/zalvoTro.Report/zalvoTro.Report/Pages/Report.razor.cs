@@ -1,0 +1,213 @@
+using AlriTec;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+using MudBlazor;
+using Plugin.Shared;
+using Microsoft.JSInterop;
+using System.Linq;
+using zalvoTro.Report.Layout;
+using System.Text.Json;
+using zalvoTro.Report.Models;
+using System.IO.Compression;
+using zalvoTro.Report.Service;
+
+namespace zalvoTro.Report.Pages;
+
+public partial class Report : ComponentBase
+{	
+	private async Task Navigate()
+	{
+		apiDialog.Dialog.Clear();
+		configDialog.Clear();
+
+		HttpClient httpClient = parameters.ApiHttpClient;
+		List<KeyValuePair<String, String>> answerhelp = new();
+		try
+		{
+			Console.WriteLine(ReportTexts.NavigateStarting() + apiDialog.Id);
+			using GarpSocket socket = new(httpClient, configGarp.SessionId, parameters.CompanyId);
+			GarpSystem system = new GarpSystem(socket);
+			await system.AutoLogin(parameters.UserId, parameters.UserId, ReportTexts.LoginKey(), plugins.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
+
+			ReportGenerator reportGenerator = new ReportGenerator(socket);
+			reportGenerator.Callback -= MyCallback;
+			reportGenerator.Callback += MyCallback;
+			answerhelp = await reportGenerator.GetReportDialogAsync(configPageRange, garpLanguageSelector.languagePrefix);
+			Console.WriteLine(ReportTexts.QuestionsReceived() + (answerhelp?.Count ?? 0) + ReportTexts.QuestionsSuffix());
+		}
+		catch (JsonException exception)
+		{
+			MyCallback(false);
+			Console.WriteLine(ReportTexts.JsonErrorLog() + exception.Message);
+			var options = new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Medium };
+			string box = MyCallback(ReportTexts.ErrorTitle()) + ReportTexts.LineBreak() + MyCallback(ReportTexts.JsonErrorHint()) + ReportTexts.LineBreak() + ReportTexts.JsonErrorDetailFirst() + ReportTexts.JsonErrorDetailSecond() + ReportTexts.JsonErrorDetailThird() + exception.Message;
+			var result = await DialogService.ShowMessageBox(MyCallback(ReportTexts.ErrorTitle()), box, ReportTexts.OkText(), null, null, options);
+			progress = false;
+			await InvokeAsync(StateHasChanged);
+			return;
+		}
+		catch (Exception exception)
+		{
+			MyCallback(false);
+			Console.WriteLine(ReportTexts.ErrorLog() + exception.Message);
+			var options = new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Medium };
+			var result = await DialogService.ShowMessageBox(MyCallback(ReportTexts.ErrorTitle()),  MyCallback(ReportTexts.ErrorMessage()) + ReportTexts.LineBreak() + exception.Message, ReportTexts.OkText(), null, null, options);
+			progress = false;
+			await InvokeAsync(StateHasChanged);
+			return;
+		}
+
+		foreach (var pair in answerhelp)
+		{
+			if (configDialog.ContainsKey(pair.Key))
+			{																			
+				Console.WriteLine(ReportTexts.DuplicateKey() + pair.Key);
+			}
+			else
+			{
+				configDialog[pair.Key] = pair.Value;
+			}
+		}
+
+		foreach (var system in answerhelp.DistinctBy(x => x.Key))
+		{
+			var answerStatic = new ReportGenerator.ReportDialog
+			{
+				Question = system.Key, Answer = system.Value
+			};
+			apiDialog.Dialog.Add(answerStatic);
+		}
+
+		Console.WriteLine(ReportTexts.DialogCountPrefix() + apiDialog.Dialog.Count + ReportTexts.DialogCountSuffix());
+
+		SaveAnswers();		
+		if (_reportStorage.Reports.TryGetValue(apiDialog.Id, out var test))
+		{
+			var range = test.FirstOrDefault();
+			if (range != null)
+			{
+				if (!string.IsNullOrEmpty(range.RangeFrom))
+				{
+					apiDialog.RangeFrom = range.RangeFrom;
+				}
+
+				if (!string.IsNullOrEmpty(range.RangeTo))
+				{
+					apiDialog.RangeTo = range.RangeTo;
+				}
+			}
+
+			foreach (var answer in test)
+			{
+				if (!IsWildcardPattern(answer.Question))
+				{
+					var row = apiDialog.Dialog.FirstOrDefault(x => x.Question == answer.Question);
+					if (row != null)
+					{
+						row.Answer = answer.Answer;
+					}
+				}
+			}
+		}
+			
+		await InvokeAsync(StateHasChanged);	
+	}
+
+	private async Task ReloadFiels()
+	{
+		apiDialog.Dialog.Clear();
+		configDialog.Clear();
+		configDialogLocked.Clear();
+		lockHash.Clear();
+
+		try
+		{
+			var loaded = await JSRuntime.InvokeAsync<string>(ReportTexts.StorageGetItem(), ReportTexts.LockedAnswersKey());
+			if (!string.IsNullOrWhiteSpace(loaded))
+			{
+				configDialogLocked = JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(loaded) ?? new Dictionary<string, zalvoTro.Report.Models.LockedDialogAnswer>();
+			}
+		}
+		catch (Exception exception)
+		{
+			Console.WriteLine(ReportTexts.LockedAnswersLoadError() + exception.Message);
+			configDialogLocked = new Dictionary<string, LockedDialogAnswer>();
+		}
+
+		try
+		{
+			var loadednohash = await JSRuntime.InvokeAsync<string>(ReportTexts.StorageGetItem(), ReportTexts.LockHashKey());
+			if (!string.IsNullOrWhiteSpace(loadednohash))
+			{
+				lockHash = JsonSerializer.Deserialize<HashSet<String>>(loadednohash) ?? new HashSet<String>();
+			}
+		}
+		catch (Exception exception)
+		{
+			Console.WriteLine(ReportTexts.LockHashLoadError() + exception.Message);
+			lockHash = new HashSet<String>();
+		}
+
+		HttpClient httpClient = parameters.ApiHttpClient;
+		List<KeyValuePair<String, String>> answerhelp = new();
+		using GarpSocket socket = new(httpClient, configGarp.SessionId, parameters.CompanyId);
+
+		GarpSystem system = new GarpSystem(socket);
+		await system.AutoLogin(parameters.UserId, parameters.UserId, ReportTexts.LoginKey(), plugins.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
+
+		ReportGenerator reportGenerator = new ReportGenerator(socket);
+		reportGenerator.Callback -= MyCallback;
+		reportGenerator.Callback += MyCallback;
+		answerhelp = await reportGenerator.GetReportDialogAsync(configPageRange, garpLanguageSelector.languagePrefix);
+
+
+
+		foreach (var pair in answerhelp)
+		{
+			configDialog[pair.Key] = pair.Value;
+
+		}
+
+		foreach (var system2 in answerhelp)
+		{
+			var answerStatic = new ReportGenerator.ReportDialog
+			{
+				Question = system2.Key, Answer = system2.Value
+			};
+			apiDialog.Dialog.Add(answerStatic);
+		}
+
+		SaveAnswers();
+
+		if (_reportStorage.Reports.TryGetValue(apiDialog.Id, out var test))
+		{
+			var range = test.FirstOrDefault();
+			if (range != null)
+			{
+				if (!string.IsNullOrEmpty(range.RangeFrom))
+				{
+					apiDialog.RangeFrom = range.RangeFrom;
+				}
+
+				if (!string.IsNullOrEmpty(range.RangeTo))
+				{
+					apiDialog.RangeTo = range.RangeTo;
+				}
+			}
+
+			foreach (var answer in test)
+			{
+				if (!IsWildcardPattern(answer.Question))
+				{
+					var row = apiDialog.Dialog.FirstOrDefault(x => x.Question == answer.Question);
+					if (row != null)
+					{
+						row.Answer = answer.Answer;
+					}
+				}
+			}
+		}
+
+		await InvokeAsync(StateHasChanged);
+	}
+}

@@ -1,0 +1,336 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using zalvoTro.Report.Models;
+using AlriTec.ReportGenerator;
+using Microsoft.AspNetCore.Components;
+
+namespace zalvoTro.Report.Pages
+{
+	public partial class Report_Config : ComponentBase, IDisposable
+	{
+		private string GetFormatLabel(string? label, string format) => !string.IsNullOrEmpty(label) ? label : format switch
+		{
+
+			"I" => 잿(a.ho.쟧() + format),
+			"=" => 잿(a.ho.쟧() + format),
+			"+" => 잿(a.ho.쟧() + format),
+			"-" => 잿(a.ho.쟧() + format),
+			"*" => 잿(a.ho.쟧() + format),
+			"/" => 잿(a.ho.쟧() + format),
+			"%" => 잿(a.ho.쟧() + format),
+			"Q" => 잿(a.ho.쟧() + format),
+			"D" => 잿(a.ho.쟧() + format),
+			"F" => 잿(a.ho.쟧() + format),
+			"C" => 잿(a.ho.쟧() + format),
+			"N" => 잿(a.ho.쟧() + format),
+			"V" => 잿(a.ho.쟧() + format),
+			"G" => 잿(a.ho.쟧() + format),
+			"X" => 잿(a.ho.쟧() + format),
+			"0" => 잿(a.ho.쟧() + format),
+			_ => a.ho.쟌()
+		};
+
+		private string FormatDate(string value)
+		{
+			if (!DateTime.TryParseExact(value?.Trim(), a.ho.쟷(), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+			{
+				return value;
+			}
+			return date.ToString(a.ho.잪());
+		}
+
+		private string GetRowClass(MappingRow row, int rowIndex)
+		{
+			if (km == row.Cell)
+			{
+				return a.ho.잏();
+			}
+			if (lf?.Errors?.Any((MappingValidationError error) => error.CellRow == row.Row) == true)
+			{
+				string errorType = lf.Errors.First((MappingValidationError error) => error.CellRow == row.Row).ErrorType;
+				return errorType switch
+				{
+					var s1 when s1 == a.ho.쟟() => a.ho.쟪(),
+					var s2 when s2 == a.ho.잟() => a.ho.쟭(),
+					var s3 when s3 == a.ho.잭() => a.ho.쟭(),
+					_ => a.ho.쟪(),
+				};
+			}
+			return string.Empty;
+		}
+
+		private void AddMappingRow()
+		{
+			kc.Add(new MappingRow { Cell = a.ho.잿(), Text = a.ho.잿(), Format = a.ho.잮() });
+		}
+
+		private void MoveRowUp(MappingRow row)
+		{
+			int index = kc.IndexOf(row);
+			if (index <= 0)
+			{
+				return;
+			}
+			kc.RemoveAt(index);
+			kc.Insert(index - 1, row);
+		}
+
+		private void MoveRowDown(MappingRow row)
+		{
+			int index = kc.IndexOf(row);
+			if (index < 0 || index >= kc.Count - 1)
+			{
+				return;
+			}
+			kc.RemoveAt(index);
+			kc.Insert(index + 1, row);
+		}
+
+		private void InsertRowBefore(MappingRow row)
+		{
+			int index = kc.IndexOf(row);
+			if (index < 0)
+			{
+				return;
+			}
+			kc.Insert(index, new MappingRow { Cell = a.ho.잿(), Text = a.ho.잿(), Format = a.ho.잮() });
+		}
+
+		private void InsertRowAfter(MappingRow row)
+		{
+			int index = kc.IndexOf(row);
+			if (index < 0)
+			{
+				return;
+			}
+			kc.Insert(index + 1, new MappingRow { Cell = a.ho.잿(), Text = a.ho.잿(), Format = a.ho.잮() });
+		}
+
+		private void RemoveRow(MappingRow row)
+		{
+			kc.Remove(row);
+			if (km == row.Cell)
+			{
+				km = null;
+			}
+		}
+
+		private void ToggleCell(string cell)
+		{
+			km = cell;
+			if (jz?.reportDefinition == null)
+			{
+				return;
+			}
+			ReportDefinition definition = jz.reportDefinition.FirstOrDefault((ReportDefinition d) => d.Cell == cell);
+			if (definition == null)
+			{
+				return;
+			}
+			MappingRow existing = kc.FirstOrDefault((MappingRow r) => r.Cell == cell);
+			if (existing != null)
+			{
+				kc.Remove(existing);
+				return;
+			}
+			int.TryParse(definition.FX4, out var row);
+			int.TryParse(definition.FX5, out var column);
+			MappingRow mappingRow = new MappingRow
+			{
+				Cell = cell,
+				Row = row,
+				Column = column,
+				Part = definition.KD3,
+				Source = definition.Source,
+				Text = definition.Description ?? a.ho.잿(),
+				Title = definition.TXT ?? a.ho.잿(),
+				Format = ResolveFormat(definition.KD1, definition.KD5)
+			};
+			kc.Add(mappingRow);
+		}
+
+		private static string NormalizeText(string value)
+		{
+			if (string.IsNullOrEmpty(value))
+			{
+				return a.ho.잿();
+			}
+			return Regex.Replace(value.Trim(), a.ho.쟩(), a.ho.잇());
+		}
+
+		private string ResolveFormat(string kind, string type)
+		{
+			if (type == a.ho.인())
+			{
+				return a.ho.인();
+			}
+			return kind == a.ho.잎() ? a.ho.잎() : a.ho.잮();
+		}
+
+		private void RestoreSelection()
+		{
+			kk = null;
+			if (kj != null && kl != null)
+			{
+				kl.ChildrenLoaded = false;
+				kj = kl;
+				foreach (ReportNode root in jy)
+				{
+					foreach (ReportNode node in FindPath(root, kj))
+					{
+						node.IsExpanded = true;
+					}
+				}
+			}
+		}
+
+		private void ResetDialogState()
+		{
+			jr = false;
+			js = false;
+			jt = false;
+			lc = [];
+			le = [];
+			jx = new ReportModel
+			{
+				Dialog = []
+			};
+			ki = new ReportModel
+			{
+				Dialog = []
+			};
+		}
+
+		private List<ReportNode> FindPath(ReportNode root, ReportNode target)
+		{
+			List<ReportNode> path = new List<ReportNode>();
+			if (TryBuildPath(root, target, path))
+			{
+				return path;
+			}
+			return new List<ReportNode>();
+		}
+
+		private bool TryBuildPath(ReportNode node, ReportNode target, List<ReportNode> path)
+		{
+			if (node == null)
+			{
+				return false;
+			}
+			path.Add(node);
+			if (ReferenceEquals(node, target))
+			{
+				return true;
+			}
+			foreach (ReportNode child in node.Children)
+			{
+				if (TryBuildPath(child, target, path))
+				{
+					return true;
+				}
+			}
+			path.RemoveAt(path.Count - 1);
+			return false;
+		}
+
+		private bool IsQuestionLocked(string question)
+		{
+			return lc.Contains(question);
+		}
+
+		private bool IsQuestionFixed(string question)
+		{
+			return le.Contains(question);
+		}
+
+		private LockedDialogAnswer GetLockedAnswer(string question)
+		{
+			if (lb.TryGetValue(question, out var answer))
+			{
+				return answer;
+			}
+			return new LockedDialogAnswer();
+		}
+
+		private void ToggleLock(string question)
+		{
+			if (lc.Contains(question))
+			{
+				lc.Remove(question);
+				return;
+			}
+			lc.Add(question);
+		}
+
+		private void ToggleFixed(string question)
+		{
+			if (le.Contains(question))
+			{
+				le.Remove(question);
+				return;
+			}
+			le.Add(question);
+		}
+
+		private DateTime? ParseDate(string value)
+		{
+			if (string.IsNullOrEmpty(value))
+			{
+				return null;
+			}
+			if (value.Trim() == a.ho.잌())
+			{
+				return new DateTime(2099, 12, 31);
+			}
+			if (!DateTime.TryParseExact(value, a.ho.쟷(), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+			{
+				return null;
+			}
+			return date;
+		}
+
+		private void SetDialogDate(ReportDialog dialog, DateTime? date)
+		{
+			dialog.Answer = date?.ToString(a.ho.쟷(), CultureInfo.InvariantCulture) ?? string.Empty;
+		}
+
+		private void ApplyLockedAnswers()
+		{
+			lc.Clear();
+			le.Clear();
+			foreach (LockedDialogAnswer locked in lb.Values.Where((LockedDialogAnswer answer) => !string.IsNullOrEmpty(answer.Question)))
+			{
+				lc.Add(locked.Question);
+				ReportDialog dialog = jx.Dialog.FirstOrDefault((ReportDialog d) => d.Question == locked.Question);
+				if (dialog != null)
+				{
+					dialog.Answer = locked.Answer;
+				}
+			}
+			foreach (string question in ld)
+			{
+				le.Add(question);
+			}
+		}
+
+		private ReportNode FindNode(List<ReportNode> nodes, string nodeId)
+		{
+			foreach (ReportNode node in nodes)
+			{
+				if (node.NodeId == nodeId)
+				{
+					return node;
+				}
+				ReportNode found = FindNode(node.Children, nodeId);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,193 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
+using MudBlazor;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using AlriTec.ReportGenerator;
+using zalvoTro.Report.Components;
+using zalvoTro.Report.Models;
+
+namespace zalvoTro.Report.Pages
+{
+    public partial class Report_Config
+    {
+        private async Task SaveOutputFile(string fileName, bool addNode)
+        {
+            if (selectedOutputNode is null) return;
+
+            try
+            {
+                var mappingConfig = new MappingConfig
+                {
+                    Mapping = _mappings,
+                    LockedDialogAnswers = _lockedDialogAnswers,
+                    DateFormatQuestions = _dateFormatQuestions
+                };
+                mappingConfig.Note = Notes != null && Notes.Any() ? Notes : null;
+                var json = JsonSerializer.Serialize(mappingConfig, new JsonSerializerOptions { WriteIndented = true });
+                var xmlPath = Path.Combine(_monocle.PluginPath, "mapping_" + fileName);
+                var xml = new MemoryStream(Encoding.UTF8.GetBytes(json));
+                using var xmlReq = new HttpRequestMessage(HttpMethod.Post, xmlPath);
+                using var xmlContent = new MultipartFormDataContent
+                {
+                    { new StreamContent(xml), xmlPath, fileName }
+                };
+                xmlReq.Content = xmlContent;
+
+                await _apiHttpClient.ApiHttpClient.SendAsync(xmlReq);
+
+                if (addNode)
+                {
+                    var newNode = new ReportNode
+                    {
+                        NodeId = selectedOutputNode.NodeId,
+                        Id = selectedOutputNode.Id,
+                        ReportId = selectedOutputNode.ReportId,
+                        Name = !string.IsNullOrEmpty(name) ? name : selectedOutputNode.Name,
+                        Date = selectedOutputNode.Date,
+                        Sign = selectedOutputNode.Sign,
+                        FileName = fileName,
+                        IsLeaf = true,
+                        ParentId = selectedOutputNode.ParentId
+                    };
+                    if (selectedReportNode is not null && !selectedReportNode.Children.Any(c => c.Id == newNode.Id))
+                    {
+                        var tnodes = selectedReportNode.Children.Where(a => !a.IsLeaf).ToList();
+                        var isAdded = false;
+                        if (tnodes.Any())
+                        {
+                            foreach (var n in tnodes)
+                            {
+                                var tnode = n.Children.FirstOrDefault(a => a.Id == newNode.Id);
+                                if (tnode is not null)
+                                {
+                                    var index = n.Children.IndexOf(tnode);
+                                    n.Children[index] = newNode;
+                                    newNode.ParentId = n.NodeId;
+                                    RefreshNode(n);
+                                    isAdded = true;
+                                    break;
+                                }
+                            }
+                        }
+                        if (!isAdded)
+                        {
+                            selectedReportNode.Children.Add(newNode);
+                            RefreshNode(selectedReportNode);
+                        }
+                        await InvokeAsync(StateHasChanged);
+                    }
+                    selectedOutputNode = newNode;
+                    showAddNode = false;
+                    await SerializeNode(newNode, fileName);
+                }
+                else
+                {
+                    try
+                    {
+                        var reportData = await GetReportData();
+                        if (reportData?.Reports is not null && reportData.Reports.TryGetValue(selectedOutputNode.ParentId, out var subreport))
+                        {
+                            var outputFile = subreport.Files.FirstOrDefault(a => a.FileName == fileName);
+                            if (outputFile is not null)
+                            {
+                                outputFile.Title = name;
+                                outputFile.Note = Notes != null && Notes.Any() ? Notes : null;
+                                await SaveReportData(reportData);
+                            }
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine($"[EDPR.BLAZOR]: Exception {e.Message}");
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine($"[EDPR.BLAZOR]: Exception {e.Message}");
+            }
+
+            _snackbar.Add($"{Localize("Report.Config.FileSaved")} {fileName}", Severity.Success);
+        }
+
+        private async Task AddNode()
+        {
+            if (selectedOutputNode is null) return;
+
+            var fileName = $"{selectedOutputNode.ParentId.Replace("/", "_").Replace("\\", "_")}_{selectedOutputNode.Id}_{Guid.NewGuid():N}.xml";
+            await SaveOutputFile(fileName, true);
+        }
+
+        private async Task SaveReportData(ReportWrapper reportData)
+        {
+            var xmlPath = Path.Combine(_monocle.PluginPath, "report.xml");
+            var xmlJson = JsonSerializer.Serialize(reportData, new JsonSerializerOptions { WriteIndented = true });
+            var xml = new MemoryStream(Encoding.UTF8.GetBytes(xmlJson));
+            using var xmlReq = new HttpRequestMessage(HttpMethod.Post, xmlPath);
+            using var xmlContent = new MultipartFormDataContent
+            {
+                { new StreamContent(xml), xmlPath, "report.xml" }
+            };
+            xmlReq.Content = xmlContent;
+
+            await _apiHttpClient.ApiHttpClient.SendAsync(xmlReq);
+        }
+
+        private async Task OpenReportEditor(ReportNode node)
+        {
+            ResetState(true);
+            editorTitle = Localize("Report.Config.ReportEditor.Title");
+            showReportEditor = true;
+            currentReport = new ReportModel
+            {
+                Id = node.NodeId,
+                Name = node.Name,
+                Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                Dialog = new List<ReportDialog>()
+            };
+            currentReportHeader.Id = node.NodeId;
+            currentReportHeader.Name = node.Name;
+            await LoadReportDialogs();
+        }
+
+        private async Task ShowMappingValidationDialog()
+        {
+            var parameters = new DialogParameters
+            {
+                [nameof(MappingValidationDialog.ValidationResult)] = new MappingValidationDialog.ValidationResult
+                {
+                    IsValid = mappingValidationResult.IsValid,
+                    Errors = mappingValidationResult.Errors.Select(a => new MappingValidationDialog.ValidationError
+                    {
+                        Node = a.Node,
+                        NodeId = a.NodeId,
+                        Text = a.Text,
+                        Action = a.Action,
+                        IncorrectValue = a.IncorrectValue,
+                        Context = a.Context,
+                        Mapped = a.Mapped
+                    }).ToList()
+                }
+            };
+
+            var options = new DialogOptions { MaxWidth = MaxWidth.Large, CloseButton = true, FullWidth = true };
+            var dialog = await _dialogService.ShowAsync<MappingValidationDialog>(Localize("Report.Config.MappingValidationDialog.Title"), parameters, options);
+            var result = await dialog.Result;
+
+            if (!result.Canceled && result.Data is List<MappingValidationDialog.Correction> parsedResult)
+                OnCorrect(parsedResult);
+        }
+
+        private async Task OnAskSaveOutputFileClick()
+        {
+            await JS.InvokeVoidAsync("EDPR.functions.confirmDialogResult", "accept");
+        }
+
+        private async Task OnAskSaveOutputFileCancelClick()
+        {
+            await JS.InvokeVoidAsync("EDPR.functions.confirmDialogResult", "cancel");
+        }
+    }
+}

@@ -1,0 +1,221 @@
+namespace zalvoTro.Report.Pages;
+
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Text.Json;
+using MudBlazor;
+using Pages.Models;
+using System.Linq;
+using Models;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.JSInterop;
+using Dialogs;
+using AlriTec.ReportGenerator;
+
+using static што;
+
+
+public partial class Report_Config : ComponentBase
+{
+    async Task OnNodeSelected(ReportNode node)
+    {
+        Console.WriteLine(zt.bm + node.NodeId + zt.bo + node.Name + zt.chf + node.ParentId + zt.chi);
+
+        if (node.NodeId.Equals(zt.bd) || node.NodeId.Equals(zt.cz))
+        {
+            return;
+        }
+
+        this._selectedNode = this._choicedNode = node;
+        this._targetNode = null;
+
+        if (node.ChildrenLoaded)
+        {
+            await this.InvokeAsync(this.StateHasChanged);
+            return;
+        }
+
+        this.winOpen(true);
+        _loadingText = Translate(zt.cv);
+        await this.InvokeAsync(this.StateHasChanged);
+
+        if (node.NodeId.StartsWith(zt.ct) || node.NodeId.StartsWith(zt.cw))
+        {
+            node = this.GetNode(_reportTree, node.ParentId);
+        }
+
+        var loadedNodes = await this.LoadChildrenAsync(node.NodeId);
+        var loadedList = loadedNodes.ToList();
+
+        var reportParents = node.Children.Where(child => child.IsReport).ToList();
+
+        if (reportParents.Any())
+        {
+            foreach (var loaded in loadedList)
+            {
+                bool replaced = false;
+                foreach (var parent in reportParents)
+                {
+                    var existing = parent.Children.FirstOrDefault(child => child.IsReport && child.Id == loaded.Id);
+                    if (existing != null)
+                    {
+                        var index = parent.Children.IndexOf(existing);
+                        parent.Children[index] = loaded;
+                        loaded.ParentId = parent.NodeId;
+                        replaced = true;
+                        this.UpdateById(parent);
+                        break;
+                    }
+                }
+
+                if (!replaced && !node.Children.Any(child => child.Id == loaded.Id))
+                {
+                    node.Children.Add(loaded);
+                    this.UpdateById(node);
+                }
+            }
+
+            foreach (var parent in reportParents)
+            {
+                parent.Children.RemoveAll(child => !child.IsReport);
+            }
+            
+            var reportKeys = new HashSet<(string, string)>();
+            foreach (var parent in reportParents)
+            {
+                foreach (var report in parent.Children.Where(child => child.IsReport))
+                {
+                    reportKeys.Add((report.Id, report.FileName ?? string.Empty));
+                    if (!string.IsNullOrEmpty(report.NodeId))
+                    {
+                        reportKeys.Add((report.NodeId, report.FileName ?? string.Empty));
+                    }
+                }
+            }
+
+            node.Children.RemoveAll(child => !child.IsReport && reportKeys.Contains((child.Id, child.FileName ?? string.Empty)));
+
+            foreach (var parent in reportParents)
+            {
+                parent.Children = parent.Children
+                   .OrderBy(child => child.ChildId ?? (int.TryParse(child.Id, out var id) ? id : int.MaxValue))
+                   .ThenBy(child => child.IsReport)
+                   .ThenBy(child => child.ASP_ID ?? int.MaxValue)
+                   .ThenBy(child => child.Id)
+                   .ThenBy(child => child.Order)
+                   .ToList();
+            }
+            
+            node.Children = node.Children
+                   .OrderBy(child => child.ChildId ?? (int.TryParse(child.Id, out var id) ? id : int.MaxValue))
+                   .ThenBy(child => child.IsReport)
+                   .ThenBy(child => child.ASP_ID ?? int.MaxValue)
+                   .ThenBy(child => child.Id)
+                   .ThenBy(child => child.Order)
+                   .ToList();
+        }
+        else
+        {
+            foreach (var loaded in loadedList)
+            {
+                if (!node.Children.Any(child => child.Id == loaded.Id))
+                {
+                    node.Children.Add(loaded);
+                }
+            }
+
+            node.Children = node.Children
+                .OrderBy(child => child.ChildId ?? (int.TryParse(child.Id, out var id) ? id : int.MaxValue))
+                .ThenBy(child => child.Type == ReportNode.TYPE_CONFIG_FOLDER)
+                .ThenBy(child => child.Order)
+                .ThenBy(child => child.Id)
+                .ThenBy(child => child.ASP_ID ?? int.MaxValue)
+                .ToList();
+        }
+
+        node.ChildrenLoaded = true;
+        this.winOpen(false);
+        _loadingText = xxx();
+        await this.InvokeAsync(this.StateHasChanged);
+
+    }
+
+
+    async Task OpenMapInFile()
+    {
+        string filePath = Path.Combine(_pluginInfo.PluginPath, _ir);
+
+        try
+        {
+            var bytes = await _httpClient.GetByteArrayAsync(filePath);
+
+            if (bytes != null && bytes.Length > 0)
+            {
+                string base64 = Convert.ToBase64String(bytes);
+                await _jsRuntime.InvokeVoidAsync(_ml, base64, _gb);
+            }
+            else
+            {
+                _snackbar.Add(this.Translate(_z.л), Severity.Warning);
+            }
+        }
+        catch (Exception ex)
+        {
+            _snackbar.Add(ex.Message, Severity.Error);
+        }
+    }
+
+
+    public async Task HandleImageclick()
+    {
+        try
+        {
+            await _jsRuntime.InvokeVoidAsync(_mk);
+        }
+        catch
+        {
+        }
+    }
+
+    async Task DeleteMapConfig(string filePath, ReportNode node)
+    {
+        var wrapper = await LoadReportsAsync();
+
+        string parentId = node.ParentId;
+        if (wrapper.Reports.TryGetValue(parentId, out var report))
+        {
+            var entry = report.Files.FirstOrDefault(file => file.Path == filePath);
+            if (entry != null)
+            {
+                report.Files.Remove(entry);
+                if (report.Files.Count == 0)
+                {
+                    wrapper.Reports.Remove(parentId);
+                }
+            }
+        }
+
+        await SaveReportsAsync(wrapper);
+        
+        this._reports = wrapper.Reports.Values.OrderBy(info => info.Name).ToList();
+    }
+
+    async Task ResetAnswers()
+    {
+        if (await _dialogService.ShowMessageBox(this.Translate(_z.угффи), (MarkupString)this.Translate(_z.уЎггшш), this.Translate(_z.ЮП), this.Translate(_z.ҐП), null, new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Large }) == true)
+        {
+            foreach (var dialog in _reportDefinition.Dialog)
+            {
+                if (!IsAnswerLocked(dialog.Question) && _defaultAnswers.TryGetValue(dialog.Question, out var answer))
+                {
+                    dialog.Answer = answer;
+                }
+            }
+
+            await this.InvokeAsync(this.StateHasChanged);
+            _snackbar.Add(this.Translate(_z.три), Severity.Info);
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+
+namespace AlriTec
+{
+    public partial class ReportGenerator : IDisposable
+    {
+        public class ReportDefinitions
+        {
+            public int LengthFoot2 { get; set; }
+            public int ExtraLine1 { get; set; }
+            public int ExtraLine2 { get; set; }
+            public int ExtraLine3 { get; set; }
+            public int ExtraLine4 { get; set; }
+            public int ExtraLine5 { get; set; }
+            public int ExtraLine6 { get; set; }
+            public int ExtraLine7 { get; set; }
+            public int ExtraLine8 { get; set; }
+            public string TextPackage { get; set; }
+            public bool HeaderEqual { get; set; }
+            public bool FootEqual { get; set; }
+            public bool FootFixed { get; set; }
+            public string PageOrientation { get; set; }
+            public string PageBackgrundImage1 { get; set; }
+            public string PageBackgrundImage2 { get; set; }
+            public int PageMarginTop { get; set; }
+            public int PageMarginLeft { get; set; }
+            public int PageScaleHorisontel { get; set; }
+            public int PageScaleVertical { get; set; }
+            public List<string> Note { get; set; } = new List<string>();
+        }
+
+        public class ReportDefinition
+        {
+            public string KEY { get; set; }
+            public string TXT { get; set; }
+            public string KD1 { get; set; }
+            public string KD2 { get; set; }
+            public string KD3 { get; set; }
+            public string KD4 { get; set; }
+            public string KD5 { get; set; }
+            public string KD6 { get; set; }
+            public string FX1 { get; set; }
+            public string FX2 { get; set; }
+            public string FX3 { get; set; }
+            public string FX4 { get; set; }
+            public string FX5 { get; set; }
+            public string FX6 { get; set; }
+            public string Font { get; set; }
+            public string Source { get; set; }
+            public string Terms { get; set; }
+            public string Description { get; set; }
+            public string Title { get; set; }
+            public int CELL { get; set; }
+            public bool VISIBLE { get; set; }
+            public bool MAPPED { get; set; }
+        }
+        public class ReportFont
+        {
+            public string GarpName { get; set; }
+            public string FontName { get; set; }
+            public int Size { get; set; }
+            public bool Bold { get; set; }
+            public bool Italic { get; set; }
+        }
+        public class ReportRawFormat
+        {
+            public short Id { get; set; }
+            public short Cell { get; set; }
+            public string Part { get; set; } = "";
+            public short Row { get; set; }
+            public short Column { get; set; }
+            public short Length { get; set; }
+            public string Source { get; set; } = "";
+            public string Name { get; set; } = "";
+            public string Value { get; set; } = "";
+        }
+        public class ReportNode
+        {
+            public string NodeId { get; set; }
+            public string Id { get; set; }
+            public string ReportId { get; set; }
+            public string ParentId { get; set; }
+            public string Name { get; set; }
+            public string FileName { get; set; }
+            public string Date { get; set; }
+            public string Sign { get; set; }
+            public List<ReportNode> Children { get; set; } = new();
+            public bool IsLeaf { get; set; }
+            public bool IsExpanded { get; set; }
+            public bool ChildrenLoaded { get; set; }
+            public List<string> Note { get; set; } = new List<string>();
+        }
+        public class ReportGroup
+        {
+            public string NodeId { get; set; }
+            public string Id { get; set; }
+            public string ParentId { get; set; }
+            public string Name { get; set; }
+            public List<string> Children { get; set; } = new();
+        }
+        public class JsonReportData
+        {
+            public List<ReportDialog> Dialog { get; set; }
+            public List<ReportColumn> Data { get; set; }
+            public string preview { get; set; }
+            public string Id { get; set; }
+            public string Name { get; set; }
+            public string Index { get; set; }
+            public int Part { get; set; }
+            public List<Object> data = new List<Object>();
+            public List<Object> dialog = new List<Object>();
+        }
+    }
+}

@@ -1,0 +1,429 @@
+using MudBlazor;
+using AlriTec.Models;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace AlriTec;
+
+public partial class ReportGenerator : IDisposable
+{
+    public async Task<string> ExportToJsonAsync(string processCode, int indexProcess,string text)
+    {
+        var p1s = new List<ReportGroup>();
+        var jsonReport = new JsonReportData();
+        jsonReport.data = new List<Object>();
+        jsonReport.Data = new List<ReportColumn>();
+        var garp = new ReportColumn();
+        var gs = new List<ReportColumn>();
+        var parent = new List<Object>();
+        int[] parentCols = new int[1];
+
+        if (!String.IsNullOrEmpty(text))
+        {
+            _reportModel = JsonSerializer.Deserialize<ReportModel>(text);
+            parentCols = _reportModel.Data.Select(x => x.COL).ToArray();
+        }
+        var fRD = new ReportDefinitions();
+
+        var fullText = string.Empty;
+        var colText = new StringBuilder();
+        var bodyText = new StringBuilder();
+        var footText = new StringBuilder();
+        var header1 = new StringBuilder();
+        var header2 = new StringBuilder();
+        var head1 = new StringBuilder();
+        var head2 = new StringBuilder();
+        var footer1 = new StringBuilder();
+        var footer2 = new StringBuilder();
+        var summary = new StringBuilder();
+        var slashes = new Dictionary<int, string>();
+        var horline1 = new Dictionary<int, string>();
+        var horline2 = new Dictionary<int, string>();
+        var horline3 = new Dictionary<int, string>();
+        var itertext = new Dictionary<int, string>();
+        var headers1 = new Dictionary<int, string>();
+        var headers2 = new Dictionary<int, string>();
+        var headers3 = new Dictionary<int, string>();
+        var foots1 = new Dictionary<int, string>();
+        var foots2 = new Dictionary<int, string>();
+        var extraLines = new Dictionary<int, string>();
+        var footLines = new Dictionary<int, string>();
+        var colorLines = new Dictionary<string, string>();
+
+        int PageWidht = 0;
+        int StartHeader1 = 0;
+        int StartHeader2 = 0;
+        int LengthHeader1 = 0;
+        int LengthHeader2 = 0;
+        int StartFoot1 = 0;
+        int StartFoot2 = 0;
+        int LengthFoot1 = 0;
+        int LengthFoot2 = 0;
+        int ExtraLine1 = 0;
+        int ExtraLine2 = 0;
+        int ExtraLine3 = 0;
+        int ExtraLine4 = 0;
+        int ExtraLine5 = 0;
+        int ExtraLine6 = 0;
+        int ExtraLine7 = 0;
+        int ExtraLine8 = 0;
+        string TextPackage = string.Empty;
+
+        int IndexProcess = 10;
+
+        string TextName = string.Empty;
+        string TextIndex = string.Empty;
+        string hF = _parm.F;
+        string hC = _parm.C;
+        string hT = _parm.T;
+        string hFile = _iledpg.ФАЙЛ;
+
+        if (indexProcess == -1)
+        {
+            var reportDefinitions = await GetReportDefinitionsAsync(processCode, string.Empty);
+
+            PageWidht = reportDefinitions.PageWidht;
+            StartHeader1 = reportDefinitions.StartHeader1;
+            StartHeader2 = reportDefinitions.StartHeader2;
+            LengthHeader1 = reportDefinitions.LengthHeader1;
+            LengthHeader2 = reportDefinitions.LengthHeader2;
+            StartFoot1 = reportDefinitions.StartFoot1;
+            StartFoot2 = reportDefinitions.StartFoot2;
+            LengthFoot1 = reportDefinitions.LengthFoot1;
+            LengthFoot2 = reportDefinitions.LengthFoot2;
+            ExtraLine1 = reportDefinitions.ExtraLine1;
+            ExtraLine2 = reportDefinitions.ExtraLine2;
+            ExtraLine3 = reportDefinitions.ExtraLine3;
+            ExtraLine4 = reportDefinitions.ExtraLine4;
+            ExtraLine5 = reportDefinitions.ExtraLine5;
+            ExtraLine6 = reportDefinitions.ExtraLine6;
+            ExtraLine7 = reportDefinitions.ExtraLine7;
+            ExtraLine8 = reportDefinitions.ExtraLine8;
+            TextPackage = reportDefinitions.TextPackage;
+
+            DataTable dt;
+            dt = new DataTable();
+            dt.TableName = _parm.DEF;
+            dt.Columns.Add(_parm.CELL, typeof(int));
+            dt.Columns.Add(_parm.CLAVE, typeof(string));
+            dt.Columns.Add(_parm.TXT, typeof(string));
+            dt.Columns.Add(_parm.FONT, typeof(string));
+            dt.Columns.Add(_parm.TERM, typeof(string));
+            dt.Columns.Add(_parm.SRC, typeof(string));
+            dt.Columns.Add(_parm.KD1, typeof(string));
+            dt.Columns.Add(_parm.KD2, typeof(string));
+            dt.Columns.Add(_parm.KD3, typeof(string));
+            dt.Columns.Add(_parm.KD4, typeof(string));
+            dt.Columns.Add(_parm.KD5, typeof(string));
+            dt.Columns.Add(_parm.KD6, typeof(string));
+            dt.Columns.Add(_parm.FX1, typeof(string));
+            dt.Columns.Add(_parm.FX2, typeof(string));
+            dt.Columns.Add(_parm.FX3, typeof(int));
+            dt.Columns.Add(_parm.FX4, typeof(int));
+            dt.Columns.Add(_parm.FX5, typeof(int));
+            dt.Columns.Add(_parm.FX6, typeof(string));
+            dt.Columns.Add(_parm.VISIBLE, typeof(bool));
+            dt.CaseSensitive = true;
+
+
+            foreach (var rwr in reportDefinitions.reportDefinition)
+            {
+                if (rwr.VISIBLE)
+                {
+                    DataRow rwnew = dt.NewRow();
+                    rwnew[_parm.CELL] = rwr.CELL;
+                    rwnew[_parm.CLAVE] = rwr.KEY;
+                    rwnew[_parm.TXT] = rwr.TXT.Length > 20 ? rwr.TXT.Substring(0,20) : rwr.TXT;
+                    rwnew[_parm.FONT] = rwr.Font;
+                    rwnew[_parm.TERM] = rwr.Terms;
+                    rwnew[_parm.SRC] = rwr.Source;
+                    rwnew[_parm.KD1] = rwr.KD1;
+                    rwnew[_parm.KD2] = rwr.KD2;
+                    rwnew[_parm.KD3] = rwr.KD3;
+                    rwnew[_parm.KD4] = rwr.KD4;
+                    rwnew[_parm.KD5] = rwr.KD5;
+                    rwnew[_parm.KD6] = rwr.KD6;
+                    rwnew[_parm.FX1] = rwr.FX1;
+                    rwnew[_parm.FX2] = rwr.FX2;
+                    rwnew[_parm.FX3] = rwr.FX3;
+                    rwnew[_parm.FX4] = rwr.FX4;
+                    rwnew[_parm.FX5] = rwr.FX5;
+                    rwnew[_parm.FX6] = rwr.FX6;
+                    dt.Rows.Add(rwnew);
+                    if (!rwnew[_parm.KD3].ToString().Equals(string.Empty) && !rwnew[_parm.TXT].ToString().Equals(string.Empty))
+                    {
+                        if (!rwnew[_parm.FX3].ToString().Equals(_parm.NUMBER) || !rwnew[_parm.FX4].ToString().Equals(_parm.NUMBER) || !rwnew[_parm.FX5].ToString().Equals(_parm.NUMBER))
+                        {
+                            if (rwnew[_parm.CLAVE].ToString().Substring(7).All(char.IsDigit))
+                            {
+                                if (int.Parse(rwnew[_parm.FX5].ToString()) + int.Parse(rwnew[_parm.FX3].ToString()) > PageWidht)
+                                {
+                                    PageWidht = int.Parse(rwnew[_parm.FX5].ToString()) + int.Parse(rwnew[_parm.FX3].ToString());
+                                }
+
+                                ReportColumn iex = new ReportColumn()
+                                {
+                                    KEY = int.Parse(rwnew[_parm.CELL].ToString()),
+                                    TXT = rwnew[_parm.TXT].ToString(),
+                                    DEL = _parm.D + rwnew[_parm.KD3].ToString()
+                                };
+                                iex.POS = $"1_INP_X1_F1_{hC}_{rwnew[_parm.FX4].ToString()}_{hF}_{rwnew[_parm.FX5].ToString()}_{hT}_{int.Parse(rwnew[_parm.CELL].ToString())}_{hFile}_{rwnew[_parm.SRC].ToString().Trim()}_";
+
+
+
+                                iex.Sort = rwnew[_parm.KD3].ToString() + _parm.SLS + rwnew[_parm.FX4].ToString() + _parm.SL + rwnew[_parm.FX5].ToString();
+                                iex.Format = rwnew[_parm.KD1].ToString();
+                                iex.Break = false;
+                                iex.Hold = false;
+                                iex.Summarize = false;
+                                iex.COL = int.Parse(rwnew[_parm.FX5].ToString());
+                                iex.ROW = int.Parse(rwnew[_parm.FX4].ToString());
+                                iex.Source = rwnew[_parm.SRC].ToString();
+                                iex.Part = rwnew[_parm.KD3].ToString();
+                                gs.Add(iex);
+                                parent.Add(iex);
+                            }
+                        }
+                    }
+                }
+
+                if (rwr.KEY.StartsWith(processCode + _parm.BL) && TextName.Equals(string.Empty))
+                {
+                    if (processCode.StartsWith(_parm.GW))
+                    {
+                        TextIndex = processCode.Substring(2, 2);
+                        TextName = TextIndex + _parm.SL + processCode.Substring(4);
+                    }
+                    if (processCode.StartsWith(_parm.GB))
+                    {
+                        TextIndex = processCode.Substring(2, 3);
+                        TextName = TextIndex + _parm.SL + processCode.Substring(5);
+                    }
+                    TextName = TextName + _parm.SLS + rwr.TXT;
+                    TextIndex = TextIndex + rwr.KD5;
+                }
+            }
+            CreateLines(ref slashes, ref dt, _parm.SRC, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(slashes, LengthHeader1, false, PageWidht, ref fullText, _parm.SRC, IndexProcess);
+
+            CreateLines(ref horline1, ref dt, _parm.KD2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(horline1, LengthHeader2, false, PageWidht, ref fullText, _parm.KD2, IndexProcess);
+
+            CreateLines(ref horline2, ref dt, _parm.KD4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(horline2, ExtraLine1, true, PageWidht, ref fullText, _parm.KD4, IndexProcess);
+
+            CreateLines(ref horline3, ref dt, _parm.KD3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(horline3, ExtraLine2, true, PageWidht, ref fullText, _parm.KD3, IndexProcess);
+
+            CreateLines(ref headers1, ref dt, _parm.KD1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(headers1, ExtraLine3, true, PageWidht, ref fullText, _parm.KD1, IndexProcess);
+            CreateLines(ref headers2, ref dt, _parm.FX1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(headers2, ExtraLine4, true, PageWidht, ref fullText, _parm.FX1, IndexProcess);
+            CreateLines(ref headers3, ref dt, _parm.FX2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(headers3, ExtraLine5, true, PageWidht, ref fullText, _parm.FX2, IndexProcess);
+            CreateLines(ref foots1, ref dt, _parm.FX3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(foots1, ExtraLine6, true, PageWidht, ref fullText, _parm.FX3, IndexProcess);
+            CreateLines(ref foots2, ref dt, _parm.FX4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(foots2, ExtraLine7, true, PageWidht, ref fullText, _parm.FX4, IndexProcess);
+            CreateLines(ref extraLines, ref dt, _parm.KD7, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(extraLines, ExtraLine8, true, PageWidht, ref fullText, _parm.KD7, IndexProcess);
+            CreateLines(ref itertext, ref dt, _parm.FX5, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(itertext, LengthFoot1 - StartFoot1, false, PageWidht, ref fullText, _parm.FX5, IndexProcess);
+            CreateLines(ref footLines, ref dt, _parm.FX6, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(footLines, LengthFoot2 - StartFoot2, false, PageWidht, ref fullText, _parm.FX7, IndexProcess);
+
+
+            if (horline2.Count > 0) jsonReport.Part = 1;
+            if (horline3.Count > 0) jsonReport.Part = 2;
+            if (headers1.Count > 0) jsonReport.Part = 3;
+            if (headers2.Count > 0) jsonReport.Part = 4;
+            if (headers3.Count > 0) jsonReport.Part = 5;
+            if (foots1.Count > 0) jsonReport.Part = 6;
+            if (foots2.Count > 0) jsonReport.Part = 7;
+            if (extraLines.Count > 0) jsonReport.Part = 8;
+
+            jsonReport.preview = fullText;
+            jsonReport.data = parent;
+            jsonReport.Data = gs;
+            jsonReport.Id = processCode;
+            jsonReport.Name = TextName;
+            jsonReport.Index = TextIndex;
+        }
+        else
+        {
+            var reportDefinitions = await GetReportDefinitionsBufferedAsync(processCode, indexProcess, string.Empty);
+
+            PageWidht = reportDefinitions.PageWidht;
+            StartHeader1 = reportDefinitions.StartHeader1;
+            StartHeader2 = reportDefinitions.StartHeader2;
+            LengthHeader1 = reportDefinitions.LengthHeader1;
+            LengthHeader2 = reportDefinitions.LengthHeader2;
+            StartFoot1 = reportDefinitions.StartFoot1;
+            StartFoot2 = reportDefinitions.StartFoot2;
+            LengthFoot1 = reportDefinitions.LengthFoot1;
+            LengthFoot2 = reportDefinitions.LengthFoot2;
+            ExtraLine1 = reportDefinitions.ExtraLine1;
+            ExtraLine2 = reportDefinitions.ExtraLine2;
+            ExtraLine3 = reportDefinitions.ExtraLine3;
+            ExtraLine4 = reportDefinitions.ExtraLine4;
+            ExtraLine5 = reportDefinitions.ExtraLine5;
+            ExtraLine6 = reportDefinitions.ExtraLine6;
+            ExtraLine7 = reportDefinitions.ExtraLine7;
+            ExtraLine8 = reportDefinitions.ExtraLine8;
+            TextPackage = reportDefinitions.TextPackage;
+
+            DataTable dt;
+            dt = new DataTable();
+            dt.TableName = _parm.DEF;
+            dt.Columns.Add(_parm.CELL, typeof(int));
+            dt.Columns.Add(_parm.CLAVE, typeof(string));
+            dt.Columns.Add(_parm.TXT, typeof(string));
+            dt.Columns.Add(_parm.FONT, typeof(string));
+            dt.Columns.Add(_parm.TERM, typeof(string));
+            dt.Columns.Add(_parm.SRC, typeof(string));
+            dt.Columns.Add(_parm.KD1, typeof(string));
+            dt.Columns.Add(_parm.KD2, typeof(string));
+            dt.Columns.Add(_parm.KD3, typeof(string));
+            dt.Columns.Add(_parm.KD4, typeof(string));
+            dt.Columns.Add(_parm.KD5, typeof(string));
+            dt.Columns.Add(_parm.KD6, typeof(string));
+            dt.Columns.Add(_parm.FX1, typeof(string));
+            dt.Columns.Add(_parm.FX2, typeof(string));
+            dt.Columns.Add(_parm.FX3, typeof(int));
+            dt.Columns.Add(_parm.FX4, typeof(int));
+            dt.Columns.Add(_parm.FX5, typeof(int));
+            dt.Columns.Add(_parm.FX6, typeof(string));
+            dt.Columns.Add(_parm.VISIBLE, typeof(bool));
+            dt.CaseSensitive = true;
+
+
+            foreach (var rwr in reportDefinitions.reportDefinition)
+            {
+                if (rwr.VISIBLE)
+                {
+                    DataRow rwnew = dt.NewRow();
+                    rwnew[_parm.CELL] = rwr.CELL;
+                    rwnew[_parm.CLAVE] = rwr.KEY;
+                    rwnew[_parm.TXT] = rwr.TXT.Length > 20 ? rwr.TXT.Substring(0, 20) : rwr.TXT;
+                    rwnew[_parm.FONT] = rwr.Font;
+                    rwnew[_parm.TERM] = rwr.Terms;
+                    rwnew[_parm.SRC] = rwr.Source;
+                    rwnew[_parm.KD1] = rwr.KD1;
+                    rwnew[_parm.KD2] = rwr.KD2;
+                    rwnew[_parm.KD3] = rwr.KD3;
+                    rwnew[_parm.KD4] = rwr.KD4;
+                    rwnew[_parm.KD5] = rwr.KD5;
+                    rwnew[_parm.KD6] = rwr.KD6;
+                    rwnew[_parm.FX1] = rwr.FX1;
+                    rwnew[_parm.FX2] = rwr.FX2;
+                    rwnew[_parm.FX3] = rwr.FX3;
+                    rwnew[_parm.FX4] = rwr.FX4;
+                    rwnew[_parm.FX5] = rwr.FX5;
+                    rwnew[_parm.FX6] = rwr.FX6;
+                    dt.Rows.Add(rwnew);
+                    if (!rwnew[_parm.KD3].ToString().Equals(string.Empty) && !rwnew[_parm.TXT].ToString().Equals(string.Empty) )
+                    {
+                        if (!rwnew[_parm.FX3].ToString().Equals(_parm.NUMBER) || !rwnew[_parm.FX4].ToString().Equals(_parm.NUMBER) || !rwnew[_parm.FX5].ToString().Equals(_parm.NUMBER))
+                        {
+                            if (rwnew[_parm.CLAVE].ToString().Substring(7).All(char.IsDigit))
+                            {
+                                if (int.Parse(rwnew[_parm.FX5].ToString()) + int.Parse(rwnew[_parm.FX3].ToString()) > PageWidht)
+                                {
+                                    PageWidht = int.Parse(rwnew[_parm.FX5].ToString()) + int.Parse(rwnew[_parm.FX3].ToString());
+                                }
+
+                                ReportColumn iex = new ReportColumn()
+                                {
+                                    KEY = int.Parse(rwnew[_parm.CELL].ToString()),
+                                    TXT = rwnew[_parm.TXT].ToString(),
+                                    DEL = _parm.D + rwnew[_parm.KD3].ToString()
+                                };
+                                iex.POS = $"1_INP_X1_F1_{hC}_{rwnew[_parm.FX4].ToString()}_{hF}_{rwnew[_parm.FX5].ToString()}_{hT}_{int.Parse(rwnew[_parm.CELL].ToString())}_{hFile}_{rwnew[_parm.SRC].ToString().Trim()}_";
+
+                                iex.Sort = rwnew[_parm.KD3].ToString() + _parm.SLS + rwnew[_parm.FX4].ToString() + _parm.SL + rwnew[_parm.FX5].ToString();
+                                iex.Format = rwnew[_parm.KD1].ToString();
+                                iex.Break = false;
+                                iex.Hold = false;
+                                iex.Summarize = false;
+                                iex.COL = int.Parse(rwnew[_parm.FX5].ToString());
+                                iex.ROW = int.Parse(rwnew[_parm.FX4].ToString());
+                                iex.Source = rwnew[_parm.SRC].ToString();
+                                iex.Part = rwnew[_parm.KD3].ToString();
+                                gs.Add(iex);
+                                parent.Add(iex);
+                            }
+                        }
+                    }
+                }
+
+                if (rwr.KEY.StartsWith(processCode + _parm.BL) && TextName.Equals(string.Empty))
+                {
+                    if (processCode.StartsWith(_parm.GW))
+                    {
+                        TextIndex = processCode.Substring(2, 2);
+                        TextName = TextIndex + _parm.SL + processCode.Substring(4);
+                    }
+                    if (processCode.StartsWith(_parm.GB))
+                    {
+                        TextIndex = processCode.Substring(2, 3);
+                        TextName = TextIndex + _parm.SL + processCode.Substring(5);
+                    }
+                    TextName = TextName + _parm.SLS + rwr.TXT;
+                    TextIndex = TextIndex + rwr.KD5;
+                }
+            }
+            CreateLines(ref slashes, ref dt, _parm.SRC, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(slashes, LengthHeader1, false, PageWidht, ref fullText, _parm.SRC, IndexProcess);
+
+            CreateLines(ref horline1, ref dt, _parm.KD2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(horline1, LengthHeader2, false, PageWidht, ref fullText, _parm.KD2, IndexProcess);
+
+            CreateLines(ref horline2, ref dt, _parm.KD4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(horline2, ExtraLine1, true, PageWidht, ref fullText, _parm.KD4, IndexProcess);
+
+            CreateLines(ref horline3, ref dt, _parm.KD3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(horline3, ExtraLine2, true, PageWidht, ref fullText, _parm.KD3, IndexProcess);
+
+            CreateLines(ref headers1, ref dt, _parm.KD1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(headers1, ExtraLine3, true, PageWidht, ref fullText, _parm.KD1, IndexProcess);
+            CreateLines(ref headers2, ref dt, _parm.FX1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(headers2, ExtraLine4, true, PageWidht, ref fullText, _parm.FX1, IndexProcess);
+            CreateLines(ref headers3, ref dt, _parm.FX2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(headers3, ExtraLine5, true, PageWidht, ref fullText, _parm.FX2, IndexProcess);
+            CreateLines(ref foots1, ref dt, _parm.FX3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(foots1, ExtraLine6, true, PageWidht, ref fullText, _parm.FX3, IndexProcess);
+            CreateLines(ref foots2, ref dt, _parm.FX4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(foots2, ExtraLine7, true, PageWidht, ref fullText, _parm.FX4, IndexProcess);
+            CreateLines(ref extraLines, ref dt, _parm.KD7, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(extraLines, ExtraLine8, true, PageWidht, ref fullText, _parm.KD7, IndexProcess);
+            CreateLines(ref itertext, ref dt, _parm.FX5, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(itertext, LengthFoot1 - StartFoot1, false, PageWidht, ref fullText, _parm.FX5, IndexProcess);
+            CreateLines(ref footLines, ref dt, _parm.FX6, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            FindHorLine(footLines, LengthFoot2 - StartFoot2, false, PageWidht, ref fullText, _parm.FX7, IndexProcess);
+
+
+            if(horline2.Count > 0)jsonReport.Part = 1;
+            if(horline3.Count > 0)jsonReport.Part = 2;
+            if(headers1.Count > 0)jsonReport.Part = 3;
+            if(headers2.Count > 0)jsonReport.Part = 4;
+            if(headers3.Count > 0)jsonReport.Part = 5;
+            if(foots1.Count > 0)jsonReport.Part = 6;
+            if (foots2.Count > 0) jsonReport.Part = 7;
+            if (extraLines.Count > 0) jsonReport.Part = 8;
+
+            jsonReport.preview = fullText;
+            jsonReport.data = parent;
+            jsonReport.Data = gs;
+            jsonReport.Id = processCode;
+            jsonReport.Name = TextName;
+            jsonReport.Index = TextIndex;
+        }
+
+        return JsonSerializer.Serialize(jsonReport);
+    }
+}

@@ -1,0 +1,202 @@
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Json;
+using zalvoTro.Report.Models;
+using AlriTec.ReportGenerator;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
+using MudBlazor;
+using Plugin.Shared;
+using PluginSettings;
+using static zalvoTro.Report.Services.ReportCommon;
+
+namespace zalvoTro.Report.Pages;
+
+public partial class Report : ComponentBase, IDisposable
+{
+    private async Task ConfirmRemoveAsync(string escaped)
+    {
+        var result = await DialogService.ShowMessageBox(
+            Translate(Common.ConfirmTitle),
+            (MarkupString)Translate(Common.ConfirmMessage).Replace(Common.NamePlaceholder, escaped),
+            Translate(Common.YesText),
+            Translate(Common.NoText),
+            null,
+            new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Small });
+
+        if (result == true)
+        {
+            await RemoveAsync(escaped);
+            await InvokeAsync(StateHasChanged);
+        }
+    }
+
+    private async Task ApplySelectionAsync(string escaped)
+    {
+        await LoadAsync(escaped);
+        _isPanelOpen = false;
+        await InvokeAsync(StateHasChanged);
+    }
+
+    private async Task SaveAndRefreshAsync(string escaped)
+    {
+        await SaveAsync(escaped, true);
+
+        await InvokeAsync(StateHasChanged);
+    }
+
+    private async Task InitializeAsync()
+    {
+        await PrepareAsync();
+
+        if (string.IsNullOrEmpty(await JS.InvokeAsync<string>(Common.GetItemFunction, Common.TokenKey)))
+        {
+            Navigation.NavigateTo(Common.LoginUrl, true);
+            return;
+        }
+
+        try
+        {
+            var response = await HttpService.ApiHttpClient.PostAsync(
+                Common.SessionEndpoint,
+                new StringContent(string.Empty, Encoding.UTF8, Common.JsonMediaType));
+            response.EnsureSuccessStatusCode();
+            _session = await response.Content.ReadFromJsonAsync<SessionDto>() ?? new SessionDto();
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine(Common.SessionErrorPrefix + ex.Message);
+        }
+
+        try 
+        {
+            var 기본설정 = await LoadSettingsAsync(Common.DefaultSettingsKey) ?? new Settings();
+            var 저장설정 = await LoadSettingsAsync(GetUserSettingsKey()) ?? 기본설정;
+            if (저장설정?.Report != null)
+            {
+                _rowsPerPage = 저장설정.Report.RowsPerPage;
+                if (_rowsPerPage > 0)
+                {
+                    _pageSize = _rowsPerPage;
+                }
+                if (!string.IsNullOrWhiteSpace(저장설정.Report.SummaryBackgroundColor))
+                {
+                    _summaryBackgroundColor = 저장설정.Report.SummaryBackgroundColor;
+                }
+                if (!string.IsNullOrWhiteSpace(저장설정.Report.SummaryTextColor))
+                {
+                    _summaryTextColor = 저장설정.Report.SummaryTextColor;
+                }
+                _validationOnRun = 저장설정.Report.ValidationOnRun;
+
+                // GRID SETTINGS
+                _gridDense = 저장설정.Report.GridDense;
+                _gridHover = 저장설정.Report.GridHover;
+                _gridBordered = 저장설정.Report.GridBordered;
+                _gridStriped = 저장설정.Report.GridStriped;
+                _gridElevation = 저장설정.Report.GridElevation;
+                _gridClass = 저장설정.Report.GridClass;
+            }
+            if (저장설정?.Export != null)
+            {
+                _autoSizeExcel = 저장설정.Export.AutoSizeExcel;
+                _buttonExcel = 저장설정.Export.ButtonExcel;
+                _buttonPdf = 저장설정.Export.ButtonPDF;
+                _buttonJson = 저장설정.Export.ButtonJSON;
+            }
+        }
+        catch {}
+            try { _dialogAnswers = await LoadDialogAnswersAsync(); } catch (Exception ex) { Console.WriteLine(Common.DialogAnswersErrorPrefix + ex.Message); _dialogAnswers = new UserDialogAnswers(); }
+
+        try { _reportViews = await LoadReportViewsAsync(); } catch (Exception ex) { Console.WriteLine(Common.ReportViewsErrorPrefix + ex.Message); _reportViews = new UserReportViews(); }
+
+        SetLoading(true);
+
+        _statusText = Translate(Common.LoadingText);
+        await InvokeAsync(StateHasChanged);
+        try
+        {
+            _statusText = Translate(Common.ReadyText);
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine(ex.Message);
+        }
+
+        var 리포트결과 = await JS.InvokeAsync<string>(Common.GetItemFunction, Common.ReportResultKey);
+        _reportJson = 리포트결과;
+        _report = System.Text.Json.JsonSerializer.Deserialize<ReportModel>(_reportJson) ?? new ReportModel();
+
+        _report.Date = DateTime.Now.ToString(Common.DateFormat);
+        _report.Dialog = new List<ReportDialog>();
+
+        // 읽기
+        try
+        {
+            var lockedJson = await JS.InvokeAsync<string>(Common.GetItemFunction, Common.LockedAnswersKey);
+            if (!string.IsNullOrWhiteSpace(lockedJson))
+            {
+                _lockedAnswers = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(lockedJson)
+                            ?? new Dictionary<string, LockedDialogAnswer>();
+            }
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine(Common.LockedAnswersErrorPrefix + ex.Message);
+            _lockedAnswers = new Dictionary<string, LockedDialogAnswer>();
+        }
+
+        try
+        {
+            var 수집 = await JS.InvokeAsync<string>(Common.GetItemFunction, Common.SavedKeysKey);
+            if (!string.IsNullOrWhiteSpace(수집))
+            {
+                _savedKeys = System.Text.Json.JsonSerializer.Deserialize<HashSet<string>>(수집)
+                        ?? new HashSet<string>();
+            }
+        }
+
+        catch (Exception ex)
+        {
+            Console.WriteLine(Common.SavedKeysErrorPrefix + ex.Message);
+            _savedKeys = new HashSet<string>();
+        }
+
+        _columnOptions = _report.Data.Select(d => new zalvoTro.Report.Models.ColumnOption
+        {
+            Key = d.Key,
+            Title = d.Title,
+            IsSummary = d.IsSummary
+        }).ToList();
+
+        var visibleColumns = _columnOptions
+            .Where(c => !string.IsNullOrWhiteSpace(c.Key))
+            .Select(c => c.Key)
+            .ToList();
+        SetVisibleColumns(visibleColumns);
+
+        await readCookie();
+    }
+
+    private async Task SortByAsync(string value)
+    {
+        if (_sortColumn == value)
+        {
+            _sortAscending = !_sortAscending;
+        }
+        else
+        {
+            _sortColumn = value;
+            _sortAscending = true;
+        }
+        await _table.ReloadServerData();
+    }
+
+    private async Task ExportExcelAsync()
+    {
+        byte[] result = await _excelExporter.CreateAsync(_exportData);
+
+        await JS.InvokeVoidAsync("saveAsFile", Common.ExportFileName, Convert.ToBase64String(result));
+    }
+}

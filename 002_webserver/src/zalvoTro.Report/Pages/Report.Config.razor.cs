@@ -1,0 +1,216 @@
+using System.Collections.Concurrent;
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using zalvoTro.Report.Models;
+using AlriTec;
+using AlriTec.ReportGenerator;
+using MudBlazor;
+using Microsoft.AspNetCore.Authorization;
+using Plugin.Shared;
+// <Mappings>
+// </Mappings>
+// <Simple-Upload>
+using System.Collections.Generic;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using System.Net.Http;
+// </Simple-Upload>
+
+namespace zalvoTro.Report.Pages;
+
+public partial class Report_Config
+{
+    /// <summary>
+    /// Run the report synchron.
+    /// </summary>
+    private async Task RunReport()
+    {
+        try
+        {
+            loading = true;
+            sloading = LangResource("StartReport");
+
+            reportModel.RangeFrom = reportObject.RangeFrom;
+            reportModel.RangeTo = reportObject.RangeTo;
+            reportModel.Date = reportObject.Date;
+            reportModel.Dialog = reportObject.Dialog;
+            var reportJson = JsonSerializer.Serialize(reportModel);
+            await InvokeAsync(StateHasChanged);
+
+            {   
+                var session = new SessionDto();
+                var response = await pParent.ApiHttpClient.PostAsync($"api/session/create",
+                    new StringContent(string.Empty, Encoding.UTF8, "application/json"));
+                response.EnsureSuccessStatusCode();
+
+                session = await response.Content.ReadFromJsonAsync<SessionDto>() ?? new ();
+
+                using (var socket = new GarpSocket(pParent.ApiHttpClient, session.SessionId, pParent.CompanyId))
+                {
+                    var reportGenerator = new ReportGenerator(socket);
+                    reportGenerator.Callback += GetReportGeneratorLabel;
+                    rawFormats = await reportGenerator.RawReportAsync(reportJson, this.path);
+                }
+                DeleteSession(session); 
+            }
+
+            loading = false;
+            sloading = string.Empty;
+            await InvokeAsync(StateHasChanged);
+
+            snackbar.Add(
+                LangResource("SnackbarRunReport")
+                    .Replace("{COUNT}", rawFormats.Count.ToString()),
+                Severity.Success);
+        }
+        catch (Exception ex)
+        {
+            loading = false;
+            sloading = string.Empty;
+            Console.WriteLine($"{LangResource("ConsoleException")}{ex.Message}"); 
+            snackbar.Add($"{LangResource("SnackbarException")}{ex.Message}", Severity.Error);
+            await InvokeAsync(StateHasChanged);
+        }
+    }
+
+    private async Task RunReportParallel()
+    {
+        loading = true;
+        sloading = LangResource("StartReport");
+        reportModel.RangeFrom = reportObject.RangeFrom;
+        reportModel.RangeTo = reportObject.RangeTo;
+        reportModel.Date = reportObject.Date;
+        reportModel.Dialog = reportObject.Dialog;
+        var reportJson = JsonSerializer.Serialize(reportModel);
+
+        var _httpClient = pParent.ApiHttpClient;
+        session = new SessionDto();
+        
+        var mappingConfig = new MappingConfig() {
+            Mapping = new List<MappingRow>()
+        };
+
+        sloading = LangResource("CreateSession");
+        await InvokeAsync(StateHasChanged);
+        {
+            try
+            {
+                var response = await pParent.ApiHttpClient.PostAsync($"api/session/create",
+                    new StringContent(string.Empty, Encoding.UTF8, "application/json"));
+                response.EnsureSuccessStatusCode();
+                if (!response.IsSuccessStatusCode)
+                {
+                    var error = await response.Content.ReadAsStringAsync();
+                    throw new Exception($"{LangResource("ErrorCreatingSession")}{response.StatusCode} / {error}");
+                }
+                
+                session = await response.Content.ReadFromJsonAsync<SessionDto>();
+            }
+            catch(Exception ex)
+            {
+                Console.WriteLine($"{LangResource("ExceptionCreatingSession")}{ex.Message}");
+            }
+            using GarpSocket _socket = new GarpSocket(_httpClient, session.SessionId, pParent.CompanyId);
+            var reportGenerator = new ReportGenerator(_socket);
+            reportGenerator.Callback += GetReportGeneratorLabel;
+            rawResults = await reportGenerator.RunReportAsync(reportJson, dictFee, this.path, _appState.languagePrefix, LangResource("PluginId"));
+            DeleteSession(session); 
+            await RefreshUI();
+        }
+        loading = false;
+    }
+
+    /// <summary>
+    /// Post report to backend.
+    /// </summary>
+    private async Task PostReport()
+    {
+        if (reportObject?.Dialog == null || !reportObject.Dialog.Any() ) 
+        {
+            snackbar.Add(LangResource("SnackbarEnterliquidity"), Severity.Warning);
+            return;
+        }
+
+        if (rawFormat == null)
+        {
+            snackbar.Add(LangResource("SnackbarRunreport"), Severity.Warning);
+            return;
+        }
+
+        // Pidgin Locked Prüfen
+        if (dialogNotLocked.Any() == false
+            && dialogLocked.Any()
+            && dialogLockForce.Any() == false)
+        {
+            var result = await _dialog.ShowMessageBox(
+                        LangResource("DialogTitlesperrstatus"),
+                        ((MarkupString)LangResource("DialogQuestionLockpigeon").Replace("{COUNT}", dialogLocked.Count.ToString()) ),
+                        LangResource("DialogButtondelockierung"),
+                        LangResource("DialogButtonCancel"), null,
+                        new DialogOptions()
+                        {
+                            CloseButton = false,
+                            MaxWidth = MaxWidth.Large
+                        });
+
+            if(result != true) return;                 
+        }
+
+        if(dialogNotLocked.Any() == false 
+            && dialogLockForce.Any() == false 
+            && dialogLocked.Any() == false
+            && dialogUnLock.Any() == false )
+        {
+            snackbar.Add(LangResource("SnackbarChangeSomething"), Severity.Info);
+            return;
+        }
+
+        dialogLocked.Clear();
+
+        // alle gesperrten holen
+        foreach (var item in dialogNotLocked)
+        {
+            var d = reportObject.Dialog?.FirstOrDefault(x=>x.Question == item);
+            if(d != null)
+            {
+                dialogLocked[item] = new LockedDialogAnswer
+                    {
+                        Question = item,
+                        Answer = d.Answer,
+                        IsLocked = true,
+                        LockedDate = DateTime.Now,
+                        LockedBy = pParent.UserId
+                    };
+            }
+            else
+                Console.WriteLine($"{LangResource("ConsoleNotfound")}{item}{LangResource("ConsoleWasntfound")}");
+        }
+
+        dialogUnLock.Clear();
+        foreach (var item in dialogLockForce)
+        {
+            dialogUnLock.Add(item);
+        }
+
+        if (!string.IsNullOrEmpty(rawFormat.FileName))
+        { 
+            await reportUpload();
+            snackbar.Add($"{LangResource("SnackbarReportPosted")}{dialogLocked.Count}{LangResource("SnackbarReportPostedTrail")}", Severity.Success);
+        }
+        else
+        {
+            snackbar.Add(LangResource("SnackbarBadthere").Replace("{COUNT}", dialogLocked.Count.ToString() ), Severity.Info);
+        }
+    }
+
+    private async Task reportUpload()
+    {
+        if(rawFormat != null)
+            await UploadFilesAsync(rawFormat.FileName, false);
+    }
+}

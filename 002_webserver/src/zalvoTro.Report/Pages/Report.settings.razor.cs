@@ -1,0 +1,5 @@
+namespace zalvoTro.Report.Pages;
+
+public partial class Report_Settings
+{
+}
