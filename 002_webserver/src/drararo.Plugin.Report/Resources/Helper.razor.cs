@@ -4,12 +4,8 @@ using PluginSettings;
 using System.Reflection;
 using System.Text;
 using System.Text.Json;
-using a = zalvoTro.Report.qb;
 
-namespace zalvoTro.Report.Resources;
-public partial class Helper : ComponentBase
-{
-    [Inject] private IAppPluginService? AppPluginService { get; set; }
+namespace zalvoTro.Report.Resources.Helper;
     public class AppHelper
     {
         private string basePath = a.ho.쟄잔();
@@ -94,4 +90,3 @@ public partial class Helper : ComponentBase
             public string PackageVersion { get => packageVersion; set => packageVersion = value; }
         }
     }
-}

@@ -1,16 +1,12 @@
-using Helper;
+using zalvoTro.Report.Resources.Helper;
 using Microsoft.AspNetCore.Components;
 using Plugin.Shared;
 using System;
 using System.Text.Json;
 using System.Threading.Tasks;
 
-namespace zalvoTro.Report.Resources
+namespace zalvoTro.Report.Resources.Language
 {
-    public class Language : ComponentBase
-    {
-        [Inject] private IAppPluginService AppPluginService { get; set; }
-
         public class LocalLanguageService
         {
             public string languagePrefix = "en";
@@ -107,4 +103,3 @@ namespace zalvoTro.Report.Resources
             }
         }
     }
-}

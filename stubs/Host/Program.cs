@@ -1,0 +1,26 @@
+// Host stand-in: a small Blazor Server app that loads the plug-ins the way the ERP add-on host does,
+// and serves the host API that they call (company info, plug-in file store, sessions, users).
+using Host;
+using Host.Components;
+using MudBlazor.Services;
+using Plugin.Shared;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.WebHost.UseStaticWebAssets();
+builder.Services.AddRazorComponents().AddInteractiveServerComponents();
+builder.Services.AddMudServices();
+builder.Services.AddScoped<IAppPluginService, HostPluginService>();
+builder.Services.AddSingleton(PluginLoader.Load(builder.Services));
+
+var app = builder.Build();
+app.UseAntiforgery();
+app.MapStaticAssets();
+app.MapHostApi();
+app.MapRazorComponents<App>()
+    .AddInteractiveServerRenderMode()
+    .AddAdditionalAssemblies(PluginLoader.PluginAssembly);
+app.Run();
+
+public partial class Program
+{
+}
