@@ -108,7 +108,7 @@ public class GarpSystem
             }
 
 
-            Array.Copy(name, 0, write.sFnm, 0, filename.Length);
+            Array.Copy(name, 0, write.sFnm, 0, name.Length);
             GarpUtilities.Fill(write.sFnm, name.Length, write.sFnm.Length, (byte)0x20);
             write.FillBlankRight(this.company, write.si0Bol);
             write.iFileMode = 1;
@@ -160,6 +160,8 @@ public class GarpSystem
             {
                 break;
             }
+            if (read.si0Lgd <= 48)
+                break;
             chunks.Add(read.cBuf);
             iRx += read.iLgd;
         }
@@ -359,7 +361,7 @@ public class HeaderPackage
         try
         {
             byte[] buf = Utils.Cp850Encoding.GetBytes(data);
-            Array.Copy(buf, 0, dest, 0, data.Length);
+            Array.Copy(buf, 0, dest, 0, Math.Min(buf.Length, dest.Length));
             GarpUtilities.Fill(dest, buf.Length, dest.Length, (byte)token);
         }
         catch (Exception ex)
@@ -379,7 +381,7 @@ public class HeaderPackage
             buf = System.Text.Encoding.UTF8.GetBytes(data);
         }
 
-        Array.Copy(buf, 0, dest, 0, data.Length);
+        Array.Copy(buf, 0, dest, 0, Math.Min(buf.Length, dest.Length));
         GarpUtilities.Fill(dest, buf.Length, dest.Length, (byte)token);
     }
 
@@ -395,7 +397,7 @@ public class HeaderPackage
             buf = System.Text.Encoding.UTF8.GetBytes(data);
         }
 
-        Array.Copy(buf, 0, dest, 0, data.Length);
+        Array.Copy(buf, 0, dest, 0, Math.Min(buf.Length, dest.Length));
         GarpUtilities.Fill(dest, buf.Length, dest.Length, (byte)token);
     }
 

@@ -19,7 +19,7 @@ namespace AlriTec
 		//default constructor
 		public FileReadPackage(){
 			si0Fn1 = Convert.ToByte('C');
-			si0Fn2 = Convert.ToByte('O');
+			si0Fn2 = Convert.ToByte('R');
 			sicMLD = 0;
 			sicFMO = 1;
 		}

@@ -109,6 +109,7 @@ namespace AlriTec.Packages
                         dataReceived--;
                     }
                 }
+                else break;
             }
 		}
 

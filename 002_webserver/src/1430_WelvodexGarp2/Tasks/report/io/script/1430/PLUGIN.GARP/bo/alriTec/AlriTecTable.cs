@@ -96,7 +96,7 @@ namespace AlriTec
 
                                 delm = '&';
 
-                                if (filter.Contains(compsyms + a.ho.쟙잖()) == true) 
+                                if (filter.Contains(a.ho.쟙잖()) == true) 
                                 {
                                     delm = '/';
                                 }
