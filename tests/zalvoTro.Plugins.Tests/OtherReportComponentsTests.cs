@@ -1,0 +1,42 @@
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
+using MudBlazor.Services;
+using Plugin.Shared;
+using Xunit;
+using zalvoTro.Report.Models;
+using zalvoTro.Report.Pages;
+
+namespace zalvoTro.Plugins.Tests;
+
+/// <summary>The components that shared the class name Report (issue 9), each under its own name.</summary>
+[Collection(nameof(HostCollection))]
+public class OtherReportComponentsTests(HostFixture host)
+{
+    private static BunitContext NewContext()
+    {
+        var ctx = new BunitContext();
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        ctx.Services.AddMudServices();
+        return ctx;
+    }
+
+    [Fact]
+    public void ToolbarShowsTheViewAndReportsItsButtonsToTheParent()
+    {
+        using var ctx = NewContext();
+        var headerClicks = 0;
+        bool? panel = null;
+        var toolbar = ctx.Render<ReportToolbar>(p => p
+            .Add(t => t.CurrentView, new ReportView { Name = "Stock by item" })
+            .Add(t => t.OnHeaderButtonClick, () => headerClicks++)
+            .Add(t => t.PanelOpenChanged, open => panel = open));
+
+        Assert.Contains("Stock by item", toolbar.Find("h5").TextContent);
+        toolbar.FindAll("button")[0].Click();
+        toolbar.FindAll("button")[1].Click();
+        Assert.Equal(1, headerClicks);
+        Assert.True(panel);
+    }
+}
