@@ -23,9 +23,9 @@ public class OtherReportComponentsTests(HostFixture host)
     }
 
     [Fact]
-    public void ToolbarShowsTheViewAndReportsItsButtonsToTheParent()
+    public async Task ToolbarShowsTheViewAndReportsItsButtonsToTheParent()
     {
-        using var ctx = NewContext();
+        await using var ctx = NewContext();
         var headerClicks = 0;
         bool? panel = null;
         var toolbar = ctx.Render<ReportToolbar>(p => p
@@ -38,5 +38,28 @@ public class OtherReportComponentsTests(HostFixture host)
         toolbar.FindAll("button")[1].Click();
         Assert.Equal(1, headerClicks);
         Assert.True(panel);
+    }
+
+    [Fact]
+    public async Task ReportBuilderTurnsTypedColumnsIntoOptionsAndSavesTheReportInTheFileStore()
+    {
+        await using var ctx = NewContext();
+        ctx.Services.AddSingleton(host.Plugin());
+        var dialogs = ctx.Render<MudDialogProvider>();
+        ctx.Render<MudPopoverProvider>();
+        ctx.Render<ReportBuilder>();
+        dialogs.WaitForAssertion(() => Assert.True(dialogs.FindAll("input").Count > 2), TimeSpan.FromSeconds(5));
+
+        dialogs.FindAll("input")[0].Change("Stock");
+        dialogs.FindAll("input")[1].Change("Item, Qty");
+        await dialogs.InvokeAsync(() => dialogs.FindAll("button").Single(b => b.TextContent.Contains("Generate Report")).Click());
+        await dialogs.InvokeAsync(() => dialogs.FindAll("button").Single(b => b.TextContent.Contains("Export Report")).Click());
+        dialogs.WaitForElement(".mud-message-box");
+        await dialogs.InvokeAsync(() => dialogs.FindAll(".mud-message-box button").Single(b => b.TextContent.Contains("Save")).Click());
+
+        var file = Path.Combine(host.FileStore, "plugins/Report/ReportBuilder/Stock.json");
+        dialogs.WaitForAssertion(() => Assert.True(File.Exists(file)), TimeSpan.FromSeconds(5));
+        var saved = await File.ReadAllTextAsync(file);
+        Assert.Contains("\"GarpLabel\":\"Qty\"", saved);
     }
 }

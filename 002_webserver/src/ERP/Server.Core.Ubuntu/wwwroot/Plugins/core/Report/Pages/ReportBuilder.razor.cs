@@ -14,7 +14,7 @@ using zalvoTro.Report.Models;
 
 namespace zalvoTro.Report.Pages
 {
-    public partial class Report : ComponentBase, IDisposable
+    public partial class ReportBuilder : ComponentBase, IDisposable
     {
         public async Task<byte[]?> GetReportFormatFileFromServer(string codename)
         {
