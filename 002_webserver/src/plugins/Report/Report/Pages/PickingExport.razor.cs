@@ -12,7 +12,7 @@ using zalvoTro.Report.Models;
 
 namespace zalvoTro.Report.Pages
 {
-    public partial class Report : ComponentBase, IDisposable
+    public partial class PickingExport : ComponentBase, IDisposable
     {
         #region Services
 

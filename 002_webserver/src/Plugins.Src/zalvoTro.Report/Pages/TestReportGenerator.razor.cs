@@ -15,8 +15,8 @@ namespace zalvoTro.Report.Pages;
 /// <summary>
 /// 보고서 페이지의 코드 비하인드입니다.
 /// </summary>
-[Route("/Report")]
-public partial class Report : ComponentBase, IDisposable
+[Route("/TestReportGenerator")]
+public partial class TestReportGenerator : ComponentBase, IDisposable
 {
     private CancellationTokenSource? _apiCts;
     private static readonly JsonSerializerOptions _jsonOptions = new() { WriteIndented = true, PropertyNameCaseInsensitive = true, DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull };
