@@ -34,7 +34,7 @@ public static class ReportRecords
     }
 
     /// <summary>Adds a report's rows to the catalogue data source PP10 (key field 1020 = report id + row key), as 001's
-    /// GetReportAsync reads them: "_MASTER" (page format 1031, width 1054) and one row per cell ("0010", "0020", …)
+    /// GetReportAsync reads them: "_MASTER" (page format in 1031 chars 0-3, width 1054) and one row per cell ("0010", "0020", …)
     /// whose text 1070 holds the caption (0-29), font (30), terms (31) and source field (33-).</summary>
     public static void AddCatalogueRows(ErpData data, Report report)
     {
@@ -47,7 +47,7 @@ public static class ReportRecords
                 row[t.FieldById(id)!.Number - 1] = value;
             t.Rows.Add(row);
         }
-        Add("_MASTER", ("1030", report.Title), ("1031", report.PageFormat), ("1054", report.PageWidth.ToString()), ("1055", "E"), ("1056", "E"));
+        Add("_MASTER", ("1030", report.Title), ("1031", Table.Fit(report.PageFormat, 4) + report.Title), ("1054", report.PageWidth.ToString()), ("1055", "E"), ("1056", "E"));
         foreach (var cell in report.Cells)
             Add((cell.Number * 10).ToString("D4"), ("1070", Table.Fit(cell.Caption, 30) + "A  " + cell.Field));
     }
@@ -216,7 +216,7 @@ public sealed class ReportRun(ErpData data, Definition definition, char method, 
         for (var first = 0; first < items.Count;)
         {
             var count = 0;
-            for (var size = 0; first + count < items.Count && size + items[first + count].Length <= PacketLimit; count++)
+            for (var size = 0; first + count < items.Count && (count == 0 || size + items[first + count].Length <= PacketLimit); count++)
                 size += items[first + count].Length;
             var a = new Answer(DataFn, bolAid).Fixed(company, 3).Byte('D').Short(packets.Count + 1).Fixed("", 12).Short(count + 1);
             items.GetRange(first, count).ForEach(item => a.Bytes(item));
