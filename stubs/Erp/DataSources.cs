@@ -77,12 +77,13 @@ public static class DataSources
     public static byte[] Read(ErpData data, Session session, Request r)
     {
         var t = data.TableByNumber(r.Short(50));
-        if (t is null || !Select(t, session, r).Any())
-            return new Answer(r.Fn, r, 112).ToArray();
-        var (recNo, row) = Select(t, session, r).First();
-        var numbers = FieldNumbers(r);
-        var a = new Answer(r.Fn, r).Short(0).Short(0).Int(recNo).Fixed(t.KeyOf(row), 64).Short(numbers.Length);
-        return WriteFields(a, t, row, numbers).ToArray();
+        foreach (var (recNo, row) in t is null ? [] : Select(t, session, r))
+        {
+            var numbers = FieldNumbers(r);
+            var a = new Answer(r.Fn, r).Short(0).Short(0).Int(recNo).Fixed(t!.KeyOf(row), 64).Short(numbers.Length);
+            return WriteFields(a, t, row, numbers).ToArray();
+        }
+        return new Answer(r.Fn, r, 112).ToArray();
     }
 
     // As 'D','R', recNo = the most records wanted. Answer: N sub-packets, each a header ("    ", Ret 0) + record count s,
