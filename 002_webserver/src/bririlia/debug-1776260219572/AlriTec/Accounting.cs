@@ -332,11 +332,12 @@ public class Accounting
         request.SetRpt(a.ho._nemu());
         request.SetBor(_garpSocket.company);
         request.SetTpt(RAR[0]);
+        request.kst = short.TryParse(KST, out var kst) ? kst : (short)0;
         request.SetDat(KTO);
-        request.SetRar(KST);
-        request.SetBol(PRO);
-        request.SetPro(EXT);
-        request.SetExt(KTT);
+        request.SetRar(RAR);
+        request.SetBol(KTT);
+        request.SetPro(PRO);
+        request.SetExt(EXT);
         request.SetSpr(a.ho._1st());
 
         await this._garpSocket.TransactAsync(request, request).ConfigureAwait(false);

@@ -77,7 +77,7 @@ namespace AlriTec
                     {
                         foreach (string sym in compsyms)
                         {
-                            string[] parts = conds[i].Split(sym.Trim()[0]);
+                            string[] parts = conds[i].Split(sym.Trim());
 
                             if (parts.Length > 1)
                             {
