@@ -19,21 +19,21 @@ namespace AlriTec
 			int count = 0;
 			short Visible = 0;
 
-			if (LogMessage != null)
+			if (Callback != null)
 			{
-				logText = "Report definition: step 1";
-				LogMessage(ref logText);
+				_message = "Report definition: step 1";
+				Callback(ref _message);
 			}
 
 			GarpDataSet garpDataSet = new GarpDataSet();
-			garpDataSet = await GarpTable.InitTableAsync(this.codeEnterprise, "EX_REPOR", new List<string>() { "DESCR", "FONTPRN", "SIZEF", "TIPO", "TitleEqu", "FX5", "IDREP", "CODEMP", "SPE1", "SPE2", "SPE3", "SPE4", "FX7", "KEY", "CODKEY", "XINI", "LENGT", "defini", "XSIZE", "FX2", "Title", "FX6", "FX3", "PageFormat", "FX8", "FX4", "PageVisible" }).ConfigureAwait(false);
+			garpDataSet = await GarpTable.InitTableAsync(this._socket, "EX_REPOR", new List<string>() { "DESCR", "FONTPRN", "SIZEF", "TIPO", "TitleEqu", "FX5", "IDREP", "CODEMP", "SPE1", "SPE2", "SPE3", "SPE4", "FX7", "KEY", "CODKEY", "XINI", "LENGT", "defini", "XSIZE", "FX2", "Title", "FX6", "FX3", "PageFormat", "FX8", "FX4", "PageVisible" }).ConfigureAwait(false);
 
 			garpDataSet.SetRange(codReport + "00", codReport.PadRight(20, 'Ö'));
 
-			if (LogMessage != null)
+			if (Callback != null)
 			{
-				logText = "Report definition: step 2";
-				LogMessage(ref logText);
+				_message = "Report definition: step 2";
+				Callback(ref _message);
 			}
 
 			await garpDataSet.First().ConfigureAwait(true);
@@ -53,10 +53,10 @@ namespace AlriTec
 				if (garpDataSet.GetFieldByName("DESCR").Value().Replace(codReport, "Ö").Trim().Equals("PAGE"))
 				{
 					#region
-					if (LogMessage != null)
+					if (Callback != null)
 					{
-						logText = "Report definition: page";
-						LogMessage(ref logText);
+						_message = "Report definition: page";
+						Callback(ref _message);
 					}
 					reportDefinitions.PageWidht = short.Parse(garpDataSet.GetFieldByName("LENGT").Value());
 					reportDefinitions.PageFormat = garpDataSet.GetFieldByName("SIZEF").Value().Substring(0, 4).Trim();
@@ -69,10 +69,10 @@ namespace AlriTec
 				else if (garpDataSet.GetFieldByName("DESCR").Value().Replace(codReport, "Ö").Trim().Equals("EXTRALINE"))
 				{
 					#region
-					if (LogMessage != null)
+					if (Callback != null)
 					{
-						logText = "Report definition: lines";
-						LogMessage(ref logText);
+						_message = "Report definition: lines";
+						Callback(ref _message);
 					}
 					reportDefinitions.ExtraLine1 = short.Parse(garpDataSet.GetFieldByName("LENGT").Value());
 					reportDefinitions.ExtraLine2 = short.Parse(garpDataSet.GetFieldByName("FX2").Value());
@@ -83,10 +83,10 @@ namespace AlriTec
 				else if (garpDataSet.GetFieldByName("DESCR").Value().Replace(codReport, "Ö").Trim().Equals("EXTRALN2"))
 				{
 					#region
-					if (LogMessage != null)
+					if (Callback != null)
 					{
-						logText = "Report definition: lines";
-						LogMessage(ref logText);
+						_message = "Report definition: lines";
+						Callback(ref _message);
 					}
 					reportDefinitions.ExtraLine5 = short.Parse(garpDataSet.GetFieldByName("LENGT").Value());
 					reportDefinitions.ExtraLine6 = short.Parse(garpDataSet.GetFieldByName("FX2").Value());
@@ -97,10 +97,10 @@ namespace AlriTec
 				else if (garpDataSet.GetFieldByName("DESCR").Value().Replace(codReport, "Ö").Trim().Equals("PAGEST"))
 				{
 					#region page start
-					if (LogMessage != null)
+					if (Callback != null)
 					{
-						logText = "Report definition: lines";
-						LogMessage(ref logText);
+						_message = "Report definition: lines";
+						Callback(ref _message);
 					}
 					reportDefinitions.StartHeader1 = short.Parse(garpDataSet.GetFieldByName("XINI").Value());
 					reportDefinitions.StartHeader2 = short.Parse(garpDataSet.GetFieldByName("XSIZE").Value());
@@ -117,10 +117,10 @@ namespace AlriTec
 				if (garpDataSet.GetFieldByName("DESCR").Value().Replace(codReport, "Ö").Trim().StartsWith("Farial"))
 				{
 					#region Aqui é Font
-					if (LogMessage != null)
+					if (Callback != null)
 					{
-						logText = "Report definition: font";
-						LogMessage(ref logText);
+						_message = "Report definition: font";
+						Callback(ref _message);
 					}
 					ReportFont reportFont = new ReportFont();
 					reportFont.GarpName = garpDataSet.GetFieldByName("DESCR").Value().Replace(codReport, "Ö").Substring(1).Trim();
@@ -143,10 +143,10 @@ namespace AlriTec
 				await garpDataSet.Next().ConfigureAwait(true);
 			}
 
-			if (LogMessage != null)
+			if (Callback != null)
 			{
-				logText = "Report definition: step 3";
-				LogMessage(ref logText);
+				_message = "Report definition: step 3";
+				Callback(ref _message);
 			}
 
 			#region definicoes
@@ -241,10 +241,10 @@ namespace AlriTec
 
 			}
 
-			if (LogMessage != null)
+			if (Callback != null)
 			{
-				logText = "Report definition: step 4";
-				LogMessage(ref logText);
+				_message = "Report definition: step 4";
+				Callback(ref _message);
 			}
 
 			reportDefinitions.reportDefinition.Add(new ReportDefinition { CELL = 900, KEY = "Scroll", Description = "Scroll", KD3 = "F", FX4 = "0", FX5 = "0", VISIBLE = true });
@@ -256,10 +256,10 @@ namespace AlriTec
 
 			#endregion
 
-			if (LogMessage != null)
+			if (Callback != null)
 			{
-				logText = "Report definition: company " + codeEnterprise + ".";
-				LogMessage(ref logText);
+				_message = "Report definition: company " + codeEnterprise + ".";
+				Callback(ref _message);
 			}
 
 			if (!string.IsNullOrEmpty(codeEnterprise))

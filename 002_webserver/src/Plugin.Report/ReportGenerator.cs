@@ -1,7 +1,5 @@
 using System.Net.Http.Json;
 using System.Text.Json;
-using ZalvoTroShared;
-using GarpFramework;
 
 namespace AlriTec
 {
@@ -16,7 +14,7 @@ namespace AlriTec
             var reportCounter = 3;
 
             idx = 2;
-            if (rootFolder.StartsWith(Environment.Ksc()))
+            if (rootFolder.StartsWith(a.ho.잂()))
             {
                 reportCounter = 2;
                 idx = 3;
@@ -24,21 +22,21 @@ namespace AlriTec
 
             var f = new GarpDataSet();
 
-            f = await GarpTable.InitTableAsync(dbConnectionConfig, TcContent.Ksc(), new List<string> { TcContent.Kse(), TcContent.Kcd(), TcContent.Kdh(), TcContent.KsdPub(), TcContent.Ksg(), TcContent.Kma(), TcContent.Kg2(), TcContent.Kdd(), TcContent.Knc(), TcContent.Kdi(), TcContent.Ksh(), TcContent.Kdb(), TcContent.Kdl(), TcContent.Kmr(), TcContent.Kdf(), TcContent.Krd(), TcContent.Kre(), TcContent.Krc(), TcContent.Krf(), TcContent.Kra(), TcContent.Kdg(), TcContent.Kne(), TcContent.Kcc(), TcContent.Kcb(), TcContent.Kde(), TcContent.Kd3(), TcContent.Kdj() });
+            f = await GarpTable.InitTableAsync(_socket, a.ho.쟓읺(), new List<string> { a.ho.쟄잴(), a.ho.쟄쟔(), a.ho.쟄쟙(), a.ho.쟍잰(), a.ho.쟍쟛(), a.ho.쟍잹(), a.ho.쟍쟐(), a.ho.쟍잃(), a.ho.쟍잠(), a.ho.쟍잷(), a.ho.쟍쟇(), a.ho.쟍쟷(), a.ho.쟍장(), a.ho.쟙쟶(), a.ho.쟍쟆(), a.ho.쟫잳(), a.ho.쟫잻(), a.ho.쟫잊(), a.ho.쟫인(), a.ho.쟫잌(), a.ho.쟍쟞(), a.ho.쟍잺(), a.ho.쟍쟅(), a.ho.쟍쟘(), a.ho.쟍일(), a.ho.쟍잂(), a.ho.쟍잙() });
             f.SetRange(rootFolder ?? Utils.zerostr, rootFolder + Utils.maxstr);
 
             await f.First();
 
             while (!f.Eof)
             {
-                if (f.GetFieldByName(TcContent.Kse()).Value().EndsWith(TcContent.Mj()))
+                if (f.GetFieldByName(a.ho.쟄잴()).Value().EndsWith(a.ho.쟄쟉()))
                 {
                     if (folder != null)
                     {
-                        if (LogStream != null)
+                        if (Callback != null)
                         {
-                            LogString = $"{TcConsts.InternalGrp}" + JsonSerializer.Serialize(folder);
-                            LogStream(ref LogString);
+                            _message = "NGR$:" + JsonSerializer.Serialize(folder);
+                            Callback(ref _message);
                         }
                         folders.Add(folder);
                     }
@@ -46,14 +44,14 @@ namespace AlriTec
                     folder = new ReportGroup()
                     {
                         ParentId = rootFolder,
-                        NodeId = f.GetFieldByName(TcContent.Kse()).Value().Replace(TcContent.Mj(), Utils.zerostr),
-                        Id = f.GetFieldByName(TcContent.Kse()).Value().Replace(TcContent.KatName(), Utils.zerostr).Replace(TcContent.KatId(), Utils.zerostr).Replace(TcContent.Mj(), Utils.zerostr).Substring(idx),
-                        Name = f.GetFieldByName(TcContent.Kcd()).Value(),
+                        NodeId = f.GetFieldByName(a.ho.쟄잴()).Value().Replace(a.ho.쟄쟉(), Utils.zerostr),
+                        Id = f.GetFieldByName(a.ho.쟄잴()).Value().Replace(a.ho.쟓쟤(), Utils.zerostr).Replace(a.ho.쟓쟑(), Utils.zerostr).Replace(a.ho.쟄쟉(), Utils.zerostr).Substring(idx),
+                        Name = f.GetFieldByName(a.ho.쟄쟔()).Value(),
                     };
                 }
                 else
                 {
-                    foreach (var child in (f.GetFieldByName(TcContent.Kcd()).Value() + f.GetFieldByName(TcContent.Kdh()).Value()).Select((c, i) => new { c, i }).GroupBy(g => g.i / reportCounter).Select(group => group.Select(elem => elem.c)).Select(s => new string(s.ToArray())))
+                    foreach (var child in (f.GetFieldByName(a.ho.쟄쟔()).Value() + f.GetFieldByName(a.ho.쟄쟙()).Value()).Select((c, i) => new { c, i }).GroupBy(g => g.i / reportCounter).Select(group => group.Select(elem => elem.c)).Select(s => new string(s.ToArray())))
                         folder.Children.Add(child);
                 }
                 await f.Next();
@@ -61,10 +59,10 @@ namespace AlriTec
 
             if (folder != null)
             {
-                if (LogStream != null)
+                if (Callback != null)
                 {
-                    LogString = $"{TcConsts.InternalGrp}" + JsonSerializer.Serialize(folder);
-                    LogStream(ref LogString);
+                    _message = "NGR$:" + JsonSerializer.Serialize(folder);
+                    Callback(ref _message);
                 }
                 folders.Add(folder);
             }
@@ -81,7 +79,7 @@ namespace AlriTec
             var reportCounter = 3;
 
             idx = 2;
-            if (rootFolder.StartsWith(Environment.Ksc()))
+            if (rootFolder.StartsWith(a.ho.잂()))
             {
                 reportCounter = 2;
                 idx = 3;
@@ -89,7 +87,7 @@ namespace AlriTec
 
             var f = new GarpDataSet();
 
-            f = await GarpTable.InitTableAsync(dbConnectionConfig, TcContent.Ksc(), new List<string> { TcContent.Kse(), TcContent.Kcd(), TcContent.Kdh(), TcContent.KsdPub(), TcContent.Ksg(), TcContent.Kma(), TcContent.Kg2(), TcContent.Kdd(), TcContent.Knc(), TcContent.Kdi(), TcContent.Ksh(), TcContent.Kdb(), TcContent.Kdl(), TcContent.Kmr(), TcContent.Kdf(), TcContent.Krd(), TcContent.Kre(), TcContent.Krc(), TcContent.Krf(), TcContent.Kra(), TcContent.Kdg(), TcContent.Kne(), TcContent.Kcc(), TcContent.Kcb(), TcContent.Kde(), TcContent.Kd3(), TcContent.Kdj() });
+            f = await GarpTable.InitTableAsync(_socket, a.ho.쟓읺(), new List<string> { a.ho.쟄잴(), a.ho.쟄쟔(), a.ho.쟄쟙(), a.ho.쟍잰(), a.ho.쟍쟛(), a.ho.쟍잹(), a.ho.쟍쟐(), a.ho.쟍잃(), a.ho.쟍잠(), a.ho.쟍잷(), a.ho.쟍쟇(), a.ho.쟍쟷(), a.ho.쟍장(), a.ho.쟙쟶(), a.ho.쟍쟆(), a.ho.쟫잳(), a.ho.쟫잻(), a.ho.쟫잊(), a.ho.쟫인(), a.ho.쟫잌(), a.ho.쟍쟞(), a.ho.쟍잺(), a.ho.쟍쟅(), a.ho.쟍쟘(), a.ho.쟍일(), a.ho.쟍잂(), a.ho.쟍잙() });
             f.SetRange(rootFolder ?? Utils.zerostr, rootFolder + Utils.maxstr);
             f.bufferRead = true;
             f.bufferReadCounter = 1;
@@ -100,14 +98,14 @@ namespace AlriTec
             {
                 foreach (Dictionary<string, string> fr in f.bufferTable)
                 {
-                    if (fr[TcContent.Kse()].EndsWith(TcContent.Mj()))
+                    if (fr[a.ho.쟄잴()].EndsWith(a.ho.쟄쟉()))
                     {
                         if (folder != null)
                         {
-                            if (LogStream != null)
+                            if (Callback != null)
                             {
-                                LogString = $"{TcConsts.InternalGrp}" + JsonSerializer.Serialize(folder);
-                                LogStream(ref LogString);
+                                _message = "NGR$:" + JsonSerializer.Serialize(folder);
+                                Callback(ref _message);
                             }
                             folders.Add(folder);
                         }
@@ -115,14 +113,14 @@ namespace AlriTec
                         folder = new ReportGroup()
                         {
                             ParentId = rootFolder,
-                            NodeId = fr[TcContent.Kse()].Replace(TcContent.Mj(), Utils.zerostr),
-                            Id = fr[TcContent.Kse()].Replace(TcContent.KatName(), Utils.zerostr).Replace(TcContent.KatId(), Utils.zerostr).Replace(TcContent.Mj(), Utils.zerostr).Substring(idx),
-                            Name = fr[TcContent.Kcd()],
+                            NodeId = fr[a.ho.쟄잴()].Replace(a.ho.쟄쟉(), Utils.zerostr),
+                            Id = fr[a.ho.쟄잴()].Replace(a.ho.쟓쟤(), Utils.zerostr).Replace(a.ho.쟓쟑(), Utils.zerostr).Replace(a.ho.쟄쟉(), Utils.zerostr).Substring(idx),
+                            Name = fr[a.ho.쟄쟔()],
                         };
                     }
                     else
                     {
-                        foreach (var child in (fr[TcContent.Kcd()] + fr[TcContent.Kdh()]).Select((c, i) => new { c, i }).GroupBy(g => g.i / reportCounter).Select(group => group.Select(elem => elem.c)).Select(s => new string(s.ToArray())))
+                        foreach (var child in (fr[a.ho.쟄쟔()] + fr[a.ho.쟄쟙()]).Select((c, i) => new { c, i }).GroupBy(g => g.i / reportCounter).Select(group => group.Select(elem => elem.c)).Select(s => new string(s.ToArray())))
                             folder.Children.Add(child);
                     }
                 }
@@ -133,10 +131,10 @@ namespace AlriTec
 
             if (folder != null)
             {
-                if (LogStream != null)
+                if (Callback != null)
                 {
-                    LogString = $"{TcConsts.InternalGrp}" + JsonSerializer.Serialize(folder);
-                    LogStream(ref LogString);
+                    _message = "NGR$:" + JsonSerializer.Serialize(folder);
+                    Callback(ref _message);
                 }
                 folders.Add(folder);
             }
@@ -153,21 +151,21 @@ namespace AlriTec
 
             var f = new GarpDataSet();
 
-            f = await GarpTable.InitTableAsync(dbConnectionConfig, TcContent.Ksc(), new List<string> { TcContent.Kse(), TcContent.Kcd(), TcContent.Kdh(), TcContent.KsdPub(), TcContent.Ksg(), TcContent.Kma(), TcContent.Kg2(), TcContent.Kdd(), TcContent.Knc(), TcContent.Kdi(), TcContent.Ksh(), TcContent.Kdb(), TcContent.Kdl(), TcContent.Kmr(), TcContent.Kdf(), TcContent.Krd(), TcContent.Kre(), TcContent.Krc(), TcContent.Krf(), TcContent.Kra(), TcContent.Kdg(), TcContent.Kne(), TcContent.Kcc(), TcContent.Kcb(), TcContent.Kde(), TcContent.Kd3(), TcContent.Kdj() }).ConfigureAwait(false);
+            f = await GarpTable.InitTableAsync(_socket, a.ho.쟓읺(), new List<string> { a.ho.쟄잴(), a.ho.쟄쟔(), a.ho.쟄쟙(), a.ho.쟍잰(), a.ho.쟍쟛(), a.ho.쟍잹(), a.ho.쟍쟐(), a.ho.쟍잃(), a.ho.쟍잠(), a.ho.쟍잷(), a.ho.쟍쟇(), a.ho.쟍쟷(), a.ho.쟍장(), a.ho.쟙쟶(), a.ho.쟍쟆(), a.ho.쟫잳(), a.ho.쟫잻(), a.ho.쟫잊(), a.ho.쟫인(), a.ho.쟫잌(), a.ho.쟍쟞(), a.ho.쟍잺(), a.ho.쟍쟅(), a.ho.쟍쟘(), a.ho.쟍일(), a.ho.쟍잂(), a.ho.쟍잙() }).ConfigureAwait(false);
 
             try
             {
-                if (await f.Find(rootFolder + TcContent.Mj()))
+                if (await f.Find(rootFolder + a.ho.쟄쟉()))
                 {
-                    reports.PageFormat = f.GetFieldByName(TcContent.Kdh()).Value().Substring(0, 4).Trim();
+                    reports.PageFormat = f.GetFieldByName(a.ho.쟄쟙()).Value().Substring(0, 4).Trim();
 
-                    report.KD5 = f.GetFieldByName(TcContent.Kdd()).Value().Trim();
+                    report.KD5 = f.GetFieldByName(a.ho.쟍잃()).Value().Trim();
                     reports.reportDefinition.Add(report);
 
-                    if (LogStream != null)
+                    if (Callback != null)
                     {
-                        LogString = $"{TcConsts.InternalRep}" + JsonSerializer.Serialize(report.KD5);
-                        LogStream(ref LogString);
+                        _message = "IND$:" + JsonSerializer.Serialize(report.KD5);
+                        Callback(ref _message);
                     }
                 }
             }

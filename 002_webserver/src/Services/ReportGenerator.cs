@@ -20,7 +20,7 @@ namespace AlriTec
             string     key = string.Empty;
             GarpDataSet folders = new GarpDataSet();
             GarpDataSet items = new GarpDataSet();
-            folders = await GarpTable.InitTableAsync(this.잕잻, a.ho.쟓읺(), new List<string>(27) {
+            folders = await GarpTable.InitTableAsync(this._socket, a.ho.쟓읺(), new List<string>(27) {
                     a.ho.쟄잴(), a.ho.쟄쟔(), a.ho.쟄쟙(), a.ho.쟍잰(), a.ho.쟍쟛(),
                     a.ho.쟍잹(), a.ho.쟍쟐(), a.ho.쟍잃(),
                     a.ho.쟍잠(), a.ho.쟍잷(), a.ho.쟍쟇(), a.ho.쟍쟷(), a.ho.쟍장(),
@@ -28,7 +28,7 @@ namespace AlriTec
                     a.ho.쟫잻(), a.ho.쟫잊(), a.ho.쟫인(), a.ho.쟫잌(), a.ho.쟍쟞(),
                     a.ho.쟍잺(), a.ho.쟍쟅(), a.ho.쟍쟘(), a.ho.쟍일(), a.ho.쟍잂(), a.ho.쟍잙() })
                 .ConfigureAwait(false);
-            items = await GarpTable.InitTableAsync(this.잕잻, a.ho.쟓읺(), new List<string>(27) {
+            items = await GarpTable.InitTableAsync(this._socket, a.ho.쟓읺(), new List<string>(27) {
                     a.ho.쟄잴(), a.ho.쟄쟔(), a.ho.쟄쟙(), a.ho.쟍잰(), a.ho.쟍쟛(),
                     a.ho.쟍잹(), a.ho.쟍쟐(), a.ho.쟍잃(),
                     a.ho.쟍잠(), a.ho.쟍잷(), a.ho.쟍쟇(), a.ho.쟍쟷(), a.ho.쟍장(),
@@ -140,7 +140,7 @@ namespace AlriTec
                         node.ReportId = parentFolderPath.Substring(2) + a.ho.쟊쟠() + node.Id;
                         if(parentFolderPath.StartsWith(a.ho.잂())) { node.Id = folders.GetFieldByName(a.ho.쟄잴()).Value().Substring(5,2).Trim();
                                                               node.ReportId = parentFolderPath.Substring(2) + a.ho.쟊쟠() + node.Id; }
-                        if(잕잀 != null) { 잕쟵 = a.ho.쟅()+JsonSerializer.Serialize(node); 잕잀(ref 잕쟵); }
+                        if(Callback != null) { _message = a.ho.쟅()+JsonSerializer.Serialize(node); Callback(ref _message); }
                         result.Add(node);
 
                         var parts = files.Where(f => f.EndsWith(a.ho.쟄쟉())).Select(f => f.Split('_')).FirstOrDefault();
@@ -148,7 +148,7 @@ namespace AlriTec
                             fileNode = new ReportNode { ParentId = node.ParentId, NodeId = node.NodeId, ReportId = node.ReportId, Id = node.Id, Name = name,
                                                 Date = node.Date, FileName = fileName, Sign = node.Sign,
                                                 Children = new List<ReportNode>(), ChildrenLoaded = true, IsLeaf = true };
-                            if(잕잀 != null) { 잕쟵 = a.ho.쟅()+JsonSerializer.Serialize(fileNode); 잕잀(ref 잕쟵); }
+                            if(Callback != null) { _message = a.ho.쟅()+JsonSerializer.Serialize(fileNode); Callback(ref _message); }
                             result.Add(fileNode);
                         }
                     }

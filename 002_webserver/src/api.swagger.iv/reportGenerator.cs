@@ -6,7 +6,6 @@ using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 
-using DrararoGaCore;
 
 
 namespace AlriTec
@@ -22,7 +21,7 @@ namespace AlriTec
         private string _company = null;
         private string _database = null;
 
-        private string _message = Bridge.Kk();
+        private string _message = string.Empty;
         private ReportModel _reportModel = new ReportModel();
         private ReportDefinitions _reportDefinitions = new ReportDefinitions();
 
@@ -48,7 +47,7 @@ namespace AlriTec
 
             if (Callback != null)
             {
-                this._message = Bridge.Jk();
+                this._message = "Loading ";
 
                 Callback(ref this._message);
 
@@ -85,47 +84,7 @@ namespace AlriTec
         /// <returns></returns>        
         public async Task<List<ReportNode>> GetReportsAsync(string generatorId, string[] mappedReports, string language = "")
         {
-
-            int seq;
-            seq = 1;
-
-            var modelReports = new List<ReportNode>();
-
-            #region Get Object View Alias
-
-
-            var iter1 = new GarpDataSet();
-
-            if (!string.IsNullOrEmpty(language))
-            {
-
-
-
-            }
-            else
-            {
-                iter1 = GarpDataCache.GetDatabaseViewIfModifiedOrUpdated(_socket, "HERPM096");
-
-            }
-
-
-            iter1.CreateFilter(Bridge.gbl());
-
-            iter1.SetFilter();
-
-            #endregion
-
-
-
-            while (iter1.Read())
-            {
-                AddReportNode(iter1, modelReports, ref seq);
-            }
-
-            return modelReports;
-
-
-
+            return await GetNodesAsync(generatorId, language, mappedReports).ConfigureAwait(true);
         }
         #endregion public async Task<List<ReportNode>> GetReportsAsync(string generatorId, string[] mappedReports, string language = "")
 
@@ -141,40 +100,7 @@ namespace AlriTec
         /// <returns></returns>
         public async Task<List<ReportNode>> GetReportsBufferedAsync(string generatorId, string[] mappedReports, int bufferSize, string language = "")
         {
-            var modelReports = new List<ReportNode>();
-
-
-
-            int seq;
-            seq = 1;
-
-            #region Get Object View Alias
-
-            var iter1 = new GarpDataSet();
-
-            if (language.Length > 0)
-            {
-
-            }
-            else
-            {
-                iter1 = GarpDataCache.GetDatabaseViewIfModifiedOrUpdated(_socket, "HERPM096", bufferSize);
-            }
-
-            iter1.CreateFilter(Bridge.gbl());
-
-            iter1.SetFilter();
-
-            #endregion
-
-            while (iter1.Read())
-            {
-                AddReportNode(iter1, modelReports, ref seq);
-            }
-
-            return modelReports;
-
-
+            return await GetReportsTreeLevel(generatorId, bufferSize, mappedReports).ConfigureAwait(true);
         }
         #endregion public async Task<List<ReportNode>> GetReportsBufferedAsync(string generatorId, string[] mappedReports, int bufferSize, string language = "")
 
@@ -187,58 +113,7 @@ namespace AlriTec
         /// <returns></returns>
         public async Task<List<ReportGroup>> GetReportGroupsAsync(string reportId)
         {
-            var modelGroups = new List<ReportGroup>();
-
-            #region Get Object View Alias
-
-
-            var iter1 = GarpDataCache.GetDatabaseViewIfModifiedOrUpdated(_socket, "HERPM096");
-
-
-            iter1.CreateFilter(Bridge.gbl());
-
-            iter1.SetFilter();
-
-            #endregion
-
-            int seq;
-            seq = 1;
-            while (iter1.Read())
-            {
-
-                var node = new ReportGroup()
-                {
-                    Seq = 0,
-                    REPORT_ID = iter1.GetFieldByName("CD_REPORT").Value().Trim(),
-                    REPORT = iter1.GetFieldByName("CD_REPORT").Value().Trim() + DrararoGaCore.Bridge.Gta() + iter1.GetFieldByName("NM_REPORT").Value().Trim(),
-                    ID = iter1.GetFieldByName("CD_REPORT").Value().Trim(),
-                    Description = iter1.GetFieldByName("NM_REPORT").Value().Trim()
-
-                };
-
-                modelGroups.Add(node);
-
-                seq++;
-
-            }
-
-            var node1 = new ReportGroup()
-            {
-                Seq = 0,
-                REPORT_ID = "0",
-                REPORT = "00" + DrararoGaCore.Bridge.Gta() + "Custom Reports",
-                ID = "0",
-                Description = "Custom Reports"
-
-            };
-
-            modelGroups.Add(node1);
-            
-            
-
-
-            return modelGroups;
-
+            return await GetFolders(reportId.Replace("=", string.Empty)).ConfigureAwait(true);
         }
         #endregion public async Task<List<ReportGroup>> GetReportGroupsAsync(string reportId)
 
@@ -252,55 +127,7 @@ namespace AlriTec
         /// <returns></returns>
         public async Task<List<ReportGroup>> GetReportGroupsBufferAsync(string reportId, int bufferSize)
         {
-            var modelGroups = new List<ReportGroup>();
-
-            #region Get Object View Alias
-
-
-            var iter1 = GarpDataCache.GetDatabaseViewIfModifiedOrUpdated(_socket, "HERPM096", bufferSize);
-
-
-            iter1.CreateFilter(Bridge.gbl());
-
-            iter1.SetFilter();
-
-            #endregion
-
-            int seq;
-            seq = 1;
-            while (iter1.Read())
-            {
-
-                var node = new ReportGroup()
-                {
-                    Seq = 0,
-                    REPORT_ID = iter1.GetFieldByName("CD_REPORT").Value(),
-                    REPORT = iter1.GetFieldByName("CD_REPORT").Value().Trim() + DrararoGaCore.Bridge.Gta() + iter1.GetFieldByName("NM_REPORT").Value().Trim(),
-                    ID = iter1.GetFieldByName("CD_REPORT").Value().Trim(),
-                    Description = iter1.GetFieldByName("NM_REPORT").Value().Trim()
-
-                };
-
-                modelGroups.Add(node);
-
-                seq++;
-
-            }
-
-            var node1 = new ReportGroup()
-            {
-                Seq = 0,
-                REPORT_ID = "0",
-                REPORT = "00" + DrararoGaCore.Bridge.Gta() + "Custom Reports",
-                ID = "0",
-                Description = "Custom Reports"
-
-            };
-
-            modelGroups.Add(node1);
-
-            return modelGroups;
-         
+            return await GetFoldersBufferedAsync(reportId.Replace("=", string.Empty), bufferSize).ConfigureAwait(true);
         }
 
         #endregion public async Task<List<ReportGroup>> GetReportGroupsBufferAsync(string reportId, int bufferSize)
@@ -338,60 +165,7 @@ namespace AlriTec
         /// <returns></returns>
         public async Task<ReportDefinitions> GetReportLayoutAsync(string id, int bufferSize, string language = "")
         {
-            var iter1 = new GarpDataSet();
-
-            if (language.Length > 0)
-            {
-                #region Get Language Objects
-
-                string language_Connection = Bridge.kky() + language + Bridge.i();
-                var language_Socket = new Connections();
-
-                language_Socket.OpenDB(_socket.server, _socket.DsnKey(), Bridge.k(), Bridge.Xv(), language_Connection);
-
-                language_Socket.gbl = Bridge.gbl();
-
-                language_Socket.login = _socket.login;
-                language_Socket.company = _socket.company;
-                language_Socket.program_id = _socket.program_id;
-
-                iter1 = GarpDataCache.GetDatabaseViewIfModifiedOrUpdated(language_Socket, "HERPR610", bufferSize);
-
-                #endregion
-            }
-            else
-            {
-                iter1 = GarpDataCache.GetDatabaseViewIfModifiedOrUpdated(_socket, "HERPR610");
-
-            }
-
-            iter1.CreateFilter(Bridge.gbl());
-
-            iter1.SetFilter();
-
-
-            var reportDefinitions = new ReportDefinitions();
-
-            while (iter1.Read())
-            {
-
-                string cell = iter1.GetFieldByName("CD_FORM").Value().Trim()
-                            + iter1.GetFieldByName("CD_SPECIAL").Value().PadRight(20)
-                            + iter1.GetFieldByName("IDX_SORT").Value()
-                            + iter1.GetFieldByName("CD_FORM").Value().Trim()
-                            + iter1.GetFieldByName("CD_SPECIAL").Value().PadRight(20)
-                            + iter1.GetFieldByName("IDX_SORT").Value()
-                            + iter1.GetFieldByName("CD_FORM").Value().Trim()
-                            + iter1.GetFieldByName("CD_SPECIAL").Value().PadRight(20)
-                            + iter1.GetFieldByName("IDX_SORT").Value();
-                UpdateReportDefinitions(cell, reportDefinitions, 0, iter1, 0);
-
-            }
-
-            await Task.Delay(10);
-
-            return reportDefinitions;
-
+            return bufferSize == -1 ? await GetReportAsync(id, true).ConfigureAwait(true) : await GetReportBufferedAsync(id).ConfigureAwait(true);
         }
         #endregion public async Task<ReportDefinitions> GetReportLayoutAsync(string id, int bufferSize, string language = "")
 
@@ -409,11 +183,11 @@ namespace AlriTec
         /// <param name="width"></param>
         private void SendCustomPage(Dictionary<int, string> lines, int lineCount, bool fullPage, int fixedWidth, ref string page, string pageType, int width)
         {
-            string blankLine = Bridge.g1() + pageType + Bridge.g2();
-            blankLine += Bridge.Kk().PadRight(width, ' ');
-            string lineEnd = Bridge.g3();
+            string blankLine = "<div class=\"" + pageType + "\">";
+            blankLine += string.Empty.PadRight(width, ' ');
+            string lineEnd = "</div>";
 
-            page = page + Bridge.g4() + pageType + Bridge.g5();
+            page = page + "<section class=\"" + pageType + "\">";
 
             int lineNo = 0;
 
@@ -424,7 +198,7 @@ namespace AlriTec
                     page = page + blankLine + lineEnd;
                 }
 
-                if (line.Value.Trim().Equals(Bridge.Kk()))
+                if (line.Value.Trim().Equals(string.Empty))
                 {
                     page = page + blankLine + lineEnd;
                 }
@@ -456,11 +230,11 @@ namespace AlriTec
                 }
             }
 
-            page = page + Bridge.g6();
+            page = page + "</section>";
 
             if (Callback != null)
             {
-                _message = Bridge.g7() + JsonSerializer.Serialize(page);
+                _message = "Page " + JsonSerializer.Serialize(page);
 
                 Callback(ref _message);
             }
@@ -495,124 +269,124 @@ namespace AlriTec
             int zq = 0;
             int zw = 1;
             int ex = 0;
-            string n1 = Bridge.Kk();
+            string n1 = string.Empty;
             string txt;
             string txt2;
-            string age = Bridge.g1() + rtype + Bridge.g2();
-            age += Bridge.Kk().PadRight(sx, ' ');
+            string age = "<div class=\"" + rtype + "\">";
+            age += string.Empty.PadRight(sx, ' ');
             string n2;
 
-            n1 = rtype.Replace(Bridge.h4(), Bridge.Kk());
-            if (rtype.Equals(Bridge.h9())) { n1 = Bridge.h7(); }
-            if (rtype.Equals(Bridge.h5())) { n1 = Bridge.h10(); }
-            if (rtype.Equals(Bridge.h11())) { n1 = Bridge.h12(); }
-            if (rtype.Equals(Bridge.h13())) { n1 = Bridge.h8(); }
+            n1 = rtype.Replace("KD", string.Empty);
+            if (rtype.Equals(_parm.SRC)) { n1 = "P"; }
+            if (rtype.Equals(_parm.KD2)) { n1 = "Y"; }
+            if (rtype.Equals(_parm.FX5)) { n1 = "D"; }
+            if (rtype.Equals(_parm.FX6)) { n1 = "X"; }
 
-            string n3 = Bridge.m3();
+            string n3 = "</span>";
 
-            string Exp9 = string.Format(Bridge.i94(), n1);
+            string Exp9 = string.Format(_parm.KD3 + " = '{0}'", n1);
 
             DataView dataView1 = new DataView() {Table = ddd};
 
-            txt = Bridge.Kk();
+            txt = string.Empty;
 
             int n5 = 0;
             int n6 = 0;
             int n7 = 0;
 
-            string n4 = Bridge.m4();
-            string nxx = age ?? Bridge.Kk() ;
-            string n9 = Bridge.Kk();
+            string n4 = "cell";
+            string nxx = age ?? string.Empty ;
+            string n9 = string.Empty;
 
 
-            string s1 = Bridge.Kk();
+            string s1 = string.Empty;
             dataView1.RowFilter = Exp9;
-            dataView1.Sort = Bridge.i95();
+            dataView1.Sort = _parm.FX4 + ", " + _parm.FX5;
 
             if (bx > 0) { s1 = s1.PadRight(bx, ' '); }
             else
             {
-                s1 = Bridge.Kk().PadRight(2000, ' ');
+                s1 = string.Empty.PadRight(2000, ' ');
             }
 
             foreach (DataRow row1 in dataView1.ToTable().Rows)
             {
 
 
-                n7 = short.Parse(row1[Bridge.m6()].ToString()) - 1;
+                n7 = short.Parse(row1[_parm.FX4].ToString()) - 1;
 
-                txt = row1[Bridge.ld()].ToString();
+                txt = row1[_parm.TXT].ToString();
 
-                n5 = short.Parse(row1[Bridge.i96()].ToString());
-                n6 = short.Parse(row1[Bridge.i97()].ToString());
+                n5 = short.Parse(row1[_parm.FX5].ToString());
+                n6 = short.Parse(row1[_parm.FX3].ToString());
 
 
-                if (row1[Bridge.i9()].ToString().Trim().Equals(Bridge.k1()))
+                if (row1[_parm.SRC].ToString().Trim().Equals("ö"))
                 {
-                    n5 = short.Parse(row1[Bridge.i98()].ToString());
-                    n6 = short.Parse(row1[Bridge.i99()].ToString());
+                    n5 = short.Parse(row1[_parm.FX1].ToString());
+                    n6 = short.Parse(row1[_parm.FX2].ToString());
                     txt = ResultLine.PadRight(n5 + n6).Substring(n5 - 1, n6);
-                    n5 = short.Parse(row1[Bridge.i96()].ToString());
-                    n6 = short.Parse(row1[Bridge.i97()].ToString());
+                    n5 = short.Parse(row1[_parm.FX5].ToString());
+                    n6 = short.Parse(row1[_parm.FX3].ToString());
 
                 }
 
                 n2 = txt.PadRight(n6).Substring(0, n6);
 
-                if (short.Parse(row1[Bridge.m6()].ToString()) != ex)
+                if (short.Parse(row1[_parm.FX4].ToString()) != ex)
                 {
-                    nxx = age ?? Bridge.Kk();
+                    nxx = age ?? string.Empty;
                     zw = 1;
                 }
 
 
-                ex = short.Parse(row1[Bridge.m6()].ToString());
+                ex = short.Parse(row1[_parm.FX4].ToString());
 
-                zq = short.Parse(row1[Bridge.i96()].ToString());
+                zq = short.Parse(row1[_parm.FX5].ToString());
 
-                if (row1[Bridge.i9()].ToString().Trim().StartsWith(Bridge.k5()))
+                if (row1[_parm.SRC].ToString().Trim().StartsWith("#"))
                 {
-                    n4 = Bridge.m8();
+                    n4 = "cell-source";
                 }
-                else if (row1[Bridge.i9()].ToString().Trim().StartsWith(Bridge.h6()))
+                else if (row1[_parm.SRC].ToString().Trim().StartsWith("_"))
                 {
-                    n4 = Bridge.m9();
+                    n4 = "cell-text";
                 }
                 else
                 {
-                    n4 = Bridge.m4();
+                    n4 = "cell";
                 }
 
-                n9 = Bridge.h1() + n4 + Bridge.l4();
+                n9 = " class=\"" + n4 + "\"";
 
 
-                if (Array.IndexOf(AmmendDetailLine, row1[Bridge.ln()]) > -1)
+                if (Array.IndexOf(AmmendDetailLine, row1[_parm.CELL]) > -1)
                 {
-                    n4 = Bridge.m1();
+                    n4 = "cell-mapped";
 
-                    n9 = Bridge.lb() + n4 + Bridge.n() + n4 + Bridge.n1();
+                    n9 = " class=\"" + n4 + "\" data-mapped=\"" + n4 + "\"";
                 }
 
 
-                txt2 = Bridge.n2() + row1[Bridge.ln()].ToString()
-                            + Bridge.n3() + txt.Trim()
-                            + Bridge.n4() + row1[Bridge.ln()].ToString().Trim()
-                            + Bridge.n5() + row1[Bridge.ld()].ToString().Trim()
-                            + Bridge.n6() + D1
-                            + row1[Bridge.m6()].ToString().Trim()
-                            + Bridge.l5() + U2
-                            + row1[Bridge.i96()].ToString().Trim()
-                            + Bridge.l5() + D2
-                            + row1[Bridge.i9()].ToString().Trim()
-                            + Bridge.n7() + n4
-                            + Bridge.n8() + n9
-                            + Bridge.n9();
+                txt2 = "<span id=\"cell" + row1[_parm.CELL].ToString()
+                            + "\" title=\"" + txt.Trim()
+                            + "\" data-cell=\"" + row1[_parm.CELL].ToString().Trim()
+                            + "\" data-text=\"" + row1[_parm.TXT].ToString().Trim()
+                            + "\" data-pos=\"" + D1
+                            + row1[_parm.FX4].ToString().Trim()
+                            + " " + U2
+                            + row1[_parm.FX5].ToString().Trim()
+                            + " " + D2
+                            + row1[_parm.SRC].ToString().Trim()
+                            + "\" data-class=\"" + n4
+                            + "\"" + n9
+                            + ">";
 
                 if (zq > zw)
                 {
                     for (; zw < zq; zw++)
                     {
-                        nxx = nxx + Bridge.l5();
+                        nxx = nxx + " ";
                     }
                 }
 
@@ -628,10 +402,10 @@ namespace AlriTec
                 {
                     for (int xz = ccc.Count; xz < n7; xz++)
                     {
-                        ccc.Add(xz, Bridge.Kk());
+                        ccc.Add(xz, string.Empty);
                     }
 
-                    s1 = Bridge.Kk();
+                    s1 = string.Empty;
                 }
 
                 s1 = s1.PadRight(n5 + n6);
@@ -709,39 +483,7 @@ namespace AlriTec
         /// <returns></returns>
         public async Task<ReportDefinitions> GetReportDefinitionsAsync(string reportId, string language = "")
         {
-            var iter1 = new GarpDataSet();
-
-            if (language.Length > 0)
-            {
-
-            }
-            else
-            {
-                iter1 = GarpDataCache.GetDatabaseViewIfModifiedOrUpdated(_socket, "HERPR610");
-
-            }
-
-            iter1.CreateFilter(Bridge.gbl());
-
-            iter1.SetFilter();
-
-            var reportDefinitions = new ReportDefinitions();
-
-            while (iter1.Read())
-            {
-
-                string cell = iter1.GetFieldByName("CD_FORM").Value().Trim()
-                            + iter1.GetFieldByName("CD_SPECIAL").Value().PadRight(20)
-                            + iter1.GetFieldByName("IDX_SORT").Value();
-
-                UpdateReportDefinitions(cell, reportDefinitions, 0, iter1, 0);
-
-            }
-
-            await Task.Delay(10);
-
-            return reportDefinitions;
-
+            return await GetReportAsync(reportId, true).ConfigureAwait(true);
         }
         #endregion public async Task<ReportDefinitions> GetReportDefinitionsAsync(string reportId, string language = "")
 
@@ -756,36 +498,7 @@ namespace AlriTec
         /// <returns></returns>
         public async Task<ReportDefinitions> GetReportDefinitionsBufferedAsync(string reportId, int bufferSize, string language = "")
         {
-            var iter1 = new GarpDataSet();
-
-            if (language.Length > 0)
-            {
-
-            }
-            else
-            {
-                iter1 = GarpDataCache.GetDatabaseViewIfModifiedOrUpdated(_socket, "HERPR610", bufferSize);
-            }
-
-            iter1.CreateFilter(Bridge.gbl());
-
-            iter1.SetFilter();
-
-            var reportDefinitions = new ReportDefinitions();
-
-            while (iter1.Read())
-            {
-
-                string cell = iter1.GetFieldByName("CD_FORM").Value().Trim()
-                            + iter1.GetFieldByName("CD_SPECIAL").Value().PadRight(20)
-                            + iter1.GetFieldByName("IDX_SORT").Value();
-
-                UpdateReportDefinitions(cell, reportDefinitions, 0, iter1, 0);
-
-            }
-
-            return reportDefinitions;
-
+            return await GetReportBufferedAsync(reportId).ConfigureAwait(true);
         }
 
         #endregion public async Task<ReportDefinitions> GetReportDefinitionsBufferedAsync(string reportId, int bufferSize, string language = "")
@@ -800,13 +513,7 @@ namespace AlriTec
         /// <returns></returns>
         public async Task<List<KeyValuePair<string, string>>> GetReportDialogAsync(string reportJson, string languageCode = "")
         {
-
-            var dialog = new List<KeyValuePair<string, string>>();
-
-            dialog = ReportDialogModels.GetDialog();
-
-            return dialog;
-
+            return await GetReportDialogAsync(JsonSerializer.Deserialize<ReportModel>(reportJson).Id).ConfigureAwait(true);
         }
         #endregion public async Task<List<KeyValuePair<string, string>>> GetReportDialogAsync(string reportJson, string languageCode = "")
 
@@ -823,23 +530,9 @@ namespace AlriTec
         /// <returns></returns>
         public async Task<List<List<KeyValuePair<int, string>>>> RunReportAsync(string reportJson, int BreakAfterPage = 0, int bufferSize = -1, string languageCode = "", string intervalFile = "")
         {
-            var page = new Dictionary<int, string>();
-
-            var result = new List<List<KeyValuePair<int, string>>>();
-
-
-            int TMP = 0;
-            int LIB = BreakAfterPage;
-
-            var dialog = MasterReportModels.GetDialog(page, TMP, LIB, bufferSize, languageCode, intervalFile);
-
-            result.Add(page.ToList());
-            result.Add(dialog.ToList());
-
-            await Task.Delay(10);
-
-            return result;
-
+            _reportModel = JsonSerializer.Deserialize<ReportModel>(reportJson);
+            string raw = await GenerateReportAsync(languageCode, BreakAfterPage, bufferSize, intervalFile, "Z").ConfigureAwait(true);
+            return string.IsNullOrEmpty(raw) ? null : JsonSerializer.Deserialize<List<List<KeyValuePair<int, string>>>>(raw);
         }
 
         #endregion public async Task<List<List<KeyValuePair<int, string>>>> RunReportAsync(string reportJson, int BreakAfterPage = 0, int bufferSize = -1, string languageCode = "", string intervalFile = "")
@@ -854,13 +547,7 @@ namespace AlriTec
         /// <returns></returns>
         public async Task<List<ReportRawFormat>> RawReportAsync(string reportJson, int bufferSize)
         {
-
-            var result = new List<ReportRawFormat>();
-
-            await Task.Delay(10);
-
-            return result;
-
+            return (await RunReportAsync(reportJson, 0, bufferSize).ConfigureAwait(true) ?? new List<List<KeyValuePair<int, string>>>()).SelectMany((row, r) => row.Select(cell => new ReportRawFormat { Cell = (short)cell.Key, Row = (short)r, Value = cell.Value })).ToList();
         }
 
         #endregion public async Task<List<ReportRawFormat>> RawReportAsync(string reportJson, int bufferSize)
@@ -883,21 +570,21 @@ namespace AlriTec
 
             var node = new ReportDefinition();
 
-            string FONT = Bridge.A1();
+            string FONT = "1070";
 
             if (ext > 0)
             {
-                FONT = Bridge.A2();
+                FONT = "1090";
 
             }
 
-            string title = Bridge.Kk();
-            string FXID1 = Bridge.Kk();
-            string FXID2 = Bridge.Kk();
-            string FXID3 = Bridge.Kk();
-            string FXID4 = Bridge.Kk();
-            string FXID5 = Bridge.Kk();
-            string FXID6 = Bridge.Kk();
+            string title = string.Empty;
+            string FXID1 = string.Empty;
+            string FXID2 = string.Empty;
+            string FXID3 = string.Empty;
+            string FXID4 = string.Empty;
+            string FXID5 = string.Empty;
+            string FXID6 = string.Empty;
 
 
             if (!string.IsNullOrEmpty(iter1.GetFieldByName(FONT).Value()))
@@ -905,41 +592,41 @@ namespace AlriTec
                 title = iter1.GetFieldByName(FONT).Value();
             }
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName(Bridge.A3() + (1 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (1 + ext).ToString()).Value()))
             {
-                FXID1 = iter1.GetFieldByName(Bridge.A3() + (1 + ext).ToString()).Value().Trim();
+                FXID1 = iter1.GetFieldByName("1040" + (1 + ext).ToString()).Value().Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName(Bridge.A3() + (2 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (2 + ext).ToString()).Value()))
             {
-                FXID2 = iter1.GetFieldByName(Bridge.A3() + (2 + ext).ToString()).Value().Trim();
+                FXID2 = iter1.GetFieldByName("1040" + (2 + ext).ToString()).Value().Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName(Bridge.A3() + (3 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (3 + ext).ToString()).Value()))
             {
-                FXID3 = iter1.GetFieldByName(Bridge.A3() + (3 + ext).ToString()).Value().Trim();
+                FXID3 = iter1.GetFieldByName("1040" + (3 + ext).ToString()).Value().Trim();
             }
 
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName(Bridge.A3() + (4 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (4 + ext).ToString()).Value()))
             {
-                FXID4 = iter1.GetFieldByName(Bridge.A3() + (4 + ext).ToString()).Value().Trim();
+                FXID4 = iter1.GetFieldByName("1040" + (4 + ext).ToString()).Value().Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName(Bridge.A3() + (5 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (5 + ext).ToString()).Value()))
             {
-                FXID5 = iter1.GetFieldByName(Bridge.A3() + (5 + ext).ToString()).Value().Trim();
+                FXID5 = iter1.GetFieldByName("1040" + (5 + ext).ToString()).Value().Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName(Bridge.A3() + (6 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (6 + ext).ToString()).Value()))
             {
-                FXID6 = iter1.GetFieldByName(Bridge.A3() + (6 + ext).ToString()).Value().Trim();
+                FXID6 = iter1.GetFieldByName("1040" + (6 + ext).ToString()).Value().Trim();
             }
 
 
             node = new ReportDefinition()
             {
-                KEY = iter1.GetFieldByName(Bridge.A4()).Value().Trim(),
+                KEY = iter1.GetFieldByName("1020").Value().Trim(),
                 Font = title.PadRight(40).Substring(30, 1),
                 Terms = title.PadRight(40).Substring(31, 1),
                 Source = title.PadRight(40).Substring(33).Trim(),
@@ -948,9 +635,9 @@ namespace AlriTec
                 KD3 = FXID3,
                 CELL = maxExt,
 
-                FX3 = iter1.GetFieldByName(Bridge.A5() + (3 + ext).ToString()).Value().Trim(),
-                FX5 = iter1.GetFieldByName(Bridge.A5() + (5 + ext).ToString()).Value().Trim(),
-                FX4 = iter1.GetFieldByName(Bridge.A5() + (4 + ext).ToString()).Value().Trim(),
+                FX3 = iter1.GetFieldByName("1030" + (3 + ext).ToString()).Value().Trim(),
+                FX5 = iter1.GetFieldByName("1030" + (5 + ext).ToString()).Value().Trim(),
+                FX4 = iter1.GetFieldByName("1030" + (4 + ext).ToString()).Value().Trim(),
 
                 KD1 = FXID1,
                 KD2 = FXID2,
@@ -958,48 +645,48 @@ namespace AlriTec
                 KD5 = FXID5,
                 KD6 = FXID6,
 
-                FX1 = iter1.GetFieldByName(Bridge.A5() + (1 + ext).ToString()).Value().Trim(),
-                FX2 = iter1.GetFieldByName(Bridge.A5() + (2 + ext).ToString()).Value().Trim(),
-                FX6 = iter1.GetFieldByName(Bridge.A5() + (6 + ext).ToString()).Value().Trim(),
+                FX1 = iter1.GetFieldByName("1030" + (1 + ext).ToString()).Value().Trim(),
+                FX2 = iter1.GetFieldByName("1030" + (2 + ext).ToString()).Value().Trim(),
+                FX6 = iter1.GetFieldByName("1030" + (6 + ext).ToString()).Value().Trim(),
 
             };
 
             VSBL = false;
-            if (node.KEY.Trim().Equals(cell.Trim() + Bridge.B()))
+            if (node.KEY.Trim().Equals(cell.Trim() + "_MASTER"))
             {
                 REPORT = true;
             }
 
-            if (node.KD3.Equals(Bridge.h7())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.h10())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.i92())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.i93())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j1())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j3())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j2())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j6())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j7())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j8())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.h12())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.h8())) { VSBL = true; }
+            if (node.KD3.Equals("P")) { VSBL = true; }
+            if (node.KD3.Equals("Y")) { VSBL = true; }
+            if (node.KD3.Equals("T")) { VSBL = true; }
+            if (node.KD3.Equals("S")) { VSBL = true; }
+            if (node.KD3.Equals("3")) { VSBL = true; }
+            if (node.KD3.Equals("R")) { VSBL = true; }
+            if (node.KD3.Equals("4")) { VSBL = true; }
+            if (node.KD3.Equals("5")) { VSBL = true; }
+            if (node.KD3.Equals("7")) { VSBL = true; }
+            if (node.KD3.Equals("9")) { VSBL = true; }
+            if (node.KD3.Equals("D")) { VSBL = true; }
+            if (node.KD3.Equals("X")) { VSBL = true; }
 
-            if (node.Source.Trim().Equals(Bridge.Kk())) { VSBL = false; }
-            if (node.FX3.Trim().Equals(Bridge.B1())) { VSBL = false; }
-            if (node.FX4.Equals(Bridge.B1())) { VSBL = false; }
-            if (node.FX5.Equals(Bridge.B1())) { VSBL = false; }
+            if (node.Source.Trim().Equals(string.Empty)) { VSBL = false; }
+            if (node.FX3.Trim().Equals("0")) { VSBL = false; }
+            if (node.FX4.Equals("0")) { VSBL = false; }
+            if (node.FX5.Equals("0")) { VSBL = false; }
             if (REPORT) { VSBL = false; }
             node.VISIBLE = VSBL;
 
             if (VSBL)
             {
-                node.Title = Bridge.C1() + node.CELL
-                        + Bridge.C2() + node.Description
-                        + Bridge.C3() + node.KD3
-                        + Bridge.C4() + node.FX4
-                        + Bridge.C5() + node.FX5
-                        + Bridge.C6() + node.FX3
-                        + Bridge.C7() + node.Source
-                        + Bridge.C8();
+                node.Title = "Cell " + node.CELL
+                        + ": " + node.Description
+                        + ", Part " + node.KD3
+                        + ", Row " + node.FX4
+                        + ", Column " + node.FX5
+                        + ", Length " + node.FX3
+                        + ", Source " + node.Source
+                        + string.Empty;
 
             }
 
@@ -1027,20 +714,20 @@ namespace AlriTec
             bool VSBL = false;
             bool REPORT = false;
 
-            string FONT = Bridge.A1();
+            string FONT = "1070";
             if (ext > 0)
             {
-                FONT = Bridge.A2();
+                FONT = "1090";
 
             }
 
-            string title = Bridge.Kk();
-            string FXID1 = Bridge.Kk();
-            string FXID2 = Bridge.Kk();
-            string FXID3 = Bridge.Kk();
-            string FXID4 = Bridge.Kk();
-            string FXID5 = Bridge.Kk();
-            string FXID6 = Bridge.Kk();
+            string title = string.Empty;
+            string FXID1 = string.Empty;
+            string FXID2 = string.Empty;
+            string FXID3 = string.Empty;
+            string FXID4 = string.Empty;
+            string FXID5 = string.Empty;
+            string FXID6 = string.Empty;
 
 
             if (!string.IsNullOrEmpty(iter1[FONT]))
@@ -1048,40 +735,40 @@ namespace AlriTec
                 title = iter1[FONT];
             }
 
-            if (!string.IsNullOrEmpty(iter1[Bridge.A3() + (1 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(iter1["1040" + (1 + ext).ToString()]))
             {
-                FXID1 = iter1[Bridge.A3() + (1 + ext).ToString()].Trim();
+                FXID1 = iter1["1040" + (1 + ext).ToString()].Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1[Bridge.A3() + (2 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(iter1["1040" + (2 + ext).ToString()]))
             {
-                FXID2 = iter1[Bridge.A3() + (2 + ext).ToString()].Trim();
+                FXID2 = iter1["1040" + (2 + ext).ToString()].Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1[Bridge.A3() + (3 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(iter1["1040" + (3 + ext).ToString()]))
             {
-                FXID3 = iter1[Bridge.A3() + (3 + ext).ToString()].Trim();
+                FXID3 = iter1["1040" + (3 + ext).ToString()].Trim();
             }
 
 
-            if (!string.IsNullOrEmpty(iter1[Bridge.A3() + (4 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(iter1["1040" + (4 + ext).ToString()]))
             {
-                FXID4 = iter1[Bridge.A3() + (4 + ext).ToString()].Trim();
+                FXID4 = iter1["1040" + (4 + ext).ToString()].Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1[Bridge.A3() + (5 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(iter1["1040" + (5 + ext).ToString()]))
             {
-                FXID5 = iter1[Bridge.A3() + (5 + ext).ToString()].Trim();
+                FXID5 = iter1["1040" + (5 + ext).ToString()].Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1[Bridge.A3() + (6 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(iter1["1040" + (6 + ext).ToString()]))
             {
-                FXID6 = iter1[Bridge.A3() + (6 + ext).ToString()].Trim();
+                FXID6 = iter1["1040" + (6 + ext).ToString()].Trim();
             }
 
             var node = new ReportDefinition()
             {
-                KEY = iter1[Bridge.A4()].Trim(),
+                KEY = iter1["1020"].Trim(),
                 Font = title.PadRight(40).Substring(30, 1),
                 Terms = title.PadRight(40).Substring(31, 1),
                 Source = title.PadRight(40).Substring(33).Trim(),
@@ -1090,9 +777,9 @@ namespace AlriTec
                 KD3 = FXID3,
                 CELL = maxExt,
 
-                FX3 = iter1[Bridge.A5() + (3 + ext).ToString()].Trim(),
-                FX5 = iter1[Bridge.A5() + (5 + ext).ToString()].Trim(),
-                FX4 = iter1[Bridge.A5() + (4 + ext).ToString()].Trim(),
+                FX3 = iter1["1030" + (3 + ext).ToString()].Trim(),
+                FX5 = iter1["1030" + (5 + ext).ToString()].Trim(),
+                FX4 = iter1["1030" + (4 + ext).ToString()].Trim(),
 
                 KD1 = FXID1,
                 KD2 = FXID2,
@@ -1100,48 +787,48 @@ namespace AlriTec
                 KD5 = FXID5,
                 KD6 = FXID6,
 
-                FX1 = iter1[Bridge.A5() + (1 + ext).ToString()].Trim(),
-                FX2 = iter1[Bridge.A5() + (2 + ext).ToString()].Trim(),
-                FX6 = iter1[Bridge.A5() + (6 + ext).ToString()].Trim(),
+                FX1 = iter1["1030" + (1 + ext).ToString()].Trim(),
+                FX2 = iter1["1030" + (2 + ext).ToString()].Trim(),
+                FX6 = iter1["1030" + (6 + ext).ToString()].Trim(),
 
             };
 
             VSBL = false;
-            if (node.KEY.Trim().Equals(cell.Trim() + Bridge.B()))
+            if (node.KEY.Trim().Equals(cell.Trim() + "_MASTER"))
             {
                 REPORT = true;
             }
 
-            if (node.KD3.Equals(Bridge.h7())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.h10())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.i92())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.i93())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j1())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j3())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j2())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j6())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j7())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.j8())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.h12())) { VSBL = true; }
-            if (node.KD3.Equals(Bridge.h8())) { VSBL = true; }
+            if (node.KD3.Equals("P")) { VSBL = true; }
+            if (node.KD3.Equals("Y")) { VSBL = true; }
+            if (node.KD3.Equals("T")) { VSBL = true; }
+            if (node.KD3.Equals("S")) { VSBL = true; }
+            if (node.KD3.Equals("3")) { VSBL = true; }
+            if (node.KD3.Equals("R")) { VSBL = true; }
+            if (node.KD3.Equals("4")) { VSBL = true; }
+            if (node.KD3.Equals("5")) { VSBL = true; }
+            if (node.KD3.Equals("7")) { VSBL = true; }
+            if (node.KD3.Equals("9")) { VSBL = true; }
+            if (node.KD3.Equals("D")) { VSBL = true; }
+            if (node.KD3.Equals("X")) { VSBL = true; }
 
-            if (node.Source.Trim().Equals(Bridge.Kk())) { VSBL = false; }
-            if (node.FX3.Trim().Equals(Bridge.B1())) { VSBL = false; }
-            if (node.FX4.Equals(Bridge.B1())) { VSBL = false; }
-            if (node.FX5.Equals(Bridge.B1())) { VSBL = false; }
+            if (node.Source.Trim().Equals(string.Empty)) { VSBL = false; }
+            if (node.FX3.Trim().Equals("0")) { VSBL = false; }
+            if (node.FX4.Equals("0")) { VSBL = false; }
+            if (node.FX5.Equals("0")) { VSBL = false; }
             if (REPORT) { VSBL = false; }
             node.VISIBLE = VSBL;
 
             if (VSBL)
             {
-                node.Title = Bridge.C1() + node.CELL
-                        + Bridge.C2() + node.Description
-                        + Bridge.C3() + node.KD3
-                        + Bridge.C4() + node.FX4
-                        + Bridge.C5() + node.FX5
-                        + Bridge.C6() + node.FX3
-                        + Bridge.C7() + node.Source
-                        + Bridge.C8();
+                node.Title = "Cell " + node.CELL
+                        + ": " + node.Description
+                        + ", Part " + node.KD3
+                        + ", Row " + node.FX4
+                        + ", Column " + node.FX5
+                        + ", Length " + node.FX3
+                        + ", Source " + node.Source
+                        + string.Empty;
 
             }
 
@@ -1152,6 +839,14 @@ namespace AlriTec
 
         }
         #endregion private static void UpdateReportDefinitions(string cell, ReportDefinitions reportDefinitions, int maxExt, Dictionary<string, string> iter1, int ext)
+
+        void AddReportDefinition(string cell, ReportDefinitions reportDefinitions, int maxExt, GarpDataSet iter1, int ext) => UpdateReportDefinitions(cell, reportDefinitions, maxExt, iter1, ext);
+
+        static void AddReportDefinition(string cell, ReportDefinitions reportDefinitions, int maxExt, Dictionary<string, string> iter1, int ext) => UpdateReportDefinitions(cell, reportDefinitions, maxExt, iter1, ext);
+
+        void CreateLines(ref Dictionary<int, string> ccc, ref DataTable ddd, string rtype, int bx, string ResultLine, int sx, string D1, string U2, string D2, int[] AmmendDetailLine) => UpdateCustomBuilderArray(ref ccc, ref ddd, rtype, bx, ResultLine, sx, D1, U2, D2, AmmendDetailLine);
+
+        private void FindHorLine(Dictionary<int, string> lines, int lineCount, bool fullPage, int fixedWidth, ref string page, string pageType, int width) => SendCustomPage(lines, lineCount, fullPage, fixedWidth, ref page, pageType, width);
 
         #endregion  GARPs methods
 

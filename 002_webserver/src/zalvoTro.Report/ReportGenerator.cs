@@ -15,17 +15,17 @@ namespace AlriTec
             reportDefinitions.reportFont = new List<ReportFont>();
 
             int definitionCounter = 0;
-            if (_progressCallback != null)
+            if (Callback != null)
             {
-                _progressMessage = "리포트 정의 파일을 읽기를 요청합니다.";
-                _progressCallback(ref _progressMessage);
+                _message = "리포트 정의 파일을 읽기를 요청합니다.";
+                Callback(ref _message);
             }
 
             string tTableName = "tRemPara";
             GarpDataSet dataSet = new GarpDataSet();
 
 
-            dataSet = await GarpTable.InitTableAsync(_LoginGarp, tTableName, new List<string>{"Lptag", "LpText1", "LpText2", "LpItalic", "LpOr", "LpPagesz", "LpSize",
+            dataSet = await GarpTable.InitTableAsync(_socket, tTableName, new List<string>{"Lptag", "LpText1", "LpText2", "LpItalic", "LpOr", "LpPagesz", "LpSize",
                                                                                    "LpPitch", "LpFamily", "LpBold", "LpLF", "LpTitel1", "LpPagemode",
                                                                                    "LpKopf1", "LpFußab1", "LpKopf1abst", "LpKopf2", "LpKopffix", "LpTitel2",
                                                                                    "LpTitel2equ", "LpTitel1equ", "LpFuszab2", "LpKopf2equ", "LpKopf1equ", "LpFuszab1abst",
@@ -51,10 +51,10 @@ namespace AlriTec
                         reportDefinitions.HeaderEqual = row["LpOr"].Equals("J") ? true : false;
                         reportDefinitions.FootEqual = row["LpPagesz"].Equals("J") ? true : false;
                         reportDefinitions.FootFixed = row["LpPagemode"].Equals("LpSchrift") ? true : false;
-                        if (_progressCallback != null)
+                        if (Callback != null)
                         {
-                            _progressMessage = "→" + System.Text.Json.JsonSerializer.Serialize(row["LpPitch"]);
-                            _progressCallback(ref _progressMessage);
+                            _message = "→" + System.Text.Json.JsonSerializer.Serialize(row["LpPitch"]);
+                            Callback(ref _message);
                         }
                     }
                     if (row["Lptag"].Replace(programName, "").Trim().Equals("LpZusatz01"))
@@ -108,10 +108,10 @@ namespace AlriTec
                 await dataSet.Next();
             }
 
-            if (_progressCallback != null)
+            if (Callback != null)
             {
-                _progressMessage = "리포트 정의 파일을 읽기를 완료합니다.";
-                _progressCallback(ref _progressMessage);
+                _message = "리포트 정의 파일을 읽기를 완료합니다.";
+                Callback(ref _message);
             }
 
             // constructing the pakage to be added to the definitions of the report   
@@ -220,10 +220,10 @@ namespace AlriTec
                 }
             }
 
-            if (_progressCallback != null)
+            if (Callback != null)
             {
-                _progressMessage = "→ [Texto Rem para archivos de calendario] adicionado";
-                _progressCallback(ref _progressMessage);
+                _message = "→ [Texto Rem para archivos de calendario] adicionado";
+                Callback(ref _message);
             }
             reportDefinitions.reportDefinition.Add(new ReportDefinition
             {
@@ -251,10 +251,10 @@ namespace AlriTec
                     VISIBLE = true
                 });
             }
-            if (_progressCallback != null)
+            if (Callback != null)
             {
-                _progressMessage = "→ [" + textPackageId + "]에 대한 기타 텍스트가 추가되었습니다";
-                _progressCallback(ref _progressMessage);
+                _message = "→ [" + textPackageId + "]에 대한 기타 텍스트가 추가되었습니다";
+                Callback(ref _message);
             }
 
 
@@ -313,5 +313,7 @@ namespace AlriTec
             string keys = await GiveKey("J", 0, -1, key, "");
             return System.Text.Json.JsonSerializer.Deserialize<List<KeyValuePair<string, string>>>(keys);
         }
+
+        private async Task<string> GiveKey(string outputType, int outputIndex, int bufferSize, string selection, string mode) => await GenerateReportAsync(mode, outputIndex, bufferSize, selection, outputType);
     }
 }

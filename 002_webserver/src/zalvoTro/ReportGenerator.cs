@@ -10,6 +10,25 @@ namespace AlriTec
 {
     public partial class ReportGenerator : IDisposable
     {
+        private static readonly string STAT_DATA_PATH = a.ho.쟓읺(), F_STATCODE = a.ho.쟄잴(), F_STATNAME = a.ho.쟄쟔(), F_DATAYMD = a.ho.쟄쟙(),
+            F_STAT_ADD_CLASS1 = a.ho.쟍잰(), F_STAT_ADD_CLASS1_NM = a.ho.쟍쟛(), F_STAT_ADD_CLASS2 = a.ho.쟍잹(), F_STAT_ADD_CLASS2_NM = a.ho.쟍쟐(),
+            F_STAT_ADD_CLASS3 = a.ho.쟍잃(), F_STAT_ADD_CLASS3_NM = a.ho.쟍잠(), F_STAT_ADD_CLASS4 = a.ho.쟍잷(), F_STAT_ADD_CLASS4_NM = a.ho.쟍쟇(),
+            F_STAT_ADD_CLASS5 = a.ho.쟍쟷(), F_STAT_ADD_CLASS5_NM = a.ho.쟍장(), F_STAT_CLASS1 = a.ho.쟙쟶(), F_STAT_CLASS1_NM = a.ho.쟍쟆(),
+            F_DISP_DATA_FLAG = a.ho.쟫잳(), F_UNIT_NM = a.ho.쟫잻(), F_DATA_VALUE = a.ho.쟫잊(), F_STAT_GRP1 = a.ho.쟫인(), F_STAT_GRP1_NM = a.ho.쟫잌(),
+            F_STAT_GRP2 = a.ho.쟍쟞(), F_STAT_GRP2_NM = a.ho.쟍잺(), F_STAT_GRP3 = a.ho.쟍쟅(), F_STAT_GRP3_NM = a.ho.쟍쟘(), F_STAT_GRP4 = a.ho.쟍일(),
+            F_STAT_GRP4_NM = a.ho.쟍잂(), F_STAT_GRP5 = a.ho.쟍잙(),
+            F_RANGE1_FROM = a.ho.잴쟊(), F_RANGE1_TO = a.ho.잴자(), F_RANGE2_FROM = a.ho.잴쟫(), F_RANGE2_TO = a.ho.잴쟄(),
+            F_SRCH_COMMA = a.ho.쟓쟎(), F_SRCH_UNDER = a.ho.잩(), F_SRCH_ALL = a.ho.쟓쟯(), F_SRCH_UNDER2 = a.ho.쟓쟯(), F_SRCH_N = a.ho.잿(),
+            F_SRCH_PREFIX1 = a.ho.쟓쟤(), F_SRCH_PREFIX2 = a.ho.쟓쟑(), F_SRCH_END = a.ho.쟄쟉(), F_SRCH_ROUND1 = a.ho.잴쟓(), F_SRCH_ROUND2 = a.ho.잴쟔(),
+            F_SRCH_FIRST = a.ho.잴쟙(), F_SRCH_NEXT = a.ho.잴잴(), F_SRCH_SHORT_ID = a.ho.잂(), DATA_LIMIT_VALUE = a.ho.잴잕(),
+            REPORT_ID_SEPARATOR = a.ho.쟊쟠(), LANGUAGE_KEY_SEPARATOR = a.ho.잩(), NODE_MESSAGE_PREFIX = a.ho.쟅();
+
+        private static bool IsMappingForNode(string mapping, ReportNode node) => SplitMapping(mapping)[0].Equals(node.NodeId);
+
+        private static string[] SplitMapping(string mapping) => mapping.Split('_');
+
+        private static bool IsValidMapping(string[] parts) => parts != null && parts.Length >= 3;
+
         public async Task<List<ReportNode>> GetNodesAsync(string parentId, string? language, string[]? fieldMappings)
         {
             var children = new List<ReportNode>();
@@ -22,8 +41,8 @@ namespace AlriTec
             var level1Name = string.Empty;
             var dt = new GarpDataSet();
             var dt2 = new GarpDataSet();
-            dt = await GarpTable.InitTableAsync(garpUrl,STAT_DATA_PATH,new System.Collections.Generic.List<string>{F_STATCODE,F_STATNAME,F_DATAYMD,F_STAT_ADD_CLASS1,F_STAT_ADD_CLASS1_NM,F_STAT_ADD_CLASS2,F_STAT_ADD_CLASS2_NM,F_STAT_ADD_CLASS3,F_STAT_ADD_CLASS3_NM,F_STAT_ADD_CLASS4,F_STAT_ADD_CLASS4_NM,F_STAT_ADD_CLASS5,F_STAT_ADD_CLASS5_NM,F_STAT_CLASS1,F_STAT_CLASS1_NM,F_DISP_DATA_FLAG,F_UNIT_NM,F_DATA_VALUE,F_STAT_GRP1,F_STAT_GRP1_NM,F_STAT_GRP2,F_STAT_GRP2_NM,F_STAT_GRP3,F_STAT_GRP3_NM,F_STAT_GRP4,F_STAT_GRP4_NM,F_STAT_GRP5}).ConfigureAwait(false);
-            dt2 = await GarpTable.InitTableAsync(garpUrl,STAT_DATA_PATH,new System.Collections.Generic.List<string>{F_STATCODE,F_STATNAME,F_DATAYMD,F_STAT_ADD_CLASS1,F_STAT_ADD_CLASS1_NM,F_STAT_ADD_CLASS2,F_STAT_ADD_CLASS2_NM,F_STAT_ADD_CLASS3,F_STAT_ADD_CLASS3_NM,F_STAT_ADD_CLASS4,F_STAT_ADD_CLASS4_NM,F_STAT_ADD_CLASS5,F_STAT_ADD_CLASS5_NM,F_STAT_CLASS1,F_STAT_CLASS1_NM,F_DISP_DATA_FLAG,F_UNIT_NM,F_DATA_VALUE,F_STAT_GRP1,F_STAT_GRP1_NM,F_STAT_GRP2,F_STAT_GRP2_NM,F_STAT_GRP3,F_STAT_GRP3_NM,F_STAT_GRP4,F_STAT_GRP4_NM,F_STAT_GRP5}).ConfigureAwait(false);
+            dt = await GarpTable.InitTableAsync(_socket,STAT_DATA_PATH,new System.Collections.Generic.List<string>{F_STATCODE,F_STATNAME,F_DATAYMD,F_STAT_ADD_CLASS1,F_STAT_ADD_CLASS1_NM,F_STAT_ADD_CLASS2,F_STAT_ADD_CLASS2_NM,F_STAT_ADD_CLASS3,F_STAT_ADD_CLASS3_NM,F_STAT_ADD_CLASS4,F_STAT_ADD_CLASS4_NM,F_STAT_ADD_CLASS5,F_STAT_ADD_CLASS5_NM,F_STAT_CLASS1,F_STAT_CLASS1_NM,F_DISP_DATA_FLAG,F_UNIT_NM,F_DATA_VALUE,F_STAT_GRP1,F_STAT_GRP1_NM,F_STAT_GRP2,F_STAT_GRP2_NM,F_STAT_GRP3,F_STAT_GRP3_NM,F_STAT_GRP4,F_STAT_GRP4_NM,F_STAT_GRP5}).ConfigureAwait(false);
+            dt2 = await GarpTable.InitTableAsync(_socket,STAT_DATA_PATH,new System.Collections.Generic.List<string>{F_STATCODE,F_STATNAME,F_DATAYMD,F_STAT_ADD_CLASS1,F_STAT_ADD_CLASS1_NM,F_STAT_ADD_CLASS2,F_STAT_ADD_CLASS2_NM,F_STAT_ADD_CLASS3,F_STAT_ADD_CLASS3_NM,F_STAT_ADD_CLASS4,F_STAT_ADD_CLASS4_NM,F_STAT_ADD_CLASS5,F_STAT_ADD_CLASS5_NM,F_STAT_CLASS1,F_STAT_CLASS1_NM,F_DISP_DATA_FLAG,F_UNIT_NM,F_DATA_VALUE,F_STAT_GRP1,F_STAT_GRP1_NM,F_STAT_GRP2,F_STAT_GRP2_NM,F_STAT_GRP3,F_STAT_GRP3_NM,F_STAT_GRP4,F_STAT_GRP4_NM,F_STAT_GRP5}).ConfigureAwait(false);
 
             if (string.IsNullOrEmpty(parentId))
             {
@@ -177,10 +196,10 @@ namespace AlriTec
                                     node.Name = dt.GetFieldByName(F_STATNAME).Value();
                                 }
                             }
-                            if (onNodeLoaded != null)
+                            if (Callback != null)
                             {
-                                nodeMessage = NODE_MESSAGE_PREFIX + JsonSerializer.Serialize(node);
-                                onNodeLoaded.Invoke(ref nodeMessage);
+                                _message = NODE_MESSAGE_PREFIX + JsonSerializer.Serialize(node);
+                                Callback.Invoke(ref _message);
                             }
                             children.Add(node);
 
@@ -204,10 +223,10 @@ namespace AlriTec
                                         ChildrenLoaded = true,
                                         IsLeaf = true
                                     };
-                                    if (onNodeLoaded != null)
+                                    if (Callback != null)
                                     {
-                                        nodeMessage = NODE_MESSAGE_PREFIX + JsonSerializer.Serialize(mappedNode);
-                                        onNodeLoaded.Invoke(ref nodeMessage);
+                                        _message = NODE_MESSAGE_PREFIX + JsonSerializer.Serialize(mappedNode);
+                                        Callback.Invoke(ref _message);
                                     }
                                     children.Add(mappedNode);
                                 }

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 
 namespace AlriTec {
-	public class ReportGenerator: IDisposable {
+	public partial class ReportGenerator: IDisposable {
 	  
     private class HPK000 : HeaderPackage
     {
@@ -453,312 +453,6 @@ namespace AlriTec {
       }
     }
 
-    public class ReportDefinitions{
-		    List<ReportDefinition> reportDefinitions;
-		    List<ReportFont> reportFonts;
-		    string pageFormat;
-		    int pageWidht;
-		    int startHeader1;
-		    int startHeader2;
-		    int lengthHeader1;
-		    int lengthHeader2;
-		    int startFoot1;
-		    int startFoot2;
-		    int lengthFoot1;
-		    int lengthFoot2;
-		    int extraLine1;
-		    int extraLine2;
-		    int extraLine3;
-		    int extraLine4;
-		    int extraLine5;
-		    int extraLine6;
-		    int extraLine7;
-		    int extraLine8;
-		    string textPackage;
-  		  bool headerEqual;
-		    bool footEqual;
-		    bool footfixed;
-		    string pageOrientation;
-		    string pageBackgrundImage1;
-		    string pageBackgrundImage2;
-		    int pageMarginTop;
-		    int pageMarginLeft;
-		    int pageScaleHorisontel;
-		    int pageScaleVertical;
-
-
-		    public List<ReportDefinition> reportDefinition{
-			    get { return reportDefinitions;}
-			    set { reportDefinitions = value;}
-		    }
-
-		    public List<ReportFont> reportFont{
-			    get { return reportFonts;}
-			    set { reportFonts = value;}
-		    }
-
-		    public string PageFormat{
-			    get { return pageFormat;}
-			    set { pageFormat = value;}
-		    }
-
-		    public int PageWidht{
-			    get { return pageWidht;}
-			    set { pageWidht = value;}
-		    }
-
-		    public int StartHeader1{
-			    get { return startHeader1;}
-			    set { startHeader1 = value;}
-		    }
-
-		    public int StartHeader2{
-			    get { return startHeader2;}
-			    set { startHeader2 = value;}
-		    }
-
-		    public int LengthHeader1{
-			    get { return lengthHeader1;}
-			    set { lengthHeader1 = value;}
-		    }
-
-		    public int LengthHeader2{
-			    get { return lengthHeader2;}
-			    set { lengthHeader2 = value;}
-		    }
-
-		    public int StartFoot1{
-			    get { return startFoot1;}
-			    set { startFoot1 = value;}
-		    }
-
-		    public int StartFoot2{
-			    get { return startFoot2;}
-			    set { startFoot2 = value;}
-		    }
-
-		    public int LengthFoot1{
-			    get { return lengthFoot1;}
-			    set { lengthFoot1 = value;}
-		    }
-
-		    public int LengthFoot2{
-			    get { return lengthFoot2;}
-			    set { lengthFoot2 = value;}
-		    }
-
-		    public int ExtraLine1{
-			    get { return extraLine1;}
-			    set { extraLine1 = value;}
-		    }
-
-		    public int ExtraLine2{
-			    get { return extraLine2;}
-			    set { extraLine2 = value;}
-		    }
-
-		    public int ExtraLine3{
-			    get { return extraLine3;}
-			    set { extraLine3 = value;}
-		    }
-
-		    public int ExtraLine4{
-			    get { return extraLine4;}
-			    set { extraLine4 = value;}
-		    }
-
-		    public int ExtraLine5{
-			    get { return extraLine5;}
-			    set { extraLine5 = value;}
-		    }
-
-		    public int ExtraLine6{
-			    get { return extraLine6;}
-			    set { extraLine6 = value;}
-		    }
-
-		    public int ExtraLine7{
-			    get { return extraLine7;}
-			    set { extraLine7 = value;}
-		    }
-
-		    public int ExtraLine8{
-			    get { return extraLine8;}
-			    set { extraLine8 = value;}
-		    }
-
-		    public string TextPackage{
-			    get { return textPackage;}
-			    set { textPackage = value;}
-		    }
-
-		    public bool HeaderEqual{
-			    get { return headerEqual;}
-			    set { headerEqual = value;}
-		    }
-
-		    public bool FootEqual{
-			    get { return footEqual;}
-			    set { footEqual = value;}
-		    }
-
-		    public bool FootFixed{
-			    get { return footfixed;}
-			    set { footfixed = value;}
-		    }
-
-		    public string PageOrientation{
-			    get { return pageOrientation;}
-			    set { pageOrientation = value;}
-		    }
-
-		    public string PageBackgrundImage1{
-			    get { return pageBackgrundImage1;}
-			    set { pageBackgrundImage1 = value;}
-		    }
-		    
-		    public string PageBackgrundImage2{
-			    get { return pageBackgrundImage2;}
-			    set { pageBackgrundImage2 = value;}
-		    }
-
-		    public int PageMarginTop{
-			    get { return pageMarginTop;}
-			    set { pageMarginTop = value;}
-		    }
-
-		    public int PageMarginLeft{
-			    get { return pageMarginLeft;}
-			    set { pageMarginLeft = value;}
-		    }
-
-		    public int PageScaleHorisontel{
-			    get { return pageScaleHorisontel;}
-			    set { pageScaleHorisontel = value;}
-		    }
-
-		    public int PageScaleVertical{
-			    get { return pageScaleVertical;}
-			    set { pageScaleVertical = value;}
-		    }
-    }
-
-    public class ReportDefinition{
-		    string ReportRowKey;
-		    string ReportRowText;
-		    string ReportRowFlags1;
-		    string ReportRowFlags2;
-		    string ReportRowFlags3;
-		    string ReportRowFlags4;
-		    string ReportRowFlags5;
-		    string ReportRowFlags6;
-		    string ReportRowFormat1;
-		    string ReportRowFormat2;
-		    string ReportRowFormat3;
-		    string ReportRowFormat4;
-		    string ReportRowFormat5;
-		    string ReportRowFormat6;
-		    string ReportRowFont;
-		    string ReportRowSource;
-		    string ReportRowTerms;
-		    int isTarget;
-		    bool Visible;
-
-		    public string KEY{
-			    get { return ReportRowKey;}
-			    set { ReportRowKey = value;}
-		    }
-
-		    public string TXT{
-			    get { return ReportRowText;}
-			    set { ReportRowText = value;}
-		    }
-
-		    public string KD1{
-			    get { return ReportRowFlags1;}
-			    set { ReportRowFlags1 = value;}
-		    }
-
-		    public string KD2{
-			    get { return ReportRowFlags2;}
-			    set { ReportRowFlags2 = value;}
-		    }
-
-		    public string KD3{
-			    get { return ReportRowFlags3;}
-			    set { ReportRowFlags3 = value;}
-		    }
-
-		    public string KD4{
-			    get { return ReportRowFlags4;}
-			    set { ReportRowFlags4 = value;}
-		    }
-
-		    public string KD5{
-			    get { return ReportRowFlags5;}
-			    set { ReportRowFlags5 = value;}
-		    }
-
-		    public string KD6{
-			    get { return ReportRowFlags6;}
-			    set { ReportRowFlags6 = value;}
-		    }
-
-		    public string FX1{
-			    get { return ReportRowFormat1;}
-			    set { ReportRowFormat1 = value;}
-		    }
-
-		    public string FX2{
-			    get { return ReportRowFormat2;}
-			    set { ReportRowFormat2 = value;}
-		    }
-		    public string FX3{
-			    get { return ReportRowFormat3;}
-			    set { ReportRowFormat3 = value;}
-		    }
-
-		    public string FX4{
-			    get { return ReportRowFormat4;}
-			    set { ReportRowFormat4 = value;}
-		    }
-
-		    public string FX5{
-			    get { return ReportRowFormat5;}
-			    set { ReportRowFormat5 = value;}
-		    }
-
-		    public string FX6{
-			    get { return ReportRowFormat6;}
-			    set { ReportRowFormat6 = value;}
-		    }
-
-		    public string Font{
-			    get { return ReportRowFont;}
-			    set { ReportRowFont = value;}
-		    }
-
-		    public string Source{
-			    get { return ReportRowSource;}
-			    set { ReportRowSource = value;}
-		    }
-
-		    public string Terms{
-			    get { return ReportRowTerms;}
-			    set { ReportRowTerms = value;}
-		    }
-
-		    public int CELL{
-			    get { return isTarget;}
-			    set { isTarget = value;}
-		    }
-
-		    public bool VISIBLE{
-			    get { return Visible;}
-			    set { Visible = value;}
-		    }
-    }
-
     public class ReportFont{
 		    string GarpFontName;
 		    string TrueFontName;
@@ -825,26 +519,6 @@ namespace AlriTec {
         }
     }
 
-		public event CallbackEventhandler Callback;
-		public delegate void CallbackEventhandler(ref string Message);
-
-		private GarpSocket sok;
-		private String businessid;
-		private string message=string.Empty;
-
-		public ReportGenerator(GarpSocket socket){
-			sok = socket;
-			businessid = socket.company;
-			if (Callback!=null){
-				message = "Loading ";
-				Callback(ref message);
-			}
-		}
-
-    public void Dispose() {
-      GC.SuppressFinalize(this);
-    }
-
 		public async Task<ReportDefinitions> GetReportAsync(string reportId, bool getAll=false){
 
 			ReportDefinitions definitions = new ReportDefinitions();
@@ -855,7 +529,7 @@ namespace AlriTec {
 			int rowIndex;
 			GarpDataSet ds = new GarpDataSet();
 
-			ds = await GarpTable.InitTableAsync(sok, "PP1008", new List<string>(27){"1020","1030","1031","1050","1051","1052","1053","1054","1055","1056","1057","1058","1059","1060","1061","1062","1063","1064","1065","1066","1070","1071","1072","1073","1074","1080","1081"}).ConfigureAwait(true);
+			ds = await GarpTable.InitTableAsync(_socket, "PP1008", new List<string>(27){"1020","1030","1031","1050","1051","1052","1053","1054","1055","1056","1057","1058","1059","1060","1061","1062","1063","1064","1065","1066","1070","1071","1072","1073","1074","1080","1081"}).ConfigureAwait(true);
 
 			if (getAll){
 				ds.SetRange(reportId + "9999", reportId.PadRight(20,'Ö'));
@@ -867,9 +541,9 @@ namespace AlriTec {
 			while(!ds.Eof){
 				reportRows++;
 				rowIndex=0;
-				ReportsDefinitionRow(reportId, definitions, reportRows, ds, rowIndex);
+				UpdateReportDefinitions(reportId, definitions, reportRows, ds, rowIndex);
 				rowIndex=6;
-				ReportsDefinitionRow(reportId, definitions, reportRows, ds, rowIndex);
+				UpdateReportDefinitions(reportId, definitions, reportRows, ds, rowIndex);
 
 				if(ds.GetFieldByName("1020").Value().Replace(reportId, string.Empty).Trim().Equals("_MASTER")){
 					definitions.PageWidht = short.Parse(ds.GetFieldByName("1054").Value());
@@ -973,11 +647,11 @@ namespace AlriTec {
 
       if (Callback != null)
       {
-        message = "Loading Layout ";
-        Callback(ref message);
+        _message = "Loading Layout ";
+        Callback(ref _message);
       }
 
-      ds = await GarpTable.InitTableAsync(sok, "PP1008", new List<string>(27) { "1020", "1030", "1031", "1050", "1051", "1052", "1053", "1054", "1055", "1056", "1057", "1058", "1059", "1060", "1061", "1062", "1063", "1064", "1065", "1066", "1070", "1071", "1072", "1073", "1074", "1080", "1081" }).ConfigureAwait(true);
+      ds = await GarpTable.InitTableAsync(_socket, "PP1008", new List<string>(27) { "1020", "1030", "1031", "1050", "1051", "1052", "1053", "1054", "1055", "1056", "1057", "1058", "1059", "1060", "1061", "1062", "1063", "1064", "1065", "1066", "1070", "1071", "1072", "1073", "1074", "1080", "1081" }).ConfigureAwait(true);
 
       ds.SetRange(reportId + "9999", reportId.PadRight(20, 'Ö'));
       ds.bufferRead = true;
@@ -990,9 +664,9 @@ namespace AlriTec {
         foreach (Dictionary<string, string> row in ds.bufferTable){
           reportRows++;
           rowIndex = 0;
-          ReportsDefinitionRow(reportId, definitions, reportRows, row, rowIndex);
+          UpdateReportDefinitions(reportId, definitions, reportRows, row, rowIndex);
           rowIndex = 6;
-          ReportsDefinitionRow(reportId, definitions, reportRows, row, rowIndex);
+          UpdateReportDefinitions(reportId, definitions, reportRows, row, rowIndex);
 
           if (row["1020"].Replace(reportId, string.Empty).Trim().Equals("_MASTER"))
           {
@@ -1050,8 +724,8 @@ namespace AlriTec {
 
       if (Callback != null)
       {
-        message = "Text Layout " + reportRows + " ready";
-        Callback(ref message);
+        _message = "Text Layout " + reportRows + " ready";
+        Callback(ref _message);
       }
 
 			List<string> icons = new List<string>(50){"1080","1081","1082","1083","1084","1085","1086","1087"
@@ -1391,7 +1065,7 @@ namespace AlriTec {
         selectionRecord = await readTheReportDefinitionAsync('S', reportId, fileName, selectionRecord, language).ConfigureAwait(true);
         formatRecord = await readTheReportDefinitionAsync('F', reportId, fileName, formatRecord, language).ConfigureAwait(true);
 
-        char printerId = await GetprinterIDAsync(sok.guid, definitions.PageFormat).ConfigureAwait(true);
+        char printerId = await GetprinterIDAsync(_socket.guid, definitions.PageFormat).ConfigureAwait(true);
 
         if (descriptionRecord.Length > 244) descriptionRecord[56] = System.Convert.ToByte('T');
         if (printerId.Equals('D') && descriptionRecord.Length > 244) descriptionRecord[56] = System.Convert.ToByte('D');
@@ -1439,8 +1113,8 @@ namespace AlriTec {
         await deleteTheReportDefinitionAsync(' ', string.Empty, fileName).ConfigureAwait(true); 
         if (Callback != null)
         {
-          message = "Report ready";
-          Callback(ref message);
+          _message = "Report ready";
+          Callback(ref _message);
         }
       }
       catch (Exception)
@@ -1458,11 +1132,11 @@ namespace AlriTec {
       usage.si0Fn2 = System.Convert.ToByte('R');
       usage.si0Fn3 = System.Convert.ToByte('T');
       usage.si0Fn4 = 0x20;
-      usage.SetCompany(businessid);
+      usage.SetCompany(_company);
 
       try
       {
-        await sok.TransactAsync(usage, usage).ConfigureAwait(true);
+        await _socket.TransactAsync(usage, usage).ConfigureAwait(true);
       }
       catch (Exception)
       {
@@ -1488,10 +1162,10 @@ namespace AlriTec {
       usage.SetTitle(report);
       if (typeOfMission.Equals('D')) usage.Rest = new byte[31218];
       usage.SetFromRow(data);
-      usage.SetCompany(businessid);
+      usage.SetCompany(_company);
       try
       {
-        await sok.TransactAsync(usage, usage).ConfigureAwait(true);
+        await _socket.TransactAsync(usage, usage).ConfigureAwait(true);
       }
       catch (Exception) { }
       return usage.GetFromRow();
@@ -1506,7 +1180,7 @@ namespace AlriTec {
       usage.si0Fn4 = 0x20;
       usage.FunKod = System.Convert.ToByte(typeOfMission);
       usage.SetTID(fileName);
-      usage.SetCompany(businessid);
+      usage.SetCompany(_company);
       usage.flag1 = System.Convert.ToByte(language);
       usage.flag2 = System.Convert.ToByte(' ');
       if (typeOfMission.Equals('D'))
@@ -1521,7 +1195,7 @@ namespace AlriTec {
       }
       try
       {
-        await sok.TransactAsync(usage, usage).ConfigureAwait(true);
+        await _socket.TransactAsync(usage, usage).ConfigureAwait(true);
       }
       catch (Exception) { result = false; }
       return result;
@@ -1541,11 +1215,11 @@ namespace AlriTec {
       usage.plFormat = System.Convert.ToByte('P');
       usage.Flag1 = 0x20;
       usage.Flag2 = 0x00;
-      usage.SetCompany(businessid);
+      usage.SetCompany(_company);
       usage.SetTID(fileName);
       try
       {
-        await sok.TransactAsync(usage, usage).ConfigureAwait(true); 
+        await _socket.TransactAsync(usage, usage).ConfigureAwait(true); 
       }
       catch (Exception) { result = false; }
       return result;
@@ -1564,11 +1238,11 @@ namespace AlriTec {
       usage.flag2 = System.Convert.ToByte('P');
       usage.flag3 = 0x20;
       usage.flag4 = 0x00;
-      usage.SetCompany(businessid);
+      usage.SetCompany(_company);
       usage.SetTID(fileName);
       try
       {
-        await sok.TransactAsync(usage, usage).ConfigureAwait(true); 
+        await _socket.TransactAsync(usage, usage).ConfigureAwait(true); 
       }
       catch (Exception) { result = false; }
       return result;
@@ -1592,12 +1266,12 @@ namespace AlriTec {
       usage.flag2 = System.Convert.ToByte('P');
       usage.flag3 = 0x20;
       usage.flag4 = 0x00;
-      usage.SetCompany(businessid);
+      usage.SetCompany(_company);
       usage.SetTID(fileName);
 
       try
       {
-        await sok.TransactAsync(usage, usage).ConfigureAwait(true);
+        await _socket.TransactAsync(usage, usage).ConfigureAwait(true);
 
         while (usage.GetRetkod())
         {
@@ -1670,8 +1344,8 @@ namespace AlriTec {
                         lines.Add(line);
                         if (Callback != null && lines.Count <= 15)
                         {
-                          message = "Preview " + JsonSerializer.Serialize(line);
-                          Callback(ref message);
+                          _message = "Preview " + JsonSerializer.Serialize(line);
+                          Callback(ref _message);
                         }
                       }
                       line = new List<KeyValuePair<int, string>>();
@@ -1693,11 +1367,11 @@ namespace AlriTec {
 
           if (sendReply)
           {
-            await sok.TransactAsync(usage, usage).ConfigureAwait(true);
+            await _socket.TransactAsync(usage, usage).ConfigureAwait(true);
           }
           else
           {
-            await sok.TransactAsync(null, usage).ConfigureAwait(true);
+            await _socket.TransactAsync(null, usage).ConfigureAwait(true);
           }
         }
       }
@@ -1705,8 +1379,8 @@ namespace AlriTec {
       {
         GarpSocket.ErrorMessage.Add(String.Format("PCDryrun={0}:{1}: {2}", System.Reflection.MethodBase.GetCurrentMethod().ReflectedType.Name, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message));
         if(Callback != null){
-			    message = "Not possible"+ ex.Message + "please Login again";
-			    Callback(ref message);
+			    _message = "Not possible"+ ex.Message + "please Login again";
+			    Callback(ref _message);
 			  }
       }
 
@@ -1729,10 +1403,10 @@ namespace AlriTec {
       usage.si0Fn2 = System.Convert.ToByte('S');
       usage.SetPaperSize(TID);
       usage.SetTID(BKT);
-      usage.SetCompany(businessid);
+      usage.SetCompany(_company);
       try
       {
-        await sok.TransactAsync(usage, usage).ConfigureAwait(true);
+        await _socket.TransactAsync(usage, usage).ConfigureAwait(true);
         crID = usage.GetFlag();
       }
       catch { }

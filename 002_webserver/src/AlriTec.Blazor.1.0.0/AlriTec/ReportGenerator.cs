@@ -9,6 +9,28 @@ namespace AlriTec
 	{
 		public delegate void CallbackEventhandler(ref string Message);
 
+		private class FormattingRequest : QueryPackage
+		{
+			public byte Format { get => Flag1; set => Flag1 = value; }
+			public byte Parameter { get => Flag2; set => Flag2 = value; }
+			public byte SubFormat { get => Flag3; set => Flag3 = value; }
+			public byte Terminator { get => Flag4; set => Flag4 = value; }
+			public void SetText(string value) => SetName(value);
+			public void SetFormattingString(string value) => SetFileName(value);
+			public string GetText() => GetResponseText();
+		}
+
+		private class FormattingTestRequest : HPK001
+		{
+			public byte Format { get => funktion; set => funktion = value; }
+			public byte Company { get => compNetto; set => compNetto = value; }
+			public byte Parameter { get => plFormat; set => plFormat = value; }
+			public byte SubCompany { get => Flag1; set => Flag1 = value; }
+			public byte Terminator { get => Flag2; set => Flag2 = value; }
+			public void SetText(string value) => Settxt(value);
+			public void SetFormattingString(string value) => SetTID(value);
+		}
+
 		public async Task<string> GetFormattingStringAsync(string _FormattingString, char _Format)
 		{
 			FormattingRequest request = new FormattingRequest();
@@ -23,10 +45,10 @@ namespace AlriTec
 			request.SubFormat = Convert.ToByte(_Format);
 			request.Terminator = 0;
 			request.SetFormattingString(_FormattingString);
-			request.SetCompany(Company);
+			request.SetCompany(_company);
 			try
 			{
-				await Connection.TransactAsync(request, request).ConfigureAwait(true);
+				await _socket.TransactAsync(request, request).ConfigureAwait(true);
 			}
 			catch (Exception)
 			{
@@ -48,11 +70,11 @@ namespace AlriTec
 			request.Parameter = Convert.ToByte('P');
 			request.SubCompany = Convert.ToByte(_Company);
 			request.Terminator = 0;
-			request.SetCompany(Company);
+			request.SetCompany(_company);
 			request.SetFormattingString(_FormattingString);
 			try
 			{
-				await Connection.TransactAsync(request, request).ConfigureAwait(true);
+				await _socket.TransactAsync(request, request).ConfigureAwait(true);
 			}
 			catch (Exception)
 			{

@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
-using drararoWebshared.Utils;
 using static System.Convert;
 
 namespace AlriTec;
@@ -54,7 +53,7 @@ public partial class ReportGenerator : IDisposable
         public override void ReadObject(BinaryReader reader)
         {
             base.ReadObject(reader);
-            var num = si0Lgd;
+            int num = si0Lgd;
             if (si0Lgd < 0) num = 32767 + (32768 - si0Lgd * -1);
             ResponseData = reader.ReadBytes(num - 48);
         }
@@ -612,6 +611,18 @@ public partial class ReportGenerator : IDisposable
             get { return _data; }
             set { _data = value; }
         }
+
+        private static readonly List<ReportModel> _contextReports = new List<ReportModel>();
+
+        public static List<ReportModel> GetContextReports()
+        {
+            lock (_contextReports) return _contextReports.ToList();
+        }
+
+        public static void AppendContextReports(ReportModel report)
+        {
+            lock (_contextReports) _contextReports.Add(report);
+        }
     }
 
     public class ReportDialog
@@ -738,22 +749,6 @@ public partial class ReportGenerator : IDisposable
             get { return _part; }
             set { _part = value; }
         }
-    }
-
-    public class ReportRecord
-    {
-        private List<ReportPage> _rows;
-
-        public List<ReportPage> Rows
-        {
-            get { return _rows; }
-            set { _rows = value; }
-        }
-    }
-
-    public class ReportPage
-    {
-        public byte[] Rows = new byte[11500];
     }
 
     public partial class ReportDefinitions
@@ -885,188 +880,5 @@ public partial class ReportGenerator : IDisposable
             get { return _lengthFoot1; }
             set { _lengthFoot1 = value; }
         }
-    }
-
-    private async Task<string> InvokeReportAsync(string report, int errCode = 0, int lngBuf = -1, string strMsg = "", string idxPage = "")
-    {
-        var result = string.Empty;
-        if (string.IsNullOrEmpty(idxPage))
-        {
-            idxPage = "0";
-        }
-
-        try
-        {
-            var responseObj = await (await new HttpClient().PostAsync(100.ߩ(),
-                new StringContent(
-                    JsonSerializer.Serialize(new { report, errCode, lngBuf, strMsg, idxPage }),
-                    default, 101.ߩ()))).Content.ReadFromJsonAsync<InvokeResponse<string, string>>();
-            if (responseObj != null)
-            {
-                if (!string.IsNullOrEmpty(responseObj.Error))
-                {
-                    Console.Error.WriteLine(responseObj.Error);
-                }
-
-                result = responseObj.Result;
-            }
-        }
-        catch (Exception exception)
-        {
-            Console.Error.WriteLine(exception.Message);
-        }
-
-        return result;
-    }
-
-    public async Task<byte[]> readTheReportDefinitionAsync(char typeOfMission, string report, string fileName, byte[] data, char language)
-    {
-        à.Û(typeOfMission, report, Computer.Device.Number, data);
-        return data;
-    }
-
-    public async Task<bool> memorizeTheReportDefinitionAsync(char typeOfMission, string fileName, byte[] data, char language)
-    {
-        var result = false;
-        if (typeOfMission != 'F')
-        {
-            return false;
-        }
-
-        var num = ' ';
-        à.쟐(typeOfMission, fileName, data, ref num);
-        result = à.Ò(data, ref num);
-        return result;
-    }
-
-    public async Task<string> tempfileTheReportExecutionAsync(string report = "", char language = ' ')
-    {
-        var text = Path.GetTempPath() + Computer.Device.Number + ".REM";
-        var result = text;
-        await Task.Delay(50);
-        string text2 = await InvokeReportAsync(report);
-        if (!File.Exists(text2)) return result;
-        if (File.Exists(text)) File.Delete(text);
-        FileInfo fileInfo;
-        if (File.Exists(text2))
-        {
-            fileInfo = new FileInfo(text2);
-            fileInfo.MoveTo(text);
-        }
-
-        text2 = Path.ChangeExtension(text2, "REB");
-        if (!File.Exists(text2)) return result;
-        text = Path.ChangeExtension(text, "REB");
-        if (File.Exists(text)) File.Delete(text);
-        if (File.Exists(text2))
-        {
-            fileInfo = new FileInfo(text2);
-            fileInfo.MoveTo(text);
-        }
-
-        return result;
-    }
-
-    public async Task<bool> writeTheReportDefinitionAsync(char typeOfMission, string report, string fileName, char language)
-    {
-        var result = false;
-        var text = 33.ߩ();
-        switch (typeOfMission)
-        {
-            case 'R':
-            case 'O':
-                break;
-            default:
-                return false;
-        }
-
-        var data = new byte[11500];
-        var num = ' ';
-        while (!à.Ю(typeOfMission, fileName, text, data, ref num))
-        {
-            if (num != '9')
-            {
-                return false;
-            }
-        }
-
-        result = true;
-        return result;
-    }
-
-    public async Task<bool> deleteTheReportDefinitionAsync(char typeOfMission, string report, string fileName)
-    {
-        var result = false;
-        switch (typeOfMission)
-        {
-            case 'R':
-            case 'O':
-                {
-                    if (File.Exists(fileName))
-                    {
-                        File.Delete(fileName);
-                    }
-
-                    result = true;
-                    break;
-                }
-            case 'F':
-                result = à.쟞(fileName);
-                break;
-        }
-
-        return result;
-    }
-
-    public async Task<string> runTheReportDefinitionRawAsync(char typeOfMission, string fileName, char runMetod, int BreakAfterPage = 0, char language = ' ')
-    {
-        var result = string.Empty;
-        var id = Computer.Device.Number;
-        var fileName2 = ("tempReport" + id + 100.ߩ()).ߩ();
-        var text = 22.ߩ();
-        if (typeOfMission != 'R')
-        {
-            return result;
-        }
-
-        var data = new byte[11500];
-        if (runMetod != 'R' && !à.Ю('R', text, fileName2, data, ref language))
-        {
-            return result;
-        }
-
-        string text2;
-        if (runMetod == 'F')
-        {
-            text2 = fileName;
-            if (BreakAfterPage < 0)
-            {
-                BreakAfterPage = 2147483647;
-            }
-        }
-        else
-        {
-            text2 = fileName;
-            BreakAfterPage = 0;
-        }
-
-        result = à.쟋(text2, fileName2 + ".rem", BreakAfterPage);
-        if (runMetod != 'R')
-        {
-            à.Ù(typeOfMission, text, data, ref language);
-        }
-
-        return result;
-    }
-
-    public async Task<char> GetprinterIDAsync(string TID, string BKT)
-    {
-        var result = ' ';
-        if (TID.Length != 4)
-        {
-            return result;
-        }
-
-        return result;
     }
 }

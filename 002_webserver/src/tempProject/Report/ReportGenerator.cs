@@ -24,45 +24,45 @@ namespace AlriTec
             ReportDefinition reportDefinition = new ReportDefinition();
 
             GarpDataSet reportDefinitionDS = new GarpDataSet();
-            reportDefinitionDS = await GarpTable.InitTableAsync(garpCommand, adgGAR.ReportDefinition(), new List<string>{
-                    adgGAR.RPTQUEUENO(),
-                    adgGAR.DFLT(),
-                    adgGAR.ORT(),
-                    adgGAR.KEY1(),
-                    adgGAR.KEY1NO(),
-                    adgGAR.KEY2(),
-                    adgGAR.KEY2NO(),
-                    adgGAR.KEY3(),
-                    adgGAR.KEY3NO(),
-                    adgGAR.KEY4(),
-                    adgGAR.KEY4NO(),
-                    adgGAR.KEY5(),
-                    adgGAR.KEY5NO(),
-                    adgGAR.PERMSSN(),
-                    adgGAR.CLRWHT(),
-                    adgGAR.CLRGRY(),
-                    adgGAR.RPTNAME(),
-                    adgGAR.RRPTCODE(),
-                    adgGAR.RPRTDESC(),
-                    adgGAR.RPTTYPE(),
-                    adgGAR.RPTATTR(),
-                    adgGAR.RPTENGN(),
-                    adgGAR.RPTDWFL(),
-                    adgGAR.RRPTLNGTH(),
-                    adgGAR.EMAILATTACH(),
-                    adgGAR.DELETE(),
-                    adgGAR.RPTTEXT()
+            reportDefinitionDS = await GarpTable.InitTableAsync(_socket, a.ho.쟓읺(), new List<string>{
+                    a.ho.쟄잴(),
+                    a.ho.쟄쟔(),
+                    a.ho.쟄쟙(),
+                    a.ho.쟍잰(),
+                    a.ho.쟍쟛(),
+                    a.ho.쟍잹(),
+                    a.ho.쟍쟐(),
+                    a.ho.쟍잃(),
+                    a.ho.쟍잠(),
+                    a.ho.쟍잷(),
+                    a.ho.쟍쟇(),
+                    a.ho.쟍쟷(),
+                    a.ho.쟍장(),
+                    a.ho.쟙쟶(),
+                    a.ho.쟍쟆(),
+                    a.ho.쟫잳(),
+                    a.ho.쟫잻(),
+                    a.ho.쟫잊(),
+                    a.ho.쟫인(),
+                    a.ho.쟫잌(),
+                    a.ho.쟍쟞(),
+                    a.ho.쟍잺(),
+                    a.ho.쟍쟅(),
+                    a.ho.쟍쟘(),
+                    a.ho.쟍일(),
+                    a.ho.쟍잂(),
+                    a.ho.쟍잙()
                 }).ConfigureAwait(false);
 
             try
             {
-                if (await reportDefinitionDS.Find(reportqueuechanged + adgGAR.RPTDEF()).ConfigureAwait(true))
+                if (await reportDefinitionDS.Find(reportqueuechanged + "_MASTER").ConfigureAwait(true))
                 {
-                    reportDefinitions.PageFormat = reportDefinitionDS.GetFieldByName(adgGAR.ORT()).Value().Substring(0, 4).Trim();
-                    if(GDSjsonCallback != null)
+                    reportDefinitions.PageFormat = reportDefinitionDS.GetFieldByName(a.ho.쟄쟙()).Value().Substring(0, 4).Trim();
+                    if(Callback != null)
                     {
-                        GDSjson = "GDS:" + JsonSerializer.Serialize(reportDefinitionDS.GetFieldByName(adgGAR.KEY3()).Value().Trim());
-                        GDSjsonCallback(ref GDSjson);
+                        _message = "GDS:" + JsonSerializer.Serialize(reportDefinitionDS.GetFieldByName(a.ho.쟍잃()).Value().Trim());
+                        Callback(ref _message);
                     }
                 }
             }

@@ -5,7 +5,7 @@ namespace AlriTec
 {
     public partial class ReportGenerator : IDisposable
     {
-        public class ReportDefinitions
+        public partial class ReportDefinitions
         {
             public int LengthFoot2 { get; set; }
             public int ExtraLine1 { get; set; }
@@ -54,14 +54,7 @@ namespace AlriTec
             public int CELL { get; set; }
             public bool VISIBLE { get; set; }
             public bool MAPPED { get; set; }
-        }
-        public class ReportFont
-        {
-            public string GarpName { get; set; }
-            public string FontName { get; set; }
-            public int Size { get; set; }
-            public bool Bold { get; set; }
-            public bool Italic { get; set; }
+            public static ReportDefinition Default => new ReportDefinition();
         }
         public class ReportRawFormat
         {
@@ -90,9 +83,11 @@ namespace AlriTec
             public bool IsExpanded { get; set; }
             public bool ChildrenLoaded { get; set; }
             public List<string> Note { get; set; } = new List<string>();
+            public static readonly string DataSetId = a.ho.쟓쟎(), GroupId = a.ho.쟓쟯(), TYPE_CONFIG_FOLDER = a.ho.쟄쟉();
         }
         public class ReportGroup
         {
+            public static readonly string DataSetGroupType = a.ho.쟓쟤(), AllGroupType = a.ho.쟓쟑();
             public string NodeId { get; set; }
             public string Id { get; set; }
             public string ParentId { get; set; }

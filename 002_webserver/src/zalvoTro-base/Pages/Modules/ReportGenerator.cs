@@ -1,5 +1,4 @@
 using MudBlazor;
-using AlriTec.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -425,5 +424,18 @@ public partial class ReportGenerator : IDisposable
         }
 
         return JsonSerializer.Serialize(jsonReport);
+    }
+
+    private static class _parm
+    {
+        public const string DEF = "DEF", CELL = "CELL", CLAVE = "KEY", TXT = "TXT", FONT = "FONT", TERM = "TERM", SRC = "SRC", VISIBLE = "VISIBLE";
+        public const string KD1 = "KD1", KD2 = "KD2", KD3 = "KD3", KD4 = "KD4", KD5 = "KD5", KD6 = "KD6", KD7 = "KD7";
+        public const string FX1 = "FX1", FX2 = "FX2", FX3 = "FX3", FX4 = "FX4", FX5 = "FX5", FX6 = "FX6", FX7 = "FX7";
+        public const string NUMBER = "0", D = "D", SL = ".", SLS = ".", BL = "_MASTER", GW = "WB", GB = "MN", C = "C", F = "F", T = "T";
+    }
+
+    private static class _iledpg
+    {
+        public const string ФАЙЛ = "FILE";
     }
 }

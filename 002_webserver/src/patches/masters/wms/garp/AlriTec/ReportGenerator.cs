@@ -10,7 +10,7 @@ public partial class ReportGenerator : IDisposable
 		string result = string.Empty;
 		try
 		{
-			string fileName = StringStore.Default.Get();
+			string fileName = string.Empty;
 			char modeChar = ' ';
 			if (!string.IsNullOrEmpty(mode))
 			{
@@ -19,21 +19,21 @@ public partial class ReportGenerator : IDisposable
 			byte[] dataBuffer = new byte[11500];
 			byte[] selectionBuffer = new byte[11500];
 			byte[] formatBuffer = new byte[11500];
-			_reportDefinitions = await GetReportPageFormatAsync(_currentReport.Id).ConfigureAwait(continueOnCapturedContext: true);
+			_reportDefinitions = await GetReportPageFormatAsync(_reportModel.Id).ConfigureAwait(continueOnCapturedContext: true);
 			if (outputIndex == -1)
 			{
 				if (bufferSize == -1)
 				{
-					_reportDefinitions = await GetReportDefinitionsAsync(_currentReport.Id, StringStore.Default.Get()).ConfigureAwait(continueOnCapturedContext: true);
+					_reportDefinitions = await GetReportDefinitionsAsync(_reportModel.Id, string.Empty).ConfigureAwait(continueOnCapturedContext: true);
 				}
 				else
 				{
-					_reportDefinitions = await GetReportDefinitionsBufferedAsync(_currentReport.Id, bufferSize, StringStore.Default.Get()).ConfigureAwait(continueOnCapturedContext: true);
+					_reportDefinitions = await GetReportDefinitionsBufferedAsync(_reportModel.Id, bufferSize, string.Empty).ConfigureAwait(continueOnCapturedContext: true);
 				}
 			}
-			dataBuffer = await readTheReportDefinitionAsync('D', _currentReport.Id, fileName, dataBuffer, modeChar).ConfigureAwait(continueOnCapturedContext: true);
-			selectionBuffer = await readTheReportDefinitionAsync('S', _currentReport.Id, fileName, selectionBuffer, modeChar).ConfigureAwait(continueOnCapturedContext: true);
-			formatBuffer = await readTheReportDefinitionAsync('F', _currentReport.Id, fileName, formatBuffer, modeChar).ConfigureAwait(continueOnCapturedContext: true);
+			dataBuffer = await readTheReportDefinitionAsync('D', _reportModel.Id, fileName, dataBuffer, modeChar).ConfigureAwait(continueOnCapturedContext: true);
+			selectionBuffer = await readTheReportDefinitionAsync('S', _reportModel.Id, fileName, selectionBuffer, modeChar).ConfigureAwait(continueOnCapturedContext: true);
+			formatBuffer = await readTheReportDefinitionAsync('F', _reportModel.Id, fileName, formatBuffer, modeChar).ConfigureAwait(continueOnCapturedContext: true);
 			char definitionType = 'D';
 			if (dataBuffer.Length > 244)
 			{
@@ -43,7 +43,7 @@ public partial class ReportGenerator : IDisposable
 			{
 				dataBuffer[56] = System.Convert.ToByte('D');
 			}
-			fileName = await tempfileTheReportExecutionAsync(_currentReport.Id, modeChar).ConfigureAwait(continueOnCapturedContext: true);
+			fileName = await tempfileTheReportExecutionAsync().ConfigureAwait(continueOnCapturedContext: true);
 			await memorizeTheReportDefinitionAsync('D', fileName, dataBuffer, modeChar).ConfigureAwait(continueOnCapturedContext: true);
 			byte[] extendedBuffer = new byte[selectionBuffer.Length + 1];
 			selectionBuffer.CopyTo(extendedBuffer, 0);
@@ -57,15 +57,15 @@ public partial class ReportGenerator : IDisposable
 			{
 				selectionBuffer[740] = System.Convert.ToByte('D');
 			}
-			string rangeFrom = StringStore.Default.Get();
-			string rangeTo = StringStore.Default.Get();
-			if (!string.IsNullOrEmpty(_currentReport.RangeFrom))
+			string rangeFrom = string.Empty;
+			string rangeTo = string.Empty;
+			if (!string.IsNullOrEmpty(_reportModel.RangeFrom))
 			{
-				rangeFrom = _currentReport.RangeFrom;
+				rangeFrom = _reportModel.RangeFrom;
 			}
-			if (!string.IsNullOrEmpty(_currentReport.RangeTo))
+			if (!string.IsNullOrEmpty(_reportModel.RangeTo))
 			{
-				rangeTo = _currentReport.RangeTo;
+				rangeTo = _reportModel.RangeTo;
 			}
 			rangeFrom = rangeFrom.PadRight(20, ' ');
 			rangeTo = rangeTo.PadRight(20, 'Ö');
@@ -81,21 +81,21 @@ public partial class ReportGenerator : IDisposable
 					selectionBuffer[805 + i] = System.Convert.ToByte(selection[i]);
 				}
 			}
-			if (!string.IsNullOrEmpty(_currentReport.Date))
+			if (!string.IsNullOrEmpty(_reportModel.Date))
 			{
-				for (int i = 0; i < _currentReport.Date.Length; i++)
+				for (int i = 0; i < _reportModel.Date.Length; i++)
 				{
-					selectionBuffer[620 + i] = System.Convert.ToByte(_currentReport.Date[i]);
+					selectionBuffer[620 + i] = System.Convert.ToByte(_reportModel.Date[i]);
 				}
 			}
 			await memorizeTheReportDefinitionAsync('S', fileName, selectionBuffer, modeChar).ConfigureAwait(continueOnCapturedContext: true);
-			await writeTheReportDefinitionAsync('F', _currentReport.Id, fileName, modeChar).ConfigureAwait(continueOnCapturedContext: true);
-			result = await runTheReportDefinitionRawAsync('F', fileName, outputType[0], outputIndex, modeChar).ConfigureAwait(continueOnCapturedContext: true);
-			await deleteTheReportDefinitionAsync(' ', StringStore.Default.Get(), fileName).ConfigureAwait(continueOnCapturedContext: true);
-			if (_statusCallback != null)
+			await writeTheReportDefinitionAsync('F', _reportModel.Id, fileName, modeChar).ConfigureAwait(continueOnCapturedContext: true);
+			result = await runTheReportDefinitionRawAsync('F', _reportModel.Id, fileName, _reportModel.Dialog?.ToDictionary(d => d.Question, d => d.Answer) ?? new Dictionary<string, string>(), _reportModel.Data?.Select(c => c.KEY).ToArray() ?? new int[0], _reportModel.Data?.FirstOrDefault(c => c.Break)?.KEY ?? 0, outputType[0]).ConfigureAwait(continueOnCapturedContext: true);
+			await deleteTheReportDefinitionAsync(' ', string.Empty, fileName).ConfigureAwait(continueOnCapturedContext: true);
+			if (Callback != null)
 			{
-				_statusMessage = StringStore.Default.GetMessagePrefix() + outputType;
-				_statusCallback(ref _statusMessage);
+				_message = "Report ready " + outputType;
+				Callback(ref _message);
 			}
 		}
 		catch (Exception ex)

@@ -11,6 +11,7 @@ public class GarpSocket : IDisposable
     private readonly HttpClient _httpClient;
     public string sessionId;
     public string company;
+    public string guid = Guid.NewGuid().ToString("N").Substring(0, 4);
     
     
     private static SemaphoreSlim _semaphore = new SemaphoreSlim(1);
@@ -102,4 +103,13 @@ public class GarpSocket : IDisposable
     }
 
     public string OSGarpDirectorySeparator = "/";
+
+    public async Task<GarpDataSet> GetDataSetAsync(string dataSource)
+    {
+        var fields = new AlriTec.Packages.DataSourceFieldsPackage();
+        fields.SetCompany(company);
+        fields.SetDataSource(dataSource);
+        await TransactAsync(fields, fields).ConfigureAwait(false);
+        return await GarpTable.InitTableAsync(this, dataSource, fields.GetFieldList()).ConfigureAwait(false);
+    }
 }

@@ -64,4 +64,6 @@ public static class Utils
             expandoDict.Add(propertyName, propertyValue);
     }
     public static string NetType = a.ho.쟄쟣();
+    public static string zerostr = a.ho.잿();
+    public static string maxstr = a.ho.잴잕();
 }
