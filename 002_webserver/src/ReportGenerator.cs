@@ -267,7 +267,7 @@ namespace AlriTec
 				count = -1;
 				var codRepxx = codReport.Substring(0, 1).ToLower() + codReport.Substring(2);
 				garpDataSet.SetRange($"{codRepxx}00" + codeEnterprise, codRepxx + "Ö".PadRight(3, '9') + codeEnterprise);
-				garpDataSet.First();
+				await garpDataSet.First();
 
 				while (!garpDataSet.Eof)
 				{

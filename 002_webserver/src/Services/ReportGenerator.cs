@@ -99,9 +99,9 @@ namespace AlriTec
                             items.bufferReadCounter            = readCounter;
                             await items.Next().ConfigureAwait(true);
                         }
+                        node.Children = children;
+                        secondFolders.Add(node);
                     }
-                    node.Children = children;
-                    secondFolders.Add(node);
                     folders.bufferRead                   = true;
                     folders.bufferReadCounter            = readCounter;
                     await folders.Next().ConfigureAwait(true);

@@ -33,7 +33,7 @@ namespace AlriTec
             dataSet.SetRange(programName + "Ö", programName.PadRight(20, 'Ö'));
             dataSet.bufferRead = true;
             dataSet.bufferReadCounter = 1;
-            dataSet.First();
+            await dataSet.First();
             while (!dataSet.Eof)
             {
 
@@ -269,7 +269,7 @@ namespace AlriTec
                 dataSet.SetRange(l09ck + "Ö" + textPackageId, l09ck + "".PadRight(3, '9') + textPackageId);
                 dataSet.bufferRead = true;
                 dataSet.bufferReadCounter = 1;
-                dataSet.First();
+                await dataSet.First();
                 while (!dataSet.Eof)
                 {
                     foreach (Dictionary<string, string> row in dataSet.bufferTable)

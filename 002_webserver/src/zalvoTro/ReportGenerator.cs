@@ -159,6 +159,7 @@ namespace AlriTec
                             Children = new List<ReportNode>(),
                             ChildrenLoaded = false
                         };
+                        children.Add(node);
                         await dt.Next();
                     }
                 }

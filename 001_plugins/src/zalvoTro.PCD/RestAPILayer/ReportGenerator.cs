@@ -537,7 +537,7 @@ namespace AlriTec {
 				ds.SetRange(reportId + "0", reportId + "6");
 			}
 
-			ds.First();
+			await ds.First();
 			while(!ds.Eof){
 				reportRows++;
 				rowIndex=0;
@@ -656,7 +656,7 @@ namespace AlriTec {
       ds.SetRange(reportId + "9999", reportId.PadRight(20, 'Ö'));
       ds.bufferRead = true;
       ds.bufferReadCounter = 1;
-      ds.First();
+      await ds.First();
       while (!ds.Eof)
       {
         ds.bufferRead = true;
@@ -793,7 +793,7 @@ namespace AlriTec {
       Dictionary<string,string> dialogs = new Dictionary<string, string>();
 
       try {
-        string raw = await RawReportAsync(reportId, dialogs, cells, breakCell, "", from, to, date, previewData, "").ConfigureAwait(true);
+        string raw = await RawReportAsync(reportId, dialogs, cells, breakCell, "I", from, to, date, previewData, "").ConfigureAwait(true);
 
         definitions = JsonSerializer.Deserialize<List<KeyValuePair<string,string>>>(raw);
       } catch{}
@@ -806,7 +806,7 @@ namespace AlriTec {
       var lines = new List<List<KeyValuePair<int, string>>>();
       try
       {
-        string raw = await RawReportAsync(reportId, dialogs, cells, breakCell, "Z", from, to, date, previewData, "")
+        string raw = await RawReportAsync(reportId, dialogs, cells, breakCell, "Z", from, to, date, previewData, intervalFile)
             .ConfigureAwait(true);
         lines = JsonSerializer.Deserialize<List<List<KeyValuePair<int, string>>>>(raw);
       }
@@ -1065,7 +1065,7 @@ namespace AlriTec {
         selectionRecord = await readTheReportDefinitionAsync('S', reportId, fileName, selectionRecord, language).ConfigureAwait(true);
         formatRecord = await readTheReportDefinitionAsync('F', reportId, fileName, formatRecord, language).ConfigureAwait(true);
 
-        char printerId = await GetprinterIDAsync(_socket.guid, definitions.PageFormat).ConfigureAwait(true);
+        char printerId = await GetprinterIDAsync(definitions.PageFormat, _socket.guid).ConfigureAwait(true);
 
         if (descriptionRecord.Length > 244) descriptionRecord[56] = System.Convert.ToByte('T');
         if (printerId.Equals('D') && descriptionRecord.Length > 244) descriptionRecord[56] = System.Convert.ToByte('D');
@@ -1275,6 +1275,7 @@ namespace AlriTec {
 
         while (usage.GetRetkod())
         {
+          usage.funktion = System.Convert.ToByte(typeOfMission);
           if (usage.si0Fn1.Equals(System.Convert.ToByte('L')) && usage.si0Fn2.Equals(System.Convert.ToByte('?')))
           {
             usage.si0Fn1 = System.Convert.ToByte('L');
@@ -1357,10 +1358,6 @@ namespace AlriTec {
                     line.Add(new KeyValuePair<int, string>((int)l_rad, s5));
                   }
                 }
-                if (line != null)
-                {
-                  lines.Add(line);
-                }
               }
             }
           }
@@ -1382,6 +1379,10 @@ namespace AlriTec {
 			    _message = "Not possible"+ ex.Message + "please Login again";
 			    Callback(ref _message);
 			  }
+      }
+      if (line != null)
+      {
+        lines.Add(line);
       }
 
       if (runMetod.Equals('I'))

@@ -753,9 +753,9 @@ public partial class ReportGenerator : IDisposable
 
     public partial class ReportDefinitions
     {
-        private List<ReportDefinition> _reportDefinition;
+        private List<ReportDefinition> _reportDefinition = new List<ReportDefinition>();
 
-        private List<ReportFont> _reportFont;
+        private List<ReportFont> _reportFont = new List<ReportFont>();
 
         private string _pageFormat;
 

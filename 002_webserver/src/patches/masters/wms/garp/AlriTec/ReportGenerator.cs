@@ -78,7 +78,7 @@ public partial class ReportGenerator : IDisposable
 			{
 				for (int i = 0; i < 40; i++)
 				{
-					selectionBuffer[805 + i] = System.Convert.ToByte(selection[i]);
+					selectionBuffer[805 + i] = System.Convert.ToByte(selection.PadRight(40)[i]);
 				}
 			}
 			if (!string.IsNullOrEmpty(_reportModel.Date))
