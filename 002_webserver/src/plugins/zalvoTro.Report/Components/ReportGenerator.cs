@@ -106,5 +106,64 @@ namespace AlriTec
             public List<Object> data = new List<Object>();
             public List<Object> dialog = new List<Object>();
         }
+        public class ExtractedData
+        {
+            public List<List<ExtractedDefinition>> Definitions { get; set; } = new();
+            public List<ExtractedReport> Reports { get; set; } = new();
+        }
+        public class ExtractedDefinition
+        {
+            public string CELL { get; set; }
+            public string FirstCell { get; set; }
+            public string RangeMax { get; set; }
+            public string TXT { get; set; }
+            public string Description { get; set; }
+            public string Ref1 { get; set; }
+            public string FX4 { get; set; }
+            public string FX5 { get; set; }
+        }
+        public class ExtractedReport
+        {
+            public string ModuleName { get; set; }
+            public List<ExtractedCell> RawsQuery { get; set; } = new();
+        }
+        public class ExtractedCell
+        {
+            public string Cell { get; set; }
+            public object CellValue { get; set; }
+        }
+
+        /// <summary>Reads an Excel template: per sheet its used cells (address, value) and one definition per cell (text or "=" formula, merged range, comment, row FX4, column FX5).</summary>
+        public static async Task<ExtractedData> DecodeExcelFile(string fileName, System.IO.Stream stream, Func<string, int, int, int, Task> progress)
+        {
+            var data = new ExtractedData();
+            using var workbook = new ClosedXML.Excel.XLWorkbook(stream);
+            var sheets = workbook.Worksheets.ToList();
+            for (int i = 0; i < sheets.Count; i++)
+            {
+                var report = new ExtractedReport { ModuleName = sheets[i].Name };
+                var definitions = new List<ExtractedDefinition>();
+                foreach (var cell in sheets[i].CellsUsed())
+                {
+                    string address = cell.Address.ToString();
+                    var merged = cell.IsMerged() ? cell.MergedRange() : null;
+                    report.RawsQuery.Add(new ExtractedCell { Cell = address, CellValue = cell.GetFormattedString() });
+                    definitions.Add(new ExtractedDefinition
+                    {
+                        CELL = address,
+                        FirstCell = merged?.FirstCell().Address.ToString() ?? address,
+                        RangeMax = merged?.LastCell().Address.ToString(),
+                        TXT = cell.HasFormula ? "=" + cell.FormulaA1 : cell.GetFormattedString(),
+                        Description = cell.HasComment ? cell.GetComment().Text : null,
+                        FX4 = cell.Address.RowNumber.ToString(),
+                        FX5 = cell.Address.ColumnNumber.ToString()
+                    });
+                }
+                data.Reports.Add(report);
+                data.Definitions.Add(definitions);
+                if (progress != null) await progress(fileName + ": " + sheets[i].Name, i + 1, i + 1, sheets.Count);
+            }
+            return data;
+        }
     }
 }
