@@ -83,7 +83,9 @@ namespace AlriTec
                 readFields.Add(field);
         }
 
-        public GarpField GetFieldByName(string name) => fields.FirstOrDefault(f => f.name == name.Trim())!;
+        /// <summary>The field of this name; a field that the data source did not describe reads as empty.</summary>
+        public GarpField GetFieldByName(string name) =>
+            fields.FirstOrDefault(f => f.name == name.Trim()) ?? new GarpField(name, (byte)'C', 0, 0, 0, new byte[5]);
 
         public void SetUseFilter(bool useFilter) => this.useFilter = useFilter;
 
