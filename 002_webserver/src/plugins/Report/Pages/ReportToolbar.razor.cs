@@ -1,4 +1,4 @@
-// using static AlriTec.ReportGenerator: the toolbar uses none of its members, and it is not in the build yet (issue 3)
+using static AlriTec.ReportGenerator;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using MudBlazor;
