@@ -62,6 +62,6 @@ namespace Plugin.Shared
     public class UserDto
     {
         public string LanguageCode1 { get; set; } = string.Empty;
-        public bool IsAdmin { get; set; }
+        public bool? IsAdmin { get; set; }
     }
 }

@@ -37,19 +37,19 @@ namespace zalvoTro.PCD.Pages
 			builder.CloseComponent();
 			builder.AddMarkupContent(635, StringTable.GridSeparatorMarkup());
 			builder.OpenComponent<MudGrid>(636);
-			builder.AddAttribute(637, StringTable.ChildContentName(), (RenderFragment)RenderSeventhRow);
+			builder.AddAttribute(637, StringTable.ChildContentName(), (RenderFragment)RenderNetFinancialRow);
 			builder.CloseComponent();
 			builder.AddMarkupContent(668, StringTable.GridSeparatorMarkup());
 			builder.OpenComponent<MudGrid>(669);
-			builder.AddAttribute(670, StringTable.ChildContentName(), (RenderFragment)RenderEighthRow);
+			builder.AddAttribute(670, StringTable.ChildContentName(), (RenderFragment)RenderResultsAfterNetFinancialRow);
 			builder.CloseComponent();
 			builder.AddMarkupContent(697, StringTable.GridSeparatorMarkup());
 			builder.OpenComponent<MudGrid>(698);
-			builder.AddAttribute(699, StringTable.ChildContentName(), (RenderFragment)RenderNinthRow);
+			builder.AddAttribute(699, StringTable.ChildContentName(), (RenderFragment)RenderOtherRow);
 			builder.CloseComponent();
 			builder.AddMarkupContent(733, StringTable.GridSeparatorMarkup());
 			builder.OpenComponent<MudGrid>(734);
-			builder.AddAttribute(735, StringTable.ChildContentName(), (RenderFragment)RenderTenthRow);
+			builder.AddAttribute(735, StringTable.ChildContentName(), (RenderFragment)RenderResultsRow);
 			builder.CloseComponent();
 		}
 
@@ -78,7 +78,7 @@ namespace zalvoTro.PCD.Pages
 
 		private void RenderRevenueLabelText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(450, GetLabel(StringTable.RevenueKey()));
+			builder.AddContent(450, Translate(StringTable.RevenueKey()));
 		}
 
 		private void RenderRevenuePaper(RenderTreeBuilder builder)
@@ -104,7 +104,7 @@ namespace zalvoTro.PCD.Pages
 
 		private Task OnRevenueHelpClicked()
 		{
-			return ShowHelp(StringTable.RevenueKey());
+			return SearchAccountsByDis(StringTable.RevenueKey());
 		}
 
 		private void SetRevenue(string value)
@@ -137,7 +137,7 @@ namespace zalvoTro.PCD.Pages
 
 		private void RenderCostsOfGoodsLabelText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(483, GetLabel(StringTable.CostsOfGoodsKey()));
+			builder.AddContent(483, Translate(StringTable.CostsOfGoodsKey()));
 		}
 
 		private void RenderCostsOfGoodsPaper(RenderTreeBuilder builder)
@@ -163,7 +163,7 @@ namespace zalvoTro.PCD.Pages
 
 		private Task OnCostsOfGoodsHelpClicked()
 		{
-			return ShowHelp(StringTable.CostsOfGoodsKey());
+			return SearchAccountsByDis(StringTable.CostsOfGoodsKey());
 		}
 
 		private void SetCostsOfGoods(string value)
@@ -196,7 +196,7 @@ namespace zalvoTro.PCD.Pages
 
 		private void RenderPersonnelCostsLabelText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(516, GetLabel(StringTable.PersonnelCostsKey()));
+			builder.AddContent(516, Translate(StringTable.PersonnelCostsKey()));
 		}
 
 		private void RenderPersonnelCostsPaper(RenderTreeBuilder builder)
@@ -222,7 +222,7 @@ namespace zalvoTro.PCD.Pages
 
 		private Task OnPersonnelCostsHelpClicked()
 		{
-			return ShowHelp(StringTable.PersonnelCostsKey());
+			return SearchAccountsByDis(StringTable.PersonnelCostsKey());
 		}
 
 		private void SetPersonnelCosts(string value)
@@ -255,7 +255,7 @@ namespace zalvoTro.PCD.Pages
 
 		private void RenderOtherExpensesLabelText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(549, GetLabel(StringTable.OtherExpensesKey()));
+			builder.AddContent(549, Translate(StringTable.OtherExpensesKey()));
 		}
 
 		private void RenderOtherExpensesPaper(RenderTreeBuilder builder)
@@ -281,7 +281,7 @@ namespace zalvoTro.PCD.Pages
 
 		private Task OnOtherExpensesHelpClicked()
 		{
-			return ShowHelp(StringTable.OtherExpensesKey());
+			return SearchAccountsByDis(StringTable.OtherExpensesKey());
 		}
 
 		private void SetOtherExpenses(string value)
@@ -314,7 +314,7 @@ namespace zalvoTro.PCD.Pages
 
 		private void RenderDepreciationLabelText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(582, GetLabel(StringTable.DepreciationKey()));
+			builder.AddContent(582, Translate(StringTable.DepreciationKey()));
 		}
 
 		private void RenderDepreciationPaper(RenderTreeBuilder builder)
@@ -340,7 +340,7 @@ namespace zalvoTro.PCD.Pages
 
 		private Task OnDepreciationHelpClicked()
 		{
-			return ShowHelp(StringTable.DepreciationKey());
+			return SearchAccountsByDis(StringTable.DepreciationKey());
 		}
 
 		private void SetDepreciation(string value)
@@ -373,7 +373,7 @@ namespace zalvoTro.PCD.Pages
 
 		private void RenderResultLabelText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(615, GetLabel(StringTable.ResultKey()));
+			builder.AddContent(615, Translate(StringTable.ResultKey()));
 		}
 
 		private void RenderResultValue(RenderTreeBuilder builder)

@@ -16,14 +16,14 @@ namespace zalvoTro.PCD.Pages
     {
         private async Task RefreshProperties()
         {
-            var sessionId = AuthState?.SessionId;
+            var sessionId = session?.SessionId;
 
             IsDisabled = false;
             searchText = string.Empty;
             Placeholder = StringTable.MessageWaiting();
 
             await InvokeAsync(StateHasChanged);
-            var accountType = AccountModel.GetType();
+            var accountType = ModelSetting.GetType();
             var editType = EditModel.GetType();
             var modelType = Model.GetType();
             var yearType = ModelYearProp.GetType();
@@ -36,8 +36,9 @@ namespace zalvoTro.PCD.Pages
             foreach (var prop in properties)
             {
             
-                var id = prop.GetValue(AccountModel)?.ToString();
+                var id = prop.GetValue(ModelSetting)?.ToString();
                 var propName = prop.Name;
+                if (yearType.GetProperty(propName) is null) continue;
 
                 var amount = await GetAmounts(sessionId, Year, Period, id, Costcenter, Project, Extra, propName);
 
@@ -135,22 +136,22 @@ namespace zalvoTro.PCD.Pages
 
         private async void CheckLicense(string license)
         {
-            if (!string.IsNullOrEmpty(UserSession.Info.License.Number))
+            if (!string.IsNullOrEmpty(_sessionService.Info.License.Number))
             {
-                var licenseNumber = UserSession.Info.License.Number.PadRight(4, ' ')[..4];
+                var licenseNumber = _sessionService.Info.License.Number.PadRight(4, ' ')[..4];
 
                 if (!string.IsNullOrEmpty(license))
                 {
-                    var myCompanyId = Globals.CompanyId;
-                    var sessionId = AuthState?.SessionId;
+                    var myCompanyId = plugin.CompanyId;
+                    var sessionId = session?.SessionId;
 
-                    using var mySocket = new GarpSocket(Globals.ApiHttpClient, sessionId, myCompanyId);
+                    using var mySocket = new GarpSocket(plugin.ApiHttpClient, sessionId, myCompanyId);
 
                     var bytes = license.Split('-').Select(x => Convert.ToByte(x, 16)).ToArray();
                     new AlriTec.McCrypto().decrypt(bytes);
 
                     var description = System.Text.Encoding.UTF8.GetString(bytes);
-                    hasStatus = ValidateLicenseString(description, Plugin.packageInfo.AssemblyName, licenseNumber);
+                    hasStatus = ValidateLicenseString(description, _plugin.packageInfo.AssemblyName, licenseNumber);
                 }
 
                 if (licenseNumber.Equals(StringTable.LicenseNumberDemo(), StringComparison.OrdinalIgnoreCase))
@@ -176,7 +177,7 @@ namespace zalvoTro.PCD.Pages
         {
             AccountBalancesResult result = new();
 
-            using (var socket = new GarpSocket(Globals.ApiHttpClient, sessionId, Globals.CompanyId))
+            using (var socket = new GarpSocket(plugin.ApiHttpClient, sessionId, plugin.CompanyId))
             {
                 result = await new Accounting(socket).GetAccountBalance(period, fromAccount, costcenter, project, extra, toAccount);
             }
@@ -203,7 +204,7 @@ namespace zalvoTro.PCD.Pages
             decimal AccBalPrognos = 0;
             decimal AccBalPeriod = 0;
             int sign = 1;
-            int periodYear = int.Parse(year);
+            int periodYear = int.Parse(period);
             if (periodYear.Equals(0))
             {
                 periodYear = 24;
@@ -243,7 +244,7 @@ namespace zalvoTro.PCD.Pages
                 bgt101 = periodDetail.Substring(0, periodDetail.IndexOf('-')).Trim();
                 bgt104 = periodDetail.Substring(periodDetail.IndexOf('-') + 1).Trim();
 
-                accountBalance = await GetAccountBalance(sessionId, period, bgt101, costcenter, project, extra, bgt104);
+                accountBalance = await GetAccountBalance(sessionId, year, bgt101, costcenter, project, extra, bgt104);
 
                 foreach (var type in accountBalance.TYP)
                 {

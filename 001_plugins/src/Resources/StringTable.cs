@@ -11,7 +11,8 @@ namespace Resources
         // Nav menu entry (Registration.cs); the page declares @page "/pcd".
         public static string MenuLabel() => "PCD Profit Calculator";
         public static string MenuIcon() => Icons.Material.Filled.Calculate;
-        public static string MenuPage() => "/pcd";
+        public const string MenuPageRoute = "/pcd";
+        public static string MenuPage() => MenuPageRoute;
 
         // Host API: GET /api/v1/info/{companyId} (AppStateService).
         public static string PluginInfoRoute() => "/api/v1/info/";
@@ -112,7 +113,7 @@ namespace Resources
         public static string LiabilitiesPart2() => "LongtermLiabilities";
         public static string LiabilitiesPart3() => "UntaxedReserves";
         public static string LiabilitiesPart4() => "Equity";
-        public static string ProfitPart() => "Profit";
+        public static string ProfitPart() => "Results";
 
         // Separators, prefixes and suffixes of composed texts (formula captions, drill-down titles, loading text, alerts).
         public static string Separator() => ", ";

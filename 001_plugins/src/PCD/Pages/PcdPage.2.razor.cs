@@ -126,7 +126,7 @@ namespace zalvoTro.PCD.Pages
             // Test of spraakerkenning actief is
             try
             {
-                this.SpeakerActive = await JsRuntime.InvokeAsync<bool>("speechToText.SpeakerDetection");
+                this.SpeakerActive = await JSRuntime.InvokeAsync<bool>("speechToText.SpeakerDetection");
 
                 if (!this.SpeakerActive)
                 {
@@ -186,7 +186,7 @@ namespace zalvoTro.PCD.Pages
                 this.Settings = settings;
                 if (this.Settings != null)
                 {
-                    this.HandleLicense(this.Settings.License);
+                    this.CheckLicense(this.Settings.License);
                 }
             }
             catch (Exception ex)
@@ -210,14 +210,15 @@ namespace zalvoTro.PCD.Pages
             this.loadingText = string.Concat(this._languagePack.CreatePackingRule, StringTable.LoadingSeparator(), Translate(cluster), StringTable.LoadingSuffix());
             this.isLoading = true;
             this.accountsVisible = true;
-            await LoadAccounts(cluster).ConfigureAwait(false);
+            this.accountTarget = cluster;
+            await GetAccounts(cluster).ConfigureAwait(false);
         }
         private async Task SearchItemSubGroupByDis(string cluster)
         {
             this.loadingText = string.Concat(this._languagePack.CreatePackingRule, StringTable.LoadingSeparator(), Translate(cluster), StringTable.LoadingSuffix());
             this.isLoading = true;
             this.dimensionsVisible = true;
-            await LoadTotalDimension(cluster).ConfigureAwait(false);
+            await GetDimensions(cluster).ConfigureAwait(false);
         }
         private Task ClearMakingUnitField(bool value)
         {

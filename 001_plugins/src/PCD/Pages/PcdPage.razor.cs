@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.CompilerServices;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
-using RenderHelpers;
 using Resources;
 
 namespace zalvoTro.PCD.Pages
@@ -14,7 +13,7 @@ namespace zalvoTro.PCD.Pages
         {
             builder.OpenComponent<MudText>(1209);
             builder.AddComponentParameter(1210, "Typo", Typo.body1);
-            builder.AddAttribute(1211, "ChildContent", new RenderFragment(content => content.AddContent(1212, E("Plugin PCD Management"))));
+            builder.AddAttribute(1211, "ChildContent", new RenderFragment(content => content.AddContent(1212, Translate("Plugin PCD Management"))));
             builder.CloseComponent();
         }
 
@@ -39,7 +38,7 @@ namespace zalvoTro.PCD.Pages
                     builder.AddComponentParameter(1233, "Severity", Severity.Success);
                     builder.AddAttribute(1234, "ChildContent", new RenderFragment(content =>
                     {
-                        content.AddContent(1235, E("_updateSuccess"));
+                        content.AddContent(1235, Translate("_updateSuccess"));
                         content.AddContent(1236, StringTable.StatusSeparator());
                         content.AddContent(1237, statusMessage);
                     }));
@@ -53,7 +52,7 @@ namespace zalvoTro.PCD.Pages
                     builder.AddComponentParameter(1240, "Variant", Variant.Outlined);
                     builder.AddAttribute(1241, "ChildContent", new RenderFragment(content =>
                     {
-                        content.AddContent(1242, E("_connectFail"));
+                        content.AddContent(1242, Translate("_connectFail"));
                         content.AddContent(1243, StringTable.StatusSeparator());
                         content.AddContent(1244, statusMessage);
                     }));
@@ -67,7 +66,7 @@ namespace zalvoTro.PCD.Pages
                 builder.AddComponentParameter(1247, "Variant", Variant.Outlined);
                 builder.AddAttribute(1248, "ChildContent", new RenderFragment(content =>
                 {
-                    content.AddContent(1249, E("_validationFail"));
+                    content.AddContent(1249, Translate("_validationFail"));
                     content.AddContent(1250, StringTable.StatusSeparator());
                     content.AddContent(1251, statusMessage);
                 }));
@@ -97,11 +96,11 @@ namespace zalvoTro.PCD.Pages
                 builder.AddComponentParameter(1263, "Variant", Variant.Filled);
                 builder.AddComponentParameter(1264, "Color", Color.Success);
                 builder.AddComponentParameter(1265, "FullWidth", true);
-                builder.AddComponentParameter(1266, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Import));
+                builder.AddComponentParameter(1266, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, RefreshProperties));
                 builder.AddComponentParameter(1267, StringTable.ImportButtonAttribute(), StringTable.ImportButtonAttributeValue());
                 builder.AddComponentParameter(1268, "StartIcon", Icons.Material.Filled.CloudUpload);
                 builder.AddComponentParameter(1269, "Disabled", !hasStatus);
-                builder.AddAttribute(1270, "ChildContent", new RenderFragment(content => content.AddContent(1271, E("PCD Client License"))));
+                builder.AddAttribute(1270, "ChildContent", new RenderFragment(content => content.AddContent(1271, Translate("PCD Client License"))));
                 builder.CloseComponent();
             }
             if (showAdvanced)
@@ -109,9 +108,9 @@ namespace zalvoTro.PCD.Pages
                 builder.OpenComponent<MudButton>(1272);
                 builder.AddComponentParameter(1273, "Variant", Variant.Filled);
                 builder.AddComponentParameter(1274, "Color", Color.Info);
-                builder.AddComponentParameter(1275, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Remove));
+                builder.AddComponentParameter(1275, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, DisableZeroValueAsync));
                 builder.AddComponentParameter(1276, "StartIcon", Icons.Material.Filled.Close);
-                builder.AddAttribute(1277, "ChildContent", new RenderFragment(content => content.AddContent(1278, E("Uninstall"))));
+                builder.AddAttribute(1277, "ChildContent", new RenderFragment(content => content.AddContent(1278, Translate("Uninstall"))));
                 builder.CloseComponent();
                 builder.AddMarkupContent(1279, "<br />");
                 builder.OpenComponent<MudButton>(1280);
@@ -119,7 +118,7 @@ namespace zalvoTro.PCD.Pages
                 builder.AddComponentParameter(1282, "Color", Color.Error);
                 builder.AddComponentParameter(1283, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Update));
                 builder.AddComponentParameter(1284, "StartIcon", StringTable.UpdateIcon());
-                builder.AddAttribute(1285, "ChildContent", new RenderFragment(content => content.AddContent(1286, E("Update"))));
+                builder.AddAttribute(1285, "ChildContent", new RenderFragment(content => content.AddContent(1286, Translate("Update"))));
                 builder.CloseComponent();
             }
         }
@@ -142,7 +141,7 @@ namespace zalvoTro.PCD.Pages
             else if (accountList != null)
             {
                 builder.OpenComponent<MudTooltip>(1304);
-                builder.AddComponentParameter(1305, "Text", E("Refresh"));
+                builder.AddComponentParameter(1305, "Text", Translate("Refresh"));
                 builder.AddAttribute(1306, "ChildContent", new RenderFragment(content =>
                 {
                     content.OpenComponent<MudIconButton>(1307);
@@ -162,7 +161,7 @@ namespace zalvoTro.PCD.Pages
                 builder.AddComponentParameter(1318, StringTable.GridOption3(), true);
                 builder.AddComponentParameter(1319, StringTable.GridOption4(), true);
                 builder.AddComponentParameter(1320, StringTable.GridOption5(), true);
-                builder.AddComponentParameter(1321, "ResizeMode", ResizeMode.Container);
+                builder.AddComponentParameter(1321, "ColumnResizeMode", ResizeMode.Container);
                 builder.AddComponentParameter(1322, StringTable.GridOption6(), true);
                 builder.AddComponentParameter(1323, StringTable.GridOption7(), true);
                 builder.AddComponentParameter(1324, StringTable.GridOption8(), false);
@@ -172,6 +171,10 @@ namespace zalvoTro.PCD.Pages
                 builder.AddAttribute(1328, "ToolBarContent", new RenderFragment(RenderToolbar));
                 builder.AddAttribute(1345, "Columns", new RenderFragment(RenderColumns));
                 builder.AddAttribute(1378, "PagerContent", new RenderFragment(RenderPager));
+                builder.AddComponentParameter(1383, "RowsPerPage", pageSize);
+                builder.AddComponentParameter(1384, "RowsPerPageChanged", RuntimeHelpers.CreateInferredEventCallback(this, value => pageSize = value, pageSize));
+                builder.AddComponentParameter(1385, "CurrentPage", currentPage);
+                builder.AddComponentParameter(1386, "CurrentPageChanged", RuntimeHelpers.CreateInferredEventCallback(this, value => currentPage = value, currentPage));
                 builder.AddComponentReferenceCapture(1387, reference => dataGrid = (MudDataGrid<AccountDto>)reference);
                 builder.CloseComponent();
             }
@@ -181,7 +184,7 @@ namespace zalvoTro.PCD.Pages
             builder.AddComponentParameter(1391, "Color", Color.Error);
             builder.AddComponentParameter(1392, "Variant", Variant.Filled);
             builder.AddComponentParameter(1393, "StartIcon", Icons.Material.Filled.Refresh);
-            builder.AddAttribute(1394, "ChildContent", new RenderFragment(content => content.AddContent(1395, E("Refresh"))));
+            builder.AddAttribute(1394, "ChildContent", new RenderFragment(content => content.AddContent(1395, Translate("Refresh"))));
             builder.CloseComponent();
             builder.CloseElement();
         }
@@ -196,39 +199,35 @@ namespace zalvoTro.PCD.Pages
             builder.OpenComponent<MudSpacer>(1334);
             builder.CloseComponent();
             builder.AddMarkupContent(1335, StringTable.Spacing());
-            TypeInference.RenderSearchTextField(builder, 1336, 1337, E("Search"), 1338, Adornment.Start, 1339, true, 1340, Icons.Material.Filled.Search, 1341, Size.Medium, 1342, "mt-0", 1343, searchText, 1344,
+            TypeInference.RenderSearchTextField(builder, 1336, 1337, Translate("Search"), 1338, Adornment.Start, 1339, true, 1340, Icons.Material.Filled.Search, 1341, Size.Medium, 1342, "mt-0", 1343, searchText, 1344,
                 EventCallback.Factory.Create<string>(this, RuntimeHelpers.CreateInferredEventCallback(this, value => searchText = value, searchText)));
         }
 
         private void RenderColumns(RenderTreeBuilder builder)
         {
-            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1346, default!, 1347, x => x.KTO, 1348, E("KTO"));
+            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1346, default!, 1347, x => x.AccountNumber, 1348, Translate("KTO"));
             builder.AddMarkupContent(1349, StringTable.Spacing());
-            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1350, default!, 1351, x => x.TX1, 1352, E("TX1"));
+            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1350, default!, 1351, x => x.Name, 1352, Translate("TX1"));
             builder.AddMarkupContent(1353, StringTable.Spacing());
-            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1354, default!, 1355, x => x.PNC, 1356, E("PNC"));
+            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1354, default!, 1355, x => x.Period2, 1356, Translate("PNC"));
             builder.AddMarkupContent(1357, StringTable.Spacing());
-            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1358, default!, 1359, x => x.DAT, 1360, E("DAT"));
+            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1358, default!, 1359, x => x.Date, 1360, Translate("DAT"));
             builder.AddMarkupContent(1361, StringTable.Spacing());
-            TypeInference.RenderFormattedPropertyColumn<AccountDto, string>(builder, 1362, default!, 1363, x => x.BEL, 1364, E("BEL"), 1365, "F");
+            TypeInference.RenderFormattedPropertyColumn<AccountDto, string>(builder, 1362, default!, 1363, x => x.Amount, 1364, Translate("BEL"), 1365, "F");
             builder.AddMarkupContent(1366, StringTable.Spacing());
-            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1367, default!, 1368, x => x.KST, 1369, E("KST"));
+            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1367, default!, 1368, x => x.CostCenter, 1369, Translate("KST"));
             builder.AddMarkupContent(1370, StringTable.Spacing());
-            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1371, default!, 1372, x => x.PRO, 1373, E("PRO"));
+            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1371, default!, 1372, x => x.Project2, 1373, Translate("PRO"));
             builder.AddMarkupContent(1374, StringTable.Spacing());
-            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1375, default!, 1376, x => x.EXT, 1377, E("EXT"));
+            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1375, default!, 1376, x => x.Extra2, 1377, Translate("EXT"));
         }
 
         private void RenderPager(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudDataGridPager<AccountDto>>(1379);
-            builder.AddComponentParameter(1380, "InfoFormat", E("{from_item}-{to_item} / {all_items}"));
-            builder.AddComponentParameter(1381, "RowsPerPageString", E("RowsPerPageString"));
+            builder.AddComponentParameter(1380, "InfoFormat", Translate("{from_item}-{to_item} / {all_items}"));
+            builder.AddComponentParameter(1381, "RowsPerPageString", Translate("RowsPerPageString"));
             builder.AddComponentParameter(1382, "PageSizeOptions", new int[] { 5, 10, 20, 50, 100 });
-            builder.AddComponentParameter(1383, "PageSize", pageSize);
-            builder.AddComponentParameter(1384, "PageSizeChanged", RuntimeHelpers.CreateInferredEventCallback(this, value => pageSize = value, pageSize));
-            builder.AddComponentParameter(1385, "CurrentPage", currentPage);
-            builder.AddComponentParameter(1386, "CurrentPageChanged", RuntimeHelpers.CreateInferredEventCallback(this, value => currentPage = value, currentPage));
             builder.CloseComponent();
         }
     }

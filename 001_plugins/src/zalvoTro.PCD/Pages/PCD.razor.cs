@@ -6,7 +6,7 @@ namespace zalvoTro.PCD.Pages
 
     using AlriTec;
 
-    using Resources;
+    using global::Resources;
 
     public partial class PcdPage : Microsoft.AspNetCore.Components.ComponentBase, IDisposable
     {
@@ -14,9 +14,9 @@ namespace zalvoTro.PCD.Pages
         {
             string result = string.Empty;
 
-            var sessionId = this.AppState?.SessionId;
-            var httpClient = this.CompanyApi.ApiHttpClient;
-            using var connection = new GarpSocket(httpClient, sessionId, this.CompanyApi.CompanyId);
+            var sessionId = this.session?.SessionId;
+            var httpClient = this.plugin.ApiHttpClient;
+            using var connection = new GarpSocket(httpClient, sessionId, this.plugin.CompanyId);
 
             GarpDataSet table = await GarpTable.InitTableAsync(
                 connection,
@@ -43,37 +43,37 @@ namespace zalvoTro.PCD.Pages
             string rowSelected = string.Empty;
             var multipli = 1;
 
-            var companyId = this.CompanyApi.CompanyId;
-            var sessionId = this.AppState?.SessionId;
-            var httpClient = this.CompanyApi.ApiHttpClient;
+            var companyId = this.plugin.CompanyId;
+            var sessionId = this.session?.SessionId;
+            var httpClient = this.plugin.ApiHttpClient;
             this.IsByRange = true;
             this.accounts = dtoList;
             await this.InvokeAsync(this.StateHasChanged);
 
-            foreach (var prop in this.Config.GetType().GetProperties())
+            foreach (var prop in this.ModelSetting.GetType().GetProperties())
             {
                 if (prop.Name.Equals(account))
                 {
-                    var value = prop.GetValue(this.Config)?.ToString();
+                    var value = prop.GetValue(this.ModelSetting)?.ToString();
                     rowSelected = value;
                 }
             }
 
-            this.titleText = $"{this.Localize(StringTable.AccountLabelKey())}{StringTable.KeyValueSeparator()}{rowSelected}";
+            this.titleText = $"{this.Translate(StringTable.AccountLabelKey())}{StringTable.KeyValueSeparator()}{rowSelected}";
 
             if (!string.IsNullOrEmpty(this.Costcenter))
             {
-                this.titleText += $"{StringTable.SegmentSeparator()}{this.Localize(StringTable.CostCenterLabelKey())}{StringTable.KeyValueSeparator()}{this.Costcenter}{StringTable.SegmentSuffix()}";
+                this.titleText += $"{StringTable.SegmentSeparator()}{this.Translate(StringTable.CostCenterLabelKey())}{StringTable.KeyValueSeparator()}{this.Costcenter}{StringTable.SegmentSuffix()}";
             }
 
             if (!string.IsNullOrEmpty(this.Project))
             {
-                this.titleText += $"{StringTable.SegmentSeparator()}{this.Localize(StringTable.ProjectLabelKey())}{StringTable.KeyValueSeparator()}{this.Project}{StringTable.SegmentSuffix()}";
+                this.titleText += $"{StringTable.SegmentSeparator()}{this.Translate(StringTable.ProjectLabelKey())}{StringTable.KeyValueSeparator()}{this.Project}{StringTable.SegmentSuffix()}";
             }
 
             if (!string.IsNullOrEmpty(this.Extra))
             {
-                this.titleText += $"{StringTable.SegmentSeparator()}{this.Localize(StringTable.ExtraLabelKey())}{StringTable.KeyValueSeparator()}{this.Extra}{StringTable.SegmentSuffix()}";
+                this.titleText += $"{StringTable.SegmentSeparator()}{this.Translate(StringTable.ExtraLabelKey())}{StringTable.KeyValueSeparator()}{this.Extra}{StringTable.SegmentSuffix()}";
             }
 
             if (!string.IsNullOrEmpty(rowSelected))

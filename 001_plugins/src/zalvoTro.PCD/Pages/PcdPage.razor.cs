@@ -10,12 +10,12 @@ public partial class PcdPage : ComponentBase, IDisposable
     // Existing balance sheet: editable amounts followed by the calculated totals.
     private void RenderExistingBalanceSheet(RenderTreeBuilder builder)
     {
-        RenderGrid(builder, 0, grid => RenderEditableRow(grid, "existingbalancesheet_currentliabilities", Model.CurrentLiabilities, value => Model.CurrentLiabilities = value));
-        RenderGrid(builder, 2, grid => RenderEditableRow(grid, "existingbalancesheet_longtermliabilities", Model.LongtermLiabilities, value => Model.LongtermLiabilities = value));
-        RenderGrid(builder, 4, grid => RenderEditableRow(grid, "existingbalancesheet_untaxedreserves", Model.UntaxedReserves, value => Model.UntaxedReserves = value));
-        RenderGrid(builder, 6, grid => RenderEditableRow(grid, "existingbalancesheet_equity", Model.Equity, value => Model.Equity = value));
-        RenderGrid(builder, 8, grid => RenderCalculatedRow(grid, "existingbalancesheet_resultyear", Model.ResultsForYear, value => Model.ResultsForYear = value));
-        RenderGrid(builder, 10, grid => RenderCalculatedRow(grid, "existingbalancesheet_liabilitiesequity", Model.LiabilitesAndEquity, value => Model.LiabilitesAndEquity = value));
+        RenderGrid(builder, 0, grid => RenderEditableRow(grid, "CurrentLiabilities", Model.CurrentLiabilities, value => Model.CurrentLiabilities = value));
+        RenderGrid(builder, 2, grid => RenderEditableRow(grid, "LongtermLiabilities", Model.LongtermLiabilities, value => Model.LongtermLiabilities = value));
+        RenderGrid(builder, 4, grid => RenderEditableRow(grid, "UntaxedReserves", Model.UntaxedReserves, value => Model.UntaxedReserves = value));
+        RenderGrid(builder, 6, grid => RenderEditableRow(grid, "Equity", Model.Equity, value => Model.Equity = value));
+        RenderGrid(builder, 8, grid => RenderCalculatedRow(grid, "ResultsForYear", Model.ResultsForYear, value => Model.ResultsForYear = value));
+        RenderGrid(builder, 10, grid => RenderCalculatedRow(grid, "LiabilitesAndEquity", Model.LiabilitesAndEquity, value => Model.LiabilitesAndEquity = value));
     }
 
     private static void RenderGrid(RenderTreeBuilder builder, int sequence, RenderFragment content)
@@ -55,7 +55,7 @@ public partial class PcdPage : ComponentBase, IDisposable
                 paper.OpenComponent<MudIconButton>(0);
                 paper.AddAttribute(1, nameof(MudIconButton.Icon), Icons.Material.Outlined.Create);
                 paper.AddAttribute(2, nameof(MudIconButton.Color), Color.Primary);
-                paper.AddAttribute(3, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => EditFieldAsync(labelKey)));
+                paper.AddAttribute(3, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => SearchAccountsByDis(labelKey)));
                 paper.AddAttribute(4, nameof(MudIconButton.Disabled), IsDisabled);
                 paper.CloseComponent();
 
@@ -64,7 +64,7 @@ public partial class PcdPage : ComponentBase, IDisposable
                 paper.AddAttribute(7, nameof(MudTextField<string>.Variant), Variant.Outlined);
                 paper.AddAttribute(8, nameof(MudTextField<string>.Margin), Margin.Dense);
                 paper.AddAttribute(9, nameof(MudTextField<string>.Immediate), IsDense);
-                paper.AddAttribute(10, nameof(MudTextField<string>.Disabled), IsOutlined);
+                paper.AddAttribute(10, nameof(MudTextField<string>.Clearable), IsOutlined);
                 paper.AddAttribute(11, nameof(MudTextField<string>.Typo), UseLargeTypo ? Typo.body1 : Typo.h5);
                 paper.AddAttribute(12, nameof(MudTextField<string>.Value), value);
                 paper.AddAttribute(13, nameof(MudTextField<string>.ValueChanged), EventCallback.Factory.Create<string>(this, setValue));
@@ -93,7 +93,7 @@ public partial class PcdPage : ComponentBase, IDisposable
                 text.AddAttribute(3, nameof(MudTextField<string>.Margin), Margin.Dense);
                 text.AddAttribute(4, nameof(MudTextField<string>.Placeholder), Placeholder);
                 text.AddAttribute(5, nameof(MudTextField<string>.Immediate), true);
-                text.AddAttribute(6, nameof(MudTextField<string>.Disabled), IsOutlined);
+                text.AddAttribute(6, nameof(MudTextField<string>.Clearable), IsOutlined);
                 text.AddAttribute(7, nameof(MudTextField<string>.Adornment), Adornment.Start);
                 text.AddAttribute(8, nameof(MudTextField<string>.AdornmentIcon), Icons.Material.Outlined.AttachMoney);
                 text.AddAttribute(9, nameof(MudTextField<string>.AdornmentColor), Color.Info);
@@ -125,7 +125,7 @@ public partial class PcdPage : ComponentBase, IDisposable
             card.CloseComponent();
 
             card.OpenComponent<MudCardContent>(4);
-            card.AddAttribute(5, nameof(MudCardContent.ChildContent), (RenderFragment)RenderInfoCardContent);
+            card.AddAttribute(5, nameof(MudCardContent.ChildContent), (RenderFragment)RenderExistingBalanceSheet);
             card.CloseComponent();
         }));
         builder.CloseComponent();

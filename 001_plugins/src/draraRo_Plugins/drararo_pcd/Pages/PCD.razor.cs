@@ -59,7 +59,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderLiquidFundsLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(34, Localize(StringTable.LiquidFundsLabel()));
+            builder.AddContent(34, Translate(StringTable.LiquidFundsLabel()));
         }
 
         private void RenderLiquidFundsPaper(RenderTreeBuilder builder)
@@ -106,7 +106,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderReceivablesLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(67, Localize(StringTable.ReceivablesLabel()));
+            builder.AddContent(67, Translate(StringTable.ReceivablesLabel()));
         }
 
         private void RenderReceivablesPaper(RenderTreeBuilder builder)
@@ -153,7 +153,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderStocksLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(100, Localize(StringTable.StocksLabel()));
+            builder.AddContent(100, Translate(StringTable.StocksLabel()));
         }
 
         private void RenderStocksPaper(RenderTreeBuilder builder)
@@ -200,7 +200,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderOngoingWorkLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(133, Localize(StringTable.OngoingWorkLabel()));
+            builder.AddContent(133, Translate(StringTable.OngoingWorkLabel()));
         }
 
         private void RenderOngoingWorkPaper(RenderTreeBuilder builder)
@@ -247,7 +247,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderFixedAssetsLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(166, Localize(StringTable.FixedAssetsLabel()));
+            builder.AddContent(166, Translate(StringTable.FixedAssetsLabel()));
         }
 
         private void RenderFixedAssetsPaper(RenderTreeBuilder builder)
@@ -294,7 +294,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderTotalAssetsLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(199, Localize(StringTable.TotalAssetsLabel()));
+            builder.AddContent(199, Translate(StringTable.TotalAssetsLabel()));
         }
 
         private void RenderTotalAssetsText(RenderTreeBuilder builder)
@@ -310,14 +310,14 @@ namespace zalvoTro.PCD.Pages
             TypeInference.RenderAdornedTextField<string>(builder, 207, 208, StringTable.AmountLabel(), 209, Variant.Outlined, 210, Margin.Dense, 211, Placeholder, 212, true, 213, IsOutlined, 214, Adornment.Start, 215, StringTable.AdornmentText(), 216, Color.Info, 217, Model.TotalAssets, 218, EventCallback.Factory.Create<string>(this, OnTotalAssetsChange));
         }
 
-        private void RenderCard(RenderTreeBuilder builder)
+        private void RenderBalanceSheetCard(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudCard>(223);
-            builder.AddAttribute(224, StringTable.ChildContentName(), new RenderFragment(RenderCardBody));
+            builder.AddAttribute(224, StringTable.ChildContentName(), new RenderFragment(RenderBalanceSheetCardBody));
             builder.CloseComponent();
         }
 
-        private void RenderCardBody(RenderTreeBuilder builder)
+        private void RenderBalanceSheetCardBody(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudCardHeader>(225);
             builder.AddComponentParameter(226, StringTable.HeaderAttributeName(), StringTable.HeaderAttributeValue());
@@ -326,7 +326,7 @@ namespace zalvoTro.PCD.Pages
             builder.CloseComponent();
             builder.AddMarkupContent(233, StringTable.CardSpacing());
             builder.OpenComponent<MudCardContent>(234);
-            builder.AddAttribute(235, StringTable.ChildContentName(), new RenderFragment(RenderCardContent));
+            builder.AddAttribute(235, StringTable.ChildContentName(), new RenderFragment(RenderExistingBalanceSheet));
             builder.CloseComponent();
         }
 
@@ -334,21 +334,21 @@ namespace zalvoTro.PCD.Pages
         {
             builder.OpenComponent<MudText>(229);
             builder.AddComponentParameter(230, StringTable.TypoName(), Typo.h6);
-            builder.AddAttribute(231, StringTable.ChildContentName(), new RenderFragment(RenderCardTitle));
+            builder.AddAttribute(231, StringTable.ChildContentName(), new RenderFragment(RenderBalanceSheetCardTitle));
             builder.CloseComponent();
         }
 
-        private void RenderCardTitle(RenderTreeBuilder builder)
+        private void RenderBalanceSheetCardTitle(RenderTreeBuilder builder)
         {
-            builder.AddContent(232, Localize(StringTable.CardTitle()));
+            builder.AddContent(232, Translate(StringTable.CardTitle()));
         }
         #endregion
         #region # 2. Event Handlers
-        private Task OnLiquidFundsFocusAsync() => HandleFocusAsync(StringTable.LiquidFundsLabel());
-        private Task OnReceivablesFocusAsync() => HandleFocusAsync(StringTable.ReceivablesLabel());
-        private Task OnStocksFocusAsync() => HandleFocusAsync(StringTable.StocksLabel());
-        private Task OnOngoingWorkFocusAsync() => HandleFocusAsync(StringTable.OngoingWorkLabel());
-        private Task OnFixedAssetsFocusAsync() => HandleFocusAsync(StringTable.FixedAssetsLabel());
+        private Task OnLiquidFundsFocusAsync() => SearchAccountsByDis(StringTable.LiquidFundsLabel());
+        private Task OnReceivablesFocusAsync() => SearchAccountsByDis(StringTable.ReceivablesLabel());
+        private Task OnStocksFocusAsync() => SearchAccountsByDis(StringTable.StocksLabel());
+        private Task OnOngoingWorkFocusAsync() => SearchAccountsByDis(StringTable.OngoingWorkLabel());
+        private Task OnFixedAssetsFocusAsync() => SearchAccountsByDis(StringTable.FixedAssetsLabel());
         #endregion
         #region # 6. Form Methods
         private void OnLiquidFundsChange(string v) => Model.LiquidFounds = v;

@@ -1,5 +1,3 @@
-using zalvoTro.PCD.Models.PCD;
-using zalvoTro.PCD.Services.Core;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;

@@ -24,13 +24,13 @@ namespace zalvoTro.PCD.Pages
             Placeholder = StringTable.InitialHelperText();
             ProfitHelperText = StringTable.InitialHelperText();
 
-            Model.TotalAssets = FormatValue(StringTable.TotalAssetsPart1()) + StringTable.Separator() + FormatValue(StringTable.TotalAssetsPart2()) + StringTable.Separator() + FormatValue(StringTable.TotalAssetsPart3()) + StringTable.Separator() + FormatValue(StringTable.TotalAssetsPart4()) + StringTable.Separator() + FormatValue(StringTable.TotalAssetsPart5());
-            Model.ResultsBeforeNetFinancial = FormatValue(StringTable.NetFinancialPart1()) + StringTable.Separator() + FormatValue(StringTable.NetFinancialPart2()) + StringTable.Separator() + FormatValue(StringTable.NetFinancialPart3()) + StringTable.Separator() + FormatValue(StringTable.NetFinancialPart4()) + StringTable.Separator() + FormatValue(StringTable.NetFinancialPart5());
-            Model.ResultsAfterNetFinancial = FormatValue(StringTable.ResultsAfterNetFinancialPart1()) + StringTable.Separator() + FormatValue(StringTable.ResultsAfterNetFinancialPart2());
-            Model.Results = FormatValue(StringTable.ResultsPart1()) + StringTable.Separator() + FormatValue(StringTable.ResultsPart2());
-            Model.ResultsForYear = FormatValue(StringTable.YearResultPart());
-            Model.LiabilitesAndEquity = FormatValue(StringTable.LiabilitiesPart1()) + StringTable.Separator() + FormatValue(StringTable.LiabilitiesPart2()) + StringTable.Separator() + FormatValue(StringTable.LiabilitiesPart3()) + StringTable.Separator() + FormatValue(StringTable.LiabilitiesPart4()) + StringTable.Separator() + FormatValue(StringTable.YearResultPart());
-            Model.Profit = FormatValue(StringTable.ProfitPart());
+            Model.TotalAssets = Translate(StringTable.TotalAssetsPart1()) + StringTable.Separator() + Translate(StringTable.TotalAssetsPart2()) + StringTable.Separator() + Translate(StringTable.TotalAssetsPart3()) + StringTable.Separator() + Translate(StringTable.TotalAssetsPart4()) + StringTable.Separator() + Translate(StringTable.TotalAssetsPart5());
+            Model.ResultsBeforeNetFinancial = Translate(StringTable.NetFinancialPart1()) + StringTable.Separator() + Translate(StringTable.NetFinancialPart2()) + StringTable.Separator() + Translate(StringTable.NetFinancialPart3()) + StringTable.Separator() + Translate(StringTable.NetFinancialPart4()) + StringTable.Separator() + Translate(StringTable.NetFinancialPart5());
+            Model.ResultsAfterNetFinancial = Translate(StringTable.ResultsAfterNetFinancialPart1()) + StringTable.Separator() + Translate(StringTable.ResultsAfterNetFinancialPart2());
+            Model.Results = Translate(StringTable.ResultsPart1()) + StringTable.Separator() + Translate(StringTable.ResultsPart2());
+            Model.ResultsForYear = Translate(StringTable.YearResultPart());
+            Model.LiabilitesAndEquity = Translate(StringTable.LiabilitiesPart1()) + StringTable.Separator() + Translate(StringTable.LiabilitiesPart2()) + StringTable.Separator() + Translate(StringTable.LiabilitiesPart3()) + StringTable.Separator() + Translate(StringTable.LiabilitiesPart4()) + StringTable.Separator() + Translate(StringTable.YearResultPart());
+            Model.Profit = Translate(StringTable.ProfitPart());
 
             var s = ModelSetting.GetType();
             var p = Model.GetType();
@@ -40,7 +40,7 @@ namespace zalvoTro.PCD.Pages
                 var value = item.GetValue(ModelSetting)?.ToString();
                 var name = item.Name;
                 var temp = p.GetProperty(name);
-                if (temp != null)
+                if (temp != null && value != null)
                 {
                     temp.SetValue(Model, value);
                 }
@@ -55,43 +55,43 @@ namespace zalvoTro.PCD.Pages
         private async Task ListenerInput(string s)
         {
             SelectedOption = s;
-            PCD_Model_Model_Calc = new pcdModelCalc();
+            EditModel = new pcdModelCalc();
 
             if (SelectedOption == StringTable.ModelDOption())
             {
-                PCD_Model_Model_Calc.CopyFrom(PCD_Model_Mikroprzedsiebiorca_D);
+                EditModel.CopyFrom(ModelYearProp);
             }
             else if (SelectedOption == StringTable.ModelFOption())
             {
-                PCD_Model_Model_Calc.CopyFrom(PCD_Model_Jednoosobowa_Dzialalnosc_Gospodarcza_FP);
+                EditModel.CopyFrom(ModelPreviousyearProp);
             }
             else if (SelectedOption == StringTable.ModelBOption())
             {
-                PCD_Model_Model_Calc.CopyFrom(PCD_Model_Fundacja_B);
+                EditModel.CopyFrom(ModelBudgetProp);
             }
             else if (SelectedOption == StringTable.ModelPOption())
             {
-                PCD_Model_Model_Calc.CopyFrom(PCD_Model_Spolka_Cywilna_P);
+                EditModel.CopyFrom(ModelProgProp);
             }
             else if (SelectedOption == StringTable.ModelAOption())
             {
-                PCD_Model_Model_Calc.CopyFrom(PCD_Model_Spolka_Akcyjna_A);
+                EditModel.CopyFrom(ModelPeriodProp);
             }
 
-            FillForm();
             await DisableZeroValueAsync();
+            await FillForm();
         }
         #endregion
 
         #region FillForm
         private async Task FillForm()
         {
-            var temp = PCD_Model_Model_Calc.GetType();
+            var temp = EditModel.GetType();
             var p = Model.GetType();
 
             foreach (var item in temp.GetProperties())
             {
-                decimal temp2 = (decimal)item.GetValue(PCD_Model_Model_Calc);
+                decimal temp2 = (decimal)item.GetValue(EditModel);
                 string name = item.Name;
                 var temp3 = p.GetProperty(name);
                 if (temp3 != null)
@@ -144,7 +144,7 @@ namespace zalvoTro.PCD.Pages
             Placeholder = StringTable.ResetHelperText();
 
             await InvokeAsync(StateHasChanged);
-            await LockButtonAsync();
+            await RefreshAll();
 
             Type temp = Model.GetType();
             foreach (var item in temp.GetProperties())
@@ -160,7 +160,7 @@ namespace zalvoTro.PCD.Pages
 
             if (!string.IsNullOrEmpty(ModelSetting.License))
             {
-                LicenseBoolMethod(ModelSetting.License);
+                CheckLicense(ModelSetting.License);
             }
         }
         #endregion
@@ -173,7 +173,7 @@ namespace zalvoTro.PCD.Pages
 
             await InvokeAsync(StateHasChanged);
 
-            await CheckLicenseAsync();
+            CheckLicense(ModelSetting.License);
         }
         #endregion
 
@@ -195,7 +195,7 @@ namespace zalvoTro.PCD.Pages
             }
 
             string json = JsonSerializer.Serialize(ModelSetting, new JsonSerializerOptions { WriteIndented = true });
-            await FileService.SaveFile(FileName, json, StringTable.SettingsFileType());
+            await _plugin.SaveFile(plugin, json, FileName + StringTable.SettingsFileType());
         }
         #endregion
     }

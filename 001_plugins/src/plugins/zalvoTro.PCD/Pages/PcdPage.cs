@@ -12,9 +12,6 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Threading;
 using System.Threading.Channels;
-using Plugin.Shared.Auth;
-using Plugin.Shared.Endpoint;
-using Plugin.Shared.Types;
 using Resources;
 
 namespace zalvoTro.PCD.Pages;

@@ -48,7 +48,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderYearLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(871, 첐(StringTable.첐첕()));
+            builder.AddContent(871, Translate(StringTable.첐첕()));
         }
 
         private void RenderYearInput(RenderTreeBuilder builder)
@@ -121,7 +121,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderPeriodLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(952, 첐(StringTable.첐첐()));
+            builder.AddContent(952, Translate(StringTable.첐첐()));
         }
 
         private void RenderPeriodInput(RenderTreeBuilder builder)
@@ -194,7 +194,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderCostcenterLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(1103, 첐(StringTable.첐찠()));
+            builder.AddContent(1103, Translate(StringTable.첐찠()));
         }
 
         private void RenderCostcenterInput(RenderTreeBuilder builder)
@@ -220,7 +220,7 @@ namespace zalvoTro.PCD.Pages
 
         private Task PickCostcenterAsync()
         {
-            return 찙(StringTable.첐찠());
+            return SearchItemSubGroupByDis(StringTable.첐찠());
         }
 
         private void SetCostcenter(string value)
@@ -278,7 +278,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderProjectLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(1143, 첐(StringTable.첐찙()));
+            builder.AddContent(1143, Translate(StringTable.첐찙()));
         }
 
         private void RenderProjectInput(RenderTreeBuilder builder)
@@ -304,7 +304,7 @@ namespace zalvoTro.PCD.Pages
 
         private Task PickProjectAsync()
         {
-            return 찙(StringTable.첐찙());
+            return SearchItemSubGroupByDis(StringTable.첐찙());
         }
 
         private void SetProject(string value)
@@ -362,7 +362,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderExtraLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(1183, 첐(StringTable.첐챹()));
+            builder.AddContent(1183, Translate(StringTable.첐챹()));
         }
 
         private void RenderExtraInput(RenderTreeBuilder builder)
@@ -388,7 +388,7 @@ namespace zalvoTro.PCD.Pages
 
         private Task PickExtraAsync()
         {
-            return 찙(StringTable.첐챹());
+            return SearchItemSubGroupByDis(StringTable.첐챹());
         }
 
         private void SetExtra(string value)
@@ -402,22 +402,22 @@ namespace zalvoTro.PCD.Pages
             {
                 builder.OpenComponent<MudItem>(1206);
                 builder.AddComponentParameter(1207, StringTable.첆(), 5);
-                builder.AddAttribute(1208, StringTable.찫(), new RenderFragment(첐채));
+                builder.AddAttribute(1208, StringTable.찫(), new RenderFragment(RenderHeader));
                 builder.CloseComponent();
                 builder.AddMarkupContent(1213, StringTable.챯());
                 builder.OpenComponent<MudItem>(1214);
                 builder.AddComponentParameter(1215, StringTable.첆(), 7);
-                builder.AddAttribute(1216, StringTable.찫(), new RenderFragment(첐첑));
+                builder.AddAttribute(1216, StringTable.찫(), new RenderFragment(RenderLicenseField));
                 builder.CloseComponent();
             }
             builder.OpenComponent<MudItem>(1229);
             builder.AddComponentParameter(1230, StringTable.첆(), 5);
-            builder.AddAttribute(1231, StringTable.찫(), new RenderFragment(첐찴));
+            builder.AddAttribute(1231, StringTable.찫(), new RenderFragment(RenderStatus));
             builder.CloseComponent();
             builder.AddMarkupContent(1252, StringTable.챉());
             builder.OpenComponent<MudItem>(1253);
             builder.AddComponentParameter(1254, StringTable.첆(), 7);
-            builder.AddAttribute(1255, StringTable.찫(), new RenderFragment(첐챫));
+            builder.AddAttribute(1255, StringTable.찫(), new RenderFragment(RenderActions));
             builder.CloseComponent();
         }
     }

@@ -40,7 +40,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderNetFinancialLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(644, 첐(StringTable.첔()));
+            builder.AddContent(644, Translate(StringTable.첔()));
         }
 
         private void RenderNetFinancialInput(RenderTreeBuilder builder)
@@ -66,7 +66,7 @@ namespace zalvoTro.PCD.Pages
 
         private Task ShowNetFinancialInfo()
         {
-            return 챷(StringTable.첔());
+            return SearchAccountsByDis(StringTable.첔());
         }
 
         private void SetNetFinancial(string value)
@@ -97,7 +97,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderResultsAfterNetFinancialLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(677, 첐(StringTable.찚()));
+            builder.AddContent(677, Translate(StringTable.찚()));
         }
 
         private void RenderResultsAfterNetFinancialValue(RenderTreeBuilder builder)
@@ -141,7 +141,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderOtherLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(706, 첐(StringTable.첅()));
+            builder.AddContent(706, Translate(StringTable.첅()));
         }
 
         private void RenderOtherInput(RenderTreeBuilder builder)
@@ -171,7 +171,7 @@ namespace zalvoTro.PCD.Pages
 
         private Task ShowOtherInfo()
         {
-            return 챷(StringTable.첅());
+            return SearchAccountsByDis(StringTable.첅());
         }
 
         private void SetOther(string value)
@@ -202,7 +202,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderResultsLabelText(RenderTreeBuilder builder)
         {
-            builder.AddContent(742, 첐(StringTable.챏()));
+            builder.AddContent(742, Translate(StringTable.챏()));
         }
 
         private void RenderResultsValue(RenderTreeBuilder builder)
@@ -254,7 +254,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderCardTitleText(RenderTreeBuilder builder)
         {
-            builder.AddContent(775, 첐(StringTable.찤()));
+            builder.AddContent(775, Translate(StringTable.찤()));
         }
 
         private void RenderCardActions(RenderTreeBuilder builder)
@@ -262,7 +262,7 @@ namespace zalvoTro.PCD.Pages
             if (ShowTooltip)
             {
                 builder.OpenComponent<MudTooltip>(777);
-                builder.AddComponentParameter(778, StringTable.찼(), 첐(StringTable.찺()));
+                builder.AddComponentParameter(778, StringTable.찼(), Translate(StringTable.찺()));
                 builder.AddAttribute(779, StringTable.찫(), new RenderFragment(RenderHelpButton));
                 builder.CloseComponent();
             }
@@ -273,7 +273,7 @@ namespace zalvoTro.PCD.Pages
             builder.OpenComponent<MudIconButton>(780);
             builder.AddComponentParameter(781, StringTable.챝(), StringTable.찯());
             builder.AddComponentParameter(782, StringTable.챿(), Color.Default);
-            builder.AddComponentParameter(783, StringTable.첂(), EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(찙)));
+            builder.AddComponentParameter(783, StringTable.첂(), EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(Init)));
             builder.AddComponentParameter(784, StringTable.첓(), StringTable.찘());
             builder.CloseComponent();
         }
@@ -325,7 +325,7 @@ namespace zalvoTro.PCD.Pages
         {
             builder.OpenComponent<MudRadioGroup<string>>(793);
             builder.AddComponentParameter(794, StringTable.첃(), SelectedOption);
-            builder.AddComponentParameter(795, StringTable.챦(), EventCallback.Factory.Create<string>(this, new Func<string, Task>(찠)));
+            builder.AddComponentParameter(795, StringTable.챦(), EventCallback.Factory.Create<string>(this, new Func<string, Task>(ListenerInput)));
             builder.AddComponentParameter(796, StringTable.챎(), IsDisabled);
             builder.AddAttribute(797, StringTable.찫(), new RenderFragment(RenderOptions));
             builder.CloseComponent();
@@ -346,27 +346,27 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderFirstOptionText(RenderTreeBuilder builder)
         {
-            builder.AddContent(802, 첐(StringTable.챈()));
+            builder.AddContent(802, Translate(StringTable.챈()));
         }
 
         private void RenderSecondOptionText(RenderTreeBuilder builder)
         {
-            builder.AddContent(808, 첐(StringTable.첏()));
+            builder.AddContent(808, Translate(StringTable.첏()));
         }
 
         private void RenderThirdOptionText(RenderTreeBuilder builder)
         {
-            builder.AddContent(814, 첐(StringTable.찟()));
+            builder.AddContent(814, Translate(StringTable.찟()));
         }
 
         private void RenderFourthOptionText(RenderTreeBuilder builder)
         {
-            builder.AddContent(820, 첐(StringTable.챘()));
+            builder.AddContent(820, Translate(StringTable.챘()));
         }
 
         private void RenderFifthOptionText(RenderTreeBuilder builder)
         {
-            builder.AddContent(826, 첐(StringTable.챻()));
+            builder.AddContent(826, Translate(StringTable.챻()));
         }
 
         private void RenderProfitGrid(RenderTreeBuilder builder)

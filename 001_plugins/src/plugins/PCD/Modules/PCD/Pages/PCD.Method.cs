@@ -25,28 +25,28 @@ namespace zalvoTro.PCD.Pages
             var field = string.Empty;
             var include = true;
             var sign = 1;
-            var line = myApp.CompanyId;
-            var ses = currentUser?.SessionId;
-            var clientHttp = myApp.ApiHttpClient;
+            var line = plugin.CompanyId;
+            var ses = session?.SessionId;
+            var clientHttp = plugin.ApiHttpClient;
 
             //loading
-            isLoadingAccounts = true;
+            isLoading = true;
             accounts = result;
             await InvokeAsync(StateHasChanged);
 
-            foreach (var pr in cSet.GetType().GetProperties())
+            foreach (var pr in ModelSetting.GetType().GetProperties())
             {
                 if (pr.Name.Equals(target))
                 {
-                    string? value = pr.GetValue(cSet)?.ToString();
+                    string? value = pr.GetValue(ModelSetting)?.ToString();
                     field = value;
                 }
             }
 
-            titleText = T(StringTable.AccountsTitle()) + StringTable.Separator() + field;
-            if (!string.IsNullOrEmpty(Costcenter)) { titleText += $"{StringTable.DetailOpen()}{T(StringTable.CostcenterLabel())}{StringTable.Separator()}{Costcenter}{StringTable.DetailClose()}"; }
-            if (!string.IsNullOrEmpty(Project)) { titleText += $"{StringTable.DetailOpen()}{T(StringTable.ProjectLabel())}{StringTable.Separator()}{Project}{StringTable.DetailClose()}"; }
-            if (!string.IsNullOrEmpty(Extra)) { titleText += $"{StringTable.DetailOpen()}{T(StringTable.ExtraLabel())}{StringTable.Separator()}{Extra}{StringTable.DetailClose()}"; }
+            titleText = Translate(StringTable.AccountsTitle()) + StringTable.Separator() + field;
+            if (!string.IsNullOrEmpty(Costcenter)) { titleText += $"{StringTable.DetailOpen()}{Translate(StringTable.CostcenterLabel())}{StringTable.Separator()}{Costcenter}{StringTable.DetailClose()}"; }
+            if (!string.IsNullOrEmpty(Project)) { titleText += $"{StringTable.DetailOpen()}{Translate(StringTable.ProjectLabel())}{StringTable.Separator()}{Project}{StringTable.DetailClose()}"; }
+            if (!string.IsNullOrEmpty(Extra)) { titleText += $"{StringTable.DetailOpen()}{Translate(StringTable.ExtraLabel())}{StringTable.Separator()}{Extra}{StringTable.DetailClose()}"; }
 
             if (!string.IsNullOrEmpty(field))
             {
@@ -115,7 +115,7 @@ namespace zalvoTro.PCD.Pages
                             sets.bufferReadCounter = 5;
                             foreach (var rw in sets.bufferTable)
                             {
-                                index.Add(rw[StringTable.NumberField()].Trim(), rw[StringTable.TextField()].Trim());
+                                index[rw[StringTable.NumberField()].Trim()] = rw[StringTable.TextField()].Trim();
                             }
                             await sets.Next().ConfigureAwait(false);
                         }
@@ -144,7 +144,7 @@ namespace zalvoTro.PCD.Pages
                                     account = new AccountDto
                                     {
                                         AccountNumber = row[StringTable.AccountField()],
-                                        Name = index[row[StringTable.AccountField()]],
+                                        Name = index.GetValueOrDefault(row[StringTable.AccountField()].Trim(), string.Empty),
                                         Period2 = row[StringTable.PeriodField()],
                                         CostCenter = row[StringTable.CostcenterField()],
                                         Project2 = row[StringTable.ProjectField()],
@@ -178,31 +178,31 @@ namespace zalvoTro.PCD.Pages
             var dimension = new DimensionDto();
             var result = new List<DimensionDto>();
             var include = true;
-            var line = myApp.CompanyId;
-            var ses = currentUser?.SessionId;
-            var clientHttp = myApp.ApiHttpClient;
+            var line = plugin.CompanyId;
+            var ses = session?.SessionId;
+            var clientHttp = plugin.ApiHttpClient;
             var range = string.Empty;
             var flag = string.Empty;
 
             //loading
-            isLoadingDimensions = true;
+            isLoading = true;
             dimensions = result;
             await InvokeAsync(StateHasChanged);
 
             switch (target.ToLower())
             {
                 case var t when t == StringTable.CostcenterTarget():
-                    subtitleText = T(StringTable.CostcenterSubtitle());
+                    subtitleText = Translate(StringTable.CostcenterSubtitle());
                     range = StringTable.CostcenterTable();
                     flag = StringTable.CostcenterRecordType();
                     break;
                 case var t when t == StringTable.ProjectTarget():
-                    subtitleText = T(StringTable.ProjectSubtitle());
+                    subtitleText = Translate(StringTable.ProjectSubtitle());
                     range = StringTable.ProjectTable();
                     flag = StringTable.ProjectRecordType();
                     break;
                 case var t when t == StringTable.ExtraTarget():
-                    subtitleText = T(StringTable.ExtraSubtitle());
+                    subtitleText = Translate(StringTable.ExtraSubtitle());
                     range = StringTable.ExtraTable();
                     flag = StringTable.ExtraRecordType();
                     break;
@@ -227,7 +227,7 @@ namespace zalvoTro.PCD.Pages
                         include = !set.GetFieldByName(StringTable.GroupField()).Value().ToLower().Equals(StringTable.ExcludedGroup());
 
                         if (!set.GetFieldByName(StringTable.CompanyField()).Value().Equals(line)) { break; }
-                        if (!set.GetFieldByName(StringTable.RecordTypeField()).Value().Equals(flag)) { break; }
+                        if (!set.GetFieldByName(StringTable.RecordTypeField()).Value().Equals(flag)) { include = false; }
 
                         if (include)
                         {
