@@ -147,7 +147,7 @@ namespace zalvoTro.PCD.Pages
 
                     using var mySocket = new GarpSocket(plugin.ApiHttpClient, sessionId, myCompanyId);
 
-                    var bytes = license.Split('-').Select(x => Convert.ToByte(x, 16)).ToArray();
+                    var bytes = license.Split('-').Select(x => byte.TryParse(x, NumberStyles.HexNumber, null, out var b) ? b : (byte)0).ToArray();
                     new AlriTec.McCrypto().decrypt(bytes);
 
                     var description = System.Text.Encoding.UTF8.GetString(bytes);
