@@ -4,6 +4,8 @@ using System.Text.Json;
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using MudBlazor.Services;
@@ -28,9 +30,18 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
 
     private IRenderedComponent<T> Render<T>() where T : IComponent => context.Render<T>();
 
+    // A host whose ERP licence number is the code's demo number, so that the load button is open.
+    private WebApplicationFactory<Program>? demoHost;
+
     public Task InitializeAsync() => Task.CompletedTask;
 
-    public Task DisposeAsync() => context.DisposeAsync().AsTask();
+    public async Task DisposeAsync()
+    {
+        await context.DisposeAsync();
+        if (demoHost is not null)
+            await demoHost.DisposeAsync();
+        File.Delete(await StorePathAsync(MemoFile));
+    }
 
     [Fact]
     public async Task OpensFromTheMenuEntryAndStartsWithSessionLanguageSettingsAndDefaultYear()
@@ -136,6 +147,117 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
         Assert.Contains("_validationFail", page.Markup);
     }
 
+    [Fact]
+    public async Task LookupsListTheErpsDimensionsAndPutThePickedOneInTheSelector()
+    {
+        var page = Open(DemoPlugin());
+        await WaitForStartUp(page);
+
+        await PencilOf(page, "Costcenter").ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal(["100 Sales", "200 Administration", "300 Warehouse"], Dimensions(page)));
+        Assert.Contains("Costcenters", page.Markup);
+        await page.FindAll("button").Single(b => b.TextContent == "200 Administration").ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal("200", Value(page, "Costcenter")));
+        Assert.Empty(Dimensions(page));
+
+        await PencilOf(page, "Project").ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal(["10 Web shop", "20 Store"], Dimensions(page)));
+        await PencilOf(page, "Extra").ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal(["EX1 Export", "EX2 Domestic"], Dimensions(page)));
+        await page.FindAll("button").Single(b => b.TextContent == "EX2 Domestic").ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal("EX2", Value(page, "Extra")));
+    }
+
+    [Fact]
+    public async Task LoadsTheErpsBalancesForTheChosenYearPeriodAndDimensionsAndEachBalanceType()
+    {
+        var page = Open(DemoPlugin());
+        await WaitForStartUp(page);
+        await Select(page, 0, "6");
+
+        await LoadButton(page)!.ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal("170000", Value(page, "Revenue")), TimeSpan.FromSeconds(10));
+        Assert.Equal("149500", Value(page, "LiquidFounds"));   // 1930: opening balance and three periods
+        Assert.Equal("100000", Value(page, "CostsOfGoods"));
+        Assert.Equal(Number(17570), Value(page, "Results"));
+
+        // Up to period 2, cost centre 100 only.
+        await Select(page, 1, "2");
+        await Type(page, "Costcenter", "100");
+        await LoadButton(page)!.ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal("112000", Value(page, "Revenue")), TimeSpan.FromSeconds(10));
+        Assert.Equal("15000", Value(page, "PersonnelCosts"));
+        Assert.Equal("0", Value(page, "CostsOfGoods"));
+
+        // The other balance types from the same load: previous year, budget, forecast, accrual.
+        var expected = new[] { ("97000", "0"), ("110000", "0"), ("112000", "0"), ("0", "0") };
+        for (var type = 1; type <= 4; type++)
+        {
+            await page.FindAll("input[type=radio]")[type].ClickAsync(new());
+            var (revenue, costs) = expected[type - 1];
+            await page.WaitForAssertionAsync(() => Assert.Equal(revenue, Value(page, "Revenue").Replace(",", "")));
+            Assert.Equal(costs, Value(page, "CostsOfGoods"));
+        }
+
+        // Another fiscal year: last year's postings.
+        await Type(page, "Costcenter", "");
+        await Select(page, 0, "5");
+        await Select(page, 1, "0");
+        await page.FindAll("input[type=radio]")[0].ClickAsync(new());
+        await LoadButton(page)!.ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal("97000", Value(page, "Revenue")), TimeSpan.FromSeconds(10));
+        Assert.Equal("27000", Value(page, "CostsOfGoods"));
+    }
+
+    /// <summary>The sign of each line: every line reads the same account (1930, a debit balance of 149 500).</summary>
+    [Fact]
+    public async Task EachLineTakesTheErpBalanceWithItsSign()
+    {
+        var debitLines = new[] { "LiquidFounds", "Receivables", "Stocks", "OngoingWork", "FixedAssets", "CostsOfGoods", "PersonnelCosts", "OtherExpenses", "Depreciation" };
+        var creditLines = new[] { "Revenue", "NetFinancial", "Other", "CurrentLiabilities", "LongtermLiabilities", "UntaxedReserves", "Equity" };
+        var page = Open(DemoPlugin());
+        await WaitForStartUp(page);
+        await Select(page, 0, "6");
+        await page.Find(".mud-card-header-actions button").ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal("1900-1999", Value(page, "LiquidFounds")));
+        foreach (var line in debitLines.Concat(creditLines))
+            await Type(page, line, "1930-1930");
+        await page.FindAll("button").Single(b => b.TextContent.Contains("Update")).ClickAsync(new());
+
+        await LoadButton(page)!.ClickAsync(new());
+
+        await page.WaitForAssertionAsync(() => Assert.Equal("-149500", Value(page, "Equity")), TimeSpan.FromSeconds(15));
+        Assert.All(debitLines, line => Assert.Equal("149500", Value(page, line)));
+        Assert.All(creditLines, line => Assert.Equal("-149500", Value(page, line)));
+    }
+
+    [Fact]
+    public async Task DrillDownListsThePostingsBehindALineWithPagingAndQuickFilter()
+    {
+        var page = Open(DemoPlugin());
+        await WaitForStartUp(page);
+        await Select(page, 0, "6");
+        // Revenue over every account: the year's twenty postings of type "this year".
+        await page.Find(".mud-card-header-actions button").ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal("3000-3999", Value(page, "Revenue")));
+        await Type(page, "Revenue", "1000-9999");
+        await page.FindAll("button").Single(b => b.TextContent.Contains("Update")).ClickAsync(new());
+
+        await PencilOf(page, "Revenue").ClickAsync(new());
+
+        await page.WaitForAssertionAsync(() => Assert.Contains("1-10 / 20", page.Markup), TimeSpan.FromSeconds(10));
+        Assert.Equal(10, page.FindAll(".mud-table-body tr").Count);
+        Assert.Contains("Accounts, 1000-9999", page.Markup);
+        await page.Find("button[aria-label='Next page']").ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Contains("11-20 / 20", page.Markup));
+
+        await page.Find(".mud-table-toolbar input").InputAsync("Sales of goods");
+        await page.WaitForAssertionAsync(() => Assert.Equal(3, page.FindAll(".mud-table-body tr").Count));
+        var sales = page.FindAll(".mud-table-body tr").Select(r => r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToArray()).ToList();
+        Assert.All(sales, cells => Assert.Equal("3010", cells[0]));
+        Assert.Equal(["50 000", "62 000", "58 000"], sales.Select(cells => cells[4]));   // revenue: credits turned positive
+    }
+
     // The page with the plug-in's registered services and MudBlazor, as the host sets it up.
     private IRenderedComponent<PcdPage> Open(IAppPluginService api)
     {
@@ -150,15 +272,40 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
         return Render<PcdPage>();
     }
 
+    private IAppPluginService DemoPlugin()
+    {
+        demoHost = fixture.WithWebHostBuilder(builder => builder.UseSetting("LicenseNumber", "DEMO"));
+        return new DemoPluginService(demoHost.CreateClient(), "001", "ADM");
+    }
+
+    private sealed record DemoPluginService(HttpClient ApiHttpClient, string CompanyId, string UserId) : IAppPluginService;
+
+    private const string MemoFile = "Configuration/pcd.json";
+
+    // Year (0) or period (1), as the select hands a picked item to the page.
+    private static Task Select(IRenderedComponent<PcdPage> page, int select, string value) =>
+        page.InvokeAsync(() => page.FindComponents<MudSelect<string>>()[select].Instance.ValueChanged.InvokeAsync(value));
+
+    private static IElement PencilOf(IRenderedComponent<PcdPage> page, string line) =>
+        page.FindAll(".mud-grid").Last(g => g.QuerySelectorAll("p").Any(p => p.TextContent.Trim() == line)).QuerySelector("button")!;
+
+    private static string[] Dimensions(IRenderedComponent<PcdPage> page) =>
+        page.FindAll("h6 ~ button").Select(b => b.TextContent.Trim()).ToArray();
+
     // The start-up's last step shows the administrator's setup button.
     private static Task WaitForStartUp(IRenderedComponent<PcdPage> page) =>
         page.WaitForAssertionAsync(() => Assert.Single(page.FindAll(".mud-card-header-actions button")), TimeSpan.FromSeconds(10));
 
-    private async Task<string> WriteStoreFileAsync(string name, string text)
+    private async Task<string> StorePathAsync(string name)
     {
         var helper = new AppHelper();
         await helper.InitializeAndSetPath();
-        var file = Path.Combine(fixture.FileStore, helper.PluginPath, name);
+        return Path.Combine(fixture.FileStore, helper.PluginPath, name);
+    }
+
+    private async Task<string> WriteStoreFileAsync(string name, string text)
+    {
+        var file = await StorePathAsync(name);
         Directory.CreateDirectory(Path.GetDirectoryName(file)!);
         await File.WriteAllTextAsync(file, text);
         return file;

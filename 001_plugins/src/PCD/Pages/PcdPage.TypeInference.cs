@@ -81,16 +81,6 @@ internal static class TypeInference
         builder.CloseComponent();
     }
 
-    public static void RenderFormattedPropertyColumn<T, TProperty>(RenderTreeBuilder builder, int seq, T inferType, int s0,
-        System.Linq.Expressions.Expression<Func<T, TProperty>> property, int s1, string title, int s2, string format)
-    {
-        builder.OpenComponent<PropertyColumn<T, TProperty>>(seq);
-        builder.AddComponentParameter(s0, "Property", property);
-        builder.AddComponentParameter(s1, "Title", title);
-        builder.AddComponentParameter(s2, "Format", format);
-        builder.CloseComponent();
-    }
-
     public static class ComponentFactory
     {
         public static void CreateRevenueField<T>(RenderTreeBuilder b, int seq, int s0, string c, int s1, Variant v, int s2, Margin m, int s3, bool i, int s4, bool cl, int s5, Typo t, int s6, T value, int s7, EventCallback<T> changed)

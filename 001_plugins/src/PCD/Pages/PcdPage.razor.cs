@@ -213,7 +213,7 @@ namespace zalvoTro.PCD.Pages
             builder.AddMarkupContent(1357, StringTable.Spacing());
             TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1358, default!, 1359, x => x.Date, 1360, Translate("DAT"));
             builder.AddMarkupContent(1361, StringTable.Spacing());
-            TypeInference.RenderFormattedPropertyColumn<AccountDto, string>(builder, 1362, default!, 1363, x => x.Amount, 1364, Translate("BEL"), 1365, "F");
+            TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1362, default!, 1363, x => x.Amount, 1364, Translate("BEL"));
             builder.AddMarkupContent(1366, StringTable.Spacing());
             TypeInference.RenderPropertyColumn<AccountDto, string>(builder, 1367, default!, 1368, x => x.CostCenter, 1369, Translate("KST"));
             builder.AddMarkupContent(1370, StringTable.Spacing());
@@ -225,7 +225,7 @@ namespace zalvoTro.PCD.Pages
         private void RenderPager(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudDataGridPager<AccountDto>>(1379);
-            builder.AddComponentParameter(1380, "InfoFormat", Translate("{from_item}-{to_item} / {all_items}"));
+            builder.AddComponentParameter(1380, "InfoFormat", Translate("{first_item}-{last_item} / {all_items}"));
             builder.AddComponentParameter(1381, "RowsPerPageString", Translate("RowsPerPageString"));
             builder.AddComponentParameter(1382, "PageSizeOptions", new int[] { 5, 10, 20, 50, 100 });
             builder.CloseComponent();
