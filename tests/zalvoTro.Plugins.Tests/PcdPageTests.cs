@@ -229,6 +229,15 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
         await page.WaitForAssertionAsync(() => Assert.Equal("-149500", Value(page, "Equity")), TimeSpan.FromSeconds(15));
         Assert.All(debitLines, line => Assert.Equal("149500", Value(page, line)));
         Assert.All(creditLines, line => Assert.Equal("-149500", Value(page, line)));
+
+        // A line whose range was cleared holds no accounts.
+        await page.Find(".mud-card-header-actions button").ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal("1930-1930", Value(page, "Stocks")));
+        await Type(page, "Stocks", "");
+        await page.FindAll("button").Single(b => b.TextContent.Contains("Update")).ClickAsync(new());
+        await LoadButton(page)!.ClickAsync(new());
+        await page.WaitForAssertionAsync(() => Assert.Equal("-149500", Value(page, "Equity")), TimeSpan.FromSeconds(15));
+        Assert.Equal("0", Value(page, "Stocks"));
     }
 
     [Fact]

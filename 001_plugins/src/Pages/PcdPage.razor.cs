@@ -241,6 +241,7 @@ namespace zalvoTro.PCD.Pages
             }
             foreach (var periodDetail in peridetails)
             {
+                if (!periodDetail.Contains('-')) continue; // a blank or malformed range holds no accounts
                 bgt101 = periodDetail.Substring(0, periodDetail.IndexOf('-')).Trim();
                 bgt104 = periodDetail.Substring(periodDetail.IndexOf('-') + 1).Trim();
 

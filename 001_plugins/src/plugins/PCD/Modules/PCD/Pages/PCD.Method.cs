@@ -99,6 +99,7 @@ namespace zalvoTro.PCD.Pages
 
                     foreach (var v in itemCodes)
                     {
+                        if (!v.Contains('-')) continue; // a blank or malformed range holds no accounts
                         text = v.Substring(0, v.IndexOf('-')).Trim();
                         item = v.Substring(v.IndexOf('-') + 1).Trim();
 
