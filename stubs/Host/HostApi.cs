@@ -1,5 +1,6 @@
 // Host stand-in: the host API that the plug-ins call through IAppPluginService.ApiHttpClient.
 using System.Collections.Concurrent;
+using System.Reflection;
 using Plugin.Shared;
 
 namespace Host;
@@ -12,6 +13,18 @@ public static class HostApi
     {
         var config = app.Configuration;
         var store = Path.GetFullPath(config["FileStore"] ?? "App_Data/files", app.Environment.ContentRootPath);
+
+        // Unpack the plug-in package: its shipped files (package/ in the plug-in's output) go under its plug-in path, where missing.
+        var plugin = PluginLoader.PluginAssembly;
+        var version = plugin.GetCustomAttribute<AssemblyInformationalVersionAttribute>()?.InformationalVersion ?? "1.0.0";
+        var package = Path.Combine(AppContext.BaseDirectory, "package");
+        foreach (var file in Directory.Exists(package) ? Directory.GetFiles(package, "*", SearchOption.AllDirectories) : [])
+        {
+            var target = Path.Combine(store, "plugins", plugin.GetName().Name!, version, Path.GetRelativePath(package, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target)!);
+            if (!File.Exists(target))
+                File.Copy(file, target);
+        }
 
         app.MapGet("/api/v1/info/{companyId}", (string companyId) => new InfoDto
         {

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Text.Json;
+using Plugin.Shared;
+using zalvoTro.Report.Resources.Helper;
 
 namespace PluginSettings
 {
@@ -65,5 +68,26 @@ namespace PluginSettings
         public string TextRowTextColor { get; set; } = a.ho.잔();
         public bool UseBufferReading { get; set; } = true;
         public int BufferRecordSize { get; set; } = 5;
+        public string? LastModification { get; set; }
+        public List<string> DefaultWorkSheets { get; set; } = new List<string>();
+        public HashSet<string> SelectedWorkSheet { get; set; } = new HashSet<string>();
+    }
+
+    /// <summary>Reads a settings file for callers that hold no services: through the plug-in file store that the
+    /// AppHelper last read from (every user's client talks to the same host).</summary>
+    public static class SettingsManager
+    {
+        private static AppHelper? helper;
+        private static IAppPluginService? service;
+
+        internal static void Use(AppHelper appHelper, IAppPluginService appPluginService) => (helper, service) = (appHelper, appPluginService);
+
+        public static async Task<Settings> LoadAsync(string path)
+        {
+            if (helper is null || service is null)
+                return new Settings();
+            var json = await helper.GetFile(service, path);
+            return string.IsNullOrWhiteSpace(json) ? new Settings() : JsonSerializer.Deserialize<Settings>(json) ?? new Settings();
+        }
     }
 }

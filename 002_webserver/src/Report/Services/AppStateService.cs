@@ -65,5 +65,16 @@ namespace zalvoTro.Report.Services
         }
 
         public bool IsInitialized => _initialized;
+
+        public HttpClient ApiHttpClient => _appPluginService.ApiHttpClient;
+
+        public string ApiUrl => ApiHttpClient.BaseAddress?.ToString().TrimEnd('/') ?? string.Empty;
+
+        // The company info is the data source of the pages that call this.
+        public Task LoadDataSourceAsync() => GetInfoAsync();
+
+        public event Action? OnChange;
+
+        public void NotifyStateChanged() => OnChange?.Invoke();
     }
 }

@@ -8,6 +8,9 @@ using System.Text.Json;
 namespace zalvoTro.Report.Resources.Helper;
     public class AppHelper
     {
+        public static readonly string PATH_SETTINGS = a.ho.쟓잼();
+        public static readonly string FILE_DATA = a.ho.쟓잖();
+        public const string DEFAULT_DATE = "#";
         private string basePath = a.ho.쟄잔();
         public string PluginPath = a.ho.잿();
         public string ScopeSettings = a.ho.쟊잻();
@@ -44,12 +47,13 @@ namespace zalvoTro.Report.Resources.Helper;
         public async Task SaveConfig(IAppPluginService appPluginService, Settings settings, string userId = "")
         {
             string json = JsonSerializer.Serialize(settings, new JsonSerializerOptions { WriteIndented = true });
-            string fileName = Path.Combine(a.ho.잴쟣(), a.ho.잴잜(), userId + a.ho.읻());
+            string fileName = string.IsNullOrEmpty(userId) ? PATH_SETTINGS : a.ho.잴쟥() + userId + a.ho.읻();
             await SaveFile(appPluginService, json, fileName);
         }
         public async Task DeleteUserConfig(IAppPluginService appPluginService, string userId)
         {
-            string fileName = Path.Combine(a.ho.잴쟣(), a.ho.잴잜(), userId + a.ho.읻());
+            string fileName = a.ho.잴쟥() + userId + a.ho.읻();
+            await DeleteFile(appPluginService, fileName);
         }
         public async Task InitializeAndSetPath()
         {
@@ -64,6 +68,7 @@ namespace zalvoTro.Report.Resources.Helper;
         }
         public async Task<string> GetFile(IAppPluginService appPluginService, string fileName = "Configuration/settings.json")
         {
+            SettingsManager.Use(this, appPluginService);
             try
             {
                 string _path = Path.Combine(PluginPath, fileName);
@@ -80,7 +85,13 @@ namespace zalvoTro.Report.Resources.Helper;
             using var content = new MultipartFormDataContent();
             content.Add(new StreamContent(ms), _path, Path.GetFileName(_path));
             request.Content = content;
-            await appPluginService.ApiHttpClient.SendAsync(request);
+            (await appPluginService.ApiHttpClient.SendAsync(request)).EnsureSuccessStatusCode();
+        }
+        public async Task DeleteFile(IAppPluginService appPluginService, string fileName)
+        {
+            var response = await appPluginService.ApiHttpClient.DeleteAsync(Path.Combine(PluginPath, fileName));
+            if (response.StatusCode != System.Net.HttpStatusCode.NotFound)
+                response.EnsureSuccessStatusCode();
         }
         public class PackageInfo
         {

@@ -36,8 +36,7 @@ namespace zalvoTro.Report.Resources.Language
                     // Nếu không load được -> fallback về ngôn ngữ mặc định "en"
                     if (!_hasMessages)
                     {
-                        languagePrefix = "en";
-                        var fallback = GetLanguageFileName();
+                        var fallback = "i18n/en-lang.json";
                         var fallbackJson = await AppHelper.GetFile(appPluginService, fallback);
                         LoadLanguage(fallbackJson);
                     }
@@ -88,18 +87,26 @@ namespace zalvoTro.Report.Resources.Language
                 _hasMessages = true;
             }
 
-            public string Get(string key)
+            // The text of a key (a flat key, else a dotted path), or null where the language file has none: callers fall back with `?? key`.
+            public string? Get(string key)
             {
-                if (!_hasMessages || string.IsNullOrWhiteSpace(key)) return "N/A";
+                if (!_hasMessages || string.IsNullOrWhiteSpace(key)) return null;
+                if (_messages.TryGetProperty(key, out var flat) && flat.ValueKind == JsonValueKind.String) return flat.GetString();
                 var parts = key.Split('.', StringSplitOptions.RemoveEmptyEntries);
                 JsonElement cursor = _messages;
                 foreach (var part in parts)
                 {
-                    if (cursor.ValueKind != JsonValueKind.Object) return "N/A";
-                    if (!cursor.TryGetProperty(part, out var next)) return "N/A";
+                    if (cursor.ValueKind != JsonValueKind.Object) return null;
+                    if (!cursor.TryGetProperty(part, out var next)) return null;
                     cursor = next;
                 }
-                return cursor.ValueKind == JsonValueKind.String ? cursor.GetString() ?? "N/A" : "N/A";
+                return cursor.ValueKind == JsonValueKind.String ? cursor.GetString() : null;
+            }
+
+            // The texts of the keys in the loaded language (the callers' target language is the user's, already loaded).
+            public Task<IEnumerable<string>> TranslateAsync(IEnumerable<string> keys, string? targetLanguage = null)
+            {
+                return Task.FromResult(keys.Select(key => Get(key) ?? key).ToList().AsEnumerable());
             }
         }
     }
