@@ -5,6 +5,7 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using Plugin.Shared;
 using System.IO.Compression;
+using System.Net.Http.Json;
 using System.Text.Json;
 
 namespace zalvoTro.Report.Pages
@@ -15,6 +16,9 @@ namespace zalvoTro.Report.Pages
         {
             try
             {
+                await 쟋쟣.InitializeAndSetPath();
+                Lang.languagePrefix = (await 쟋잔.ApiHttpClient.GetFromJsonAsync<UserDto>("api/user/settings/" + 쟋잔.UserId))?.LanguageCode1 ?? "en";
+                await Lang.InitializeAndLoad(쟋잔, 쟋쟣);
                 var json = await 쟊(a.ho.쟓잼());
                 쟴잢 = json ?? new PluginSettings.Settings();
                 var f = await 쟊(자());
@@ -29,6 +33,24 @@ namespace zalvoTro.Report.Pages
                     쟴잘 = 잿(쟴잢);
                 }
 
+                ParseColours();
+
+                var dir = await 쟋잲.InvokeAsync<string>(a.ho.쟓잰(), a.ho.쟊쟤());
+                잿(dir);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(a.ho.쟍쟬() + ex.Message);
+                if (쟴잢 == null) 쟴잢 = new PluginSettings.Settings();
+                if (쟴잘 == null) 쟴잘 = 잿(쟴잢);
+            }
+            finally
+            {
+                쟴잡 = false;
+            }
+        }
+        private void ParseColours()
+        {
                 // PartsColor 파싱
                 쟴잾 = new Dictionary<string, string>();
                 쟴쟨 = new Dictionary<string, double>();
@@ -74,20 +96,6 @@ namespace zalvoTro.Report.Pages
                         쟴쟳[kv.Key] = 자(val) ? val : a.ho.쟍쟃();
                     }
                 }
-
-                var dir = await 쟋잲.InvokeAsync<string>(a.ho.쟓잰(), a.ho.쟊쟤());
-                잿(dir);
-            }
-            catch (Exception ex)
-            {
-                Console.WriteLine(a.ho.쟍쟬() + ex.Message);
-                if (쟴잢 == null) 쟴잢 = new PluginSettings.Settings();
-                if (쟴잘 == null) 쟴잘 = 잿(쟴잢);
-            }
-            finally
-            {
-                쟴잡 = false;
-            }
         }
         private async Task<PluginSettings.Settings?> 쟊(string t)
         {
@@ -103,7 +111,7 @@ namespace zalvoTro.Report.Pages
                 return null;
             }
         }
-        public async Task 쟊(InputFileChangeEventArgs e)
+        public async Task InstallAsync(InputFileChangeEventArgs e)
         {
             쟴쟮 = true;
             await InvokeAsync(StateHasChanged);
@@ -134,7 +142,7 @@ namespace zalvoTro.Report.Pages
 
                 foreach (var entry in archive.Entries)
                 {
-                    if (entry.FullName.EndsWith(a.ho.쟙잖()) || string.IsNullOrEmpty(entry.Name))
+                    if (entry.FullName.EndsWith(a.ho.쟙잖()) || string.IsNullOrEmpty(entry.Name) || entry.FullName.Contains(".."))
                         continue;
 
                     try
@@ -149,7 +157,7 @@ namespace zalvoTro.Report.Pages
                             continue;
                         }
 
-                        var fn = a.ho.쟄쟵() + entry.Name;
+                        var fn = a.ho.쟄쟵() + entry.FullName;
                         await 쟋쟣.SaveFile(쟋잔, text, fn);
                         saved++;
                     }

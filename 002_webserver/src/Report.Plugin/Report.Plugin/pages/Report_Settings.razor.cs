@@ -4,9 +4,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using MudBlazor;
-using zalvoTro.Report.Data;
-using Plugin.Shared.Models;
-using Plugin.Shared.Interfaces;
 
 namespace zalvoTro.Report.Pages;
 
@@ -47,7 +44,7 @@ public partial class @Report_Settings
         c.AddComponentParameter(827, a.ho.쟉(), a.ho.잕쟖());
         c.AddAttribute(828, a.ho.쟄(), (RenderFragment)ThirdTextContent);
         c.CloseComponent();
-        if (쟊())
+        if (CanReset())
         {
             c.OpenComponent<MudText>(830);
             c.AddAttribute(831, a.ho.쟄(), (RenderFragment)NoteContent);
@@ -99,7 +96,7 @@ public partial class @Report_Settings
         쟋쟥!.NavigateTo(a.ho.쟄잽(), false, false);
     }
 
-    async Task ResetSettings()
+    async Task ResetAsync()
     {
         try
         {
@@ -107,17 +104,18 @@ public partial class @Report_Settings
 
             if (confirmed == true)
             {
-                await 쟋쟣!.SaveFile(쟋잔, string.Empty, 자());
+                await 쟋쟣!.DeleteUserConfig(쟋잔, 쟋잔.UserId);
+                쟴잇 = a.ho.쟊잻();
+                쟴잘 = 잿(쟴잢);
+                ParseColours();
             }
         }
         catch
         {
         }
-        쟴잇 = a.ho.쟊잻();
-        쟴잘 = 잿(쟴잢);
     }
 
-    async Task 리포트변경그룹() 
+    async Task DownloadAsync()
     {
         try
         {
@@ -183,10 +181,5 @@ public partial class @Report_Settings
             쟴쟦 = false;
             await InvokeAsync(StateHasChanged);
         }
-    }
-
-    private void Close()
-    {
-        쟴쟠 = false;
     }
 }
