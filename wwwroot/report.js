@@ -17,7 +17,7 @@ window.downloadFilesAsZip = (zipName, files) => {
     for (const file of files) {
         const name = new TextEncoder().encode(file.name);
         const data = Uint8Array.from(atob(file.content), c => c.charCodeAt(0));
-        const common = [...le(20, 2), ...le(0x0800, 2), ...le(0, 2), ...le(0, 4), ...le(crc32(data) >>> 0, 4), ...le(data.length, 4), ...le(data.length, 4), ...le(name.length, 2)];
+        const common = [...le(20, 2), ...le(0x0800, 2), ...le(0, 2), ...le(0, 2), ...le(0x21, 2), ...le(crc32(data) >>> 0, 4), ...le(data.length, 4), ...le(data.length, 4), ...le(name.length, 2)];
         const local = new Uint8Array([...le(0x04034B50, 4), ...common, ...le(0, 2), ...name]);
         central.push(new Uint8Array([...le(0x02014B50, 4), ...le(20, 2), ...common, ...le(0, 2), ...le(0, 2), ...le(0, 2), ...le(0, 2), ...le(0, 4), ...le(offset, 4), ...name]));
         parts.push(local, data);

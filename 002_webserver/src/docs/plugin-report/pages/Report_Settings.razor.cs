@@ -323,7 +323,7 @@ public partial class Report_Settings : ComponentBase
 
     private void RenderTermsPanel1Text(RenderTreeBuilder builder)
     {
-        builder.AddContent(779, 잕(""));
+        builder.AddContent(779, 잕("HELP_SETTINGS_PANEL1"));
     }
 
     private void RenderTermsPanel2(RenderTreeBuilder builder)
@@ -335,7 +335,7 @@ public partial class Report_Settings : ComponentBase
 
     private void RenderTermsPanel2Text(RenderTreeBuilder builder)
     {
-        builder.AddContent(786, 잕(""));
+        builder.AddContent(786, 잕("HELP_SETTINGS_PANEL2"));
     }
 
     private void RenderTermsPanel3(RenderTreeBuilder builder)
@@ -347,7 +347,7 @@ public partial class Report_Settings : ComponentBase
 
     private void RenderTermsPanel3Text(RenderTreeBuilder builder)
     {
-        builder.AddContent(793, 잕(""));
+        builder.AddContent(793, 잕("HELP_SETTINGS_PANEL3"));
     }
 
     private void RenderTermsPanel4(RenderTreeBuilder builder)
@@ -359,7 +359,7 @@ public partial class Report_Settings : ComponentBase
 
     private void RenderTermsPanel4Text(RenderTreeBuilder builder)
     {
-        builder.AddContent(800, 잕(""));
+        builder.AddContent(800, 잕("HELP_SETTINGS_PANEL4"));
     }
 
     private void RenderTermsPanel5(RenderTreeBuilder builder)
