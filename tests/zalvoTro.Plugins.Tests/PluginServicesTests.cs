@@ -53,7 +53,7 @@ public class PluginServicesTests(HostFixture host)
         var keys = typeof(a.ho).GetMethods().Where(m => m.IsStatic && m.GetParameters().Length == 0 && m.ReturnType == typeof(string))
             .Select(m => (string)m.Invoke(null, null)!).Where(v => Regex.IsMatch(v, "^(LABEL|Message|HELP)_"));
 
-        Assert.Empty(keys.Where(k => !messages.ContainsKey(k)));
+        Assert.DoesNotContain(keys, k => !messages.ContainsKey(k));
     }
 
     [Fact]
