@@ -3,6 +3,7 @@ using System.Text;
 using System.Text.Json;
 using Bunit;
 using Bunit.Rendering;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
@@ -63,71 +64,71 @@ public sealed class SettingsTests : IAsyncLifetime
     private static string Scope(IRenderedComponent<Report_Settings> page) => page.FindComponent<MudRadioGroup<string>>().Instance.Value!;
 
     // MudBlazor components render again after their first render: an element found just before may be stale, so find it again.
-    private static void Act(Action action)
+    private static async Task Act(Func<Task> action)
     {
         for (var attempt = 1; ; attempt++)
         {
-            try { action(); return; }
+            try { await action(); return; }
             catch (Exception e) when (attempt < 20 && e is UnknownEventHandlerIdException or MissingEventHandlerException or InvalidOperationException or ArgumentOutOfRangeException)
             {
-                Thread.Sleep(100);
+                await Task.Delay(100);
             }
         }
     }
 
-    private static void ClickButton(IRenderedComponent<Report_Settings> page, string text) =>
-        Act(() => page.FindAll("button").First(b => b.TextContent.Contains(text)).Click());
+    private static Task ClickButton(IRenderedComponent<Report_Settings> page, string text) =>
+        Act(() => page.FindAll("button").First(b => b.TextContent.Contains(text)).ClickAsync(new()));
 
-    private static void ShowTab(IRenderedComponent<Report_Settings> page, string text)
+    private static async Task ShowTab(IRenderedComponent<Report_Settings> page, string text)
     {
-        Act(() => page.FindAll(".mud-tab").First(t => t.TextContent.Contains(text)).Click());
+        await Act(() => page.FindAll(".mud-tab").First(t => t.TextContent.Contains(text)).ClickAsync(new()));
         page.WaitForAssertion(() => Assert.Contains(text, page.Find(".mud-tab-active").TextContent));
     }
 
     [Fact]
-    public void SavedPersonalSettingsAreShownAgainWhenThePageOpensAgain()
+    public async Task SavedPersonalSettingsAreShownAgainWhenThePageOpensAgain()
     {
         var page = Open();
-        Act(() => page.FindAll("input[type=radio]")[1].Click());
+        await Act(() => page.FindAll("input[type=radio]")[1].ClickAsync(new()));
         page.WaitForAssertion(() => Assert.Equal("user", Scope(page)));
-        ShowTab(page, "Configuration");
-        Act(() => page.FindAll("input[type=color]")[0].Change("#102030"));
-        ClickButton(page, "Save");
+        await ShowTab(page, "Configuration");
+        await Act(() => page.FindAll("input[type=color]")[0].ChangeAsync(new ChangeEventArgs { Value = "#102030" }));
+        await ClickButton(page, "Save");
 
         page.WaitForAssertion(() => Assert.Contains("rgba(16, 32, 48, 1)", File.ReadAllText(StoreFile($"users/{user}.json"))));
         var again = Open();
-        ShowTab(again, "Configuration");
+        await ShowTab(again, "Configuration");
         Assert.Equal("user", Scope(again));
         Assert.Equal("#102030", again.FindAll("input[type=color]")[0].GetAttribute("value"));
     }
 
     [Fact]
-    public void ResetDeletesThePersonalFileOnlyWhenConfirmed()
+    public async Task ResetDeletesThePersonalFileOnlyWhenConfirmed()
     {
         PutPersonalFile("{\"Report\":{\"RowsPerPage\":50}}");
         var page = Open();
 
         dialogs.Answer = false;
-        ClickButton(page, "Reset to global");
+        await ClickButton(page, "Reset to global");
         page.WaitForAssertion(() => Assert.Single(dialogs.Titles));
         Assert.True(File.Exists(StoreFile($"users/{user}.json")));
         Assert.Equal("user", Scope(page));
 
         dialogs.Answer = true;
-        ClickButton(page, "Reset to global");
+        await ClickButton(page, "Reset to global");
         page.WaitForAssertion(() => Assert.False(File.Exists(StoreFile($"users/{user}.json"))));
         page.WaitForAssertion(() => Assert.Equal("global", Scope(page)));
         Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Contains("Reset to global"));
     }
 
     [Fact]
-    public void BackupHandsTheSettingsFilesToTheZipDownload()
+    public async Task BackupHandsTheSettingsFilesToTheZipDownload()
     {
         PutPersonalFile("{}");
         var page = Open();
-        ShowTab(page, "Backup");
+        await ShowTab(page, "Backup");
 
-        ClickButton(page, "Back up");
+        await ClickButton(page, "Back up");
 
         page.WaitForAssertion(() => context.JSInterop.VerifyInvoke("downloadFilesAsZip"));
         var call = context.JSInterop.VerifyInvoke("downloadFilesAsZip");
@@ -137,11 +138,11 @@ public sealed class SettingsTests : IAsyncLifetime
     }
 
     [Fact]
-    public void TheHelpDrawerOpensFromTheHelpButton()
+    public async Task TheHelpDrawerOpensFromTheHelpButton()
     {
         var page = Open();
 
-        Act(() => page.Find("button.mud-icon-button").Click());
+        await Act(() => page.Find("button.mud-icon-button").ClickAsync(new()));
 
         page.WaitForAssertion(() => Assert.True(page.FindComponent<MudDrawer>().Instance.Open));
         Assert.Contains("Global settings apply to every user", page.Markup);
@@ -153,7 +154,7 @@ public sealed class SettingsTests : IAsyncLifetime
     [InlineData("broken.zip", "broken", false, "Restore settings|Invalid file")]
     [InlineData("escape.zip", "escape", false, "Restore settings|Restore done")]
     [InlineData("backup.zip", "zip", true, "Restore settings|Restore done")]
-    public void RestoreTakesOnlyAZipFileOfAtMostTenMegabytes(string name, string content, bool saved, string messages)
+    public async Task RestoreTakesOnlyAZipFileOfAtMostTenMegabytes(string name, string content, bool saved, string messages)
     {
         var file = $"users/{user}.json";
         var upload = content switch
@@ -164,7 +165,7 @@ public sealed class SettingsTests : IAsyncLifetime
             _ => Zip((file, "{}")),
         };
         var page = Open();
-        ShowTab(page, "Backup");
+        await ShowTab(page, "Backup");
 
         page.WaitForAssertion(() => page.FindComponent<InputFile>());
         page.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary(upload, name));
