@@ -51,12 +51,10 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
 
         var api = fixture.Plugin();
         var sessionsBefore = (await api.ApiHttpClient.GetFromJsonAsync<List<SessionDto>>("/api/Session"))!.Count;
-        var language = await WriteStoreFileAsync("i18n/en-lang.json", """{ "LiquidFounds": "Liquid funds", "Profit": "Profit for the year" }""");
 
         var page = Open(api);
 
         await WaitForStartUp(page);
-        File.Delete(language);
         Assert.Contains("Liquid funds", page.Markup);
         Assert.Contains("Profit for the year", page.Markup);
         var sessionsAfter = (await api.ApiHttpClient.GetFromJsonAsync<List<SessionDto>>("/api/Session"))!.Count;
@@ -116,7 +114,7 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
 
         await page.Find(".mud-card-header-actions button").ClickAsync(new());
         await page.WaitForAssertionAsync(() => Assert.Equal("1900-1999", Value(page, "LiquidFounds")));
-        Assert.Equal("LiquidFounds, Receivables, Stocks, OngoingWork, FixedAssets", Value(page, "TotalAssets"));
+        Assert.Equal(string.Join(", ", new[] { "LiquidFounds", "Receivables", "Stocks", "OngoingWork", "FixedAssets" }.Select(k => Texts[k])), Value(page, "TotalAssets"));
         await Type(page, "LiquidFounds", "1910-1919|1930-1939");
         await Type(page, "TotalAssets", "Sum of the five asset lines");
         await page.FindAll("button").Single(b => b.TextContent.Contains("Update")).ClickAsync(new());
@@ -135,7 +133,7 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
         var page = Open(fixture.Plugin());
         await WaitForStartUp(page);
 
-        Assert.Contains("_validationFail", page.Markup);
+        Assert.Contains(Texts["_validationFail"], page.Markup);
         Assert.True(LoadButton(page)!.HasAttribute("disabled"));
 
         // A key that is no key (not hex, not a licence) changes nothing.
@@ -144,7 +142,7 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
         await page.FindAll("input").Last().ChangeAsync("not-a-key");
         await page.FindAll("button").Single(b => b.TextContent.Contains("Update")).ClickAsync(new());
         await page.WaitForAssertionAsync(() => Assert.True(LoadButton(page)!.HasAttribute("disabled")));
-        Assert.Contains("_validationFail", page.Markup);
+        Assert.Contains(Texts["_validationFail"], page.Markup);
     }
 
     [Fact]
@@ -155,7 +153,7 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
 
         await PencilOf(page, "Costcenter").ClickAsync(new());
         await page.WaitForAssertionAsync(() => Assert.Equal(["100 Sales", "200 Administration", "300 Warehouse"], Dimensions(page)));
-        Assert.Contains("Costcenters", page.Markup);
+        Assert.Contains(Texts["Costcenters"], page.Markup);
         await page.FindAll("button").Single(b => b.TextContent == "200 Administration").ClickAsync(new());
         await page.WaitForAssertionAsync(() => Assert.Equal("200", Value(page, "Costcenter")));
         Assert.Empty(Dimensions(page));
@@ -296,7 +294,7 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
         page.InvokeAsync(() => page.FindComponents<MudSelect<string>>()[select].Instance.ValueChanged.InvokeAsync(value));
 
     private static IElement PencilOf(IRenderedComponent<PcdPage> page, string line) =>
-        page.FindAll(".mud-grid").Last(g => g.QuerySelectorAll("p").Any(p => p.TextContent.Trim() == line)).QuerySelector("button")!;
+        page.FindAll(".mud-grid").Last(g => g.QuerySelectorAll("p").Any(p => p.TextContent.Trim() == Texts.GetValueOrDefault(line, line))).QuerySelector("button")!;
 
     private static string[] Dimensions(IRenderedComponent<PcdPage> page) =>
         page.FindAll("h6 ~ button").Select(b => b.TextContent.Trim()).ToArray();
@@ -322,9 +320,13 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
 
     private static string Number(int value) => value.ToString("N0");
 
-    // The input on the row whose label is this line's key (the innermost grid that holds the label).
+    // The shipped English texts of the labels.
+    private static readonly Dictionary<string, string> Texts = JsonSerializer.Deserialize<Dictionary<string, string>>(
+        File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "package", "i18n", "en-lang.json")))!;
+
+    // The input on the row whose label is this line's text (the innermost grid that holds the label).
     private static IElement Input(IRenderedComponent<PcdPage> page, string line) =>
-        page.FindAll(".mud-grid").Last(g => g.QuerySelectorAll("p, h6").Any(p => p.TextContent.Trim() == line)).QuerySelector("input")!;
+        page.FindAll(".mud-grid").Last(g => g.QuerySelectorAll("p, h6").Any(p => p.TextContent.Trim() == Texts.GetValueOrDefault(line, line))).QuerySelector("input")!;
 
     private static string? Value(IRenderedComponent<PcdPage> page, string line) => Input(page, line).GetAttribute("value");
 

@@ -93,8 +93,7 @@ namespace zalvoTro.PCD.Pages
         // The localiser: a text not in the language file shows its key.
         private string Translate(string key)
         {
-            var text = _localizer.Get(key);
-            return text == "N/A" ? key : text;
+            return _localizer.Get(key) ?? key;
         }
 
         private Task LoadLanguagePackAsync()
