@@ -17,6 +17,7 @@ app.UseAntiforgery();
 app.MapStaticAssets();
 app.MapHostApi();
 app.MapErp();
+app.MapPickingApi();
 app.MapRazorComponents<App>()
     .AddInteractiveServerRenderMode()
     .AddAdditionalAssemblies(PluginLoader.PluginAssembly);
