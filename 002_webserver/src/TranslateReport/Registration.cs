@@ -34,6 +34,8 @@ namespace Plugin.DrararoReport
             { services.AddSingleton<LocalLanguageService>(); }
             { services.AddSingleton<AppHelper>(); }
             { services.AddScoped<AppStateService>(); }
+            { services.AddScoped<DrararoSASI.Shared.Extensions.ToastService>(); }
+            { services.AddScoped<DrararoSASI.Shared.Extensions.ApiClient>(); }
         }
     }
 }

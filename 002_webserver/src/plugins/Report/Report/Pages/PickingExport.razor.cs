@@ -113,7 +113,7 @@ namespace zalvoTro.Report.Pages
                         .Select(sv => sv.SelectedValue);
 
                     return groupedByValueYX;
-                });
+                }, SortKeyComparer);
 
             var output = new List<PickingRequestModel>();
             int job = 0;
