@@ -15,25 +15,27 @@ namespace DrararoSASI.Shared.Extensions
             services.GetRequiredService<ISnackbar>().Add(message, severity);
     }
 
-    /// <summary>JSON over the host's API client; a failed call answers with its status and body instead of throwing.</summary>
+    /// <summary>JSON over the host's API client: the answer's body is the response's Data; a failed call answers with its
+    /// status and body instead of throwing.</summary>
     public class ApiClient(IAppPluginService plugin)
     {
         private static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
 
-        public Task<ApiResponse<TResponse>> GetAsync<TResponse>(string url) =>
+        public Task<TResponse> GetAsync<TResponse>(string url) where TResponse : ApiResponse, new() =>
             SendAsync<TResponse>(() => plugin.ApiHttpClient.GetAsync(url));
 
-        public Task<ApiResponse<TResponse>> PostAsync<TResponse, TPayload>(string url, TPayload payload) =>
+        public Task<TResponse> PostAsync<TResponse, TPayload>(string url, TPayload payload) where TResponse : ApiResponse, new() =>
             SendAsync<TResponse>(() => plugin.ApiHttpClient.PostAsJsonAsync(url, payload, Json));
 
-        private static async Task<ApiResponse<TResponse>> SendAsync<TResponse>(Func<Task<HttpResponseMessage>> send)
+        private static async Task<TResponse> SendAsync<TResponse>(Func<Task<HttpResponseMessage>> send) where TResponse : ApiResponse, new()
         {
             try
             {
                 using var response = await send();
+                var body = await response.Content.ReadAsStringAsync();
                 if (!response.IsSuccessStatusCode)
-                    return new() { ErrorMessage = $"{(int)response.StatusCode} {response.ReasonPhrase}: {await response.Content.ReadAsStringAsync()}" };
-                return new() { IsSuccess = true, Data = await response.Content.ReadFromJsonAsync<TResponse>(Json) };
+                    return new() { ErrorMessage = $"{(int)response.StatusCode} {response.ReasonPhrase}: {body}" };
+                return JsonSerializer.Deserialize<TResponse>($"{{\"isSuccess\":true,\"data\":{(body.Length > 0 ? body : "null")}}}", Json)!;
             }
             catch (Exception ex) when (ex is HttpRequestException or JsonException or TaskCanceledException)
             {

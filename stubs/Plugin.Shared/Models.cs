@@ -2,10 +2,14 @@
 namespace Plugin.Shared.Models
 {
     /// <summary>The answer of an API call: its data, or why it failed.</summary>
-    public class ApiResponse<T>
+    public class ApiResponse
     {
         public bool IsSuccess { get; set; }
         public string? ErrorMessage { get; set; }
+    }
+
+    public class ApiResponse<T> : ApiResponse
+    {
         public T? Data { get; set; }
     }
 

@@ -54,7 +54,7 @@ namespace zalvoTro.Report.Pages
             var report = _reports[reportLabel];
             var url = string.IsNullOrEmpty(report.CurrentApiUrl)
                 ? $"{_apiBaseUrl}api/v1/query/{(reportLabel == MPTSummary.Value ? _mptSummaryApi : _detailApi)}" : report.CurrentApiUrl;
-            var response = await Client.GetAsync<QueryResult>(url);
+            var response = await Client.GetAsync<Plugin.Shared.Models.ApiResponse<QueryResult>>(url);
             if (!response.IsSuccess || response.Data is null)
             {
                 ToastSvc.ShowToast(response.ErrorMessage ?? "An error occured", severity: Severity.Error);
@@ -186,6 +186,6 @@ namespace zalvoTro.Report.Pages
 
         // Orders the rows of the picking preview by their sort values, key by key.
         private static readonly IComparer<IEnumerable<dynamic>> SortKeyComparer = Comparer<IEnumerable<dynamic>>.Create((a, b) =>
-            a.Zip(b, (x, y) => Comparer<object>.Default.Compare(x, y)).FirstOrDefault(c => c != 0));
+            a.Zip(b, (x, y) => Comparer<object>.Default.Compare((object?)x, (object?)y)).FirstOrDefault(c => c != 0));
     }
 }
