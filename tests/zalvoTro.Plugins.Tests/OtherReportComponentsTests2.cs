@@ -1,0 +1,86 @@
+using System.Text.Json;
+using Bunit;
+using DrararoSASI.Shared.Extensions;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
+using MudBlazor.Services;
+using Xunit;
+using zalvoTro.Report.Pages;
+
+namespace zalvoTro.Plugins.Tests;
+
+/// <summary>The picking export (issue 9) against the host stand-in's picking API and the ERP stand-in's orders.</summary>
+[Collection(nameof(HostCollection))]
+public class OtherReportComponentsTests2(HostFixture host)
+{
+    private BunitContext NewContext()
+    {
+        var ctx = new BunitContext();
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        ctx.Services.AddMudServices();
+        ctx.Services.AddSingleton(host.Plugin());
+        ctx.Services.AddScoped<ToastService>();
+        ctx.Services.AddScoped<ApiClient>();
+        ctx.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?>
+        {
+            ["PluginSettings:Report:AutoLoadApiOnLoad"] = "true",
+            ["PluginSettings:Report:ApiBaseUrl"] = "",
+            ["PluginSettings:Report:StockSummaryColumns"] = "[\"soldto\"]",
+        }).Build());
+        ctx.Renderer.SetRendererInfo(new RendererInfo("Server", isInteractive: true));
+        return ctx;
+    }
+
+    private static IRenderedComponent<PickingExport> WaitForRows(IRenderedComponent<PickingExport> page, int rows)
+    {
+        page.WaitForAssertion(() => Assert.Equal(rows, page.FindAll(".mud-tabs tbody tr").Count), TimeSpan.FromSeconds(10));
+        return page;
+    }
+
+    [Fact]
+    public async Task PickingExportTurnsTheSortedSummaryIntoOneJobPerCustomerAndSendsAJobToThePickingApi()
+    {
+        await using var ctx = NewContext();
+        ctx.Render<MudPopoverProvider>();
+        var page = WaitForRows(ctx.Render<PickingExport>(), 4);
+        Assert.DoesNotContain(page.FindAll("td"), td => td.TextContent.StartsWith("JOB"));
+
+        await page.InvokeAsync(() => page.FindAll("th").First(th => th.TextContent.Contains("Sold to")).QuerySelector("button[title=Sort]")!.Click());
+        page.WaitForAssertion(() => Assert.Equal(["JOB00001", "JOB00002", "JOB00003"],
+            page.FindAll("td").Select(td => td.TextContent).Where(t => t.StartsWith("JOB"))));
+        await page.InvokeAsync(() => page.FindAll("tr").First(tr => tr.TextContent.Contains("JOB00001")).QuerySelector("button")!.Click());
+
+        var file = Path.Combine(host.FileStore, "picking", "JOB00001.json");
+        page.WaitForAssertion(() => Assert.True(File.Exists(file)), TimeSpan.FromSeconds(5));
+        using var job = JsonDocument.Parse(await File.ReadAllTextAsync(file));
+        Assert.Equal(1001, job.RootElement.GetProperty("soldToAddress").GetInt32());
+        // Customer 1001's two orders: 4 chairs and a table, then 2 lamps.
+        Assert.Equal("""{"CHAIR-01":4,"LAMP-02":2,"TABLE-01":1}""", job.RootElement.GetProperty("quantityList").GetRawText());
+    }
+
+    [Fact]
+    public async Task PickingExportAsksTheApiForTheDueRangeOfTheFilterDialogAndHidesColumnsOfTheColumnDialog()
+    {
+        await using var ctx = NewContext();
+        ctx.Render<MudPopoverProvider>();
+        var dialogs = ctx.Render<MudDialogProvider>();
+        var page = WaitForRows(ctx.Render<PickingExport>(), 4);
+
+        await page.InvokeAsync(() => page.FindAll("button").First(b => b.TextContent.Contains("Filter")).Click());
+        dialogs.WaitForAssertion(() => Assert.Equal(2, dialogs.FindAll(".mud-dialog input").Count));
+        await dialogs.InvokeAsync(() => dialogs.FindAll(".mud-dialog input")[0].Change("2026-01-13"));
+        await dialogs.InvokeAsync(() => dialogs.FindAll(".mud-dialog input")[1].Change("2026-01-31"));
+        await dialogs.InvokeAsync(() => dialogs.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("OK")).Click());
+        WaitForRows(page, 2);
+        Assert.Contains("Due 2026-01-13 to 2026-01-31", page.Markup);
+
+        await page.InvokeAsync(() => page.FindAll("button").First(b => b.TextContent.Contains("Columns")).Click());
+        dialogs.WaitForAssertion(() => Assert.Contains(dialogs.FindAll(".mud-dialog tr"), tr => tr.TextContent.Contains("LAMP-02")));
+        await dialogs.InvokeAsync(() => dialogs.FindAll(".mud-dialog tr").First(tr => tr.TextContent.Contains("LAMP-02")).QuerySelector("input")!.Change(false));
+        await dialogs.InvokeAsync(() => dialogs.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("OK")).Click());
+        page.WaitForAssertion(() => Assert.DoesNotContain(page.FindAll(".mud-tabs th"), th => th.TextContent.Contains("LAMP-02")));
+        Assert.Contains(page.FindAll(".mud-tabs th"), th => th.TextContent.Contains("CHAIR-01"));
+    }
+}
