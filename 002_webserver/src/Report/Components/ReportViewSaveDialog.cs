@@ -11,7 +11,7 @@ namespace zalvoTro.Report.Components
     public class ReportViewSaveDialog : ComponentBase
     {
         [CascadingParameter]
-        private IDialogReference? _dialog { get; set; }
+        private IMudDialogInstance? _dialog { get; set; }
 
         [Parameter]
         public List<string> ExistingViews { get; set; } = new();

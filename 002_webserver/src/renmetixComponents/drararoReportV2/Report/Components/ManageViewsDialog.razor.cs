@@ -9,7 +9,7 @@ namespace zalvoTro.Report.Components;
 
 public class ManageViewsDialog : ComponentBase
 {
-    [CascadingParameter] private IDialogReference MudDialog { get; set; } = null!;
+    [CascadingParameter] private IMudDialogInstance MudDialog { get; set; } = null!;
     
     [Parameter]
     public Dictionary<string, ReportView>? Views { get; set; }
@@ -131,17 +131,17 @@ public class ManageViewsDialog : ComponentBase
             b.AddComponentParameter(58, "Icon", Icons.Material.Filled.Star);
             b.AddComponentParameter(59, "Size", Size.Small);
             b.AddComponentParameter(60, "Color", Color.Info);
-            b.AddComponentParameter(61, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteView(view.Key)));
+            b.AddComponentParameter(61, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SetDefaultView(view.Key)));
             b.AddComponentParameter(62, "Disabled", view.Key != CurrentViewName);
-            b.AddComponentParameter(63, "title", Localize("DeleteView"));
+            b.AddComponentParameter(63, "title", Localize("SetDefaultView"));
             b.CloseComponent();
 
             b.OpenComponent<MudIconButton>(65);
             b.AddComponentParameter(66, "Icon", Icons.Material.Filled.Delete);
             b.AddComponentParameter(67, "Size", Size.Small);
             b.AddComponentParameter(68, "Color", Color.Error);
-            b.AddComponentParameter(69, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SetDefaultView(view.Key)));
-            b.AddComponentParameter(70, "title", Localize("SetDefaultView"));
+            b.AddComponentParameter(69, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteView(view.Key)));
+            b.AddComponentParameter(70, "title", Localize("DeleteView"));
             b.CloseComponent();
         }));
         builder.CloseComponent();
