@@ -16,6 +16,7 @@ namespace zalvoTro.Report.Pages;
 
 [Authorize]
 [Route("/report.favorite")]
+[Route("/report.repick")]
 public partial class Report_Favorite : ComponentBase
 {
     #region PRIVATE PROPERTIES
@@ -37,7 +38,6 @@ public partial class Report_Favorite : ComponentBase
     [Inject] LocalLanguageService LocalLanguageService { get; set; } = default!;
     [Inject] private NavigationManager NavigationManager { get; set; } = default!;
     [Inject] private IJSRuntime JSRuntime { get; set; } = default!;
-    [Inject] private HttpClient HttpClient { get; set; } = default!;
     [Inject] IAppPluginService Service { get; set; } = default!;
 
     #endregion
@@ -114,7 +114,7 @@ public partial class Report_Favorite : ComponentBase
                 }
                 if (!pluginSettingsExist)
                 {
-                    string Pluginfilename = Path.Combine(AppHelper.PluginPath, "PluginSettings.txt");
+                    string Pluginfilename = Path.Combine(AppHelper.PluginPath, a.ho.쟓잼());
                     var Plugincontent = await Service.ApiHttpClient.GetByteArrayAsync(Pluginfilename);
                     var PluginconfigJson = Encoding.UTF8.GetString(Plugincontent);
                     await JSRuntime.InvokeVoidAsync("SetPluginVariable", PluginconfigJson);
@@ -181,7 +181,8 @@ public partial class Report_Favorite : ComponentBase
         }
         finally
         {
-            DeleteSession(sessionDto);
+            IsBusy = false;
+            await DeleteSession(sessionDto);
         }
         IsBusy = false;
     }
@@ -219,7 +220,7 @@ public partial class Report_Favorite : ComponentBase
     // BACK TO REPORT PAGE
     private void GoBackToReportPage() => NavigationManager.NavigateTo("report.main", forceLoad: false, replace: false);
     // BACK WITH LANGUAGE REPICK
-    private void GoBackWithLanguageRepick() => NavigationManager.NavigateTo("report.repick", forceLoad: false, replace: false);
+    private void GoBackWithLanguageRepick() => NavigationManager.NavigateTo("report.repick", forceLoad: true, replace: false);
     // GET GRANTED GARP LICENSE NUMBER
     private async Task<string> GetGrantedGarpLicNoAsync(string garplicense)
     {
@@ -244,9 +245,9 @@ public partial class Report_Favorite : ComponentBase
         return lic;
     }
     // DELETE SESSSION
-    public void DeleteSession(SessionDto session)
+    public async Task DeleteSession(SessionDto session)
     {
-        try { Service.ApiHttpClient.DeleteAsync("api/session/end/" + session.SessionId); }
+        try { await Service.ApiHttpClient.DeleteAsync("api/session/end/" + session.SessionId); }
         catch (Exception ex) { Console.WriteLine("Error : " + ex.Message); }
     }
     // GENERATE LICENSE KEY
@@ -442,7 +443,7 @@ public partial class Report_Favorite : ComponentBase
         try
         {
             // 1. Versuch: User-Datei
-            var userFileName = $"PluginSettings_User_{Service.UserId}.txt";
+            var userFileName = a.ho.잴쟥() + Service.UserId + a.ho.읻();
             var json = await AppHelper.GetFile(Service, userFileName);
             if (!string.IsNullOrWhiteSpace(json))
             {
@@ -453,7 +454,7 @@ public partial class Report_Favorite : ComponentBase
                 }
             }
             // 2. Versuch: Default-Datei
-            var defaultFileName = $"PluginSettings.txt";
+            var defaultFileName = a.ho.쟓잼();
             var json2 = await AppHelper.GetFile(Service, defaultFileName);
             if (!string.IsNullOrWhiteSpace(json2))
             {
@@ -492,7 +493,7 @@ public partial class Report_Favorite : ComponentBase
     {
         try
         {
-            var path = Path.Combine(AppHelper.PluginPath, "Message_FavoriteMappingFile");
+            var path = Path.Combine(AppHelper.PluginPath, a.ho.쟓잖());
             var fileData = await Service.ApiHttpClient.GetByteArrayAsync(path);
             return JsonSerializer.Deserialize<ReportWrapper>(Encoding.UTF8.GetString(fileData)) ?? new ReportWrapper();
         }
@@ -503,7 +504,7 @@ public partial class Report_Favorite : ComponentBase
     {
         try
         {
-            var path = Path.Combine(AppHelper.PluginPath, "favorites.json");
+            var path = Path.Combine(AppHelper.PluginPath, $"favorites_{Service.UserId}.json");
             var utf8 = await Service.ApiHttpClient.GetByteArrayAsync(path);
             if (utf8 != null && utf8.Length > 0)
             {
@@ -603,7 +604,7 @@ public partial class Report_Favorite : ComponentBase
     {
         try
         {
-            var path = Path.Combine(AppHelper.PluginPath, "report_" + fileName);
+            var path = Path.Combine(AppHelper.PluginPath, a.ho.쟄쟵() + fileName);
             var content = await Service.ApiHttpClient.GetByteArrayAsync(path);
             var contentText = Encoding.UTF8.GetString(content);
 
