@@ -22,6 +22,8 @@ public sealed class PluginPageContext : BunitContext
         var helper = new AppHelper();
         helper.InitializeAndSetPath().GetAwaiter().GetResult();
         PluginPath = helper.PluginPath;
+        // the plug-in's shipped language, as the host installs it (another test may have replaced it)
+        Put("i18n/en-lang.json", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "package/i18n/en-lang.json")));
     }
 
     public HostFixture Host { get; }
