@@ -38,8 +38,6 @@ public class FavoritePageTests(HostFixture host)
               "LockedDialogAnswers": { "ACCOUNT_FROM": { "Question": "ACCOUNT_FROM", "Answer": "3000" } },
               "DateFormatQuestions": [ "YEAR" ] }
             """);
-        ctx.Put("Generator_ColorScheme.txt", "/* GeneratorColorScheme */ :root { --generator-1: #8eaadb; }");
-        ctx.Put("Generator_color_override.css", "/* GeneratorColorOverride */ .generator-header { font-weight: bold; }");
         ctx.JSInterop.Setup<bool>("isCookieEnabled").SetResult(true);
         ctx.JSInterop.Setup<bool>("checkStringPattern", _ => true).SetResult(false);
         ctx.JSInterop.Setup<string>("getStoredSetting", "themeSettings").SetResult(storedTheme ? "{}" : null!);
