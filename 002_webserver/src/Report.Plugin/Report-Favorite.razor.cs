@@ -359,7 +359,7 @@ public partial class Report_Favorite : ComponentBase
         string dateString = match.Groups[3].Value;
         string program = match.Groups[4].Value;
 
-        expectedDate = "Message_Valid_Until" + dateString + "Message_151";
+        expectedDate = GetMessage("Message_Valid_Until") + dateString + GetMessage("Message_151");
 
         if (!DateTime.TryParse(dateString, out DateTime parsedDate))
         {
