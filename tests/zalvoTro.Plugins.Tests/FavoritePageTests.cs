@@ -55,6 +55,9 @@ public class FavoritePageTests(HostFixture host)
     private static List<string> RowTexts(IRenderedComponent<Report_Favorite> page) =>
         page.FindAll("tbody tr").Select(r => string.Join("|", r.QuerySelectorAll("td").Select(td => td.TextContent.Trim()))).ToList();
 
+    // the rows as "id|title" and "number - name" for the generator rows
+    private static List<string> Listed(IRenderedComponent<Report_Favorite> page) => RowTexts(page).Select(r => r.Split("|Open")[0].TrimEnd('|')).ToList();
+
     private static AngleSharp.Dom.IElement Row(IRenderedComponent<Report_Favorite> page, string title) =>
         page.FindAll("tbody tr").Single(r => r.TextContent.Contains(title));
 
@@ -85,16 +88,16 @@ public class FavoritePageTests(HostFixture host)
         await using var ctx = Context("FAVLIST");
         var page = Page(ctx);
 
-        Assert.Equal(["1 - RPTGENRG01", "KTL|Account list", "TRA|Postings", "2 - RPTGENRG02", "BAL|Balance sheet"],
-            RowTexts(page).Select(r => r.Split("|Open")[0].TrimEnd('|')));
+        Assert.Equal(["1 - RPTGENRG01", "KTL|Account list", "TRA|Postings", "2 - RPTGENRG02", "BAL|Balance sheet"], Listed(page));
 
-        page.Find("input.mud-input-root").Input("post");
-        Assert.Equal(["1 - RPTGENRG01", "TRA|Postings"], RowTexts(page).Select(r => r.Split("|Open")[0].TrimEnd('|')));
+        await page.Find("input.mud-input-root").InputAsync(new() { Value = "post" });
+        page.WaitForAssertion(() => Assert.Equal(["1 - RPTGENRG01", "TRA|Postings"], Listed(page)));
 
-        page.Find("input.mud-input-root").Input("");
+        await page.Find("input.mud-input-root").InputAsync(new() { Value = "" });
+        page.WaitForAssertion(() => Assert.Equal(5, Listed(page).Count));
         var select = page.FindComponent<MudSelect<string>>();
         await page.InvokeAsync(() => select.Instance.ValueChanged.InvokeAsync("2"));
-        Assert.Equal(["2 - RPTGENRG02", "BAL|Balance sheet"], RowTexts(page).Select(r => r.Split("|Open")[0].TrimEnd('|')));
+        page.WaitForAssertion(() => Assert.Equal(["2 - RPTGENRG02", "BAL|Balance sheet"], Listed(page)));
     }
 
     [Fact]
@@ -112,7 +115,7 @@ public class FavoritePageTests(HostFixture host)
         {
             // the user's favourites come back, and the list opens on them
             var page = Page(ctx);
-            Assert.Equal(["1 - RPTGENRG01", "TRA|Postings"], RowTexts(page).Select(r => r.Split("|Open")[0].TrimEnd('|')));
+            Assert.Equal(["1 - RPTGENRG01", "TRA|Postings"], Listed(page));
             await Row(page, "Postings").QuerySelector("button[title='Remove from favourites']")!.ClickAsync(new());
             Assert.Empty(JsonSerializer.Deserialize<UserFavorites>(File.ReadAllText(ctx.StoreFile("favorites_FAVADD.json")))!.Reports);
         }
@@ -164,10 +167,10 @@ public class FavoritePageTests(HostFixture host)
         Assert.Empty(page.FindAll(".mud-drawer--open"));
 
         await page.Find("button[title='Help']").ClickAsync(new());
-        Assert.Contains("How do favourites work?", page.Find(".mud-drawer--open").TextContent);
+        page.WaitForAssertion(() => Assert.Contains("How do favourites work?", page.Find(".mud-drawer--open").TextContent));
 
         await page.FindAll(".mud-drawer button").Single(b => b.TextContent.Trim() == "Close").ClickAsync(new());
-        Assert.Empty(page.FindAll(".mud-drawer--open"));
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-drawer--open")));
     }
 
     [Fact]
