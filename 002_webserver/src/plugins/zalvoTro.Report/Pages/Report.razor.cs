@@ -16,7 +16,6 @@ using DragEventArgs = Microsoft.AspNetCore.Components.Web.DragEventArgs;
 namespace zalvoTro.Report.Pages;
 
 [Route("/Report")]
-[Route("/report.main")]
 public partial class Report : ComponentBase, IDisposable
 {
 
