@@ -15,6 +15,15 @@ builder.Services.AddScoped<IAppPluginService, HostPluginService>();
 builder.Services.AddSingleton(PluginLoader.Load(builder.Services));
 
 var app = builder.Build();
+// The test-report generator's project (ProjectPath): a copy of SampleProject/, made when there is none.
+var project = Path.GetFullPath(app.Configuration["ProjectPath"] ?? "App_Data/projects/TestReport", app.Environment.ContentRootPath);
+var sample = Path.Combine(AppContext.BaseDirectory, "SampleProject");
+foreach (var file in Directory.Exists(project) ? [] : Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+{
+    var target = Path.Combine(project, Path.GetRelativePath(sample, file));
+    Directory.CreateDirectory(Path.GetDirectoryName(target)!);
+    File.Copy(file, target);
+}
 app.UseAuthentication();
 app.UseAuthorization();
 app.UseAntiforgery();

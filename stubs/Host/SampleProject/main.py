@@ -1,0 +1,1 @@
+print("report runner: runs on the desktop only")
