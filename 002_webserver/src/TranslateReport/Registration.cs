@@ -36,6 +36,9 @@ namespace Plugin.DrararoReport
             { services.AddScoped<AppStateService>(); }
             { services.AddScoped<DrararoSASI.Shared.Extensions.ToastService>(); }
             { services.AddScoped<DrararoSASI.Shared.Extensions.ApiClient>(); }
+            { services.AddScoped<PluginServer.Core.Component.JsService>(); }
+            { services.AddScoped<PluginServer.Core.Component.ProviderContext>(); }
+            { services.AddScoped<PluginServer.Core.Providers.Toast.ToastProvider>(); }
         }
     }
 }

@@ -138,7 +138,7 @@ public partial class TemplateFileCntEditor : ComponentBase, Plugins.Shared.Contr
             var simple = System.IO.Path.GetFileName(codeFileName);
             var currentById = BuildOriginalFileCandidatesById(rows);
 
-            var candidates = entries.Select(x => x.Relative)
+            var candidates = entries.Select(x => x.Key)
                 .Where(relative => relative.Split('/')[0] is not (".git" or ".github" or "logs" or "node_modules" or "temp" or "__pycache__") && ReportInitializerService.RelativePathHasNoBlockedReportFilterSegment(relative))
                 .Where(relative =>
                 {

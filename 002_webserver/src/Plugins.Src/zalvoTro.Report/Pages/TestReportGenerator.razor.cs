@@ -9,6 +9,7 @@ using PluginServer.Core.Component;
 using PluginServer.Core.Providers.Toast;
 using PluginServer.Core.Providers.Dialog;
 using zalvoTro.Report.Models;
+using zalvoTro.Report.Components;
 
 namespace zalvoTro.Report.Pages;
 
