@@ -7,6 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using MudBlazor.Services;
 using Xunit;
+using zalvoTro.Report;
 using zalvoTro.Report.Pages;
 
 namespace zalvoTro.Plugins.Tests;
@@ -82,5 +83,44 @@ public class OtherReportComponentsTests2(HostFixture host)
         await dialogs.InvokeAsync(() => dialogs.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("OK")).Click());
         page.WaitForAssertion(() => Assert.DoesNotContain(page.FindAll(".mud-tabs th"), th => th.TextContent.Contains("LAMP-02")));
         Assert.Contains(page.FindAll(".mud-tabs th"), th => th.TextContent.Contains("CHAIR-01"));
+    }
+}
+
+/// <summary>The test-report generator (issue 9) on a copy of the host's sample project; the desktop LocalBridge answers
+/// that it is not available, as the plug-in's components.js does.</summary>
+public class TestReportGeneratorTests
+{
+    [Fact]
+    public async Task GeneratorListsTheProjectTemplatesAndItsFileEditorRenamesAGroupOnDisk()
+    {
+        var project = Directory.CreateTempSubdirectory("test-report").FullName;
+        var sample = Path.Combine(AppContext.BaseDirectory, "SampleProject");
+        foreach (var file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+        {
+            var target = Path.Combine(project, Path.GetRelativePath(sample, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target)!);
+            File.Copy(file, target);
+        }
+        await using var ctx = new BunitContext();
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        ctx.JSInterop.Setup<string>("LocalBridge.call", _ => true).SetResult("""{"Body":{},"error":"not available on this machine"}""");
+        ctx.Services.AddMudServices();
+        new Plugin.DrararoReport.Registration().RegisterServices(ctx.Services);
+        ctx.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["ProjectPath"] = project }).Build());
+        ctx.Render<MudPopoverProvider>();
+        var dialogs = ctx.Render<MudDialogProvider>();
+        var page = ctx.Render<TestReportGenerator>();
+
+        page.WaitForAssertion(() => Assert.Contains("with_fill_body.txt", page.Markup));
+        Assert.Contains("scenario_a.md", page.Markup);
+        Assert.Contains("No reports", page.Markup);
+
+        await page.InvokeAsync(() => page.FindAll("button").First(b => b.TextContent.Contains(AppStrings.InitFilesLabel)).Click());
+        dialogs.WaitForAssertion(() => Assert.Contains(dialogs.FindAll(".mud-dialog tr"), tr => tr.TextContent.Contains("summary.md")));
+        await dialogs.InvokeAsync(() => dialogs.FindAll(".mud-dialog tr").First(tr => tr.TextContent.Contains("summary.md")).QuerySelector("input")!.Change("overview"));
+
+        dialogs.WaitForAssertion(() => Assert.True(File.Exists(Path.Combine(project, "T_보고서_1", "overview.md"))));
+        Assert.False(File.Exists(Path.Combine(project, "T_보고서_1", "summary.md")));
+        Assert.Contains("\"nickname\": \"overview\"", await File.ReadAllTextAsync(Path.Combine(project, "T_보고서_Reports.json")));
     }
 }
