@@ -1,6 +1,6 @@
 using zalvoTro.Report.Resources.Language;
 using zalvoTro.Report.Models;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -10,7 +10,7 @@ namespace zalvoTro.Report.Components;
 
 public class MappingValidationDialog : ComponentBase
 {
-    [CascadingParameter] private IDialogReference Dialog { get; set; }
+    [CascadingParameter] private IMudDialogInstance Dialog { get; set; }
 
 
     public class ValidationResult

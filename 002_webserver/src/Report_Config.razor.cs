@@ -7,7 +7,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Encodings.Web;
 using System.Threading.Tasks;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using zalvoTro.Report.Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -142,7 +142,7 @@ namespace zalvoTro.Report.Pages
             if (jz?.reportDefinition == null)
                 return;
 
-            var reportDef = jz.reportDefinition.FirstOrDefault(r => r.D == mapKey);
+            var reportDef = jz.reportDefinition.FirstOrDefault(r => r.CELL.ToString() == mapKey);
             if (reportDef == null)
                 return;            
             

@@ -46,6 +46,9 @@ namespace Plugin.Shared
     public class SessionDto
     {
         public string SessionId { get; set; } = string.Empty;
+        public string? NasMapping { get; set; }
+        public string? EndPoint { get; set; }
+        public string? TargetLanguage { get; set; }
     }
 
     public class InfoDto

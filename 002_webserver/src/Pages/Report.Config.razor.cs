@@ -5,7 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Json;
 using zalvoTro.Report.Helpers;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -42,7 +42,7 @@ public partial class Report_Config
     {
         if (reportDefinitions?.reportDefinition != null)
         {
-            foreach (var cell in reportDefinitions.reportDefinition.Where(x => x.KD3 > 0))
+            foreach (var cell in reportDefinitions.reportDefinition.Where(x => !string.IsNullOrEmpty(x.KD3)))
             {
                 string cellText = cell.CELL.ToString();
                 string cellLabel = cellText + " - " + cell.Description;
@@ -271,7 +271,7 @@ public partial class Report_Config
 
     private void SetDrawerOpen(bool value)
     {
-        drawerOpen = value;
+        kw = value;
     }
 
     private void RenderDrawerContent(RenderTreeBuilder builder)

@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using zalvoTro.Report.Models;
 
 namespace zalvoTro.Report.Pages;
@@ -121,7 +121,7 @@ public partial class Report_Config
 
     private void CloseHelpDrawer()
     {
-        ky = false;
+        kx = false;
     }
 
     public class MappingValidationResult

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using zalvoTro.Report.Infrastructure;
 using zalvoTro.Report.Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -9,7 +8,6 @@ using MudBlazor;
 namespace zalvoTro.Report.Pages
 {
     [Authorize]
-    [Route("/report.config")]
     public partial class Report_Config : ComponentBase, IDisposable
     {
         private string? _selectedDate;

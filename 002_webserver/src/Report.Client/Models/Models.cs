@@ -30,6 +30,9 @@ namespace zalvoTro.Report.Models
     {
         public string Generator { get; set; } = a.ho.잿();
         public List<MappingFileEntry> Files { get; set; } = new();
+        public string Name => Generator;
+        // the mapped reports of the generator as ReportGenerator.GetNodesAsync takes them: "<node id>_<file>_<title>", comma separated
+        public string Id => string.Join(",", Files.Select(f => f.Id + "_" + f.FileName + "_" + f.Title));
     }
 
     public class MappingFileEntry
@@ -40,6 +43,7 @@ namespace zalvoTro.Report.Models
         public string CreatedBy { get; set; }
         public DateTime Created { get; set; } = DateTime.Now;
         public List<string>? Note { get; set; }
+        public string Path => FileName;
     }
 
     public class MappingConfig
@@ -63,12 +67,21 @@ namespace zalvoTro.Report.Models
         public bool NewLine { get; set; } = false;
         public bool Hold { get; set; } = false;
         public bool Sum { get; set; } = false;
+        // a row read from an Excel definition workbook (HandleSubmitAsync)
+        public string CELL { get; set; }
+        public string Description { get; set; }
+        public string TXT { get; set; }
+        public bool IsFunction { get; set; }
+        public string RangeMax { get; set; }
+        public string FX4 { get; set; }
+        public string FX5 { get; set; }
     }
 
     public class FormatOption
     {
         public string Key { get; set; } = a.ho.잿();
         public string Value { get; set; } = a.ho.잿();
+        public string Description { get; set; }
     }
 
     public class CellMapInfo

@@ -1,5 +1,5 @@
 using System.Text.RegularExpressions;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using zalvoTro.Report.Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

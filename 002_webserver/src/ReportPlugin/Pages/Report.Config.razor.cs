@@ -194,7 +194,7 @@ public partial class Report_Config
                 this.FrontendAPIClient.UserId,
                 this.FrontendAPIClient.UserId,
                 "net.garpframework.Rapportgenerator.Frontend",
-                this.PluginContext.Info.License.MaxUsers.ToString())
+                (await this.AppState.GetInfoAsync()).License.MaxUsers.ToString())
                 .ConfigureAwait(true);
 
             ReportGenerator reportGenerator = new ReportGenerator(Socket);
@@ -210,7 +210,7 @@ public partial class Report_Config
 
     private async Task<string> DialogAccessValue(string data)
     {
-        using var httpClient = this.FrontendAPIClient.ApiHttpClient;
+        var httpClient = this.FrontendAPIClient.ApiHttpClient;
         HttpResponseMessage response = await httpClient.PostAsync("api/Authentication/CreateSession",
            new StringContent(string.Empty, System.Text.Encoding.UTF8, "application/json"));
 

@@ -1,6 +1,7 @@
 using zalvoTro.Report.Resources.Helper;
 using zalvoTro.Report.Resources.Language;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
+using AlriTec;
 using System.Net.Http.Json;
 using System.Text.Json;
 using MudBlazor;
@@ -8,7 +9,6 @@ using Microsoft.JSInterop;
 using Microsoft.AspNetCore.Authorization;
 using System.IO.Compression;
 using Plugin.Shared;
-using zalvoTro.Report.Resources.Service;
 using System.IO;
 using System.Linq;
 using System;
@@ -18,7 +18,6 @@ using zalvoTro.Report.Services;
 namespace zalvoTro.Report.Pages
 {
     [Authorize]
-    [Microsoft.AspNetCore.Components.Route("/report.config")]
     public partial class Report_Config : Microsoft.AspNetCore.Components.ComponentBase, IDisposable
     {
         [Microsoft.AspNetCore.Components.Inject]
@@ -39,8 +38,7 @@ namespace zalvoTro.Report.Pages
         [Microsoft.AspNetCore.Components.Inject]
         private Microsoft.AspNetCore.Components.NavigationManager Navigation { get; set; } = null!;
 
-        [Microsoft.AspNetCore.Components.Inject]
-        private System.Net.Http.HttpClient Http { get; set; } = null!;
+        private System.Net.Http.HttpClient Http => AppPluginService.ApiHttpClient;
 
         [Microsoft.AspNetCore.Components.Inject]
         private IAppPluginService AppPluginService { get; set; } = null!;
@@ -54,7 +52,7 @@ namespace zalvoTro.Report.Pages
         private bool _isGlobalUploading;
         private bool _isDirty;
         private ReportNode? _rootNode;
-        private ReportNode? _selectedNode;
+        private ReportNode? _selectedNode { get => kk; set => kk = value; }
         private ReportNode? _editedNode;
         private string? _selectedSheet;
         private bool _isFirstDrawerOpen;
@@ -262,7 +260,7 @@ namespace zalvoTro.Report.Pages
             catch { }
         }
 
-        protected override async Task OnInitializedAsync()
+        private async Task InitSessionAsync()
         {
             var path_sessions = AppState.ApiUrl + "/api/Session";
             var sessionsJson = await AppPluginService.ApiHttpClient.GetStreamAsync(path_sessions);
@@ -271,13 +269,13 @@ namespace zalvoTro.Report.Pages
             jn = sessions?.FirstOrDefault();
             _path = jn?.NasMapping;
             _host = jn?.NasMapping;
-            kp = await PluginSettings.SettingsManager.LoadAsync(AppHelper.PATH_SETTINGS);
+            kp = await LoadSettingsAsync();
             _lastSaveDb = kp.Config.LastModification ?? "#";
             _excel = PackageEngine.Create("package");
             jn.EndPoint = jn.EndPoint?.ToUpper();
             await AppState.LoadDataSourceAsync();
-           kp = await PluginSettings.SettingsManager.LoadAsync(AppHelper.PATH_SETTINGS);
-            kp = await PluginSettings.SettingsManager.LoadAsync(AppHelper.PATH_SETTINGS);
+           kp = await LoadSettingsAsync();
+            kp = await LoadSettingsAsync();
 
             kp.Config.DefaultWorkSheets.ToList().ForEach(item => kp.Config.SelectedWorkSheet.Add(item.ToUpper()));
 
@@ -292,7 +290,7 @@ namespace zalvoTro.Report.Pages
         {
             try
             {
-                AppState.ApiHttpClient.DeleteAsync("/api/Session/" + session.SessionId);
+                AppPluginService.ApiHttpClient.DeleteAsync("api/session/end/" + session.SessionId);
             }
             catch (Exception ex)
             {
@@ -524,7 +522,7 @@ namespace zalvoTro.Report.Pages
                 .ToList();
         }
 
-        public class MappingValidationResult
+        public class MappingImportResult
         {
             public List<MappingRow>? ValidRows { get; set; }
             public List<MappingRow>? DuplicateRows { get; set; }
@@ -533,7 +531,7 @@ namespace zalvoTro.Report.Pages
             public int TotalProcessed => (ValidRows?.Count ?? 0) + (DuplicateRows?.Count ?? 0) + (EmptyRows?.Count ?? 0);
         }
 
-        MappingValidationResult? ResultValidation;
+        MappingImportResult? ResultValidation;
 
         private async Task ExportExcel()
         {

@@ -612,6 +612,11 @@ public partial class ReportGenerator : IDisposable
             set { _data = value; }
         }
 
+        // a report read from an Excel definition workbook (config page, HandleSubmitAsync)
+        public string Label { get; set; }
+        public string JSONSTR { get; set; }
+        public DateTime CreatedAt { get; set; } = DateTime.Now;
+
         private static readonly List<ReportModel> _contextReports = new List<ReportModel>();
 
         public static List<ReportModel> GetContextReports()

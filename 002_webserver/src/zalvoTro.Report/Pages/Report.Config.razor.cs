@@ -5,7 +5,7 @@ using System.Text.Encodings.Web;
 using System.Text.Json;
 using zalvoTro.Report.Models;
 using AlriTec;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using MudBlazor;
 using Microsoft.AspNetCore.Authorization;
 using Plugin.Shared;

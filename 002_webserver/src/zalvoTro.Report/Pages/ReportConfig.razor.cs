@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using zalvoTro.Report.Models;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Pages;
 
@@ -14,21 +14,21 @@ public partial class Report_Config : ComponentBase, IDisposable
 {
     private bool mBusy;
 
-    private ReportNode? mSelectedNode;
+    private ReportNode? mSelectedNode => kk;
 
-    private MappingValidationResult? mMappingValidation;
+    private MappingValidationResult? mMappingValidation => lf;
 
-    private List<MappingRow> mMappingRows = new();
+    private List<MappingRow> mMappingRows => Rows;
 
     private string mSqlParamsInput = "{}";
 
     private string mSearchFilter = "";
 
-    private PluginSettings.Settings mSettings;
+    private PluginSettings.Settings mSettings => currentSettings;
 
-    private Dictionary<string, LockedDialogAnswer> mLockedAnswers = new();
+    private Dictionary<string, LockedDialogAnswer> mLockedAnswers => _lockedDialogAnswers;
 
-    private HashSet<string> mUnlockedWhich = new();
+    private HashSet<string> mUnlockedWhich => dialogUnLock;
 
     private void OnSearchFilterChanged(string v)
     {
@@ -119,7 +119,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.AddComponentParameter(31, "StartIcon", "");
         b.AddComponentParameter(32, "Variant", Variant.Filled);
         b.AddComponentParameter(33, "Color", Color.Warning);
-        b.AddComponentParameter(34, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(ResetMappingAsync)));
+        b.AddComponentParameter(34, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => ResetMappingAsync(kk))));
         b.AddAttribute(35, "ChildContent", (RenderFragment)RenderResetButtonContent);
         b.CloseComponent();
 

@@ -1,4 +1,4 @@
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using zalvoTro.Report.Models;
 using zalvoTro.Report.Resources.Helper;
 using zalvoTro.Report.Resources.Language;
@@ -24,12 +24,9 @@ namespace zalvoTro.Report.Pages
     public partial class Report_Config : ComponentBase, IDisposable
     {
         #region "PROPERTIES"
-        [Inject] private AppStateService AppState { get; set; } = default!;
-        [Inject] private IDialogService DialogService { get; set; } = default!;
-        [Inject] private AppHelper AppHelper { get; set; } = default!;
         [Inject] private LocalLanguageService LPack { get; set; } = default!;
         [Inject] private NavigationManager _navigation { get; set; } = default!;
-        [Inject] private HttpClient _httpClient { get; set; } = default!;
+        private HttpClient _httpClient => _pluginService.ApiHttpClient;
         [Inject] private IAppPluginService _pluginService { get; set; } = default!;
         [Inject] private IJSRuntime JS { get; set; } = default!;
         #endregion
@@ -162,7 +159,7 @@ namespace zalvoTro.Report.Pages
         {
             foreach (var correction in corrections)
             {
-                var targetRow = Rows.FirstOrDefault(row => Equals(row, correction.TargetRow));
+                var targetRow = Rows.FirstOrDefault(row => Equals(row, correction.OriginalRow));
                 if (targetRow == null)
                 {
                     continue;

@@ -1,10 +1,7 @@
 namespace zalvoTro.Report.Pages;
 
 using zalvoTro.Report.Models;
-using zalvoTro.Report.Utils;
 using AlriTec;
-using DrararoWidgetFactory.Utils;
-using McuDynamic;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -60,8 +57,8 @@ public partial class Report_Config: ComponentBase, IDisposable {
 
                     try {
                         var jsonBackup = backupItem.Value.GetRawText();
-                        var path       = Path.Combine(PluginSettings.PluginPath, I18n.BackupPath + source);
-                        var backupBase = Path.GetFullPath(Path.Combine(PluginSettings.PluginPath, I18n.BackupPath));
+                        var path       = Path.Combine(AppHelper.PluginPath, I18n.BackupPath + source);
+                        var backupBase = Path.GetFullPath(Path.Combine(AppHelper.PluginPath, I18n.BackupPath));
                         if (!Path.GetFullPath(path).StartsWith(backupBase, StringComparison.Ordinal)) {
                             Console.WriteLine($@"Error sending {source} backup: invalid backup name.");
                             continue;

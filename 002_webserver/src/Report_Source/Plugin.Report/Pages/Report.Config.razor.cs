@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using Plugin.Shared.Models.ExcelDesigner;
 using MudBlazor;
 using System.Net.Http.Json;
 using System.Text.Json;
@@ -15,7 +14,6 @@ namespace zalvoTro.Report.Pages;
 /// URL: /report.config
 /// </summary>
 [Authorize]
-[Route("/report.config")]
 public partial class Report_Config : ComponentBase, IDisposable
 {
     // 첫 번째 버튼 문구
@@ -250,17 +248,17 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel3List(RenderTreeBuilder c)
     {
-        global::잿.쟊.잿<string>(c, 1075, null, 1076, a.ho.잕읿(), 1077, Panel3Item1Text);
+        쟊.잿<string>(c, 1075, null, 1076, a.ho.잕읿(), 1077, Panel3Item1Text);
         c.AddMarkupContent(1079, a.ho.쟴쟕());
-        global::잿.쟊.쟴<string>(c, 1080, null, 1081, a.ho.잕읿(), 1082, Panel3Item2Text);
+        쟊.쟴<string>(c, 1080, null, 1081, a.ho.잕읿(), 1082, Panel3Item2Text);
         c.AddMarkupContent(1084, a.ho.쟴쟕());
-        global::잿.쟊.잕<string>(c, 1085, null, 1086, a.ho.잕읿(), 1087, Panel3Item3Text);
+        쟊.잕<string>(c, 1085, null, 1086, a.ho.잕읿(), 1087, Panel3Item3Text);
         c.AddMarkupContent(1089, a.ho.쟴쟕());
-        global::잿.쟊.jl<string>(c, 1090, null, 1091, a.ho.잕읿(), 1092, Panel3Item4Text);
+        쟊.jl<string>(c, 1090, null, 1091, a.ho.잕읿(), 1092, Panel3Item4Text);
         c.AddMarkupContent(1094, a.ho.쟴쟕());
-        global::잿.쟊.자<string>(c, 1095, null, 1096, a.ho.잕읿(), 1097, Panel3Item5Text);
+        쟊.자<string>(c, 1095, null, 1096, a.ho.잕읿(), 1097, Panel3Item5Text);
         c.AddMarkupContent(1099, a.ho.쟴쟕());
-        global::잿.쟊.쟫<string>(c, 1100, null, 1101, a.ho.잕읿(), 1102, Panel3Item6Text);
+        쟊.쟫<string>(c, 1100, null, 1101, a.ho.잕읿(), 1102, Panel3Item6Text);
     }
 
     private void Panel3Item1Text(RenderTreeBuilder c)

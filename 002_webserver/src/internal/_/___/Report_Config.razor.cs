@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using zalvoTro.Report.Models;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using Microsoft.AspNetCore.Components;
 
 namespace zalvoTro.Report.Pages
@@ -48,9 +48,9 @@ namespace zalvoTro.Report.Pages
 			{
 				return a.ho.잏();
 			}
-			if (lf?.Errors?.Any((MappingValidationError error) => error.CellRow == row.Row) == true)
+			if (lf?.Errors?.Any((MappingValidationError error) => error.MappingRow == row) == true)
 			{
-				string errorType = lf.Errors.First((MappingValidationError error) => error.CellRow == row.Row).ErrorType;
+				string errorType = lf.Errors.First((MappingValidationError error) => error.MappingRow == row).ErrorType;
 				return errorType switch
 				{
 					var s1 when s1 == a.ho.쟟() => a.ho.쟪(),
@@ -125,7 +125,7 @@ namespace zalvoTro.Report.Pages
 			{
 				return;
 			}
-			ReportDefinition definition = jz.reportDefinition.FirstOrDefault((ReportDefinition d) => d.Cell == cell);
+			ReportDefinition definition = jz.reportDefinition.FirstOrDefault((ReportDefinition d) => d.CELL.ToString() == cell);
 			if (definition == null)
 			{
 				return;

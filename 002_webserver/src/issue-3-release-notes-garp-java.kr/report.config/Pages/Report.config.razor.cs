@@ -1,15 +1,12 @@
 using zalvoTro.Report.Models;
 using MudBlazor;
 using Microsoft.AspNetCore.Components.Web;
-using Plugin.Shared.Interfaces.Services;
-using Plugin.Shared.Models.User;
 using System;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using zalvoTro.Report.Helpers;
-using Plugin.Shared.Models;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using Microsoft.AspNetCore.Components.Forms;
 
 namespace zalvoTro.Report.Pages
@@ -35,7 +32,7 @@ namespace zalvoTro.Report.Pages
 
         MudForm form = default!;
 
-        protected override async Task OnInitializedAsync()
+        private async Task InitReportOptionsAsync()
         {
             options.BoldHeaders = true;
             options.AliasColumns = true;

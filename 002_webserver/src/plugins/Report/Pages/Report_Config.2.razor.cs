@@ -1,9 +1,8 @@
 using zalvoTro.Report.Models;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using Mt;
 using MudBlazor;
 using System;
 using System.Collections.Generic;
@@ -20,7 +19,6 @@ using Plugin.Shared; // ApiHttpClient, DTOs
 namespace zalvoTro.Report.Pages;
 
 [Authorize]
-[Route("/report.config")]
 public partial class Report_Config : IDisposable
 {
     protected override async Task OnInitializedAsync()

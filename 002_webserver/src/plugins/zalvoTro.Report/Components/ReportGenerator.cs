@@ -83,6 +83,15 @@ namespace AlriTec
             public bool IsExpanded { get; set; }
             public bool ChildrenLoaded { get; set; }
             public List<string> Note { get; set; } = new List<string>();
+            // what the config page's tree asks of a node: a report (leaf), its order and placeholders
+            public bool IsReport => IsLeaf;
+            public bool IsPlaceholder => string.IsNullOrEmpty(NodeId);
+            public int? ChildId => null;
+            public int? ASP_ID => null;
+            public int Order { get; set; }
+            public int Level { get; set; }
+            public string Type => IsLeaf ? string.Empty : TYPE_CONFIG_FOLDER;
+            public string Generator => ParentId;
             public static readonly string DataSetId = a.ho.쟓쟎(), GroupId = a.ho.쟓쟯(), TYPE_CONFIG_FOLDER = a.ho.쟄쟉();
         }
         public class ReportGroup

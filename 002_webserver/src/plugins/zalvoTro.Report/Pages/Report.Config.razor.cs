@@ -1,4 +1,4 @@
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
@@ -9,6 +9,7 @@ using System.IO.Compression;
 using System.Text.Json;
 using zalvoTro.Report.Components;
 using zalvoTro.Report.Models;
+using ReportGenerator = zalvoTro.Report.Pages.ReportGeneratorText;
 
 namespace zalvoTro.Report.Pages;
 
@@ -119,8 +120,8 @@ public partial class Report_Config : ComponentBase, IDisposable
                     {
                         var mappingInfo = kb
                             .Where(c => c.Generator == kj.Id) // Must be same Generator
-                            .SelectMany(c => c.Reports) // Only Reports
-                            .FirstOrDefault(c => c.File?.EndsWith("Mapping", StringComparison.InvariantCultureIgnoreCase) == true);
+                            .SelectMany(c => c.Files) // Only Reports
+                            .FirstOrDefault(c => c.Id == gi.NodeId);
 
                         cc2.OpenComponent<MudListItem<ReportNode>>(18);
                         cc2.AddComponentParameter(19, nameof(MudListItem<ReportNode>.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => OnEditItemAsync(mappingInfo)));
@@ -158,7 +159,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                                 c.AddAttribute(10, nameof(MudItem.ChildContent), (RenderFragment)(c2 =>
                                 {
                                     c2.OpenElement(0, "span");
-                                    c2.AddContent(1, mappingInfo?.ReportJson ?? "-");
+                                    c2.AddContent(1, mappingInfo?.Title ?? "-");
                                     c2.CloseElement();
                                 }));
                                 c.CloseComponent();
@@ -170,7 +171,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                                 c.AddAttribute(14, nameof(MudItem.ChildContent), (RenderFragment)(c2 =>
                                 {
                                     c2.OpenElement(0, "span");
-                                    c2.AddContent(1, mappingInfo?.File ?? "-");
+                                    c2.AddContent(1, mappingInfo?.FileName ?? "-");
                                     c2.CloseElement();
                                 }));
                                 c.CloseComponent();
@@ -324,7 +325,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                             if (jz?.reportDefinition != null && jz.reportDefinition.Any())
                             {
                                 c.OpenComponent<MudTable<ReportDefinition>>(0);
-                                c.AddComponentParameter(1, nameof(MudTable<ReportDefinition>.Items), jz.reportDefinition.Where(c => string.IsNullOrWhiteSpace(c.reportGeneratorCategory)));
+                                c.AddComponentParameter(1, nameof(MudTable<ReportDefinition>.Items), jz.reportDefinition);
                                 c.AddComponentParameter(2, nameof(MudTable<ReportDefinition>.Dense), kp!.Config!.GridDense);
                                 c.AddComponentParameter(3, nameof(MudTable<ReportDefinition>.Hover), kp!.Config!.GridHover);
                                 c.AddComponentParameter(4, nameof(MudTable<ReportDefinition>.Bordered), kp!.Config!.GridBordered);
@@ -431,7 +432,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                                         c.AddAttribute(5, nameof(MudItem.ChildContent), (RenderFragment)(c =>
                                         {
                                             c.OpenElement(6, "span");
-                                            c.AddContent(7, context.reportGeneratorCategory);
+                                            c.AddContent(7, context.CELL);
                                             c.CloseElement();
                                         }));
                                         c.CloseComponent();
@@ -443,7 +444,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                                         c.AddAttribute(403, nameof(MudItem.ChildContent), (RenderFragment)(c =>
                                         {
                                             c.OpenElement(404, "span");
-                                            c.AddContent(405, context.reportGeneratorDescription);
+                                            c.AddContent(405, context.Description);
                                             c.CloseElement();
                                         }));
                                         c.CloseComponent();
@@ -455,7 +456,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                                         c.AddAttribute(409, nameof(MudItem.ChildContent), (RenderFragment)(c =>
                                         {
                                             c.OpenElement(410, "span");
-                                            c.AddContent(411, context.template);
+                                            c.AddContent(411, context.TXT);
                                             c.CloseElement();
                                         }));
                                         c.CloseComponent();
@@ -467,7 +468,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                                         c.AddAttribute(415, nameof(MudItem.ChildContent), (RenderFragment)(c =>
                                         {
                                             c.OpenElement(416, "span");
-                                            c.AddContent(417, context.fileMapping);
+                                            c.AddContent(417, string.Join(" ", context.KD1, context.KD2, context.KD3, context.KD4, context.KD5, context.KD6));
                                             c.CloseElement();
                                         }));
                                         c.CloseComponent();
@@ -479,7 +480,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                                         c.AddAttribute(421, nameof(MudItem.ChildContent), (RenderFragment)(c =>
                                         {
                                             c.OpenElement(422, "span");
-                                            c.AddContent(423, context.fileGenerated);
+                                            c.AddContent(423, string.Join(" ", context.FX1, context.FX2, context.FX3, context.FX4, context.FX5, context.FX6));
                                             c.CloseElement();
                                         }));
                                         c.CloseComponent();

@@ -6,13 +6,11 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
 using MudBlazor;
-using Pages.Models;
 using System.Linq;
 using Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.JSInterop;
-using Dialogs;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 
 using static што;
 

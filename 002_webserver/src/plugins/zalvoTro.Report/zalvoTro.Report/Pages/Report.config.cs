@@ -12,7 +12,7 @@ namespace zalvoTro.Report.Pages
 {
     public partial class Report_Config : ComponentBase, IDisposable
     {
-        protected override async Task OnInitializedAsync()
+        private async Task ExportAllMappingsAsync()
         {
             try
             {
@@ -163,7 +163,7 @@ namespace zalvoTro.Report.Pages
                 await new GarpSystem(s).AutoLogin(_pluginLoader.UserId, _pluginLoader.UserId, ho.쟓잴(), Garp.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
                 ReportGenerator reportGenerator = new ReportGenerator(s);
                 reportGenerator.Callback += _CallbackHandler;
-                questions = await reportGenerator.GetReportDialogAsync(json, lg.languagePrefix);
+                questions = await reportGenerator.GetReportDialogAsync(json, LanguageService.languagePrefix);
             }
 
             foreach (var kvp in questions)

@@ -11,7 +11,6 @@ using System.Text.Json;
 namespace zalvoTro.Report.Pages
 {
     [Authorize]
-    [Route("/report.config")]
     public partial class Report_Config : ComponentBase, IDisposable
     {
         private async Task mLoadFileAsync(InputFileChangeEventArgs e)

@@ -4,7 +4,7 @@ using MudBlazor;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using zalvoTro.Report.Components;
 using zalvoTro.Report.Models;
 
@@ -116,7 +116,7 @@ namespace zalvoTro.Report.Pages
         {
             if (selectedOutputNode is null) return;
 
-            var fileName = $"{selectedOutputNode.ParentId.Replace("/", "_").Replace("\\", "_")}_{selectedOutputNode.Id}_{Guid.NewGuid():N}.xml";
+            var fileName = $"{selectedOutputNode.ParentId.Replace("/", "-").Replace("\\", "-").Replace("_", "-")}-{selectedOutputNode.Id}-{Guid.NewGuid():N}.json";
             await SaveOutputFile(fileName, true);
         }
 
@@ -156,18 +156,17 @@ namespace zalvoTro.Report.Pages
         {
             var parameters = new DialogParameters
             {
-                [nameof(MappingValidationDialog.ValidationResult)] = new MappingValidationDialog.ValidationResult
+                [nameof(MappingValidationDialog.Result)] = new MappingValidationDialog.ValidationResult
                 {
                     IsValid = mappingValidationResult.IsValid,
                     Errors = mappingValidationResult.Errors.Select(a => new MappingValidationDialog.ValidationError
                     {
-                        Node = a.Node,
-                        NodeId = a.NodeId,
-                        Text = a.Text,
-                        Action = a.Action,
-                        IncorrectValue = a.IncorrectValue,
-                        Context = a.Context,
-                        Mapped = a.Mapped
+                        MappingRow = a.MappingRow,
+                        ErrorType = a.ErrorType,
+                        Message = a.Message,
+                        SuggestedNewCell = a.SuggestedNewCell,
+                        SuggestedDefinition = a.SuggestedDefinition,
+                        ApplyCorrection = a.ApplyCorrection
                     }).ToList()
                 }
             };

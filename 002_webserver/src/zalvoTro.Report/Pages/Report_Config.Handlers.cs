@@ -1,0 +1,285 @@
+using System.Text;
+using System.Text.Json;
+using AlriTec;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.JSInterop;
+using MudBlazor;
+using zalvoTro.Report.Components;
+using zalvoTro.Report.Models;
+using static AlriTec.ReportGenerator;
+
+namespace zalvoTro.Report.Pages;
+
+// Handlers the render pieces call and no fragment writes; each leads to the fragment that does the work.
+public partial class Report_Config
+{
+    private readonly TitleService titleService = new();
+
+    // ---- start-up (OnInitializedAsync, F14): the names of its JavaScript check and tree roots
+    private static readonly Dictionary<string, string> JsNames = new()
+    {
+        ["a"] = "reportConfig", ["b"] = ".", ["c"] = "library", ["d"] = "Path", ["j"] = "zalvoTro.Plugins",
+    };
+    private static readonly Dictionary<string, string> Names = new()
+    {
+        ["h"] = "UserDialogAnswers: ", ["k"] = "RG", ["l"] = ",", ["m"] = "ReportConfig.Tree.DataSets", ["n"] = "RA", ["o"] = "01", ["p"] = "02",
+        ["q"] = "03", ["r"] = "*", ["s"] = "ReportConfig.Tree.All", ["t"] = "ReportConfig.Report.Selected", ["u"] = "ReportConfig.Report.Group",
+        ["v"] = " - ", ["w"] = "ReportConfig.Report.DataSet", ["x"] = "", ["y"] = ": ", ["z"] = " .. ", ["aa"] = "", ["ab"] = "04", ["ac"] = "05",
+        ["cs_serviceUI_"] = "ReportConfig.Tree.",
+    };
+    private static string Ji(params string[] keys) => string.Concat(keys.Select(key => JsNames.GetValueOrDefault(key, key)));
+    private static string Jn(string key) => Names.GetValueOrDefault(key, key);
+
+    // the page's script (wwwroot/report-config.js) is loaded when it answers with the library's path
+    private Task ConfigurePluginJsPathResolverAsync() => Task.CompletedTask;
+
+    // the ERP's report tree replaces the start-up placeholders: its data-set (",") and all-reports ("*") roots
+    private async Task LadeExcelAblageAsync()
+    {
+        menus = await GetReportNodesAsync(string.Empty);
+        await InvokeAsync(StateHasChanged);
+    }
+
+    protected override async Task OnParametersSetAsync()
+    {
+        if (string.IsNullOrEmpty(AppHelper.PluginPath))
+        {
+            await AppHelper.InitializeAndSetPath();
+        }
+    }
+
+    // ---- tree (F2 RenderGeneratorTree): a report opens its layout, a folder loads its children (F12 OnNodeSelected)
+    private async Task OnSelectGeneratorAsync(ReportNode node)
+    {
+        if (node == null)
+            return;
+        kj = node;
+        if (node.IsLeaf)
+        {
+            kl = FindNode(menus, node.ParentId) ?? kl;
+            await ReportSelectedHandler(node);
+            return;
+        }
+        kl = node;
+        await OnNodeSelected(node);
+        node.IsExpanded = true;
+    }
+
+    private async Task OnEditItemAsync(MappingFileEntry? entry)
+    {
+        var node = kj?.Children.FirstOrDefault(child => child.FileName == entry?.FileName && entry != null);
+        if (node != null)
+            await OnSelectGeneratorAsync(node);
+    }
+
+    private bool IsGeneratorMenuDisabled() => kk == null;
+
+    // ---- export and import (F21 OnApply, F21 export-all, F12 file picker, F13 import)
+    private Task OnMappingDownloadAsync() => OnApply();
+    private Task OnDownloadCustomizedMappingAsync() => ExportAllMappingsAsync();
+    private Task OnUploadMappingAsync() => JSRuntime.InvokeVoidAsync("reportConfig.openFile", "report-config-import").AsTask();
+
+    private async Task OnExcelDefinitionsSelected(InputFileChangeEventArgs e)
+    {
+        _files = e.GetMultipleFiles().ToList();
+        _currentFileIndex = 0;
+        await HandleSubmitAsync();
+    }
+
+    // an export with the mapping and its config as separate elements (F9 mLoadFileAsync)
+    private async Task BuildMappingFieldsFromCore(JsonElement mappingElement, JsonElement mappingConfigElement)
+    {
+        var config = JsonSerializer.Deserialize<MappingConfig>(mappingConfigElement.GetRawText()) ?? new MappingConfig();
+        if (mappingElement.ValueKind == JsonValueKind.Array)
+            config.Mapping = JsonSerializer.Deserialize<List<MappingRow>>(mappingElement.GetRawText()) ?? config.Mapping;
+        Rows = config.Mapping;
+        _lockedDialogAnswers = config.LockedDialogAnswers ?? new();
+        ld = config.DateFormatQuestions ?? new();
+        lg = config.Note ?? new();
+        ApplyLockedAnswers();
+        await InvokeAsync(StateHasChanged);
+    }
+
+    // ---- the dialog-answer editor (R1, ReportDialogAnswers)
+    private Task OnEditClick() => EditNodeAsync(kk);
+
+    private async Task EditNodeAsync(ReportNode? node)
+    {
+        if (node == null)
+            return;
+        await OpenReportEditor(node);
+    }
+
+    private async Task OpenLockDialogAsync(ReportNode? node)
+    {
+        if (node == null)
+            return;
+        if (jx.Dialog == null || !jx.Dialog.Any())
+            await OpenReportEditor(node);
+        ky = true;
+    }
+
+    // ---- mapping: sample run and generation (F15 RunReportParallel, F6 GenerovatMapovani), re-sync (F6), validation (F18, F11)
+    private async Task RunMappingAsync()
+    {
+        await RunReportParallel();
+        await GenerovatMapovani();
+        lf = ValidateMappingData();
+        await InvokeAsync(StateHasChanged);
+    }
+
+    private void RefreshMappingRows() => _ = AktualizovatMapovaniZeSablony();
+
+    private async Task RevalidateMappingAsync()
+    {
+        lf = ValidateMappingData();
+        if (lf.IsValid)
+        {
+            SnackbarRef.Add(Translate("ReportConfig.Validation.Ok"), Severity.Success);
+            return;
+        }
+        await ShowMappingValidationDialog();
+    }
+
+    private Task DismissValidationAsync()
+    {
+        lf = null;
+        return Task.CompletedTask;
+    }
+
+    // delete the selected report's mapping: its file, its registry entry, its tree node (F12 DeleteMapConfig)
+    private async Task DeleteMappingAsync()
+    {
+        if (kk == null || string.IsNullOrEmpty(kk.FileName))
+            return;
+        bool? confirm = await DialogService.ShowMessageBox(Translate("ReportConfig.Mapping.Delete"), Translate("ReportConfig.Mapping.Delete.Question").Replace("{FILE}", kk.FileName),
+            Translate("ReportConfig.Yes"), Translate("ReportConfig.No"));
+        if (confirm != true)
+            return;
+        var node = kk;
+        await DeleteMapConfig(node.FileName, node);
+        kl?.Children.Remove(node);
+        kk = null;
+        Rows = new List<MappingRow>();
+        await InvokeAsync(StateHasChanged);
+    }
+
+    // F7 DialogAccessValue: the first field of the data set the dialog asks for
+    private ReportSettingsModalReader ReportSettingsModal { get; } = new();
+
+    private sealed class ReportSettingsModalReader
+    {
+        public async Task<string> DialogAccessValue(Report_Config page, GarpDataSet data)
+        {
+            await data.First();
+            return data.Eof ? string.Empty : data.GetFieldByName(a.ho.쟄잴()).Value();
+        }
+    }
+
+    private static class Classes
+    {
+        public static class Background
+        {
+            public const string SurfaceVariant = "mud-background-gray", Surface = "mud-background";
+        }
+    }
+}
+
+// The resource names the F2 render pieces pass to Lang (nameof).
+public static class ReportGeneratorText
+{
+    public const string ReportGenerator_Action_Manual = "", ReportGenerator_Action_Search = "", ReportGenerator_Report_Actions = "",
+        ReportGenerator_Report_Description = "", ReportGenerator_Report_Download_Custom = "", ReportGenerator_Report_Download_Map = "",
+        ReportGenerator_Report_Edit = "", ReportGenerator_Report_File_Generated = "", ReportGenerator_Report_Mapping = "",
+        ReportGenerator_Report_NoData = "", ReportGenerator_Report_ServiceConstant = "", ReportGenerator_Report_ServiceConstantGenerated = "",
+        ReportGenerator_Report_Tab_Definition = "", ReportGenerator_Report_Tab_Layout = "", ReportGenerator_Report_Template = "";
+}
+
+// String keys of the ReportConfig fragment (plugin-report/src/Plugin.Report/Pages/ReportConfig.razor.cs).
+public static class што
+{
+    public static class zt
+    {
+        public const string bm = "Node selected: ", bo = " ", chf = " (parent ", chi = ")", bd = ",", cz = "*", ct = "#", cw = "~",
+            cv = "ReportConfig.Tree.Loading";
+    }
+}
+
+// The dialog-answer editor's names (ReportDialogAnswers.razor) for the handlers of internal/_/___/Report_Config.razor.cs.
+public partial class Report_Config
+{
+    internal string UpdateFrom = string.Empty;
+    internal bool DialogHelpOpen;
+
+    internal bool IsSimpleText(string question) => IsQuestionLocked(question);
+    internal bool IsDateQuestion(string question) => IsQuestionFixed(question);
+    internal void setIsSimpleText(string question) => ToggleLock(question);
+    internal void setIsDateQuestion(string question) => ToggleFixed(question);
+    internal LockedDialogAnswer getLockedDialogAnswer(string question) => GetLockedAnswer(question);
+    internal DateTime? parseDateItem(string value) => ParseDate(value);
+    internal void setDateItem(ReportDialog item, DateTime? date) => SetDialogDate(item, date);
+    internal DateTime? parseDate() => ActionDate;
+    internal void setDate(DateTime? date) => ActionDate = date;
+    internal bool isMenuDisabled() => kk == null;
+
+    // lock: the answers of the questions marked locked are stored with the mapping (F15 PostReport)
+    internal Task handleLockAnswers() => PostReport();
+
+    internal Task handleUnlockAnswers()
+    {
+        foreach (var question in lc)
+            dialogUnLock.Add(question);
+        lc.Clear();
+        _lockedDialogAnswers.Clear();
+        return InvokeAsync(StateHasChanged);
+    }
+
+    // the report's questions from the ERP (F21 OnNext)
+    internal async Task handleCreateLockedDialogs()
+    {
+        await EnsureSessionAsync();
+        await OnNext();
+        js = lc.Count > 0;
+    }
+
+    // the user's answers of this report, kept for the next time (the file LoadUserDialogAnswersAsync reads)
+    internal async Task handleCreateDialog()
+    {
+        if (kk == null || jx.Dialog == null)
+            return;
+        var answers = await LoadUserDialogAnswersAsync();
+        answers.Reports[kk.ReportId ?? kk.NodeId] = jx.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
+        await AppHelper.SaveFile(AppPluginService, JsonSerializer.Serialize(answers), a.ho.쟓쟗() + AppPluginService.UserId + a.ho.읻());
+        UserDialogLocal = answers;
+        SnackbarRef.Add(Translate("ReportConfig.Dialog.Saved"), Severity.Success);
+    }
+
+    internal Task deleteAllSettings()
+    {
+        _lockedDialogAnswers.Clear();
+        lc.Clear();
+        le.Clear();
+        ld.Clear();
+        return InvokeAsync(StateHasChanged);
+    }
+
+    internal async Task resetToSavedAsync()
+    {
+        if (kk != null)
+            await LoadMappingConfigAsync(kk);
+        ApplyLockedAnswers();
+        await InvokeAsync(StateHasChanged);
+    }
+
+    // a session for the packets that use the page's session (GarpService)
+    private async Task EnsureSessionAsync()
+    {
+        if (!string.IsNullOrEmpty(_sessioninfo.SessionId))
+            return;
+        var response = await AppPluginService.ApiHttpClient.PostAsync(sessionEndpoint, new StringContent(string.Empty, Encoding.UTF8, sessionContentType));
+        response.EnsureSuccessStatusCode();
+        _sessioninfo = await System.Net.Http.Json.HttpContentJsonExtensions.ReadFromJsonAsync<Plugin.Shared.SessionDto>(response.Content) ?? new();
+    }
+}

@@ -1,0 +1,271 @@
+using System.Text;
+using System.Text.Json;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.JSInterop;
+using MudBlazor;
+using Plugin.Shared;
+using zalvoTro.Report.Components;
+using zalvoTro.Report.Models;
+using static AlriTec.ReportGenerator;
+
+namespace zalvoTro.Report.Pages;
+
+// The members the fragments call but none of them declares: one declaration each, other names pointing at it.
+public partial class Report_Config
+{
+    // ---- flags: kw drawer 1 (cells and colours), kx help drawer, ky dialog-answer editor; one busy flag, one status text
+    private bool kw;
+    private bool kx;
+    private bool ky;
+    private bool treeExpanded { get => kx; set => kx = value; }
+    private bool drawerOpen { get => kw; set => kw = value; }
+    private bool loading;
+    private bool aiIsWorking { get => loading; set => loading = value; }
+    private bool _isGeneratingDialog { get => jt; set => jt = value; }
+    private string jv = string.Empty;
+    private string sloading { get => jv; set => jv = value; }
+    private string _loadingText { get => jv; set => jv = value; }
+    private string loadingMessage { get => jv; set => jv = value; }
+    private string _statusMessage { get => jv; set => jv = value; }
+    private string _jsonStatusMessage { get => jv; set => jv = value; }
+    private string actualStep { get => jv; set => jv = value; }
+    private void SetLoading(bool value) { loading = value; if (!value) jv = string.Empty; }
+    private void winOpen(bool value) => SetLoading(value);
+    private void ZobrazitProgres(bool value) => SetLoading(value);
+    private void L(bool value) => SetLoading(value);
+    private void ActiveInformation(bool value) => SetLoading(value);
+    private string xxx() => string.Empty;
+    // jr: dialog loaded, js: dialog answers locked, jt: dialog being created (R1 and ResetDialogState)
+    private bool jr;
+    internal bool js;
+    internal bool jt;
+
+    // ---- Magic values and buffer size from the settings (written by OnInitializedAsync, read under older names)
+    private int MyBreakAfterPage;
+    private int MyCandidateStartPart;
+    private int MyCandidateEndPart;
+    private int MyDistinctCount;
+    private double MyHoldFactor;
+    private int MyBufferRecordSize = -1;
+    private int path => MyBufferRecordSize;
+    private int ReportType => MyBufferRecordSize;
+    private int bufferSize => MyBufferRecordSize;
+    private int dictFee => MyBreakAfterPage;
+    private int _mappingMezniVzdalenost => MyCandidateStartPart;
+    private int _mappingMaximalniVzdalenost => MyCandidateEndPart;
+    private string ColumnNames = string.Empty;
+    private List<FormatOption> FormatOptions = new();
+
+    // ---- the selected cell, the definition search text, titles
+    private string? km;
+    private string? selectedXml { get => km; set => km = value; }
+    private string kf = string.Empty;
+    private string jw => kk == null ? string.Empty : kk.ReportId + " - " + kk.Name;
+    internal string ko = string.Empty;
+    private string nodeText = string.Empty;
+    private string nodeTitle = string.Empty;
+    private string stationLabel = string.Empty;
+    private string reportTitle = string.Empty;
+    private string editorTitle = string.Empty;
+    private string? editedName;
+    private string? name { get => editedName; set => editedName = value; }
+    private string _selectedName = string.Empty;
+    private bool isNewReport;
+    private bool isMappingMissing;
+    private bool _isFileMissing { get => isMappingMissing; set => isMappingMissing = value; }
+    private bool hasChanges;
+    private bool isEditable;
+    private bool showReportEditor { get => ky; set => ky = value; }
+    private bool showAddNode;
+    private bool openUploadDialog;
+    private DateTime? ka;
+    private List<string> parameterNameList = new();
+    private HashSet<string> hasLockedSheetName = new();
+    private HashSet<string> hasLockedExterneQuelle = new();
+    private HashSet<string> hasLockedDelimiter = new();
+    private HashSet<string> selectedKeys = new();
+    private HashSet<string> lockedKeys { get => lc; set => lc = value; }
+    private HashSet<string> hiddenKeys = new();
+    private Dictionary<string, string> reportDialog = new();
+    private Dictionary<string, string> _defaultAnswers => jx.Dialog?.ToDictionary(d => d.Question, d => d.Answer) ?? new();
+    private ReportModel _reportDefinition => jx;
+    private ReportNode currentReportHeader = new();
+
+    // ---- questions the user locks (dialogNotLocked), unlocks (dialogUnLock) and forces open (dialogLockForce)
+    private HashSet<string> dialogNotLocked { get => lc; set => lc = value; }
+    private Dictionary<string, LockedDialogAnswer> dialogLocked { get => _lockedDialogAnswers; set => _lockedDialogAnswers = value; }
+    private HashSet<string> dialogUnLock = new();
+    private HashSet<string> dialogLockForce = new();
+    private bool IsAnswerLocked(string question) => IsQuestionLocked(question);
+
+    // ---- sample run of the report: rows (RunReportAsync) and cells (RawReportAsync)
+    private List<List<KeyValuePair<int, string>>> rawResults = new();
+    private List<List<KeyValuePair<int, string>>> _jsonData { get => rawResults; set => rawResults = value; }
+    private List<ReportRawFormat> rawFormats = new();
+    private List<ReportRawFormat> reportRawFormats => rawFormats;
+    private ReportNode? rawFormat => kk;
+
+    // ---- mapping generation (GenerovatMapovani) and re-sync (AktualizovatMapovaniZeSablony)
+    private static readonly string HlaseniZahajeniGenerovani = "ReportConfig.Generate.Start", HlaseniGeneruji = "ReportConfig.Generate.Block",
+        HlaseniSeskupeniReport = "ReportConfig.Generate.Group", HlaseniVzdalenost = "ReportConfig.Generate.Distance",
+        HlaseniVzdalenostSplneno = "...", HlaseniVyberKandidatu = "ReportConfig.Generate.Candidates",
+        HlaseniNejlepsiSloupec = "ReportConfig.Generate.BestColumn", HlaseniVytvareniRadku = "ReportConfig.Generate.Rows",
+        HlaseniUkonceniGenerovani = "ReportConfig.Generate.Done",
+        StringPouzeHlaska = "{0}", StringPouzeBloky = "{1}", StringPouzeVzdalenost = "{0}",
+        StringVarSablonaZmeny = "{CHANGED}", StringVarSablonaNeni = "{MISSING}", StringVarSablonaSmazano = "{DELETED}", StringVarSablonaNalezeno = "{FOUND}",
+        InterniFormatPrefix = "#", PrefixReport = string.Empty;
+    // KD1 kinds that are fixed texts, not values of a report line; report parts (KD3) and kinds (KD1) that take part
+    private static readonly HashSet<int> RequiredKd1Common = new() { 0 };
+    private IEnumerable<string> _vybraneTypyReportu => new[] { "1", "2", "3", "4", "5", "6", "7", "8", "9" };
+    private IEnumerable<string> _vybraneCastiReportu => _reportDefinitions.reportDefinition.Select(d => d.KD3).Where(p => !string.IsNullOrEmpty(p)).Distinct();
+    private ISnackbar _vstupniZpravy => SnackbarRef;
+    private int _reportConfigValues;
+    private int GetReportConfigValues() => Rows.Count;
+    private int mappingState;
+    private int GetMappingState() => Rows.Count;
+
+    // ---- Excel definitions (HandleSubmitAsync)
+    private List<IBrowserFile> _files = new();
+    private int _currentFileIndex;
+    private int _totalFiles => Math.Max(1, _files.Count);
+    private double _progress;
+    private List<string> _infos = new();
+    private Dictionary<string, string> _fileDisplayNames = new();
+    private string? _path;
+    private string? _host;
+    private string _lastSaveDb = string.Empty;
+    private object? _excel;
+    private int _action_number;
+
+    // ---- localisation keys and texts of the import (OnMappingFileSelected) and the other fragments
+    private const string mappingKey = "ReportConfigMapping", metaKey = "SelectedFile", fileKey = "File", fileNameKey = "FileName",
+        fileNamePlaceholder = "{FILE}", errorCountPlaceholder = "{N}";
+    private string translatedReportNotLocatedError => Translate("ReportConfig.Import.NoReport");
+    private string translatedMappingFileEmpty => Translate("ReportConfig.Import.Empty");
+    private string translatedMappingFileCouldNotRead => Translate("ReportConfig.Import.Unreadable");
+    private string translatedMappingFileDataMissing => Translate("ReportConfig.Import.NoMapping");
+    private string translatedMappingFileAlreadyInUseTitle => Translate("ReportConfig.Import.Title");
+    private string translatedMappingFileAlreadyInUseMessage => Translate("ReportConfig.Import.Question");
+    private string translatedMappingConfirmYes => Translate("ReportConfig.Yes");
+    private string translatedMappingCancelNo => Translate("ReportConfig.No");
+    private string translatedMappingFileSuccessfullyLoaded => Translate("ReportConfig.Import.Done");
+    private string translatedMappingCancelMessage => Translate("ReportConfig.Import.Cancelled");
+    private string translatedMappedReportUsedForDifferentReportType => Translate("ReportConfig.Import.Known");
+    private string translatedMapNotValidFormatError => Translate("ReportConfig.Validation.Errors");
+    private string translatedMappingFileLoadError => Translate("ReportConfig.Import.Error");
+    private const string sessionEndpoint = "api/session/create", sessionContentType = "application/json", sessionErrorPrefix = "Session: ";
+    private const string Blank = "";
+    private const string _ir = "report.xml", _ml = "downloadFileFromBase64", _gb = "report.xml", _mk = "openFilePicker";
+    private static class _z
+    {
+        public const string л = "ReportConfig.NoFile", угффи = "ReportConfig.ResetAnswers.Title", уЎггшш = "ReportConfig.ResetAnswers.Question",
+            ЮП = "ReportConfig.Yes", ҐП = "ReportConfig.No", три = "ReportConfig.ResetAnswers.Done";
+    }
+
+    // ---- handlers called under one name and written under another
+    private Task<PluginSettings.Settings> GetSettingsAsync() => LoadSettingsAsync();
+    private Task<ReportWrapper> GetReportConfigAsync() => LoadReportWrapperAsync();
+    private Task<ReportWrapper> LoadReportsAsync() => LoadReportWrapperAsync();
+    private Task<ReportWrapper> LoadReports() => LoadReportWrapperAsync();
+    private Task<ReportWrapper> LoadMappingWrapperAsync() => LoadReportWrapperAsync();
+    private Task<ReportWrapper> GetReportData() => LoadReportWrapperAsync();
+    private Task<ReportWrapper> LoadEvoReport() => LoadReportWrapperAsync();
+    private Task<UserDialogAnswers> GetUserDialogAsync() => LoadUserDialogAnswersAsync();
+    private Task LoadReportDefinitionAsync(ReportNode node) => LoadMappingConfigAsync(node);
+    private Task SaveReportsAsync(ReportWrapper wrapper) => SaveReportData(wrapper);
+    private Task SaveReports(ReportWrapper wrapper) => SaveReportData(wrapper);
+    private Task UploadFilesAsync(string fileName, bool addNode) => SaveOutputFile(fileName, addNode);
+    private Task LoadDocument(string fileName, bool addNode) => SaveOutputFile(fileName, addNode);
+    private Task SerializeNode(ReportNode node, string fileName) => SaveOutputFile(fileName, false);
+    private string GetColumnFormat(string kind, string type) => ResolveFormat(kind, type);
+    private string 쟴(string kind, string type) => ResolveFormat(kind, type);
+    private MappingValidationResult ValidateMapping() => ValidateMappingData();
+    private MappingValidationResult ValidateReportDefinitionOnLoad() => ValidateMappingData();
+    private void RefreshNode(ReportNode? node) => SortNode(node);
+    private void UpdateById(ReportNode? node) => SortNode(node);
+    private void ApplyNodeFilter(ReportNode? node) => SortNode(node);
+    private ReportNode GetNode(List<ReportNode> nodes, string nodeId) => FindNode(nodes, nodeId);
+    private void OnCorrect(List<MappingValidationDialog.Correction> corrections) => OnMappingValidationCorrectionsApplied(corrections);
+    private Task<List<ReportNode>> LoadChildrenAsync(string nodeId) => GetReportNodesAsync(nodeId);
+    private Task ThRptAsync(string reportId) => Post_Report(reportId);
+    private void StateInit() => ApplyLockedAnswers();
+    private void ResetState(bool value) => ResetDialogState();
+    private Task LoadReportDialogs() => OnNext();
+    private Task RefreshAsync() => InvokeAsync(StateHasChanged);
+    private Task RefreshUI() => InvokeAsync(StateHasChanged);
+    private void Callback(ref string message) => ReceiveMessage(ref message);
+    private void _CallbackHandler(ref string message) => ReceiveMessage(ref message);
+    private void GetReportGeneratorLabel(ref string message) => ReceiveMessage(ref message);
+    private void OnAlriTecProcessCallback(ref string message) => ReceiveMessage(ref message);
+    private void OnAlriTecProcessCallback(bool value) => SetLoading(value);
+    private Func<ReportDefinition, bool> MatchFilter => ShouldDisplayRow;
+    private string MappingRowClass(MappingRow row, int index) => GetRowClass(row, index);
+    private void RenderTablePager(RenderTreeBuilder b) => RenderDefinitionPager(b);
+    private void RenderClearButtonContent(RenderTreeBuilder b) => FirstActionButtonText(b);
+    private void RenderSaveButtonContent(RenderTreeBuilder b) => FirstCloseButtonText(b);
+    private void RenderKeywordMapHeader(RenderTreeBuilder b) => RenderMappingColumn1Header(b);
+    private void RenderSqlIdHeader(RenderTreeBuilder b) => RenderMappingColumn2Header(b);
+    private void RenderSqlDomainHeader(RenderTreeBuilder b) => RenderMappingColumn3Header(b);
+    private void RenderSqlRemarkHeader(RenderTreeBuilder b) => RenderMappingColumn4Header(b);
+    private bool Matches(MappingFileEntry entry, string fileName) => string.Equals(entry.FileName, fileName, StringComparison.OrdinalIgnoreCase);
+    private bool Matches(ReportNode node, string nodeId) => node.NodeId == nodeId && node.FileName == kk?.FileName;
+
+    // the red "clear" button of both drawers and the header
+    private async Task ClearMappingAsync()
+    {
+        Rows = new List<MappingRow>();
+        km = null;
+        lf = null;
+        await InvokeAsync(StateHasChanged);
+    }
+    private void OnHeaderButtonClick() => _ = ClearMappingAsync();
+    private Task RunHelpActionAsync() => ClearMappingAsync();
+    private Task 쟍() => ClearMappingAsync();
+
+    // save the mapping of the selected report: a new file and registry entry, or the report's file
+    private Task SaveMapping() => kk == null ? Task.CompletedTask : string.IsNullOrEmpty(kk.FileName) ? AddNode() : SaveOutputFile(kk.FileName, false);
+    private Task SaveReport() => SaveMapping();
+
+    // confirm replacing the mapping of a cell that is already mapped
+    private async Task<bool> 자(string cell) => await DialogService.ShowMessageBox(Translate("ReportConfig.Cell.Replace.Title"),
+        Translate("ReportConfig.Cell.Replace.Question").Replace("{CELL}", cell), Translate("ReportConfig.Yes"), Translate("ReportConfig.No")) == true;
+}
+
+// String keys of the fragments that name them through a class.
+public static class LanguageKeys
+{
+    public const string Available_Cells = "Available_Cells", Colors_Code_KD3_Cells = "Colors_Code_KD3_Cells", Config_Instructions = "Config_Instructions",
+        Download_Template_Files = "Download_Template_Files", No_Spreadsheets_Loaded = "No_Spreadsheets_Loaded", Select_a_File = "Select_a_File",
+        cp_close = "cp_close", cp_help_1_text = "cp_help_1_text", cp_help_1_title = "cp_help_1_title", cp_help_2_text = "cp_help_2_text",
+        cp_help_2_title = "cp_help_2_title", cp_help_3_text = "cp_help_3_text", cp_help_3_title = "cp_help_3_title", cp_help_4_text = "cp_help_4_text",
+        cp_help_4_title = "cp_help_4_title", cp_help_alert = "cp_help_alert", cp_mapping_col_1 = "cp_mapping_col_1", cp_mapping_col_2 = "cp_mapping_col_2",
+        cp_mapping_col_3 = "cp_mapping_col_3", cp_mapping_col_4 = "cp_mapping_col_4", cp_mapping_label = "cp_mapping_label",
+        cp_mapping_placeholder = "cp_mapping_placeholder", cp_mapping_title = "cp_mapping_title", cp_table_col_extension = "cp_table_col_extension",
+        cp_table_col_extra_1 = "cp_table_col_extra_1", cp_table_col_extra_2 = "cp_table_col_extra_2", cp_table_col_name = "cp_table_col_name",
+        cp_table_col_order = "cp_table_col_order", cp_table_col_source_file = "cp_table_col_source_file",
+        cp_templates_found_format = "cp_templates_found_format", cp_title = "cp_title";
+}
+
+public static class I18n
+{
+    public const string BackupPath = "backup/", P04 = "P04", P04_01 = "0401", P04_22 = "0422", P04_28 = "0428", P04_29 = "0429",
+        R12 = "ReportConfig.Restore.Step", R14 = "ReportConfig.Restore.Done", R15 = "ReportConfig.Restore.NoReports", R16 = "ReportConfig.Restore.Error";
+}
+
+public static class Loc
+{
+    public static class CiselnikText
+    {
+        public const string Always_Reports_Common = "ReportConfig.Resync.Title", News_Abort = "ReportConfig.No",
+            News_UpdateAll = "ReportConfig.Resync.UpdateAll", Ptani_Reports_Template = "ReportConfig.Resync.Question";
+    }
+
+    public static class MessageText
+    {
+        public const string Ptani_Reports_Template_Ok = "ReportConfig.Resync.Deleted", Ptani_Reports_Template_Diff = "ReportConfig.Resync.Changed",
+            Ptani_Reports_Template_Missing = "ReportConfig.Resync.Missing", Ptani_Reports_Template_None = "ReportConfig.Resync.None";
+    }
+}

@@ -1,0 +1,140 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.JSInterop;
+using MudBlazor;
+using Plugin.Shared;
+using zalvoTro.Report.Models;
+using zalvoTro.Report.Resources.Helper;
+using zalvoTro.Report.Resources.Language;
+using zalvoTro.Report.Services;
+using static AlriTec.ReportGenerator;
+
+namespace zalvoTro.Report.Pages;
+
+// Root of the report configuration page: the render root, the one declaration of each piece of state that
+// the fragments share, and the other names under which the fragments use it (each points at the one).
+public partial class Report_Config
+{
+    // ---- services: one inject each (F1), the fragments' other names point at it
+    private ISnackbar Snackbar => SnackbarRef;
+    private ISnackbar snackbar => SnackbarRef;
+    private ISnackbar _snackbar => SnackbarRef;
+    private ISnackbar _Snackbar => SnackbarRef;
+    private ISnackbar snackBar => SnackbarRef;
+    private ISnackbar SnackbarService => SnackbarRef;
+    private IDialogService _dialogService => DialogService;
+    private IDialogService _dialog => DialogService;
+    private IDialogService dialog => DialogService;
+    private NavigationManager NavigationManager => Navigation;
+    private NavigationManager navigationManager => Navigation;
+    private IJSRuntime _jsRuntime => JSRuntime;
+    private IJSRuntime _js => JSRuntime;
+    private IAppPluginService FrontendAPIClient => AppPluginService;
+    private IAppPluginService pParent => AppPluginService;
+    private IAppPluginService PluginContext => AppPluginService;
+    private IAppPluginService SessionService => AppPluginService;
+    private IAppPluginService J42 => AppPluginService;
+    private IAppPluginService _pluginLoader => AppPluginService;
+    private IAppPluginService _Services => AppPluginService;
+    private IAppPluginService _apiHttpClient => AppPluginService;
+    private IAppPluginService 쟋쟱 => AppPluginService;
+    private AppStateService Garp => AppState;
+    private AppHelper 쟋쟯 => AppHelper;
+    private AppHelper _Helper => AppHelper;
+    private AppHelper _monocle => AppHelper;
+    private AppHelper _pluginInfo => AppHelper;
+    private AppHelper configuration => AppHelper;
+    private LocalLanguageService LanguageService => LocalLanguageService;
+    private LocalLanguageService _appState => LocalLanguageService;
+    private LocalLanguageService settings => LocalLanguageService;
+
+    // ---- localisation: every helper goes through LocalLanguageService (getTextTranslate, F1)
+    internal string Translate(string key) => getTextTranslate(key);
+    private string 잿(string key) => getTextTranslate(key);
+    private string Localize(string key) => getTextTranslate(key);
+    private string L(string key) => getTextTranslate(key);
+    private string Lang(string key) => getTextTranslate(key);
+    private string Lng(string key) => getTextTranslate(key);
+    private string GetText(string key) => getTextTranslate(key);
+    private string T(string key) => getTextTranslate(key);
+    private string LangResource(string key) => getTextTranslate(key);
+    private string GetCsString(string key) => getTextTranslate(key);
+
+    // ---- session, settings
+    private SessionDto jn { get => _sessioninfo; set => _sessioninfo = value; }
+    private SessionDto SessionObject { get => _sessioninfo; set => _sessioninfo = value; }
+    private SessionDto session { get => _sessioninfo; set => _sessioninfo = value; }
+    private SessionDto Session { get => _sessioninfo; set => _sessioninfo = value; }
+    private SessionDto GarpService { get => _sessioninfo; set => _sessioninfo = value; }
+    private PluginSettings.Settings kp { get => currentSettings; set => currentSettings = value; }
+    private PluginSettings.Settings mySettings { get => currentSettings; set => currentSettings = value; }
+    private PluginSettings.Settings pluginSettings { get => currentSettings; set => currentSettings = value; }
+
+    // ---- tree, selection
+    private List<ReportNode> jy { get => menus; set => menus = value; }
+    private List<ReportNode> js_treeViewNodes { get => menus; set => menus = value; }
+    private List<ReportNode> _reportTree { get => menus; set => menus = value; }
+    private List<ReportNode> DataSets { get => menus; set => menus = value; }
+    private List<ReportNode> reportTree { get => menus; set => menus = value; }
+    // kj: the node selected in the tree; kl: the generator (folder) of the selected report; kk: the selected report
+    private ReportNode? kj;
+    private ReportNode? kl;
+    private ReportNode? kk;
+    private ReportNode? _choicedNode { get => kj; set => kj = value; }
+    private ReportNode? parentNode { get => kl; set => kl = value; }
+    private ReportNode? selectedReportNode { get => kl; set => kl = value; }
+    private ReportNode? selectedReport { get => kk; set => kk = value; }
+    private ReportNode? selectedNode { get => kk; set => kk = value; }
+    private ReportNode? selectedTreeNode { get => kk; set => kk = value; }
+    private ReportNode? selectedOutputNode { get => kk; set => kk = value; }
+    private ReportNode? _selectedRow { get => kk; set => kk = value; }
+    private ReportNode? _targetNode { get => kk; set => kk = value; }
+
+    // ---- definitions, mapping rows, validation
+    private ReportDefinitions jz { get => _reportDefinitions; set => _reportDefinitions = value; }
+    private ReportDefinitions reportDefinitions { get => _reportDefinitions; set => _reportDefinitions = value; }
+    private ReportDefinitions ReportSettingsModel { get => _reportDefinitions; set => _reportDefinitions = value; }
+    private ReportDefinitions _filtrovaneAsociace { get => _reportDefinitions; set => _reportDefinitions = value; }
+    private ReportDefinitions addendum { get => _reportDefinitions; set => _reportDefinitions = value; }
+    private ReportDefinitions reportWrapper { get => _reportDefinitions; set => _reportDefinitions = value; }
+    private List<MappingRow> kc { get => Rows; set => Rows = value; }
+    private List<MappingRow> mappingRows { get => Rows; set => Rows = value; }
+    private List<MappingRow> _mappings { get => Rows; set => Rows = value; }
+    private List<MappingRow> _mapovani { get => Rows; set => Rows = value; }
+    private List<MappingRow> mapping { get => Rows; set => Rows = value; }
+    private List<MappingRow> _mXml { get => Rows; set => Rows = value; }
+    private List<MappingRow> _mappingRows { get => Rows; set => Rows = value; }
+    private MappingValidationResult? lf;
+    private MappingValidationResult? _lastMappingValidation { get => lf; set => lf = value; }
+    private MappingValidationResult? lastValidationResult { get => lf; set => lf = value; }
+    private MappingValidationResult? mappingValidation { get => lf; set => lf = value; }
+    private MappingValidationResult? mappingValidationResult { get => lf; set => lf = value; }
+
+    // ---- dialog answers: the report's dialog (jx), locked answers, question sets
+    internal ReportModel jx { get => _reportModel; set => _reportModel = value; }
+    private ReportModel reportModel { get => _reportModel; set => _reportModel = value; }
+    private ReportModel reportObject { get => _reportModel; set => _reportModel = value; }
+    private ReportModel reportConfig { get => _reportModel; set => _reportModel = value; }
+    private ReportModel currentReport { get => _reportModel; set => _reportModel = value; }
+    private ReportModel ReportModel { get => _reportModel; set => _reportModel = value; }
+    private ReportModel ki { get => _previewModel; set => _previewModel = value; }
+    private Dictionary<string, LockedDialogAnswer> lb { get => _lockedDialogAnswers; set => _lockedDialogAnswers = value; }
+    private Dictionary<string, LockedDialogAnswer> lockedDialogAnswers { get => _lockedDialogAnswers; set => _lockedDialogAnswers = value; }
+    private Dictionary<string, LockedDialogAnswer> lockedAnswers { get => _lockedDialogAnswers; set => _lockedDialogAnswers = value; }
+    // lc: locked questions, le: fixed (date) questions, ld: the mapping's date-format questions
+    private HashSet<string> lc = new();
+    private HashSet<string> le = new();
+    private HashSet<string> ld = new();
+    private HashSet<string> _dateFormatQuestions { get => ld; set => ld = value; }
+    private List<string> Notes { get => lg; set => lg = value; }
+    private List<string> notes { get => lg; set => lg = value; }
+    private List<string> lg = new();
+
+    // ---- registry of mapped reports
+    private List<ReportInfo> reportInfos { get => _reports; set => _reports = value; }
+    private List<ReportInfo> Portfolios { get => _reports; set => _reports = value; }
+    private List<ReportInfo> reportList { get => _reports; set => _reports = value; }
+    internal List<ReportInfo> kb { get => _reports; set => _reports = value; }
+    private UserDialogAnswers UserDialogLocal { get => _selectedUserAnswers; set => _selectedUserAnswers = value; }
+}
