@@ -9,10 +9,16 @@ var builder = WebApplication.CreateBuilder(args);
 builder.WebHost.UseStaticWebAssets();
 builder.Services.AddRazorComponents().AddInteractiveServerComponents();
 builder.Services.AddMudServices();
+builder.Services.AddAuthentication(HostAuthenticationHandler.Scheme)
+    .AddScheme<Microsoft.AspNetCore.Authentication.AuthenticationSchemeOptions, HostAuthenticationHandler>(HostAuthenticationHandler.Scheme, null);
+builder.Services.AddAuthorization();
+builder.Services.AddCascadingAuthenticationState();
 builder.Services.AddScoped<IAppPluginService, HostPluginService>();
 builder.Services.AddSingleton(PluginLoader.Load(builder.Services));
 
 var app = builder.Build();
+app.UseAuthentication();
+app.UseAuthorization();
 app.UseAntiforgery();
 app.MapStaticAssets();
 app.MapHostApi();

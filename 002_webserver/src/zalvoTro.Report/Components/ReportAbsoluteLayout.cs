@@ -29,7 +29,6 @@ public class ReportAbsoluteLayout : ComponentBase
             int.TryParse(cell.FX5, out var column);
             var mapped = Anchors.Contains(key);
             builder.OpenElement(3, "span");
-            builder.SetKey(key);
             builder.AddAttribute(4, "class", "report-layout-cell");
             builder.AddAttribute(5, "title", $"{key}: {cell.Description} ({cell.KD1}/{cell.KD3})");
             builder.AddAttribute(6, "style", $"position:absolute;top:{row * 22}px;left:{column * 9}px;background-color:{Kd3ColorHelper.GetKd3Color(cell.KD3)};"

@@ -26,29 +26,22 @@ public partial class Report_Config
     {
         ["h"] = "UserDialogAnswers: ", ["k"] = "RG", ["l"] = ",", ["m"] = "ReportConfig.Tree.DataSets", ["n"] = "RA", ["o"] = "01", ["p"] = "02",
         ["q"] = "03", ["r"] = "*", ["s"] = "ReportConfig.Tree.All", ["t"] = "ReportConfig.Report.Selected", ["u"] = "ReportConfig.Report.Group",
-        ["v"] = " - ", ["w"] = "ReportConfig.Report.DataSet", ["x"] = "", ["y"] = ": ", ["z"] = " .. ", ["aa"] = "", ["ab"] = "04", ["ac"] = "05",
+        ["v"] = " - ", ["w"] = "ReportConfig.Report.DataSet", ["x"] = "", ["y"] = ": ", ["z"] = " .. ", ["aa"] = "", ["ab"] = "01", ["ac"] = "02",
         ["cs_serviceUI_"] = "ReportConfig.Tree.",
     };
     private static string Ji(params string[] keys) => string.Concat(keys.Select(key => JsNames.GetValueOrDefault(key, key)));
     private static string Jn(string key) => Names.GetValueOrDefault(key, key);
 
-    // the page's script (wwwroot/report-config.js) is loaded when it answers with the library's path
-    private Task ConfigurePluginJsPathResolverAsync() => Task.CompletedTask;
-
-    // the ERP's report tree replaces the start-up placeholders: its data-set (",") and all-reports ("*") roots
-    private async Task LadeExcelAblageAsync()
+    // the plug-in's path in the file store and the user's language, before the page asks for its script
+    private async Task ConfigurePluginJsPathResolverAsync()
     {
-        menus = await GetReportNodesAsync(string.Empty);
-        await InvokeAsync(StateHasChanged);
+        await AppHelper.InitializeAndSetPath();
+        await LocalLanguageService.InitializeAndLoad(AppPluginService, AppHelper);
     }
 
-    protected override async Task OnParametersSetAsync()
-    {
-        if (string.IsNullOrEmpty(AppHelper.PluginPath))
-        {
-            await AppHelper.InitializeAndSetPath();
-        }
-    }
+    // the Excel storage of the product this start-up comes from: the ERP stand-in has none; the roots' children
+    // come from the ERP when a folder is opened (OnNodeSelected)
+    private Task LadeExcelAblageAsync() => Task.CompletedTask;
 
     // ---- tree (F2 RenderGeneratorTree): a report opens its layout, a folder loads its children (F12 OnNodeSelected)
     private async Task OnSelectGeneratorAsync(ReportNode node)
@@ -124,6 +117,11 @@ public partial class Report_Config
     // ---- mapping: sample run and generation (F15 RunReportParallel, F6 GenerovatMapovani), re-sync (F6), validation (F18, F11)
     private async Task RunMappingAsync()
     {
+        if (kk != null && jx.Id != kk.ReportId)
+        {
+            jx = new ReportModel { Id = kk.ReportId, Name = kk.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
+            await LoadReportDialogs();
+        }
         await RunReportParallel();
         await GenerovatMapovani();
         lf = ValidateMappingData();
@@ -160,10 +158,32 @@ public partial class Report_Config
             return;
         var node = kk;
         await DeleteMapConfig(node.FileName, node);
+        await AppPluginService.ApiHttpClient.DeleteAsync(Path.Combine(AppHelper.PluginPath, a.ho.쟄쟵() + node.FileName));
         kl?.Children.Remove(node);
         kk = null;
         Rows = new List<MappingRow>();
         await InvokeAsync(StateHasChanged);
+    }
+
+    // the report's questions from the ERP for the page's dialog model (F21 OnNext), in a session of the page
+    private async Task LoadReportDialogs()
+    {
+        await EnsureSessionAsync();
+        await AppState.GetInfoAsync();
+        await OnNext();
+    }
+
+    // a new mapping file of the selected report in the registry (report.xml), under its generator (the report's folder)
+    private async Task SerializeNode(ReportNode node, string fileName)
+    {
+        var wrapper = await LoadReportWrapperAsync();
+        if (!wrapper.Reports.TryGetValue(node.ParentId, out var report))
+            wrapper.Reports[node.ParentId] = report = new ReportInfo { Generator = node.ParentId };
+        report.Files.Add(new MappingFileEntry { Id = node.NodeId, FileName = fileName, Title = node.Name, CreatedBy = AppPluginService.UserId, Note = lg.Any() ? lg : null });
+        await SaveReportData(wrapper);
+        _reports = wrapper.Reports.Values.OrderBy(r => r.Name).ToList();
+        node.FileName = fileName;
+        kk = node;
     }
 
     // F7 DialogAccessValue: the first field of the data set the dialog asks for

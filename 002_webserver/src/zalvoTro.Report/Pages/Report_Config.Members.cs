@@ -158,7 +158,7 @@ public partial class Report_Config
     private string translatedMappingFileLoadError => Translate("ReportConfig.Import.Error");
     private const string sessionEndpoint = "api/session/create", sessionContentType = "application/json", sessionErrorPrefix = "Session: ";
     private const string Blank = "";
-    private const string _ir = "report.xml", _ml = "downloadFileFromBase64", _gb = "report.xml", _mk = "openFilePicker";
+    private const string _ir = "report.xml", _ml = "reportConfig.downloadBase64", _gb = "report.xml", _mk = "reportConfig.openFile";
     private static class _z
     {
         public const string л = "ReportConfig.NoFile", угффи = "ReportConfig.ResetAnswers.Title", уЎггшш = "ReportConfig.ResetAnswers.Question",
@@ -179,7 +179,6 @@ public partial class Report_Config
     private Task SaveReports(ReportWrapper wrapper) => SaveReportData(wrapper);
     private Task UploadFilesAsync(string fileName, bool addNode) => SaveOutputFile(fileName, addNode);
     private Task LoadDocument(string fileName, bool addNode) => SaveOutputFile(fileName, addNode);
-    private Task SerializeNode(ReportNode node, string fileName) => SaveOutputFile(fileName, false);
     private string GetColumnFormat(string kind, string type) => ResolveFormat(kind, type);
     private string 쟴(string kind, string type) => ResolveFormat(kind, type);
     private MappingValidationResult ValidateMapping() => ValidateMappingData();
@@ -193,7 +192,6 @@ public partial class Report_Config
     private Task ThRptAsync(string reportId) => Post_Report(reportId);
     private void StateInit() => ApplyLockedAnswers();
     private void ResetState(bool value) => ResetDialogState();
-    private Task LoadReportDialogs() => OnNext();
     private Task RefreshAsync() => InvokeAsync(StateHasChanged);
     private Task RefreshUI() => InvokeAsync(StateHasChanged);
     private void Callback(ref string message) => ReceiveMessage(ref message);

@@ -138,3 +138,18 @@ public partial class Report_Config
     internal List<ReportInfo> kb { get => _reports; set => _reports = value; }
     private UserDialogAnswers UserDialogLocal { get => _selectedUserAnswers; set => _selectedUserAnswers = value; }
 }
+
+public partial class Report_Config
+{
+    // The page starts once it is interactive: its start-up (OnInitializedAsync) asks the browser first,
+    // which a static prerender cannot.
+    public override Task SetParametersAsync(ParameterView parameters)
+    {
+        if (!RendererInfo.IsInteractive)
+        {
+            parameters.SetParameterProperties(this);
+            return Task.CompletedTask;
+        }
+        return base.SetParametersAsync(parameters);
+    }
+}

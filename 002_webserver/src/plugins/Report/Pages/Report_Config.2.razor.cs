@@ -48,7 +48,7 @@ public partial class Report_Config : IDisposable
 
         try
         {
-            var httpResponse = await PluginContext.ApiHttpClient.PostAsync("/GetAlleApiKontakte", new StringContent(string.Empty, Encoding.UTF8, "application/json"));
+            var httpResponse = await PluginContext.ApiHttpClient.PostAsync("api/session/create", new StringContent(string.Empty, Encoding.UTF8, "application/json"));
             httpResponse.EnsureSuccessStatusCode();
             if (!httpResponse.IsSuccessStatusCode)
             {
@@ -127,7 +127,7 @@ public partial class Report_Config : IDisposable
                 ReportNode reportNode = new ReportNode { NodeId = $"{Jn("k")}{elementKey}", Id = elementKey ?? "", Name = GetCsString($"{Jn("cs_serviceUI_")}{elementKey}"), Children = new List<ReportNode>(), ChildrenLoaded = false };
                 childListDimPrimary.Add(reportNode);
             }
-            js_treeViewNodes.Add(new ReportNode { NodeId = Jn("l"), Id = GetCsString(Jn("m")), Name = "", Children = childListDimPrimary, ChildrenLoaded = false });
+            js_treeViewNodes.Add(new ReportNode { NodeId = Jn("l"), Id = "", Name = GetCsString(Jn("m")), Children = childListDimPrimary, ChildrenLoaded = false });
 
             var childListDimSecli = new List<ReportNode>();
             foreach (var elementKey in new[] { "kS_Sec", "cs_Case", "cs_Fall", "cs_Proc", "cs_Pro2", "cs_FParty", "EF_FaRef", "EF_FsRef", "pc_", "pc_BA1C", "pc_BAuf", "cs_VaRef", "pc_VaBez", "pc_Vap", Jn("ab"), Jn("ac") })
@@ -151,7 +151,7 @@ public partial class Report_Config : IDisposable
         selectedReport = node;
         ActiveInformation(true);
         nodeText = GetCsString(Jn("t"));
-        selectedTreeNode.Id = selectedReport.NodeId;
+        selectedTreeNode = selectedReport;
 
         stationLabel = selectedReport.Name;
         isNewReport = string.IsNullOrEmpty(selectedReport.FileName);
@@ -172,7 +172,7 @@ public partial class Report_Config : IDisposable
 
         await InvokeAsync(StateHasChanged);
 
-        await ThRptAsync(selectedReport.NodeId);
+        await ThRptAsync(selectedReport.ReportId);
 
         if (string.IsNullOrEmpty(selectedReport.FileName))
         {

@@ -224,7 +224,7 @@ namespace zalvoTro.Report.Pages
             hiddenKeys = new HashSet<string>();
             reportModel = new ReportModel
             {
-                Id = located.NodeId,
+                Id = located.ReportId,
                 Name = located.Name,
                 Date = DateTime.Now.ToString("yyyy-MM-dd"),
                 Dialog = new List<ReportDialog>()

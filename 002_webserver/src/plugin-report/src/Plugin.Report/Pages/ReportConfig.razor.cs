@@ -68,7 +68,7 @@ public partial class Report_Config : ComponentBase
                     }
                 }
 
-                if (!replaced && !node.Children.Any(child => child.Id == loaded.Id))
+                if (!replaced && !node.Children.Any(child => child.Id == loaded.Id && child.FileName == loaded.FileName))
                 {
                     node.Children.Add(loaded);
                     this.UpdateById(node);
@@ -118,7 +118,7 @@ public partial class Report_Config : ComponentBase
         {
             foreach (var loaded in loadedList)
             {
-                if (!node.Children.Any(child => child.Id == loaded.Id))
+                if (!node.Children.Any(child => child.Id == loaded.Id && child.FileName == loaded.FileName))
                 {
                     node.Children.Add(loaded);
                 }

@@ -26,7 +26,7 @@ namespace zalvoTro.Report.Pages
                 };
                 mappingConfig.Note = Notes != null && Notes.Any() ? Notes : null;
                 var json = JsonSerializer.Serialize(mappingConfig, new JsonSerializerOptions { WriteIndented = true });
-                var xmlPath = Path.Combine(_monocle.PluginPath, "mapping_" + fileName);
+                var xmlPath = Path.Combine(_monocle.PluginPath, a.ho.쟄쟵() + fileName);
                 var xml = new MemoryStream(Encoding.UTF8.GetBytes(json));
                 using var xmlReq = new HttpRequestMessage(HttpMethod.Post, xmlPath);
                 using var xmlContent = new MultipartFormDataContent
@@ -122,7 +122,7 @@ namespace zalvoTro.Report.Pages
 
         private async Task SaveReportData(ReportWrapper reportData)
         {
-            var xmlPath = Path.Combine(_monocle.PluginPath, "report.xml");
+            var xmlPath = Path.Combine(_monocle.PluginPath, a.ho.쟓잖());
             var xmlJson = JsonSerializer.Serialize(reportData, new JsonSerializerOptions { WriteIndented = true });
             var xml = new MemoryStream(Encoding.UTF8.GetBytes(xmlJson));
             using var xmlReq = new HttpRequestMessage(HttpMethod.Post, xmlPath);
@@ -142,7 +142,7 @@ namespace zalvoTro.Report.Pages
             showReportEditor = true;
             currentReport = new ReportModel
             {
-                Id = node.NodeId,
+                Id = node.ReportId,
                 Name = node.Name,
                 Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                 Dialog = new List<ReportDialog>()

@@ -1,0 +1,363 @@
+using System.Reflection;
+using System.Text.Json;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
+using MudBlazor.Services;
+using Plugin.DrararoReport;
+using Plugin.Shared;
+using Xunit;
+using zalvoTro.Report.Components;
+using zalvoTro.Report.Models;
+using zalvoTro.Report.Pages;
+using zalvoTro.Report.Resources.Helper;
+using static AlriTec.ReportGenerator;
+
+namespace zalvoTro.Plugins.Tests;
+
+/// <summary>The report configuration page (/report.config) as a user runs it, against the in-memory host and its ERP.</summary>
+[Collection(nameof(HostCollection))]
+public class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
+{
+    private readonly BunitContext context = new();
+    private readonly List<string> written = new();
+
+    public Task InitializeAsync() => Task.CompletedTask;
+
+    public async Task DisposeAsync()
+    {
+        await context.DisposeAsync();
+        foreach (var name in new[] { "Configuration/report.xml", "Configuration/settings.json", "Configuration/dialoganswers_ADM.json" })
+            written.Add(await StorePathAsync(name));
+        foreach (var file in written.Where(File.Exists))
+            File.Delete(file);
+    }
+
+    [Fact]
+    public async Task StartsWithSessionSettingsRegistryAnswersAndTheReportTree()
+    {
+        await WriteStoreFileAsync("Configuration/settings.json", """{ "Magic": { "BreakAfterPage": 7, "CandidateStartPart": 2, "CandidateEndPart": 6 }, "Config": { "UseBufferReading": true, "BufferRecordSize": 3 } }""");
+        await WriteStoreFileAsync("Configuration/report.xml", """{ "Reports": { "RA01": { "Generator": "RA01", "Files": [ { "Id": "RA01KTL", "FileName": "ktl.json", "Title": "Accounts" } ] } } }""");
+        await WriteStoreFileAsync("Configuration/dialoganswers_ADM.json", """{ "Reports": { "01-KTL": [ { "Question": "ACCOUNT_FROM", "Answer": "3000" } ] } }""");
+
+        var page = await OpenAsync();
+
+        Assert.Equal(7, Get<int>(page, "MyBreakAfterPage"));
+        Assert.Equal(3, Get<int>(page, "MyBufferRecordSize"));
+        Assert.NotEmpty(Get<SessionDto>(page, "_sessioninfo").SessionId);
+        Assert.Equal("RA01", Assert.Single(Get<List<ReportInfo>>(page, "_reports")).Generator);
+        Assert.Equal("3000", Get<UserDialogAnswers>(page, "_selectedUserAnswers").Reports["01-KTL"][0].Answer);
+        Assert.Equal([",", "*"], Get<List<ReportNode>>(page, "menus").Select(n => n.NodeId));
+    }
+
+    [Fact]
+    public async Task BrowsesTheTreeToAReportAndLoadsItsLayout()
+    {
+        var page = await OpenAsync();
+
+        await SelectReportAsync(page, "01-KTL");
+
+        Assert.Contains("01-KTL - Account list", page.Markup);
+        var cells = Get<ReportDefinitions>(page, "_reportDefinitions").reportDefinition;
+        Assert.Contains(cells, d => d.Description == "Account number" && d.Source == "KPL.NUM" && d.CELL == 1);
+        Assert.Contains(cells, d => d.Description == "Account name" && d.CELL == 2);
+        Assert.Equal("RA01", Get<ReportNode>(page, "kl").NodeId);
+    }
+
+    [Fact]
+    public async Task MapsCellsToOutputColumns()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+
+        await Call(page, "AddMappingRow");
+        var row = Rows(page).Single();
+        await page.InvokeAsync(() => Invoke<Task>(page, "SelectMappingCellAsync", "2", row));
+        Assert.Equal(("2", "Account name", "KPL.TX1"), (row.Cell, row.Text, row.Source));
+        // format, new line, hold and sum are the row's own
+        row.Format = "N";
+        row.NewLine = row.Hold = row.Sum = true;
+        page.Render();
+        Assert.Contains(page.FindComponents<MudCheckBox<bool>>(), c => c.Instance.Value);
+    }
+
+    /// <summary>The mapping rules: toggling a cell, adding, inserting, moving and removing rows, and the format of a cell.</summary>
+    [Fact]
+    public async Task MappingRowRules()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+
+        await Call(page, "ToggleCell", "1");
+        Assert.Equal("1", Rows(page).Single().Cell);
+        await Call(page, "ToggleCell", "1");
+        Assert.Empty(Rows(page));
+
+        await Call(page, "ToggleCell", "1");
+        await Call(page, "ToggleCell", "2");
+        var (first, second) = (Rows(page)[0], Rows(page)[1]);
+        await Call(page, "MoveRowDown", first);
+        Assert.Equal([second, first], Rows(page));
+        await Call(page, "MoveRowUp", first);
+        Assert.Equal([first, second], Rows(page));
+        await Call(page, "InsertRowBefore", second);
+        await Call(page, "InsertRowAfter", second);
+        Assert.Equal(["1", "", "2", ""], Rows(page).Select(r => r.Cell));
+        await Call(page, "RemoveRow", Rows(page)[1]);
+        Assert.Equal(["1", "2", ""], Rows(page).Select(r => r.Cell));
+
+        Assert.Equal("D", Invoke<string>(page, "ResolveFormat", "N", "D"));
+        Assert.Equal("N", Invoke<string>(page, "ResolveFormat", "N", ""));
+        Assert.Equal("G", Invoke<string>(page, "ResolveFormat", "X", ""));
+    }
+
+    /// <summary>The validation errors (missing, moved, mismatch) and the corrections the dialog suggests and applies.</summary>
+    [Fact]
+    public async Task ValidationFindsMissingMovedAndMismatchedCellsAndAppliesCorrections()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        var rows = Rows(page);
+        rows.Add(new MappingRow { Cell = "1", Title = "Account number                N1 KPL.NUM", Source = "KPL.NUM", Part = "" });
+        rows.Add(new MappingRow { Cell = "9", Title = "Account name                  T1 KPL.TX1", Source = "KPL.TX1", Part = "" });
+        rows.Add(new MappingRow { Cell = "8", Title = "gone", Part = "" });
+        rows.Add(new MappingRow { Cell = "3", Title = "Account list                  T0 TITLE", Source = "OTHER", Part = "" });
+
+        var result = Invoke<Report_Config.MappingValidationResult>(page, "ValidateMappingData");
+
+        Assert.False(result.IsValid);
+        Assert.Equal(["moved", "missing", "mismatch"], result.Errors.Select(e => e.ErrorType));
+        Assert.Equal(2, result.Errors[0].SuggestedNewCell);
+        Assert.Null(result.Errors[1].SuggestedNewCell);
+
+        var corrections = new List<MappingValidationDialog.Correction> { new() { OriginalRow = rows[1], NewCell = "2", NewRow = 0, NewColumn = 0, NewPart = "", NewSource = "KPL.TX1", NewTitle = rows[1].Title } };
+        await Call(page, "OnMappingValidationCorrectionsApplied", corrections);
+        Assert.Equal("2", rows[1].Cell);
+        Assert.DoesNotContain(Get<Report_Config.MappingValidationResult>(page, "lf").Errors, e => e.MappingRow == rows[1]);
+    }
+
+    [Fact]
+    public async Task ValidationDialogOffersTheCorrections()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        Rows(page).Add(new MappingRow { Cell = "9", Title = "Account name                  T1 KPL.TX1", Source = "KPL.TX1", Part = "" });
+
+        _ = page.InvokeAsync(() => Invoke<Task>(page, "RevalidateMappingAsync"));
+
+        await Dialogs(page).WaitForAssertionAsync(() => Assert.NotEmpty(Dialogs(page).FindComponents<MappingValidationDialog>()));
+        var dialog = Dialogs(page).FindComponent<MappingValidationDialog>();
+        Assert.Equal(2, dialog.Instance.Result.Errors.Single().SuggestedNewCell);
+    }
+
+    [Fact]
+    public async Task ResyncAfterTheTemplateChangedMovesRowsToTheirCells()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        var row = new MappingRow { Cell = "2", Row = 9, Column = 9, Format = "G", Title = "old" };
+        Rows(page).Add(row);
+
+        var resync = page.InvokeAsync(() => Invoke<Task>(page, "AktualizovatMapovaniZeSablony"));
+        await ConfirmAsync(page);
+        await resync;
+
+        Assert.Equal(("2", "Account name                  T1 KPL.TX1", "KPL.TX1"), (row.Cell, row.Title, row.Source));
+    }
+
+    [Fact]
+    public async Task SavesAMappingAndItsRegistryEntryReloadsItAndDeletesIt()
+    {
+        await WriteStoreFileAsync("Configuration/settings.json", """{ "Config": { "UseBufferReading": false } }""");
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        await Call(page, "ToggleCell", "1");
+        Get<List<string>>(page, "lg").Add("a note");
+
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+
+        var registry = JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!;
+        var entry = registry.Reports["RA01"].Files.Single();
+        Assert.Equal("RA01KTL", entry.Id);
+        var saved = JsonSerializer.Deserialize<MappingConfig>(await ReadStoreFileAsync("Configuration/" + entry.FileName))!;
+        Assert.Equal("1", saved.Mapping.Single().Cell);
+        Assert.Equal(["a note"], saved.Note);
+
+        // next time: the tree shows the mapped report, selecting it loads its mapping
+        await using var second = new BunitContext();
+        var again = await OpenAsync(second);
+        await SelectReportAsync(again, entry.FileName);
+        Assert.Equal("1", Rows(again).Single().Cell);
+
+        var delete = again.InvokeAsync(() => Invoke<Task>(again, "DeleteMappingAsync"));
+        await ConfirmAsync(again);
+        await delete;
+        Assert.Empty(JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports);
+        Assert.False(File.Exists(await StorePathAsync("Configuration/" + entry.FileName)));
+    }
+
+    /// <summary>The dialog-answer editor: the report's questions from the ERP, locked and date questions, the user's answers kept.</summary>
+    [Fact]
+    public async Task EditsLocksAndKeepsTheReportsDialogAnswers()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-TRA");
+
+        await page.InvokeAsync(() => Invoke<Task>(page, "OnEditClick"));
+        await Dialogs(page).WaitForAssertionAsync(() => Assert.NotEmpty(Dialogs(page).FindComponents<ReportDialogAnswers>()));
+        Assert.Equal(["YEAR", "TYPE"], Get<ReportModel>(page, "_reportModel").Dialog.Select(d => d.Question.Trim()));
+
+        var year = Get<ReportModel>(page, "_reportModel").Dialog[0];
+        await Call(page, "setIsSimpleText", year.Question);
+        await Call(page, "setIsDateQuestion", year.Question);
+        await Call(page, "setDateItem", year, (DateTime?)new DateTime(2026, 1, 31));
+        Assert.Equal("260131", year.Answer);
+        Assert.True(Invoke<bool>(page, "IsSimpleText", year.Question) && Invoke<bool>(page, "IsDateQuestion", year.Question));
+        Assert.Equal(new DateTime(2099, 12, 31), Invoke<DateTime?>(page, "parseDateItem", "991231"));
+
+        await Call(page, "handleLockAnswers");
+        Assert.Equal("260131", Get<Dictionary<string, LockedDialogAnswer>>(page, "_lockedDialogAnswers")[year.Question].Answer);
+
+        await Call(page, "handleCreateDialog");
+        var answers = JsonSerializer.Deserialize<UserDialogAnswers>(await ReadStoreFileAsync("Configuration/dialoganswers_ADM.json"))!;
+        Assert.Equal("260131", answers.Reports["01-TRA"].First(a => a.Question == year.Question).Answer);
+    }
+
+    [Fact]
+    public async Task ExportsOneMappingAndImportsItBack()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        await Call(page, "ToggleCell", "2");
+        var download = context.JSInterop.SetupVoid("downloadJsonFile", _ => true);
+
+        await page.InvokeAsync(() => Invoke<Task>(page, "OnMappingDownloadAsync"));
+
+        var json = (string)download.Invocations.Single().Arguments[1]!;
+        Assert.Contains("\"ReportConfigMapping\"", json);
+        await Call(page, "ClearMappingAsync");
+        Assert.Empty(Rows(page));
+
+        var import = page.FindComponents<Microsoft.AspNetCore.Components.Forms.InputFile>()[0];
+        // the file input's change handler waits for the confirmation, so the upload runs beside the test
+        var upload = Task.Run(() => import.UploadFiles(InputFileContent.CreateFromText(json, "export.json")));
+        await ConfirmAsync(page);
+        await upload;
+        Assert.Equal("2", Rows(page).Single().Cell);
+    }
+
+    [Fact]
+    public async Task ExportsAllMappings()
+    {
+        var page = await OpenAsync();
+        await WriteStoreFileAsync("Configuration/report.xml", """{ "Reports": { "RA01": { "Generator": "RA01", "Files": [ { "Id": "RA01KTL", "FileName": "x.json", "Title": "X" } ] } } }""");
+        await WriteStoreFileAsync("Configuration/x.json", """{ "Mapping": [ { "Cell": "1" } ] }""");
+        var download = context.JSInterop.SetupVoid("downloadJsonFile", _ => true);
+
+        await page.InvokeAsync(() => Invoke<Task>(page, "OnDownloadCustomizedMappingAsync"));
+
+        var json = (string)download.Invocations.Single().Arguments[1]!;
+        Assert.Contains("\"mapping_wrapper\"", json);
+        Assert.Contains("\"x.json\"", json);
+    }
+
+    [Fact]
+    public async Task OpensTheHelpDrawer()
+    {
+        var page = await OpenAsync();
+
+        var help = page.FindComponents<MudIconButton>().First(b => b.Instance.Icon == Icons.Material.Filled.Help);
+        await help.Find("button").ClickAsync(new());
+
+        page.WaitForAssertion(() => Assert.True(page.FindComponents<MudDrawer>()[1].Instance.Open));
+        Assert.True(Get<bool>(page, "kx"));
+    }
+
+    // ---- helpers
+
+    private async Task<IRenderedComponent<Report_Config>> OpenAsync(BunitContext? other = null)
+    {
+        var ctx = other ?? context;
+        ctx.JSInterop.Mode = JSRuntimeMode.Loose;
+        ctx.JSInterop.Setup<string>("reportConfig.libraryPath", _ => true).SetResult("_content/zalvoTro.Plugins");
+        ctx.Services.AddMudServices();
+        ctx.Services.AddSingleton(fixture.Plugin());
+        new Registration().RegisterServices(ctx.Services);
+        ctx.Renderer.SetRendererInfo(new RendererInfo("Server", isInteractive: true));
+        ctx.Render<MudPopoverProvider>();
+        var dialogs = ctx.Render<MudDialogProvider>();
+        var page = ctx.Render<Report_Config>();
+        dialogProviders[page.Instance] = dialogs;
+        await page.WaitForAssertionAsync(() => Assert.NotEmpty(page.FindAll(".mud-treeview-item")), TimeSpan.FromSeconds(10));
+        return page;
+    }
+
+    private static async Task SelectReportAsync(IRenderedComponent<Report_Config> page, string report)
+    {
+        await Click(page, "01");   // the all-reports folder of the data set 01 (node RA01)
+        await page.WaitForAssertionAsync(() => Assert.Contains(report, page.Markup), TimeSpan.FromSeconds(10));
+        await Click(page, report);
+        await page.WaitForAssertionAsync(() => Assert.NotNull(Get<ReportNode>(page, "kk")), TimeSpan.FromSeconds(10));
+        await page.WaitForAssertionAsync(() => Assert.NotEmpty(Get<ReportDefinitions>(page, "_reportDefinitions").reportDefinition), TimeSpan.FromSeconds(10));
+    }
+
+    // the last tree item whose text starts with this (the all-reports folder 01 comes after the data-set folder 01)
+    private static Task Click(IRenderedComponent<Report_Config> page, string text) =>
+        page.FindAll(".mud-treeview-item-content").Last(i => i.TextContent.Trim().StartsWith(text) || (text.Length > 2 && i.TextContent.Contains(text))).ClickAsync(new());
+
+    // the yes button of the message box the page shows
+    private async Task ConfirmAsync(IRenderedComponent<Report_Config> page)
+    {
+        var dialogs = Dialogs(page);
+        await dialogs.WaitForAssertionAsync(() => Assert.NotEmpty(dialogs.FindAll(".mud-message-box .mud-dialog-actions button")), TimeSpan.FromSeconds(5));
+        await dialogs.FindAll(".mud-message-box .mud-dialog-actions button").Last().ClickAsync(new());
+    }
+
+    private readonly Dictionary<object, IRenderedComponent<MudDialogProvider>> dialogProviders = new();
+
+    private IRenderedComponent<MudDialogProvider> Dialogs(IRenderedComponent<Report_Config> page) => dialogProviders[page.Instance];
+
+    private static List<MappingRow> Rows(IRenderedComponent<Report_Config> page) => Get<List<MappingRow>>(page, "Rows");
+
+    private static T Get<T>(IRenderedComponent<Report_Config> page, string name)
+    {
+        const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+        var type = typeof(Report_Config);
+        return (T)(type.GetField(name, flags)?.GetValue(page.Instance) ?? type.GetProperty(name, flags)!.GetValue(page.Instance))!;
+    }
+
+    private static T Invoke<T>(IRenderedComponent<Report_Config> page, string name, params object?[] args) =>
+        (T)typeof(Report_Config).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+            .First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(page.Instance, args)!;
+
+    private static Task Call(IRenderedComponent<Report_Config> page, string name, params object?[] args) =>
+        page.InvokeAsync(() =>
+        {
+            var result = typeof(Report_Config).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+                .First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(page.Instance, args);
+            return result as Task ?? Task.CompletedTask;
+        });
+
+    private async Task<string> StorePathAsync(string name)
+    {
+        var helper = new AppHelper();
+        await helper.InitializeAndSetPath();
+        return Path.Combine(fixture.FileStore, helper.PluginPath, name);
+    }
+
+    private async Task WriteStoreFileAsync(string name, string text)
+    {
+        var file = await StorePathAsync(name);
+        Directory.CreateDirectory(Path.GetDirectoryName(file)!);
+        await File.WriteAllTextAsync(file, text);
+        written.Add(file);
+    }
+
+    private async Task<string> ReadStoreFileAsync(string name)
+    {
+        var file = await StorePathAsync(name);
+        written.Add(file);
+        return await File.ReadAllTextAsync(file);
+    }
+}
