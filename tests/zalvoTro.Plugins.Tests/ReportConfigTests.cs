@@ -23,15 +23,30 @@ public class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
     private readonly BunitContext context = new();
     private readonly List<string> written = new();
 
-    public Task InitializeAsync() => Task.CompletedTask;
+    // the files the page writes, as they were before the test (the host ships settings.json)
+    private readonly Dictionary<string, string?> before = new();
+
+    public async Task InitializeAsync()
+    {
+        foreach (var name in new[] { "Configuration/report.xml", "Configuration/settings.json", "Configuration/dialoganswers_ADM.json" })
+        {
+            var file = await StorePathAsync(name);
+            before[file] = File.Exists(file) ? await File.ReadAllTextAsync(file) : null;
+        }
+    }
 
     public async Task DisposeAsync()
     {
         await context.DisposeAsync();
-        foreach (var name in new[] { "Configuration/report.xml", "Configuration/settings.json", "Configuration/dialoganswers_ADM.json" })
-            written.Add(await StorePathAsync(name));
-        foreach (var file in written.Where(File.Exists))
+        foreach (var file in written.Where(f => !before.ContainsKey(f) && File.Exists(f)))
             File.Delete(file);
+        foreach (var (file, text) in before)
+        {
+            if (text != null)
+                await File.WriteAllTextAsync(file, text);
+            else if (File.Exists(file))
+                File.Delete(file);
+        }
     }
 
     [Fact]
@@ -284,7 +299,6 @@ public class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         ctx.Services.AddMudServices();
         ctx.Services.AddSingleton(fixture.Plugin());
         new Registration().RegisterServices(ctx.Services);
-        ctx.Renderer.SetRendererInfo(new RendererInfo("Server", isInteractive: true));
         ctx.Render<MudPopoverProvider>();
         var dialogs = ctx.Render<MudDialogProvider>();
         var page = ctx.Render<Report_Config>();
