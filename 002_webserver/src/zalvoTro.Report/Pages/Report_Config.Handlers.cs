@@ -171,6 +171,7 @@ public partial class Report_Config
         await EnsureSessionAsync();
         await AppState.GetInfoAsync();
         await OnNext();
+        jt = false;
     }
 
     // a new mapping file of the selected report in the registry (report.xml), under its generator (the report's folder)

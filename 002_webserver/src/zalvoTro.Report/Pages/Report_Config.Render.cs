@@ -158,7 +158,7 @@ public partial class Report_Config
             td.AddComponentParameter(5, nameof(MudSelect<string>.Dense), true);
             td.AddAttribute(6, nameof(MudSelect<string>.ChildContent), (RenderFragment)(items =>
             {
-                foreach (var definition in _reportDefinitions.reportDefinition)
+                foreach (var definition in _reportDefinitions.reportDefinition.Where(d => !string.IsNullOrWhiteSpace(d.TXT)).DistinctBy(d => d.CELL))
                 {
                     var cell = definition.CELL.ToString();
                     items.OpenComponent<MudSelectItem<string>>(7);
