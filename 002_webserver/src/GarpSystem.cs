@@ -12,7 +12,7 @@ public class GarpSystem
     private GarpSocket garpSocket;
     private String company = string.Empty;
     private String sessionId = string.Empty;
-    public string path = 잿();
+    public string path = a.ho.잿();
     public GarpSystem(GarpSocket socket)
     {
         garpSocket = socket;

@@ -1,8 +1,6 @@
 using AlriTec;
-using AlriTec.ReportGenerator;
-using zalvoTro.Report.Etc;
+using static AlriTec.ReportGenerator;
 using zalvoTro.Report.Models;
-using zalvoTro.Report.Views;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;

@@ -33,7 +33,7 @@ namespace zalvoTro.Report.Pages
 
             internal void RenderColumnsPanelTitle(RenderTreeBuilder c)
             {
-                c.AddContent(208, Page.Loc("SUI_Report_Manage_Columns"));
+                c.AddContent(208, Page.잿("SUI_Report_Manage_Columns"));
             }
 
             internal void RenderToolbar(RenderTreeBuilder c)
@@ -47,7 +47,7 @@ namespace zalvoTro.Report.Pages
                 c.CloseComponent();
                 c.AddMarkupContent(243, "\n    ");
                 c.OpenComponent<MudTextField<string>>(244);
-                c.AddComponentParameter(245, nameof(MudTextField<string>.Placeholder), Page.Loc("SUI_Report_Search"));
+                c.AddComponentParameter(245, nameof(MudTextField<string>.Placeholder), Page.잿("SUI_Report_Search"));
                 c.AddComponentParameter(246, nameof(MudTextField<string>.Adornment), Adornment.Start);
                 c.AddComponentParameter(247, nameof(MudTextField<string>.AdornmentIcon), Icons.Material.Filled.Search);
                 c.AddComponentParameter(248, nameof(MudTextField<string>.DebounceInterval), 300d);
@@ -95,7 +95,7 @@ namespace zalvoTro.Report.Pages
                     c.OpenComponent<MudButton>(325);
                     c.AddComponentParameter(326, nameof(MudButton.StartIcon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.FileDownload));
                     c.AddComponentParameter(327, nameof(MudButton.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(Page.IsLoading()));
-                    c.AddComponentParameter(328, nameof(MudButton.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.Export))));
+                    c.AddComponentParameter(328, nameof(MudButton.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.RenderExcel))));
                     c.AddComponentParameter(329, nameof(MudButton.Color), (object?)RuntimeHelpers.TypeCheck<Color>(Color.Info));
                     c.AddComponentParameter(330, nameof(MudButton.Variant), (object?)RuntimeHelpers.TypeCheck<Variant>(Variant.Outlined));
                     c.AddAttribute(331, "ChildContent", (RenderFragment)RenderExportText);
@@ -114,13 +114,13 @@ namespace zalvoTro.Report.Pages
                 c.AddComponentParameter(343, nameof(MudIconButton.Variant), (object?)RuntimeHelpers.TypeCheck<Variant>(Variant.Outlined));
                 c.AddComponentParameter(344, nameof(MudIconButton.Color), (object?)RuntimeHelpers.TypeCheck<Color>(Color.Info));
                 c.AddComponentParameter(345, nameof(MudIconButton.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(ToggleMaximized))));
-                c.AddComponentParameter(346, nameof(MudIconButton.Title), (object?)Page.Loc("SUI_Report_Maximize"));
+                c.AddComponentParameter(346, "title", (object?)Page.잿("SUI_Report_Maximize"));
                 c.CloseComponent();
             }
 
             internal void RenderReportName(RenderTreeBuilder c)
             {
-                c.AddContent(240, Page._reportDef.Name);
+                c.AddContent(240, Page.reportModel.Name);
             }
 
             internal void OnSearchChanged(string c)
@@ -132,7 +132,7 @@ namespace zalvoTro.Report.Pages
             {
                 c.OpenComponent<MudMenuItem>(263);
                 c.AddComponentParameter(264, nameof(MudMenuItem.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.FilterListOff));
-                c.AddComponentParameter(265, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ResetFilters))));
+                c.AddComponentParameter(265, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ClearAllFilters))));
                 c.AddAttribute(266, "ChildContent", (RenderFragment)RenderResetFiltersText);
                 c.CloseComponent();
                 c.AddMarkupContent(268, "\n");
@@ -172,7 +172,7 @@ namespace zalvoTro.Report.Pages
                 c.AddMarkupContent(295, "\n");
                 c.OpenComponent<MudMenuItem>(296);
                 c.AddComponentParameter(297, nameof(MudMenuItem.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.Settings));
-                c.AddComponentParameter(298, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ExportExcel))));
+                c.AddComponentParameter(298, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.RenderExcel))));
                 c.AddComponentParameter(299, nameof(MudMenuItem.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(!Page.HasRows()));
                 c.AddAttribute(300, "ChildContent", (RenderFragment)RenderExportExcelText);
                 c.CloseComponent();
@@ -180,24 +180,24 @@ namespace zalvoTro.Report.Pages
                 c.OpenComponent<MudMenuItem>(303);
                 c.AddComponentParameter(304, nameof(MudMenuItem.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.FilterList));
                 c.AddComponentParameter(305, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ClearColumnFilters))));
-                c.AddComponentParameter(306, nameof(MudMenuItem.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(string.IsNullOrEmpty(Page._search) && !((IEnumerable<ColumnFilter>)Page._columnFilters).Any() && !((IEnumerable<string>)Page.GetHiddenColumns()).Any()));
+                c.AddComponentParameter(306, nameof(MudMenuItem.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(string.IsNullOrEmpty(Page.searchText) && !((IEnumerable<ColumnFilter>)Page.extensionDataGridColumnFilter).Any() && !((IEnumerable<string>)Page.GetHiddenColumns()).Any()));
                 c.AddAttribute(307, "ChildContent", (RenderFragment)RenderClearColumnFiltersText);
                 c.CloseComponent();
             }
 
             internal void RenderResetFiltersText(RenderTreeBuilder c)
             {
-                c.AddContent(267, Page.Loc("SUI_Report_ClearAllFilters"));
+                c.AddContent(267, Page.잿("SUI_Report_ClearAllFilters"));
             }
 
             internal void ShowFilterPanel()
             {
-                Page._showFilterPanel = true;
+                Page.isFilterPanelExpanded = true;
             }
 
             internal void RenderShowFiltersText(RenderTreeBuilder c)
             {
-                c.AddContent(272, Page.Loc("SUI_Report_ShowFilters"));
+                c.AddContent(272, Page.잿("SUI_Report_ShowFilters"));
             }
 
             internal void ShowColumnsPanel()
@@ -207,52 +207,52 @@ namespace zalvoTro.Report.Pages
 
             internal void RenderManageColumnsText(RenderTreeBuilder c)
             {
-                c.AddContent(276, Page.Loc("SUI_Report_Manage_Columns"));
+                c.AddContent(276, Page.잿("SUI_Report_Manage_Columns"));
             }
 
             internal void RenderNoColumnsText(RenderTreeBuilder c)
             {
-                c.AddContent(280, Page.Loc("SUI_Report_Manage_Columns"));
+                c.AddContent(280, Page.잿("SUI_Report_Manage_Columns"));
             }
 
             internal void RenderResetColumnsText(RenderTreeBuilder c)
             {
-                c.AddContent(287, Page.Loc("SUI_Report_ResetAllColumns"));
+                c.AddContent(287, Page.잿("SUI_Report_ResetAllColumns"));
             }
 
             internal void RenderExportCsvText(RenderTreeBuilder c)
             {
-                c.AddContent(294, Page.Loc("SUI_Report_ExportCsv"));
+                c.AddContent(294, Page.잿("SUI_Report_ExportCsv"));
             }
 
             internal void RenderExportExcelText(RenderTreeBuilder c)
             {
-                c.AddContent(301, Page.Loc("SUI_Report_ExportExcel"));
+                c.AddContent(301, Page.잿("SUI_Report_ExportExcel"));
             }
 
             internal void RenderClearColumnFiltersText(RenderTreeBuilder c)
             {
-                c.AddContent(308, Page.Loc("SUI_Report_ClearColumnFilters"));
+                c.AddContent(308, Page.잿("SUI_Report_ClearColumnFilters"));
             }
 
             internal void RenderApplyFiltersText(RenderTreeBuilder c)
             {
-                c.AddContent(316, Page.Loc("SUI_Report_ApplyFilters"));
+                c.AddContent(316, Page.잿("SUI_Report_ApplyFilters"));
             }
 
             internal void RenderClearFiltersText(RenderTreeBuilder c)
             {
-                c.AddContent(324, Page.Loc("SUI_Report_ClearFilters"));
+                c.AddContent(324, Page.잿("SUI_Report_ClearFilters"));
             }
 
             internal void RenderExportText(RenderTreeBuilder c)
             {
-                c.AddContent(332, Page.Loc("SUI_Report_Export"));
+                c.AddContent(332, Page.잿("SUI_Report_Export"));
             }
 
             internal void RenderRefreshText(RenderTreeBuilder c)
             {
-                c.AddContent(339, Page.Loc("SUI_Report_Refresh"));
+                c.AddContent(339, Page.잿("SUI_Report_Refresh"));
             }
 
             internal void ToggleMaximized()
@@ -314,42 +314,42 @@ namespace zalvoTro.Report.Pages
 
             internal void RenderOption1Text(RenderTreeBuilder c)
             {
-                c.AddContent(407, Page.Loc("SUI_Report_Option1"));
+                c.AddContent(407, Page.잿("SUI_Report_Option1"));
             }
 
             internal void RenderOption2Text(RenderTreeBuilder c)
             {
-                c.AddContent(412, Page.Loc("SUI_Report_Option2"));
+                c.AddContent(412, Page.잿("SUI_Report_Option2"));
             }
 
             internal void RenderOption3Text(RenderTreeBuilder c)
             {
-                c.AddContent(417, Page.Loc("SUI_Report_Option3"));
+                c.AddContent(417, Page.잿("SUI_Report_Option3"));
             }
 
             internal void RenderOption4Text(RenderTreeBuilder c)
             {
-                c.AddContent(422, Page.Loc("SUI_Report_Option4"));
+                c.AddContent(422, Page.잿("SUI_Report_Option4"));
             }
 
             internal void RenderOption5Text(RenderTreeBuilder c)
             {
-                c.AddContent(427, Page.Loc("SUI_Report_Option5"));
+                c.AddContent(427, Page.잿("SUI_Report_Option5"));
             }
 
             internal void RenderOption6Text(RenderTreeBuilder c)
             {
-                c.AddContent(432, Page.Loc("SUI_Report_Option6"));
+                c.AddContent(432, Page.잿("SUI_Report_Option6"));
             }
 
             internal void SetDate(DateTime? c)
             {
-                Page._selectedDate = c;
+                Page.selectedDate = c;
             }
 
             internal void SetFilterText(string c)
             {
-                Page._filterText = c;
+                Page.columnFilterText = c;
             }
 
             internal void RenderChoiceItems(RenderTreeBuilder c)
@@ -361,22 +361,22 @@ namespace zalvoTro.Report.Pages
 
             internal void RenderChoice1Text(RenderTreeBuilder c)
             {
-                c.AddContent(449, Page.Loc("SUI_Report_Choice1"));
+                c.AddContent(449, Page.잿("SUI_Report_Choice1"));
             }
 
             internal void RenderChoice2Text(RenderTreeBuilder c)
             {
-                c.AddContent(454, Page.Loc("SUI_Report_Choice2"));
+                c.AddContent(454, Page.잿("SUI_Report_Choice2"));
             }
 
             internal void RenderNotSetText(RenderTreeBuilder c)
             {
-                c.AddContent(463, Page.Loc("SUI_Report_Set_Not_Set"));
+                c.AddContent(463, Page.잿("SUI_Report_Set_Not_Set"));
             }
 
             internal void RenderNoNameText(RenderTreeBuilder c)
             {
-                c.AddContent(470, Page.Loc("SUI_Report_No_Name"));
+                c.AddContent(470, Page.잿("SUI_Report_No_Name"));
             }
 
             private static void RenderSelectItem(RenderTreeBuilder c, int sequence, int valueSequence, int value, int contentSequence, RenderFragment content)

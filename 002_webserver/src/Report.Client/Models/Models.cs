@@ -107,7 +107,7 @@ namespace zalvoTro.Report.Models
         public string Value { get; set; }
     }
 
-    public class UserReportViews
+    public partial class UserReportViews
     {
         public Dictionary<string, Dictionary<string, ReportView>> Reports { get; set; } = [];
     }

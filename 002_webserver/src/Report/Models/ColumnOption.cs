@@ -1,6 +1,6 @@
 namespace zalvoTro.Report.Models
 {
-    public class ColumnOption
+    public partial class ColumnOption
     {
         public string? Id { get; set; }
         public string? Name { get; set; }

@@ -11,13 +11,13 @@ public partial class Report : ComponentBase, IDisposable
 {
     private async Task<GridData<DynamicRow>> LoadServerData(GridState<DynamicRow> state)
     {
-        쟴잔 = 쟴잯;
+        displayedRows = loadedRows;
 
         var fixedRows = new List<DynamicRow>();
         var dataRows = new List<DynamicRow>();
 
         // 분류
-        foreach (var row in 쟴잔)
+        foreach (var row in displayedRows)
         {
             if (row.Part.Equals(a.ho.쟫잖(), StringComparison.OrdinalIgnoreCase) ||
                 row.Part.Equals(a.ho.쟫잞(), StringComparison.OrdinalIgnoreCase) ||
@@ -30,61 +30,53 @@ public partial class Report : ComponentBase, IDisposable
                 dataRows.Add(row);
             }
         }
-        쟴잔 = dataRows;
+        displayedRows = dataRows;
 
         // 필터
-        쟴잔 = 쟴잔.Where(잕).ToList();
+        displayedRows = displayedRows.Where(잕).ToList();
 
-        if (!string.IsNullOrWhiteSpace(쟴쟋))
+        if (!string.IsNullOrWhiteSpace(searchText))
         {
-            쟴잔 = 쟴잔.Where(쟊).ToList();
+            displayedRows = displayedRows.Where(쟊).ToList();
         }
 
-        if (쟴잤.Any())
+        if (extensionDataGridColumnFilter.Any())
         {
-            쟴잔 = 쟴잔.Where(잿).ToList();
+            displayedRows = displayedRows.Where(잿).ToList();
         }
 
         // 정렬
-        if (!string.IsNullOrEmpty(쟴읾))
+        if (!string.IsNullOrEmpty(selectedSortingColumn))
         {
-            var sortColumn = 쟴입.FirstOrDefault(잿);
+            var sortColumn = columnOptions.FirstOrDefault(IsSelectedSortingColumn);
             if (sortColumn?.Format == a.ho.잎())
             {
-                쟴잔 = 쟴쟱
-                    ? 쟴잔.OrderBy(자).ToList()
-                    : 쟴잔.OrderByDescending(쟫).ToList();
+                displayedRows = isSortingAscending
+                    ? displayedRows.OrderBy(GetSortDecimalAscending).ToList()
+                    : displayedRows.OrderByDescending(GetSortDecimalDescending).ToList();
             }
             else if (sortColumn?.Format == a.ho.인())
             {
-                쟴잔 = 쟴쟱
-                    ? 쟴잔.OrderBy(쟄).ToList()
-                    : 쟴잔.OrderByDescending(쟓).ToList();
+                displayedRows = isSortingAscending
+                    ? displayedRows.OrderBy(GetSortDateAscending).ToList()
+                    : displayedRows.OrderByDescending(GetSortDateDescending).ToList();
             }
             else
             {
-                쟴잔 = 쟴쟱
-                    ? 쟴잔.OrderBy(쟔).ToList()
-                    : 쟴잔.OrderByDescending(쟙).ToList();
+                displayedRows = isSortingAscending
+                    ? displayedRows.OrderBy(GetSortTextAscending).ToList()
+                    : displayedRows.OrderByDescending(GetSortTextDescending).ToList();
             }
         }
 
         // 하위 요약행 생성 및 배치
-        var rows = 쟴잔.Where(row => !row.IsSummaryRow).ToList();
+        var rows = displayedRows.Where(row => !row.IsSummaryRow).ToList();
 
         var tasks = 쟓();
 
-        if (쟊().Any())
+        if (groupedColumnIds.Any())
         {
-            foreach (var groupColumn in 쟊())
-            {
-                rows = rows.Where(row => !string.IsNullOrEmpty(Convert.ToString(row[groupColumn]))).ToList();
-            }
-        }
-
-        if (tasks.Any() && 쟊().Any())
-        {
-            var reversedGroupColumns = 쟊().AsEnumerable().Reverse();
+            var reversedGroupColumns = groupedColumnIds.AsEnumerable().Reverse();
 
             foreach (var groupColumn in reversedGroupColumns)
             {
@@ -92,13 +84,13 @@ public partial class Report : ComponentBase, IDisposable
             }
         }
 
-        var totalItems = 자() ? 쟴쟲 : rows.Count;
-        var pagedData = rows.Skip(state.Page * state.PageSize).Take(state.PageSize).ToList();
+        var totalItems = rows.Count;
+        var pagedData = rows;
 
         var items = new List<DynamicRow>();
         if (tasks.Any())
         {
-            var groups = pagedData.GroupBy(쟍);
+            var groups = pagedData.GroupBy(GetRowGroupingKey);
 
             foreach (var group in groups)
             {
@@ -107,7 +99,7 @@ public partial class Report : ComponentBase, IDisposable
                     items.AddRange(group);
 
                     // 그룹별 요약행 추가
-                    if (쟊().Count > 0)
+                    if (groupedColumnIds.Count > 0)
                     {
                         var groupSummary = 잿(group, tasks);
                         if (groupSummary != null) items.Add(groupSummary);
@@ -116,7 +108,7 @@ public partial class Report : ComponentBase, IDisposable
             }
 
             // 전체 요약행은 현재 페이지가 마지막 페이지일 때만 출력
-            if ((state.Page + 1) * state.PageSize >= totalItems)
+            if (rows.Any())
             {
                 var totalSummary = 잿(rows, tasks);
                 if (totalSummary != null)
@@ -128,10 +120,15 @@ public partial class Report : ComponentBase, IDisposable
             items.AddRange(pagedData);
         }
 
+        // subtotals and the grand total are made over all rows, then the page is cut; fixed rows close the last page
+        totalItems = items.Count;
+        items = items.Skip(state.Page * state.PageSize).Take(state.PageSize).ToList();
+
         var orderedFixedRows = fixedRows
             .OrderBy(row => row.RowId)
             .ToList();
 
+        if ((state.Page + 1) * state.PageSize >= totalItems)
         items.AddRange(orderedFixedRows);
 
         return new GridData<DynamicRow>
@@ -145,7 +142,7 @@ public partial class Report : ComponentBase, IDisposable
     {
         try
         {
-            var json = await 쟋쟂.GetFile(쟋잁, fileName);
+            var json = await CalledFromAppHelper.GetFile(GARPAppPluginService, fileName);
 
             if (string.IsNullOrWhiteSpace(json))
                 return null;
@@ -160,11 +157,11 @@ public partial class Report : ComponentBase, IDisposable
 
     private async Task<UserDialogAnswers> LoadUserDialogAnswersAsync()
     {
-        var path = Path.Combine(쟋쟂.PluginPath, string.Concat(a.ho.쟓쟗(), 쟋잁.UserId, a.ho.읻()));
+        var path = Path.Combine(CalledFromAppHelper.PluginPath, string.Concat(a.ho.쟓쟗(), GARPAppPluginService.UserId, a.ho.읻()));
 
         try
         {
-            var bytes = await 쟋잁.ApiHttpClient.GetByteArrayAsync(path);
+            var bytes = await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(path);
             var json = Encoding.UTF8.GetString(bytes);
             return JsonSerializer.Deserialize<UserDialogAnswers>(json) ?? new UserDialogAnswers();
         }
@@ -176,11 +173,11 @@ public partial class Report : ComponentBase, IDisposable
 
     private async Task<UserReportViews> LoadUserReportViewsAsync()
     {
-        var path = Path.Combine(쟋쟂.PluginPath, string.Concat(a.ho.쟙읿(), 쟋잁.UserId, a.ho.읻()));
+        var path = Path.Combine(CalledFromAppHelper.PluginPath, string.Concat(a.ho.쟙읿(), GARPAppPluginService.UserId, a.ho.읻()));
 
         try
         {
-            var bytes = await 쟋잁.ApiHttpClient.GetByteArrayAsync(path);
+            var bytes = await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(path);
             var json = Encoding.UTF8.GetString(bytes);
             return JsonSerializer.Deserialize<UserReportViews>(json) ?? new UserReportViews();
         }
@@ -192,31 +189,31 @@ public partial class Report : ComponentBase, IDisposable
 
     private async Task ApplyViewAsync(string viewName)
     {
-        if (string.IsNullOrWhiteSpace(viewName) || !쟴쟕.Reports.TryGetValue(쟴잧.Id, out var views) || !views.TryGetValue(viewName, out var view))
+        if (string.IsNullOrWhiteSpace(viewName) || !userReportViews.Reports.TryGetValue(reportModel.Id, out var views) || !views.TryGetValue(viewName, out var view))
             return;
         잿(new List<string>(view.SelectedColumns));
-        쟴잤 = view.ActiveFilters.Select(filter => new ColumnFilter
+        extensionDataGridColumnFilter = view.ActiveFilters.Select(filter => new ColumnFilter
         {
             ColumnId = filter.ColumnId,
             Operator = filter.Operator,
             Value = filter.Value
         }).ToList();
 
-        쟴(new List<string>(view.GroupByColumns));
-        쟴잁 = new Dictionary<string, int>(view.ColumnLogicalOperators);
-        쟴읾 = view.SortColumn;
-        쟴쟱 = view.SortAscending;
-        쟴쟁 = viewName;
+        groupedColumnIds = new List<string>(view.GroupByColumns);
+        columnLogicalOperators = new Dictionary<string, int>(view.ColumnLogicalOperators);
+        selectedSortingColumn = view.SortColumn;
+        isSortingAscending = view.SortAscending;
+        selectedViewName = viewName;
 
-        foreach (var column in 쟴입)
+        foreach (var column in columnOptions)
         {
-            column.IsSelected = 잿().Contains(column.Id);
-            column.IsGrouped = 쟊().Contains(column.Id);
+            column.IsSelected = GetVisibleColumnIds().Contains(column.Id);
+            column.IsGrouped = groupedColumnIds.Contains(column.Id);
         }
 
-        await 쟴쟑.ReloadServerData();
+        await NonMudDataGridRef.ReloadServerData();
 
-        쟋잱.Add(잿(a.ho.쟙잗()).Replace(a.ho.쟫장(), viewName), Severity.Success);
+        Snackbar.Add(잿(a.ho.쟙잗()).Replace(a.ho.쟫장(), viewName), Severity.Success);
     }
 
     private async Task CloseViewDialogAsync()

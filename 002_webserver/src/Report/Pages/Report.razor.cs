@@ -1,4 +1,4 @@
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using zalvoTro.Report.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;

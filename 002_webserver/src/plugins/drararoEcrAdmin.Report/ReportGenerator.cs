@@ -644,7 +644,7 @@ public partial class ReportGenerator : IDisposable
         }
     }
 
-    public class ReportColumn
+    public partial class ReportColumn
     {
         private int _key;
 

@@ -2,14 +2,13 @@ using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
 using zalvoTro.Report.Models;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using MudBlazor;
 using Plugin.Shared;
 using PluginSettings;
-using static zalvoTro.Report.Services.ReportCommon;
 
 namespace zalvoTro.Report.Pages;
 

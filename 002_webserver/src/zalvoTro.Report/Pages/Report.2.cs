@@ -1,11 +1,10 @@
-using AlriTec.Navigation;
 using zalvoTro.Report.Services;
 using MudBlazor;
 using zalvoTro.Report.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using System;
 using System.Collections.Generic;
 using System.Linq;

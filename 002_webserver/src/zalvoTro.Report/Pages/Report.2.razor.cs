@@ -23,7 +23,7 @@ namespace zalvoTro.Report.Pages
       public async Task RenderExcel()
       {
          SetBusy(true);
-         statusText = Localized(ReportLocalizedTexts.wait);
+         statusText = 잿(ReportLocalizedTexts.wait);
          await InvokeAsync(StateHasChanged);
 
          var report = new StringBuilder();
@@ -35,7 +35,7 @@ namespace zalvoTro.Report.Pages
          report.Append(ReportLocalizedTexts.html_style);
          report.Append(ReportLocalizedTexts.html_body);
 
-         report.Append(ReportLocalizedTexts.table1).Append(Localized(ReportLocalizedTexts.scan)).Append(ReportLocalizedTexts.table2).Append(reportModel.Name).Append(ReportLocalizedTexts.table3);
+         report.Append(ReportLocalizedTexts.table1).Append(잿(ReportLocalizedTexts.scan)).Append(ReportLocalizedTexts.table2).Append(reportModel.Name).Append(ReportLocalizedTexts.table3);
          report.Append(ReportLocalizedTexts.table_start);
 
          foreach (var header in exports)
@@ -45,7 +45,7 @@ namespace zalvoTro.Report.Pages
          report.Append(ReportLocalizedTexts.close_header_row);
 
 
-         foreach (var row in rows)
+         foreach (var row in displayedRows)
          {
             report.Append(ReportLocalizedTexts.tr);
             foreach (var row_data in exports)
@@ -56,31 +56,30 @@ namespace zalvoTro.Report.Pages
          }
          report.Append(ReportLocalizedTexts.table_end);
 
-         Snackbar.Add(Localized(ReportLocalizedTexts.print) ?? "", Severity.Success);
+         Snackbar.Add(잿(ReportLocalizedTexts.print) ?? "", Severity.Success);
 
          SetBusy(false);
          await InvokeAsync(StateHasChanged);
 
 
-         await JSRuntime.InvokeVoidAsync(ReportLocalizedTexts.downloadExcel, report.ToString());
+         await CalledFromJsRuntime.InvokeVoidAsync(ReportLocalizedTexts.downloadExcel, report.ToString());
       }
 
       public async Task<List<DynamicRow>> QueryReport()
       {
-         statusText = Localized(ReportLocalizedTexts.wait);
+         statusText = 잿(ReportLocalizedTexts.wait);
 
          var result = new List<DynamicRow>();
 
 
-         var http = ApiService.ApiHttpClient;
+         var http = GARPAppPluginService.ApiHttpClient;
 
          List<List<KeyValuePair<int, string>>>? lists = new();
 
 
-         var filepath = Path.Combine(PluginInfo.PluginPath, ReportLocalizedTexts.sqlgql);
-         var text = await ApiService.ApiHttpClient.GetByteArrayAsync(filepath).ConfigureAwait(true);
+         var filepath = Path.Combine(CalledFromAppHelper.PluginPath, ReportLocalizedTexts.sqlgql);
 
-         using (var garpSocket = new GarpSocket(http, session.SessionId, ApiService.CompanyId))
+         using (var garpSocket = new GarpSocket(http, currentSession.SessionId, GARPAppPluginService.CompanyId))
          {
             var garpSystem = new GarpSystem(garpSocket);
 
@@ -112,11 +111,11 @@ namespace zalvoTro.Report.Pages
             }
 
             var cols = -1;
-            var reportResult = await garpReport.RunReportAsync(reportJson, 0, cols, LanguageSettings.languagePrefix, "");
+            var reportResult = await garpReport.RawReportAsync(reportModel.Id, reportModel.Dialog.ToDictionary(d => d.Question, d => d.Answer ?? ""), reportModel.Data.Select(x => x.KEY).ToArray(), reportModel.Data.Select(x => x.KEY).FirstOrDefault(), reportModel.RangeFrom ?? "", reportModel.RangeTo ?? "", reportModel.Date ?? "");
 
             if (reportResult == null)
             {
-               Snackbar.Add(Localized(ReportLocalizedTexts.queryError) ?? "", Severity.Error);
+               Snackbar.Add(잿(ReportLocalizedTexts.queryError) ?? "", Severity.Error);
                return [];
             }
 
@@ -132,7 +131,7 @@ namespace zalvoTro.Report.Pages
                // 각 Format별로 쿼리 값을 직접 할당
                foreach (var col in cols2)
                {
-                  if (int.TryParse(col.Format.Substring(1), out int formatIndex) && formatIndex >= 1 && formatIndex <= 30)
+                  if (col.Format?.Length > 1 && int.TryParse(col.Format.Substring(1), out int formatIndex) && formatIndex >= 1 && formatIndex <= 30)
                   {
                      var value = firstRow.FirstOrDefault(x => x.Key == col.KEY).Value ?? "";
                      queryValues[formatIndex - 1] = value; // 0-base로 배열에 저장
@@ -160,7 +159,7 @@ namespace zalvoTro.Report.Pages
 
 
 
-            result = (await Task.WhenAll(reportResult.Select(LoadRow))).ToList();
+            result = (await Task.WhenAll(reportResult.Select(asyncDelayedNonMudDataGridLoaderExample))).ToList();
 
          }
 

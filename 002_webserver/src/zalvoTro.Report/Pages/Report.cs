@@ -1,4 +1,4 @@
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using MudBlazor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -18,14 +18,14 @@ public partial class Report : ComponentBase, IDisposable
 			builder.AddAttribute(38, ReportStrings.ChildContentParameter(), 쟔쟇 ??= BuildHeaderText);
 			builder.CloseComponent();
 			builder.AddMarkupContent(40, ReportStrings.RangeFromMarkup());
-			FieldFactory.CreateField<string>(builder, 41, 42, 쟔잉.Localize(ReportStrings.RangeFromLabelKey()), 43, 쟔잉.CurrentReport.RangeFrom, 44,
+			FieldFactory.CreateField<string>(builder, 41, 42, 쟔잉.잿(ReportStrings.RangeFromLabelKey()), 43, 쟔잉.reportModel.RangeFrom, 44,
 				EventCallback.Factory.Create<string>(쟔잉, 쟔쟷 ??= SetRangeFrom));
 			builder.AddMarkupContent(45, ReportStrings.FieldSpacerMarkup());
-			FieldFactory.CreateRangeToField<string>(builder, 46, 47, 쟔잉.Localize(ReportStrings.RangeToLabelKey()), 48, 쟔잉.CurrentReport.RangeTo, 49,
+			FieldFactory.CreateRangeToField<string>(builder, 46, 47, 쟔잉.잿(ReportStrings.RangeToLabelKey()), 48, 쟔잉.reportModel.RangeTo, 49,
 				EventCallback.Factory.Create<string>(쟔잉, 쟔장 ??= SetRangeTo));
 			builder.AddMarkupContent(50, ReportStrings.FieldSpacerMarkup());
 			builder.OpenComponent<MudDatePicker>(51);
-			builder.AddComponentParameter(52, ReportStrings.LabelParameter(), 쟔잉.Localize(ReportStrings.ReportDateLabelKey()));
+			builder.AddComponentParameter(52, ReportStrings.LabelParameter(), 쟔잉.잿(ReportStrings.ReportDateLabelKey()));
 			builder.AddComponentParameter(53, ReportStrings.DateParameter(), 쟔잉.GetReportDate());
 			builder.AddComponentParameter(54, ReportStrings.DateChangedParameter(),
 				EventCallback.Factory.Create<DateTime?>(쟔잉, 쟔쟆 ??= SetReportDate));
@@ -46,9 +46,9 @@ public partial class Report : ComponentBase, IDisposable
 			builder.CloseComponent();
 			builder.CloseElement();
 
-			if (쟔잉.CurrentReport?.Dialog != null)
+			if (쟔잉.reportModel?.Dialog != null)
 			{
-				foreach (ReportDialog dialog in 쟔잉.CurrentReport.Dialog)
+				foreach (ReportDialog dialog in 쟔잉.reportModel.Dialog)
 				{
 					var dialogScope = new DialogItemScope { Parent = this, Item = dialog };
 					bool isLocked = 쟔잉.IsQuestionLocked(dialogScope.Item.Question);
@@ -62,7 +62,7 @@ public partial class Report : ComponentBase, IDisposable
 						builder.AddComponentParameter(101, ReportStrings.IconParameter(), ReportStrings.LockIcon());
 						builder.AddComponentParameter(102, ReportStrings.ColorParameter(), Color.Warning);
 						builder.AddComponentParameter(103, ReportStrings.SizeParameter(), Size.Small);
-						builder.AddComponentParameter(104, ReportStrings.TitleParameter(), 쟔잉.Localize(ReportStrings.LockedTitleKey()));
+						builder.AddComponentParameter(104, ReportStrings.TitleParameter(), 쟔잉.잿(ReportStrings.LockedTitleKey()));
 						builder.CloseComponent();
 						if (isDate)
 						{
@@ -70,7 +70,7 @@ public partial class Report : ComponentBase, IDisposable
 							builder.AddComponentParameter(106, ReportStrings.IconParameter(), ReportStrings.DateIcon());
 							builder.AddComponentParameter(107, ReportStrings.ColorParameter(), Color.Info);
 							builder.AddComponentParameter(108, ReportStrings.SizeParameter(), Size.Small);
-							builder.AddComponentParameter(109, ReportStrings.TitleParameter(), 쟔잉.Localize(ReportStrings.DateQuestionTitleKey()));
+							builder.AddComponentParameter(109, ReportStrings.TitleParameter(), 쟔잉.잿(ReportStrings.DateQuestionTitleKey()));
 							builder.CloseComponent();
 							builder.OpenComponent<MudDatePicker>(110);
 							builder.AddComponentParameter(111, ReportStrings.DateParameter(), 쟔잉.ParseDateAnswer(dialogScope.Item.Answer));
@@ -86,7 +86,7 @@ public partial class Report : ComponentBase, IDisposable
 						LockedDialogAnswer lockedAnswer = 쟔잉.GetLockedAnswer(dialogScope.Item.Question);
 						builder.OpenComponent<MudTooltip>(120);
 						builder.AddComponentParameter(121, ReportStrings.TooltipTextParameter(),
-							쟔잉.Localize(ReportStrings.LockedTooltipKey())
+							쟔잉.잿(ReportStrings.LockedTooltipKey())
 								.Replace(ReportStrings.LockedByToken(), lockedAnswer.LockedBy)
 								.Replace(ReportStrings.LockedDateToken(), lockedAnswer.LockedDate.ToString(ReportStrings.LockedDateFormat())));
 						builder.AddAttribute(122, ReportStrings.ChildContentParameter(), new RenderFragment(StaticFragments.Instance.LockedTooltipContent));
@@ -98,7 +98,7 @@ public partial class Report : ComponentBase, IDisposable
 						builder.AddComponentParameter(128, ReportStrings.IconParameter(), ReportStrings.DateIcon());
 						builder.AddComponentParameter(129, ReportStrings.ColorParameter(), Color.Info);
 						builder.AddComponentParameter(130, ReportStrings.SizeParameter(), Size.Small);
-						builder.AddComponentParameter(131, ReportStrings.TitleParameter(), 쟔잉.Localize(ReportStrings.DateQuestionTitleKey()));
+						builder.AddComponentParameter(131, ReportStrings.TitleParameter(), 쟔잉.잿(ReportStrings.DateQuestionTitleKey()));
 						builder.CloseComponent();
 						builder.OpenComponent<MudDatePicker>(132);
 						builder.AddComponentParameter(133, ReportStrings.DateParameter(), 쟔잉.ParseDateAnswer(dialogScope.Item.Answer));
@@ -130,17 +130,17 @@ public partial class Report : ComponentBase, IDisposable
 
 		internal void BuildHeaderText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(39, 쟔잉.HeaderText);
+			builder.AddContent(39, 쟔잉.reportTitle);
 		}
 
 		internal void SetRangeFrom(string value)
 		{
-			쟔잉.CurrentReport.RangeFrom = value;
+			쟔잉.reportModel.RangeFrom = value;
 		}
 
 		internal void SetRangeTo(string value)
 		{
-			쟔잉.CurrentReport.RangeTo = value;
+			쟔잉.reportModel.RangeTo = value;
 		}
 
 		internal void SetReportDate(DateTime? value)
@@ -150,12 +150,12 @@ public partial class Report : ComponentBase, IDisposable
 
 		internal void BuildActionsTitle(RenderTreeBuilder builder)
 		{
-			builder.AddContent(61, 쟔잉.Localize(ReportStrings.ActionsTitleKey()));
+			builder.AddContent(61, 쟔잉.잿(ReportStrings.ActionsTitleKey()));
 		}
 
 		internal void BuildReportActions(RenderTreeBuilder builder)
 		{
-			if (!string.IsNullOrEmpty(쟔잉.CurrentReport.Id) && 쟔잉.SharedReports.Reports.ContainsKey(쟔잉.CurrentReport.Id))
+			if (!string.IsNullOrEmpty(쟔잉.reportModel.Id) && 쟔잉.userDialogAnswers.Reports.ContainsKey(쟔잉.reportModel.Id))
 			{
 				builder.OpenComponent<MudChip<string>>(67);
 				builder.AddComponentParameter(68, ReportStrings.ColorParameter(), (Color?)Color.Info);
@@ -183,7 +183,7 @@ public partial class Report : ComponentBase, IDisposable
 				EventCallback.Factory.Create<MouseEventArgs>(쟔잉, 쟔잉.SecondaryActionAsync));
 			builder.AddAttribute(88, ReportStrings.ChildContentParameter(), 쟔일 ??= BuildSecondaryActionText);
 			builder.CloseComponent();
-			if (!string.IsNullOrEmpty(쟔잉.CurrentReport.Id) && 쟔잉.SharedReports.Reports.ContainsKey(쟔잉.CurrentReport.Id))
+			if (!string.IsNullOrEmpty(쟔잉.reportModel.Id) && 쟔잉.userDialogAnswers.Reports.ContainsKey(쟔잉.reportModel.Id))
 			{
 				builder.OpenComponent<MudButton>(90);
 				builder.AddComponentParameter(91, ReportStrings.StartIconParameter(), ReportStrings.RemoveActionIcon());
@@ -199,27 +199,27 @@ public partial class Report : ComponentBase, IDisposable
 
 		internal void BuildSharedChipText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(72, 쟔잉.Localize(ReportStrings.SharedChipKey()));
+			builder.AddContent(72, 쟔잉.잿(ReportStrings.SharedChipKey()));
 		}
 
 		internal void BuildPrimaryActionText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(80, 쟔잉.Localize(ReportStrings.PrimaryActionKey()));
+			builder.AddContent(80, 쟔잉.잿(ReportStrings.PrimaryActionKey()));
 		}
 
 		internal void BuildSecondaryActionText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(89, 쟔잉.Localize(ReportStrings.SecondaryActionKey()));
+			builder.AddContent(89, 쟔잉.잿(ReportStrings.SecondaryActionKey()));
 		}
 
 		internal void BuildRemoveActionText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(97, 쟔잉.Localize(ReportStrings.RemoveActionKey()));
+			builder.AddContent(97, 쟔잉.잿(ReportStrings.RemoveActionKey()));
 		}
 
 		internal void BuildSubmitText(RenderTreeBuilder builder)
 		{
-			builder.AddContent(149, 쟔잉.Localize(ReportStrings.SubmitKey()));
+			builder.AddContent(149, 쟔잉.잿(ReportStrings.SubmitKey()));
 		}
 
 		internal void ClearActiveSelection()
@@ -243,7 +243,7 @@ public partial class Report : ComponentBase, IDisposable
 		internal void BuildColumnPopoverContent(RenderTreeBuilder builder)
 		{
 			builder.OpenComponent<MudTooltip>(166);
-			builder.AddComponentParameter(167, ReportStrings.TooltipTextParameter(), 쟔잉.Localize(ReportStrings.CloseTooltipKey()));
+			builder.AddComponentParameter(167, ReportStrings.TooltipTextParameter(), 쟔잉.잿(ReportStrings.CloseTooltipKey()));
 			builder.AddAttribute(168, ReportStrings.ChildContentParameter(), 쟔쟮 ??= BuildColumnCloseButton);
 			builder.CloseComponent();
 			builder.AddMarkupContent(175, ReportStrings.PopoverSpacerMarkup());
@@ -251,7 +251,7 @@ public partial class Report : ComponentBase, IDisposable
 			builder.AddComponentParameter(177, ReportStrings.TypoParameter(), Typo.h6);
 			builder.AddAttribute(178, ReportStrings.ChildContentParameter(), 쟔잣 ??= BuildColumnTitle);
 			builder.CloseComponent();
-			foreach (ColumnOption column in 쟔잉.ColumnOptions)
+			foreach (ColumnOption column in 쟔잉.columnOptions)
 			{
 				var columnScope = new ColumnSelectionScope { Parent = this, Column = column };
 				builder.OpenComponent<MudCheckBox<bool>>(180);
@@ -282,12 +282,12 @@ public partial class Report : ComponentBase, IDisposable
 
 		internal void BuildColumnTitle(RenderTreeBuilder builder)
 		{
-			builder.AddContent(179, 쟔잉.Localize(ReportStrings.ColumnsTitleKey()));
+			builder.AddContent(179, 쟔잉.잿(ReportStrings.ColumnsTitleKey()));
 		}
 
 		internal bool HideGroupPopover()
 		{
-			return 쟔잉.GroupPopoverOpen = false;
+			return 쟔잉._showColumnsPanel = false;
 		}
 
 		internal void BuildGroupPopover(RenderTreeBuilder builder)
@@ -301,15 +301,15 @@ public partial class Report : ComponentBase, IDisposable
 		internal void BuildGroupPopoverContent(RenderTreeBuilder builder)
 		{
 			builder.OpenComponent<MudTooltip>(195);
-			builder.AddComponentParameter(196, ReportStrings.TooltipTextParameter(), 쟔잉.Localize(ReportStrings.CloseTooltipKey()));
-			builder.AddAttribute(197, ReportStrings.ChildContentParameter(), 쟔잾 ??= BuildGroupCloseButton);
+			builder.AddComponentParameter(196, ReportStrings.TooltipTextParameter(), 쟔잉.잿(ReportStrings.CloseTooltipKey()));
+			builder.AddAttribute(197, ReportStrings.ChildContentParameter(), 쟔잾 ??= RenderColumnsPanelCloseButton);
 			builder.CloseComponent();
 			builder.AddMarkupContent(204, ReportStrings.PopoverSpacerMarkup());
 			builder.OpenComponent<MudText>(205);
 			builder.AddComponentParameter(206, ReportStrings.TypoParameter(), Typo.h6);
-			builder.AddAttribute(207, ReportStrings.ChildContentParameter(), 쟔쟨 ??= BuildGroupTitle);
+			builder.AddAttribute(207, ReportStrings.ChildContentParameter(), 쟔쟨 ??= RenderColumnsPanelTitle);
 			builder.CloseComponent();
-			foreach (ColumnOption column in 쟔잉.ColumnOptions)
+			foreach (ColumnOption column in 쟔잉.columnOptions)
 			{
 				var groupScope = new ColumnGroupingScope { Parent = this, Column = column };
 				builder.OpenComponent<MudCheckBox<bool>>(209);

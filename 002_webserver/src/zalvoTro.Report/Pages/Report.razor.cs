@@ -2,7 +2,6 @@ using zalvoTro.Report.Models;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using Plugin.Shared;
-using Plugin.Shared.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +11,7 @@ namespace zalvoTro.Report.Pages
 {
     public partial class Report : ComponentBase, IDisposable
     {
-        private sealed partial class dy
+        private sealed partial class RenderScope
         {
             internal void 잖(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder c)
             {
@@ -20,7 +19,7 @@ namespace zalvoTro.Report.Pages
             }
             internal void 잼(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder c)
             {
-                if (Enumerable.Any<ColumnFilter>((IEnumerable<zalvoTro.Report.Models.ColumnFilter>)쟔잉.쟴잤))
+                if (Enumerable.Any<ColumnFilter>((IEnumerable<zalvoTro.Report.Models.ColumnFilter>)쟔잉.extensionDataGridColumnFilter))
                 {
                     c.OpenComponent<MudBlazor.MudPaper>(512);
                     c.AddComponentParameter(513, "Class", (object)"d-flex gap-4 pa-4 ma-5");
@@ -29,7 +28,7 @@ namespace zalvoTro.Report.Pages
                     c.AddAttribute(516, "ChildContent", (MulticastDelegate)(쟙쟄 ?? (쟙쟄 = new Microsoft.AspNetCore.Components.RenderFragment(잞))));
                     c.CloseComponent();
                 }
-                global::잿.쟴.잿<Report.DynamicRow>(c, 563, (Report.DynamicRow)null, 564, (object)"Progress", 565, 쟔잉.잿("SubGrid"), 566, 쟔잉.잿("Started"), 567, 쟔잉.쟴쟒);
+                global::잿.쟴.잿<Report.DynamicRow>(c, 563, (Report.DynamicRow)null, 564, (object)"Progress", 565, 쟔잉.잿("SubGrid"), 566, 쟔잉.잿("Started"), 567, 쟔잉.pageSizeOptions);
             }
             internal void 잞(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder c)
             {
@@ -41,15 +40,14 @@ namespace zalvoTro.Report.Pages
                 c.CloseComponent();
                 c.AddMarkupContent(523, "\r\n                            ");
                 c.OpenComponent<MudBlazor.MudIconButton>(524);
-                c.AddComponentParameter(525, "Icon", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(쟔잉.쟴잸 ? "Remove" : "Add"));
+                c.AddComponentParameter(525, "Icon", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(쟔잉.isFilterPanelExpanded ? MudBlazor.Icons.Material.Filled.Remove : MudBlazor.Icons.Material.Filled.Add));
                 c.AddComponentParameter(526, "Size", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<MudBlazor.Size>(MudBlazor.Size.Small));
                 c.AddComponentParameter(527, "OnClick", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)쟔잉, 쟙자 ?? (쟙자 = new global::System.Action(쟍)))));
                 c.CloseComponent();
                 c.CloseElement();
-                if (쟔잉.쟴잸)
+                if (쟔잉.isFilterPanelExpanded)
                 {
                     c.OpenComponent<MudBlazor.MudList<string>>(528);
-                    c.AddComponentParameter(529, "Clickable", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
                     c.AddAttribute(530, "ChildContent", (MulticastDelegate)(쟙쟫 ?? (쟙쟫 = new Microsoft.AspNetCore.Components.RenderFragment(잰))));
                     c.CloseComponent();
                 }
@@ -60,11 +58,11 @@ namespace zalvoTro.Report.Pages
             }
             internal void 쟍()
             {
-                쟔잉.쟴잸 = !쟔잉.쟴잸;
+                쟔잉.isFilterPanelExpanded = !쟔잉.isFilterPanelExpanded;
             }
             internal void 잰(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder c)
             {
-                using (IEnumerator<IGrouping<string, ColumnFilter>> x = Enumerable.GroupBy<ColumnFilter, string>((IEnumerable<zalvoTro.Report.Models.ColumnFilter>)쟔잉.쟴잤, Report.dx.쟔읹 ?? (Report.dx.쟔읹 = new Func<ColumnFilter, string>(Report.dx.쟔쟚.잿))).GetEnumerator())
+                using (IEnumerator<IGrouping<string, ColumnFilter>> x = Enumerable.GroupBy<ColumnFilter, string>((IEnumerable<zalvoTro.Report.Models.ColumnFilter>)쟔잉.extensionDataGridColumnFilter, Report.dx.쟔읹 ?? (Report.dx.쟔읹 = new Func<ColumnFilter, string>(Report.dx.쟔쟚.잿))).GetEnumerator())
                 {
                     while (x.MoveNext())
                     {
@@ -72,16 +70,16 @@ namespace zalvoTro.Report.Pages
                         Report.eh zd = new Report.eh();
                         zd.쟍쟎 = this;
                         zd.쟍쟉 = z;
-                        if (!쟔잉.쟴잁.TryGetValue(zd.쟍쟉.Key, out var zz))
+                        if (!쟔잉.columnLogicalOperators.TryGetValue(zd.쟍쟉.Key, out var zz))
                             zz = 1;
-                        zd.쟍임 = zz == 1 ? 쟔잉.잿("d-none") : 쟔잉.잿("mud-hidden");
+                        zd.쟍임 = zz == 1 ? 쟔잉.잿("d-none") : 쟔잉.잿("");
                         global::잿.쟴.jj<string>(c, 531, (string)null, 532, new Microsoft.AspNetCore.Components.RenderFragment(zd.잿));
                     }
                 }
             }
             internal void 잿(object c)
             {
-                쟔잉.쟴쟑 = (MudBlazor.MudDataGrid<Report.DynamicRow>)c;
+                쟔잉.NonMudDataGridRef = (MudBlazor.MudDataGrid<Report.DynamicRow>)c;
             }
             internal void 잿(bool c)
             {
@@ -239,7 +237,6 @@ namespace zalvoTro.Report.Pages
                 c.CloseComponent();
                 c.AddMarkupContent(619, "\r\n                ");
                 c.OpenComponent<MudBlazor.MudList<string>>(620);
-                c.AddComponentParameter(621, "Clickable", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
                 c.AddAttribute(622, "ChildContent", (MulticastDelegate)(쟙쟯 ?? (쟙쟯 = new Microsoft.AspNetCore.Components.RenderFragment(this.읻))));
                 c.CloseComponent();
             }
@@ -346,7 +343,6 @@ namespace zalvoTro.Report.Pages
                 c.CloseComponent();
                 c.AddMarkupContent(695, "\r\n                ");
                 c.OpenComponent<MudBlazor.MudList<string>>(696);
-                c.AddComponentParameter(697, "Clickable", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<bool>(true));
                 c.AddAttribute(698, "ChildContent", (MulticastDelegate)(쟙쟖 ?? (쟙쟖 = new Microsoft.AspNetCore.Components.RenderFragment(this.쟦))));
                 c.CloseComponent();
             }

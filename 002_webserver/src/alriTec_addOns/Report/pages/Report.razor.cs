@@ -4,7 +4,7 @@ using System.Text.Json;
 using zalvoTro.Report.Services;
 using zalvoTro.Report.Models;
 using Microsoft.AspNetCore.Components;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using Microsoft.JSInterop;
 using MudBlazor;
 using Plugin.Shared;
@@ -19,7 +19,6 @@ namespace zalvoTro.Report.Pages
         [Inject] private Resources.Language.LocalLanguageService CalledFromLanguageService { get; set; } = null!;
         [Inject] private NavigationManager CalledFromNavigation { get; set; } = null!;
         [Inject] private IJSRuntime CalledFromJsRuntime { get; set; } = null!;
-        [Inject] private HttpClient CalledFromHttpClient { get; set; } = null!;
         [Inject] private IAppPluginService GARPAppPluginService { get; set; } = null!;
 
         private SessionDto currentSession = new SessionDto();
@@ -83,7 +82,7 @@ namespace zalvoTro.Report.Pages
 
         private sealed class DynamicRowPlaceholder { }
 
-        public class DynamicRow
+        public partial class DynamicRow
         {
             public Dictionary<string, string> Values { get; set; } = new();
 

@@ -3,7 +3,7 @@ using System.Data.Common;
 using System.Globalization;
 using System.Net.WebSockets;
 using System.Text.Json;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using zalvoTro.Report.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -371,7 +371,7 @@ public partial class Report : ComponentBase, IDisposable
             ?? tl;
     }
 
-    private async Task<GridData<DynamicRow>> LoadServerData(GridState<DynamicRow> state)
+    private async Task<GridData<DynamicRow>> LoadServerDataWrapped(GridState<DynamicRow> state)
     {
         try
         {

@@ -5,11 +5,9 @@ using MudBlazor;
 using Plugin.Shared;
 using Microsoft.JSInterop;
 using System.Linq;
-using zalvoTro.Report.Layout;
 using System.Text.Json;
 using zalvoTro.Report.Models;
 using System.IO.Compression;
-using zalvoTro.Report.Service;
 
 namespace zalvoTro.Report.Pages;
 

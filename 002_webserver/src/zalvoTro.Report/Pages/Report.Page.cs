@@ -1,0 +1,575 @@
+using System.Globalization;
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Json;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.JSInterop;
+using MudBlazor;
+using Plugin.Shared;
+using zalvoTro.Report.Components;
+using zalvoTro.Report.Models;
+using static AlriTec.ReportGenerator;
+
+namespace zalvoTro.Report.Pages;
+
+// The report page: one route, the render root that calls the compiled RenderScope's pieces in sequence order,
+// and the state and actions those pieces call by name.
+[Route("/Report")]
+public partial class Report
+{
+    internal const string DateAnswerFormat = "yyMMdd";
+
+    [Inject] private ISnackbar Snackbar { get; set; } = null!;
+    [SupplyParameterFromQuery(Name = "report")] public string? ReportId { get; set; }
+
+    private MudDataGrid<DynamicRow>? NonMudDataGridRef;
+    private Dictionary<string, int> columnLogicalOperators = new();
+    private bool 쟴잹;
+    private bool 쟴잵;
+    private string 쟴잷 = "";
+    private bool 쟴쟇;
+    private bool ColumnPopoverOpen;
+    private bool _showColumnsPanel;
+    private bool _isMaximized;
+    private DynamicRow? _selectedRow;
+    private int _selectedOption = 1;
+    private bool _showApplyButton;
+    private bool _showClearFiltersButton = true;
+    private bool _showExportButton;
+    private bool _buttonPdf;
+    private bool _buttonJson;
+    private object? ActiveSelection;
+    private string statusText = "";
+    private string reportJson = "";
+    private string garpPath = "";
+    private bool IsExistsLBox;
+    private int LBoxAfterSummaryRowVisibilityOrdinalIndex;
+    private readonly RenderScope scope;
+
+    public Report()
+    {
+        scope = new RenderScope { 쟔잉 = this };
+    }
+
+    protected override void BuildRenderTree(RenderTreeBuilder b)
+    {
+        b.OpenComponent<MudPaper>(0);
+        b.AddComponentParameter(1, "Class", _isMaximized ? "pa-2 report-page maximized" : "pa-4 ma-2 report-page");
+        b.AddComponentParameter(2, "ChildContent", (RenderFragment)(c =>
+        {
+            c.OpenComponent<MudExpansionPanels>(3);
+            c.AddComponentParameter(4, "ChildContent", (RenderFragment)(p =>
+            {
+                p.OpenComponent<MudExpansionPanel>(5);
+                p.AddComponentParameter(6, "Text", string.IsNullOrEmpty(reportTitle) ? 잿("SUI_Report_NoReport") : reportTitle);
+                p.AddComponentParameter(7, "Expanded", true);
+                p.AddComponentParameter(8, "ChildContent", (RenderFragment)scope.BuildSettingsPanel);
+                p.CloseComponent();
+            }));
+            c.CloseComponent();
+            c.OpenComponent<MudToolBar>(213);
+            c.AddComponentParameter(214, "Class", "gap-2 px-0");
+            c.AddComponentParameter(215, "WrapContent", true);
+            c.AddComponentParameter(216, "ChildContent", (RenderFragment)(t =>
+            {
+                scope.RenderToolbar(t);
+                ToolbarButton(t, 217, Icons.Material.Filled.ViewColumn, "SUI_Report_Columns", () => ColumnPopoverOpen = !ColumnPopoverOpen);
+                ToolbarButton(t, 218, Icons.Material.Filled.AccountTree, "SUI_Report_Group", () => _showColumnsPanel = !_showColumnsPanel);
+                ToolbarButton(t, 219, Icons.Material.Filled.Save, "SUI_Report_SaveView", SaveViewAsync);
+                ToolbarButton(t, 220, Icons.Material.Filled.SaveAs, "SUI_Report_SaveViewAs", SaveViewAsAsync);
+                ToolbarButton(t, 221, Icons.Material.Filled.FolderOpen, "SUI_Report_ManageViews", ManageViewsAsync);
+                if (CalledFromAppHelperSettings?.Export.ButtonExcel ?? true)
+                    ToolbarButton(t, 222, Icons.Material.Filled.GridOn, "SUI_Report_ExportExcel", RenderExcel);
+                if (_buttonPdf)
+                    ToolbarButton(t, 223, Icons.Material.Filled.PictureAsPdf, "SUI_Report_ExportPdf", ExportPdf);
+                if (_buttonJson)
+                    ToolbarButton(t, 224, Icons.Material.Filled.DataObject, "SUI_Report_ExportJson", ExportJson);
+                ToolbarButton(t, 225, Icons.Material.Filled.Help, "SUI_Report_Help", () => 쟴잹 = true);
+            }));
+            c.CloseComponent();
+            c.OpenComponent<MudPopover>(150);
+            c.AddComponentParameter(151, "Open", ColumnPopoverOpen);
+            c.AddComponentParameter(152, "AnchorOrigin", Origin.TopCenter);
+            c.AddComponentParameter(153, "TransformOrigin", Origin.TopCenter);
+            c.AddComponentParameter(154, "ChildContent", (RenderFragment)scope.BuildColumnPopover);
+            c.CloseComponent();
+            c.OpenComponent<MudPopover>(184);
+            c.AddComponentParameter(185, "Open", _showColumnsPanel);
+            c.AddComponentParameter(186, "AnchorOrigin", Origin.TopCenter);
+            c.AddComponentParameter(187, "TransformOrigin", Origin.TopCenter);
+            c.AddComponentParameter(188, "ChildContent", (RenderFragment)scope.BuildGroupPopover);
+            c.CloseComponent();
+            if (isLoading && isReportModelLoading)
+            {
+                c.OpenComponent<MudProgressLinear>(226);
+                c.AddComponentParameter(227, "Indeterminate", true);
+                c.AddComponentParameter(228, "Color", Color.Primary);
+                c.CloseComponent();
+            }
+            c.OpenComponent<MudText>(229);
+            c.AddComponentParameter(230, "Typo", Typo.caption);
+            c.AddComponentParameter(231, "ChildContent", (RenderFragment)(x => x.AddContent(232, statusText)));
+            c.CloseComponent();
+            c.OpenComponent<MudDataGrid<DynamicRow>>(347);
+            c.AddComponentParameter(497, "ServerData", new Func<GridState<DynamicRow>, Task<GridData<DynamicRow>>>(LoadServerData));
+            c.AddComponentParameter(498, "Columns", (RenderFragment)scope.RenderColumns);
+            c.AddComponentParameter(499, "Dense", true);
+            c.AddComponentParameter(500, "Hover", true);
+            c.AddComponentParameter(501, "Striped", true);
+            c.AddComponentParameter(502, "RowsPerPage", rowsPerPage);
+            c.AddComponentParameter(503, "Loading", isLoading);
+            c.AddComponentParameter(504, "RowStyleFunc", new Func<DynamicRow, int, string>(NonMudDataGridRenderCellColor));
+            c.AddComponentParameter(505, "Height", _isMaximized ? "calc(100vh - 160px)" : "");
+            c.AddComponentParameter(506, "FixedHeader", true);
+            c.AddComponentParameter(511, "PagerContent", (RenderFragment)scope.잼);
+            c.AddComponentReferenceCapture(512, scope.잿);
+            c.CloseComponent();
+            c.OpenComponent<MudDrawer>(568);
+            c.AddComponentParameter(569, "Open", 쟴잹);
+            c.AddComponentParameter(570, "OpenChanged", EventCallback.Factory.Create<bool>(this, scope.잿));
+            c.AddComponentParameter(571, "Anchor", Anchor.End);
+            c.AddComponentParameter(572, "Variant", DrawerVariant.Temporary);
+            c.AddComponentParameter(573, "Width", "420px");
+            c.AddComponentParameter(574, "ChildContent", (RenderFragment)scope.쟛);
+            c.CloseComponent();
+        }));
+        b.CloseComponent();
+    }
+
+    private void ToolbarButton(RenderTreeBuilder t, int seq, string icon, string key, Func<Task> onClick)
+    {
+        t.OpenRegion(seq);
+        t.OpenComponent<MudButton>(0);
+        t.AddComponentParameter(1, "StartIcon", icon);
+        t.AddComponentParameter(2, "Variant", Variant.Outlined);
+        t.AddComponentParameter(3, "Size", Size.Small);
+        t.AddComponentParameter(4, "Disabled", isLoading && isReportModelLoading);
+        t.AddComponentParameter(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, onClick));
+        t.AddComponentParameter(6, "ChildContent", (RenderFragment)(x => x.AddContent(7, 잿(key))));
+        t.CloseComponent();
+        t.CloseRegion();
+    }
+
+    private void ToolbarButton(RenderTreeBuilder t, int seq, string icon, string key, Action onClick)
+        => ToolbarButton(t, seq, icon, key, () => { onClick(); return Task.CompletedTask; });
+
+    // start-up: session, settings, saved answers and views, the chosen report (favourites page or ?report=), locked answers
+    private PluginSettings.Settings? CalledFromAppHelperSettings;
+
+    protected override async Task OnInitializedAsync()
+    {
+        await CalledFromAppHelper.InitializeAndSetPath();
+        try { await CalledFromLanguageService.InitializeAndLoad(GARPAppPluginService, CalledFromAppHelper); } catch { }
+        try
+        {
+            var response = await GARPAppPluginService.ApiHttpClient.PostAsync(a.ho.쟓쟏(), new StringContent(a.ho.잿(), Encoding.UTF8, a.ho.쟓쟉()));
+            currentSession = await response.Content.ReadFromJsonAsync<SessionDto>() ?? new SessionDto();
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine(a.ho.잺() + ex.Message);
+        }
+        CalledFromAppHelperSettings = await CalledFromAppHelper.LoadConfig(GARPAppPluginService, GARPAppPluginService.UserId);
+        if (CalledFromAppHelperSettings != null)
+        {
+            rowsPerPage = CalledFromAppHelperSettings.Report.RowsPerPage > 0 ? CalledFromAppHelperSettings.Report.RowsPerPage : rowsPerPage;
+            _buttonPdf = CalledFromAppHelperSettings.Export.ButtonPDF;
+            _buttonJson = CalledFromAppHelperSettings.Export.ButtonJSON;
+        }
+        userDialogAnswers = await LoadUserDialogAnswersAsync();
+        userReportViews = await LoadUserReportViewsAsync();
+        isLoading = false;
+    }
+
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
+        if (!firstRender)
+            return;
+        string? cached = null, locked = null;
+        try
+        {
+            cached = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, a.ho.쟔쟥());
+            locked = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, "lockedDialogAnswersCache");
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine(ex.Message);
+        }
+        await OpenReportAsync(cached, locked);
+    }
+
+    internal const string StorageGetItem = "getStoredSetting";
+
+    // The report handed over by the favourites page (its JSON and locked answers), else the one named in the query string.
+    internal async Task OpenReportAsync(string? reportCache, string? lockedCache)
+    {
+        if (!string.IsNullOrWhiteSpace(ReportId))
+            reportModel = new ReportModel { Id = ReportId, Name = ReportId, Data = new List<ReportColumn>() };
+        else if (!string.IsNullOrWhiteSpace(reportCache))
+            reportModel = JsonSerializer.Deserialize<ReportModel>(reportCache) ?? reportModel;
+        if (!string.IsNullOrWhiteSpace(lockedCache))
+            lockedDialogAnswers = JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(lockedCache) ?? new();
+        if (string.IsNullOrEmpty(reportModel.Id))
+        {
+            statusText = 잿("SUI_Report_NoReport");
+            isReportModelLoading = false;
+            await InvokeAsync(StateHasChanged);
+            return;
+        }
+        reportModel.Date ??= DateTime.Today.ToString(DateAnswerFormat);
+        reportModel.Data ??= new List<ReportColumn>();
+        reportModel.Dialog = new List<ReportDialog>();
+        try
+        {
+            using var socket = new AlriTec.GarpSocket(GARPAppPluginService.ApiHttpClient, currentSession.SessionId, GARPAppPluginService.CompanyId);
+            var generator = new AlriTec.ReportGenerator(socket);
+            foreach (var question in await generator.GetReportDialogAsync(reportModel.Id) ?? new())
+                reportModel.Dialog.Add(new ReportDialog { Question = question.Key.Trim(), Answer = question.Value?.Trim() ?? "" });
+            if (reportModel.Data.Count == 0)
+                reportModel.Data = ReadCells(await generator.readTheReportDefinitionAsync('F', reportModel.Id, "", [], 'E'));
+        }
+        catch (Exception ex)
+        {
+            Console.WriteLine(ex.Message);
+        }
+        foreach (var dialog in reportModel.Dialog)
+            if (IsQuestionLocked(dialog.Question))
+                dialog.Answer = GetLockedAnswer(dialog.Question).Answer;
+        reportTitle = reportModel.Name;
+        columnOptions = reportModel.Data.Select(c => new ColumnOption { Id = c.Id, Name = string.IsNullOrWhiteSpace(c.TXT) ? c.Id : c.TXT, Format = c.Format, IsSelected = true, Export = true }).ToList();
+        isReportModelLoading = false;
+        statusText = 잿(a.ho.쟙쟟());
+        await InvokeAsync(StateHasChanged);
+    }
+
+    // The definition's cell record: count (3 digits), then per cell 40 bytes: number (3), field (4), width (3), caption (30).
+    private static List<ReportColumn> ReadCells(byte[] record)
+    {
+        var text = Encoding.Latin1.GetString(record ?? []);
+        var cells = new List<ReportColumn>();
+        if (text.Length < 3 || !int.TryParse(text[..3], out var count))
+            return cells;
+        for (var i = 0; i < count && 3 + 40 * i + 43 <= text.Length + 10; i++)
+        {
+            var cell = text.Substring(3 + 40 * i, Math.Min(40, text.Length - 3 - 40 * i)).PadRight(40);
+            if (int.TryParse(cell[..3], out var key))
+                cells.Add(new ReportColumn { KEY = key, TXT = cell.Substring(10, 30).Trim(), POS = i.ToString("D3") });
+        }
+        return cells;
+    }
+
+    public void Dispose()
+    {
+        if (!string.IsNullOrEmpty(currentSession.SessionId))
+            _ = GARPAppPluginService.ApiHttpClient.DeleteAsync(a.ho.쟓쟏().Replace("start", "end/") + currentSession.SessionId);
+    }
+
+    // the localiser and the generator's message callback
+    private string 잿(string text) => CalledFromLanguageService.Get(text) is { Length: > 0 } value && value != "N/A" ? value : text;
+    private void Localized(ref string message) => statusText = message;
+
+    private void SetBusy(bool busy)
+    {
+        isLoading = busy;
+    }
+
+    private bool IsLoading() => isLoading;
+    private string GetSearchText() => searchText;
+    private bool HasRows() => loadedRows.Any();
+    private IEnumerable<ColumnOption> GetAllColumns() => columnOptions;
+    private List<string> GetColumnOrder() => columnOptions.Where(c => c.IsSelected).Select(c => c.Id).ToList();
+    private List<string> GetHiddenColumns() => columnOptions.Where(c => !c.IsSelected).Select(c => c.Id).ToList();
+    private List<string> GetVisibleColumnIds() => GetColumnOrder();
+    private string GetColumnName(string id) => columnOptions.FirstOrDefault(c => c.Id == id)?.Name ?? id;
+    private bool MainReportModelDialogIsHidden(string question) => hiddenDialogQuestions.Contains(question);
+    private string GetRowGroupingKey(DynamicRow row) => string.Join("|", groupedColumnIds.Select(id => row[id]));
+
+    private decimal? GetSummedColumnValue(string value)
+        => decimal.TryParse(value, NumberStyles.Number | NumberStyles.AllowLeadingSign | NumberStyles.AllowTrailingSign, CultureInfo.InvariantCulture, out var number) ? number : null;
+
+    private void 잿(List<string> visible)
+    {
+        foreach (var column in columnOptions)
+            column.IsSelected = visible.Contains(column.Id);
+    }
+
+    private async Task SetSearch(string value)
+    {
+        searchText = value ?? "";
+        await reloadNonMudDataGrid();
+    }
+
+    // filters: predicates of LoadServerData and the actions of the toolbar and header popovers
+    private bool 잕(DynamicRow row) => !row.IsSummaryRow;
+
+    private bool 쟊(DynamicRow row) => row.Values.Values.Any(v => v?.Contains(searchText, StringComparison.OrdinalIgnoreCase) == true);
+
+    private bool 잿(DynamicRow row)
+    {
+        foreach (var column in extensionDataGridColumnFilter.GroupBy(f => f.ColumnId))
+        {
+            var any = columnLogicalOperators.TryGetValue(column.Key, out var join) && join == 2;
+            var format = columnOptions.FirstOrDefault(c => c.Id == column.Key)?.Format;
+            var matches = column.Select(f => IsMatchFilter(row[column.Key], f, format));
+            if (any ? !matches.Any(m => m) : !matches.All(m => m))
+                return false;
+        }
+        return true;
+    }
+
+    // operators 1 contains, 2 equals, 3 not equals, 4 starts with, 5 greater than, 6 less than (numbers and dates compared as such)
+    internal static bool IsMatchFilter(string value, ColumnFilter filter, string? format)
+    {
+        value ??= "";
+        var other = filter.Value ?? "";
+        int Compare()
+        {
+            if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out var l) && decimal.TryParse(other, NumberStyles.Number, CultureInfo.InvariantCulture, out var r))
+                return l.CompareTo(r);
+            if (format == a.ho.인() && DateTime.TryParse(value, out var ld) && DateTime.TryParse(other, out var rd))
+                return ld.CompareTo(rd);
+            return string.Compare(value, other, StringComparison.OrdinalIgnoreCase);
+        }
+        return filter.Operator switch
+        {
+            1 => value.Contains(other, StringComparison.OrdinalIgnoreCase),
+            2 => value.Equals(other, StringComparison.OrdinalIgnoreCase),
+            3 => !value.Equals(other, StringComparison.OrdinalIgnoreCase),
+            4 => value.StartsWith(other, StringComparison.OrdinalIgnoreCase),
+            5 => Compare() > 0,
+            6 => Compare() < 0,
+            _ => true,
+        };
+    }
+
+    private async Task ApplyFilters()
+    {
+        if (!string.IsNullOrEmpty(selectedColumnFilterId) && !string.IsNullOrEmpty(columnFilterText))
+            extensionDataGridColumnFilter.Add(new ColumnFilter { ColumnId = selectedColumnFilterId, Operator = _selectedOption, Value = columnFilterText });
+        selectedColumnFilterId = "";
+        columnFilterText = "";
+        await reloadNonMudDataGrid();
+    }
+
+    private async Task RemoveFilterAsync(ColumnFilter filter)
+    {
+        extensionDataGridColumnFilter.Remove(filter);
+        await reloadNonMudDataGrid();
+    }
+
+    private async Task ClearAllFilters()
+    {
+        extensionDataGridColumnFilter.Clear();
+        searchText = "";
+        await reloadNonMudDataGrid();
+    }
+
+    private async Task ClearColumnFilters()
+    {
+        foreach (var column in columnOptions)
+            column.IsSelected = true;
+        await ClearAllFilters();
+    }
+
+    private async Task ResetAllColumns()
+    {
+        foreach (var column in columnOptions)
+        {
+            column.IsSelected = true;
+            column.IsGrouped = false;
+        }
+        groupedColumnIds.Clear();
+        await reloadNonMudDataGrid();
+        Snackbar.Add(잿(a.ho.쟙잪()), Severity.Info);
+    }
+
+    private Task 잜() => ResetAllColumns();
+
+    // totals: the number columns, and one summary row over a set of rows
+    private List<string> 쟓() => columnOptions.Where(c => c.Format == a.ho.잎() || reportModel.Data?.Any(d => d.Id == c.Id && d.Summarize) == true).Select(c => c.Id).ToList();
+
+    private DynamicRow? 잿(IEnumerable<DynamicRow> rows, List<string> sumColumns)
+    {
+        var list = rows.ToList();
+        if (list.Count == 0)
+            return null;
+        var values = new Dictionary<string, string>();
+        foreach (var id in groupedColumnIds)
+            values[id] = list[0][id];
+        foreach (var id in sumColumns)
+            values[id] = list.Sum(r => GetSummedColumnValue(r[id]) ?? 0m).ToString(CultureInfo.InvariantCulture);
+        var first = GetColumnOrder().FirstOrDefault(id => !sumColumns.Contains(id));
+        if (first != null)
+            values[first] = (values.TryGetValue(first, out var key) && list.Count < displayedRows.Count(r => !r.IsSummaryRow) ? key + " " : "") + 잿("SUI_Report_Total");
+        return new DynamicRow { Values = values, IsSummaryRow = true };
+    }
+
+    // run the report
+    private async Task SubmitAsync()
+    {
+        SetBusy(true);
+        await InvokeAsync(StateHasChanged);
+        try
+        {
+            loadedRows = await QueryReport();
+            statusText = $"{loadedRows.Count} {잿("SUI_Report_Rows")}";
+        }
+        catch (Exception ex)
+        {
+            statusText = ex.Message;
+            Snackbar.Add(ex.Message, Severity.Error);
+        }
+        SetBusy(false);
+        await reloadNonMudDataGrid();
+        await InvokeAsync(StateHasChanged);
+    }
+
+    private Task FullRefresh() => SubmitAsync();
+
+    private DateTime? GetReportDate() => ParseDateAnswer(reportModel.Date);
+    private void SetReportDate(DateTime? value) => reportModel.Date = value?.ToString(DateAnswerFormat) ?? "";
+
+    private bool IsQuestionLocked(string question) => lockedDialogAnswers.TryGetValue(question, out var locked) && locked.IsLocked;
+    private LockedDialogAnswer GetLockedAnswer(string question) => lockedDialogAnswers.TryGetValue(question, out var locked) ? locked : new LockedDialogAnswer();
+    private bool IsDateQuestion(string question) => question.Contains("DATE", StringComparison.OrdinalIgnoreCase) || question.Contains("DATUM", StringComparison.OrdinalIgnoreCase);
+
+    private DateTime? ParseDateAnswer(string? answer)
+        => DateTime.TryParseExact(answer, DateAnswerFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)
+            || DateTime.TryParse(answer, CultureInfo.InvariantCulture, DateTimeStyles.None, out date) ? date : null;
+
+    // saved dialog answers: save, restore, delete (Configuration/dialoganswers_<user>.json in the plug-in's files)
+    private async Task PrimaryActionAsync()
+    {
+        userDialogAnswers.Reports[reportModel.Id] = reportModel.Dialog.Select(CreateDialogAnswer).ToList();
+        await SaveUserFileAsync(a.ho.쟓쟗(), userDialogAnswers);
+        Snackbar.Add(잿("SUI_Report_AnswersSaved"), Severity.Success);
+    }
+
+    private async Task SecondaryActionAsync()
+    {
+        if (!userDialogAnswers.Reports.TryGetValue(reportModel.Id ?? "", out var answers))
+            return;
+        foreach (var answer in answers)
+        {
+            var dialog = reportModel.Dialog.FirstOrDefault(d => d.Question == answer.Question);
+            if (dialog != null && !IsQuestionLocked(dialog.Question))
+                dialog.Answer = answer.Answer;
+        }
+        var range = answers.FirstOrDefault();
+        reportModel.RangeFrom = range?.RangeFrom ?? reportModel.RangeFrom;
+        reportModel.RangeTo = range?.RangeTo ?? reportModel.RangeTo;
+        Snackbar.Add(잿(a.ho.쟓쟭()), Severity.Success);
+        await InvokeAsync(StateHasChanged);
+    }
+
+    private async Task RemoveSharedReportAsync()
+    {
+        userDialogAnswers.Reports.Remove(reportModel.Id);
+        await SaveUserFileAsync(a.ho.쟓쟗(), userDialogAnswers);
+    }
+
+    private async Task SaveUserFileAsync(string prefix, object value)
+        => await CalledFromAppHelper.SaveFile(GARPAppPluginService, JsonSerializer.Serialize(value), prefix + GARPAppPluginService.UserId + a.ho.읻());
+
+    // saved views, through the three view dialogs
+    private Dictionary<string, ReportView> CurrentViews()
+    {
+        if (!userReportViews.Reports.TryGetValue(reportModel.Id ?? "", out var views))
+            userReportViews.Reports[reportModel.Id ?? ""] = views = new Dictionary<string, ReportView>();
+        return views;
+    }
+
+    private Task SaveViewAsync() => SaveViewWithAsync<SaveViewDialog>();
+    private Task SaveViewAsAsync() => SaveViewWithAsync<ReportViewSaveDialog>();
+
+    private async Task SaveViewWithAsync<TDialog>() where TDialog : IComponent
+    {
+        var parameters = new DialogParameters { ["ExistingViews"] = CurrentViews().Keys.ToList(), ["CurrentViewName"] = selectedViewName };
+        var dialog = await CalledFromDialogService.ShowAsync<TDialog>(잿("SUI_Report_SaveView"), parameters);
+        var result = await dialog.Result;
+        if (result is null || result.Canceled || result.Data is not ValueTuple<string, bool> saved || string.IsNullOrWhiteSpace(saved.Item1))
+            return;
+        var existing = CurrentViews().GetValueOrDefault(saved.Item1);
+        CurrentViews()[saved.Item1] = new ReportView
+        {
+            Name = saved.Item1,
+            SelectedColumns = GetColumnOrder(),
+            ActiveFilters = extensionDataGridColumnFilter.Select(f => new ColumnFilter { ColumnId = f.ColumnId, Operator = f.Operator, Value = f.Value }).ToList(),
+            GroupByColumns = new List<string>(groupedColumnIds),
+            ColumnLogicalOperators = new Dictionary<string, int>(columnLogicalOperators),
+            SortColumn = selectedSortingColumn,
+            SortAscending = isSortingAscending,
+            CreatedDate = existing?.CreatedDate ?? DateTime.Now,
+            ModifiedDate = DateTime.Now,
+        };
+        selectedViewName = saved.Item1;
+        await SaveUserFileAsync(a.ho.쟙읿(), userReportViews);
+        Snackbar.Add(잿("SUI_Report_ViewSaved"), Severity.Success);
+    }
+
+    private async Task ManageViewsAsync()
+    {
+        var parameters = new DialogParameters { ["Views"] = CurrentViews(), ["CurrentViewName"] = selectedViewName };
+        var dialog = await CalledFromDialogService.ShowAsync<ManageViewsDialog>(잿("SUI_Report_ManageViews"), parameters);
+        var result = await dialog.Result;
+        if (result is null || result.Canceled || result.Data is not ValueTuple<string, string> chosen)
+            return;
+        switch (chosen.Item1)
+        {
+            case "load":
+                await ApplyViewAsync(chosen.Item2);
+                break;
+            case "delete":
+                CurrentViews().Remove(chosen.Item2);
+                if (userReportViews.DefaultViews.GetValueOrDefault(reportModel.Id) == chosen.Item2)
+                    userReportViews.DefaultViews.Remove(reportModel.Id);
+                await SaveUserFileAsync(a.ho.쟙읿(), userReportViews);
+                break;
+            case "setdefault":
+                userReportViews.DefaultViews[reportModel.Id] = chosen.Item2;
+                await SaveUserFileAsync(a.ho.쟙읿(), userReportViews);
+                break;
+        }
+        await InvokeAsync(StateHasChanged);
+    }
+
+    // exports: Excel (RenderExcel), CSV, JSON, PDF (the browser's print of the grid's table)
+    private string ExportFileName(string extension) => (string.IsNullOrEmpty(reportModel.Name) ? "Report" : reportModel.Name) + extension;
+
+    private List<DynamicRow> ExportRows() => displayedRows.Count > 0 ? displayedRows : loadedRows;
+
+    private async Task ExportCsv()
+    {
+        var columns = GetColumnOrder();
+        var csv = new StringBuilder(string.Join(";", columns.Select(GetColumnName))).AppendLine();
+        foreach (var row in ExportRows())
+            csv.AppendLine(string.Join(";", columns.Select(c => row[c])));
+        await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(Encoding.UTF8.GetBytes(csv.ToString())), ExportFileName(".csv"));
+    }
+
+    private async Task ExportJson()
+    {
+        var columns = GetColumnOrder();
+        var rows = ExportRows().Select(r => columns.ToDictionary(GetColumnName, c => r[c]));
+        await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(JsonSerializer.SerializeToUtf8Bytes(rows)), ExportFileName(".json"));
+    }
+
+    private async Task ExportPdf()
+    {
+        var columns = GetColumnOrder();
+        var html = new StringBuilder(ReportLocalizedTexts.html_style).Append(ReportLocalizedTexts.table1).Append(reportModel.Name).Append(ReportLocalizedTexts.table3).Append(ReportLocalizedTexts.table_start);
+        foreach (var c in columns)
+            html.Append(ReportLocalizedTexts.table_header).Append(System.Net.WebUtility.HtmlEncode(GetColumnName(c))).Append(ReportLocalizedTexts.close_header);
+        html.Append(ReportLocalizedTexts.close_header_row);
+        foreach (var row in ExportRows())
+        {
+            html.Append(ReportLocalizedTexts.tr);
+            foreach (var c in columns)
+                html.Append(ReportLocalizedTexts.table_data).Append(System.Net.WebUtility.HtmlEncode(row[c])).Append(ReportLocalizedTexts.close_data);
+            html.Append(ReportLocalizedTexts.close_tr);
+        }
+        await CalledFromJsRuntime.InvokeVoidAsync("printReport", ExportFileName(""), html.Append("</table>").ToString());
+    }
+}

@@ -1,0 +1,263 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+using MudBlazor;
+using zalvoTro.Report.Models;
+using static AlriTec.ReportGenerator;
+
+namespace zalvoTro.Report.Pages
+{
+    public partial class Report
+    {
+        // The compiled page's closure: its parent field, declared once, and the delegate caches its fragments fill.
+        private sealed partial class RenderScope
+        {
+            internal Report 쟔잉;
+            internal Report Page => 쟔잉;
+
+            private RenderFragment 쟙읹, 쟙읺, 쟙읾, 쟙잁, 쟙임, 쟙잒, 쟙잛, 쟙잤, 쟙잦, 쟙잨, 쟙잫, 쟙잱, 쟙잲, 쟙잴, 쟙쟀, 쟙쟂, 쟙쟃, 쟙쟄, 쟙쟈,
+                쟙쟉, 쟙쟊, 쟙쟋, 쟙쟍, 쟙쟎, 쟙쟏, 쟙쟑, 쟙쟒, 쟙쟓, 쟙쟔, 쟙쟖, 쟙쟙, 쟙쟚, 쟙쟡, 쟙쟣, 쟙쟤, 쟙쟥, 쟙쟫, 쟙쟬, 쟙쟯, 쟙쟰, 쟙쟱;
+            private Action 쟙자, 쟙잜;
+            private RenderFragment 쟔일, 쟔잂, 쟔잘, 쟔잙, 쟔잡, 쟔잣, 쟔잩, 쟔잺, 쟔잾, 쟔쟅, 쟔쟇, 쟔쟘, 쟔쟨, 쟔쟮;
+            private Action<string> 쟔장, 쟔쟷;
+            private Action<DateTime?> 쟔쟆;
+            private Action 쟔쟦;
+
+            // help drawer: alert text, reset and close button texts, close
+            internal void 잾(RenderTreeBuilder c) => c.AddContent(727, 쟔잉.잿("HELP_REPORT"));
+            internal void 쟨(RenderTreeBuilder c) => c.AddContent(741, 쟔잉.잿("SUI_Report_ResetAllColumns"));
+            internal void 잩(RenderTreeBuilder c) => c.AddContent(750, 쟔잉.잿("LABEL_CLOSE"));
+            internal void 잴() => 쟔잉.쟴잹 = false;
+        }
+
+        // One column's filter chips (AND/OR shown between them when the column's filters are joined by OR).
+        private sealed class eh
+        {
+            internal RenderScope 쟍쟎;
+            internal IGrouping<string, ColumnFilter> 쟍쟉;
+            internal string 쟍임;
+
+            internal void 잿(RenderTreeBuilder c)
+            {
+                var page = 쟍쟎.쟔잉;
+                foreach (var filter in 쟍쟉)
+                {
+                    c.OpenComponent<MudChip<string>>(533);
+                    c.AddComponentParameter(534, "Color", Color.Primary);
+                    c.AddComponentParameter(535, "Variant", Variant.Outlined);
+                    c.AddComponentParameter(536, "Text", $"{page.GetColumnName(filter.ColumnId)} {page.잿("SUI_Report_Option" + filter.Operator)} {filter.Value}");
+                    c.AddComponentParameter(537, "OnClose", EventCallback.Factory.Create<MudChip<string>>(page, () => page.RemoveFilterAsync(filter)));
+                    c.CloseComponent();
+                    c.OpenElement(538, "span");
+                    c.AddAttribute(539, "class", 쟍임);
+                    c.AddContent(540, page.잿("SUI_Report_Choice2"));
+                    c.CloseElement();
+                }
+            }
+        }
+
+        private sealed class dx
+        {
+            public static readonly dx 쟔쟚 = new();
+            public static Func<ColumnFilter, string> 쟔읹;
+            internal string 잿(ColumnFilter f) => f.ColumnId;
+        }
+
+        private sealed class DialogItemScope
+        {
+            public RenderScope Parent;
+            public ReportDialog Item;
+            public void SetAnswer(DateTime? value) => Item.Answer = value?.ToString(DateAnswerFormat) ?? "";
+            public void SetAnswer(string value) => Item.Answer = value;
+        }
+
+        private sealed class ColumnSelectionScope
+        {
+            public RenderScope Parent;
+            public ColumnOption Column;
+
+            public async Task ToggleSelectedAsync(bool value)
+            {
+                Column.IsSelected = value;
+                await Parent.쟔잉.reloadNonMudDataGrid();
+            }
+        }
+
+        private sealed class ColumnGroupingScope
+        {
+            public RenderScope Parent;
+            public ColumnOption Column;
+
+            public async Task ToggleGroupedAsync(bool value)
+            {
+                Column.IsGrouped = value;
+                var page = Parent.쟔잉;
+                page.groupedColumnIds = page.columnOptions.Where(c => c.IsGrouped).Select(c => c.Id).ToList();
+                await page.reloadNonMudDataGrid();
+            }
+        }
+
+        // A grid column: header with the column's filter popover, cell with the row's value.
+        private sealed class ColumnScope
+        {
+            public RenderScope Owner;
+            public string ColumnName;
+
+            public RenderFragment RenderHeader(HeaderContext<DynamicRow> context) => c =>
+            {
+                var page = Owner.쟔잉;
+                c.OpenElement(352, "span");
+                c.AddContent(353, page.GetColumnName(ColumnName));
+                c.CloseElement();
+                c.OpenComponent<MudIconButton>(354);
+                c.AddComponentParameter(355, "Icon", page.extensionDataGridColumnFilter.Any(f => f.ColumnId == ColumnName) ? Icons.Material.Filled.FilterAlt : Icons.Material.Outlined.FilterAlt);
+                c.AddComponentParameter(356, "Size", Size.Small);
+                c.AddComponentParameter(357, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(page, () => page.selectedColumnFilterId = ColumnName));
+                c.CloseComponent();
+                c.OpenComponent<MudPopover>(358);
+                c.AddComponentParameter(359, "Open", page.selectedColumnFilterId == ColumnName);
+                c.AddComponentParameter(360, "AnchorOrigin", Origin.BottomLeft);
+                c.AddComponentParameter(361, "TransformOrigin", Origin.TopLeft);
+                c.AddComponentParameter(362, "ChildContent", (RenderFragment)(p =>
+                {
+                    p.OpenElement(363, "div");
+                    p.AddAttribute(364, "class", "pa-3 d-flex flex-column gap-2");
+                    p.AddAttribute(365, "style", "min-width: 260px");
+                    p.OpenComponent<MudSelect<int>>(400);
+                    p.AddComponentParameter(401, "Label", page.잿("SUI_Report_Operator"));
+                    p.AddComponentParameter(402, "Value", page._selectedOption);
+                    p.AddComponentParameter(403, "ValueChanged", EventCallback.Factory.Create<int>(page, Owner.SetOption));
+                    p.AddComponentParameter(404, "ChildContent", (RenderFragment)Owner.RenderOptionItems);
+                    p.CloseComponent();
+                    p.OpenComponent<MudTextField<string>>(433);
+                    p.AddComponentParameter(434, "Label", page.잿("SUI_Report_Value"));
+                    p.AddComponentParameter(435, "Value", page.columnFilterText);
+                    p.AddComponentParameter(436, "ValueChanged", EventCallback.Factory.Create<string>(page, Owner.SetFilterText));
+                    p.CloseComponent();
+                    p.OpenComponent<MudSelect<int>>(440);
+                    p.AddComponentParameter(441, "Label", page.잿("SUI_Report_Join"));
+                    p.AddComponentParameter(442, "Value", page.columnLogicalOperators.TryGetValue(ColumnName, out var join) ? join : 1);
+                    p.AddComponentParameter(443, "ValueChanged", EventCallback.Factory.Create<int>(page, value => page.columnLogicalOperators[ColumnName] = value));
+                    p.AddComponentParameter(445, "ChildContent", (RenderFragment)Owner.RenderChoiceItems);
+                    p.CloseComponent();
+                    p.OpenComponent<MudButton>(456);
+                    p.AddComponentParameter(457, "Color", Color.Primary);
+                    p.AddComponentParameter(458, "Variant", Variant.Filled);
+                    p.AddComponentParameter(459, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(page, page.ApplyFilters));
+                    p.AddComponentParameter(460, "ChildContent", (RenderFragment)Owner.RenderApplyFiltersText);
+                    p.CloseComponent();
+                    p.OpenComponent<MudButton>(461);
+                    p.AddComponentParameter(462, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(page, () => page.selectedColumnFilterId = ""));
+                    p.AddComponentParameter(464, "ChildContent", (RenderFragment)Owner.잩);
+                    p.CloseComponent();
+                    p.CloseElement();
+                }));
+                c.CloseComponent();
+            };
+
+            public RenderFragment RenderCell(CellContext<DynamicRow> context) => c =>
+            {
+                c.OpenElement(466, "span");
+                c.AddAttribute(467, "style", Owner.쟔잉.NonMudDataGridRenderCellColor(context.Item, 0));
+                c.AddContent(468, context.Item[ColumnName]);
+                c.CloseElement();
+            };
+        }
+
+        // The text fields of the report-dialog panel (range, answers), editable or read-only.
+        private static class FieldFactory
+        {
+            public static void CreateField<T>(RenderTreeBuilder b, int seq, int s1, string label, int s2, T value, int s3, EventCallback<T> changed)
+            {
+                b.OpenComponent<MudTextField<T>>(seq);
+                b.AddComponentParameter(s1, "Label", label);
+                b.AddComponentParameter(s2, "Value", value);
+                b.AddComponentParameter(s3, "ValueChanged", changed);
+                b.CloseComponent();
+            }
+
+            public static void CreateField<T>(RenderTreeBuilder b, int seq, int s1, string label, int s2, T value, int s3, bool readOnly, int s4, string css)
+            {
+                b.OpenComponent<MudTextField<T>>(seq);
+                b.AddComponentParameter(s1, "Label", label);
+                b.AddComponentParameter(s2, "Value", value);
+                b.AddComponentParameter(s3, "ReadOnly", readOnly);
+                b.AddComponentParameter(s4, "Class", css);
+                b.CloseComponent();
+            }
+
+            public static void CreateField<T>(RenderTreeBuilder b, int seq, int s1, string label, int s2, string css, int s3, T value, int s4, EventCallback<T> changed)
+            {
+                b.OpenComponent<MudTextField<T>>(seq);
+                b.AddComponentParameter(s1, "Label", label);
+                b.AddComponentParameter(s2, "Class", css);
+                b.AddComponentParameter(s3, "Value", value);
+                b.AddComponentParameter(s4, "ValueChanged", changed);
+                b.CloseComponent();
+            }
+
+            public static void CreateRangeToField<T>(RenderTreeBuilder b, int seq, int s1, string label, int s2, T value, int s3, EventCallback<T> changed)
+                => CreateField(b, seq, s1, label, s2, value, s3, changed);
+        }
+
+        private sealed class StaticFragments
+        {
+            public static readonly StaticFragments Instance = new();
+
+            public void LockedTooltipContent(RenderTreeBuilder c)
+            {
+                c.OpenComponent<MudIcon>(123);
+                c.AddComponentParameter(124, "Icon", Icons.Material.Outlined.Info);
+                c.AddComponentParameter(125, "Size", Size.Small);
+                c.AddComponentParameter(126, "Color", Color.Warning);
+                c.CloseComponent();
+            }
+        }
+
+        // The fields the pieces read that the models lack.
+        public partial class DynamicRow
+        {
+            public int RowId { get; set; }
+        }
+    }
+}
+
+// Razor's type-inference helpers of the compiled page, under their renamed names.
+namespace 잿
+{
+    internal static class 쟴
+    {
+        public static void 잿<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
+        public static void jj<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
+        public static void 잕<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
+        public static void 자<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
+        public static void 쟊<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
+        public static void 쟫<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
+
+        public static void jj<T>(RenderTreeBuilder b, int seq, T _, int s1, RenderFragment content)
+        {
+            b.OpenComponent<MudListItem<T>>(seq);
+            b.AddComponentParameter(s1, "ChildContent", content);
+            b.CloseComponent();
+        }
+
+        // MudDataGridPager<T>: class, rows-per-page text, all-items text, page-size options
+        public static void 잿<T>(RenderTreeBuilder b, int seq, T _, int s1, object css, int s2, string rowsPerPage, int s3, string allItems, int s4, object pageSizeOptions)
+        {
+            b.OpenComponent<MudDataGridPager<T>>(seq);
+            b.AddComponentParameter(s1, "Class", css);
+            b.AddComponentParameter(s2, "RowsPerPageString", rowsPerPage);
+            b.AddComponentParameter(s3, "AllItemsText", allItems);
+            b.AddComponentParameter(s4, "PageSizeOptions", pageSizeOptions);
+            b.CloseComponent();
+        }
+
+        private static void Item(RenderTreeBuilder b, int seq, int s1, object value, int s2, RenderFragment content)
+        {
+            b.OpenComponent<MudListItem<string>>(seq);
+            b.AddComponentParameter(s1, "Value", value);
+            b.AddComponentParameter(s2, "ChildContent", content);
+            b.CloseComponent();
+        }
+    }
+}

@@ -1,0 +1,109 @@
+namespace zalvoTro.Report.Pages;
+
+// The string tables the report page's pieces call (parameter names, markup, css classes and language keys);
+// only what their callers use.
+internal static class ReportStrings
+{
+    public static string TypoParameter() => "Typo";
+    public static string ChildContentParameter() => "ChildContent";
+    public static string LabelParameter() => "Label";
+    public static string DateParameter() => "Date";
+    public static string DateChangedParameter() => "DateChanged";
+    public static string ClassAttribute() => "class";
+    public static string ClassParameter() => "Class";
+    public static string RowParameter() => "Row";
+    public static string SpacingParameter() => "Spacing";
+    public static string IconParameter() => "Icon";
+    public static string ColorParameter() => "Color";
+    public static string SizeParameter() => "Size";
+    public static string TitleParameter() => "title";
+    public static string ReadOnlyParameter() => "ReadOnly";
+    public static string TooltipTextParameter() => "Text";
+    public static string VariantParameter() => "Variant";
+    public static string OnClickParameter() => "OnClick";
+    public static string StartIconParameter() => "StartIcon";
+    public static string ValueParameter() => "Value";
+    public static string ValueChangedParameter() => "ValueChanged";
+    public static string PopoverPaperParameter() => "Class";
+    public static string PopoverPaperValue() => "pa-4";
+    public static string DivElement() => "div";
+    public static string RangeFromMarkup() => "\n";
+    public static string FieldSpacerMarkup() => "\n";
+    public static string DateSpacerMarkup() => "\n";
+    public static string ActionsSpacerMarkup() => "\n";
+    public static string ButtonSpacerMarkup() => "\n";
+    public static string PopoverSpacerMarkup() => "\n";
+    public static string DialogFieldMarkup() => "\n";
+    public static string DialogEndMarkup() => "\n";
+    public static string HeaderSectionClass() => "d-flex align-center gap-4 my-2";
+    public static string DialogRowClass() => "d-flex align-center gap-2";
+    public static string DialogFieldClass() => "mt-0";
+    public static string CloseButtonClass() => "float-right";
+    public static string LockIcon() => MudBlazor.Icons.Material.Filled.Lock;
+    public static string DateIcon() => MudBlazor.Icons.Material.Filled.CalendarMonth;
+    public static string CloseIcon() => MudBlazor.Icons.Material.Filled.Close;
+    public static string SharedChipIcon() => MudBlazor.Icons.Material.Filled.Save;
+    public static string PrimaryActionIcon() => MudBlazor.Icons.Material.Filled.Save;
+    public static string SecondaryActionIcon() => MudBlazor.Icons.Material.Filled.Restore;
+    public static string RemoveActionIcon() => MudBlazor.Icons.Material.Filled.Delete;
+    public static string LockedByToken() => "{0}";
+    public static string LockedDateToken() => "{1}";
+    public static string LockedDateFormat() => "yyyy-MM-dd";
+    public static string RangeFromLabelKey() => "SUI_Report_RangeFrom";
+    public static string RangeToLabelKey() => "SUI_Report_RangeTo";
+    public static string ReportDateLabelKey() => "SUI_Report_Date";
+    public static string ActionsTitleKey() => "SUI_Report_Answers";
+    public static string LockedTitleKey() => "SUI_Report_Locked";
+    public static string DateQuestionTitleKey() => "SUI_Report_DateQuestion";
+    public static string LockedTooltipKey() => "SUI_Report_LockedBy";
+    public static string SharedChipKey() => "SUI_Report_AnswersSaved";
+    public static string PrimaryActionKey() => "SUI_Report_SaveAnswers";
+    public static string SecondaryActionKey() => "SUI_Report_RestoreAnswers";
+    public static string RemoveActionKey() => "SUI_Report_DeleteAnswers";
+    public static string SubmitKey() => "SUI_Report_Run";
+    public static string CloseTooltipKey() => "SUI_Report_Close";
+    public static string ColumnsTitleKey() => "SUI_Report_Columns";
+}
+
+internal static class ReportLocalizedTexts
+{
+    public const string wait = "SUI_Report_Wait";
+    public const string print = "SUI_Report_Exported";
+    public const string scan = "SUI_Report_Report";
+    public const string queryError = "SUI_Report_QueryError";
+    public const string downloadExcel = "downloadExcel";
+    public const string sqlgql = "Configuration/report.sql";
+    public const string date = "{";
+    public const string querydate = "}";
+    public const string company = "01";
+    public const string companyPerson = "02";
+    public const string html = "<html>";
+    public const string html_head = "<head><meta charset=\"utf-8\"/></head>";
+    public const string html_style = "<style>td,th{border:1px solid #999;padding:2px 6px}</style>";
+    public const string html_body = "<body>";
+    public const string table1 = "<h3>";
+    public const string table2 = ": ";
+    public const string table3 = "</h3>";
+    public const string table_start = "<table><tr>";
+    public const string table_header = "<th>";
+    public const string close_header = "</th>";
+    public const string close_header_row = "</tr>";
+    public const string tr = "<tr>";
+    public const string table_data = "<td>";
+    public const string close_data = "</td>";
+    public const string close_tr = "</tr>";
+    public const string table_end = "</table></body></html>";
+}
+
+internal static class Defines
+{
+    public const string elevenDigitsNumber = "N11";
+    public const string gblist0001 = "PAR";
+    public const string gblist0001Person = "PER";
+    public const string user = "USR";
+}
+
+internal static class DbColumn
+{
+    public const string company = "BOL";
+}
