@@ -158,7 +158,11 @@ public partial class Report
     // start-up: session, settings, saved answers and views, the chosen report (favourites page or ?report=), locked answers
     private PluginSettings.Settings? CalledFromAppHelperSettings;
 
-    protected override async Task OnInitializedAsync()
+    private Task started = Task.CompletedTask;
+
+    protected override Task OnInitializedAsync() => started = StartAsync();
+
+    private async Task StartAsync()
     {
         await CalledFromAppHelper.InitializeAndSetPath();
         try { await CalledFromLanguageService.InitializeAndLoad(GARPAppPluginService, CalledFromAppHelper); } catch { }
@@ -187,6 +191,7 @@ public partial class Report
     {
         if (!firstRender)
             return;
+        await started;
         string? cached = null, locked = null;
         try
         {
@@ -414,6 +419,10 @@ public partial class Report
         try
         {
             loadedRows = await QueryReport();
+            // columns the definition gave no format: amounts (numbers with decimals) are summed and sorted as numbers
+            foreach (var column in columnOptions.Where(c => string.IsNullOrEmpty(c.Format)))
+                if (loadedRows.Any(r => r[column.Id].Contains('.')) && loadedRows.All(r => r[column.Id] == "" || GetSummedColumnValue(r[column.Id]) != null))
+                    column.Format = a.ho.잎();
             statusText = $"{loadedRows.Count} {잿("SUI_Report_Rows")}";
         }
         catch (Exception ex)
@@ -427,6 +436,13 @@ public partial class Report
     }
 
     private Task FullRefresh() => SubmitAsync();
+
+    private async Task SortByAsync(string column)
+    {
+        isSortingAscending = selectedSortingColumn != column || !isSortingAscending;
+        selectedSortingColumn = column;
+        await reloadNonMudDataGrid();
+    }
 
     private DateTime? GetReportDate() => ParseDateAnswer(reportModel.Date);
     private void SetReportDate(DateTime? value) => reportModel.Date = value?.ToString(DateAnswerFormat) ?? "";

@@ -107,7 +107,9 @@ namespace zalvoTro.Report.Pages
             {
                 var page = Owner.쟔잉;
                 c.OpenElement(352, "span");
-                c.AddContent(353, page.GetColumnName(ColumnName));
+                c.AddAttribute(370, "style", "cursor: pointer");
+                c.AddAttribute(371, "onclick", EventCallback.Factory.Create<MouseEventArgs>(page, () => page.SortByAsync(ColumnName)));
+                c.AddContent(353, page.GetColumnName(ColumnName) + (page.selectedSortingColumn == ColumnName ? (page.isSortingAscending ? " ▲" : " ▼") : ""));
                 c.CloseElement();
                 c.OpenComponent<MudIconButton>(354);
                 c.AddComponentParameter(355, "Icon", page.extensionDataGridColumnFilter.Any(f => f.ColumnId == ColumnName) ? Icons.Material.Filled.FilterAlt : Icons.Material.Outlined.FilterAlt);

@@ -55,7 +55,7 @@ internal static class ReportStrings
     public static string ActionsTitleKey() => "SUI_Report_Answers";
     public static string LockedTitleKey() => "SUI_Report_Locked";
     public static string DateQuestionTitleKey() => "SUI_Report_DateQuestion";
-    public static string LockedTooltipKey() => "SUI_Report_LockedBy";
+    public static string LockedTooltipKey() => "Locked by {0} on {1}";
     public static string SharedChipKey() => "SUI_Report_AnswersSaved";
     public static string PrimaryActionKey() => "SUI_Report_SaveAnswers";
     public static string SecondaryActionKey() => "SUI_Report_RestoreAnswers";
