@@ -6,6 +6,7 @@ using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using MudBlazor.Services;
 using Xunit;
+using zalvoTro.Report.Components;
 using zalvoTro.Report.Models;
 using zalvoTro.Report.Resources.Helper;
 using zalvoTro.Report.Resources.Language;
@@ -159,5 +160,140 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Act(e => e.Click(), () => page.FindAll(".mud-table-pagination-actions button").Last());
         page.WaitForAssertion(() => Assert.Equal(["8410 SUI_Report_Total", "SUI_Report_Total"], Rows(page).TakeLast(2).Select(r => r[0])));
         Assert.Equal("162930.00", Rows(page).Last()[4]);
+    }
+
+    // the dialog's own buttons close it with this result (issue 8 cascades the instance); here the test closes it the same way
+    private T CloseDialog<T>(object result) where T : Microsoft.AspNetCore.Components.IComponent
+    {
+        T? shown = default;
+        dialogs.WaitForAssertion(() => shown = dialogs.FindComponent<T>().Instance, TimeSpan.FromSeconds(5));
+        var instance = (IMudDialogInstance)dialogs.FindComponent<MudDialogContainer>().Instance;
+        dialogs.InvokeAsync(() => instance.Close(DialogResult.Ok(result)));
+        return shown!;
+    }
+
+    private async Task<string> StoredFile(string prefix)
+    {
+        var helper = new AppHelper();
+        await helper.InitializeAndSetPath();
+        return await helper.GetFile(host.Plugin(user), prefix + user + ".json");
+    }
+
+    [Fact]
+    public void TheReportHandedOverByTheFavouritesPageOpensWithItsColumns()
+    {
+        var report = new AlriTec.ReportGenerator.ReportModel
+        {
+            Id = "01-KTL", Name = "KTL.01.Accounts",
+            Data = [new AlriTec.ReportGenerator.ReportColumn { KEY = 2, TXT = "Account name" }],
+        };
+        JSInterop.Setup<string?>("getStoredSetting", "reportCache").SetResult(JsonSerializer.Serialize(report));
+        JSInterop.Setup<string?>("getStoredSetting", "lockedDialogAnswersCache").SetResult(null);
+        popovers = Render<MudPopoverProvider>();
+        var page = Render<ReportPage>();
+        page.WaitForAssertion(() => Assert.Equal(["Account name"], page.FindAll("th span[style]").Select(h => h.TextContent.Trim())), TimeSpan.FromSeconds(10));
+
+        Assert.Contains("KTL.01.Accounts", page.Find("h6").TextContent);
+        Run(page, 9);
+        Assert.Equal("Accounts receivable", Rows(page)[0][0]);
+    }
+
+    [Fact]
+    public async Task ViewsAreSavedLoadedMadeDefaultAndDeletedThroughTheViewDialogs()
+    {
+        var page = Open("01-TRA");
+        Run(page, 10);
+        Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
+        page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]));
+
+        Act(e => e.Click(), () => Button(page, "SUI_Report_SaveView"));
+        var save = CloseDialog<SaveViewDialog>(("Amounts", false));
+        Assert.Empty(save.ExistingViews);
+        await page.WaitForAssertionAsync(async () => Assert.Contains("\"SortColumn\":\"5\"", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
+
+        Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
+        page.WaitForAssertion(() => Assert.Equal("120000.00", Rows(page)[0][4]));
+        Act(e => e.Click(), () => Button(page, "SUI_Report_ManageViews"));
+        Assert.Equal(["Amounts"], CloseDialog<ManageViewsDialog>(("load", "Amounts")).Views!.Keys);
+        page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]));
+
+        Act(e => e.Click(), () => Button(page, "SUI_Report_ManageViews"));
+        CloseDialog<ManageViewsDialog>(("setdefault", "Amounts"));
+        await page.WaitForAssertionAsync(async () => Assert.Contains("\"DefaultViews\":{\"01-TRA\":\"Amounts\"}", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
+        var reopened = Render<ReportPage>();
+        reopened.WaitForAssertion(() => Assert.Contains(reopened.FindAll("th span[style]"), s => s.TextContent.Contains("Amount ▲")), TimeSpan.FromSeconds(10));
+
+        Act(e => e.Click(), () => Button(page, "SUI_Report_ManageViews"));
+        CloseDialog<ManageViewsDialog>(("delete", "Amounts"));
+        await page.WaitForAssertionAsync(async () => Assert.DoesNotContain("Amounts", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
+    }
+
+    [Fact]
+    public async Task DialogAnswersAreSavedAndRestored()
+    {
+        var page = Open("01-TRA");
+        Field(page, "TYPE").Change("F");
+        Act(e => e.Click(), () => Button(page, "SUI_Report_SaveAnswers"));
+        await page.WaitForAssertionAsync(async () => Assert.Contains("\"Answer\":\"F\"", await StoredFile("Configuration/dialoganswers_")), TimeSpan.FromSeconds(5));
+        Field(page, "TYPE").Change("D");
+        Assert.Contains("SUI_Report_AnswersSaved", page.Markup);
+
+        Act(e => e.Click(), () => Button(page, "SUI_Report_RestoreAnswers"));
+        page.WaitForAssertion(() => Assert.Equal("F", Field(page, "TYPE").GetAttribute("value")));
+        Run(page, 5);
+        Assert.All(Rows(page).SkipLast(1), r => Assert.Contains("Previous year", r[3]));
+
+        var reopened = Render<ReportPage>();
+        reopened.WaitForAssertion(() => Assert.Equal("F", Field(reopened, "TYPE").GetAttribute("value")), TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public void TheGridIsExportedToExcelJsonAndPdf()
+    {
+        var page = Open("01-TRA");
+        Run(page, 10);
+
+        Act(e => e.Click(), () => Button(page, "SUI_Report_ExportExcel"));
+        var excel = JSInterop.VerifyInvoke("downloadExcel").Arguments[0] as string;
+        Assert.Contains("<th>Amount</th>", excel);
+        Assert.Contains("<td>Payments to suppliers</td><td>-8000.00</td>", excel);
+
+        Act(e => e.Click(), () => Button(page, "SUI_Report_ExportJson"));
+        var json = JSInterop.VerifyInvoke("downloadBase64File");
+        var rows = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(Convert.FromBase64String((string)json.Arguments[0]!))!;
+        Assert.Equal(20, rows.Count);
+        Assert.Equal("Opening balance", rows[0]["Text"]);
+        Assert.Equal("01-TRA.json", json.Arguments[1]);
+
+        Act(e => e.Click(), () => Button(page, "SUI_Report_ExportPdf"));
+        Assert.Contains("<td>Depreciation Q1</td>", JSInterop.VerifyInvoke("printReport").Arguments[1] as string);
+    }
+
+    [Fact]
+    public async Task PdfAndJsonButtonsFollowTheSettings()
+    {
+        var helper = new AppHelper();
+        await helper.InitializeAndSetPath();
+        var settings = new PluginSettings.Settings();
+        settings.Export.ButtonPDF = false;
+        settings.Export.ButtonJSON = false;
+        await helper.SaveConfig(host.Plugin(user), settings, user);
+
+        var page = Open("01-TRA");
+
+        Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "SUI_Report_ExportExcel");
+        Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() is "SUI_Report_ExportPdf" or "SUI_Report_ExportJson");
+    }
+
+    [Fact]
+    public void TheHelpDrawerOpensAndCloses()
+    {
+        var page = Open("01-TRA");
+        Assert.Empty(page.FindAll(".mud-drawer--open"));
+
+        Act(e => e.Click(), () => Button(page, "SUI_Report_Help"));
+        page.WaitForAssertion(() => Assert.Contains("Project Plan and Status", page.Find(".mud-drawer--open").TextContent));
+        Act(e => e.Click(), () => Button(page, "LABEL_CLOSE"));
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-drawer--open")));
     }
 }

@@ -239,6 +239,7 @@ public partial class Report
         {
             Console.WriteLine(ex.Message);
         }
+        ApplySavedAnswers();
         foreach (var dialog in reportModel.Dialog)
             if (IsQuestionLocked(dialog.Question))
                 dialog.Answer = GetLockedAnswer(dialog.Question).Answer;
@@ -247,6 +248,8 @@ public partial class Report
         isReportModelLoading = false;
         statusText = 잿(a.ho.쟙쟟());
         await InvokeAsync(StateHasChanged);
+        if (userReportViews.DefaultViews.TryGetValue(reportModel.Id, out var defaultView))
+            await ApplyViewAsync(defaultView);
     }
 
     // The definition's cell record: count (3 digits), then per cell 40 bytes: number (3), field (4), width (3), caption (30).
@@ -325,7 +328,7 @@ public partial class Report
     }
 
     // operators 1 contains, 2 equals, 3 not equals, 4 starts with, 5 greater than, 6 less than (numbers and dates compared as such)
-    internal static bool IsMatchFilter(string value, ColumnFilter filter, string? format)
+    public static bool IsMatchFilter(string value, ColumnFilter filter, string? format)
     {
         value ??= "";
         var other = filter.Value ?? "";
@@ -465,8 +468,16 @@ public partial class Report
 
     private async Task SecondaryActionAsync()
     {
-        if (!userDialogAnswers.Reports.TryGetValue(reportModel.Id ?? "", out var answers))
+        if (!ApplySavedAnswers())
             return;
+        Snackbar.Add(잿(a.ho.쟓쟭()), Severity.Success);
+        await InvokeAsync(StateHasChanged);
+    }
+
+    private bool ApplySavedAnswers()
+    {
+        if (!userDialogAnswers.Reports.TryGetValue(reportModel.Id ?? "", out var answers))
+            return false;
         foreach (var answer in answers)
         {
             var dialog = reportModel.Dialog.FirstOrDefault(d => d.Question == answer.Question);
@@ -476,8 +487,7 @@ public partial class Report
         var range = answers.FirstOrDefault();
         reportModel.RangeFrom = range?.RangeFrom ?? reportModel.RangeFrom;
         reportModel.RangeTo = range?.RangeTo ?? reportModel.RangeTo;
-        Snackbar.Add(잿(a.ho.쟓쟭()), Severity.Success);
-        await InvokeAsync(StateHasChanged);
+        return true;
     }
 
     private async Task RemoveSharedReportAsync()
