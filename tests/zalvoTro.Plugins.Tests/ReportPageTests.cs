@@ -176,7 +176,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     {
         var helper = new AppHelper();
         await helper.InitializeAndSetPath();
-        return await helper.GetFile(host.Plugin(user), prefix + user + ".json");
+        return System.Text.RegularExpressions.Regex.Replace(await helper.GetFile(host.Plugin(user), prefix + user + ".json"), @"\s", "");
     }
 
     [Fact]

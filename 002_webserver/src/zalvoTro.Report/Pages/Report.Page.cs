@@ -41,6 +41,8 @@ public partial class Report
     private bool _buttonPdf;
     private bool _buttonJson;
     private object? ActiveSelection;
+    private bool _showSaveViewDialog, _showLoadViewDialog, _showDeleteViewDialog;
+    private string _newViewName = "", _selectedLoadViewName = "", _selectedDeleteViewName = "";
     private string statusText = "";
     private string reportJson = "";
     private string garpPath = "";
@@ -458,13 +460,8 @@ public partial class Report
         => DateTime.TryParseExact(answer, DateAnswerFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)
             || DateTime.TryParse(answer, CultureInfo.InvariantCulture, DateTimeStyles.None, out date) ? date : null;
 
-    // saved dialog answers: save, restore, delete (Configuration/dialoganswers_<user>.json in the plug-in's files)
-    private async Task PrimaryActionAsync()
-    {
-        userDialogAnswers.Reports[reportModel.Id] = reportModel.Dialog.Select(CreateDialogAnswer).ToList();
-        await SaveUserFileAsync(a.ho.쟓쟗(), userDialogAnswers);
-        Snackbar.Add(잿("SUI_Report_AnswersSaved"), Severity.Success);
-    }
+    // saved dialog answers: save (SaveDialogAnswersAsync), restore, delete (Configuration/dialoganswers_<user>.json in the plug-in's files)
+    private Task PrimaryActionAsync() => SaveDialogAnswersAsync();
 
     private async Task SecondaryActionAsync()
     {
@@ -493,11 +490,8 @@ public partial class Report
     private async Task RemoveSharedReportAsync()
     {
         userDialogAnswers.Reports.Remove(reportModel.Id);
-        await SaveUserFileAsync(a.ho.쟓쟗(), userDialogAnswers);
+        await SaveDialogAnswersToServer();
     }
-
-    private async Task SaveUserFileAsync(string prefix, object value)
-        => await CalledFromAppHelper.SaveFile(GARPAppPluginService, JsonSerializer.Serialize(value), prefix + GARPAppPluginService.UserId + a.ho.읻());
 
     // saved views, through the three view dialogs
     private Dictionary<string, ReportView> CurrentViews()
@@ -517,22 +511,8 @@ public partial class Report
         var result = await dialog.Result;
         if (result is null || result.Canceled || result.Data is not ValueTuple<string, bool> saved || string.IsNullOrWhiteSpace(saved.Item1))
             return;
-        var existing = CurrentViews().GetValueOrDefault(saved.Item1);
-        CurrentViews()[saved.Item1] = new ReportView
-        {
-            Name = saved.Item1,
-            SelectedColumns = GetColumnOrder(),
-            ActiveFilters = extensionDataGridColumnFilter.Select(f => new ColumnFilter { ColumnId = f.ColumnId, Operator = f.Operator, Value = f.Value }).ToList(),
-            GroupByColumns = new List<string>(groupedColumnIds),
-            ColumnLogicalOperators = new Dictionary<string, int>(columnLogicalOperators),
-            SortColumn = selectedSortingColumn,
-            SortAscending = isSortingAscending,
-            CreatedDate = existing?.CreatedDate ?? DateTime.Now,
-            ModifiedDate = DateTime.Now,
-        };
-        selectedViewName = saved.Item1;
-        await SaveUserFileAsync(a.ho.쟙읿(), userReportViews);
-        Snackbar.Add(잿("SUI_Report_ViewSaved"), Severity.Success);
+        _newViewName = saved.Item1;
+        await ConfirmSaveView();
     }
 
     private async Task ManageViewsAsync()
@@ -551,11 +531,11 @@ public partial class Report
                 CurrentViews().Remove(chosen.Item2);
                 if (userReportViews.DefaultViews.GetValueOrDefault(reportModel.Id) == chosen.Item2)
                     userReportViews.DefaultViews.Remove(reportModel.Id);
-                await SaveUserFileAsync(a.ho.쟙읿(), userReportViews);
+                await SaveReportViewsToServer();
                 break;
             case "setdefault":
                 userReportViews.DefaultViews[reportModel.Id] = chosen.Item2;
-                await SaveUserFileAsync(a.ho.쟙읿(), userReportViews);
+                await SaveReportViewsToServer();
                 break;
         }
         await InvokeAsync(StateHasChanged);

@@ -95,6 +95,13 @@ internal static class ReportLocalizedTexts
     public const string table_end = "</table></body></html>";
 }
 
+internal static class UserDown
+{
+    public static string DialogAnswersHttp => a.ho.쟓쟗();
+    public static string ReportViewsHttp => a.ho.쟙읿();
+    public static string Json => a.ho.읻();
+}
+
 internal static class Defines
 {
     public const string elevenDigitsNumber = "N11";

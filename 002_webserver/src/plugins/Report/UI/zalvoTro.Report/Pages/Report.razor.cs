@@ -10,42 +10,35 @@ public partial class Report : ComponentBase, IDisposable
 {
     private async Task SaveDialogAnswersAsync()
     {
-        if (_selectedReport?.Dialog != null && _selectedReport.Dialog.Any())
+        if (reportModel?.Dialog != null && reportModel.Dialog.Any())
         {
-            var answers = _selectedReport.Dialog
-                .Where(d => d.IsVisible)
-                .Select(d => new DialogAnswer
-                {
-                    ReportID = d.ReportID,
-                    DialogID = d.ID,
-                    Presencement = d.Presencement,
-                    Req = d.Req,
-                    Date = SetDate(d)
-                })
+            var answers = reportModel.Dialog
+                .Where(IsVisibleDesignatedDialog)
+                .Select(CreateDialogAnswer)
                 .ToList();
 
-            _dialogAnswers.Reports[_selectedReport.Id] = answers;
+            userDialogAnswers.Reports[reportModel.Id] = answers;
 
             await SaveDialogAnswersToServer();
-            _snackbar.Add(Lang("DialogAnswersSaved"), Severity.Success);
+            Snackbar.Add(잿("DialogAnswersSaved"), Severity.Success);
         }
     }
     public async Task SaveDialogAnswersToServer()
     {
         try
         {
-            var path = Path.Combine($"{_system.PluginPath}", $"{UserDown.DialogAnswersHttp}{_user.UserId}{UserDown.Json}");
-            var jsonDialogAnswers = System.Text.Json.JsonSerializer.Serialize(_dialogAnswers, new JsonSerializerOptions { WriteIndented = true });
+            var path = Path.Combine($"{CalledFromAppHelper.PluginPath}", $"{UserDown.DialogAnswersHttp}{GARPAppPluginService.UserId}{UserDown.Json}");
+            var jsonDialogAnswers = System.Text.Json.JsonSerializer.Serialize(userDialogAnswers, new JsonSerializerOptions { WriteIndented = true });
             using var streamDialogAnswers = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(jsonDialogAnswers));
 
             using var content = new MultipartFormDataContent();
-            content.Add(new StreamContent(streamDialogAnswers), path, $"{UserDown.DialogAnswersHttp}{_user.UserId}{UserDown.Json}");
+            content.Add(new StreamContent(streamDialogAnswers), path, $"{UserDown.DialogAnswersHttp}{GARPAppPluginService.UserId}{UserDown.Json}");
 
             using var request = new HttpRequestMessage(HttpMethod.Post, path)
             {
                 Content = content
             };
-            await _user.ApiHttpClient.SendAsync(request);
+            await GARPAppPluginService.ApiHttpClient.SendAsync(request);
         }
         catch (Exception ex)
         {
@@ -57,18 +50,18 @@ public partial class Report : ComponentBase, IDisposable
         try
         {
             // в root плагина
-            var path = Path.Combine($"{_system.PluginPath}", $"{UserDown.ReportViewsHttp}{_user.UserId}{UserDown.Json}");
-            var jsonSetup = System.Text.Json.JsonSerializer.Serialize(_reportViews, new JsonSerializerOptions { WriteIndented = true });
+            var path = Path.Combine($"{CalledFromAppHelper.PluginPath}", $"{UserDown.ReportViewsHttp}{GARPAppPluginService.UserId}{UserDown.Json}");
+            var jsonSetup = System.Text.Json.JsonSerializer.Serialize(userReportViews, new JsonSerializerOptions { WriteIndented = true });
             using var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(jsonSetup));
 
             using var content = new MultipartFormDataContent();
-            content.Add(new StreamContent(stream), path, $"{UserDown.ReportViewsHttp}{_user.UserId}{UserDown.Json}");
+            content.Add(new StreamContent(stream), path, $"{UserDown.ReportViewsHttp}{GARPAppPluginService.UserId}{UserDown.Json}");
 
             using var request = new HttpRequestMessage(HttpMethod.Post, path)
             {
                 Content = content
             };
-            await _user.ApiHttpClient.SendAsync(request);
+            await GARPAppPluginService.ApiHttpClient.SendAsync(request);
         }
         catch (Exception ex)
         {
@@ -81,28 +74,28 @@ public partial class Report : ComponentBase, IDisposable
         var reportView = new ReportView
         {
             Name = viewName,
-            SelectedColumns = new List<string>(SelectedReportColumns()),
-            ActiveFilters = _activeFilters.Select(f => f).ToList(),
-            GroupByColumns = new List<string>(GroupByColumns()),
-            ColumnLogicalOperators = new Dictionary<string, int>(_columnLogicalOperators),
-            SortColumn = _sortColumn,
-            SortAscending = _sortAscending,
+            SelectedColumns = new List<string>(GetColumnOrder()),
+            ActiveFilters = extensionDataGridColumnFilter.Select(f => new ColumnFilter { ColumnId = f.ColumnId, Operator = f.Operator, Value = f.Value }).ToList(),
+            GroupByColumns = new List<string>(groupedColumnIds),
+            ColumnLogicalOperators = new Dictionary<string, int>(columnLogicalOperators),
+            SortColumn = selectedSortingColumn,
+            SortAscending = isSortingAscending,
             ModifiedDate = DateTime.Now
         };
         if (!isEditMode)
             reportView.CreatedDate = DateTime.Now;
-        else if (_reportViews.Reports.TryGetValue(_selectedReport.Id, out var views) && views.TryGetValue(viewName, out var v))
+        else if (userReportViews.Reports.TryGetValue(reportModel.Id, out var views) && views.TryGetValue(viewName, out var v))
             reportView.CreatedDate = v.CreatedDate;
         else
             reportView.CreatedDate = DateTime.Now;
 
-        if (!_reportViews.Reports.ContainsKey(_selectedReport.Id))
-            _reportViews.Reports[_selectedReport.Id] = new Dictionary<string, ReportView>();
-        _reportViews.Reports[_selectedReport.Id][viewName] = reportView;
-        _currentViewName = viewName;
+        if (!userReportViews.Reports.ContainsKey(reportModel.Id))
+            userReportViews.Reports[reportModel.Id] = new Dictionary<string, ReportView>();
+        userReportViews.Reports[reportModel.Id][viewName] = reportView;
+        selectedViewName = viewName;
         await SaveReportViewsToServer();
-        var msg = isEditMode ? Lang("ReportViewUpdated").Replace("{0}", viewName) : Lang("ReportViewSaved").Replace("{0}", viewName);
-        _snackbar.Add(msg, Severity.Success);
+        var msg = isEditMode ? 잿("ReportViewUpdated").Replace("{0}", viewName) : 잿("ReportViewSaved").Replace("{0}", viewName);
+        Snackbar.Add(msg, Severity.Success);
     }
     private async Task CloseSaveViewDialog()
     {
@@ -112,21 +105,21 @@ public partial class Report : ComponentBase, IDisposable
     private async Task ConfirmSaveView()
     {
         if (string.IsNullOrWhiteSpace(_newViewName)) return;
-        var exists = _reportViews.Reports.ContainsKey(_selectedReport.Id) && _reportViews.Reports[_selectedReport.Id].ContainsKey(_newViewName);
+        var exists = userReportViews.Reports.ContainsKey(reportModel.Id) && userReportViews.Reports[reportModel.Id].ContainsKey(_newViewName);
         await SaveReportViewAsync(_newViewName, exists);
         _showSaveViewDialog = false;
         await InvokeAsync(StateHasChanged);
     }
     private async Task OpenLoadViewDialog()
     {
-        if (!_reportViews.Reports.TryGetValue(_selectedReport.Id, out var views) || !views.Any()) return;
+        if (!userReportViews.Reports.TryGetValue(reportModel.Id, out var views) || !views.Any()) return;
         _selectedLoadViewName = string.Empty;
         _showLoadViewDialog = true;
         await InvokeAsync(StateHasChanged);
     }
     private async Task OpenDeleteViewDialog()
     {
-        if (!_reportViews.Reports.TryGetValue(_selectedReport.Id, out var views) || !views.Any()) return;
+        if (!userReportViews.Reports.TryGetValue(reportModel.Id, out var views) || !views.Any()) return;
         _selectedDeleteViewName = string.Empty;
         _showDeleteViewDialog = true;
         await InvokeAsync(StateHasChanged);
