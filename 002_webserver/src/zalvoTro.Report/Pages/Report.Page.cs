@@ -354,14 +354,7 @@ public partial class Report
         };
     }
 
-    private async Task ApplyFilters()
-    {
-        if (!string.IsNullOrEmpty(selectedColumnFilterId) && !string.IsNullOrEmpty(columnFilterText))
-            extensionDataGridColumnFilter.Add(new ColumnFilter { ColumnId = selectedColumnFilterId, Operator = _selectedOption, Value = columnFilterText });
-        selectedColumnFilterId = "";
-        columnFilterText = "";
-        await reloadNonMudDataGrid();
-    }
+    private Task ApplyFilters() => ApplyFilter(selectedColumnFilterId);
 
     private async Task RemoveFilterAsync(ColumnFilter filter)
     {
@@ -485,12 +478,6 @@ public partial class Report
         reportModel.RangeFrom = range?.RangeFrom ?? reportModel.RangeFrom;
         reportModel.RangeTo = range?.RangeTo ?? reportModel.RangeTo;
         return true;
-    }
-
-    private async Task RemoveSharedReportAsync()
-    {
-        userDialogAnswers.Reports.Remove(reportModel.Id);
-        await SaveDialogAnswersToServer();
     }
 
     // saved views, through the three view dialogs

@@ -131,6 +131,14 @@ namespace zalvoTro.Report.Pages
                     p.AddComponentParameter(403, "ValueChanged", EventCallback.Factory.Create<int>(page, Owner.SetOption));
                     p.AddComponentParameter(404, "ChildContent", (RenderFragment)Owner.RenderOptionItems);
                     p.CloseComponent();
+                    if (page.columnOptions.FirstOrDefault(o => o.Id == ColumnName)?.Format == FieldFormat.Date)
+                    {
+                        p.OpenComponent<MudDatePicker>(437);
+                        p.AddComponentParameter(438, "Date", page.selectedDate);
+                        p.AddComponentParameter(439, "DateChanged", EventCallback.Factory.Create<DateTime?>(page, Owner.SetDate));
+                        p.CloseComponent();
+                    }
+                    else
                     p.OpenComponent<MudTextField<string>>(433);
                     p.AddComponentParameter(434, "Label", page.잿("SUI_Report_Value"));
                     p.AddComponentParameter(435, "Value", page.columnFilterText);
@@ -145,8 +153,12 @@ namespace zalvoTro.Report.Pages
                     p.OpenComponent<MudButton>(456);
                     p.AddComponentParameter(457, "Color", Color.Primary);
                     p.AddComponentParameter(458, "Variant", Variant.Filled);
-                    p.AddComponentParameter(459, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(page, page.ApplyFilters));
+                    p.AddComponentParameter(459, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(page, () => page.ApplyFilter(ColumnName)));
                     p.AddComponentParameter(460, "ChildContent", (RenderFragment)Owner.RenderApplyFiltersText);
+                    p.CloseComponent();
+                    p.OpenComponent<MudButton>(472);
+                    p.AddComponentParameter(473, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(page, () => page.ClearFilters(ColumnName)));
+                    p.AddComponentParameter(474, "ChildContent", (RenderFragment)Owner.RenderClearFiltersText);
                     p.CloseComponent();
                     p.OpenComponent<MudButton>(461);
                     p.AddComponentParameter(462, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(page, () => page.selectedColumnFilterId = ""));

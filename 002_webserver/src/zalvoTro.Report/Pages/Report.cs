@@ -191,7 +191,7 @@ public partial class Report : ComponentBase, IDisposable
 				builder.AddComponentParameter(93, ReportStrings.VariantParameter(), Variant.Outlined);
 				builder.AddComponentParameter(94, ReportStrings.ColorParameter(), Color.Error);
 				builder.AddComponentParameter(95, ReportStrings.OnClickParameter(),
-					EventCallback.Factory.Create<MouseEventArgs>(쟔잉, 쟔잉.RemoveSharedReportAsync));
+					EventCallback.Factory.Create<MouseEventArgs>(쟔잉, 쟔잉.DeleteReport));
 				builder.AddAttribute(96, ReportStrings.ChildContentParameter(), 쟔잂 ??= BuildRemoveActionText);
 				builder.CloseComponent();
 			}

@@ -102,6 +102,16 @@ internal static class UserDown
     public static string Json => a.ho.읻();
 }
 
+internal static class FieldFormat
+{
+    public static string Date => a.ho.인();
+}
+
+internal static class ExpressionsTypes
+{
+    public const string Anything = "";
+}
+
 internal static class Defines
 {
     public const string elevenDigitsNumber = "N11";

@@ -12,50 +12,50 @@ public partial class Report : ComponentBase, IDisposable
 {
     private async Task ApplyFilter(string columnId)
     {
-        var selectedField = Fields.FirstOrDefault(f => f.Id == columnId);
+        var selectedField = columnOptions.FirstOrDefault(f => f.Id == columnId);
 
-        var selectedDate = selectedField?.Format == FieldFormat.Date && pendingFilterDate.HasValue
-                ? pendingFilterDate.Value.ToString("yyyy-MM-dd")
-                : pendingFilterValue;
+        var selectedDate = selectedField?.Format == FieldFormat.Date && this.selectedDate.HasValue
+                ? this.selectedDate.Value.ToString("yyyy-MM-dd")
+                : columnFilterText;
 
-        if (!filters.Any(f => f.ColumnId == columnId && f.Operator == pendingFilterOperator && f.Value == selectedDate))
+        if (!extensionDataGridColumnFilter.Any(f => f.ColumnId == columnId && f.Operator == _selectedOption && f.Value == selectedDate))
         {
-            filters.Add(new ColumnFilter
+            extensionDataGridColumnFilter.Add(new ColumnFilter
             {
                 ColumnId = columnId,
 
-                Operator = pendingFilterOperator,
+                Operator = _selectedOption,
 
                 Value = selectedDate
             });
         }
 
-        pendingFilterApplied = null;
+        selectedColumnFilterId = null;
 
-        await Table.ReloadServerData();
+        await reloadNonMudDataGrid();
     }
 
     private async Task ClearFilters(string columnId)
     {
-        filters.RemoveAll(f => f.ColumnId == columnId);
+        extensionDataGridColumnFilter.RemoveAll(f => f.ColumnId == columnId);
 
-        pendingFilterValue = ExpressionsTypes.Anything;
+        columnFilterText = ExpressionsTypes.Anything;
 
-        pendingFilterApplied = null;
+        selectedColumnFilterId = null;
 
-        await Table.ReloadServerData();
+        await reloadNonMudDataGrid();
     }
 
     private async Task LogOut()
     {
-        Navigation.NavigateTo("/login?redirectTo=Report", false, false);
+        CalledFromNavigation.NavigateTo("/login?redirectTo=Report", false, false);
     }
 
     private async Task ShowLoader()
     {
         try
         {
-            await JS.InvokeVoidAsync("showMagazineLoader");
+            await CalledFromJsRuntime.InvokeVoidAsync("showMagazineLoader");
         }
         catch
         {
@@ -64,24 +64,24 @@ public partial class Report : ComponentBase, IDisposable
 
     private async Task DeleteReport()
     {
-        var answer = await DialogService.ShowMessageBox(
-                T("DeleteReportTitle"),
-                (MarkupString)T("DeleteReportText"),
-                T("DeleteText"),
-                T("CancelText"),
+        var answer = await CalledFromDialogService.ShowMessageBox(
+                잿("DeleteReportTitle"),
+                (MarkupString)잿("DeleteReportText"),
+                잿("DeleteText"),
+                잿("CancelText"),
                 null,
                 new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Small }
             );
 
         if (answer == true)
         {
-            if (Repo.Reports.Remove(SelectedReportModel.Id))
+            if (userDialogAnswers.Reports.Remove(reportModel.Id))
             {
-                await MakeFirstSetReport();
+                await SaveDialogAnswersToServer();
 
-                await OnReportChange();
+                await InvokeAsync(StateHasChanged);
 
-                Snackbar.Add(T("DeleteResult"), Severity.Success);
+                Snackbar.Add(잿("DeleteResult"), Severity.Success);
             }
         }
     }
