@@ -405,7 +405,7 @@ public partial class Report
             values[id] = list.Sum(r => GetSummedColumnValue(r[id]) ?? 0m).ToString(CultureInfo.InvariantCulture);
         var first = GetColumnOrder().FirstOrDefault(id => !sumColumns.Contains(id));
         if (first != null)
-            values[first] = (values.TryGetValue(first, out var key) && list.Count < displayedRows.Count(r => !r.IsSummaryRow) ? key + " " : "") + 잿("SUI_Report_Total");
+            values[first] = (rows is IGrouping<string, DynamicRow> && values.TryGetValue(first, out var key) ? key + " " : "") + 잿("SUI_Report_Total");
         return new DynamicRow { Values = values, IsSummaryRow = true };
     }
 

@@ -107,7 +107,7 @@ namespace zalvoTro.Report.Pages
             internal void 쟐(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder c)
             {
                 c.OpenComponent<MudBlazor.MudIcon>(582);
-                c.AddComponentParameter(583, "Icon", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>("_content/Masterplan/Lock.png"));
+                c.AddComponentParameter(583, "Icon", (object)Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(MudBlazor.Icons.Material.Filled.HelpOutline));
                 c.AddComponentParameter(584, "Class", (object)"mr-2");
                 c.CloseComponent();
                 c.AddMarkupContent(585, "\r\n            ");
