@@ -210,7 +210,7 @@ public partial class Report : ComponentBase, IDisposable
 
     private decimal GetDecimal(string? value)
     {
-        if (!decimal.TryParse(value?.Replace(_separator, GarpHelper.sEmpty), NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out decimal result))
+        if (!decimal.TryParse(value?.Replace(_separator, GarpHelper.sEmpty), NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands | NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out decimal result))
         {
             return decimal.Zero;
         }
