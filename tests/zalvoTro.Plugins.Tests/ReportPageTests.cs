@@ -58,7 +58,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
 
     private static void Run(IRenderedComponent<ReportPage> page, int rows)
     {
-        Button(page, "SUI_Report_Run").Click();
+        Button(page, "Run report").Click();
         page.WaitForAssertion(() => Assert.Equal(rows, Rows(page).Count), TimeSpan.FromSeconds(10));
     }
 
@@ -102,7 +102,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         var to = Field(page, "ACCOUNT_TO");
         Assert.True(to.HasAttribute("readonly"));
         Assert.Equal("4999", to.GetAttribute("value"));
-        Assert.Contains("SUI_Report_Locked", page.Markup);
+        Assert.Contains("Locked answer", page.Markup);
         Assert.Contains(page.FindComponents<MudTooltip>(), t => t.Instance.Text.Contains("Controller") && t.Instance.Text.Contains("2026-01-02"));
         Field(page, "ACCOUNT_FROM").Change("3000");
 
@@ -129,16 +129,16 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         var page = Open("01-TRA");
         Run(page, 10);
 
-        page.Find("input[placeholder='SUI_Report_Search']").Input("Sales");
+        page.Find("input[placeholder='Search']").Input("Sales");
         page.WaitForAssertion(() => Assert.Equal(["Sales January", "Sales February", "Sales March", ""], Rows(page).Select(r => r[3])), TimeSpan.FromSeconds(5));
 
-        page.Find("input[placeholder='SUI_Report_Search']").Input("");
+        page.Find("input[placeholder='Search']").Input("");
         page.WaitForAssertion(() => Assert.Equal(10, Rows(page).Count), TimeSpan.FromSeconds(5));
         Act(e => e.Click(), () => page.FindAll("th")[0].QuerySelector("button")!);
         Act(e => e.Change("3010"), () => Popover("input", i => i.GetAttribute("type") == "text"));
-        Act(e => e.Click(), () => Popover("button", b => b.TextContent.Trim() == "SUI_Report_ApplyFilters"));
+        Act(e => e.Click(), () => Popover("button", b => b.TextContent.Trim() == "Apply filter"));
 
-        page.WaitForAssertion(() => Assert.Equal(["3010", "3010", "3010", "SUI_Report_Total"], Rows(page).Select(r => r[0])));
+        page.WaitForAssertion(() => Assert.Equal(["3010", "3010", "3010", "Total"], Rows(page).Select(r => r[0])));
         Assert.Contains(page.FindAll(".mud-chip"), c => c.TextContent.Contains("Account") && c.TextContent.Contains("3010"));
     }
 
@@ -147,18 +147,18 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     {
         var page = Open("01-TRA");
         Run(page, 10);
-        Act(e => e.Click(), () => Button(page, "SUI_Report_Columns"));
+        Act(e => e.Click(), () => Button(page, "Columns"));
         Act(e => e.Change(false), () => Popover("label", l => l.TextContent.Contains("Cost centre")).QuerySelector("input")!);
-        Act(e => e.Click(), () => Button(page, "SUI_Report_Group"));
+        Act(e => e.Click(), () => Button(page, "Group"));
         Act(e => e.Change(true), () => Popover("label", l => l.TextContent.Contains("Account") && l.QuerySelector("input")?.IsChecked() == false).QuerySelector("input")!);
 
         page.WaitForAssertion(() => Assert.Contains("1-10 of 30", page.FindAll(".mud-table-pagination-caption").Last().TextContent));
         var rows = Rows(page);
         Assert.Equal(5, rows[0].Length);
-        Assert.Equal(["1510", "1510", "1510 SUI_Report_Total"], rows.Take(3).Select(r => r[0]));
+        Assert.Equal(["1510", "1510", "1510 Total"], rows.Take(3).Select(r => r[0]));
         Assert.Equal("57000.00", rows[2][4]);
         Act(e => e.Click(), () => page.FindAll(".mud-table-pagination-actions button").Last());
-        page.WaitForAssertion(() => Assert.Equal(["8410 SUI_Report_Total", "SUI_Report_Total"], Rows(page).TakeLast(2).Select(r => r[0])));
+        page.WaitForAssertion(() => Assert.Equal(["8410 Total", "Total"], Rows(page).TakeLast(2).Select(r => r[0])));
         Assert.Equal("162930.00", Rows(page).Last()[4]);
     }
 
@@ -206,24 +206,24 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
         page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]));
 
-        Act(e => e.Click(), () => Button(page, "SUI_Report_SaveView"));
+        Act(e => e.Click(), () => Button(page, "Save view"));
         var save = CloseDialog<SaveViewDialog>(("Amounts", false));
         Assert.Empty(save.ExistingViews);
         await page.WaitForAssertionAsync(async () => Assert.Contains("\"SortColumn\":\"5\"", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
 
         Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
         page.WaitForAssertion(() => Assert.Equal("120000.00", Rows(page)[0][4]));
-        Act(e => e.Click(), () => Button(page, "SUI_Report_ManageViews"));
+        Act(e => e.Click(), () => Button(page, "Views"));
         Assert.Equal(["Amounts"], CloseDialog<ManageViewsDialog>(("load", "Amounts")).Views!.Keys);
         page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]));
 
-        Act(e => e.Click(), () => Button(page, "SUI_Report_ManageViews"));
+        Act(e => e.Click(), () => Button(page, "Views"));
         CloseDialog<ManageViewsDialog>(("setdefault", "Amounts"));
         await page.WaitForAssertionAsync(async () => Assert.Contains("\"DefaultViews\":{\"01-TRA\":\"Amounts\"}", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
         var reopened = Render<ReportPage>();
         reopened.WaitForAssertion(() => Assert.Contains(reopened.FindAll("th span[style]"), s => s.TextContent.Contains("Amount ▲")), TimeSpan.FromSeconds(10));
 
-        Act(e => e.Click(), () => Button(page, "SUI_Report_ManageViews"));
+        Act(e => e.Click(), () => Button(page, "Views"));
         CloseDialog<ManageViewsDialog>(("delete", "Amounts"));
         await page.WaitForAssertionAsync(async () => Assert.DoesNotContain("Amounts", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
     }
@@ -233,12 +233,12 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     {
         var page = Open("01-TRA");
         Field(page, "TYPE").Change("F");
-        Act(e => e.Click(), () => Button(page, "SUI_Report_SaveAnswers"));
+        Act(e => e.Click(), () => Button(page, "Save answers"));
         await page.WaitForAssertionAsync(async () => Assert.Contains("\"Answer\":\"F\"", await StoredFile("Configuration/dialoganswers_")), TimeSpan.FromSeconds(5));
         Field(page, "TYPE").Change("D");
-        Assert.Contains("SUI_Report_AnswersSaved", page.Markup);
+        Assert.Contains("Answers saved", page.Markup);
 
-        Act(e => e.Click(), () => Button(page, "SUI_Report_RestoreAnswers"));
+        Act(e => e.Click(), () => Button(page, "Restore answers"));
         page.WaitForAssertion(() => Assert.Equal("F", Field(page, "TYPE").GetAttribute("value")));
         Run(page, 5);
         Assert.All(Rows(page).SkipLast(1), r => Assert.Contains("Previous year", r[3]));
@@ -253,19 +253,19 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         var page = Open("01-TRA");
         Run(page, 10);
 
-        Act(e => e.Click(), () => Button(page, "SUI_Report_ExportExcel"));
+        Act(e => e.Click(), () => Button(page, "Excel"));
         var excel = JSInterop.VerifyInvoke("downloadExcel").Arguments[0] as string;
         Assert.Contains("<th>Amount</th>", excel);
         Assert.Contains("<td>Payments to suppliers</td><td>-8000.00</td>", excel);
 
-        Act(e => e.Click(), () => Button(page, "SUI_Report_ExportJson"));
+        Act(e => e.Click(), () => Button(page, "JSON"));
         var json = JSInterop.VerifyInvoke("downloadBase64File");
         var rows = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(Convert.FromBase64String((string)json.Arguments[0]!))!;
         Assert.Equal(20, rows.Count);
         Assert.Equal("Opening balance", rows[0]["Text"]);
         Assert.Equal("01-TRA.json", json.Arguments[1]);
 
-        Act(e => e.Click(), () => Button(page, "SUI_Report_ExportPdf"));
+        Act(e => e.Click(), () => Button(page, "PDF"));
         Assert.Contains("<td>Depreciation Q1</td>", JSInterop.VerifyInvoke("printReport").Arguments[1] as string);
     }
 
@@ -281,8 +281,8 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
 
         var page = Open("01-TRA");
 
-        Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "SUI_Report_ExportExcel");
-        Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() is "SUI_Report_ExportPdf" or "SUI_Report_ExportJson");
+        Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "Excel");
+        Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() is "PDF" or "JSON");
     }
 
     [Fact]
@@ -291,9 +291,9 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         var page = Open("01-TRA");
         Assert.Empty(page.FindAll(".mud-drawer--open"));
 
-        Act(e => e.Click(), () => Button(page, "SUI_Report_Help"));
+        Act(e => e.Click(), () => Button(page, "Help"));
         page.WaitForAssertion(() => Assert.Contains("Project Plan and Status", page.Find(".mud-drawer--open").TextContent));
-        Act(e => e.Click(), () => Button(page, "LABEL_CLOSE"));
+        Act(e => e.Click(), () => Button(page, "Close"));
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-drawer--open")));
     }
 }
