@@ -189,11 +189,13 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         };
         JSInterop.Setup<string?>("getStoredSetting", "reportCache").SetResult(JsonSerializer.Serialize(report));
         JSInterop.Setup<string?>("getStoredSetting", "lockedDialogAnswersCache").SetResult(null);
+        JSInterop.Setup<string?>("getStoredSetting", "DateFormatQuestionsCache").SetResult("[\"ACCOUNT_TO\"]");
         popovers = Render<MudPopoverProvider>();
         var page = Render<ReportPage>();
         page.WaitForAssertion(() => Assert.Equal(["Account name"], page.FindAll("th span[style]").Select(h => h.TextContent.Trim())), TimeSpan.FromSeconds(10));
 
         Assert.Contains("KTL.01.Accounts", page.Find("h6").TextContent);
+        Assert.Single(page.FindComponents<MudDatePicker>(), d => d.Instance.Label == "ACCOUNT_TO");
         Run(page, 9);
         Assert.Equal("Accounts receivable", Rows(page)[0][0]);
     }

@@ -17,6 +17,7 @@ namespace zalvoTro.Report.Pages;
 // The report page: one route, the render root that calls the compiled RenderScope's pieces in sequence order,
 // and the state and actions those pieces call by name.
 [Route("/Report")]
+[Route("/report.main")] // where the favourites page sends the chosen report
 public partial class Report
 {
     internal const string DateAnswerFormat = "yyMMdd";
@@ -194,16 +195,19 @@ public partial class Report
         if (!firstRender)
             return;
         await started;
-        string? cached = null, locked = null;
+        string? cached = null, locked = null, dates = null;
         try
         {
             cached = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, a.ho.쟔쟥());
             locked = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, "lockedDialogAnswersCache");
+            dates = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, "DateFormatQuestionsCache");
         }
         catch (Exception ex)
         {
             Console.WriteLine(ex.Message);
         }
+        if (!string.IsNullOrWhiteSpace(dates))
+            dateFormatQuestions = JsonSerializer.Deserialize<HashSet<string>>(dates) ?? new();
         await OpenReportAsync(cached, locked);
     }
 
@@ -447,7 +451,9 @@ public partial class Report
 
     private bool IsQuestionLocked(string question) => lockedDialogAnswers.TryGetValue(question, out var locked) && locked.IsLocked;
     private LockedDialogAnswer GetLockedAnswer(string question) => lockedDialogAnswers.TryGetValue(question, out var locked) ? locked : new LockedDialogAnswer();
-    private bool IsDateQuestion(string question) => question.Contains("DATE", StringComparison.OrdinalIgnoreCase) || question.Contains("DATUM", StringComparison.OrdinalIgnoreCase);
+    // the questions the report's mapping marks as dates (handed over by the favourites page)
+    private HashSet<string> dateFormatQuestions = new();
+    private bool IsDateQuestion(string question) => dateFormatQuestions.Contains(question);
 
     private DateTime? ParseDateAnswer(string? answer)
         => DateTime.TryParseExact(answer, DateAnswerFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)
