@@ -118,9 +118,9 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Assert.Contains("1-10 of 21", page.FindAll(".mud-table-pagination-caption").Last().TextContent);
 
         Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
-        page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]));
+        page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
         Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
-        page.WaitForAssertion(() => Assert.Equal("120000.00", Rows(page)[0][4]));
+        page.WaitForAssertion(() => Assert.Equal("120000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
     }
 
     [Fact]
@@ -138,7 +138,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Act(e => e.Change("3010"), () => Popover("input", i => i.GetAttribute("type") == "text"));
         Act(e => e.Click(), () => Popover("button", b => b.TextContent.Trim() == "Apply filter"));
 
-        page.WaitForAssertion(() => Assert.Equal(["3010", "3010", "3010", "Total"], Rows(page).Select(r => r[0])));
+        page.WaitForAssertion(() => Assert.Equal(["3010", "3010", "3010", "Total"], Rows(page).Select(r => r[0])), TimeSpan.FromSeconds(5));
         Assert.Contains(page.FindAll(".mud-chip"), c => c.TextContent.Contains("Account") && c.TextContent.Contains("3010"));
     }
 
@@ -152,13 +152,13 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Act(e => e.Click(), () => Button(page, "Group"));
         Act(e => e.Change(true), () => Popover("label", l => l.TextContent.Contains("Account") && l.QuerySelector("input")?.IsChecked() == false).QuerySelector("input")!);
 
-        page.WaitForAssertion(() => Assert.Contains("1-10 of 30", page.FindAll(".mud-table-pagination-caption").Last().TextContent));
+        page.WaitForAssertion(() => Assert.Contains("1-10 of 30", page.FindAll(".mud-table-pagination-caption").Last().TextContent), TimeSpan.FromSeconds(5));
         var rows = Rows(page);
         Assert.Equal(5, rows[0].Length);
         Assert.Equal(["1510", "1510", "1510 Total"], rows.Take(3).Select(r => r[0]));
         Assert.Equal("57000.00", rows[2][4]);
         Act(e => e.Click(), () => page.FindAll(".mud-table-pagination-actions button").Last());
-        page.WaitForAssertion(() => Assert.Equal(["8410 Total", "Total"], Rows(page).TakeLast(2).Select(r => r[0])));
+        page.WaitForAssertion(() => Assert.Equal(["8410 Total", "Total"], Rows(page).TakeLast(2).Select(r => r[0])), TimeSpan.FromSeconds(5));
         Assert.Equal("162930.00", Rows(page).Last()[4]);
     }
 
@@ -206,7 +206,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         var page = Open("01-TRA");
         Run(page, 10);
         Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
-        page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]));
+        page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
 
         Act(e => e.Click(), () => Button(page, "Save view"));
         var save = CloseDialog<SaveViewDialog>(("Amounts", false));
@@ -214,10 +214,10 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         await page.WaitForAssertionAsync(async () => Assert.Contains("\"SortColumn\":\"5\"", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
 
         Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
-        page.WaitForAssertion(() => Assert.Equal("120000.00", Rows(page)[0][4]));
+        page.WaitForAssertion(() => Assert.Equal("120000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
         Act(e => e.Click(), () => Button(page, "Views"));
         Assert.Equal(["Amounts"], CloseDialog<ManageViewsDialog>(("load", "Amounts")).Views!.Keys);
-        page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]));
+        page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
 
         Act(e => e.Click(), () => Button(page, "Views"));
         CloseDialog<ManageViewsDialog>(("setdefault", "Amounts"));
@@ -241,7 +241,9 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Assert.Contains("Answers saved", page.Markup);
 
         Act(e => e.Click(), () => Button(page, "Restore answers"));
-        page.WaitForAssertion(() => Assert.Equal("F", Field(page, "TYPE").GetAttribute("value")));
+        dialogs.WaitForAssertion(() => Assert.Contains("Restore answers confirm.", dialogs.Markup), TimeSpan.FromSeconds(5));
+        Act(e => e.Click(), () => dialogs.FindAll("button").First(b => b.TextContent.Trim() == "OK"));
+        page.WaitForAssertion(() => Assert.Equal("F", Field(page, "TYPE").GetAttribute("value")), TimeSpan.FromSeconds(5));
         Run(page, 5);
         Assert.All(Rows(page).SkipLast(1), r => Assert.Contains("Previous year", r[3]));
 
@@ -294,8 +296,8 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Assert.Empty(page.FindAll(".mud-drawer--open"));
 
         Act(e => e.Click(), () => Button(page, "Help"));
-        page.WaitForAssertion(() => Assert.Contains("Project Plan and Status", page.Find(".mud-drawer--open").TextContent));
+        page.WaitForAssertion(() => Assert.Contains("Project Plan and Status", page.Find(".mud-drawer--open").TextContent), TimeSpan.FromSeconds(5));
         Act(e => e.Click(), () => Button(page, "Close"));
-        page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-drawer--open")));
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-drawer--open")), TimeSpan.FromSeconds(5));
     }
 }

@@ -159,7 +159,7 @@ namespace zalvoTro.Report.Pages
                 c.AddMarkupContent(282, "\n");
                 c.OpenComponent<MudMenuItem>(283);
                 c.AddComponentParameter(284, nameof(MudMenuItem.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.ViewColumn));
-                c.AddComponentParameter(285, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ResetAllColumns))));
+                c.AddComponentParameter(285, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ResetColumns))));
                 c.AddAttribute(286, "ChildContent", (RenderFragment)RenderResetColumnsText);
                 c.CloseComponent();
                 c.AddMarkupContent(288, "\n");

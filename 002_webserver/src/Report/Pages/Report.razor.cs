@@ -16,7 +16,7 @@ public partial class Report : ComponentBase, IDisposable
     /// </summary>
     private async Task RestoreLastDialogSettings()
     {
-        if (!(await DialogService.ShowMessageBox(Localize(a.ho.쟴잼()), (MarkupString)Localize(a.ho.쟓쟪()), Localize(a.ho.쟫쟅()), Localize(a.ho.쟫잺()), (string)null, new DialogOptions
+        if (!(await CalledFromDialogService.ShowMessageBox(잿(a.ho.쟴잼()), (MarkupString)잿(a.ho.쟓쟪()), 잿(a.ho.쟫쟅()), 잿(a.ho.쟫잺()), (string)null, new DialogOptions
         {
             CloseButton = false,
             MaxWidth = MaxWidth.Large
@@ -25,7 +25,7 @@ public partial class Report : ComponentBase, IDisposable
             return;
         }
 
-        foreach (ReportDialog dialog in report.Dialog)
+        foreach (ReportDialog dialog in reportModel.Dialog)
         {
             if (!NeedsAnswer(dialog.Question) && dialogs.TryGetValue(dialog.Question, out string value))
             {
@@ -34,7 +34,7 @@ public partial class Report : ComponentBase, IDisposable
         }
 
         await InvokeAsync(StateHasChanged);
-        Snackbar.Add(Localize(a.ho.쟓쟭()), Severity.Info);
+        Snackbar.Add(잿(a.ho.쟓쟭()), Severity.Info);
     }
 
     /// <summary>
@@ -44,16 +44,16 @@ public partial class Report : ComponentBase, IDisposable
     {
         try
         {
-            string jobFilename = Path.Combine(PluginContext.PluginPath, a.ho.쟓잪());
-            byte[] fileBytes = await Http.GetByteArrayAsync(jobFilename);
+            string jobFilename = Path.Combine(CalledFromAppHelper.PluginPath, a.ho.쟓잪());
+            byte[] fileBytes = await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(jobFilename);
             if (fileBytes != null && fileBytes.Length != 0)
             {
                 string fileContent = Convert.ToBase64String(fileBytes);
-                await JSRuntime.InvokeVoidAsync(a.ho.쟓잏(), fileContent, a.ho.쟓쟟());
+                await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), fileContent, a.ho.쟓쟟());
             }
             else
             {
-                Snackbar.Add(Localize(a.ho.쟓잟()), Severity.Warning);
+                Snackbar.Add(잿(a.ho.쟓잟()), Severity.Warning);
             }
         }
         catch (Exception ex)
@@ -67,13 +67,13 @@ public partial class Report : ComponentBase, IDisposable
     /// </summary>
     private async Task CreateSession()
     {
-        rows = new List<DynamicRow>();
-        filteredRows = new List<DynamicRow>();
+        loadedRows = new List<DynamicRow>();
+        displayedRows = new List<DynamicRow>();
         rowCount = 0;
         SetLoading(false);
         loadingText = a.ho.잿();
         hasPendingAction = false;
-        filters.Clear();
+        extensionDataGridColumnFilter.Clear();
         status = a.ho.잿();
         currentSelection = null;
         searchText = a.ho.잿();
@@ -83,7 +83,7 @@ public partial class Report : ComponentBase, IDisposable
 
         try
         {
-            HttpResponseMessage response = await ApiService.ApiHttpClient.PostAsync(a.ho.쟓쟏(), new StringContent(string.Empty, Encoding.UTF8, a.ho.쟓쟉()));
+            HttpResponseMessage response = await GARPAppPluginService.ApiHttpClient.PostAsync(a.ho.쟓쟏(), new StringContent(string.Empty, Encoding.UTF8, a.ho.쟓쟉()));
             response.EnsureSuccessStatusCode();
             if (!response.IsSuccessStatusCode)
             {
@@ -91,7 +91,7 @@ public partial class Report : ComponentBase, IDisposable
                 throw new Exception(a.ho.쟓임() + response.StatusCode + a.ho.잕잱() + error);
             }
 
-            session = await response.Content.ReadFromJsonAsync<SessionDto>();
+            currentSession = await response.Content.ReadFromJsonAsync<SessionDto>();
         }
         catch (Exception ex)
         {
@@ -109,7 +109,7 @@ public partial class Report : ComponentBase, IDisposable
     {
         try
         {
-            await JSRuntime.InvokeVoidAsync(a.ho.쟓잭());
+            await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잭());
         }
         catch
         {
@@ -121,8 +121,8 @@ public partial class Report : ComponentBase, IDisposable
     /// </summary>
     private async Task UpdateFilterAndReload(ColumnFilter columnFilter)
     {
-        filters.Remove(columnFilter);
-        await serverTable.ReloadServerData();
+        extensionDataGridColumnFilter.Remove(columnFilter);
+        await reloadNonMudDataGrid();
     }
 
     /// <summary>
@@ -130,24 +130,24 @@ public partial class Report : ComponentBase, IDisposable
     /// </summary>
     private async Task ResetColumns()
     {
-        foreach (ColumnOption option in options)
+        foreach (ColumnOption option in columnOptions)
         {
             option.IsSelected = !option.Format.StartsWith(a.ho.쟄쟉(), StringComparison.OrdinalIgnoreCase) && !option.Format.StartsWith(a.ho.쟫쟚(), StringComparison.OrdinalIgnoreCase);
             option.IsGrouped = false;
         }
 
-        UpdateColumns((from option in options
+        UpdateColumns((from option in columnOptions
                         where option.IsSelected && string.IsNullOrWhiteSpace(option.Filter)
                         select option.Name).ToList());
-        GetOrderDirections().Clear();
-        filters.Clear();
+        selectedSortingColumn = "";
+        extensionDataGridColumnFilter.Clear();
         pageNumbers.Clear();
         pageInput = a.ho.잿();
         isDefaultView = true;
         status = a.ho.잿();
         message = a.ho.잿();
-        await serverTable.ReloadServerData();
-        Snackbar.Add(Localize(a.ho.쟙잪()), Severity.Info);
+        await reloadNonMudDataGrid();
+        Snackbar.Add(잿(a.ho.쟙잪()), Severity.Info);
     }
 
     /// <summary>
@@ -158,39 +158,39 @@ public partial class Report : ComponentBase, IDisposable
         isIdle = false;
         hasPendingAction = false;
         SetLoading(true);
-        loadingText = Localize(a.ho.잡());
+        loadingText = 잿(a.ho.잡());
         await InvokeAsync(StateHasChanged);
 
-        rows = new List<DynamicRow>();
-        filteredRows = new List<DynamicRow>();
+        loadedRows = new List<DynamicRow>();
+        displayedRows = new List<DynamicRow>();
         await InvokeAsync(StateHasChanged);
         await Task.Delay(100);
 
-        rows = await LoadRowsAsync();
-        if (rows.Count > 100)
+        loadedRows = await QueryReport();
+        if (loadedRows.Count > 100)
         {
-            OnLargeResult(rows.Count);
+            OnLargeResult(loadedRows.Count);
         }
 
         if (configuredPageSize == 0)
         {
-            pageSize = rows.Count;
+            rowsPerPage = loadedRows.Count;
         }
         else if (configuredPageSize > 0)
         {
-            pageSize = configuredPageSize;
+            rowsPerPage = configuredPageSize;
         }
 
         SetLoading(false);
         await InvokeAsync(StateHasChanged);
-        await serverTable.ReloadServerData();
+        await ReloadLoadedRowsAsync();
 
         if (hasPendingAction)
         {
-            Snackbar.Add(Localize(a.ho.쟙잏()) ?? a.ho.잿(), Severity.Info);
+            Snackbar.Add(잿(a.ho.쟙잏()) ?? a.ho.잿(), Severity.Info);
             await RunPendingActionAsync().ConfigureAwait(true);
         }
 
-        Snackbar.Add(Localize(a.ho.쟙쟟()) + a.ho.잇() + report.Name, Severity.Success);
+        Snackbar.Add(잿(a.ho.쟙쟟()) + a.ho.잇() + reportModel.Name, Severity.Success);
     }
 }

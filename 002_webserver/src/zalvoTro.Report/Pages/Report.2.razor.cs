@@ -22,7 +22,7 @@ namespace zalvoTro.Report.Pages
 
       public async Task RenderExcel()
       {
-         SetBusy(true);
+         SetLoading(true);
          statusText = 잿(ReportLocalizedTexts.wait);
          await InvokeAsync(StateHasChanged);
 
@@ -58,7 +58,7 @@ namespace zalvoTro.Report.Pages
 
          Snackbar.Add(잿(ReportLocalizedTexts.print) ?? "", Severity.Success);
 
-         SetBusy(false);
+         SetLoading(false);
          await InvokeAsync(StateHasChanged);
 
 

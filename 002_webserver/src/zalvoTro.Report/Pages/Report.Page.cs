@@ -169,19 +169,12 @@ public partial class Report
     {
         await CalledFromAppHelper.InitializeAndSetPath();
         try { await CalledFromLanguageService.InitializeAndLoad(GARPAppPluginService, CalledFromAppHelper); } catch { }
-        try
-        {
-            var response = await GARPAppPluginService.ApiHttpClient.PostAsync(a.ho.쟓쟏(), new StringContent(a.ho.잿(), Encoding.UTF8, a.ho.쟓쟉()));
-            currentSession = await response.Content.ReadFromJsonAsync<SessionDto>() ?? new SessionDto();
-        }
-        catch (Exception ex)
-        {
-            Console.WriteLine(a.ho.잺() + ex.Message);
-        }
+        await CreateSession();
         CalledFromAppHelperSettings = await CalledFromAppHelper.LoadConfig(GARPAppPluginService, GARPAppPluginService.UserId);
         if (CalledFromAppHelperSettings != null)
         {
-            rowsPerPage = CalledFromAppHelperSettings.Report.RowsPerPage > 0 ? CalledFromAppHelperSettings.Report.RowsPerPage : rowsPerPage;
+            configuredPageSize = CalledFromAppHelperSettings.Report.RowsPerPage;
+            rowsPerPage = configuredPageSize > 0 ? configuredPageSize : rowsPerPage;
             _buttonPdf = CalledFromAppHelperSettings.Export.ButtonPDF;
             _buttonJson = CalledFromAppHelperSettings.Export.ButtonJSON;
         }
@@ -284,10 +277,23 @@ public partial class Report
     private string 잿(string text) => CalledFromLanguageService.Get(text) is { Length: > 0 } value && value != "N/A" ? value : text;
     private void Localized(ref string message) => statusText = message;
 
-    private void SetBusy(bool busy)
+    private void SetLoading(bool busy)
     {
         isLoading = busy;
     }
+
+    // the state R10's start, run and reset keep
+    private int rowCount, configuredPageSize = 10;
+    private string loadingText = "", status = "", pageInput = "", message = "";
+    private bool hasPendingAction, isDefaultView = true, isIdle = true;
+    private object? currentSelection;
+    private List<int> pageNumbers = new();
+    private void ClearSelection() => _selectedRow = null;
+    private bool NeedsAnswer(string question) => IsQuestionLocked(question);
+    private Dictionary<string, string> dialogs => userDialogAnswers.Reports.GetValueOrDefault(reportModel.Id ?? "")?.ToDictionary(d => d.Question, d => d.Answer) ?? new();
+    private void UpdateColumns(List<string> names) => columnOptions.ForEach(c => c.IsSelected = names.Contains(c.Name));
+    private void OnLargeResult(int count) => statusText = $"{count} {잿("SUI_Report_Rows")}";
+    private Task RunPendingActionAsync() => Task.CompletedTask; // nothing queues an action while a report runs yet
 
     private bool IsLoading() => isLoading;
     private string GetSearchText() => searchText;
@@ -360,12 +366,6 @@ public partial class Report
 
     private Task ApplyFilters() => ApplyFilter(selectedColumnFilterId);
 
-    private async Task RemoveFilterAsync(ColumnFilter filter)
-    {
-        extensionDataGridColumnFilter.Remove(filter);
-        await reloadNonMudDataGrid();
-    }
-
     private async Task ClearAllFilters()
     {
         extensionDataGridColumnFilter.Clear();
@@ -380,19 +380,7 @@ public partial class Report
         await ClearAllFilters();
     }
 
-    private async Task ResetAllColumns()
-    {
-        foreach (var column in columnOptions)
-        {
-            column.IsSelected = true;
-            column.IsGrouped = false;
-        }
-        groupedColumnIds.Clear();
-        await reloadNonMudDataGrid();
-        Snackbar.Add(잿(a.ho.쟙잪()), Severity.Info);
-    }
-
-    private Task 잜() => ResetAllColumns();
+    private Task 잜() => ResetColumns();
 
     // totals: the number columns, and one summary row over a set of rows
     private List<string> 쟓() => columnOptions.Where(c => c.Format == a.ho.잎() || reportModel.Data?.Any(d => d.Id == c.Id && d.Summarize) == true).Select(c => c.Id).ToList();
@@ -416,25 +404,27 @@ public partial class Report
     // run the report
     private async Task SubmitAsync()
     {
-        SetBusy(true);
-        await InvokeAsync(StateHasChanged);
         try
         {
-            loadedRows = await QueryReport();
-            // columns the definition gave no format: amounts (numbers with decimals) are summed and sorted as numbers
-            foreach (var column in columnOptions.Where(c => string.IsNullOrEmpty(c.Format)))
-                if (loadedRows.Any(r => r[column.Id].Contains('.')) && loadedRows.All(r => r[column.Id] == "" || GetSummedColumnValue(r[column.Id]) != null))
-                    column.Format = a.ho.잎();
+            await LoadData();
             statusText = $"{loadedRows.Count} {잿("SUI_Report_Rows")}";
         }
         catch (Exception ex)
         {
             statusText = ex.Message;
             Snackbar.Add(ex.Message, Severity.Error);
+            SetLoading(false);
         }
-        SetBusy(false);
-        await reloadNonMudDataGrid();
         await InvokeAsync(StateHasChanged);
+    }
+
+    // new rows: columns the definition gave no format that hold amounts (numbers with decimals) are summed and sorted as numbers
+    private async Task ReloadLoadedRowsAsync()
+    {
+        foreach (var column in columnOptions.Where(c => string.IsNullOrEmpty(c.Format)))
+            if (loadedRows.Any(r => r[column.Id].Contains('.')) && loadedRows.All(r => r[column.Id] == "" || GetSummedColumnValue(r[column.Id]) != null))
+                column.Format = a.ho.잎();
+        await reloadNonMudDataGrid();
     }
 
     private Task FullRefresh() => SubmitAsync();
@@ -461,14 +451,6 @@ public partial class Report
 
     // saved dialog answers: save (SaveDialogAnswersAsync), restore, delete (Configuration/dialoganswers_<user>.json in the plug-in's files)
     private Task PrimaryActionAsync() => SaveDialogAnswersAsync();
-
-    private async Task SecondaryActionAsync()
-    {
-        if (!ApplySavedAnswers())
-            return;
-        Snackbar.Add(잿(a.ho.쟓쟭()), Severity.Success);
-        await InvokeAsync(StateHasChanged);
-    }
 
     private bool ApplySavedAnswers()
     {

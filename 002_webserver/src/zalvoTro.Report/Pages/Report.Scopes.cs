@@ -46,7 +46,7 @@ namespace zalvoTro.Report.Pages
                     c.AddComponentParameter(534, "Color", Color.Primary);
                     c.AddComponentParameter(535, "Variant", Variant.Outlined);
                     c.AddComponentParameter(536, "Text", $"{page.GetColumnName(filter.ColumnId)} {page.잿("SUI_Report_Option" + filter.Operator)} {filter.Value}");
-                    c.AddComponentParameter(537, "OnClose", EventCallback.Factory.Create<MudChip<string>>(page, () => page.RemoveFilterAsync(filter)));
+                    c.AddComponentParameter(537, "OnClose", EventCallback.Factory.Create<MudChip<string>>(page, () => page.UpdateFilterAndReload(filter)));
                     c.CloseComponent();
                     c.OpenElement(538, "span");
                     c.AddAttribute(539, "class", 쟍임);

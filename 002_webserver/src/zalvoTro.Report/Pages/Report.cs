@@ -180,7 +180,7 @@ public partial class Report : ComponentBase, IDisposable
 			builder.AddComponentParameter(85, ReportStrings.VariantParameter(), Variant.Outlined);
 			builder.AddComponentParameter(86, ReportStrings.ColorParameter(), Color.Secondary);
 			builder.AddComponentParameter(87, ReportStrings.OnClickParameter(),
-				EventCallback.Factory.Create<MouseEventArgs>(쟔잉, 쟔잉.SecondaryActionAsync));
+				EventCallback.Factory.Create<MouseEventArgs>(쟔잉, 쟔잉.RestoreLastDialogSettings));
 			builder.AddAttribute(88, ReportStrings.ChildContentParameter(), 쟔일 ??= BuildSecondaryActionText);
 			builder.CloseComponent();
 			if (!string.IsNullOrEmpty(쟔잉.reportModel.Id) && 쟔잉.userDialogAnswers.Reports.ContainsKey(쟔잉.reportModel.Id))

@@ -4,6 +4,7 @@ namespace zalvoTro.Report.Models
     public partial class ColumnOption
     {
         public bool Export { get; set; } = true;
+        public string? Filter { get; set; }
     }
 
     public partial class UserReportViews
