@@ -56,9 +56,9 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     private static List<string[]> Rows(IRenderedComponent<ReportPage> page)
         => page.FindAll("tbody tr.mud-table-row").Select(r => r.QuerySelectorAll("td").Select(c => c.TextContent.Trim()).ToArray()).ToList();
 
-    private static void Run(IRenderedComponent<ReportPage> page, int rows)
+    private static async Task Run(IRenderedComponent<ReportPage> page, int rows)
     {
-        Button(page, "Run report").Click();
+        await Button(page, "Run report").ClickAsync(new());
         page.WaitForAssertion(() => Assert.Equal(rows, Rows(page).Count), TimeSpan.FromSeconds(10));
     }
 
@@ -66,10 +66,10 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         => page.FindAll(".mud-input-control").First(f => f.QuerySelector("label")?.TextContent.Trim() == label).QuerySelector("input")!;
 
     // the grid re-renders after each reload (and the search box after its debounce): let it settle, then find the element
-    private static void Act(Action<IElement> act, Func<IElement> find)
+    private static async Task Act(Func<IElement, Task> act, Func<IElement> find)
     {
-        Thread.Sleep(400);
-        act(find());
+        await Task.Delay(300);
+        await act(find());
     }
 
     private IElement Popover(string selector, Func<IElement, bool> match)
@@ -80,7 +80,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
-    public void OpeningTheReportStartsASessionAndShowsItsQuestionsAndColumns()
+    public async Task OpeningTheReportStartsASessionAndShowsItsQuestionsAndColumns()
     {
         var page = Open("01-KTL");
 
@@ -91,7 +91,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
-    public void AnswersAreSentWithTheRunAndALockedAnswerIsReadOnlyWithWhoLockedIt()
+    public async Task AnswersAreSentWithTheRunAndALockedAnswerIsReadOnlyWithWhoLockedIt()
     {
         var locked = JsonSerializer.Serialize(new Dictionary<string, LockedDialogAnswer>
         {
@@ -106,58 +106,58 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Assert.Contains(page.FindComponents<MudTooltip>(), t => t.Instance.Text.Contains("Controller") && t.Instance.Text.Contains("2026-01-02"));
         Field(page, "ACCOUNT_FROM").Change("3000");
 
-        Run(page, 2);
+        await Run(page, 2);
         Assert.Equal(["3010", "4010"], Rows(page).Select(r => r[0]));
     }
 
     [Fact]
-    public void TheRunFillsTheGridPageByPageAndSortsAmountsAsNumbers()
+    public async Task TheRunFillsTheGridPageByPageAndSortsAmountsAsNumbers()
     {
         var page = Open("01-TRA");
-        Run(page, 10);
+        await Run(page, 10);
         Assert.Contains("1-10 of 21", page.FindAll(".mud-table-pagination-caption").Last().TextContent);
 
-        Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
+        await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
         page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
-        Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
+        await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
         page.WaitForAssertion(() => Assert.Equal("120000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
     }
 
     [Fact]
-    public void SearchAndAColumnFilterNarrowTheRowsAndTheFilterShowsAsAChip()
+    public async Task SearchAndAColumnFilterNarrowTheRowsAndTheFilterShowsAsAChip()
     {
         var page = Open("01-TRA");
-        Run(page, 10);
+        await Run(page, 10);
 
         page.Find("input[placeholder='Search']").Input("Sales");
         page.WaitForAssertion(() => Assert.Equal(["Sales January", "Sales February", "Sales March", ""], Rows(page).Select(r => r[3])), TimeSpan.FromSeconds(5));
 
         page.Find("input[placeholder='Search']").Input("");
         page.WaitForAssertion(() => Assert.Equal(10, Rows(page).Count), TimeSpan.FromSeconds(5));
-        Act(e => e.Click(), () => page.FindAll("th")[0].QuerySelector("button")!);
-        Act(e => e.Change("3010"), () => Popover("input", i => i.GetAttribute("type") == "text"));
-        Act(e => e.Click(), () => Popover("button", b => b.TextContent.Trim() == "Apply filter"));
+        await Act(e => e.ClickAsync(new()), () => page.FindAll("th")[0].QuerySelector("button")!);
+        await Act(e => e.ChangeAsync(new() { Value = "3010" }), () => Popover("input", i => i.GetAttribute("type") == "text"));
+        await Act(e => e.ClickAsync(new()), () => Popover("button", b => b.TextContent.Trim() == "Apply filter"));
 
         page.WaitForAssertion(() => Assert.Equal(["3010", "3010", "3010", "Total"], Rows(page).Select(r => r[0])), TimeSpan.FromSeconds(5));
         Assert.Contains(page.FindAll(".mud-chip"), c => c.TextContent.Contains("Account") && c.TextContent.Contains("3010"));
     }
 
     [Fact]
-    public void GroupingAddsASubtotalPerGroupAndAGrandTotalOverAllRows()
+    public async Task GroupingAddsASubtotalPerGroupAndAGrandTotalOverAllRows()
     {
         var page = Open("01-TRA");
-        Run(page, 10);
-        Act(e => e.Click(), () => Button(page, "Columns"));
-        Act(e => e.Change(false), () => Popover("label", l => l.TextContent.Contains("Cost centre")).QuerySelector("input")!);
-        Act(e => e.Click(), () => Button(page, "Group"));
-        Act(e => e.Change(true), () => Popover("label", l => l.TextContent.Contains("Account") && l.QuerySelector("input")?.IsChecked() == false).QuerySelector("input")!);
+        await Run(page, 10);
+        await Act(e => e.ClickAsync(new()), () => Button(page, "Columns"));
+        await Act(e => e.ChangeAsync(new() { Value = false }), () => Popover("label", l => l.TextContent.Contains("Cost centre")).QuerySelector("input")!);
+        await Act(e => e.ClickAsync(new()), () => Button(page, "Group"));
+        await Act(e => e.ChangeAsync(new() { Value = true }), () => Popover("label", l => l.TextContent.Contains("Account") && l.QuerySelector("input")?.IsChecked() == false).QuerySelector("input")!);
 
         page.WaitForAssertion(() => Assert.Contains("1-10 of 30", page.FindAll(".mud-table-pagination-caption").Last().TextContent), TimeSpan.FromSeconds(5));
         var rows = Rows(page);
         Assert.Equal(5, rows[0].Length);
         Assert.Equal(["1510", "1510", "1510 Total"], rows.Take(3).Select(r => r[0]));
         Assert.Equal("57000.00", rows[2][4]);
-        Act(e => e.Click(), () => page.FindAll(".mud-table-pagination-actions button").Last());
+        await Act(e => e.ClickAsync(new()), () => page.FindAll(".mud-table-pagination-actions button").Last());
         page.WaitForAssertion(() => Assert.Equal(["8410 Total", "Total"], Rows(page).TakeLast(2).Select(r => r[0])), TimeSpan.FromSeconds(5));
         Assert.Equal("162930.00", Rows(page).Last()[4]);
     }
@@ -180,7 +180,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
-    public void TheReportHandedOverByTheFavouritesPageOpensWithItsColumns()
+    public async Task TheReportHandedOverByTheFavouritesPageOpensWithItsColumns()
     {
         var report = new AlriTec.ReportGenerator.ReportModel
         {
@@ -196,7 +196,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
 
         Assert.Contains("KTL.01.Accounts", page.Find("h6").TextContent);
         Assert.Single(page.FindComponents<MudDatePicker>(), d => d.Instance.Label == "ACCOUNT_TO");
-        Run(page, 9);
+        await Run(page, 9);
         Assert.Equal("Accounts receivable", Rows(page)[0][0]);
     }
 
@@ -204,28 +204,28 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     public async Task ViewsAreSavedLoadedMadeDefaultAndDeletedThroughTheViewDialogs()
     {
         var page = Open("01-TRA");
-        Run(page, 10);
-        Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
+        await Run(page, 10);
+        await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
         page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
 
-        Act(e => e.Click(), () => Button(page, "Save view"));
+        await Act(e => { e.Click(); return Task.CompletedTask; }, () => Button(page, "Save view"));
         var save = CloseDialog<SaveViewDialog>(("Amounts", false));
         Assert.Empty(save.ExistingViews);
         await page.WaitForAssertionAsync(async () => Assert.Contains("\"SortColumn\":\"5\"", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
 
-        Act(e => e.Click(), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
+        await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
         page.WaitForAssertion(() => Assert.Equal("120000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
-        Act(e => e.Click(), () => Button(page, "Views"));
+        await Act(e => { e.Click(); return Task.CompletedTask; }, () => Button(page, "Views"));
         Assert.Equal(["Amounts"], CloseDialog<ManageViewsDialog>(("load", "Amounts")).Views!.Keys);
         page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
 
-        Act(e => e.Click(), () => Button(page, "Views"));
+        await Act(e => { e.Click(); return Task.CompletedTask; }, () => Button(page, "Views"));
         CloseDialog<ManageViewsDialog>(("setdefault", "Amounts"));
         await page.WaitForAssertionAsync(async () => Assert.Contains("\"DefaultViews\":{\"01-TRA\":\"Amounts\"}", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
         var reopened = Render<ReportPage>();
         reopened.WaitForAssertion(() => Assert.Contains(reopened.FindAll("th span[style]"), s => s.TextContent.Contains("Amount ▲")), TimeSpan.FromSeconds(10));
 
-        Act(e => e.Click(), () => Button(page, "Views"));
+        await Act(e => { e.Click(); return Task.CompletedTask; }, () => Button(page, "Views"));
         CloseDialog<ManageViewsDialog>(("delete", "Amounts"));
         await page.WaitForAssertionAsync(async () => Assert.DoesNotContain("Amounts", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
     }
@@ -235,16 +235,16 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     {
         var page = Open("01-TRA");
         Field(page, "TYPE").Change("F");
-        Act(e => e.Click(), () => Button(page, "Save answers"));
+        await Act(e => e.ClickAsync(new()), () => Button(page, "Save answers"));
         await page.WaitForAssertionAsync(async () => Assert.Contains("\"Answer\":\"F\"", await StoredFile("Configuration/dialoganswers_")), TimeSpan.FromSeconds(5));
         Field(page, "TYPE").Change("D");
         Assert.Contains("Answers saved", page.Markup);
 
-        Act(e => e.Click(), () => Button(page, "Restore answers"));
+        await Act(e => { e.Click(); return Task.CompletedTask; }, () => Button(page, "Restore answers"));
         dialogs.WaitForAssertion(() => Assert.Contains("Restore answers confirm.", dialogs.Markup), TimeSpan.FromSeconds(5));
-        Act(e => e.Click(), () => dialogs.FindAll("button").First(b => b.TextContent.Trim() == "OK"));
+        await Act(e => e.ClickAsync(new()), () => dialogs.FindAll("button").First(b => b.TextContent.Trim() == "OK"));
         page.WaitForAssertion(() => Assert.Equal("F", Field(page, "TYPE").GetAttribute("value")), TimeSpan.FromSeconds(5));
-        Run(page, 5);
+        await Run(page, 5);
         Assert.All(Rows(page).SkipLast(1), r => Assert.Contains("Previous year", r[3]));
 
         var reopened = Render<ReportPage>();
@@ -252,24 +252,24 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
-    public void TheGridIsExportedToExcelJsonAndPdf()
+    public async Task TheGridIsExportedToExcelJsonAndPdf()
     {
         var page = Open("01-TRA");
-        Run(page, 10);
+        await Run(page, 10);
 
-        Act(e => e.Click(), () => Button(page, "Excel"));
+        await Act(e => e.ClickAsync(new()), () => Button(page, "Excel"));
         var excel = JSInterop.VerifyInvoke("downloadExcel").Arguments[0] as string;
         Assert.Contains("<th>Amount</th>", excel);
         Assert.Contains("<td>Payments to suppliers</td><td>-8000.00</td>", excel);
 
-        Act(e => e.Click(), () => Button(page, "JSON"));
+        await Act(e => e.ClickAsync(new()), () => Button(page, "JSON"));
         var json = JSInterop.VerifyInvoke("downloadBase64File");
         var rows = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(Convert.FromBase64String((string)json.Arguments[0]!))!;
         Assert.Equal(20, rows.Count);
         Assert.Equal("Opening balance", rows[0]["Text"]);
         Assert.Equal("01-TRA.json", json.Arguments[1]);
 
-        Act(e => e.Click(), () => Button(page, "PDF"));
+        await Act(e => e.ClickAsync(new()), () => Button(page, "PDF"));
         Assert.Contains("<td>Depreciation Q1</td>", JSInterop.VerifyInvoke("printReport").Arguments[1] as string);
     }
 
@@ -290,14 +290,14 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
-    public void TheHelpDrawerOpensAndCloses()
+    public async Task TheHelpDrawerOpensAndCloses()
     {
         var page = Open("01-TRA");
         Assert.Empty(page.FindAll(".mud-drawer--open"));
 
-        Act(e => e.Click(), () => Button(page, "Help"));
+        await Act(e => e.ClickAsync(new()), () => Button(page, "Help"));
         page.WaitForAssertion(() => Assert.Contains("Project Plan and Status", page.Find(".mud-drawer--open").TextContent), TimeSpan.FromSeconds(5));
-        Act(e => e.Click(), () => Button(page, "Close"));
+        await Act(e => e.ClickAsync(new()), () => Button(page, "Close"));
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-drawer--open")), TimeSpan.FromSeconds(5));
     }
 }
