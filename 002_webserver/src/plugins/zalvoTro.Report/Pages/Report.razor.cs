@@ -3,7 +3,7 @@ using System.Data.Common;
 using System.Globalization;
 using System.Net.WebSockets;
 using System.Text.Json;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using zalvoTro.Report.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
@@ -210,7 +210,7 @@ public partial class Report : ComponentBase, IDisposable
 
     private decimal GetDecimal(string? value)
     {
-        if (!decimal.TryParse(value?.Replace(_separator, GarpHelper.sEmpty), NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out decimal result))
+        if (!decimal.TryParse(value?.Replace(_separator, GarpHelper.sEmpty), NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands | NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out decimal result))
         {
             return decimal.Zero;
         }
@@ -371,7 +371,7 @@ public partial class Report : ComponentBase, IDisposable
             ?? tl;
     }
 
-    private async Task<GridData<DynamicRow>> LoadServerData(GridState<DynamicRow> state)
+    private async Task<GridData<DynamicRow>> LoadServerDataWrapped(GridState<DynamicRow> state)
     {
         try
         {

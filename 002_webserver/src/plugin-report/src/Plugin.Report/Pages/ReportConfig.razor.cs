@@ -6,13 +6,11 @@ using System.Net.Http;
 using System.Net.Http.Json;
 using System.Text.Json;
 using MudBlazor;
-using Pages.Models;
 using System.Linq;
 using Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.JSInterop;
-using Dialogs;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 
 using static што;
 
@@ -70,7 +68,7 @@ public partial class Report_Config : ComponentBase
                     }
                 }
 
-                if (!replaced && !node.Children.Any(child => child.Id == loaded.Id))
+                if (!replaced && !node.Children.Any(child => child.Id == loaded.Id && child.FileName == loaded.FileName))
                 {
                     node.Children.Add(loaded);
                     this.UpdateById(node);
@@ -120,7 +118,7 @@ public partial class Report_Config : ComponentBase
         {
             foreach (var loaded in loadedList)
             {
-                if (!node.Children.Any(child => child.Id == loaded.Id))
+                if (!node.Children.Any(child => child.Id == loaded.Id && child.FileName == loaded.FileName))
                 {
                     node.Children.Add(loaded);
                 }

@@ -4,7 +4,7 @@ using MudBlazor;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
-using AlriTec.ReportGenerator;
+using static AlriTec.ReportGenerator;
 using zalvoTro.Report.Components;
 using zalvoTro.Report.Models;
 
@@ -26,7 +26,7 @@ namespace zalvoTro.Report.Pages
                 };
                 mappingConfig.Note = Notes != null && Notes.Any() ? Notes : null;
                 var json = JsonSerializer.Serialize(mappingConfig, new JsonSerializerOptions { WriteIndented = true });
-                var xmlPath = Path.Combine(_monocle.PluginPath, "mapping_" + fileName);
+                var xmlPath = Path.Combine(_monocle.PluginPath, a.ho.쟄쟵() + fileName);
                 var xml = new MemoryStream(Encoding.UTF8.GetBytes(json));
                 using var xmlReq = new HttpRequestMessage(HttpMethod.Post, xmlPath);
                 using var xmlContent = new MultipartFormDataContent
@@ -116,13 +116,13 @@ namespace zalvoTro.Report.Pages
         {
             if (selectedOutputNode is null) return;
 
-            var fileName = $"{selectedOutputNode.ParentId.Replace("/", "_").Replace("\\", "_")}_{selectedOutputNode.Id}_{Guid.NewGuid():N}.xml";
+            var fileName = $"{selectedOutputNode.ParentId.Replace("/", "-").Replace("\\", "-").Replace("_", "-")}-{selectedOutputNode.Id}-{Guid.NewGuid():N}.json";
             await SaveOutputFile(fileName, true);
         }
 
         private async Task SaveReportData(ReportWrapper reportData)
         {
-            var xmlPath = Path.Combine(_monocle.PluginPath, "report.xml");
+            var xmlPath = Path.Combine(_monocle.PluginPath, a.ho.쟓잖());
             var xmlJson = JsonSerializer.Serialize(reportData, new JsonSerializerOptions { WriteIndented = true });
             var xml = new MemoryStream(Encoding.UTF8.GetBytes(xmlJson));
             using var xmlReq = new HttpRequestMessage(HttpMethod.Post, xmlPath);
@@ -142,7 +142,7 @@ namespace zalvoTro.Report.Pages
             showReportEditor = true;
             currentReport = new ReportModel
             {
-                Id = node.NodeId,
+                Id = node.ReportId,
                 Name = node.Name,
                 Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                 Dialog = new List<ReportDialog>()
@@ -156,18 +156,17 @@ namespace zalvoTro.Report.Pages
         {
             var parameters = new DialogParameters
             {
-                [nameof(MappingValidationDialog.ValidationResult)] = new MappingValidationDialog.ValidationResult
+                [nameof(MappingValidationDialog.Result)] = new MappingValidationDialog.ValidationResult
                 {
                     IsValid = mappingValidationResult.IsValid,
                     Errors = mappingValidationResult.Errors.Select(a => new MappingValidationDialog.ValidationError
                     {
-                        Node = a.Node,
-                        NodeId = a.NodeId,
-                        Text = a.Text,
-                        Action = a.Action,
-                        IncorrectValue = a.IncorrectValue,
-                        Context = a.Context,
-                        Mapped = a.Mapped
+                        MappingRow = a.MappingRow,
+                        ErrorType = a.ErrorType,
+                        Message = a.Message,
+                        SuggestedNewCell = a.SuggestedNewCell,
+                        SuggestedDefinition = a.SuggestedDefinition,
+                        ApplyCorrection = a.ApplyCorrection
                     }).ToList()
                 }
             };
