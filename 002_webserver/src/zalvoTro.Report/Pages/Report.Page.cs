@@ -503,18 +503,54 @@ public partial class Report
                 await ApplyViewAsync(chosen.Item2);
                 break;
             case "delete":
-                CurrentViews().Remove(chosen.Item2);
-                if (userReportViews.DefaultViews.GetValueOrDefault(reportModel.Id) == chosen.Item2)
-                    userReportViews.DefaultViews.Remove(reportModel.Id);
-                await SaveReportViewsToServer();
+                await DeleteConfigAsync(chosen.Item2);
                 break;
             case "setdefault":
-                userReportViews.DefaultViews[reportModel.Id] = chosen.Item2;
-                await SaveReportViewsToServer();
+                await SetDefaultConfigAsync(chosen.Item2);
                 break;
         }
         await InvokeAsync(StateHasChanged);
     }
+
+    private async Task DeleteConfigAsync(string viewName)
+    {
+        CurrentViews().Remove(viewName);
+        if (_defaultConfig == viewName)
+            userReportViews.DefaultViews.Remove(reportModel.Id);
+        await SaveReportViewsToServer();
+    }
+
+    private async Task SetDefaultConfigAsync(string viewName)
+    {
+        userReportViews.DefaultViews[reportModel.Id] = viewName;
+        await SaveReportViewsToServer();
+    }
+
+    // the view-list panel (Report.2.cs) on the same views: pick one in the list, or load, make default, delete in the table
+    private string? _active;
+    private string? _defaultConfig => userReportViews.DefaultViews.GetValueOrDefault(reportModel.Id ?? "");
+    private string Localize(string key) => 잿(key);
+    private static string ListSortKey(KeyValuePair<string, ReportView> entry) => entry.Value.Name ?? entry.Key;
+    private static DateTime TableSortKey(KeyValuePair<string, ReportView> entry) => entry.Value.ModifiedDate;
+    private void SelectConfig(string viewName) => _active = viewName;
+    private Task LoadConfigAsync(string viewName) => ApplyViewAsync(viewName);
+    private Task LoadSelectedAsync() => ApplyViewAsync(_active ?? "");
+    private Task SaveCurrentAsync() => SaveViewAsync();
+    private void CancelAsync() => _active = null;
+    private void AcceptDateDialog(ReportDialog dialog, DateTime? date) => dialog.Answer = date?.ToString(DateAnswerFormat) ?? "";
+
+    private RenderFragment ConfigDetails(KeyValuePair<string, ReportView> entry)
+        => builder => builder.AddContent(0, string.Join(", ", entry.Value.SelectedColumns.Select(GetColumnName)));
+
+    private RenderFragment DeleteButton(KeyValuePair<string, ReportView> entry) => builder =>
+    {
+        builder.OpenComponent<MudIconButton>(0);
+        builder.AddComponentParameter(1, "Icon", Icons.Material.Filled.Delete);
+        builder.AddComponentParameter(2, "Size", Size.Small);
+        builder.AddComponentParameter(3, "Color", Color.Error);
+        builder.AddComponentParameter(4, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteConfigAsync(entry.Key)));
+        builder.CloseComponent();
+    };
 
     // exports: Excel (RenderExcel), CSV, JSON, PDF (the browser's print of the grid's table)
     private string ExportFileName(string extension) => (string.IsNullOrEmpty(reportModel.Name) ? "Report" : reportModel.Name) + extension;

@@ -65,6 +65,31 @@ internal static class ReportStrings
     public static string ColumnsTitleKey() => "SUI_Report_Columns";
 }
 
+// the view-list panel's texts (Report.2.cs); the language keys are the view dialogs'
+internal static class ReportTexts
+{
+    public static string HeadingClass() => "mb-2";
+    public static string ContentClass() => "mb-4";
+    public static string ItemClass() => "";
+    public static string SelectedItemClass() => "mud-selected-item";
+    public static string ItemElement() => "div";
+    public static string LoadKey() => "LoadView";
+    public static string ManageKey() => "SUI_Report_ManageViews";
+    public static string CancelKey() => "SUI_Report_Close";
+    public static string SaveKey() => "SUI_Report_SaveView";
+    public static string DefaultKey() => "SetDefaultView";
+    public static string DefaultActionKey() => "SetDefaultView";
+    public static string DeleteKey() => "DeleteView";
+    public static string NameKey() => "Name";
+    public static string CreatedKey() => "Created";
+    public static string ModifiedKey() => "Modified";
+    public static string ActionsKey() => "Actions";
+    public static string ActionsStyle() => "white-space:nowrap";
+    public static string DateFormat() => "yyyy-MM-dd HH:mm";
+    public static string LoadIcon() => MudBlazor.Icons.Material.Filled.FolderOpen;
+    public static string DefaultIcon() => MudBlazor.Icons.Material.Filled.Star;
+}
+
 internal static class ReportLocalizedTexts
 {
     public const string wait = "SUI_Report_Wait";
