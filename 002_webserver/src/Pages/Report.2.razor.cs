@@ -146,7 +146,7 @@ public partial class Report : ComponentBase, IDisposable
     else
     {
         selectedImageColumn = colName;
-        var selectedColumn = columnFilter.FirstOrDefault(p => p.Name == colName);
+        var selectedColumn = columnFilter.FirstOrDefault(p => p.ColumnId == colName);
         if (selectedColumn != null)
         {
             selectedValue = selectedColumn.Value;

@@ -589,4 +589,25 @@ public partial class Report
         }
         await CalledFromJsRuntime.InvokeVoidAsync("printReport", ExportFileName(""), html.Append("</table>").ToString());
     }
+    // row images and charts (Pages/Report.2.razor.cs): the column chosen for images shows each row's image from the plug-in's folder
+    private IAppPluginService plugin => GARPAppPluginService;
+    private SessionDto userSession => currentSession;
+    private Resources.Helper.AppHelper pluginInfo => CalledFromAppHelper;
+    private MudDataGrid<DynamicRow> table => NonMudDataGridRef!;
+    private ReportModel model => reportModel;
+    private string jsonSerialized = "";
+    private SessionDto? sessionResult;
+    private List<DynamicRow> tableRows => loadedRows;
+    private List<ColumnFilter> columnFilter => extensionDataGridColumnFilter;
+    private Dictionary<string, int> columnGroups => columnLogicalOperators;
+    private string? selectedImageColumn;
+    private string? valueId => selectedImageColumn;
+    private string selectedValue { get => columnFilterText; set => columnFilterText = value; }
+    private int selectedOperator { get => _selectedOption; set => _selectedOption = value; }
+
+    private async Task<byte[]?> GetImageIsolated(string name)
+    {
+        try { return await plugin.ApiHttpClient.GetByteArrayAsync(Path.Combine(pluginInfo.PluginPath, Defaults.pageId.pathdefault + name)); }
+        catch (HttpRequestException) { return null; }
+    }
 }

@@ -90,6 +90,56 @@ internal static class ReportTexts
     public static string DefaultIcon() => MudBlazor.Icons.Material.Filled.Star;
 }
 
+// the row-image and chart pieces' strings (Pages/Report.2.razor.cs); table and field names are guesses, on the ERP's PAR
+// table; the session request is the host's session route; images are read from the plug-in's folder in the file store
+internal static class Defaults
+{
+    internal static class pageId
+    {
+        public const string nocompany = "chart";
+        public const string pathdefault = "images/";
+        public const string poseTableName = "PAR";
+        public const string poseTableId = "KEY";
+        public const string poseTableTitle = "TX1";
+        public const string poseTableImageField = "VAL";
+        public const string poseTableFolderField = "VAL";
+        public const string getPoseById = "CHART";
+        public const string getChartById = "CHART";
+    }
+    internal static class strSeparator
+    {
+        public const string space = " ";
+        public const string slash = "/";
+        public const string newLine = "\n";
+        public const string quote = "\"";
+    }
+    internal static class httpMethods
+    {
+        public const string Post = "POST";
+        public const string Patch = "PATCH";
+        public const string mediaType = "application/json";
+    }
+    internal static class dashboardDefault
+    {
+        public const string dashboardList = "api/session/create";
+        public const string dashboardBaseUrl = "api/session/";
+    }
+    internal static class general
+    {
+        public const string imageStyle = "height:2em";
+        public const string emptyString = "";
+    }
+}
+
+internal static class Plugins
+{
+    internal static class defaultFolder
+    {
+        public const string chart = "images/";
+        public const string imageFile = "chart.png";
+    }
+}
+
 internal static class ReportLocalizedTexts
 {
     public const string wait = "SUI_Report_Wait";
