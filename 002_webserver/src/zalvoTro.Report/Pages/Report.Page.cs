@@ -610,4 +610,29 @@ public partial class Report
         try { return await plugin.ApiHttpClient.GetByteArrayAsync(Path.Combine(pluginInfo.PluginPath, Defaults.pageId.pathdefault + name)); }
         catch (HttpRequestException) { return null; }
     }
+    // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): the report's questions again, with the stored answers and range
+    private ReportModel apiDialog => reportModel;
+    private IDialogService DialogService => CalledFromDialogService;
+    private IJSRuntime JSRuntime => CalledFromJsRuntime;
+    private string configPageRange => reportModel.Id ?? "";
+    private IAppPluginService parameters => GARPAppPluginService;
+    private SessionDto configGarp => currentSession;
+    private Resources.Language.LocalLanguageService garpLanguageSelector => CalledFromLanguageService;
+    private (InfoDto Info, bool) plugins = (new InfoDto(), false);
+    private UserDialogAnswers _reportStorage => userDialogAnswers;
+    private Dictionary<string, string> configDialog = new();
+    private Dictionary<string, LockedDialogAnswer> configDialogLocked { get => lockedDialogAnswers; set => lockedDialogAnswers = value; }
+    private HashSet<string> lockHash = new();
+    private bool progress { get => isReportModelLoading; set => isReportModelLoading = value; }
+    private void MyCallback(ref string message) => Localized(ref message);
+    private void MyCallback(bool busy) => progress = busy;
+    private string MyCallback(string text) => 잿(text);
+    private static bool IsWildcardPattern(string question) => question.Contains('*') || question.Contains('?');
+
+    // the locked answers over the questions
+    private void SaveAnswers()
+    {
+        foreach (var dialog in reportModel.Dialog.Where(d => IsQuestionLocked(d.Question)))
+            dialog.Answer = GetLockedAnswer(dialog.Question).Answer;
+    }
 }

@@ -88,6 +88,29 @@ internal static class ReportTexts
     public static string DateFormat() => "yyyy-MM-dd HH:mm";
     public static string LoadIcon() => MudBlazor.Icons.Material.Filled.FolderOpen;
     public static string DefaultIcon() => MudBlazor.Icons.Material.Filled.Star;
+    // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): log lines, the error box, the browser-storage keys the page uses
+    public static string NavigateStarting() => "Navigate: ";
+    public static string LoginKey() => "WEB";
+    public static string QuestionsReceived() => "Questions: ";
+    public static string QuestionsSuffix() => "";
+    public static string JsonErrorLog() => "Navigate JSON error: ";
+    public static string ErrorLog() => "Navigate error: ";
+    public static string ErrorTitle() => "SUI_Report_QueryError";
+    public static string ErrorMessage() => "SUI_Report_QueryError";
+    public static string JsonErrorHint() => "SUI_Report_NoReport";
+    public static string JsonErrorDetailFirst() => "JSON: ";
+    public static string JsonErrorDetailSecond() => "";
+    public static string JsonErrorDetailThird() => "";
+    public static string LineBreak() => "\n";
+    public static string OkText() => "OK";
+    public static string DuplicateKey() => "Duplicate question: ";
+    public static string DialogCountPrefix() => "Dialog: ";
+    public static string DialogCountSuffix() => " questions";
+    public static string StorageGetItem() => Report.StorageGetItem;
+    public static string LockedAnswersKey() => "lockedDialogAnswersCache";
+    public static string LockHashKey() => "lockedDialogAnswerKeys";
+    public static string LockedAnswersLoadError() => "Locked answers: ";
+    public static string LockHashLoadError() => "Locked keys: ";
 }
 
 // the row-image and chart pieces' strings (Pages/Report.2.razor.cs); table and field names are guesses, on the ERP's PAR

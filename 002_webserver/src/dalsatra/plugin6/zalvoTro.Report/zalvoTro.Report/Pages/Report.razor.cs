@@ -97,7 +97,7 @@ public partial class Report : ComponentBase
 
 			foreach (var answer in test)
 			{
-				if (!IsWildcardPattern(answer.Question))
+				if (!IsWildcardPattern(answer.Question) && !IsQuestionLocked(answer.Question))
 				{
 					var row = apiDialog.Dialog.FirstOrDefault(x => x.Question == answer.Question);
 					if (row != null)
@@ -195,7 +195,7 @@ public partial class Report : ComponentBase
 
 			foreach (var answer in test)
 			{
-				if (!IsWildcardPattern(answer.Question))
+				if (!IsWildcardPattern(answer.Question) && !IsQuestionLocked(answer.Question))
 				{
 					var row = apiDialog.Dialog.FirstOrDefault(x => x.Question == answer.Question);
 					if (row != null)
