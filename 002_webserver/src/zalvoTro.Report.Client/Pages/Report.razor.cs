@@ -164,21 +164,21 @@ public partial class Report : ComponentBase, IDisposable
 
         _columnOptions = _report.Data.Select(d => new zalvoTro.Report.Models.ColumnOption
         {
-            Key = d.Key,
-            Title = d.Title,
-            IsSummary = d.IsSummary
+            Id = d.Id,
+            Name = d.TXT,
+            Format = d.Format
         }).ToList();
 
         var visibleColumns = _columnOptions
-            .Where(c => !string.IsNullOrWhiteSpace(c.Key))
-            .Select(c => c.Key)
+            .Where(c => !string.IsNullOrWhiteSpace(c.Id))
+            .Select(c => c.Id!)
             .ToList();
         SetVisibleColumns(visibleColumns);
 
         await readCookie();
     }
 
-    private async Task SortByAsync(string value)
+    private async Task SortByValueAsync(string value)
     {
         if (_sortColumn == value)
         {

@@ -558,12 +558,15 @@ public partial class Report
     private List<DynamicRow> ExportRows() => displayedRows.Count > 0 ? displayedRows : loadedRows;
 
     private async Task ExportCsv()
+        => await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(await CreateAsync(ExportRows())), ExportFileName(".csv"));
+
+    private Task<byte[]> CreateAsync(List<DynamicRow> rows)
     {
         var columns = GetColumnOrder();
         var csv = new StringBuilder(string.Join(";", columns.Select(GetColumnName))).AppendLine();
-        foreach (var row in ExportRows())
+        foreach (var row in rows)
             csv.AppendLine(string.Join(";", columns.Select(c => row[c])));
-        await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(Encoding.UTF8.GetBytes(csv.ToString())), ExportFileName(".csv"));
+        return Task.FromResult(Encoding.UTF8.GetBytes(csv.ToString()));
     }
 
     private async Task ExportJson()
@@ -634,5 +637,52 @@ public partial class Report
     {
         foreach (var dialog in reportModel.Dialog.Where(d => IsQuestionLocked(d.Question)))
             dialog.Answer = GetLockedAnswer(dialog.Question).Answer;
+    }
+    // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, not called): its names on the page's state; the
+    // settings it reads that the grid does not use are kept in fields; its Excel export is the CSV export
+    private string Translate(string text) => 잿(text);
+    private IJSRuntime JS => CalledFromJsRuntime;
+    private NavigationManager Navigation => CalledFromNavigation;
+    private IAppPluginService HttpService => GARPAppPluginService;
+    private ReportModel _report { get => reportModel; set => reportModel = value; }
+    private string _reportJson { get => reportJson; set => reportJson = value; }
+    private SessionDto _session { get => currentSession; set => currentSession = value; }
+    private UserDialogAnswers _dialogAnswers { get => userDialogAnswers; set => userDialogAnswers = value; }
+    private UserReportViews _reportViews { get => userReportViews; set => userReportViews = value; }
+    private Dictionary<string, LockedDialogAnswer> _lockedAnswers { get => lockedDialogAnswers; set => lockedDialogAnswers = value; }
+    private HashSet<string> _savedKeys { get => lockHash; set => lockHash = value; }
+    private List<ColumnOption> _columnOptions { get => columnOptions; set => columnOptions = value; }
+    private string _statusText { get => statusText; set => statusText = value; }
+    private string _sortColumn { get => selectedSortingColumn; set => selectedSortingColumn = value; }
+    private bool _sortAscending { get => isSortingAscending; set => isSortingAscending = value; }
+    private MudDataGrid<DynamicRow> _table => table;
+    private int _rowsPerPage { get => configuredPageSize; set => configuredPageSize = value; }
+    private int _pageSize { get => rowsPerPage; set => rowsPerPage = value; }
+    private bool _isPanelOpen { get => _showLoadViewDialog; set => _showLoadViewDialog = value; }
+    private string _summaryBackgroundColor = "", _summaryTextColor = "", _gridClass = "";
+    private bool _validationOnRun, _gridDense, _gridHover, _gridBordered, _gridStriped, _autoSizeExcel, _buttonExcel;
+    private int _gridElevation;
+    private Report _excelExporter => this;
+    private List<DynamicRow> _exportData => ExportRows();
+    private Task PrepareAsync() => CalledFromAppHelper.InitializeAndSetPath();
+    private string GetUserSettingsKey() => a.ho.잴쟥() + GARPAppPluginService.UserId + a.ho.읻();
+    private Task<UserDialogAnswers> LoadDialogAnswersAsync() => LoadUserDialogAnswersAsync();
+    private Task<UserReportViews> LoadReportViewsAsync() => LoadUserReportViewsAsync();
+    private Task LoadAsync(string viewName) => ApplyViewAsync(viewName);
+    private Task SaveAsync(string viewName, bool isEditMode) => SaveReportViewAsync(viewName, isEditMode);
+    private Task RemoveAsync(string viewName) => DeleteConfigAsync(viewName);
+
+    private void SetVisibleColumns(List<string> columnIds)
+    {
+        foreach (var column in columnOptions)
+            column.IsSelected = columnIds.Contains(column.Id ?? "");
+    }
+
+    // the date questions handed over in the browser's storage
+    private async Task readCookie()
+    {
+        var dates = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, "DateFormatQuestionsCache");
+        if (!string.IsNullOrWhiteSpace(dates))
+            dateFormatQuestions = JsonSerializer.Deserialize<HashSet<string>>(dates) ?? new();
     }
 }
