@@ -154,43 +154,6 @@ internal static class Defaults
     }
 }
 
-internal static class Plugins
-{
-    internal static class defaultFolder
-    {
-        public const string chart = "images/";
-        public const string imageFile = "chart.png";
-    }
-}
-
-// the client start-up's strings (zalvoTro.Report.Client/.../Report.razor.cs): browser-storage keys and files the page uses
-internal static class Common
-{
-    public const string ConfirmTitle = "DeleteView";
-    public const string ConfirmMessage = "DeleteView";
-    public const string NamePlaceholder = "{0}";
-    public const string YesText = "Yes";
-    public const string NoText = "No";
-    public const string GetItemFunction = Report.StorageGetItem;
-    public const string TokenKey = "token";
-    public const string LoginUrl = "/login?redirectTo=Report";
-    public static readonly string SessionEndpoint = a.ho.쟓쟏();
-    public const string JsonMediaType = "application/json";
-    public const string SessionErrorPrefix = "Session: ";
-    public static readonly string DefaultSettingsKey = a.ho.쟓잼();
-    public const string DialogAnswersErrorPrefix = "Dialog answers: ";
-    public const string ReportViewsErrorPrefix = "Report views: ";
-    public const string LoadingText = "SUI_Report_Wait";
-    public const string ReadyText = "SUI_Report_Report";
-    public static readonly string ReportResultKey = a.ho.쟔쟥();
-    public const string DateFormat = Report.DateAnswerFormat;
-    public const string LockedAnswersKey = "lockedDialogAnswersCache";
-    public const string LockedAnswersErrorPrefix = "Locked answers: ";
-    public const string SavedKeysKey = "lockedDialogAnswerKeys";
-    public const string SavedKeysErrorPrefix = "Locked keys: ";
-    public const string ExportFileName = "Report.csv";
-}
-
 internal static class ReportLocalizedTexts
 {
     public const string wait = "SUI_Report_Wait";
