@@ -503,18 +503,54 @@ public partial class Report
                 await ApplyViewAsync(chosen.Item2);
                 break;
             case "delete":
-                CurrentViews().Remove(chosen.Item2);
-                if (userReportViews.DefaultViews.GetValueOrDefault(reportModel.Id) == chosen.Item2)
-                    userReportViews.DefaultViews.Remove(reportModel.Id);
-                await SaveReportViewsToServer();
+                await DeleteConfigAsync(chosen.Item2);
                 break;
             case "setdefault":
-                userReportViews.DefaultViews[reportModel.Id] = chosen.Item2;
-                await SaveReportViewsToServer();
+                await SetDefaultConfigAsync(chosen.Item2);
                 break;
         }
         await InvokeAsync(StateHasChanged);
     }
+
+    private async Task DeleteConfigAsync(string viewName)
+    {
+        CurrentViews().Remove(viewName);
+        if (_defaultConfig == viewName)
+            userReportViews.DefaultViews.Remove(reportModel.Id);
+        await SaveReportViewsToServer();
+    }
+
+    private async Task SetDefaultConfigAsync(string viewName)
+    {
+        userReportViews.DefaultViews[reportModel.Id] = viewName;
+        await SaveReportViewsToServer();
+    }
+
+    // the view-list panel (Report.2.cs) on the same views: pick one in the list, or load, make default, delete in the table
+    private string? _active;
+    private string? _defaultConfig => userReportViews.DefaultViews.GetValueOrDefault(reportModel.Id ?? "");
+    private string Localize(string key) => 잿(key);
+    private static string ListSortKey(KeyValuePair<string, ReportView> entry) => entry.Value.Name ?? entry.Key;
+    private static DateTime TableSortKey(KeyValuePair<string, ReportView> entry) => entry.Value.ModifiedDate;
+    private void SelectConfig(string viewName) => _active = viewName;
+    private Task LoadConfigAsync(string viewName) => ApplyViewAsync(viewName);
+    private Task LoadSelectedAsync() => ApplyViewAsync(_active ?? "");
+    private Task SaveCurrentAsync() => SaveViewAsync();
+    private void CancelAsync() => _active = null;
+    private void AcceptDateDialog(ReportDialog dialog, DateTime? date) => dialog.Answer = date?.ToString(DateAnswerFormat) ?? "";
+
+    private RenderFragment ConfigDetails(KeyValuePair<string, ReportView> entry)
+        => builder => builder.AddContent(0, string.Join(", ", entry.Value.SelectedColumns.Select(GetColumnName)));
+
+    private RenderFragment DeleteButton(KeyValuePair<string, ReportView> entry) => builder =>
+    {
+        builder.OpenComponent<MudIconButton>(0);
+        builder.AddComponentParameter(1, "Icon", Icons.Material.Filled.Delete);
+        builder.AddComponentParameter(2, "Size", Size.Small);
+        builder.AddComponentParameter(3, "Color", Color.Error);
+        builder.AddComponentParameter(4, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteConfigAsync(entry.Key)));
+        builder.CloseComponent();
+    };
 
     // exports: Excel (RenderExcel), CSV, JSON, PDF (the browser's print of the grid's table)
     private string ExportFileName(string extension) => (string.IsNullOrEmpty(reportModel.Name) ? "Report" : reportModel.Name) + extension;
@@ -522,12 +558,15 @@ public partial class Report
     private List<DynamicRow> ExportRows() => displayedRows.Count > 0 ? displayedRows : loadedRows;
 
     private async Task ExportCsv()
+        => await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(await CreateAsync(ExportRows())), ExportFileName(".csv"));
+
+    private Task<byte[]> CreateAsync(List<DynamicRow> rows)
     {
         var columns = GetColumnOrder();
         var csv = new StringBuilder(string.Join(";", columns.Select(GetColumnName))).AppendLine();
-        foreach (var row in ExportRows())
+        foreach (var row in rows)
             csv.AppendLine(string.Join(";", columns.Select(c => row[c])));
-        await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(Encoding.UTF8.GetBytes(csv.ToString())), ExportFileName(".csv"));
+        return Task.FromResult(Encoding.UTF8.GetBytes(csv.ToString()));
     }
 
     private async Task ExportJson()
@@ -552,5 +591,135 @@ public partial class Report
             html.Append(ReportLocalizedTexts.close_tr);
         }
         await CalledFromJsRuntime.InvokeVoidAsync("printReport", ExportFileName(""), html.Append("</table>").ToString());
+    }
+    // row images and charts (Pages/Report.2.razor.cs): the column chosen for images shows each row's image from the plug-in's folder
+    private IAppPluginService plugin => GARPAppPluginService;
+    private SessionDto userSession => currentSession;
+    private Resources.Helper.AppHelper pluginInfo => CalledFromAppHelper;
+    // the plug-in's image folder (the name 'Plugins' kept inside the page, not to hide the Plugins namespace)
+    internal static class Plugins
+    {
+        internal static class defaultFolder
+        {
+            public const string chart = "images/";
+            public const string imageFile = "chart.png";
+        }
+    }
+
+    // the client start-up's strings (zalvoTro.Report.Client/.../Report.razor.cs): browser-storage keys and files the page uses
+    internal static class Common
+    {
+        public const string ConfirmTitle = "DeleteView";
+        public const string ConfirmMessage = "DeleteView";
+        public const string NamePlaceholder = "{0}";
+        public const string YesText = "Yes";
+        public const string NoText = "No";
+        public const string GetItemFunction = Report.StorageGetItem;
+        public const string TokenKey = "token";
+        public const string LoginUrl = "/login?redirectTo=Report";
+        public static readonly string SessionEndpoint = a.ho.쟓쟏();
+        public const string JsonMediaType = "application/json";
+        public const string SessionErrorPrefix = "Session: ";
+        public static readonly string DefaultSettingsKey = a.ho.쟓잼();
+        public const string DialogAnswersErrorPrefix = "Dialog answers: ";
+        public const string ReportViewsErrorPrefix = "Report views: ";
+        public const string LoadingText = "SUI_Report_Wait";
+        public const string ReadyText = "SUI_Report_Report";
+        public static readonly string ReportResultKey = a.ho.쟔쟥();
+        public const string DateFormat = Report.DateAnswerFormat;
+        public const string LockedAnswersKey = "lockedDialogAnswersCache";
+        public const string LockedAnswersErrorPrefix = "Locked answers: ";
+        public const string SavedKeysKey = "lockedDialogAnswerKeys";
+        public const string SavedKeysErrorPrefix = "Locked keys: ";
+        public const string ExportFileName = "Report.csv";
+    }
+    private MudDataGrid<DynamicRow> table => NonMudDataGridRef!;
+    private ReportModel model => reportModel;
+    private string jsonSerialized = "";
+    private SessionDto? sessionResult;
+    private List<DynamicRow> tableRows => loadedRows;
+    private List<ColumnFilter> columnFilter => extensionDataGridColumnFilter;
+    private Dictionary<string, int> columnGroups => columnLogicalOperators;
+    private string? selectedImageColumn;
+    private string? valueId => selectedImageColumn;
+    private string selectedValue { get => columnFilterText; set => columnFilterText = value; }
+    private int selectedOperator { get => _selectedOption; set => _selectedOption = value; }
+
+    private async Task<byte[]?> GetImageIsolated(string name)
+    {
+        try { return await plugin.ApiHttpClient.GetByteArrayAsync(Path.Combine(pluginInfo.PluginPath, Defaults.pageId.pathdefault + name)); }
+        catch (HttpRequestException) { return null; }
+    }
+    // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): the report's questions again, with the stored answers and range
+    private ReportModel apiDialog => reportModel;
+    private IDialogService DialogService => CalledFromDialogService;
+    private IJSRuntime JSRuntime => CalledFromJsRuntime;
+    private string configPageRange => reportModel.Id ?? "";
+    private IAppPluginService parameters => GARPAppPluginService;
+    private SessionDto configGarp => currentSession;
+    private Resources.Language.LocalLanguageService garpLanguageSelector => CalledFromLanguageService;
+    private (InfoDto Info, bool) plugins = (new InfoDto(), false);
+    private UserDialogAnswers _reportStorage => userDialogAnswers;
+    private Dictionary<string, string> configDialog = new();
+    private Dictionary<string, LockedDialogAnswer> configDialogLocked { get => lockedDialogAnswers; set => lockedDialogAnswers = value; }
+    private HashSet<string> lockHash = new();
+    private bool progress { get => isReportModelLoading; set => isReportModelLoading = value; }
+    private void MyCallback(ref string message) => Localized(ref message);
+    private void MyCallback(bool busy) => progress = busy;
+    private string MyCallback(string text) => 잿(text);
+    private static bool IsWildcardPattern(string question) => question.Contains('*') || question.Contains('?');
+
+    // the locked answers over the questions
+    private void SaveAnswers()
+    {
+        foreach (var dialog in reportModel.Dialog.Where(d => IsQuestionLocked(d.Question)))
+            dialog.Answer = GetLockedAnswer(dialog.Question).Answer;
+    }
+    // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, not called): its names on the page's state; the
+    // settings it reads that the grid does not use are kept in fields; its Excel export is the CSV export
+    private string Translate(string text) => 잿(text);
+    private IJSRuntime JS => CalledFromJsRuntime;
+    private NavigationManager Navigation => CalledFromNavigation;
+    private IAppPluginService HttpService => GARPAppPluginService;
+    private ReportModel _report { get => reportModel; set => reportModel = value; }
+    private string _reportJson { get => reportJson; set => reportJson = value; }
+    private SessionDto _session { get => currentSession; set => currentSession = value; }
+    private UserDialogAnswers _dialogAnswers { get => userDialogAnswers; set => userDialogAnswers = value; }
+    private UserReportViews _reportViews { get => userReportViews; set => userReportViews = value; }
+    private Dictionary<string, LockedDialogAnswer> _lockedAnswers { get => lockedDialogAnswers; set => lockedDialogAnswers = value; }
+    private HashSet<string> _savedKeys { get => lockHash; set => lockHash = value; }
+    private List<ColumnOption> _columnOptions { get => columnOptions; set => columnOptions = value; }
+    private string _statusText { get => statusText; set => statusText = value; }
+    private string _sortColumn { get => selectedSortingColumn; set => selectedSortingColumn = value; }
+    private bool _sortAscending { get => isSortingAscending; set => isSortingAscending = value; }
+    private MudDataGrid<DynamicRow> _table => table;
+    private int _rowsPerPage { get => configuredPageSize; set => configuredPageSize = value; }
+    private int _pageSize { get => rowsPerPage; set => rowsPerPage = value; }
+    private bool _isPanelOpen { get => _showLoadViewDialog; set => _showLoadViewDialog = value; }
+    private string _summaryBackgroundColor = "", _summaryTextColor = "", _gridClass = "";
+    private bool _validationOnRun, _gridDense, _gridHover, _gridBordered, _gridStriped, _autoSizeExcel, _buttonExcel;
+    private int _gridElevation;
+    private Report _excelExporter => this;
+    private List<DynamicRow> _exportData => ExportRows();
+    private Task PrepareAsync() => CalledFromAppHelper.InitializeAndSetPath();
+    private string GetUserSettingsKey() => a.ho.잴쟥() + GARPAppPluginService.UserId + a.ho.읻();
+    private Task<UserDialogAnswers> LoadDialogAnswersAsync() => LoadUserDialogAnswersAsync();
+    private Task<UserReportViews> LoadReportViewsAsync() => LoadUserReportViewsAsync();
+    private Task LoadAsync(string viewName) => ApplyViewAsync(viewName);
+    private Task SaveAsync(string viewName, bool isEditMode) => SaveReportViewAsync(viewName, isEditMode);
+    private Task RemoveAsync(string viewName) => DeleteConfigAsync(viewName);
+
+    private void SetVisibleColumns(List<string> columnIds)
+    {
+        foreach (var column in columnOptions)
+            column.IsSelected = columnIds.Contains(column.Id ?? "");
+    }
+
+    // the date questions handed over in the browser's storage
+    private async Task readCookie()
+    {
+        var dates = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, "DateFormatQuestionsCache");
+        if (!string.IsNullOrWhiteSpace(dates))
+            dateFormatQuestions = JsonSerializer.Deserialize<HashSet<string>>(dates) ?? new();
     }
 }

@@ -65,6 +65,95 @@ internal static class ReportStrings
     public static string ColumnsTitleKey() => "SUI_Report_Columns";
 }
 
+// the view-list panel's texts (Report.2.cs); the language keys are the view dialogs'
+internal static class ReportTexts
+{
+    public static string HeadingClass() => "mb-2";
+    public static string ContentClass() => "mb-4";
+    public static string ItemClass() => "";
+    public static string SelectedItemClass() => "mud-selected-item";
+    public static string ItemElement() => "div";
+    public static string LoadKey() => "LoadView";
+    public static string ManageKey() => "SUI_Report_ManageViews";
+    public static string CancelKey() => "SUI_Report_Close";
+    public static string SaveKey() => "SUI_Report_SaveView";
+    public static string DefaultKey() => "SetDefaultView";
+    public static string DefaultActionKey() => "SetDefaultView";
+    public static string DeleteKey() => "DeleteView";
+    public static string NameKey() => "Name";
+    public static string CreatedKey() => "Created";
+    public static string ModifiedKey() => "Modified";
+    public static string ActionsKey() => "Actions";
+    public static string ActionsStyle() => "white-space:nowrap";
+    public static string DateFormat() => "yyyy-MM-dd HH:mm";
+    public static string LoadIcon() => MudBlazor.Icons.Material.Filled.FolderOpen;
+    public static string DefaultIcon() => MudBlazor.Icons.Material.Filled.Star;
+    // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): log lines, the error box, the browser-storage keys the page uses
+    public static string NavigateStarting() => "Navigate: ";
+    public static string LoginKey() => "WEB";
+    public static string QuestionsReceived() => "Questions: ";
+    public static string QuestionsSuffix() => "";
+    public static string JsonErrorLog() => "Navigate JSON error: ";
+    public static string ErrorLog() => "Navigate error: ";
+    public static string ErrorTitle() => "SUI_Report_QueryError";
+    public static string ErrorMessage() => "SUI_Report_QueryError";
+    public static string JsonErrorHint() => "SUI_Report_NoReport";
+    public static string JsonErrorDetailFirst() => "JSON: ";
+    public static string JsonErrorDetailSecond() => "";
+    public static string JsonErrorDetailThird() => "";
+    public static string LineBreak() => "\n";
+    public static string OkText() => "OK";
+    public static string DuplicateKey() => "Duplicate question: ";
+    public static string DialogCountPrefix() => "Dialog: ";
+    public static string DialogCountSuffix() => " questions";
+    public static string StorageGetItem() => Report.StorageGetItem;
+    public static string LockedAnswersKey() => "lockedDialogAnswersCache";
+    public static string LockHashKey() => "lockedDialogAnswerKeys";
+    public static string LockedAnswersLoadError() => "Locked answers: ";
+    public static string LockHashLoadError() => "Locked keys: ";
+}
+
+// the row-image and chart pieces' strings (Pages/Report.2.razor.cs); table and field names are guesses, on the ERP's PAR
+// table; the session request is the host's session route; images are read from the plug-in's folder in the file store
+internal static class Defaults
+{
+    internal static class pageId
+    {
+        public const string nocompany = "chart";
+        public const string pathdefault = "images/";
+        public const string poseTableName = "PAR";
+        public const string poseTableId = "KEY";
+        public const string poseTableTitle = "TX1";
+        public const string poseTableImageField = "VAL";
+        public const string poseTableFolderField = "VAL";
+        public const string getPoseById = "CHART";
+        public const string getChartById = "CHART";
+    }
+    internal static class strSeparator
+    {
+        public const string space = " ";
+        public const string slash = "/";
+        public const string newLine = "\n";
+        public const string quote = "\"";
+    }
+    internal static class httpMethods
+    {
+        public const string Post = "POST";
+        public const string Patch = "PATCH";
+        public const string mediaType = "application/json";
+    }
+    internal static class dashboardDefault
+    {
+        public const string dashboardList = "api/session/create";
+        public const string dashboardBaseUrl = "api/session/";
+    }
+    internal static class general
+    {
+        public const string imageStyle = "height:2em";
+        public const string emptyString = "";
+    }
+}
+
 internal static class ReportLocalizedTexts
 {
     public const string wait = "SUI_Report_Wait";
