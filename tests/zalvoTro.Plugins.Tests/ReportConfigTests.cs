@@ -18,7 +18,7 @@ namespace zalvoTro.Plugins.Tests;
 
 /// <summary>The report configuration page (/report.config) as a user runs it, against the in-memory host and its ERP.</summary>
 [Collection(nameof(HostCollection))]
-public class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
+public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
 {
     private readonly BunitContext context = new();
     private readonly List<string> written = new();

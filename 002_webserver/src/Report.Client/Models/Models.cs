@@ -67,10 +67,10 @@ namespace zalvoTro.Report.Models
         public bool NewLine { get; set; } = false;
         public bool Hold { get; set; } = false;
         public bool Sum { get; set; } = false;
-        // a row read from an Excel definition workbook (HandleSubmitAsync)
-        public string CELL { get; set; }
-        public string Description { get; set; }
-        public string TXT { get; set; }
+        // a row read from an Excel definition workbook (HandleSubmitAsync): its cell, description and text are the row's shown Cell, Text and Title
+        [System.Text.Json.Serialization.JsonIgnore] public string CELL { get => Cell; set => Cell = value; }
+        [System.Text.Json.Serialization.JsonIgnore] public string Description { get => Text; set => Text = value; }
+        [System.Text.Json.Serialization.JsonIgnore] public string TXT { get => Title; set => Title = value; }
         public bool IsFunction { get; set; }
         public string RangeMax { get; set; }
         public string FX4 { get; set; }
