@@ -1,12 +1,21 @@
+using System.Globalization;
+using System.Reflection;
 using Xunit;
 using zalvoTro.Report.Models;
 using ReportPage = zalvoTro.Report.Pages.Report;
 
 namespace zalvoTro.Plugins.Tests;
 
-/// <summary>The six filter operators of the report page's column filters.</summary>
+/// <summary>The report page's rules from its WebSocket/REST fragment: the six filter operators of the column filters and
+/// amounts summed into totals.</summary>
 public class ReportFilterRulesTests
 {
+    private static object? Call(string method, params object[] args)
+        => typeof(ReportPage).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(new ReportPage(), args);
+
+    private static bool Matches(string cell, int op, string value, string format)
+        => (bool)Call("IsMatchFilter", cell, new ColumnFilter { ColumnId = "1", Operator = op, Value = value }, new ColumnOption { Format = format })!;
+
     [Theory]
     [InlineData("Sales January", 1, "JANUARY", true)]
     [InlineData("Sales January", 1, "March", false)]
@@ -22,9 +31,18 @@ public class ReportFilterRulesTests
     [InlineData("9", 6, "10", true)]
     [InlineData("12500.00", 6, "-8000", false)]
     public void EachOperatorComparesTheCellWithTheValue(string cell, int op, string value, bool match)
-        => Assert.Equal(match, ReportPage.IsMatchFilter(cell, new ColumnFilter { ColumnId = "1", Operator = op, Value = value }, "N"));
+        => Assert.Equal(match, Matches(cell, op, value, "N"));
 
     [Fact]
     public void DatesCompareAsDatesInADateColumn()
-        => Assert.True(ReportPage.IsMatchFilter("2026-02-15", new ColumnFilter { Operator = 5, Value = "2026-01-31" }, "D"));
+        => Assert.True(Matches("2026-02-15", 5, "2026-01-31", "D"));
+
+    [Theory]
+    [InlineData("-8000.00", -8000.00)]
+    [InlineData("-62,000.50", -62000.50)]
+    [InlineData("120000.00", 120000.00)]
+    [InlineData("", 0)]
+    [InlineData("n/a", 0)]
+    public void AmountsKeepTheirSignInTotals(string cell, double amount)
+        => Assert.Equal((decimal)amount, (decimal)Call("GetDecimal", cell)!);
 }

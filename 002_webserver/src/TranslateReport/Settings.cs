@@ -5,7 +5,7 @@ using zalvoTro.Report.Resources.Helper;
 
 namespace PluginSettings
 {
-    public class Settings
+    public partial class Settings
     {
         public string License { get; set; } = string.Empty;
         public MagicSettings Magic { get; set; } = new MagicSettings();

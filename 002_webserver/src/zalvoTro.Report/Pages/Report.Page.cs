@@ -163,8 +163,6 @@ public partial class Report
 
     private Task started = Task.CompletedTask;
 
-    protected override Task OnInitializedAsync() => started = StartAsync();
-
     private async Task StartAsync()
     {
         await CalledFromAppHelper.InitializeAndSetPath();
@@ -239,9 +237,7 @@ public partial class Report
             Console.WriteLine(ex.Message);
         }
         ApplySavedAnswers();
-        foreach (var dialog in reportModel.Dialog)
-            if (IsQuestionLocked(dialog.Question))
-                dialog.Answer = GetLockedAnswer(dialog.Question).Answer;
+        ApplyGlobalLockedDialogAnswers();
         reportTitle = reportModel.Name;
         columnOptions = reportModel.Data.Select(c => new ColumnOption { Id = c.Id, Name = string.IsNullOrWhiteSpace(c.TXT) ? c.Id : c.TXT, Format = c.Format, IsSelected = true, Export = true }).ToList();
         isReportModelLoading = false;
@@ -265,12 +261,6 @@ public partial class Report
                 cells.Add(new ReportColumn { KEY = key, TXT = cell.Substring(10, 30).Trim(), POS = i.ToString("D3") });
         }
         return cells;
-    }
-
-    public void Dispose()
-    {
-        if (!string.IsNullOrEmpty(currentSession.SessionId))
-            _ = GARPAppPluginService.ApiHttpClient.DeleteAsync(a.ho.쟓쟏().Replace("start", "end/") + currentSession.SessionId);
     }
 
     // the localiser and the generator's message callback
@@ -331,37 +321,12 @@ public partial class Report
         foreach (var column in extensionDataGridColumnFilter.GroupBy(f => f.ColumnId))
         {
             var any = columnLogicalOperators.TryGetValue(column.Key, out var join) && join == 2;
-            var format = columnOptions.FirstOrDefault(c => c.Id == column.Key)?.Format;
-            var matches = column.Select(f => IsMatchFilter(row[column.Key], f, format));
+            var option = columnOptions.FirstOrDefault(c => c.Id == column.Key) ?? new ColumnOption();
+            var matches = column.Select(f => IsMatchFilter(row[column.Key], f, option));
             if (any ? !matches.Any(m => m) : !matches.All(m => m))
                 return false;
         }
         return true;
-    }
-
-    // operators 1 contains, 2 equals, 3 not equals, 4 starts with, 5 greater than, 6 less than (numbers and dates compared as such)
-    public static bool IsMatchFilter(string value, ColumnFilter filter, string? format)
-    {
-        value ??= "";
-        var other = filter.Value ?? "";
-        int Compare()
-        {
-            if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out var l) && decimal.TryParse(other, NumberStyles.Number, CultureInfo.InvariantCulture, out var r))
-                return l.CompareTo(r);
-            if (format == a.ho.인() && DateTime.TryParse(value, out var ld) && DateTime.TryParse(other, out var rd))
-                return ld.CompareTo(rd);
-            return string.Compare(value, other, StringComparison.OrdinalIgnoreCase);
-        }
-        return filter.Operator switch
-        {
-            1 => value.Contains(other, StringComparison.OrdinalIgnoreCase),
-            2 => value.Equals(other, StringComparison.OrdinalIgnoreCase),
-            3 => !value.Equals(other, StringComparison.OrdinalIgnoreCase),
-            4 => value.StartsWith(other, StringComparison.OrdinalIgnoreCase),
-            5 => Compare() > 0,
-            6 => Compare() < 0,
-            _ => true,
-        };
     }
 
     private Task ApplyFilters() => ApplyFilter(selectedColumnFilterId);
@@ -384,22 +349,6 @@ public partial class Report
 
     // totals: the number columns, and one summary row over a set of rows
     private List<string> 쟓() => columnOptions.Where(c => c.Format == a.ho.잎() || reportModel.Data?.Any(d => d.Id == c.Id && d.Summarize) == true).Select(c => c.Id).ToList();
-
-    private DynamicRow? 잿(IEnumerable<DynamicRow> rows, List<string> sumColumns)
-    {
-        var list = rows.ToList();
-        if (list.Count == 0)
-            return null;
-        var values = new Dictionary<string, string>();
-        foreach (var id in groupedColumnIds)
-            values[id] = list[0][id];
-        foreach (var id in sumColumns)
-            values[id] = list.Sum(r => GetSummedColumnValue(r[id]) ?? 0m).ToString(CultureInfo.InvariantCulture);
-        var first = GetColumnOrder().FirstOrDefault(id => !sumColumns.Contains(id));
-        if (first != null)
-            values[first] = (rows is IGrouping<string, DynamicRow> && values.TryGetValue(first, out var key) ? key + " " : "") + 잿("SUI_Report_Total");
-        return new DynamicRow { Values = values, IsSummaryRow = true };
-    }
 
     // run the report
     private async Task SubmitAsync()
@@ -439,8 +388,6 @@ public partial class Report
     private DateTime? GetReportDate() => ParseDateAnswer(reportModel.Date);
     private void SetReportDate(DateTime? value) => reportModel.Date = value?.ToString(DateAnswerFormat) ?? "";
 
-    private bool IsQuestionLocked(string question) => lockedDialogAnswers.TryGetValue(question, out var locked) && locked.IsLocked;
-    private LockedDialogAnswer GetLockedAnswer(string question) => lockedDialogAnswers.TryGetValue(question, out var locked) ? locked : new LockedDialogAnswer();
     // the questions the report's mapping marks as dates (handed over by the favourites page)
     private HashSet<string> dateFormatQuestions = new();
     private bool IsDateQuestion(string question) => dateFormatQuestions.Contains(question);
@@ -670,11 +617,7 @@ public partial class Report
     private static bool IsWildcardPattern(string question) => question.Contains('*') || question.Contains('?');
 
     // the locked answers over the questions
-    private void SaveAnswers()
-    {
-        foreach (var dialog in reportModel.Dialog.Where(d => IsQuestionLocked(d.Question)))
-            dialog.Answer = GetLockedAnswer(dialog.Question).Answer;
-    }
+    private void SaveAnswers() => ApplyGlobalLockedDialogAnswers();
     // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, not called): its names on the page's state; the
     // settings it reads that the grid does not use are kept in fields; its Excel export is the CSV export
     private string Translate(string text) => 잿(text);

@@ -5,6 +5,7 @@ namespace zalvoTro.Report.Models
     {
         public bool Export { get; set; } = true;
         public string? Filter { get; set; }
+        public string? Field { get; set; } // the data source's field the column shows
     }
 
     public partial class UserReportViews

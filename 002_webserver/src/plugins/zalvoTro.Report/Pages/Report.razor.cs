@@ -219,7 +219,7 @@ public partial class Report : ComponentBase, IDisposable
 
     private bool IsMatchFilter(string value, ColumnFilter filter, ColumnOption option)
     {
-        switch (filter.Operator)
+        switch ((FilterOperator)filter.Operator)
         {
             case FilterOperator.Contains:
                 return value.Contains(filter.Value, StringComparison.OrdinalIgnoreCase);
@@ -379,7 +379,6 @@ public partial class Report : ComponentBase, IDisposable
             {
                 Page = state.Page,
                 PageSize = state.PageSize,
-                Columns = new List<ColumnState>()
             };
             GridData<DynamicRow>? gridData = new GridData<DynamicRow>()
             {
@@ -685,7 +684,7 @@ public partial class Report : ComponentBase, IDisposable
     {
         foreach (var a in _lockedDialogAnswers.Values.Where(x => x.IsLocked))
         {
-            var dlg = _reportModel.Dialog.FirstOrDefault(x => x.Text == a.TextKey);
+            var dlg = _reportModel.Dialog.FirstOrDefault(x => x.Question == a.Question);
             if (dlg != null)
             {
                 dlg.Answer = a.Answer;
