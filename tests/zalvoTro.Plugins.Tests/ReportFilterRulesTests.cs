@@ -6,8 +6,8 @@ using ReportPage = zalvoTro.Report.Pages.Report;
 
 namespace zalvoTro.Plugins.Tests;
 
-/// <summary>The report page's rules from its WebSocket/REST fragment: the six filter operators of the column filters and
-/// amounts summed into totals.</summary>
+/// <summary>The report page's rules from its WebSocket/REST fragment: the six filter operators of the column filters,
+/// amounts summed into totals, and the week dates (yyMM-N) of filter values.</summary>
 public class ReportFilterRulesTests
 {
     private static object? Call(string method, params object[] args)
@@ -45,4 +45,15 @@ public class ReportFilterRulesTests
     [InlineData("n/a", 0)]
     public void AmountsKeepTheirSignInTotals(string cell, double amount)
         => Assert.Equal((decimal)amount, (decimal)Call("GetDecimal", cell)!);
+
+    [Theory]
+    [InlineData("2603-2", "2026-03-02")]
+    [InlineData("2605-3", "2026-05-11")]
+    [InlineData("2601-1", "2025-12-29")]
+    [InlineData("20260315", "2026-03-15")]
+    public void AWeekOfAMonthIsItsMonday(string value, string monday)
+    {
+        Assert.Equal(monday, Call("ConvertFilterValue", value));
+        Assert.Equal(DateTime.ParseExact(monday, "yyyy-MM-dd", CultureInfo.InvariantCulture), Call("GetDateTimeValue", value));
+    }
 }

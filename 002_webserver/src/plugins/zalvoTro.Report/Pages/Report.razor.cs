@@ -515,10 +515,10 @@ public partial class Report : ComponentBase, IDisposable
                 try
                 {
                     int fullYear = 2000 + year;
-                    DateTime firstDayOfYear = new DateTime(fullYear, 1, 1);
+                    DateTime firstDayOfYear = new DateTime(fullYear, month, 1);
                     int diffToMonday = DayOfWeek.Monday - firstDayOfYear.DayOfWeek;
                     DateTime firstMondayOfYear = firstDayOfYear.AddDays(diffToMonday > 0 ? diffToMonday - 7 : diffToMonday);
-                    DateTime targetMonday = firstMondayOfYear.AddDays((month - 1) * 7 + (week - 1));
+                    DateTime targetMonday = firstMondayOfYear.AddDays((week - 1) * 7);
 
                     return targetMonday.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 }
@@ -556,10 +556,10 @@ public partial class Report : ComponentBase, IDisposable
                 try
                 {
                     int fullYear = 2000 + year;
-                    DateTime firstDayOfYear = new DateTime(fullYear, 1, 1);
+                    DateTime firstDayOfYear = new DateTime(fullYear, month, 1);
                     int diffToMonday = DayOfWeek.Monday - firstDayOfYear.DayOfWeek;
                     DateTime firstMondayOfYear = firstDayOfYear.AddDays(diffToMonday > 0 ? diffToMonday - 7 : diffToMonday);
-                    return firstMondayOfYear.AddDays((month - 1) * 7 + (week - 1));
+                    return firstMondayOfYear.AddDays((week - 1) * 7);
                 }
                 catch
                 {
