@@ -98,7 +98,7 @@ public partial class Report : ComponentBase, IDisposable
     private async Task WaitWebSocketAsync()
     {
         var ws = new ClientWebSocket();
-        var websocketUrl = $"ws://127.0.0.1:20002/ws/REPORT.{UserId}/";
+        var websocketUrl = GetWebSocketUrl();
         Console.WriteLine($"[{DateTime.Now.ToString()}] websocketUrl {websocketUrl})");
 
         try
