@@ -14,9 +14,8 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Pages;
 
-// The report page: one route, the render root that calls the compiled RenderScope's pieces in sequence order,
-// and the state and actions those pieces call by name.
-[Route("/Report")]
+// The report page: the route the favourites page opens (/Report is declared in the WebSocket/REST fragment), the
+// render root that calls the compiled RenderScope's pieces in sequence order, and the state and actions they call by name.
 [Route("/report.main")] // where the favourites page sends the chosen report
 public partial class Report
 {
