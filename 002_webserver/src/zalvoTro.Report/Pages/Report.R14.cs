@@ -36,7 +36,7 @@ public partial class Report
     private string GetTranslation(string key) => 잿(key);
     private Task OnSearchTextChangedAsync() => reloadNonMudDataGrid();
     private Task DisposeResourcesAsync() => Task.CompletedTask; // the page holds nothing else to release
-    private Task LoadSchedule() => started = StartAsync();
+    private Task LoadSchedule() => started = StartAsync(); // set before the first render (GenerateReport answers at once)
     private void SetProcessing(bool busy) => SetLoading(busy);
     private Task ShowMessageAsync(string text) { Snackbar.Add(text, Severity.Info); return Task.CompletedTask; }
 
@@ -110,19 +110,19 @@ public partial class Report
     private Report ReportGeneratorWrapper => this;
     private Task<IEnumerable<DynamicRow>> GetItems() => Task.FromResult<IEnumerable<DynamicRow>>(loadedRows);
     private IEnumerable<DynamicRow> GetCalculatedOriginDataSource(List<DynamicRow> items) => items;
-    private IEnumerable<DynamicRow> GetDataRow(string categoryKey, IEnumerable<DynamicRow> items) => items.Append(잿(items, 쟓())!);
+    private IEnumerable<DynamicRow> GetDataRow(string categoryKey, IEnumerable<DynamicRow> items) => 잿(items, 쟓()) is { } total ? items.Append(total) : items;
     private GridState<DynamicRow> GetGrid(Task<IEnumerable<DynamicRow>> items) => new();
 
     private Task<ReportModel> GenerateReport(string? json)
         => Task.FromResult(string.IsNullOrWhiteSpace(json) ? reportModel : JsonSerializer.Deserialize<ReportModel>(json) ?? reportModel);
 
-    private async Task<(GridData<DynamicRow>, PluginSettings.Settings)> LoadServerData(GridState<DynamicRow> state, PluginSettings.Settings settings, GridData<DynamicRow> data, Initialization.UiSettings ui)
-        => (new GridData<DynamicRow> { Items = data.Items.Skip(state.Page * state.PageSize).Take(state.PageSize).ToList(), TotalItems = data.Items.Count() }, settings);
+    private Task<(GridData<DynamicRow>, PluginSettings.Settings)> LoadServerData(GridState<DynamicRow> state, PluginSettings.Settings settings, GridData<DynamicRow> data, Initialization.UiSettings ui)
+        => Task.FromResult((new GridData<DynamicRow> { Items = data.Items.Skip(state.Page * state.PageSize).Take(state.PageSize).ToList(), TotalItems = data.Items.Count() }, settings));
 
     private GridState<DynamicRow> SetUiColumn(GridState<DynamicRow> state, GridState<DynamicRow>? previous) => state ?? previous ?? new();
 
     private IEnumerable<DynamicRow> GetSubtotals(List<DynamicRow> items, string categoryKey, List<string> keys)
-        => items.GroupBy(r => r[categoryKey]).Select(g => 잿(g, 쟓())!).Where(r => r != null);
+        => items.GroupBy(r => r[categoryKey]).Select(g => 잿(g, 쟓())).OfType<DynamicRow>();
 
     private IEnumerable<DynamicRow> GetGrandTotal(List<DynamicRow> items, string categoryKey, List<string> keys, string label)
         => InsertTotalRowBeforeLastRow(items.Where(r => !r.IsSummaryRow).ToList(), 쟓()) is { } total ? [total] : [];
