@@ -62,7 +62,9 @@ public sealed class Definition(byte[] d, byte[] s, byte[] f)
     public bool Wait => description.Char(54) == 'W';
     public string RangeField => description.Text(60, 4);
     public string DateField => description.Text(64, 4);
-    public string Date => selection.Text(620, 6).Trim();
+    // The report date: yyMMdd, or yyyy-MM-dd (and a time) as the configuration page writes it.
+    public string Date => DateTime.TryParseExact(selection.Text(620, 10), "yyyy-MM-dd", null, System.Globalization.DateTimeStyles.None, out var date)
+        ? date.ToString("yyMMdd") : selection.Text(620, 6).Trim();
     public string From => selection.Text(805, 20).Trim();
     public string To => Request.Cp850.GetString(selection.Raw(825, 20).Reverse().SkipWhile(b => b is 0x20 or 0 or 0x99 or 0xD6).Reverse().ToArray());
 

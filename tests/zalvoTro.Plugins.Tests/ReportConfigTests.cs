@@ -127,6 +127,21 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Equal("G", Invoke<string>(page, "ResolveFormat", "X", ""));
     }
 
+    [Fact]
+    public async Task GeneratesAMappingFromASampleRunOfTheReport()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-TRA");
+
+        await Call(page, "RunMappingAsync");
+
+        var rows = Rows(page);
+        Assert.Equal(["1", "2", "3", "4", "5", "6"], rows.Select(r => r.Cell));
+        var date = rows.Single(r => r.Cell == "3");
+        Assert.Equal(("D", 1, 11, "1", "Date"), (date.Format, date.Row, date.Column, date.Part, date.Text));
+        Assert.Single(rows, r => r.NewLine);
+    }
+
     /// <summary>The validation errors (missing, moved, mismatch) and the corrections the dialog suggests and applies.</summary>
     [Fact]
     public async Task ValidationFindsMissingMovedAndMismatchedCellsAndAppliesCorrections()
@@ -134,7 +149,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         var page = await OpenAsync();
         await SelectReportAsync(page, "01-KTL");
         var rows = Rows(page);
-        rows.Add(new MappingRow { Cell = "1", Title = "Account number                N1 KPL.NUM", Source = "KPL.NUM", Part = "" });
+        rows.Add(new MappingRow { Cell = "1", Title = "Account number                N1 KPL.NUM", Source = "KPL.NUM", Part = "1" });
         rows.Add(new MappingRow { Cell = "9", Title = "Account name                  T1 KPL.TX1", Source = "KPL.TX1", Part = "" });
         rows.Add(new MappingRow { Cell = "8", Title = "gone", Part = "" });
         rows.Add(new MappingRow { Cell = "3", Title = "Account list                  T0 TITLE", Source = "OTHER", Part = "" });
@@ -146,7 +161,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Equal(2, result.Errors[0].SuggestedNewCell);
         Assert.Null(result.Errors[1].SuggestedNewCell);
 
-        var corrections = new List<MappingValidationDialog.Correction> { new() { OriginalRow = rows[1], NewCell = "2", NewRow = 0, NewColumn = 0, NewPart = "", NewSource = "KPL.TX1", NewTitle = rows[1].Title } };
+        var corrections = new List<MappingValidationDialog.Correction> { new() { OriginalRow = rows[1], NewCell = "2", NewRow = 0, NewColumn = 0, NewPart = "1", NewSource = "KPL.TX1", NewTitle = rows[1].Title } };
         await Call(page, "OnMappingValidationCorrectionsApplied", corrections);
         Assert.Equal("2", rows[1].Cell);
         Assert.DoesNotContain(Get<Report_Config.MappingValidationResult>(page, "lf").Errors, e => e.MappingRow == rows[1]);

@@ -118,7 +118,7 @@ public partial class Report_Config
             using GarpSocket _socket = new GarpSocket(_httpClient, session.SessionId, pParent.CompanyId);
             var reportGenerator = new ReportGenerator(_socket);
             reportGenerator.Callback += GetReportGeneratorLabel;
-            rawResults = await reportGenerator.RunReportAsync(reportJson, dictFee, this.path, _appState.languagePrefix, LangResource("PluginId"));
+            rawResults = await reportGenerator.RunReportAsync(reportJson, dictFee, this.path, _appState.languagePrefix);
             DeleteSession(session); 
             await RefreshUI();
         }

@@ -122,6 +122,8 @@ public partial class Report_Config
             jx = new ReportModel { Id = kk.ReportId, Name = kk.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
             await LoadReportDialogs();
         }
+        // the sample run returns the cells the model names: all cells of the report's layout
+        jx.Data ??= _reportDefinitions.reportDefinition.Select(d => d.CELL).Distinct().Select(cell => new ReportColumn { KEY = cell }).ToList();
         await RunReportParallel();
         await GenerovatMapovani();
         lf = ValidateMappingData();

@@ -176,9 +176,22 @@ namespace AlriTec
         {
             foreach (var value in values)
             {
-                var field = fields.FirstOrDefault(f => f.nr == value.sunFnr);
-                field?.Value(Utils.Cp850Encoding.GetString(value.sunFlt, 0, value.sunLgd).TrimEnd('\0'), false);
+                var text = Utils.Cp850Encoding.GetString(value.sunFlt, 0, value.sunLgd).TrimEnd('\0');
+                foreach (var field in fields.Where(f => f.nr == value.sunFnr))
+                    field.Value(Element(field, text), false);
             }
+        }
+
+        /// <summary>
+        /// A field id names 4 characters; a longer name is an element of an array field ("10401" … "104012" = elements
+        /// 1 … 12 of 1040), which comes as its field: the elements side by side, in equal parts of the field's width.
+        /// </summary>
+        private string Element(GarpField field, string text)
+        {
+            if (field.name.Length <= 4 || !int.TryParse(field.name.Substring(4), out int index))
+                return text;
+            int width = field.width / fields.Count(f => f.name.Length > 4 && f.name.StartsWith(field.name.Substring(0, 4)));
+            return text.PadRight(field.width).Substring((index - 1) * width, width);
         }
     }
 }
