@@ -205,7 +205,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         await SelectReportAsync(again, entry.FileName);
         Assert.Equal("1", Rows(again).Single().Cell);
 
-        var delete = again.InvokeAsync(() => Invoke<Task>(again, "DeleteMappingAsync"));
+        var delete = again.InvokeAsync(() => Invoke<Task>(again, "DeleteMappingFile"));
         await ConfirmAsync(again);
         await delete;
         Assert.Empty(JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports);

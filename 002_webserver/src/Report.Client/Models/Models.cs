@@ -75,6 +75,11 @@ namespace zalvoTro.Report.Models
         public string RangeMax { get; set; }
         public string FX4 { get; set; }
         public string FX5 { get; set; }
+        // a row taken from a workbook's definition: its file, sheet and cell reference, and whether validation flagged it
+        public string FileName { get; set; }
+        public string SourceSheet { get; set; }
+        public string Reference { get; set; }
+        public bool error { get; set; }
     }
 
     public class FormatOption

@@ -147,24 +147,6 @@ public partial class Report_Config
         return Task.CompletedTask;
     }
 
-    // delete the selected report's mapping: its file, its registry entry, its tree node (F12 DeleteMapConfig)
-    private async Task DeleteMappingAsync()
-    {
-        if (kk == null || string.IsNullOrEmpty(kk.FileName))
-            return;
-        bool? confirm = await DialogService.ShowMessageBox(Translate("ReportConfig.Mapping.Delete"), Translate("ReportConfig.Mapping.Delete.Question").Replace("{FILE}", kk.FileName),
-            Translate("ReportConfig.Yes"), Translate("ReportConfig.No"));
-        if (confirm != true)
-            return;
-        var node = kk;
-        await DeleteMapConfig(node.FileName, node);
-        await AppPluginService.ApiHttpClient.DeleteAsync(Path.Combine(AppHelper.PluginPath, a.ho.쟄쟵() + node.FileName));
-        kl?.Children.Remove(node);
-        kk = null;
-        Rows = new List<MappingRow>();
-        await InvokeAsync(StateHasChanged);
-    }
-
     // the report's questions from the ERP for the page's dialog model (F21 OnNext), in a session of the page
     private async Task LoadReportDialogs()
     {

@@ -106,6 +106,7 @@ public partial class Report_Config
     private List<List<KeyValuePair<int, string>>> _jsonData { get => rawResults; set => rawResults = value; }
     private List<ReportRawFormat> rawFormats = new();
     private List<ReportRawFormat> reportRawFormats => rawFormats;
+    private List<ReportRawFormat> RawFormats => rawFormats;
     private ReportNode? rawFormat => kk;
 
     // ---- mapping generation (GenerovatMapovani) and re-sync (AktualizovatMapovaniZeSablony)
@@ -210,6 +211,20 @@ public partial class Report_Config
     private void RenderSqlRemarkHeader(RenderTreeBuilder b) => RenderMappingColumn4Header(b);
     private bool Matches(MappingFileEntry entry, string fileName) => string.Equals(entry.FileName, fileName, StringComparison.OrdinalIgnoreCase);
     private bool Matches(ReportNode node, string nodeId) => node.NodeId == nodeId && node.FileName == kk?.FileName;
+    private bool Fention(string? rowFile, string? definitionFile) => !string.IsNullOrEmpty(rowFile) && string.Equals(rowFile, definitionFile, StringComparison.OrdinalIgnoreCase);
+    private Task RemoveMappingFention(ReportNode node, string fileName) => DeleteMapConfig(fileName, node);
+
+    // the names of the page's markup (report.config/Pages/Report_Config.razor) for the mapping rows' handlers
+    private Task OnCellChanged(MappingRow row, string cell) => SelectMappingCellAsync(cell, row);
+    private void MoveUp(MappingRow row) => MoveRowUp(row);
+    private void MoveDown(MappingRow row) => MoveRowDown(row);
+    private void AddRowAbove(MappingRow row) => InsertRowBefore(row);
+    private void AddRowBelow(MappingRow row) => InsertRowAfter(row);
+    private void DeleteRow(MappingRow row) => RemoveRow(row);
+    private string InfoText(string source, string kd5) => string.IsNullOrEmpty(kd5) ? source : Combine(source, kd5);
+    private IEnumerable<string> GetUpdatedColumns() => Masked();
+    private string GetTextColor() => SessionTextColor;
+    private string GetFontSize() => "inherit";
 
     // the red "clear" button of both drawers and the header
     private async Task ClearMappingAsync()
@@ -230,6 +245,14 @@ public partial class Report_Config
     // confirm replacing the mapping of a cell that is already mapped
     private async Task<bool> 자(string cell) => await DialogService.ShowMessageBox(Translate("ReportConfig.Cell.Replace.Title"),
         Translate("ReportConfig.Cell.Replace.Question").Replace("{CELL}", cell), Translate("ReportConfig.Yes"), Translate("ReportConfig.No")) == true;
+}
+
+// The options of the markup's generator toolbar (F22).
+public class ReportGeneratorOptions
+{
+    public bool BoldHeaders { get; set; }
+    public bool AliasColumns { get; set; }
+    public string UseDefault { get; set; } = "First";
 }
 
 // String keys of the fragments that name them through a class.

@@ -12,12 +12,13 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Pages;
 
-// The render root: the decompiled pieces in their sequence order (title and header 3-32, the tree, tabs, definition
-// and mapping tables 33-621 from the hand-written pieces, mapping editor, templates, loading 622-898, drawer 922-1012,
-// help drawer 1013-1208), then the dialog-answer editor and the two file inputs.
+// The render root (the page's markup, report.config/Pages/Report_Config.razor, renders it first): the decompiled pieces
+// in their sequence order (title and header 3-32, the tree, tabs, definition and mapping tables 33-621 from the
+// hand-written pieces, mapping editor, templates, loading 622-898, drawer 922-1012, help drawer 1013-1208), then the
+// dialog-answer editor and the two file inputs.
 public partial class Report_Config
 {
-    protected override void BuildRenderTree(RenderTreeBuilder builder)
+    private void RenderRoot(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MudText>(1);
         builder.AddComponentParameter(2, nameof(MudText.Typo), Typo.h4);
@@ -266,7 +267,7 @@ public partial class Report_Config
             RenderSummaryButton(s, 7, "ReportConfig.Row.Add", Color.Default, () => { AddMappingRow(); return Task.CompletedTask; });
             RenderSummaryButton(s, 8, "ReportConfig.Mapping.Validate", Color.Info, RevalidateMappingAsync);
             RenderSummaryButton(s, 9, "ReportConfig.Mapping.Save", Color.Primary, SaveMapping);
-            RenderSummaryButton(s, 10, "ReportConfig.Mapping.Delete", Color.Error, DeleteMappingAsync);
+            RenderSummaryButton(s, 10, "ReportConfig.Mapping.Delete", Color.Error, DeleteMappingFile);
             RenderSummaryButton(s, 11, "ReportConfig.Mapping.Excel", Color.Default, () => JSRuntime.InvokeVoidAsync("reportConfig.openFile", "report-config-excel").AsTask());
         }));
         b.CloseComponent();

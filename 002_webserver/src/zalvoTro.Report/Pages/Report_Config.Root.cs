@@ -76,7 +76,8 @@ public partial class Report_Config
     private List<ReportNode> js_treeViewNodes { get => menus; set => menus = value; }
     private List<ReportNode> _reportTree { get => menus; set => menus = value; }
     private List<ReportNode> DataSets { get => menus; set => menus = value; }
-    private List<ReportNode> reportTree { get => menus; set => menus = value; }
+    // F17: a root whose children are the folders of both tree roots (the folders hold the mapped reports)
+    private ReportNode reportTree => new() { Children = menus.SelectMany(root => root.Children).ToList() };
     // kj: the node selected in the tree; kl: the generator (folder) of the selected report; kk: the selected report
     private ReportNode? kj;
     private ReportNode? kl;
@@ -90,6 +91,7 @@ public partial class Report_Config
     private ReportNode? selectedOutputNode { get => kk; set => kk = value; }
     private ReportNode? _selectedRow { get => kk; set => kk = value; }
     private ReportNode? _targetNode { get => kk; set => kk = value; }
+    private ReportNode? mappingFile { get => kk; set => kk = value; }
 
     // ---- definitions, mapping rows, validation
     private ReportDefinitions jz { get => _reportDefinitions; set => _reportDefinitions = value; }
@@ -105,6 +107,7 @@ public partial class Report_Config
     private List<MappingRow> mapping { get => Rows; set => Rows = value; }
     private List<MappingRow> _mXml { get => Rows; set => Rows = value; }
     private List<MappingRow> _mappingRows { get => Rows; set => Rows = value; }
+    private List<MappingRow> mappings { get => Rows; set => Rows = value; }
     private MappingValidationResult? lf;
     private MappingValidationResult? _lastMappingValidation { get => lf; set => lf = value; }
     private MappingValidationResult? lastValidationResult { get => lf; set => lf = value; }

@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Http;
 using AlriTec;
 using static AlriTec.ReportGenerator;
+using ho = a.ho;
 using zalvoTro.Report.Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -46,7 +47,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             var prefabName = ho.klo;
             var filePath = Path.Combine(configuration.PluginPath, string.Concat(prefabName, mappingFileName));
             var deleteRequest = new HttpRequestMessage(HttpMethod.Delete, filePath);
-            await _httpClient.ApiHttpClient.SendAsync(deleteRequest);
+            await _httpClient.SendAsync(deleteRequest);
             await RemoveMappingFention(mappingFile, mappingFileName);
 
             if (reportTree != null)
@@ -55,7 +56,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                 var nodeFound = false;
                 foreach (var child in export)
                 {
-                    var nodeToremove = child.Children.FirstOrDefault(n => mappingFileName.Equals(n.Sheet, StringComparison.OrdinalIgnoreCase));
+                    var nodeToremove = child.Children.FirstOrDefault(n => mappingFileName.Equals(n.FileName, StringComparison.OrdinalIgnoreCase));
                     if (nodeToremove != null)
                     {
                         child.Children.Remove(nodeToremove);
@@ -67,7 +68,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                 if (!nodeFound)
                 {
                     // Check root children for a file.xlsx node directly
-                    var rootFileNode = reportTree.Children.FirstOrDefault(n => mappingFileName.Equals(n.Sheet, StringComparison.OrdinalIgnoreCase));
+                    var rootFileNode = reportTree.Children.FirstOrDefault(n => mappingFileName.Equals(n.FileName, StringComparison.OrdinalIgnoreCase));
                     if (rootFileNode != null)
                     {
                         reportTree.Children.Remove(rootFileNode);
@@ -100,7 +101,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         return confirm ?? false;
     }
 
-    private async Task SaveMapping()
+    private async Task ResyncSheetMapping()
     {
         var confirm = await dialog.ShowMessageBox(
             L(ho.iko),

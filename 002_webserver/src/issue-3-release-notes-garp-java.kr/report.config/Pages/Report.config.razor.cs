@@ -25,7 +25,7 @@ namespace zalvoTro.Report.Pages
             new() { Value = "Brutto Steuer", Description = "[Brutto Steuer] Outputs the SUM of the KD3 values in the OUTPUT columns of KD3." }
         };
 
-        ReportDefinition report = new ReportDefinition();
+        ReportDefinitions report => _reportDefinitions;
         ReportDefinition baseReport = new ReportDefinition();
 
         ReportGeneratorOptions options = new ReportGeneratorOptions();

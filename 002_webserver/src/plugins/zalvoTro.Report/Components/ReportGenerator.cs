@@ -28,6 +28,8 @@ namespace AlriTec
             public int PageScaleHorisontel { get; set; }
             public int PageScaleVertical { get; set; }
             public List<string> Note { get; set; } = new List<string>();
+            // the definition rows under the name the report configuration page's markup uses
+            [System.Text.Json.Serialization.JsonIgnore] public List<ReportDefinition> Rows => reportDefinition;
         }
 
         public class ReportDefinition
@@ -54,6 +56,10 @@ namespace AlriTec
             public int CELL { get; set; }
             public bool VISIBLE { get; set; }
             public bool MAPPED { get; set; }
+            // a definition read from a workbook: its file, sheet and cell reference (the ERP's definitions have none)
+            public string FileName { get; set; }
+            public string KD15 { get; set; }
+            public string REF { get; set; }
             public static ReportDefinition Default => new ReportDefinition();
         }
         public class ReportRawFormat
