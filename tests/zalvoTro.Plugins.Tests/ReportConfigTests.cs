@@ -210,6 +210,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         await delete;
         Assert.Empty(JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports);
         Assert.False(File.Exists(await StorePathAsync("Configuration/" + entry.FileName)));
+        Assert.DoesNotContain(entry.FileName, again.Markup);
     }
 
     /// <summary>The dialog-answer editor: the report's questions from the ERP, locked and date questions, the user's answers kept.</summary>
