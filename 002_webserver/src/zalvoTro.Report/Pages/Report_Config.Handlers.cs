@@ -122,6 +122,8 @@ public partial class Report_Config
             jx = new ReportModel { Id = kk.ReportId, Name = kk.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
             await LoadReportDialogs();
         }
+        // the sample run returns the cells the model names: all cells of the report's layout
+        jx.Data ??= _reportDefinitions.reportDefinition.Select(d => d.CELL).Distinct().Select(cell => new ReportColumn { KEY = cell }).ToList();
         await RunReportParallel();
         await GenerovatMapovani();
         lf = ValidateMappingData();
@@ -145,24 +147,6 @@ public partial class Report_Config
     {
         lf = null;
         return Task.CompletedTask;
-    }
-
-    // delete the selected report's mapping: its file, its registry entry, its tree node (F12 DeleteMapConfig)
-    private async Task DeleteMappingAsync()
-    {
-        if (kk == null || string.IsNullOrEmpty(kk.FileName))
-            return;
-        bool? confirm = await DialogService.ShowMessageBox(Translate("ReportConfig.Mapping.Delete"), Translate("ReportConfig.Mapping.Delete.Question").Replace("{FILE}", kk.FileName),
-            Translate("ReportConfig.Yes"), Translate("ReportConfig.No"));
-        if (confirm != true)
-            return;
-        var node = kk;
-        await DeleteMapConfig(node.FileName, node);
-        await AppPluginService.ApiHttpClient.DeleteAsync(Path.Combine(AppHelper.PluginPath, a.ho.쟄쟵() + node.FileName));
-        kl?.Children.Remove(node);
-        kk = null;
-        Rows = new List<MappingRow>();
-        await InvokeAsync(StateHasChanged);
     }
 
     // the report's questions from the ERP for the page's dialog model (F21 OnNext), in a session of the page
