@@ -19,11 +19,11 @@ public partial class Report : ComponentBase, IDisposable
 {
     async Task UpdateChartImageAsync()
     {
-        using var socket = new GarpSocket(plugin.ApiHttpClient, userSession.SessionId, plugin.CompanyId);
+        using var socket = new GarpSocket(plugin.ApiHttpClient, currentSession.SessionId, plugin.CompanyId);
 
         GarpSystem system = new(socket);
         var companyId = Defaults.pageId.nocompany;
-        jsonSerialized = JsonSerializer.Serialize(model);
+        jsonSerialized = JsonSerializer.Serialize(reportModel);
         string? path = Defaults.pageId.pathdefault;
 
         GarpDataSet poses = new();
@@ -54,9 +54,9 @@ public partial class Report : ComponentBase, IDisposable
     }
     async Task UpdateRowImagesAsync()
     {
-        var pathToChart = Path.Combine(pluginInfo.PluginPath, Plugins.defaultFolder.chart + Plugins.defaultFolder.imageFile);
+        var pathToChart = Path.Combine(CalledFromAppHelper.PluginPath, Plugins.defaultFolder.chart + Plugins.defaultFolder.imageFile);
         var result = await plugin.ApiHttpClient.GetByteArrayAsync(pathToChart).ConfigureAwait(true);
-        foreach (var dynamicRow in tableRows)
+        foreach (var dynamicRow in loadedRows)
         {
             if (dynamicRow.Values.TryGetValue(valueId.ToString(), out var value) && !string.IsNullOrWhiteSpace(value))
             {
@@ -129,7 +129,7 @@ public partial class Report : ComponentBase, IDisposable
             }
         }
 
-        await table.ReloadServerData();
+        await NonMudDataGridRef.ReloadServerData();
     }
 
     async void OnColumnSelectedAsync(string colName)
@@ -146,7 +146,7 @@ public partial class Report : ComponentBase, IDisposable
     else
     {
         selectedImageColumn = colName;
-        var selectedColumn = columnFilter.FirstOrDefault(p => p.ColumnId == colName);
+        var selectedColumn = extensionDataGridColumnFilter.FirstOrDefault(p => p.ColumnId == colName);
         if (selectedColumn != null)
         {
             selectedValue = selectedColumn.Value;

@@ -34,7 +34,7 @@ public partial class Report : ComponentBase, IDisposable
     private async Task ApplySelectionAsync(string escaped)
     {
         await LoadAsync(escaped);
-        _isPanelOpen = false;
+        _showLoadViewDialog = false;
         await InvokeAsync(StateHasChanged);
     }
 
@@ -51,13 +51,13 @@ public partial class Report : ComponentBase, IDisposable
 
         if (string.IsNullOrEmpty(await JS.InvokeAsync<string>(Common.GetItemFunction, Common.TokenKey)))
         {
-            Navigation.NavigateTo(Common.LoginUrl, true);
+            CalledFromNavigation.NavigateTo(Common.LoginUrl, true);
             return;
         }
 
         try
         {
-            var response = await HttpService.ApiHttpClient.PostAsync(
+            var response = await GARPAppPluginService.ApiHttpClient.PostAsync(
                 Common.SessionEndpoint,
                 new StringContent(string.Empty, Encoding.UTF8, Common.JsonMediaType));
             response.EnsureSuccessStatusCode();
@@ -77,7 +77,7 @@ public partial class Report : ComponentBase, IDisposable
                 _rowsPerPage = 저장설정.Report.RowsPerPage;
                 if (_rowsPerPage > 0)
                 {
-                    _pageSize = _rowsPerPage;
+                    rowsPerPage = _rowsPerPage;
                 }
                 if (!string.IsNullOrWhiteSpace(저장설정.Report.SummaryBackgroundColor))
                 {
@@ -106,9 +106,9 @@ public partial class Report : ComponentBase, IDisposable
             }
         }
         catch {}
-            try { _dialogAnswers = await LoadDialogAnswersAsync(); } catch (Exception ex) { Console.WriteLine(Common.DialogAnswersErrorPrefix + ex.Message); _dialogAnswers = new UserDialogAnswers(); }
+            try { userDialogAnswers = await LoadDialogAnswersAsync(); } catch (Exception ex) { Console.WriteLine(Common.DialogAnswersErrorPrefix + ex.Message); userDialogAnswers = new UserDialogAnswers(); }
 
-        try { _reportViews = await LoadReportViewsAsync(); } catch (Exception ex) { Console.WriteLine(Common.ReportViewsErrorPrefix + ex.Message); _reportViews = new UserReportViews(); }
+        try { userReportViews = await LoadReportViewsAsync(); } catch (Exception ex) { Console.WriteLine(Common.ReportViewsErrorPrefix + ex.Message); userReportViews = new UserReportViews(); }
 
         SetLoading(true);
 
@@ -189,7 +189,7 @@ public partial class Report : ComponentBase, IDisposable
             _sortColumn = value;
             _sortAscending = true;
         }
-        await _table.ReloadServerData();
+        await NonMudDataGridRef.ReloadServerData();
     }
 
     private async Task ExportExcelAsync()

@@ -540,8 +540,6 @@ public partial class Report
     }
     // row images and charts (Pages/Report.2.razor.cs): the column chosen for images shows each row's image from the plug-in's folder
     private IAppPluginService plugin => GARPAppPluginService;
-    private SessionDto userSession => currentSession;
-    private Resources.Helper.AppHelper pluginInfo => CalledFromAppHelper;
     // the plug-in's image folder (the name 'Plugins' kept inside the page, not to hide the Plugins namespace)
     internal static class Plugins
     {
@@ -579,12 +577,8 @@ public partial class Report
         public const string SavedKeysErrorPrefix = "Locked keys: ";
         public const string ExportFileName = "Report.csv";
     }
-    private MudDataGrid<DynamicRow> table => NonMudDataGridRef!;
-    private ReportModel model => reportModel;
     private string jsonSerialized = "";
     private SessionDto? sessionResult;
-    private List<DynamicRow> tableRows => loadedRows;
-    private List<ColumnFilter> columnFilter => extensionDataGridColumnFilter;
     private Dictionary<string, int> columnGroups => columnLogicalOperators;
     private string? selectedImageColumn;
     private string? valueId => selectedImageColumn;
@@ -593,7 +587,7 @@ public partial class Report
 
     private async Task<byte[]?> GetImageIsolated(string name)
     {
-        try { return await plugin.ApiHttpClient.GetByteArrayAsync(Path.Combine(pluginInfo.PluginPath, Defaults.pageId.pathdefault + name)); }
+        try { return await plugin.ApiHttpClient.GetByteArrayAsync(Path.Combine(CalledFromAppHelper.PluginPath, Defaults.pageId.pathdefault + name)); }
         catch (HttpRequestException) { return null; }
     }
     // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): the report's questions again, with the stored answers and range
@@ -621,23 +615,16 @@ public partial class Report
     // settings it reads that the grid does not use are kept in fields; its Excel export is the CSV export
     private string Translate(string text) => 잿(text);
     private IJSRuntime JS => CalledFromJsRuntime;
-    private NavigationManager Navigation => CalledFromNavigation;
-    private IAppPluginService HttpService => GARPAppPluginService;
     private ReportModel _report { get => reportModel; set => reportModel = value; }
     private string _reportJson { get => reportJson; set => reportJson = value; }
     private SessionDto _session { get => currentSession; set => currentSession = value; }
-    private UserDialogAnswers _dialogAnswers { get => userDialogAnswers; set => userDialogAnswers = value; }
-    private UserReportViews _reportViews { get => userReportViews; set => userReportViews = value; }
     private Dictionary<string, LockedDialogAnswer> _lockedAnswers { get => lockedDialogAnswers; set => lockedDialogAnswers = value; }
     private HashSet<string> _savedKeys { get => lockHash; set => lockHash = value; }
     private List<ColumnOption> _columnOptions { get => columnOptions; set => columnOptions = value; }
     private string _statusText { get => statusText; set => statusText = value; }
     private string _sortColumn { get => selectedSortingColumn; set => selectedSortingColumn = value; }
     private bool _sortAscending { get => isSortingAscending; set => isSortingAscending = value; }
-    private MudDataGrid<DynamicRow> _table => table;
     private int _rowsPerPage { get => configuredPageSize; set => configuredPageSize = value; }
-    private int _pageSize { get => rowsPerPage; set => rowsPerPage = value; }
-    private bool _isPanelOpen { get => _showLoadViewDialog; set => _showLoadViewDialog = value; }
     private string _summaryBackgroundColor = "", _summaryTextColor = "", _gridClass = "";
     private bool _validationOnRun, _gridDense, _gridHover, _gridBordered, _gridStriped, _autoSizeExcel, _buttonExcel;
     private int _gridElevation;

@@ -17,7 +17,6 @@ public partial class Report
     private ReportModel _reportModel { get => reportModel; set => reportModel = value; }
     private Dictionary<string, LockedDialogAnswer> _lockedDialogAnswers { get => lockedDialogAnswers; set => lockedDialogAnswers = value; }
     private HashSet<string> _userDialogAnswerKeys => dialogs.Keys.ToHashSet();
-    private List<DynamicRow> _rows => loadedRows;
     private int _rowCount { get => rowCount; set => rowCount = value; }
     private string _querySummaryText { get => statusText; set => statusText = value; }
     private int[] _pageSizeOptions { get => pageSizeOptions; set => pageSizeOptions = value; }

@@ -280,7 +280,7 @@ public partial class Report : ComponentBase, IDisposable
                 var values = pairs?.ToDictionary(kv => kv.Key.ToString(), kv => kv.Value);
                 if (values != null)
                 {
-                    _rows?.Add(new DynamicRow() { Values = values });
+                    loadedRows?.Add(new DynamicRow() { Values = values });
                     _rowCount++;
                 }
                 InvokeAsync(ReceiveRow);
