@@ -134,9 +134,9 @@ public partial class Report : ComponentBase, IDisposable
 
     async void OnColumnSelectedAsync(string colName)
     {
-    if (!columnGroups.ContainsKey(colName))
+    if (!columnLogicalOperators.ContainsKey(colName))
     {
-        columnGroups[colName] = 1;
+        columnLogicalOperators[colName] = 1;
     }
 
     if (selectedImageColumn == colName)
@@ -149,13 +149,13 @@ public partial class Report : ComponentBase, IDisposable
         var selectedColumn = extensionDataGridColumnFilter.FirstOrDefault(p => p.ColumnId == colName);
         if (selectedColumn != null)
         {
-            selectedValue = selectedColumn.Value;
-            selectedOperator = selectedColumn.Operator;
+            columnFilterText = selectedColumn.Value;
+            _selectedOption = selectedColumn.Operator;
         }
         else
         {
-            selectedValue = string.Empty;
-            selectedOperator = 1;
+            columnFilterText = string.Empty;
+            _selectedOption = 1;
         }
     }
 

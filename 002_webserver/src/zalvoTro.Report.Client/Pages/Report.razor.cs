@@ -61,7 +61,7 @@ public partial class Report : ComponentBase, IDisposable
                 Common.SessionEndpoint,
                 new StringContent(string.Empty, Encoding.UTF8, Common.JsonMediaType));
             response.EnsureSuccessStatusCode();
-            _session = await response.Content.ReadFromJsonAsync<SessionDto>() ?? new SessionDto();
+            currentSession = await response.Content.ReadFromJsonAsync<SessionDto>() ?? new SessionDto();
         }
         catch (Exception ex)
         {
@@ -112,11 +112,11 @@ public partial class Report : ComponentBase, IDisposable
 
         SetLoading(true);
 
-        _statusText = Translate(Common.LoadingText);
+        statusText = Translate(Common.LoadingText);
         await InvokeAsync(StateHasChanged);
         try
         {
-            _statusText = Translate(Common.ReadyText);
+            statusText = Translate(Common.ReadyText);
         }
         catch (Exception ex)
         {
@@ -124,8 +124,8 @@ public partial class Report : ComponentBase, IDisposable
         }
 
         var 리포트결과 = await JS.InvokeAsync<string>(Common.GetItemFunction, Common.ReportResultKey);
-        _reportJson = 리포트결과;
-        _report = System.Text.Json.JsonSerializer.Deserialize<ReportModel>(_reportJson) ?? new ReportModel();
+        reportJson = 리포트결과;
+        _report = System.Text.Json.JsonSerializer.Deserialize<ReportModel>(reportJson) ?? new ReportModel();
 
         _report.Date = DateTime.Now.ToString(Common.DateFormat);
         _report.Dialog = new List<ReportDialog>();
@@ -136,14 +136,14 @@ public partial class Report : ComponentBase, IDisposable
             var lockedJson = await JS.InvokeAsync<string>(Common.GetItemFunction, Common.LockedAnswersKey);
             if (!string.IsNullOrWhiteSpace(lockedJson))
             {
-                _lockedAnswers = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(lockedJson)
+                lockedDialogAnswers = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(lockedJson)
                             ?? new Dictionary<string, LockedDialogAnswer>();
             }
         }
         catch (Exception ex)
         {
             Console.WriteLine(Common.LockedAnswersErrorPrefix + ex.Message);
-            _lockedAnswers = new Dictionary<string, LockedDialogAnswer>();
+            lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
         }
 
         try
@@ -151,7 +151,7 @@ public partial class Report : ComponentBase, IDisposable
             var 수집 = await JS.InvokeAsync<string>(Common.GetItemFunction, Common.SavedKeysKey);
             if (!string.IsNullOrWhiteSpace(수집))
             {
-                _savedKeys = System.Text.Json.JsonSerializer.Deserialize<HashSet<string>>(수집)
+                lockHash = System.Text.Json.JsonSerializer.Deserialize<HashSet<string>>(수집)
                         ?? new HashSet<string>();
             }
         }
@@ -159,7 +159,7 @@ public partial class Report : ComponentBase, IDisposable
         catch (Exception ex)
         {
             Console.WriteLine(Common.SavedKeysErrorPrefix + ex.Message);
-            _savedKeys = new HashSet<string>();
+            lockHash = new HashSet<string>();
         }
 
         _columnOptions = _report.Data.Select(d => new zalvoTro.Report.Models.ColumnOption
@@ -180,14 +180,14 @@ public partial class Report : ComponentBase, IDisposable
 
     private async Task SortByValueAsync(string value)
     {
-        if (_sortColumn == value)
+        if (selectedSortingColumn == value)
         {
-            _sortAscending = !_sortAscending;
+            isSortingAscending = !isSortingAscending;
         }
         else
         {
-            _sortColumn = value;
-            _sortAscending = true;
+            selectedSortingColumn = value;
+            isSortingAscending = true;
         }
         await NonMudDataGridRef.ReloadServerData();
     }

@@ -579,11 +579,8 @@ public partial class Report
     }
     private string jsonSerialized = "";
     private SessionDto? sessionResult;
-    private Dictionary<string, int> columnGroups => columnLogicalOperators;
     private string? selectedImageColumn;
     private string? valueId => selectedImageColumn;
-    private string selectedValue { get => columnFilterText; set => columnFilterText = value; }
-    private int selectedOperator { get => _selectedOption; set => _selectedOption = value; }
 
     private async Task<byte[]?> GetImageIsolated(string name)
     {
@@ -593,19 +590,14 @@ public partial class Report
     // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): the report's questions again, with the stored answers and range
     private ReportModel apiDialog => reportModel;
     private IDialogService DialogService => CalledFromDialogService;
-    private IJSRuntime JSRuntime => CalledFromJsRuntime;
     private string configPageRange => reportModel.Id ?? "";
     private IAppPluginService parameters => GARPAppPluginService;
-    private SessionDto configGarp => currentSession;
-    private Resources.Language.LocalLanguageService garpLanguageSelector => CalledFromLanguageService;
     private (InfoDto Info, bool) plugins = (new InfoDto(), false);
-    private UserDialogAnswers _reportStorage => userDialogAnswers;
     private Dictionary<string, string> configDialog = new();
     private Dictionary<string, LockedDialogAnswer> configDialogLocked { get => lockedDialogAnswers; set => lockedDialogAnswers = value; }
     private HashSet<string> lockHash = new();
-    private bool progress { get => isReportModelLoading; set => isReportModelLoading = value; }
     private void MyCallback(ref string message) => Localized(ref message);
-    private void MyCallback(bool busy) => progress = busy;
+    private void MyCallback(bool busy) => isReportModelLoading = busy;
     private string MyCallback(string text) => 잿(text);
     private static bool IsWildcardPattern(string question) => question.Contains('*') || question.Contains('?');
 
@@ -616,14 +608,7 @@ public partial class Report
     private string Translate(string text) => 잿(text);
     private IJSRuntime JS => CalledFromJsRuntime;
     private ReportModel _report { get => reportModel; set => reportModel = value; }
-    private string _reportJson { get => reportJson; set => reportJson = value; }
-    private SessionDto _session { get => currentSession; set => currentSession = value; }
-    private Dictionary<string, LockedDialogAnswer> _lockedAnswers { get => lockedDialogAnswers; set => lockedDialogAnswers = value; }
-    private HashSet<string> _savedKeys { get => lockHash; set => lockHash = value; }
     private List<ColumnOption> _columnOptions { get => columnOptions; set => columnOptions = value; }
-    private string _statusText { get => statusText; set => statusText = value; }
-    private string _sortColumn { get => selectedSortingColumn; set => selectedSortingColumn = value; }
-    private bool _sortAscending { get => isSortingAscending; set => isSortingAscending = value; }
     private int _rowsPerPage { get => configuredPageSize; set => configuredPageSize = value; }
     private string _summaryBackgroundColor = "", _summaryTextColor = "", _gridClass = "";
     private bool _validationOnRun, _gridDense, _gridHover, _gridBordered, _gridStriped, _autoSizeExcel, _buttonExcel;

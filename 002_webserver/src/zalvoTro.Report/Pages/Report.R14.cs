@@ -17,9 +17,7 @@ public partial class Report
     private ReportModel _reportModel { get => reportModel; set => reportModel = value; }
     private Dictionary<string, LockedDialogAnswer> _lockedDialogAnswers { get => lockedDialogAnswers; set => lockedDialogAnswers = value; }
     private HashSet<string> _userDialogAnswerKeys => dialogs.Keys.ToHashSet();
-    private int _rowCount { get => rowCount; set => rowCount = value; }
     private string _querySummaryText { get => statusText; set => statusText = value; }
-    private int[] _pageSizeOptions { get => pageSizeOptions; set => pageSizeOptions = value; }
     private PluginSettings.Settings? _settings { get => CalledFromAppHelperSettings; set => CalledFromAppHelperSettings = value; }
     private int? PageDisplayRow { get => rowsPerPage; set => rowsPerPage = value ?? rowsPerPage; }
     private bool _hasCategory => groupedColumnIds.Any();

@@ -46,7 +46,7 @@ public partial class Report : ComponentBase, IDisposable
     {
         try
         {
-            ApiHttpClient.DeleteAsync(_sessionEndpoint + _session.SessionId);
+            ApiHttpClient.DeleteAsync(_sessionEndpoint + currentSession.SessionId);
         }
         catch (Exception ex)
         {
@@ -61,10 +61,10 @@ public partial class Report : ComponentBase, IDisposable
 
     private void AddPageSizeOption(int pageSize)
     {
-        int maxPageSize = _pageSizeOptions.Max();
+        int maxPageSize = pageSizeOptions.Max();
         if (pageSize > maxPageSize)
         {
-            _pageSizeOptions = _pageSizeOptions.Concat(new[] { pageSize }).ToArray();
+            pageSizeOptions = pageSizeOptions.Concat(new[] { pageSize }).ToArray();
         }
     }
 
@@ -281,14 +281,14 @@ public partial class Report : ComponentBase, IDisposable
                 if (values != null)
                 {
                     loadedRows?.Add(new DynamicRow() { Values = values });
-                    _rowCount++;
+                    rowCount++;
                 }
                 InvokeAsync(ReceiveRow);
             }
             else if (json.StartsWith(_grid))
             {
                 int heights = JsonSerializer.Deserialize<int>(json.Substring(5));
-                _rowCount = heights;
+                rowCount = heights;
                 _querySummaryText = $"{GetTranslation(_result)}{_countPrefix}{heights}{_countSuffix}";
                 InvokeAsync(ReceiveRowCount);
                 InvokeAsync(ReceiveHeightAdjust);

@@ -23,14 +23,14 @@ public partial class Report : ComponentBase
 		try
 		{
 			Console.WriteLine(ReportTexts.NavigateStarting() + apiDialog.Id);
-			using GarpSocket socket = new(httpClient, configGarp.SessionId, parameters.CompanyId);
+			using GarpSocket socket = new(httpClient, currentSession.SessionId, parameters.CompanyId);
 			GarpSystem system = new GarpSystem(socket);
 			await system.AutoLogin(parameters.UserId, parameters.UserId, ReportTexts.LoginKey(), plugins.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
 
 			ReportGenerator reportGenerator = new ReportGenerator(socket);
 			reportGenerator.Callback -= MyCallback;
 			reportGenerator.Callback += MyCallback;
-			answerhelp = await reportGenerator.GetReportDialogAsync(configPageRange, garpLanguageSelector.languagePrefix);
+			answerhelp = await reportGenerator.GetReportDialogAsync(configPageRange, CalledFromLanguageService.languagePrefix);
 			Console.WriteLine(ReportTexts.QuestionsReceived() + (answerhelp?.Count ?? 0) + ReportTexts.QuestionsSuffix());
 		}
 		catch (JsonException exception)
@@ -40,7 +40,7 @@ public partial class Report : ComponentBase
 			var options = new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Medium };
 			string box = MyCallback(ReportTexts.ErrorTitle()) + ReportTexts.LineBreak() + MyCallback(ReportTexts.JsonErrorHint()) + ReportTexts.LineBreak() + ReportTexts.JsonErrorDetailFirst() + ReportTexts.JsonErrorDetailSecond() + ReportTexts.JsonErrorDetailThird() + exception.Message;
 			var result = await DialogService.ShowMessageBox(MyCallback(ReportTexts.ErrorTitle()), box, ReportTexts.OkText(), null, null, options);
-			progress = false;
+			isReportModelLoading = false;
 			await InvokeAsync(StateHasChanged);
 			return;
 		}
@@ -50,7 +50,7 @@ public partial class Report : ComponentBase
 			Console.WriteLine(ReportTexts.ErrorLog() + exception.Message);
 			var options = new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Medium };
 			var result = await DialogService.ShowMessageBox(MyCallback(ReportTexts.ErrorTitle()),  MyCallback(ReportTexts.ErrorMessage()) + ReportTexts.LineBreak() + exception.Message, ReportTexts.OkText(), null, null, options);
-			progress = false;
+			isReportModelLoading = false;
 			await InvokeAsync(StateHasChanged);
 			return;
 		}
@@ -79,7 +79,7 @@ public partial class Report : ComponentBase
 		Console.WriteLine(ReportTexts.DialogCountPrefix() + apiDialog.Dialog.Count + ReportTexts.DialogCountSuffix());
 
 		SaveAnswers();		
-		if (_reportStorage.Reports.TryGetValue(apiDialog.Id, out var test))
+		if (userDialogAnswers.Reports.TryGetValue(apiDialog.Id, out var test))
 		{
 			var range = test.FirstOrDefault();
 			if (range != null)
@@ -120,7 +120,7 @@ public partial class Report : ComponentBase
 
 		try
 		{
-			var loaded = await JSRuntime.InvokeAsync<string>(ReportTexts.StorageGetItem(), ReportTexts.LockedAnswersKey());
+			var loaded = await CalledFromJsRuntime.InvokeAsync<string>(ReportTexts.StorageGetItem(), ReportTexts.LockedAnswersKey());
 			if (!string.IsNullOrWhiteSpace(loaded))
 			{
 				configDialogLocked = JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(loaded) ?? new Dictionary<string, zalvoTro.Report.Models.LockedDialogAnswer>();
@@ -134,7 +134,7 @@ public partial class Report : ComponentBase
 
 		try
 		{
-			var loadednohash = await JSRuntime.InvokeAsync<string>(ReportTexts.StorageGetItem(), ReportTexts.LockHashKey());
+			var loadednohash = await CalledFromJsRuntime.InvokeAsync<string>(ReportTexts.StorageGetItem(), ReportTexts.LockHashKey());
 			if (!string.IsNullOrWhiteSpace(loadednohash))
 			{
 				lockHash = JsonSerializer.Deserialize<HashSet<String>>(loadednohash) ?? new HashSet<String>();
@@ -148,7 +148,7 @@ public partial class Report : ComponentBase
 
 		HttpClient httpClient = parameters.ApiHttpClient;
 		List<KeyValuePair<String, String>> answerhelp = new();
-		using GarpSocket socket = new(httpClient, configGarp.SessionId, parameters.CompanyId);
+		using GarpSocket socket = new(httpClient, currentSession.SessionId, parameters.CompanyId);
 
 		GarpSystem system = new GarpSystem(socket);
 		await system.AutoLogin(parameters.UserId, parameters.UserId, ReportTexts.LoginKey(), plugins.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
@@ -156,7 +156,7 @@ public partial class Report : ComponentBase
 		ReportGenerator reportGenerator = new ReportGenerator(socket);
 		reportGenerator.Callback -= MyCallback;
 		reportGenerator.Callback += MyCallback;
-		answerhelp = await reportGenerator.GetReportDialogAsync(configPageRange, garpLanguageSelector.languagePrefix);
+		answerhelp = await reportGenerator.GetReportDialogAsync(configPageRange, CalledFromLanguageService.languagePrefix);
 
 
 
@@ -177,7 +177,7 @@ public partial class Report : ComponentBase
 
 		SaveAnswers();
 
-		if (_reportStorage.Reports.TryGetValue(apiDialog.Id, out var test))
+		if (userDialogAnswers.Reports.TryGetValue(apiDialog.Id, out var test))
 		{
 			var range = test.FirstOrDefault();
 			if (range != null)
