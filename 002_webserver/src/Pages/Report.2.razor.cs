@@ -19,7 +19,7 @@ public partial class Report : ComponentBase, IDisposable
 {
     async Task UpdateChartImageAsync()
     {
-        using var socket = new GarpSocket(plugin.ApiHttpClient, currentSession.SessionId, plugin.CompanyId);
+        using var socket = new GarpSocket(GARPAppPluginService.ApiHttpClient, currentSession.SessionId, GARPAppPluginService.CompanyId);
 
         GarpSystem system = new(socket);
         var companyId = Defaults.pageId.nocompany;
@@ -55,10 +55,10 @@ public partial class Report : ComponentBase, IDisposable
     async Task UpdateRowImagesAsync()
     {
         var pathToChart = Path.Combine(CalledFromAppHelper.PluginPath, Plugins.defaultFolder.chart + Plugins.defaultFolder.imageFile);
-        var result = await plugin.ApiHttpClient.GetByteArrayAsync(pathToChart).ConfigureAwait(true);
+        var result = await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(pathToChart).ConfigureAwait(true);
         foreach (var dynamicRow in loadedRows)
         {
-            if (dynamicRow.Values.TryGetValue(valueId.ToString(), out var value) && !string.IsNullOrWhiteSpace(value))
+            if (dynamicRow.Values.TryGetValue(selectedImageColumn.ToString(), out var value) && !string.IsNullOrWhiteSpace(value))
             {
                 try
                 {
@@ -67,7 +67,7 @@ public partial class Report : ComponentBase, IDisposable
                         Content = new StringContent("", Encoding.UTF8, Defaults.httpMethods.mediaType)
                     };
 
-                    var responseCompany = await plugin.ApiHttpClient.SendAsync(requestCompany).ConfigureAwait(true);
+                    var responseCompany = await GARPAppPluginService.ApiHttpClient.SendAsync(requestCompany).ConfigureAwait(true);
 
                     var content = await responseCompany.Content.ReadAsStringAsync();
 
@@ -105,18 +105,18 @@ public partial class Report : ComponentBase, IDisposable
                         Content = new StringContent("", Encoding.UTF8, Defaults.httpMethods.mediaType)
                     };
 
-                    _ = plugin.ApiHttpClient.SendAsync(requestImageId);
+                    _ = GARPAppPluginService.ApiHttpClient.SendAsync(requestImageId);
 
                     if (responseImage != null && responseImage.Length > 0)
                     {
                         var base64Image = Convert.ToBase64String(responseImage);
                         var contentBuffer = $"<img loading=\"lazy\" style=\"{Defaults.general.imageStyle}\" src=\"data:image/png;base64,{base64Image}\" />\n<span>{value}</span>\n";
 
-                        dynamicRow.Values[$"{valueId}"] = contentBuffer;
+                        dynamicRow.Values[$"{selectedImageColumn}"] = contentBuffer;
                     }
                     else
                     {
-                        dynamicRow.Values[$"{valueId}"] = Defaults.general.emptyString;
+                        dynamicRow.Values[$"{selectedImageColumn}"] = Defaults.general.emptyString;
                     }
 
 

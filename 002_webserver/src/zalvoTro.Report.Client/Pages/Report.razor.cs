@@ -16,7 +16,7 @@ public partial class Report : ComponentBase, IDisposable
 {
     private async Task ConfirmRemoveAsync(string escaped)
     {
-        var result = await DialogService.ShowMessageBox(
+        var result = await CalledFromDialogService.ShowMessageBox(
             Translate(Common.ConfirmTitle),
             (MarkupString)Translate(Common.ConfirmMessage).Replace(Common.NamePlaceholder, escaped),
             Translate(Common.YesText),
@@ -49,7 +49,7 @@ public partial class Report : ComponentBase, IDisposable
     {
         await PrepareAsync();
 
-        if (string.IsNullOrEmpty(await JS.InvokeAsync<string>(Common.GetItemFunction, Common.TokenKey)))
+        if (string.IsNullOrEmpty(await CalledFromJsRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.TokenKey)))
         {
             CalledFromNavigation.NavigateTo(Common.LoginUrl, true);
             return;
@@ -74,10 +74,10 @@ public partial class Report : ComponentBase, IDisposable
             var 저장설정 = await LoadSettingsAsync(GetUserSettingsKey()) ?? 기본설정;
             if (저장설정?.Report != null)
             {
-                _rowsPerPage = 저장설정.Report.RowsPerPage;
-                if (_rowsPerPage > 0)
+                configuredPageSize = 저장설정.Report.RowsPerPage;
+                if (configuredPageSize > 0)
                 {
-                    rowsPerPage = _rowsPerPage;
+                    rowsPerPage = configuredPageSize;
                 }
                 if (!string.IsNullOrWhiteSpace(저장설정.Report.SummaryBackgroundColor))
                 {
@@ -123,17 +123,17 @@ public partial class Report : ComponentBase, IDisposable
             Console.WriteLine(ex.Message);
         }
 
-        var 리포트결과 = await JS.InvokeAsync<string>(Common.GetItemFunction, Common.ReportResultKey);
+        var 리포트결과 = await CalledFromJsRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.ReportResultKey);
         reportJson = 리포트결과;
-        _report = System.Text.Json.JsonSerializer.Deserialize<ReportModel>(reportJson) ?? new ReportModel();
+        reportModel = System.Text.Json.JsonSerializer.Deserialize<ReportModel>(reportJson) ?? new ReportModel();
 
-        _report.Date = DateTime.Now.ToString(Common.DateFormat);
-        _report.Dialog = new List<ReportDialog>();
+        reportModel.Date = DateTime.Now.ToString(Common.DateFormat);
+        reportModel.Dialog = new List<ReportDialog>();
 
         // 읽기
         try
         {
-            var lockedJson = await JS.InvokeAsync<string>(Common.GetItemFunction, Common.LockedAnswersKey);
+            var lockedJson = await CalledFromJsRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.LockedAnswersKey);
             if (!string.IsNullOrWhiteSpace(lockedJson))
             {
                 lockedDialogAnswers = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(lockedJson)
@@ -148,7 +148,7 @@ public partial class Report : ComponentBase, IDisposable
 
         try
         {
-            var 수집 = await JS.InvokeAsync<string>(Common.GetItemFunction, Common.SavedKeysKey);
+            var 수집 = await CalledFromJsRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.SavedKeysKey);
             if (!string.IsNullOrWhiteSpace(수집))
             {
                 lockHash = System.Text.Json.JsonSerializer.Deserialize<HashSet<string>>(수집)
@@ -162,14 +162,14 @@ public partial class Report : ComponentBase, IDisposable
             lockHash = new HashSet<string>();
         }
 
-        _columnOptions = _report.Data.Select(d => new zalvoTro.Report.Models.ColumnOption
+        columnOptions = reportModel.Data.Select(d => new zalvoTro.Report.Models.ColumnOption
         {
             Id = d.Id,
             Name = d.TXT,
             Format = d.Format
         }).ToList();
 
-        var visibleColumns = _columnOptions
+        var visibleColumns = columnOptions
             .Where(c => !string.IsNullOrWhiteSpace(c.Id))
             .Select(c => c.Id!)
             .ToList();
@@ -196,6 +196,6 @@ public partial class Report : ComponentBase, IDisposable
     {
         byte[] result = await _excelExporter.CreateAsync(_exportData);
 
-        await JS.InvokeVoidAsync("saveAsFile", Common.ExportFileName, Convert.ToBase64String(result));
+        await CalledFromJsRuntime.InvokeVoidAsync("saveAsFile", Common.ExportFileName, Convert.ToBase64String(result));
     }
 }

@@ -539,7 +539,6 @@ public partial class Report
         await CalledFromJsRuntime.InvokeVoidAsync("printReport", ExportFileName(""), html.Append("</table>").ToString());
     }
     // row images and charts (Pages/Report.2.razor.cs): the column chosen for images shows each row's image from the plug-in's folder
-    private IAppPluginService plugin => GARPAppPluginService;
     // the plug-in's image folder (the name 'Plugins' kept inside the page, not to hide the Plugins namespace)
     internal static class Plugins
     {
@@ -580,21 +579,18 @@ public partial class Report
     private string jsonSerialized = "";
     private SessionDto? sessionResult;
     private string? selectedImageColumn;
-    private string? valueId => selectedImageColumn;
 
     private async Task<byte[]?> GetImageIsolated(string name)
     {
-        try { return await plugin.ApiHttpClient.GetByteArrayAsync(Path.Combine(CalledFromAppHelper.PluginPath, Defaults.pageId.pathdefault + name)); }
+        try { return await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(Path.Combine(CalledFromAppHelper.PluginPath, Defaults.pageId.pathdefault + name)); }
         catch (HttpRequestException) { return null; }
     }
     // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): the report's questions again, with the stored answers and range
     private ReportModel apiDialog => reportModel;
-    private IDialogService DialogService => CalledFromDialogService;
     private string configPageRange => reportModel.Id ?? "";
     private IAppPluginService parameters => GARPAppPluginService;
     private (InfoDto Info, bool) plugins = (new InfoDto(), false);
     private Dictionary<string, string> configDialog = new();
-    private Dictionary<string, LockedDialogAnswer> configDialogLocked { get => lockedDialogAnswers; set => lockedDialogAnswers = value; }
     private HashSet<string> lockHash = new();
     private void MyCallback(ref string message) => Localized(ref message);
     private void MyCallback(bool busy) => isReportModelLoading = busy;
@@ -606,10 +602,6 @@ public partial class Report
     // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, not called): its names on the page's state; the
     // settings it reads that the grid does not use are kept in fields; its Excel export is the CSV export
     private string Translate(string text) => 잿(text);
-    private IJSRuntime JS => CalledFromJsRuntime;
-    private ReportModel _report { get => reportModel; set => reportModel = value; }
-    private List<ColumnOption> _columnOptions { get => columnOptions; set => columnOptions = value; }
-    private int _rowsPerPage { get => configuredPageSize; set => configuredPageSize = value; }
     private string _summaryBackgroundColor = "", _summaryTextColor = "", _gridClass = "";
     private bool _validationOnRun, _gridDense, _gridHover, _gridBordered, _gridStriped, _autoSizeExcel, _buttonExcel;
     private int _gridElevation;

@@ -13,12 +13,9 @@ namespace zalvoTro.Report.Pages;
 // are not called: the page runs reports through the ERP and keeps answers and views in the plug-in's files.
 public partial class Report
 {
-    private string _searchText { get => searchText; set => searchText = value; }
     private ReportModel _reportModel { get => reportModel; set => reportModel = value; }
-    private Dictionary<string, LockedDialogAnswer> _lockedDialogAnswers { get => lockedDialogAnswers; set => lockedDialogAnswers = value; }
     private HashSet<string> _userDialogAnswerKeys => dialogs.Keys.ToHashSet();
     private string _querySummaryText { get => statusText; set => statusText = value; }
-    private PluginSettings.Settings? _settings { get => CalledFromAppHelperSettings; set => CalledFromAppHelperSettings = value; }
     private int? PageDisplayRow { get => rowsPerPage; set => rowsPerPage = value ?? rowsPerPage; }
     private bool _hasCategory => groupedColumnIds.Any();
     private GridState<DynamicRow>? _gridState;

@@ -25,12 +25,12 @@ public partial class Report : ComponentBase, IDisposable
 
     private string SearchText
     {
-        get => _searchText;
+        get => searchText;
         set
         {
-            if (_searchText != value)
+            if (searchText != value)
             {
-                _searchText = value;
+                searchText = value;
                 InvokeAsync(OnSearchTextChangedAsync);
             }
         }
@@ -367,7 +367,7 @@ public partial class Report : ComponentBase, IDisposable
 
     private string GetOrderedColumns(string tl)
     {
-        return _columnOptions.FirstOrDefault(c => string.Equals(tl, c.Field, StringComparison.OrdinalIgnoreCase))?.Name
+        return columnOptions.FirstOrDefault(c => string.Equals(tl, c.Field, StringComparison.OrdinalIgnoreCase))?.Name
             ?? tl;
     }
 
@@ -384,9 +384,9 @@ public partial class Report : ComponentBase, IDisposable
             {
                 Items = await GetOriginalData()
             };
-            if (_settings?.PageDisplayRow==null)
+            if (CalledFromAppHelperSettings?.PageDisplayRow==null)
             {
-                _settings = new Settings()
+                CalledFromAppHelperSettings = new Settings()
                 {
                     PageDisplayRow = PageDisplayRow,
                     HasSummaryRowAtBottom = false,
@@ -396,12 +396,12 @@ public partial class Report : ComponentBase, IDisposable
                 };
             }
 
-            PageDisplayRow = _settings.PageDisplayRow;
+            PageDisplayRow = CalledFromAppHelperSettings.PageDisplayRow;
             _ = InvokeAsync(StateHasChanged);
 
 
             Console.WriteLine($"[LoadServerData] Server.Request.Before.");
-            (GridData<DynamicRow> gridDataV, _settings) = await ReportGeneratorWrapper.LoadServerData(state, _settings, gridData, zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, GetTranslation));
+            (GridData<DynamicRow> gridDataV, CalledFromAppHelperSettings) = await ReportGeneratorWrapper.LoadServerData(state, CalledFromAppHelperSettings, gridData, zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, GetTranslation));
             gridData = gridDataV;
             Console.WriteLine($"[LoadServerData] ReportGenerator.SetUiColumn.");
 
@@ -427,7 +427,7 @@ public partial class Report : ComponentBase, IDisposable
         GarpHelper.ResetSubData();
         var items = await GetItems();
 
-        if (_settings!.HasSummaryRowAtBottom)
+        if (CalledFromAppHelperSettings!.HasSummaryRowAtBottom)
         {
             var categoryKey = zalvoTro.Report.Helper.GetCategoryKey(GetOrderedKeys());
             items = GetCalculatedOriginDataSource(items.ToList());
@@ -646,7 +646,7 @@ public partial class Report : ComponentBase, IDisposable
 
     private bool IsLocked(string textId)
     {
-        return _lockedDialogAnswers.TryGetValue(textId, out var a) && a.IsLocked;
+        return lockedDialogAnswers.TryGetValue(textId, out var a) && a.IsLocked;
     }
 
     private bool HasUserDialogAnswer(string textId)
@@ -656,7 +656,7 @@ public partial class Report : ComponentBase, IDisposable
 
     private LockedDialogAnswer GetLockedAnswer(string textId)
     {
-        return _lockedDialogAnswers.TryGetValue(textId, out var a) ? a : new LockedDialogAnswer();
+        return lockedDialogAnswers.TryGetValue(textId, out var a) ? a : new LockedDialogAnswer();
     }
 
     private async Task<GlobalLockedDialogAnswers> LoadGlobalLockedDialogAnswers()
@@ -682,7 +682,7 @@ public partial class Report : ComponentBase, IDisposable
 
     private void ApplyGlobalLockedDialogAnswers()
     {
-        foreach (var a in _lockedDialogAnswers.Values.Where(x => x.IsLocked))
+        foreach (var a in lockedDialogAnswers.Values.Where(x => x.IsLocked))
         {
             var dlg = _reportModel.Dialog.FirstOrDefault(x => x.Question == a.Question);
             if (dlg != null)

@@ -39,7 +39,7 @@ public partial class Report : ComponentBase
 			Console.WriteLine(ReportTexts.JsonErrorLog() + exception.Message);
 			var options = new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Medium };
 			string box = MyCallback(ReportTexts.ErrorTitle()) + ReportTexts.LineBreak() + MyCallback(ReportTexts.JsonErrorHint()) + ReportTexts.LineBreak() + ReportTexts.JsonErrorDetailFirst() + ReportTexts.JsonErrorDetailSecond() + ReportTexts.JsonErrorDetailThird() + exception.Message;
-			var result = await DialogService.ShowMessageBox(MyCallback(ReportTexts.ErrorTitle()), box, ReportTexts.OkText(), null, null, options);
+			var result = await CalledFromDialogService.ShowMessageBox(MyCallback(ReportTexts.ErrorTitle()), box, ReportTexts.OkText(), null, null, options);
 			isReportModelLoading = false;
 			await InvokeAsync(StateHasChanged);
 			return;
@@ -49,7 +49,7 @@ public partial class Report : ComponentBase
 			MyCallback(false);
 			Console.WriteLine(ReportTexts.ErrorLog() + exception.Message);
 			var options = new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Medium };
-			var result = await DialogService.ShowMessageBox(MyCallback(ReportTexts.ErrorTitle()),  MyCallback(ReportTexts.ErrorMessage()) + ReportTexts.LineBreak() + exception.Message, ReportTexts.OkText(), null, null, options);
+			var result = await CalledFromDialogService.ShowMessageBox(MyCallback(ReportTexts.ErrorTitle()),  MyCallback(ReportTexts.ErrorMessage()) + ReportTexts.LineBreak() + exception.Message, ReportTexts.OkText(), null, null, options);
 			isReportModelLoading = false;
 			await InvokeAsync(StateHasChanged);
 			return;
@@ -115,7 +115,7 @@ public partial class Report : ComponentBase
 	{
 		apiDialog.Dialog.Clear();
 		configDialog.Clear();
-		configDialogLocked.Clear();
+		lockedDialogAnswers.Clear();
 		lockHash.Clear();
 
 		try
@@ -123,13 +123,13 @@ public partial class Report : ComponentBase
 			var loaded = await CalledFromJsRuntime.InvokeAsync<string>(ReportTexts.StorageGetItem(), ReportTexts.LockedAnswersKey());
 			if (!string.IsNullOrWhiteSpace(loaded))
 			{
-				configDialogLocked = JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(loaded) ?? new Dictionary<string, zalvoTro.Report.Models.LockedDialogAnswer>();
+				lockedDialogAnswers = JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(loaded) ?? new Dictionary<string, zalvoTro.Report.Models.LockedDialogAnswer>();
 			}
 		}
 		catch (Exception exception)
 		{
 			Console.WriteLine(ReportTexts.LockedAnswersLoadError() + exception.Message);
-			configDialogLocked = new Dictionary<string, LockedDialogAnswer>();
+			lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
 		}
 
 		try
