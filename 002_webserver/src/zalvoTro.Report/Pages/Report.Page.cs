@@ -588,7 +588,6 @@ public partial class Report
     // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): the report's questions again, with the stored answers and range
     private ReportModel apiDialog => reportModel;
     private string configPageRange => reportModel.Id ?? "";
-    private IAppPluginService parameters => GARPAppPluginService;
     private (InfoDto Info, bool) plugins = (new InfoDto(), false);
     private Dictionary<string, string> configDialog = new();
     private HashSet<string> lockHash = new();

@@ -13,9 +13,7 @@ namespace zalvoTro.Report.Pages;
 // are not called: the page runs reports through the ERP and keeps answers and views in the plug-in's files.
 public partial class Report
 {
-    private ReportModel _reportModel { get => reportModel; set => reportModel = value; }
     private HashSet<string> _userDialogAnswerKeys => dialogs.Keys.ToHashSet();
-    private string _querySummaryText { get => statusText; set => statusText = value; }
     private int? PageDisplayRow { get => rowsPerPage; set => rowsPerPage = value ?? rowsPerPage; }
     private bool _hasCategory => groupedColumnIds.Any();
     private GridState<DynamicRow>? _gridState;

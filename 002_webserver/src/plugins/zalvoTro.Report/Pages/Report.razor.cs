@@ -86,7 +86,7 @@ public partial class Report : ComponentBase, IDisposable
 
 
             // 서버가 내려준 JSON + 우리가 만든 문자열 구조의 json파일도 읽도록 테스트한다
-            _reportModel = await ReportGeneratorWrapper.GenerateReport(reportDataAsString);
+            reportModel = await ReportGeneratorWrapper.GenerateReport(reportDataAsString);
             _ = InvokeAsync(LoadSchedule);
             #endregion
         }
@@ -289,22 +289,22 @@ public partial class Report : ComponentBase, IDisposable
             {
                 int heights = JsonSerializer.Deserialize<int>(json.Substring(5));
                 rowCount = heights;
-                _querySummaryText = $"{GetTranslation(_result)}{_countPrefix}{heights}{_countSuffix}";
+                statusText = $"{GetTranslation(_result)}{_countPrefix}{heights}{_countSuffix}";
                 InvokeAsync(ReceiveRowCount);
                 InvokeAsync(ReceiveHeightAdjust);
             }
             else if (json.StartsWith(_reportFilter))
             {
-                _querySummaryText = GetTranslation(_resultDisplay);
+                statusText = GetTranslation(_resultDisplay);
             }
             else if (json.StartsWith(_query))
             {
-                _querySummaryText = GetTranslation(_queryExecute);
+                statusText = GetTranslation(_queryExecute);
                 InvokeAsync(ReceiveQueryExecute);
             }
             else if (json.StartsWith(_excelDown))
             {
-                _querySummaryText = GetTranslation(_excelDownLoad);
+                statusText = GetTranslation(_excelDownLoad);
                 InvokeAsync(ReceiveExcelDownload);
             }
             else if (!json.StartsWith(_ignore))
@@ -312,30 +312,30 @@ public partial class Report : ComponentBase, IDisposable
                 if (json.StartsWith(_reportView))
                 {
                     string index = JsonSerializer.Deserialize<string>(json.Substring(5));
-                    _reportModel.Index = index;
-                    if (_reportModel.Id.StartsWith(_shortIdPrefix))
+                    reportModel.Index = index;
+                    if (reportModel.Id.StartsWith(_shortIdPrefix))
                     {
-                        _reportModel.Index = _reportModel.Id.Substring(2, 2) + index;
+                        reportModel.Index = reportModel.Id.Substring(2, 2) + index;
                     }
-                    if (_reportModel.Id.StartsWith(_longIdPrefix))
+                    if (reportModel.Id.StartsWith(_longIdPrefix))
                     {
-                        _reportModel.Index = _reportModel.Id.Substring(2, 3) + index;
+                        reportModel.Index = reportModel.Id.Substring(2, 3) + index;
                     }
-                    _reportModel.Index = GetTranslation(_indexKeyPrefix + _reportModel.Index);
-                    _indexLabel = GetTranslation(_indexLabelKey) + _separator + _reportModel.Index;
+                    reportModel.Index = GetTranslation(_indexKeyPrefix + reportModel.Index);
+                    _indexLabel = GetTranslation(_indexLabelKey) + _separator + reportModel.Index;
                     InvokeAsync(ReceiveReportView);
                 }
                 else if (json.Equals(_fetchQuery))
                 {
                     SetProcessing(false);
-                    _querySummaryText = GarpHelper.sEmpty;
+                    statusText = GarpHelper.sEmpty;
                     InvokeAsync(ResetQueryResult);
                     InvokeAsync(ReceiveQuery);
                 }
                 else if (json.Equals(_reload))
                 {
                     SetProcessing(false);
-                    _querySummaryText = GarpHelper.sEmpty;
+                    statusText = GarpHelper.sEmpty;
                     InvokeAsync(ResetReloadResult);
                     InvokeAsync(ReceiveReload);
                 }
@@ -349,12 +349,12 @@ public partial class Report : ComponentBase, IDisposable
                         .Replace(_placeholder3, parts[3])
                         .Replace(_placeholder4, parts[4]);
                     SetProcessing(false);
-                    _querySummaryText = GarpHelper.sEmpty;
+                    statusText = GarpHelper.sEmpty;
                     InvokeAsync(() => ShowMessageAsync(message));
                 }
-                else if (_querySummaryText != json)
+                else if (statusText != json)
                 {
-                    _querySummaryText = json;
+                    statusText = json;
                     InvokeAsync(ReceiveStatusAsync);
                 }
             }
@@ -684,7 +684,7 @@ public partial class Report : ComponentBase, IDisposable
     {
         foreach (var a in lockedDialogAnswers.Values.Where(x => x.IsLocked))
         {
-            var dlg = _reportModel.Dialog.FirstOrDefault(x => x.Question == a.Question);
+            var dlg = reportModel.Dialog.FirstOrDefault(x => x.Question == a.Question);
             if (dlg != null)
             {
                 dlg.Answer = a.Answer;

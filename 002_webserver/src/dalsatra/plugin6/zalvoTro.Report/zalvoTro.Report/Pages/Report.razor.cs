@@ -18,14 +18,14 @@ public partial class Report : ComponentBase
 		apiDialog.Dialog.Clear();
 		configDialog.Clear();
 
-		HttpClient httpClient = parameters.ApiHttpClient;
+		HttpClient httpClient = GARPAppPluginService.ApiHttpClient;
 		List<KeyValuePair<String, String>> answerhelp = new();
 		try
 		{
 			Console.WriteLine(ReportTexts.NavigateStarting() + apiDialog.Id);
-			using GarpSocket socket = new(httpClient, currentSession.SessionId, parameters.CompanyId);
+			using GarpSocket socket = new(httpClient, currentSession.SessionId, GARPAppPluginService.CompanyId);
 			GarpSystem system = new GarpSystem(socket);
-			await system.AutoLogin(parameters.UserId, parameters.UserId, ReportTexts.LoginKey(), plugins.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
+			await system.AutoLogin(GARPAppPluginService.UserId, GARPAppPluginService.UserId, ReportTexts.LoginKey(), plugins.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
 
 			ReportGenerator reportGenerator = new ReportGenerator(socket);
 			reportGenerator.Callback -= MyCallback;
@@ -146,12 +146,12 @@ public partial class Report : ComponentBase
 			lockHash = new HashSet<String>();
 		}
 
-		HttpClient httpClient = parameters.ApiHttpClient;
+		HttpClient httpClient = GARPAppPluginService.ApiHttpClient;
 		List<KeyValuePair<String, String>> answerhelp = new();
-		using GarpSocket socket = new(httpClient, currentSession.SessionId, parameters.CompanyId);
+		using GarpSocket socket = new(httpClient, currentSession.SessionId, GARPAppPluginService.CompanyId);
 
 		GarpSystem system = new GarpSystem(socket);
-		await system.AutoLogin(parameters.UserId, parameters.UserId, ReportTexts.LoginKey(), plugins.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
+		await system.AutoLogin(GARPAppPluginService.UserId, GARPAppPluginService.UserId, ReportTexts.LoginKey(), plugins.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
 
 		ReportGenerator reportGenerator = new ReportGenerator(socket);
 		reportGenerator.Callback -= MyCallback;
