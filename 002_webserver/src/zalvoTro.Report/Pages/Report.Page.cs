@@ -586,7 +586,6 @@ public partial class Report
         catch (HttpRequestException) { return null; }
     }
     // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): the report's questions again, with the stored answers and range
-    private ReportModel apiDialog => reportModel;
     private string configPageRange => reportModel.Id ?? "";
     private (InfoDto Info, bool) plugins = (new InfoDto(), false);
     private Dictionary<string, string> configDialog = new();

@@ -15,14 +15,14 @@ public partial class Report : ComponentBase
 {	
 	private async Task Navigate()
 	{
-		apiDialog.Dialog.Clear();
+		reportModel.Dialog.Clear();
 		configDialog.Clear();
 
 		HttpClient httpClient = GARPAppPluginService.ApiHttpClient;
 		List<KeyValuePair<String, String>> answerhelp = new();
 		try
 		{
-			Console.WriteLine(ReportTexts.NavigateStarting() + apiDialog.Id);
+			Console.WriteLine(ReportTexts.NavigateStarting() + reportModel.Id);
 			using GarpSocket socket = new(httpClient, currentSession.SessionId, GARPAppPluginService.CompanyId);
 			GarpSystem system = new GarpSystem(socket);
 			await system.AutoLogin(GARPAppPluginService.UserId, GARPAppPluginService.UserId, ReportTexts.LoginKey(), plugins.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
@@ -73,25 +73,25 @@ public partial class Report : ComponentBase
 			{
 				Question = system.Key, Answer = system.Value
 			};
-			apiDialog.Dialog.Add(answerStatic);
+			reportModel.Dialog.Add(answerStatic);
 		}
 
-		Console.WriteLine(ReportTexts.DialogCountPrefix() + apiDialog.Dialog.Count + ReportTexts.DialogCountSuffix());
+		Console.WriteLine(ReportTexts.DialogCountPrefix() + reportModel.Dialog.Count + ReportTexts.DialogCountSuffix());
 
 		SaveAnswers();		
-		if (userDialogAnswers.Reports.TryGetValue(apiDialog.Id, out var test))
+		if (userDialogAnswers.Reports.TryGetValue(reportModel.Id, out var test))
 		{
 			var range = test.FirstOrDefault();
 			if (range != null)
 			{
 				if (!string.IsNullOrEmpty(range.RangeFrom))
 				{
-					apiDialog.RangeFrom = range.RangeFrom;
+					reportModel.RangeFrom = range.RangeFrom;
 				}
 
 				if (!string.IsNullOrEmpty(range.RangeTo))
 				{
-					apiDialog.RangeTo = range.RangeTo;
+					reportModel.RangeTo = range.RangeTo;
 				}
 			}
 
@@ -99,7 +99,7 @@ public partial class Report : ComponentBase
 			{
 				if (!IsWildcardPattern(answer.Question) && !IsQuestionLocked(answer.Question))
 				{
-					var row = apiDialog.Dialog.FirstOrDefault(x => x.Question == answer.Question);
+					var row = reportModel.Dialog.FirstOrDefault(x => x.Question == answer.Question);
 					if (row != null)
 					{
 						row.Answer = answer.Answer;
@@ -113,7 +113,7 @@ public partial class Report : ComponentBase
 
 	private async Task ReloadFiels()
 	{
-		apiDialog.Dialog.Clear();
+		reportModel.Dialog.Clear();
 		configDialog.Clear();
 		lockedDialogAnswers.Clear();
 		lockHash.Clear();
@@ -172,24 +172,24 @@ public partial class Report : ComponentBase
 			{
 				Question = system2.Key, Answer = system2.Value
 			};
-			apiDialog.Dialog.Add(answerStatic);
+			reportModel.Dialog.Add(answerStatic);
 		}
 
 		SaveAnswers();
 
-		if (userDialogAnswers.Reports.TryGetValue(apiDialog.Id, out var test))
+		if (userDialogAnswers.Reports.TryGetValue(reportModel.Id, out var test))
 		{
 			var range = test.FirstOrDefault();
 			if (range != null)
 			{
 				if (!string.IsNullOrEmpty(range.RangeFrom))
 				{
-					apiDialog.RangeFrom = range.RangeFrom;
+					reportModel.RangeFrom = range.RangeFrom;
 				}
 
 				if (!string.IsNullOrEmpty(range.RangeTo))
 				{
-					apiDialog.RangeTo = range.RangeTo;
+					reportModel.RangeTo = range.RangeTo;
 				}
 			}
 
@@ -197,7 +197,7 @@ public partial class Report : ComponentBase
 			{
 				if (!IsWildcardPattern(answer.Question) && !IsQuestionLocked(answer.Question))
 				{
-					var row = apiDialog.Dialog.FirstOrDefault(x => x.Question == answer.Question);
+					var row = reportModel.Dialog.FirstOrDefault(x => x.Question == answer.Question);
 					if (row != null)
 					{
 						row.Answer = answer.Answer;
