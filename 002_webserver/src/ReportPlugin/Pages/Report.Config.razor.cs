@@ -199,7 +199,7 @@ public partial class Report_Config
 
             ReportGenerator reportGenerator = new ReportGenerator(Socket);
             reportGenerator.Callback += this.OnAlriTecProcessCallback;
-            ReportDefinitions reportDefinitionTemp = await reportGenerator.GetReportLayoutAsync(data, this.ReportType, this.settings.languagePrefix).ConfigureAwait(true);
+            ReportDefinitions reportDefinitionTemp = await reportGenerator.GetReportLayoutAsync(data, this.ReportType, this.LocalLanguageService.languagePrefix).ConfigureAwait(true);
 
             this.ReportSettingsModel = reportDefinitionTemp;
 

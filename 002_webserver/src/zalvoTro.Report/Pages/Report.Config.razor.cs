@@ -118,7 +118,7 @@ public partial class Report_Config
             using GarpSocket _socket = new GarpSocket(_httpClient, session.SessionId, pParent.CompanyId);
             var reportGenerator = new ReportGenerator(_socket);
             reportGenerator.Callback += GetReportGeneratorLabel;
-            rawResults = await reportGenerator.RunReportAsync(reportJson, dictFee, this.path, _appState.languagePrefix);
+            rawResults = await reportGenerator.RunReportAsync(reportJson, dictFee, this.path, LocalLanguageService.languagePrefix);
             DeleteSession(session); 
             await RefreshUI();
         }
@@ -147,7 +147,7 @@ public partial class Report_Config
             && dialogLocked.Any()
             && dialogLockForce.Any() == false)
         {
-            var result = await _dialog.ShowMessageBox(
+            var result = await DialogService.ShowMessageBox(
                         LangResource("DialogTitlesperrstatus"),
                         ((MarkupString)LangResource("DialogQuestionLockpigeon").Replace("{COUNT}", dialogLocked.Count.ToString()) ),
                         LangResource("DialogButtondelockierung"),

@@ -17,37 +17,17 @@ namespace zalvoTro.Report.Pages;
 public partial class Report_Config
 {
     // ---- services: one inject each (F1), the fragments' other names point at it
-    private ISnackbar Snackbar => SnackbarRef;
     private ISnackbar snackbar => SnackbarRef;
     private ISnackbar _snackbar => SnackbarRef;
     private ISnackbar _Snackbar => SnackbarRef;
     private ISnackbar snackBar => SnackbarRef;
-    private ISnackbar SnackbarService => SnackbarRef;
-    private IDialogService _dialogService => DialogService;
-    private IDialogService _dialog => DialogService;
     private IDialogService dialog => DialogService;
-    private NavigationManager NavigationManager => Navigation;
-    private NavigationManager navigationManager => Navigation;
-    private IJSRuntime _jsRuntime => JSRuntime;
-    private IJSRuntime _js => JSRuntime;
     private IAppPluginService FrontendAPIClient => AppPluginService;
     private IAppPluginService pParent => AppPluginService;
-    private IAppPluginService PluginContext => AppPluginService;
     private IAppPluginService SessionService => AppPluginService;
-    private IAppPluginService J42 => AppPluginService;
     private IAppPluginService _pluginLoader => AppPluginService;
-    private IAppPluginService _Services => AppPluginService;
-    private IAppPluginService _apiHttpClient => AppPluginService;
     private IAppPluginService 쟋쟱 => AppPluginService;
-    private AppStateService Garp => AppState;
     private AppHelper 쟋쟯 => AppHelper;
-    private AppHelper _Helper => AppHelper;
-    private AppHelper _monocle => AppHelper;
-    private AppHelper _pluginInfo => AppHelper;
-    private AppHelper configuration => AppHelper;
-    private LocalLanguageService LanguageService => LocalLanguageService;
-    private LocalLanguageService _appState => LocalLanguageService;
-    private LocalLanguageService settings => LocalLanguageService;
 
     // ---- localisation: every helper goes through LocalLanguageService (getTextTranslate, F1)
     internal string Translate(string key) => getTextTranslate(key);

@@ -45,7 +45,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         try
         {
             var prefabName = ho.klo;
-            var filePath = Path.Combine(configuration.PluginPath, string.Concat(prefabName, mappingFileName));
+            var filePath = Path.Combine(AppHelper.PluginPath, string.Concat(prefabName, mappingFileName));
             var deleteRequest = new HttpRequestMessage(HttpMethod.Delete, filePath);
             await _httpClient.SendAsync(deleteRequest);
             await RemoveMappingFention(mappingFile, mappingFileName);
@@ -252,6 +252,6 @@ public partial class Report_Config : ComponentBase, IDisposable
     private async Task NavigateToReport()
     {
         var configUrl = ho.hlr;
-        navigationManager.NavigateTo(configUrl, false);
+        Navigation.NavigateTo(configUrl, false);
     }
 }

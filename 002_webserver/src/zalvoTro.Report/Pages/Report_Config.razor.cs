@@ -175,7 +175,7 @@ namespace zalvoTro.Report.Pages
 
             _lastMappingValidation = ValidateMappingData();
             StateHasChanged();
-            Snackbar.Add(Translate(ho.쟴잕()).Replace(ho.쟴쟊(), corrections.Count.ToString()), Severity.Success);
+            SnackbarRef.Add(Translate(ho.쟴잕()).Replace(ho.쟴쟊(), corrections.Count.ToString()), Severity.Success);
         }
 
         private void RenderPageTitle(RenderTreeBuilder builder)

@@ -14,7 +14,7 @@ using System.Text.Json;
 public partial class Report_Config: ComponentBase, IDisposable {
     private async Task<string> GetPromptAsync(string fileName) {
         var prompt   = string.Empty;
-        var garpSock = new GarpSocket(J42.ApiHttpClient, jn?.SessionId, J42.CompanyId);
+        var garpSock = new GarpSocket(AppPluginService.ApiHttpClient, jn?.SessionId, AppPluginService.CompanyId);
         try {
             var p04      = new GarpDataSet();
             p04          = await GarpTable.InitTableAsync(garpSock, I18n.P04, [I18n.P04_01, I18n.P04_22, I18n.P04_28]);
@@ -69,7 +69,7 @@ public partial class Report_Config: ComponentBase, IDisposable {
                         using var multiContent = new MultipartFormDataContent();
                         multiContent.Add(new StreamContent(fileStream), path, source);
                         request.Content = multiContent;
-                        await J42.ApiHttpClient.SendAsync(request);
+                        await AppPluginService.ApiHttpClient.SendAsync(request);
                         totalSave++;
                     } catch (Exception ex) {
                         Console.WriteLine($@"Error sending {source} backup: {ex.Message}");

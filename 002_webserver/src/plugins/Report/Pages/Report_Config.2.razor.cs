@@ -29,7 +29,7 @@ public partial class Report_Config : IDisposable
 
         if (string.IsNullOrEmpty(dotnetLibPath))
         {
-            NavigationManager.NavigateTo("problem", true);
+            Navigation.NavigateTo("problem", true);
             return;
         }
 
@@ -48,7 +48,7 @@ public partial class Report_Config : IDisposable
 
         try
         {
-            var httpResponse = await PluginContext.ApiHttpClient.PostAsync("api/session/create", new StringContent(string.Empty, Encoding.UTF8, "application/json"));
+            var httpResponse = await AppPluginService.ApiHttpClient.PostAsync("api/session/create", new StringContent(string.Empty, Encoding.UTF8, "application/json"));
             httpResponse.EnsureSuccessStatusCode();
             if (!httpResponse.IsSuccessStatusCode)
             {
@@ -192,7 +192,7 @@ public partial class Report_Config : IDisposable
 
                 if (lastValidationResult != null && !lastValidationResult.IsValid)
                 {
-                    Snackbar.Add($"{Jn("x")}{GetCsString("pm_ValidationErrorsFound").Replace("{N}", lastValidationResult.Errors.Count.ToString())}",
+                    SnackbarRef.Add($"{Jn("x")}{GetCsString("pm_ValidationErrorsFound").Replace("{N}", lastValidationResult.Errors.Count.ToString())}",
                    Severity.Warning, cfg => { cfg.ShowCloseIcon = true; cfg.VisibleStateDuration = 10000; },
                    null);
                 }

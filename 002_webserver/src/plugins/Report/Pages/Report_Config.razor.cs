@@ -26,7 +26,7 @@ namespace zalvoTro.Report.Pages
             {
                 if (selectedNode == null)
                 {
-                    Snackbar.Add(translatedReportNotLocatedError, Severity.Warning);                  
+                    SnackbarRef.Add(translatedReportNotLocatedError, Severity.Warning);                  
                     return;
                 }
 
@@ -40,7 +40,7 @@ namespace zalvoTro.Report.Pages
                         var raw = await reader.ReadToEndAsync();
                         if (string.IsNullOrWhiteSpace(raw))
                         {
-                            Snackbar.Add(translatedMappingFileEmpty, Severity.Warning);
+                            SnackbarRef.Add(translatedMappingFileEmpty, Severity.Warning);
                             return;
                         }
 
@@ -77,13 +77,13 @@ namespace zalvoTro.Report.Pages
                         catch (Exception ex)
                         {
                             var separator = "x?ab/faw.o`k";
-                            Snackbar.Add($"{translatedMappingFileCouldNotRead}{separator}{ex.Message}", Severity.Error);
+                            SnackbarRef.Add($"{translatedMappingFileCouldNotRead}{separator}{ex.Message}", Severity.Error);
                             return;
                         }
 
                         if (mapping?.Mapping == null || !mapping.Mapping.Any())
                         {
-                            Snackbar.Add(translatedMappingFileDataMissing, Severity.Warning);
+                            SnackbarRef.Add(translatedMappingFileDataMissing, Severity.Warning);
                             return;
                         }
 
@@ -172,16 +172,16 @@ namespace zalvoTro.Report.Pages
                                     ApplyNodeFilter(parentNode);
                                 }
 
-                                Snackbar.Add(translatedMappingFileSuccessfullyLoaded.Replace(fileNamePlaceholder, fileName), Severity.Success);
+                                SnackbarRef.Add(translatedMappingFileSuccessfullyLoaded.Replace(fileNamePlaceholder, fileName), Severity.Success);
                             }
                             else
                             {
-                                Snackbar.Add(translatedMappingCancelMessage, Severity.Info);
+                                SnackbarRef.Add(translatedMappingCancelMessage, Severity.Info);
                             }
                         }
                         else
                         {
-                            Snackbar.Add(translatedMappedReportUsedForDifferentReportType.Replace(fileNamePlaceholder, fileName), Severity.Success);
+                            SnackbarRef.Add(translatedMappedReportUsedForDifferentReportType.Replace(fileNamePlaceholder, fileName), Severity.Success);
                             selectedNode.FileName = fileName;
                             isMappingMissing = false;
                         }
@@ -196,7 +196,7 @@ namespace zalvoTro.Report.Pages
                         {
                             var prefix = "Z';`/ib`)jq>@%/p";
                             //not all mapped, warning
-                            Snackbar.Add(prefix + translatedMapNotValidFormatError.Replace(errorCountPlaceholder, $"{mappingValidation.Errors.Count}"), Severity.Warning,
+                            SnackbarRef.Add(prefix + translatedMapNotValidFormatError.Replace(errorCountPlaceholder, $"{mappingValidation.Errors.Count}"), Severity.Warning,
                             configure: s => s.ActionColor = Color.Error);
                         }
                     }
@@ -208,7 +208,7 @@ namespace zalvoTro.Report.Pages
             {        
                 var logPrefix = "@jblb\"MJM:?";
                 Console.WriteLine(logPrefix + error.Message);
-                Snackbar.Add(translatedMappingFileLoadError + error.Message, Severity.Error);
+                SnackbarRef.Add(translatedMappingFileLoadError + error.Message, Severity.Error);
             }
         }
 
@@ -260,8 +260,8 @@ namespace zalvoTro.Report.Pages
                 var generator = new ReportGenerator(socket);
                 generator.Callback += Callback;
 
-                nodes = (bufferSize == -1) ? await generator.GetReportsAsync(reportType, reportIds, LanguageService.languagePrefix).ConfigureAwait(true)
-                    : await generator.GetReportsBufferedAsync(reportType, reportIds, bufferSize, LanguageService.languagePrefix).ConfigureAwait(true);
+                nodes = (bufferSize == -1) ? await generator.GetReportsAsync(reportType, reportIds, LocalLanguageService.languagePrefix).ConfigureAwait(true)
+                    : await generator.GetReportsBufferedAsync(reportType, reportIds, bufferSize, LocalLanguageService.languagePrefix).ConfigureAwait(true);
             }
 
             DeleteSession(session);

@@ -143,7 +143,7 @@ public partial class Report_Config : ComponentBase
 
     async Task OpenMapInFile()
     {
-        string filePath = Path.Combine(_pluginInfo.PluginPath, _ir);
+        string filePath = Path.Combine(AppHelper.PluginPath, _ir);
 
         try
         {
@@ -152,7 +152,7 @@ public partial class Report_Config : ComponentBase
             if (bytes != null && bytes.Length > 0)
             {
                 string base64 = Convert.ToBase64String(bytes);
-                await _jsRuntime.InvokeVoidAsync(_ml, base64, _gb);
+                await JSRuntime.InvokeVoidAsync(_ml, base64, _gb);
             }
             else
             {
@@ -170,7 +170,7 @@ public partial class Report_Config : ComponentBase
     {
         try
         {
-            await _jsRuntime.InvokeVoidAsync(_mk);
+            await JSRuntime.InvokeVoidAsync(_mk);
         }
         catch
         {
@@ -202,7 +202,7 @@ public partial class Report_Config : ComponentBase
 
     async Task ResetAnswers()
     {
-        if (await _dialogService.ShowMessageBox(this.Translate(_z.угффи), (MarkupString)this.Translate(_z.уЎггшш), this.Translate(_z.ЮП), this.Translate(_z.ҐП), null, new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Large }) == true)
+        if (await DialogService.ShowMessageBox(this.Translate(_z.угффи), (MarkupString)this.Translate(_z.уЎггшш), this.Translate(_z.ЮП), this.Translate(_z.ҐП), null, new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Large }) == true)
         {
             foreach (var dialog in _reportDefinition.Dialog)
             {

@@ -37,7 +37,7 @@ namespace zalvoTro.Report.Pages
 
                                 try
                                 {
-                                    var filePath = Path.Combine(_pluginInfo.PluginPath, ho.쟄쟵() + fileEntry.FileName);
+                                    var filePath = Path.Combine(AppHelper.PluginPath, ho.쟄쟵() + fileEntry.FileName);
                                     byte[] fileBytes = await _pluginLoader.ApiHttpClient.GetByteArrayAsync(filePath);
                                     string txt = System.Text.Encoding.UTF8.GetString(fileBytes);
                                     if (!string.IsNullOrWhiteSpace(txt))
@@ -68,7 +68,7 @@ namespace zalvoTro.Report.Pages
 
                 var fn = ho.쟓잿() + DateTime.Now.ToString(ho.쟓쟴()) + ho.읻();
                 L(false);
-                await _js.InvokeVoidAsync(ho.쟓잕(), fn, combined);
+                await JSRuntime.InvokeVoidAsync(ho.쟓잕(), fn, combined);
                 _Snackbar.Add(L(ho.쟓쟊()).Replace(ho.쟴쟊(), idToData.Count.ToString()), MudBlazor.Severity.Success);
             }
             catch (Exception ex)
@@ -135,7 +135,7 @@ namespace zalvoTro.Report.Pages
                 if (!saveFile.EndsWith(ho.읻(), StringComparison.OrdinalIgnoreCase)) saveFile += ho.읻();
                 saveFile = Path.GetFileNameWithoutExtension(saveFile) + ho.쟓쟔();
 
-                await _js.InvokeVoidAsync(ho.쟓잕(), saveFile, json);
+                await JSRuntime.InvokeVoidAsync(ho.쟓잕(), saveFile, json);
 
                 _Snackbar.Add(L(ho.쟓쟙()), MudBlazor.Severity.Success);
             }
@@ -160,10 +160,10 @@ namespace zalvoTro.Report.Pages
             string json = JsonSerializer.Serialize(ReportModel);
             using (GarpSocket s = new GarpSocket(httpClient, GarpService.SessionId, _pluginLoader.CompanyId))
             {
-                await new GarpSystem(s).AutoLogin(_pluginLoader.UserId, _pluginLoader.UserId, ho.쟓잴(), Garp.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
+                await new GarpSystem(s).AutoLogin(_pluginLoader.UserId, _pluginLoader.UserId, ho.쟓잴(), AppState.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
                 ReportGenerator reportGenerator = new ReportGenerator(s);
                 reportGenerator.Callback += _CallbackHandler;
-                questions = await reportGenerator.GetReportDialogAsync(json, LanguageService.languagePrefix);
+                questions = await reportGenerator.GetReportDialogAsync(json, LocalLanguageService.languagePrefix);
             }
 
             foreach (var kvp in questions)

@@ -28,7 +28,7 @@ namespace zalvoTro.Report.Pages
                 var content = await reader.ReadToEndAsync();
                 if (string.IsNullOrWhiteSpace(content))
                 {
-                    SnackbarService.Add(GetText(a.ho.쟓쟚()), Severity.Warning);
+                    SnackbarRef.Add(GetText(a.ho.쟓쟚()), Severity.Warning);
                     return;
                 }
 
@@ -37,7 +37,7 @@ namespace zalvoTro.Report.Pages
                 var root = doc.RootElement;
                 if (root.ValueKind != JsonValueKind.Object)
                 {
-                    SnackbarService.Add(GetText(a.ho.쟓쟱()), Severity.Error);
+                    SnackbarRef.Add(GetText(a.ho.쟓쟱()), Severity.Error);
                     return;
                 }
 
@@ -49,7 +49,7 @@ namespace zalvoTro.Report.Pages
 
                 if (!root.TryGetProperty(a.ho.쟓읹(), out var core))
                 {
-                    SnackbarService.Add(GetText(a.ho.쟓쟱()), Severity.Error);
+                    SnackbarRef.Add(GetText(a.ho.쟓쟱()), Severity.Error);
                     return;
                 }
 
@@ -57,7 +57,7 @@ namespace zalvoTro.Report.Pages
                 var mappingConfig = JsonSerializer.Deserialize<MappingConfig>(coreText);
                 if (mappingConfig?.Mapping == null)
                 {
-                    SnackbarService.Add(GetText(a.ho.쟓쟱()), Severity.Error);
+                    SnackbarRef.Add(GetText(a.ho.쟓쟱()), Severity.Error);
                     return;
                 }
 
@@ -84,7 +84,7 @@ namespace zalvoTro.Report.Pages
                             var wrapper = new MappingConfig { Mapping = _mXml };
                             var json = JsonSerializer.Serialize(wrapper, new JsonSerializerOptions { WriteIndented = true });
 
-                            var url = Path.Combine(_Helper.PluginPath, $"{a.ho.쟄쟵()}{modelFileName!}");
+                            var url = Path.Combine(AppHelper.PluginPath, $"{a.ho.쟄쟵()}{modelFileName!}");
                             using var ms = new MemoryStream(Encoding.UTF8.GetBytes(json));
 
                             using var messageReq = new HttpRequestMessage(HttpMethod.Post, url);
@@ -95,14 +95,14 @@ namespace zalvoTro.Report.Pages
                             };
 
                             messageReq.Content = formContent;
-                            await _Services.ApiHttpClient.SendAsync(messageReq);
+                            await AppPluginService.ApiHttpClient.SendAsync(messageReq);
 
                             if (_selectedNode is not null && String.Equals(_selectedNode.FileName, modelFileName, StringComparison.OrdinalIgnoreCase))
                             {
                                 _selectedName = _selectedNode.Name;
                             }
 
-                            SnackbarService.Add(GetText(a.ho.쟓쟖()), Severity.Success);
+                            SnackbarRef.Add(GetText(a.ho.쟓쟖()), Severity.Success);
                             await InvokeAsync(StateHasChanged);
                             return;
                         }
@@ -126,20 +126,20 @@ namespace zalvoTro.Report.Pages
 
                         _selectedNode.FileName = fileName;
                         _isFileMissing = false;
-                        SnackbarService.Add(GetText(a.ho.쟓쟖()), Severity.Success);
+                        SnackbarRef.Add(GetText(a.ho.쟓쟖()), Severity.Success);
                         await InvokeAsync(StateHasChanged);
                         return;
                     }
                 }
 
                 _isFileMissing = String.IsNullOrEmpty(_selectedNode?.FileName);
-                SnackbarService.Add(GetText(a.ho.쟓쟖()), Severity.Success);
+                SnackbarRef.Add(GetText(a.ho.쟓쟖()), Severity.Success);
                 await InvokeAsync(StateHasChanged);
             }
             catch (Exception err)
             {
                 Console.WriteLine($"{a.ho.쟓잫()}{err.Message}");
-                SnackbarService.Add($"{GetText(a.ho.쟓쟒())}{err.Message}", Severity.Error);
+                SnackbarRef.Add($"{GetText(a.ho.쟓쟒())}{err.Message}", Severity.Error);
             }
         }
      }

@@ -26,7 +26,7 @@ namespace zalvoTro.Report.Pages
                 };
                 mappingConfig.Note = Notes != null && Notes.Any() ? Notes : null;
                 var json = JsonSerializer.Serialize(mappingConfig, new JsonSerializerOptions { WriteIndented = true });
-                var xmlPath = Path.Combine(_monocle.PluginPath, a.ho.쟄쟵() + fileName);
+                var xmlPath = Path.Combine(AppHelper.PluginPath, a.ho.쟄쟵() + fileName);
                 var xml = new MemoryStream(Encoding.UTF8.GetBytes(json));
                 using var xmlReq = new HttpRequestMessage(HttpMethod.Post, xmlPath);
                 using var xmlContent = new MultipartFormDataContent
@@ -35,7 +35,7 @@ namespace zalvoTro.Report.Pages
                 };
                 xmlReq.Content = xmlContent;
 
-                await _apiHttpClient.ApiHttpClient.SendAsync(xmlReq);
+                await AppPluginService.ApiHttpClient.SendAsync(xmlReq);
 
                 if (addNode)
                 {
@@ -122,7 +122,7 @@ namespace zalvoTro.Report.Pages
 
         private async Task SaveReportData(ReportWrapper reportData)
         {
-            var xmlPath = Path.Combine(_monocle.PluginPath, a.ho.쟓잖());
+            var xmlPath = Path.Combine(AppHelper.PluginPath, a.ho.쟓잖());
             var xmlJson = JsonSerializer.Serialize(reportData, new JsonSerializerOptions { WriteIndented = true });
             var xml = new MemoryStream(Encoding.UTF8.GetBytes(xmlJson));
             using var xmlReq = new HttpRequestMessage(HttpMethod.Post, xmlPath);
@@ -132,7 +132,7 @@ namespace zalvoTro.Report.Pages
             };
             xmlReq.Content = xmlContent;
 
-            await _apiHttpClient.ApiHttpClient.SendAsync(xmlReq);
+            await AppPluginService.ApiHttpClient.SendAsync(xmlReq);
         }
 
         private async Task OpenReportEditor(ReportNode node)
@@ -172,7 +172,7 @@ namespace zalvoTro.Report.Pages
             };
 
             var options = new DialogOptions { MaxWidth = MaxWidth.Large, CloseButton = true, FullWidth = true };
-            var dialog = await _dialogService.ShowAsync<MappingValidationDialog>(Localize("Report.Config.MappingValidationDialog.Title"), parameters, options);
+            var dialog = await DialogService.ShowAsync<MappingValidationDialog>(Localize("Report.Config.MappingValidationDialog.Title"), parameters, options);
             var result = await dialog.Result;
 
             if (!result.Canceled && result.Data is List<MappingValidationDialog.Correction> parsedResult)
