@@ -69,7 +69,7 @@ public partial class Report_Config
 
     private void SetSelectedXml(string value)
     {
-        selectedXml = value;
+        km = value;
     }
 
     private void RenderSelectFileText(RenderTreeBuilder builder)
@@ -149,7 +149,7 @@ public partial class Report_Config
         builder.CloseElement();
         builder.AddMarkupContent(814, "\n");
         builder.OpenComponent<MudTable<ReportRawFormat>>(815);
-        builder.AddComponentParameter(816, nameof(MudTable<ReportRawFormat>.Items), (IEnumerable<ReportRawFormat>)reportRawFormats);
+        builder.AddComponentParameter(816, nameof(MudTable<ReportRawFormat>.Items), (IEnumerable<ReportRawFormat>)rawFormats);
         builder.AddComponentParameter(817, nameof(MudTable<ReportRawFormat>.Hover), pluginSettings.Config.GridHover);
         builder.AddComponentParameter(818, nameof(MudTable<ReportRawFormat>.Dense), pluginSettings.Config.GridDense);
         builder.AddComponentParameter(819, nameof(MudTable<ReportRawFormat>.Bordered), pluginSettings.Config.GridBordered);
@@ -236,7 +236,7 @@ public partial class Report_Config
 
     private void RenderTemplatesCount(RenderTreeBuilder builder)
     {
-        builder.AddContent(876, Localize(LanguageKeys.cp_templates_found_format).Replace("{0}", reportRawFormats.Count.ToString()));
+        builder.AddContent(876, Localize(LanguageKeys.cp_templates_found_format).Replace("{0}", rawFormats.Count.ToString()));
     }
 
     private void RenderLoadingPaper(RenderTreeBuilder builder)
@@ -266,7 +266,7 @@ public partial class Report_Config
 
     private void RenderLoadingMessage(RenderTreeBuilder builder)
     {
-        builder.AddContent(898, loadingMessage);
+        builder.AddContent(898, jv);
     }
 
     private void SetDrawerOpen(bool value)

@@ -72,7 +72,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                     _jsonStatusMessage = Lng(HlaseniVzdalenost).Replace(StringPouzeVzdalenost, HlaseniVzdalenostSplneno);
                     await InvokeAsync(StateHasChanged);
                     int optimalniInterval = -1;
-                    for (int d = _mappingMezniVzdalenost; d <= _mappingMaximalniVzdalenost; d++)
+                    for (int d = MyCandidateStartPart; d <= MyCandidateEndPart; d++)
                     {
                         if (candidateReports.Any(def => ziskaneHodnoty.ContainsKey(def.CELL) && ziskaneHodnoty[def.CELL].Count <= d))
                         {

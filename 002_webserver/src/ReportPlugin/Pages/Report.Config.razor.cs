@@ -43,7 +43,7 @@ public partial class Report_Config
 
                 List<ReportNode> tctList = [];
 
-                foreach (ReportNode tcrlvl1 in this.DataSets)
+                foreach (ReportNode tcrlvl1 in this.menus)
                 {
                     if (tcrlvl1.NodeId.StartsWith(ReportNode.DataSetId))
                     {
@@ -201,7 +201,7 @@ public partial class Report_Config
             reportGenerator.Callback += this.OnAlriTecProcessCallback;
             ReportDefinitions reportDefinitionTemp = await reportGenerator.GetReportLayoutAsync(data, this.ReportType, this.LocalLanguageService.languagePrefix).ConfigureAwait(true);
 
-            this.ReportSettingsModel = reportDefinitionTemp;
+            this._reportDefinitions = reportDefinitionTemp;
 
             this.DeleteSession(this.SessionObject);
             this.OnAlriTecProcessCallback(false);

@@ -54,7 +54,7 @@ public partial class Report_Config
                 {
                     var reportGenerator = new ReportGenerator(socket);
                     reportGenerator.Callback += GetReportGeneratorLabel;
-                    rawFormats = await reportGenerator.RawReportAsync(reportJson, this.path);
+                    rawFormats = await reportGenerator.RawReportAsync(reportJson, this.MyBufferRecordSize);
                 }
                 DeleteSession(session); 
             }
@@ -118,7 +118,7 @@ public partial class Report_Config
             using GarpSocket _socket = new GarpSocket(_httpClient, session.SessionId, pParent.CompanyId);
             var reportGenerator = new ReportGenerator(_socket);
             reportGenerator.Callback += GetReportGeneratorLabel;
-            rawResults = await reportGenerator.RunReportAsync(reportJson, dictFee, this.path, LocalLanguageService.languagePrefix);
+            rawResults = await reportGenerator.RunReportAsync(reportJson, MyBreakAfterPage, this.MyBufferRecordSize, LocalLanguageService.languagePrefix);
             DeleteSession(session); 
             await RefreshUI();
         }

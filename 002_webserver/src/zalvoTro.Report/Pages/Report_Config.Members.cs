@@ -20,18 +20,12 @@ public partial class Report_Config
     private bool kw;
     private bool kx;
     private bool ky;
-    private bool treeExpanded { get => kx; set => kx = value; }
-    private bool drawerOpen { get => kw; set => kw = value; }
     private bool loading;
     private bool aiIsWorking { get => loading; set => loading = value; }
-    private bool _isGeneratingDialog { get => jt; set => jt = value; }
     private string jv = string.Empty;
     private string sloading { get => jv; set => jv = value; }
-    private string _loadingText { get => jv; set => jv = value; }
-    private string loadingMessage { get => jv; set => jv = value; }
     private string _statusMessage { get => jv; set => jv = value; }
     private string _jsonStatusMessage { get => jv; set => jv = value; }
-    private string actualStep { get => jv; set => jv = value; }
     private void SetLoading(bool value) { loading = value; if (!value) jv = string.Empty; }
     private void winOpen(bool value) => SetLoading(value);
     private void ZobrazitProgres(bool value) => SetLoading(value);
@@ -50,18 +44,12 @@ public partial class Report_Config
     private int MyDistinctCount;
     private double MyHoldFactor;
     private int MyBufferRecordSize = -1;
-    private int path => MyBufferRecordSize;
     private int ReportType => MyBufferRecordSize;
-    private int bufferSize => MyBufferRecordSize;
-    private int dictFee => MyBreakAfterPage;
-    private int _mappingMezniVzdalenost => MyCandidateStartPart;
-    private int _mappingMaximalniVzdalenost => MyCandidateEndPart;
     private string ColumnNames = string.Empty;
     private List<FormatOption> FormatOptions = new();
 
     // ---- the selected cell, the definition search text, titles
     private string? km;
-    private string? selectedXml { get => km; set => km = value; }
     private string kf = string.Empty;
     private string jw => kk == null ? string.Empty : kk.ReportId + " - " + kk.Name;
     internal string ko = string.Empty;
@@ -71,14 +59,11 @@ public partial class Report_Config
     private string reportTitle = string.Empty;
     private string editorTitle = string.Empty;
     private string? editedName;
-    private string? name { get => editedName; set => editedName = value; }
     private string _selectedName = string.Empty;
     private bool isNewReport;
     private bool isMappingMissing;
-    private bool _isFileMissing { get => isMappingMissing; set => isMappingMissing = value; }
     private bool hasChanges;
     private bool isEditable;
-    private bool showReportEditor { get => ky; set => ky = value; }
     private bool showAddNode;
     private bool openUploadDialog;
     private DateTime? ka;
@@ -87,11 +72,9 @@ public partial class Report_Config
     private HashSet<string> hasLockedExterneQuelle = new();
     private HashSet<string> hasLockedDelimiter = new();
     private HashSet<string> selectedKeys = new();
-    private HashSet<string> lockedKeys { get => lc; set => lc = value; }
     private HashSet<string> hiddenKeys = new();
     private Dictionary<string, string> reportDialog = new();
     private Dictionary<string, string> _defaultAnswers => jx.Dialog?.ToDictionary(d => d.Question, d => d.Answer) ?? new();
-    private ReportModel _reportDefinition => jx;
     private ReportNode currentReportHeader = new();
 
     // ---- questions the user locks (dialogNotLocked), unlocks (dialogUnLock) and forces open (dialogLockForce)
@@ -105,8 +88,6 @@ public partial class Report_Config
     private List<List<KeyValuePair<int, string>>> rawResults = new();
     private List<List<KeyValuePair<int, string>>> _jsonData { get => rawResults; set => rawResults = value; }
     private List<ReportRawFormat> rawFormats = new();
-    private List<ReportRawFormat> reportRawFormats => rawFormats;
-    private List<ReportRawFormat> RawFormats => rawFormats;
     private ReportNode? rawFormat => kk;
 
     // ---- mapping generation (GenerovatMapovani) and re-sync (AktualizovatMapovaniZeSablony)

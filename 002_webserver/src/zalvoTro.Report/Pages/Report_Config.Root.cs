@@ -45,24 +45,18 @@ public partial class Report_Config
     private SessionDto jn { get => _sessioninfo; set => _sessioninfo = value; }
     private SessionDto SessionObject { get => _sessioninfo; set => _sessioninfo = value; }
     private SessionDto session { get => _sessioninfo; set => _sessioninfo = value; }
-    private SessionDto Session { get => _sessioninfo; set => _sessioninfo = value; }
-    private SessionDto GarpService { get => _sessioninfo; set => _sessioninfo = value; }
     private PluginSettings.Settings kp { get => currentSettings; set => currentSettings = value; }
     private PluginSettings.Settings mySettings { get => currentSettings; set => currentSettings = value; }
     private PluginSettings.Settings pluginSettings { get => currentSettings; set => currentSettings = value; }
 
     // ---- tree, selection
     private List<ReportNode> jy { get => menus; set => menus = value; }
-    private List<ReportNode> js_treeViewNodes { get => menus; set => menus = value; }
-    private List<ReportNode> _reportTree { get => menus; set => menus = value; }
-    private List<ReportNode> DataSets { get => menus; set => menus = value; }
     // F17: a root whose children are the folders of both tree roots (the folders hold the mapped reports)
     private ReportNode reportTree => new() { Children = menus.SelectMany(root => root.Children).ToList() };
     // kj: the node selected in the tree; kl: the generator (folder) of the selected report; kk: the selected report
     private ReportNode? kj;
     private ReportNode? kl;
     private ReportNode? kk;
-    private ReportNode? _choicedNode { get => kj; set => kj = value; }
     private ReportNode? parentNode { get => kl; set => kl = value; }
     private ReportNode? selectedReportNode { get => kl; set => kl = value; }
     private ReportNode? selectedReport { get => kk; set => kk = value; }
@@ -70,54 +64,35 @@ public partial class Report_Config
     private ReportNode? selectedTreeNode { get => kk; set => kk = value; }
     private ReportNode? selectedOutputNode { get => kk; set => kk = value; }
     private ReportNode? _selectedRow { get => kk; set => kk = value; }
-    private ReportNode? _targetNode { get => kk; set => kk = value; }
     private ReportNode? mappingFile { get => kk; set => kk = value; }
 
     // ---- definitions, mapping rows, validation
     private ReportDefinitions jz { get => _reportDefinitions; set => _reportDefinitions = value; }
     private ReportDefinitions reportDefinitions { get => _reportDefinitions; set => _reportDefinitions = value; }
-    private ReportDefinitions ReportSettingsModel { get => _reportDefinitions; set => _reportDefinitions = value; }
     private ReportDefinitions _filtrovaneAsociace { get => _reportDefinitions; set => _reportDefinitions = value; }
-    private ReportDefinitions addendum { get => _reportDefinitions; set => _reportDefinitions = value; }
     private ReportDefinitions reportWrapper { get => _reportDefinitions; set => _reportDefinitions = value; }
     private List<MappingRow> kc { get => Rows; set => Rows = value; }
     private List<MappingRow> mappingRows { get => Rows; set => Rows = value; }
-    private List<MappingRow> _mappings { get => Rows; set => Rows = value; }
     private List<MappingRow> _mapovani { get => Rows; set => Rows = value; }
     private List<MappingRow> mapping { get => Rows; set => Rows = value; }
-    private List<MappingRow> _mXml { get => Rows; set => Rows = value; }
-    private List<MappingRow> _mappingRows { get => Rows; set => Rows = value; }
-    private List<MappingRow> mappings { get => Rows; set => Rows = value; }
     private MappingValidationResult? lf;
-    private MappingValidationResult? _lastMappingValidation { get => lf; set => lf = value; }
     private MappingValidationResult? lastValidationResult { get => lf; set => lf = value; }
     private MappingValidationResult? mappingValidation { get => lf; set => lf = value; }
-    private MappingValidationResult? mappingValidationResult { get => lf; set => lf = value; }
 
     // ---- dialog answers: the report's dialog (jx), locked answers, question sets
     internal ReportModel jx { get => _reportModel; set => _reportModel = value; }
     private ReportModel reportModel { get => _reportModel; set => _reportModel = value; }
     private ReportModel reportObject { get => _reportModel; set => _reportModel = value; }
     private ReportModel reportConfig { get => _reportModel; set => _reportModel = value; }
-    private ReportModel currentReport { get => _reportModel; set => _reportModel = value; }
     private ReportModel ReportModel { get => _reportModel; set => _reportModel = value; }
-    private ReportModel ki { get => _previewModel; set => _previewModel = value; }
     private Dictionary<string, LockedDialogAnswer> lb { get => _lockedDialogAnswers; set => _lockedDialogAnswers = value; }
-    private Dictionary<string, LockedDialogAnswer> lockedDialogAnswers { get => _lockedDialogAnswers; set => _lockedDialogAnswers = value; }
-    private Dictionary<string, LockedDialogAnswer> lockedAnswers { get => _lockedDialogAnswers; set => _lockedDialogAnswers = value; }
     // lc: locked questions, le: fixed (date) questions, ld: the mapping's date-format questions
     private HashSet<string> lc = new();
     private HashSet<string> le = new();
     private HashSet<string> ld = new();
-    private HashSet<string> _dateFormatQuestions { get => ld; set => ld = value; }
-    private List<string> Notes { get => lg; set => lg = value; }
-    private List<string> notes { get => lg; set => lg = value; }
     private List<string> lg = new();
 
     // ---- registry of mapped reports
-    private List<ReportInfo> reportInfos { get => _reports; set => _reports = value; }
-    private List<ReportInfo> Portfolios { get => _reports; set => _reports = value; }
-    private List<ReportInfo> reportList { get => _reports; set => _reports = value; }
     internal List<ReportInfo> kb { get => _reports; set => _reports = value; }
     private UserDialogAnswers UserDialogLocal { get => _selectedUserAnswers; set => _selectedUserAnswers = value; }
 }

@@ -173,7 +173,7 @@ namespace zalvoTro.Report.Pages
                 targetRow.Title = correction.NewTitle;
             }
 
-            _lastMappingValidation = ValidateMappingData();
+            lf = ValidateMappingData();
             StateHasChanged();
             SnackbarRef.Add(Translate(ho.쟴잕()).Replace(ho.쟴쟊(), corrections.Count.ToString()), Severity.Success);
         }
@@ -230,7 +230,7 @@ namespace zalvoTro.Report.Pages
 
         private void ToggleTreeExpanded()
         {
-            treeExpanded = !treeExpanded;
+            kx = !kx;
         }
         #endregion
 

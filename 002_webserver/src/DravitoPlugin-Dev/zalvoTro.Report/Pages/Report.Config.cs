@@ -34,7 +34,7 @@ public partial class Report_Config: ComponentBase, IDisposable {
     private async Task RestoreBackupAsync(JsonElement reportsJson, JsonElement backupsJson) {
         try {
             aiIsWorking = true;
-            actualStep  = T(I18n.R12);
+            jv  = T(I18n.R12);
 
             await InvokeAsync(StateHasChanged);
 
@@ -51,7 +51,7 @@ public partial class Report_Config: ComponentBase, IDisposable {
             if (backupsJson.ValueKind == JsonValueKind.Object) {
                 foreach (var backupItem in backupsJson.EnumerateObject()) {
                     var source = backupItem.Name;
-                    actualStep = T(I18n.R12) + $" '{source}'";
+                    jv = T(I18n.R12) + $" '{source}'";
 
                     await InvokeAsync(StateHasChanged);
 
@@ -77,7 +77,7 @@ public partial class Report_Config: ComponentBase, IDisposable {
                 }
             }
 
-            reportList  = reportData.Reports.Values.OrderBy(r => r.Name).ToList();
+            _reports  = reportData.Reports.Values.OrderBy(r => r.Name).ToList();
             aiIsWorking = false;
             snackBar.Add(T(I18n.R14).Replace("{0}", totalSave.ToString()), Severity.Success);
             await InvokeAsync(StateHasChanged);

@@ -198,7 +198,7 @@ namespace zalvoTro.Report.Pages
 			{
 				Dialog = []
 			};
-			ki = new ReportModel
+			_previewModel = new ReportModel
 			{
 				Dialog = []
 			};

@@ -57,7 +57,7 @@ public partial class Report_Config : IDisposable
             }
 
             var sessionDto = await httpResponse.Content.ReadFromJsonAsync<SessionDto>();
-            Session = sessionDto ?? new SessionDto();
+            _sessioninfo = sessionDto ?? new SessionDto();
         }
         catch (Exception ex)
         {
@@ -95,7 +95,7 @@ public partial class Report_Config : IDisposable
             var reportWrapper = await GetReportConfigAsync();
             if (reportWrapper.Reports != null)
             {
-                Portfolios = reportWrapper.Reports.Values
+                _reports = reportWrapper.Reports.Values
                     .OrderBy(r => r.Name)
                     .ToList();
                 await InvokeAsync(StateHasChanged);
@@ -127,7 +127,7 @@ public partial class Report_Config : IDisposable
                 ReportNode reportNode = new ReportNode { NodeId = $"{Jn("k")}{elementKey}", Id = elementKey ?? "", Name = GetCsString($"{Jn("cs_serviceUI_")}{elementKey}"), Children = new List<ReportNode>(), ChildrenLoaded = false };
                 childListDimPrimary.Add(reportNode);
             }
-            js_treeViewNodes.Add(new ReportNode { NodeId = Jn("l"), Id = "", Name = GetCsString(Jn("m")), Children = childListDimPrimary, ChildrenLoaded = false });
+            menus.Add(new ReportNode { NodeId = Jn("l"), Id = "", Name = GetCsString(Jn("m")), Children = childListDimPrimary, ChildrenLoaded = false });
 
             var childListDimSecli = new List<ReportNode>();
             foreach (var elementKey in new[] { "kS_Sec", "cs_Case", "cs_Fall", "cs_Proc", "cs_Pro2", "cs_FParty", "EF_FaRef", "EF_FsRef", "pc_", "pc_BA1C", "pc_BAuf", "cs_VaRef", "pc_VaBez", "pc_Vap", Jn("ab"), Jn("ac") })
@@ -135,7 +135,7 @@ public partial class Report_Config : IDisposable
                 ReportNode reportNode = new ReportNode { NodeId = $"{Jn("n")}{elementKey}", Id = elementKey ?? "", Name = GetCsString($"{Jn("cs_serviceUI_")}{elementKey}"), Children = new List<ReportNode>(), ChildrenLoaded = false };
                 childListDimSecli.Add(reportNode);
             }
-            js_treeViewNodes.Add(new ReportNode { NodeId = Jn("r"), Id = "", Name = GetCsString(Jn("s")), Children = childListDimSecli, ChildrenLoaded = false });
+            menus.Add(new ReportNode { NodeId = Jn("r"), Id = "", Name = GetCsString(Jn("s")), Children = childListDimSecli, ChildrenLoaded = false });
 
             await InvokeAsync(StateHasChanged);
             await LadeExcelAblageAsync();
@@ -165,7 +165,7 @@ public partial class Report_Config : IDisposable
 
         mappingRows = new List<MappingRow>();
         parameterNameList = new List<string>();
-        lockedAnswers = new Dictionary<string, LockedDialogAnswer>();
+        _lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
         hasLockedSheetName = new HashSet<string>();
         hasLockedExterneQuelle = new HashSet<string>();
         hasLockedDelimiter = new HashSet<string>();

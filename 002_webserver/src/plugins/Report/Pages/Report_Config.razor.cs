@@ -91,12 +91,12 @@ namespace zalvoTro.Report.Pages
 
                         if (mapping.LockedDialogAnswers != null)
                         {
-                            lockedDialogAnswers = mapping.LockedDialogAnswers;
+                            _lockedDialogAnswers = mapping.LockedDialogAnswers;
                         }
 
                         if (mapping.Note != null && mapping.Note.Any())
                         {
-                            notes = mapping.Note;
+                            lg = mapping.Note;
                         }
 
                         var wrapper = await LoadReports();
@@ -145,12 +145,12 @@ namespace zalvoTro.Report.Pages
                                     Title = editedName ?? selectedNode.Name,
                                     Created = DateTime.Now,
                                     CreatedBy = SessionService.UserId,
-                                    Note = (notes?.Any() == true) ? notes : null
+                                    Note = (lg?.Any() == true) ? lg : null
                                 });
      
                                 await SaveReports(wrapper);
 
-                                reportInfos = wrapper.Reports.Values.OrderBy(x => x.Generator).ToList();
+                                _reports = wrapper.Reports.Values.OrderBy(x => x.Generator).ToList();
                                 selectedNode.FileName = fileName;
 
                                 isMappingMissing = false;
@@ -187,8 +187,8 @@ namespace zalvoTro.Report.Pages
                         }
                     }
 
-                    if ((addendum != null) && addendum.reportDefinition != null &&
-                           addendum.reportDefinition.Any() 
+                    if ((_reportDefinitions != null) && _reportDefinitions.reportDefinition != null &&
+                           _reportDefinitions.reportDefinition.Any() 
                       )
                     {
                         mappingValidation = ValidateMapping();
@@ -218,9 +218,9 @@ namespace zalvoTro.Report.Pages
             reportTitle = Translate("ACTIVITY_REPORT");
             mappingRows = new List<MappingRow>();
             hasChanges = false;
-            lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
+            _lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
             selectedKeys = new HashSet<string>();
-            lockedKeys = new HashSet<string>();
+            lc = new HashSet<string>();
             hiddenKeys = new HashSet<string>();
             reportModel = new ReportModel
             {
@@ -252,7 +252,7 @@ namespace zalvoTro.Report.Pages
                 Console.WriteLine(sessionErrorPrefix + ex.Message);
             }
 
-            var reportIds = reportInfos.Where(r => r.Id != Guid.Empty.ToString()).SelectMany(r => r.Id.Split(",")).ToArray();
+            var reportIds = _reports.Where(r => r.Id != Guid.Empty.ToString()).SelectMany(r => r.Id.Split(",")).ToArray();
 
             List<ReportNode> nodes;
             using (var socket = new GarpSocket(SessionService.ApiHttpClient, session.SessionId, SessionService.CompanyId))
@@ -260,8 +260,8 @@ namespace zalvoTro.Report.Pages
                 var generator = new ReportGenerator(socket);
                 generator.Callback += Callback;
 
-                nodes = (bufferSize == -1) ? await generator.GetReportsAsync(reportType, reportIds, LocalLanguageService.languagePrefix).ConfigureAwait(true)
-                    : await generator.GetReportsBufferedAsync(reportType, reportIds, bufferSize, LocalLanguageService.languagePrefix).ConfigureAwait(true);
+                nodes = (MyBufferRecordSize == -1) ? await generator.GetReportsAsync(reportType, reportIds, LocalLanguageService.languagePrefix).ConfigureAwait(true)
+                    : await generator.GetReportsBufferedAsync(reportType, reportIds, MyBufferRecordSize, LocalLanguageService.languagePrefix).ConfigureAwait(true);
             }
 
             DeleteSession(session);

@@ -118,7 +118,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
                     foreach (var gi in kj.Children.Where(c => c.Generator == kj.Id))
                     {
-                        var mappingInfo = kb
+                        var mappingInfo = _reports
                             .Where(c => c.Generator == kj.Id) // Must be same Generator
                             .SelectMany(c => c.Files) // Only Reports
                             .FirstOrDefault(c => c.Id == gi.NodeId);

@@ -26,8 +26,8 @@ public partial class Report_Config : ComponentBase
             return;
         }
 
-        this._selectedNode = this._choicedNode = node;
-        this._targetNode = null;
+        this._selectedNode = this.kj = node;
+        this.kk = null;
 
         if (node.ChildrenLoaded)
         {
@@ -36,12 +36,12 @@ public partial class Report_Config : ComponentBase
         }
 
         this.winOpen(true);
-        _loadingText = Translate(zt.cv);
+        jv = Translate(zt.cv);
         await this.InvokeAsync(this.StateHasChanged);
 
         if (node.NodeId.StartsWith(zt.ct) || node.NodeId.StartsWith(zt.cw))
         {
-            node = this.GetNode(_reportTree, node.ParentId);
+            node = this.GetNode(menus, node.ParentId);
         }
 
         var loadedNodes = await this.LoadChildrenAsync(node.NodeId);
@@ -135,7 +135,7 @@ public partial class Report_Config : ComponentBase
 
         node.ChildrenLoaded = true;
         this.winOpen(false);
-        _loadingText = xxx();
+        jv = xxx();
         await this.InvokeAsync(this.StateHasChanged);
 
     }
@@ -204,7 +204,7 @@ public partial class Report_Config : ComponentBase
     {
         if (await DialogService.ShowMessageBox(this.Translate(_z.угффи), (MarkupString)this.Translate(_z.уЎггшш), this.Translate(_z.ЮП), this.Translate(_z.ҐП), null, new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Large }) == true)
         {
-            foreach (var dialog in _reportDefinition.Dialog)
+            foreach (var dialog in jx.Dialog)
             {
                 if (!IsAnswerLocked(dialog.Question) && _defaultAnswers.TryGetValue(dialog.Question, out var answer))
                 {

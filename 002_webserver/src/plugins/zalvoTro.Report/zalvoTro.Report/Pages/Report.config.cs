@@ -82,14 +82,14 @@ namespace zalvoTro.Report.Pages
         {
             try
             {
-                if (_mappingRows == null || !_mappingRows.Any())
+                if (Rows == null || !Rows.Any())
                 {
                     _Snackbar.Add(L(ho.쟓쟄()), MudBlazor.Severity.Info);
                     return;
                 }
 
                 var wrapper = new MappingConfig();
-                wrapper.Mapping = _mappingRows;
+                wrapper.Mapping = Rows;
                 wrapper.LockedDialogAnswers = _lockedDialogAnswers;
 
                 var mapping_wrapper = await LoadMappingWrapperAsync();
@@ -148,7 +148,7 @@ namespace zalvoTro.Report.Pages
 
         public async Task OnNext()
         {
-            _isGeneratingDialog = true;
+            jt = true;
             L(true);
             _statusMessage = L(ho.쟄잡());
             reportConfig.Dialog.Clear();
@@ -158,7 +158,7 @@ namespace zalvoTro.Report.Pages
             var httpClient = _pluginLoader.ApiHttpClient;
             List<KeyValuePair<string, string>> questions = new List<KeyValuePair<string, string>>();
             string json = JsonSerializer.Serialize(ReportModel);
-            using (GarpSocket s = new GarpSocket(httpClient, GarpService.SessionId, _pluginLoader.CompanyId))
+            using (GarpSocket s = new GarpSocket(httpClient, _sessioninfo.SessionId, _pluginLoader.CompanyId))
             {
                 await new GarpSystem(s).AutoLogin(_pluginLoader.UserId, _pluginLoader.UserId, ho.쟓잴(), AppState.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
                 ReportGenerator reportGenerator = new ReportGenerator(s);

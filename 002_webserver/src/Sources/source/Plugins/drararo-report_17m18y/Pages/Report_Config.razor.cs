@@ -67,7 +67,7 @@ namespace zalvoTro.Report.Pages
                         productId = modelNameElem.GetString();
                 if (root.TryGetProperty(a.ho.쟓잦(), out var coreElem) && coreElem.ValueKind == JsonValueKind.Object && coreElem.TryGetProperty(a.ho.쟓쟈(), out var modelElem) && modelElem.ValueKind == JsonValueKind.Object && modelElem.TryGetProperty(a.ho.쟓쟂(), out var modelNameProp) && modelNameProp.ValueKind == JsonValueKind.String)
                         modelFileName = modelNameProp.GetString();
-                _mXml = mappingConfig.Mapping;
+                Rows = mappingConfig.Mapping;
 
                 if (!string.IsNullOrEmpty(modelFileName) && !string.IsNullOrEmpty(productId))
                 {
@@ -81,7 +81,7 @@ namespace zalvoTro.Report.Pages
                             options: new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Small });
                         if (confirmed == true)
                         {
-                            var wrapper = new MappingConfig { Mapping = _mXml };
+                            var wrapper = new MappingConfig { Mapping = Rows };
                             var json = JsonSerializer.Serialize(wrapper, new JsonSerializerOptions { WriteIndented = true });
 
                             var url = Path.Combine(AppHelper.PluginPath, $"{a.ho.쟄쟵()}{modelFileName!}");
@@ -125,14 +125,14 @@ namespace zalvoTro.Report.Pages
                         await LoadDocument(fileName, true);
 
                         _selectedNode.FileName = fileName;
-                        _isFileMissing = false;
+                        isMappingMissing = false;
                         SnackbarRef.Add(GetText(a.ho.쟓쟖()), Severity.Success);
                         await InvokeAsync(StateHasChanged);
                         return;
                     }
                 }
 
-                _isFileMissing = String.IsNullOrEmpty(_selectedNode?.FileName);
+                isMappingMissing = String.IsNullOrEmpty(_selectedNode?.FileName);
                 SnackbarRef.Add(GetText(a.ho.쟓쟖()), Severity.Success);
                 await InvokeAsync(StateHasChanged);
             }

@@ -20,11 +20,11 @@ namespace zalvoTro.Report.Pages
             {
                 var mappingConfig = new MappingConfig
                 {
-                    Mapping = _mappings,
+                    Mapping = Rows,
                     LockedDialogAnswers = _lockedDialogAnswers,
-                    DateFormatQuestions = _dateFormatQuestions
+                    DateFormatQuestions = ld
                 };
-                mappingConfig.Note = Notes != null && Notes.Any() ? Notes : null;
+                mappingConfig.Note = lg != null && lg.Any() ? lg : null;
                 var json = JsonSerializer.Serialize(mappingConfig, new JsonSerializerOptions { WriteIndented = true });
                 var xmlPath = Path.Combine(AppHelper.PluginPath, a.ho.쟄쟵() + fileName);
                 var xml = new MemoryStream(Encoding.UTF8.GetBytes(json));
@@ -44,7 +44,7 @@ namespace zalvoTro.Report.Pages
                         NodeId = selectedOutputNode.NodeId,
                         Id = selectedOutputNode.Id,
                         ReportId = selectedOutputNode.ReportId,
-                        Name = !string.IsNullOrEmpty(name) ? name : selectedOutputNode.Name,
+                        Name = !string.IsNullOrEmpty(editedName) ? editedName : selectedOutputNode.Name,
                         Date = selectedOutputNode.Date,
                         Sign = selectedOutputNode.Sign,
                         FileName = fileName,
@@ -92,8 +92,8 @@ namespace zalvoTro.Report.Pages
                             var outputFile = subreport.Files.FirstOrDefault(a => a.FileName == fileName);
                             if (outputFile is not null)
                             {
-                                outputFile.Title = name;
-                                outputFile.Note = Notes != null && Notes.Any() ? Notes : null;
+                                outputFile.Title = editedName;
+                                outputFile.Note = lg != null && lg.Any() ? lg : null;
                                 await SaveReportData(reportData);
                             }
                         }
@@ -139,8 +139,8 @@ namespace zalvoTro.Report.Pages
         {
             ResetState(true);
             editorTitle = Localize("Report.Config.ReportEditor.Title");
-            showReportEditor = true;
-            currentReport = new ReportModel
+            ky = true;
+            _reportModel = new ReportModel
             {
                 Id = node.ReportId,
                 Name = node.Name,
@@ -158,8 +158,8 @@ namespace zalvoTro.Report.Pages
             {
                 [nameof(MappingValidationDialog.Result)] = new MappingValidationDialog.ValidationResult
                 {
-                    IsValid = mappingValidationResult.IsValid,
-                    Errors = mappingValidationResult.Errors.Select(a => new MappingValidationDialog.ValidationError
+                    IsValid = lf.IsValid,
+                    Errors = lf.Errors.Select(a => new MappingValidationDialog.ValidationError
                     {
                         MappingRow = a.MappingRow,
                         ErrorType = a.ErrorType,
