@@ -23,7 +23,7 @@ namespace zalvoTro.Report.Pages
             try
             {
                 var fileName = a.ho.쟊잚() + 쟋쟱.UserId + a.ho.읻();
-                var rawStr = await 쟋쟯.GetFile(쟋쟱, fileName);
+                var rawStr = await AppHelper.GetFile(쟋쟱, fileName);
                 if (!string.IsNullOrWhiteSpace(rawStr))
                 {
                     var settings = JsonSerializer.Deserialize<PluginSettings.Settings>(rawStr);
@@ -34,7 +34,7 @@ namespace zalvoTro.Report.Pages
                 }
 
                 var defaultFileName = a.ho.쟓잼();
-                var defaultRawStr = await 쟋쟯.GetFile(쟋쟱, defaultFileName);
+                var defaultRawStr = await AppHelper.GetFile(쟋쟱, defaultFileName);
                 if (!string.IsNullOrWhiteSpace(defaultRawStr))
                 {
                     var settings = JsonSerializer.Deserialize<PluginSettings.Settings>(defaultRawStr);
@@ -59,7 +59,7 @@ namespace zalvoTro.Report.Pages
 
             try
             {
-                var fileName = System.IO.Path.Combine(쟋쟯.PluginPath, a.ho.쟄쟵() + node.FileName);
+                var fileName = System.IO.Path.Combine(AppHelper.PluginPath, a.ho.쟄쟵() + node.FileName);
                 var bytes = await 쟋쟱.ApiHttpClient.GetByteArrayAsync(fileName);
                 var raw = Encoding.UTF8.GetString(bytes);
                 if (string.IsNullOrEmpty(raw))
@@ -67,11 +67,11 @@ namespace zalvoTro.Report.Pages
 
                 var config = JsonSerializer.Deserialize<MappingConfig>(raw);
                 kc = config?.Mapping ?? new List<MappingRow>();
-                lb = config?.LockedDialogAnswers ?? new Dictionary<string, LockedDialogAnswer>();
+                _lockedDialogAnswers = config?.LockedDialogAnswers ?? new Dictionary<string, LockedDialogAnswer>();
                 ld = config?.DateFormatQuestions ?? new HashSet<string>();
                 lc.Clear();
                 le.Clear();
-                foreach (var answer in lb.Values.Where(a => !string.IsNullOrWhiteSpace(a.Question)))
+                foreach (var answer in _lockedDialogAnswers.Values.Where(a => !string.IsNullOrWhiteSpace(a.Question)))
                 {
                     lc.Add(answer.Question);
                 }
@@ -90,7 +90,7 @@ namespace zalvoTro.Report.Pages
             {
                 Console.WriteLine(a.ho.쟓쟲() + ex.Message);
                 kc = new List<MappingRow>();
-                lb = new Dictionary<string, LockedDialogAnswer>();
+                _lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
                 lc.Clear();
                 le.Clear();
             }
@@ -98,7 +98,7 @@ namespace zalvoTro.Report.Pages
         
         private async Task<zalvoTro.Report.Models.ReportWrapper> LoadReportWrapperAsync()
         {
-            var reportPath = System.IO.Path.Combine(쟋쟯.PluginPath, a.ho.쟓잖());
+            var reportPath = System.IO.Path.Combine(AppHelper.PluginPath, a.ho.쟓잖());
             try
             {
                 var bytes = await 쟋쟱.ApiHttpClient.GetByteArrayAsync(reportPath);
@@ -115,7 +115,7 @@ namespace zalvoTro.Report.Pages
         
         private async Task<zalvoTro.Report.Models.UserDialogAnswers> LoadUserDialogAnswersAsync()
         {
-            var fileName = System.IO.Path.Combine(쟋쟯.PluginPath, a.ho.쟓쟗() + 쟋쟱.UserId + a.ho.읻());
+            var fileName = System.IO.Path.Combine(AppHelper.PluginPath, a.ho.쟓쟗() + 쟋쟱.UserId + a.ho.읻());
             try
             {
                 var bytes = await 쟋쟱.ApiHttpClient.GetByteArrayAsync(fileName);
@@ -139,10 +139,10 @@ namespace zalvoTro.Report.Pages
                 return;
             }
 
-            if (jz?.reportDefinition == null)
+            if (_reportDefinitions?.reportDefinition == null)
                 return;
 
-            var reportDef = jz.reportDefinition.FirstOrDefault(r => r.CELL.ToString() == mapKey);
+            var reportDef = _reportDefinitions.reportDefinition.FirstOrDefault(r => r.CELL.ToString() == mapKey);
             if (reportDef == null)
                 return;            
             

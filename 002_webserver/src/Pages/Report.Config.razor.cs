@@ -40,9 +40,9 @@ public partial class Report_Config
 
     private void RenderCellChips(RenderTreeBuilder builder)
     {
-        if (reportDefinitions?.reportDefinition != null)
+        if (_reportDefinitions?.reportDefinition != null)
         {
-            foreach (var cell in reportDefinitions.reportDefinition.Where(x => !string.IsNullOrEmpty(x.KD3)))
+            foreach (var cell in _reportDefinitions.reportDefinition.Where(x => !string.IsNullOrEmpty(x.KD3)))
             {
                 string cellText = cell.CELL.ToString();
                 string cellLabel = cellText + " - " + cell.Description;
@@ -150,10 +150,10 @@ public partial class Report_Config
         builder.AddMarkupContent(814, "\n");
         builder.OpenComponent<MudTable<ReportRawFormat>>(815);
         builder.AddComponentParameter(816, nameof(MudTable<ReportRawFormat>.Items), (IEnumerable<ReportRawFormat>)rawFormats);
-        builder.AddComponentParameter(817, nameof(MudTable<ReportRawFormat>.Hover), pluginSettings.Config.GridHover);
-        builder.AddComponentParameter(818, nameof(MudTable<ReportRawFormat>.Dense), pluginSettings.Config.GridDense);
-        builder.AddComponentParameter(819, nameof(MudTable<ReportRawFormat>.Bordered), pluginSettings.Config.GridBordered);
-        builder.AddComponentParameter(820, nameof(MudTable<ReportRawFormat>.Striped), pluginSettings.Config.GridStriped);
+        builder.AddComponentParameter(817, nameof(MudTable<ReportRawFormat>.Hover), currentSettings.Config.GridHover);
+        builder.AddComponentParameter(818, nameof(MudTable<ReportRawFormat>.Dense), currentSettings.Config.GridDense);
+        builder.AddComponentParameter(819, nameof(MudTable<ReportRawFormat>.Bordered), currentSettings.Config.GridBordered);
+        builder.AddComponentParameter(820, nameof(MudTable<ReportRawFormat>.Striped), currentSettings.Config.GridStriped);
         builder.AddComponentParameter(821, nameof(MudTable<ReportRawFormat>.FixedHeader), true);
         builder.AddComponentParameter(822, nameof(MudTable<ReportRawFormat>.Height), "200px");
         builder.AddComponentParameter(823, nameof(MudTable<ReportRawFormat>.HeaderContent), (RenderFragment)RenderTemplatesTableHeader);

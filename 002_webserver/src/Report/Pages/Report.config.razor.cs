@@ -16,9 +16,9 @@ public partial class Report_Config : ComponentBase, IDisposable
         await InvokeAsync(StateHasChanged);
         _mapovani.Clear();
 
-        if (_filtrovaneAsociace?.reportDefinition != null && _jsonData != null && _jsonData.Count > 0)
+        if (_reportDefinitions?.reportDefinition != null && rawResults != null && rawResults.Count > 0)
         {
-            var filtrovaneDefinice = _filtrovaneAsociace.reportDefinition
+            var filtrovaneDefinice = _reportDefinitions.reportDefinition
                 .Where(d => d.KD1 != null
                             && int.TryParse(d.KD1, out int kd1Val)
                             && !RequiredKd1Common.Contains(kd1Val)
@@ -32,9 +32,9 @@ public partial class Report_Config : ComponentBase, IDisposable
                 var pocetZiskanychHodnot = new Dictionary<int, int>();
                 var ziskaneHodnoty = new Dictionary<int, HashSet<string>>();
 
-                foreach (var group in _jsonData)
+                foreach (var group in rawResults)
                 {
-                    _jsonStatusMessage = Lng(HlaseniGeneruji).Replace(StringPouzeHlaska, (_jsonData.IndexOf(group) + 1).ToString()).Replace(StringPouzeBloky, _jsonData.Count.ToString());
+                    _jsonStatusMessage = Lng(HlaseniGeneruji).Replace(StringPouzeHlaska, (rawResults.IndexOf(group) + 1).ToString()).Replace(StringPouzeBloky, rawResults.Count.ToString());
                     await InvokeAsync(StateHasChanged);
                     if (group != null)
                     {
@@ -176,7 +176,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             var smazatPolozky = new List<MappingRow>();
             foreach (var polozka in _mapovani.Where(r => r.Format != null && r.Format.StartsWith(InterniFormatPrefix)).ToList())
             {
-                if (_filtrovaneAsociace!.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == polozka.Cell) == null)
+                if (_reportDefinitions!.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == polozka.Cell) == null)
                 {
                     smazatPolozky.Add(polozka);
                 }
@@ -194,10 +194,10 @@ public partial class Report_Config : ComponentBase, IDisposable
 
             foreach (var radek in existujiciRadky)
             {
-                var definice = _filtrovaneAsociace!.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == radek.Cell);
+                var definice = _reportDefinitions!.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == radek.Cell);
                 if (definice == null)
                 {
-                    definice = _filtrovaneAsociace.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == Regex.Replace(radek.Format!, @"\D", ""));
+                    definice = _reportDefinitions.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == Regex.Replace(radek.Format!, @"\D", ""));
                 }
 
                 if (definice != null)
@@ -261,7 +261,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
             if (smazano > 0)
             {
-                _vstupniZpravy.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Ok)
+                SnackbarRef.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Ok)
                     .Replace(StringVarSablonaZmeny, aktualizovano.ToString())
                     .Replace(StringVarSablonaNeni, pocetNenalezenoVSablone.ToString())
                     .Replace(StringVarSablonaSmazano, smazano.ToString())
@@ -270,7 +270,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             }
             else if (celkemNalezenoVSablone > 0)
             {
-                _vstupniZpravy.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Diff)
+                SnackbarRef.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Diff)
                     .Replace(StringVarSablonaZmeny, aktualizovano.ToString())
                     .Replace(StringVarSablonaNeni, pocetNenalezenoVSablone.ToString())
                     .Replace(StringVarSablonaNalezeno, celkemNalezenoVSablone.ToString()), Severity.Warning,
@@ -278,13 +278,13 @@ public partial class Report_Config : ComponentBase, IDisposable
             }
             else if (pocetNenalezenoVSablone > 0)
             {
-                _vstupniZpravy.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Missing)
+                SnackbarRef.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Missing)
                     .Replace(StringVarSablonaZmeny, aktualizovano.ToString())
                     .Replace(StringVarSablonaNeni, pocetNenalezenoVSablone.ToString()), Severity.Warning);
             }
             else
             {
-                _vstupniZpravy.Add(Lng(Loc.MessageText.Ptani_Reports_Template_None)
+                SnackbarRef.Add(Lng(Loc.MessageText.Ptani_Reports_Template_None)
                     .Replace(StringPouzeBloky, aktualizovano.ToString())
                     , Severity.Success);
             }

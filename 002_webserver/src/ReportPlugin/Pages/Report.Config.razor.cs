@@ -51,7 +51,7 @@ public partial class Report_Config
                         {
                             tctList = [];
 
-                            List<ReportGroup> data = this.ReportType == -1
+                            List<ReportGroup> data = this.MyBufferRecordSize == -1
                             ? await Generator.GetReportGroupsAsync($"{ReportGroup.DataSetGroupType}={tcrlvl2.Id}")
                             : await Generator.GetReportGroupsAsync($"{ReportGroup.DataSetGroupType}={tcrlvl2.Id}");
 
@@ -104,7 +104,7 @@ public partial class Report_Config
                         {
                             tctList = [];
 
-                            List<ReportGroup> data = this.ReportType == -1
+                            List<ReportGroup> data = this.MyBufferRecordSize == -1
                             ? await Generator.GetReportGroupsAsync($"{ReportGroup.AllGroupType}={tcrlvl2.Id}")
                             : await Generator.GetReportGroupsAsync($"{ReportGroup.AllGroupType}={tcrlvl2.Id}");
 
@@ -199,7 +199,7 @@ public partial class Report_Config
 
             ReportGenerator reportGenerator = new ReportGenerator(Socket);
             reportGenerator.Callback += this.OnAlriTecProcessCallback;
-            ReportDefinitions reportDefinitionTemp = await reportGenerator.GetReportLayoutAsync(data, this.ReportType, this.LocalLanguageService.languagePrefix).ConfigureAwait(true);
+            ReportDefinitions reportDefinitionTemp = await reportGenerator.GetReportLayoutAsync(data, this.MyBufferRecordSize, this.LocalLanguageService.languagePrefix).ConfigureAwait(true);
 
             this._reportDefinitions = reportDefinitionTemp;
 

@@ -368,7 +368,7 @@ namespace zalvoTro.Report.Pages
                 {
                     var ch = JsonSerializer.Deserialize<ReportNode>(json.Substring(5));
 
-                    var parent = FindNode(jy, ch!.ParentId);
+                    var parent = FindNode(menus, ch!.ParentId);
 
 
                     if (parent != null)
@@ -408,7 +408,7 @@ namespace zalvoTro.Report.Pages
 
                     if (!string.IsNullOrEmpty(newChild!.ParentId))
                     {
-                        var parent = FindNode(jy, newChild.ParentId.Replace("9_8$",""));
+                        var parent = FindNode(menus, newChild.ParentId.Replace("9_8$",""));
                         if (parent != null)
                         {
                             ReportNode ch = new ReportNode { NodeId = newChild.NodeId, Id = newChild.Id, Name = newChild.Name, Children = [], ChildrenLoaded = false };

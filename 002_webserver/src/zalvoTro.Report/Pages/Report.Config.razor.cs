@@ -33,7 +33,7 @@ public partial class Report_Config
         try
         {
             loading = true;
-            sloading = LangResource("StartReport");
+            jv = LangResource("StartReport");
 
             reportModel.RangeFrom = reportObject.RangeFrom;
             reportModel.RangeTo = reportObject.RangeTo;
@@ -60,7 +60,7 @@ public partial class Report_Config
             }
 
             loading = false;
-            sloading = string.Empty;
+            jv = string.Empty;
             await InvokeAsync(StateHasChanged);
 
             snackbar.Add(
@@ -71,7 +71,7 @@ public partial class Report_Config
         catch (Exception ex)
         {
             loading = false;
-            sloading = string.Empty;
+            jv = string.Empty;
             Console.WriteLine($"{LangResource("ConsoleException")}{ex.Message}"); 
             snackbar.Add($"{LangResource("SnackbarException")}{ex.Message}", Severity.Error);
             await InvokeAsync(StateHasChanged);
@@ -81,7 +81,7 @@ public partial class Report_Config
     private async Task RunReportParallel()
     {
         loading = true;
-        sloading = LangResource("StartReport");
+        jv = LangResource("StartReport");
         reportModel.RangeFrom = reportObject.RangeFrom;
         reportModel.RangeTo = reportObject.RangeTo;
         reportModel.Date = reportObject.Date;
@@ -95,7 +95,7 @@ public partial class Report_Config
             Mapping = new List<MappingRow>()
         };
 
-        sloading = LangResource("CreateSession");
+        jv = LangResource("CreateSession");
         await InvokeAsync(StateHasChanged);
         {
             try
@@ -136,14 +136,14 @@ public partial class Report_Config
             return;
         }
 
-        if (rawFormat == null)
+        if (kk == null)
         {
             snackbar.Add(LangResource("SnackbarRunreport"), Severity.Warning);
             return;
         }
 
         // Pidgin Locked Prüfen
-        if (dialogNotLocked.Any() == false
+        if (lc.Any() == false
             && dialogLocked.Any()
             && dialogLockForce.Any() == false)
         {
@@ -161,7 +161,7 @@ public partial class Report_Config
             if(result != true) return;                 
         }
 
-        if(dialogNotLocked.Any() == false 
+        if(lc.Any() == false 
             && dialogLockForce.Any() == false 
             && dialogLocked.Any() == false
             && dialogUnLock.Any() == false )
@@ -173,7 +173,7 @@ public partial class Report_Config
         dialogLocked.Clear();
 
         // alle gesperrten holen
-        foreach (var item in dialogNotLocked)
+        foreach (var item in lc)
         {
             var d = reportObject.Dialog?.FirstOrDefault(x=>x.Question == item);
             if(d != null)
@@ -197,7 +197,7 @@ public partial class Report_Config
             dialogUnLock.Add(item);
         }
 
-        if (!string.IsNullOrEmpty(rawFormat.FileName))
+        if (!string.IsNullOrEmpty(kk.FileName))
         { 
             await reportUpload();
             snackbar.Add($"{LangResource("SnackbarReportPosted")}{dialogLocked.Count}{LangResource("SnackbarReportPostedTrail")}", Severity.Success);
@@ -210,7 +210,7 @@ public partial class Report_Config
 
     private async Task reportUpload()
     {
-        if(rawFormat != null)
-            await UploadFilesAsync(rawFormat.FileName, false);
+        if(kk != null)
+            await UploadFilesAsync(kk.FileName, false);
     }
 }

@@ -257,7 +257,7 @@ public partial class Report_Config
         var answers = await LoadUserDialogAnswersAsync();
         answers.Reports[kk.ReportId ?? kk.NodeId] = jx.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
         await AppHelper.SaveFile(AppPluginService, JsonSerializer.Serialize(answers), a.ho.쟓쟗() + AppPluginService.UserId + a.ho.읻());
-        UserDialogLocal = answers;
+        _selectedUserAnswers = answers;
         SnackbarRef.Add(Translate("ReportConfig.Dialog.Saved"), Severity.Success);
     }
 

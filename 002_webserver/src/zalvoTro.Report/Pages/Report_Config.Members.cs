@@ -21,10 +21,7 @@ public partial class Report_Config
     private bool kx;
     private bool ky;
     private bool loading;
-    private bool aiIsWorking { get => loading; set => loading = value; }
     private string jv = string.Empty;
-    private string sloading { get => jv; set => jv = value; }
-    private string _statusMessage { get => jv; set => jv = value; }
     private string _jsonStatusMessage { get => jv; set => jv = value; }
     private void SetLoading(bool value) { loading = value; if (!value) jv = string.Empty; }
     private void winOpen(bool value) => SetLoading(value);
@@ -44,7 +41,6 @@ public partial class Report_Config
     private int MyDistinctCount;
     private double MyHoldFactor;
     private int MyBufferRecordSize = -1;
-    private int ReportType => MyBufferRecordSize;
     private string ColumnNames = string.Empty;
     private List<FormatOption> FormatOptions = new();
 
@@ -78,7 +74,6 @@ public partial class Report_Config
     private ReportNode currentReportHeader = new();
 
     // ---- questions the user locks (dialogNotLocked), unlocks (dialogUnLock) and forces open (dialogLockForce)
-    private HashSet<string> dialogNotLocked { get => lc; set => lc = value; }
     private Dictionary<string, LockedDialogAnswer> dialogLocked { get => _lockedDialogAnswers; set => _lockedDialogAnswers = value; }
     private HashSet<string> dialogUnLock = new();
     private HashSet<string> dialogLockForce = new();
@@ -86,9 +81,7 @@ public partial class Report_Config
 
     // ---- sample run of the report: rows (RunReportAsync) and cells (RawReportAsync)
     private List<List<KeyValuePair<int, string>>> rawResults = new();
-    private List<List<KeyValuePair<int, string>>> _jsonData { get => rawResults; set => rawResults = value; }
     private List<ReportRawFormat> rawFormats = new();
-    private ReportNode? rawFormat => kk;
 
     // ---- mapping generation (GenerovatMapovani) and re-sync (AktualizovatMapovaniZeSablony)
     private static readonly string HlaseniZahajeniGenerovani = "ReportConfig.Generate.Start", HlaseniGeneruji = "ReportConfig.Generate.Block",
@@ -103,7 +96,6 @@ public partial class Report_Config
     private static readonly HashSet<int> RequiredKd1Common = new() { 0 };
     private IEnumerable<string> _vybraneTypyReportu => new[] { "1", "2", "3", "4", "5", "6", "7", "8", "9" };
     private IEnumerable<string> _vybraneCastiReportu => _reportDefinitions.reportDefinition.Select(d => d.KD3).Where(p => !string.IsNullOrEmpty(p)).Distinct();
-    private ISnackbar _vstupniZpravy => SnackbarRef;
     private int _reportConfigValues;
     private int GetReportConfigValues() => Rows.Count;
     private int mappingState;

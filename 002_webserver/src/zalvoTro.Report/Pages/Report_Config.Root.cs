@@ -18,16 +18,9 @@ public partial class Report_Config
 {
     // ---- services: one inject each (F1), the fragments' other names point at it
     private ISnackbar snackbar => SnackbarRef;
-    private ISnackbar _snackbar => SnackbarRef;
-    private ISnackbar _Snackbar => SnackbarRef;
-    private ISnackbar snackBar => SnackbarRef;
-    private IDialogService dialog => DialogService;
     private IAppPluginService FrontendAPIClient => AppPluginService;
     private IAppPluginService pParent => AppPluginService;
-    private IAppPluginService SessionService => AppPluginService;
-    private IAppPluginService _pluginLoader => AppPluginService;
     private IAppPluginService 쟋쟱 => AppPluginService;
-    private AppHelper 쟋쟯 => AppHelper;
 
     // ---- localisation: every helper goes through LocalLanguageService (getTextTranslate, F1)
     internal string Translate(string key) => getTextTranslate(key);
@@ -47,45 +40,28 @@ public partial class Report_Config
     private SessionDto session { get => _sessioninfo; set => _sessioninfo = value; }
     private PluginSettings.Settings kp { get => currentSettings; set => currentSettings = value; }
     private PluginSettings.Settings mySettings { get => currentSettings; set => currentSettings = value; }
-    private PluginSettings.Settings pluginSettings { get => currentSettings; set => currentSettings = value; }
 
     // ---- tree, selection
-    private List<ReportNode> jy { get => menus; set => menus = value; }
     // F17: a root whose children are the folders of both tree roots (the folders hold the mapped reports)
     private ReportNode reportTree => new() { Children = menus.SelectMany(root => root.Children).ToList() };
     // kj: the node selected in the tree; kl: the generator (folder) of the selected report; kk: the selected report
     private ReportNode? kj;
     private ReportNode? kl;
     private ReportNode? kk;
-    private ReportNode? parentNode { get => kl; set => kl = value; }
-    private ReportNode? selectedReportNode { get => kl; set => kl = value; }
     private ReportNode? selectedReport { get => kk; set => kk = value; }
     private ReportNode? selectedNode { get => kk; set => kk = value; }
-    private ReportNode? selectedTreeNode { get => kk; set => kk = value; }
     private ReportNode? selectedOutputNode { get => kk; set => kk = value; }
-    private ReportNode? _selectedRow { get => kk; set => kk = value; }
-    private ReportNode? mappingFile { get => kk; set => kk = value; }
 
     // ---- definitions, mapping rows, validation
-    private ReportDefinitions jz { get => _reportDefinitions; set => _reportDefinitions = value; }
-    private ReportDefinitions reportDefinitions { get => _reportDefinitions; set => _reportDefinitions = value; }
-    private ReportDefinitions _filtrovaneAsociace { get => _reportDefinitions; set => _reportDefinitions = value; }
-    private ReportDefinitions reportWrapper { get => _reportDefinitions; set => _reportDefinitions = value; }
     private List<MappingRow> kc { get => Rows; set => Rows = value; }
-    private List<MappingRow> mappingRows { get => Rows; set => Rows = value; }
     private List<MappingRow> _mapovani { get => Rows; set => Rows = value; }
     private List<MappingRow> mapping { get => Rows; set => Rows = value; }
     private MappingValidationResult? lf;
-    private MappingValidationResult? lastValidationResult { get => lf; set => lf = value; }
-    private MappingValidationResult? mappingValidation { get => lf; set => lf = value; }
 
     // ---- dialog answers: the report's dialog (jx), locked answers, question sets
     internal ReportModel jx { get => _reportModel; set => _reportModel = value; }
     private ReportModel reportModel { get => _reportModel; set => _reportModel = value; }
     private ReportModel reportObject { get => _reportModel; set => _reportModel = value; }
-    private ReportModel reportConfig { get => _reportModel; set => _reportModel = value; }
-    private ReportModel ReportModel { get => _reportModel; set => _reportModel = value; }
-    private Dictionary<string, LockedDialogAnswer> lb { get => _lockedDialogAnswers; set => _lockedDialogAnswers = value; }
     // lc: locked questions, le: fixed (date) questions, ld: the mapping's date-format questions
     private HashSet<string> lc = new();
     private HashSet<string> le = new();
@@ -94,5 +70,4 @@ public partial class Report_Config
 
     // ---- registry of mapped reports
     internal List<ReportInfo> kb { get => _reports; set => _reports = value; }
-    private UserDialogAnswers UserDialogLocal { get => _selectedUserAnswers; set => _selectedUserAnswers = value; }
 }

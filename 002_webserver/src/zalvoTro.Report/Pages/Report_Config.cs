@@ -19,20 +19,20 @@ public partial class Report_Config : ComponentBase, IDisposable
     
     private async Task DeleteMappingFile()
     {
-        if (mappingFile == null)
+        if (kk == null)
         {
             snackbar.Add(L(ho.jho), Severity.Warning);
             return;
         }
 
-        if (string.IsNullOrEmpty(mappingFile.FileName))
+        if (string.IsNullOrEmpty(kk.FileName))
         {
             snackbar.Add(L(ho.jjo), Severity.Info);
             return;
         }
 
-        var mappingFileName = mappingFile.FileName;
-        var confirm = await dialog.ShowMessageBox(
+        var mappingFileName = kk.FileName;
+        var confirm = await DialogService.ShowMessageBox(
             L(ho.kgo),
             (MarkupString)L(ho.kho).Replace(ho.kio, WebUtility.HtmlEncode(mappingFileName)),
             L(ho.fbo),
@@ -48,7 +48,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             var filePath = Path.Combine(AppHelper.PluginPath, string.Concat(prefabName, mappingFileName));
             var deleteRequest = new HttpRequestMessage(HttpMethod.Delete, filePath);
             await _httpClient.SendAsync(deleteRequest);
-            await RemoveMappingFention(mappingFile, mappingFileName);
+            await RemoveMappingFention(kk, mappingFileName);
 
             if (reportTree != null)
             {
@@ -76,7 +76,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                 }
             }
 
-            mappingFile = null;    
+            kk = null;    
             this.mapping = new List<MappingRow>();
             isEditable = true;
             await InvokeAsync(StateHasChanged);
@@ -91,7 +91,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private async Task<bool> ConfirmMappingFile(string fileName)
     {
-        var confirm = await dialog.ShowMessageBox(
+        var confirm = await DialogService.ShowMessageBox(
             L(ho.kjo),
             (MarkupString)L(ho.kjo).Replace(ho.kko, WebUtility.HtmlEncode(fileName)),
             L(ho.fbo),
@@ -103,7 +103,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private async Task ResyncSheetMapping()
     {
-        var confirm = await dialog.ShowMessageBox(
+        var confirm = await DialogService.ShowMessageBox(
             L(ho.iko),
             (MarkupString)L(ho.ilo),
             L(ho.fbo),
@@ -118,14 +118,14 @@ public partial class Report_Config : ComponentBase, IDisposable
         var fechos = new List<MappingRow>();
         foreach(var row in mapping.Where(x => x.error == true))
         {
-            var source = reportWrapper.reportDefinition.FirstOrDefault(r =>
+            var source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
                 Fention(row.FileName, r.FileName) &&
                 string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase) &&
                 string.Equals(r.REF, row.Reference, StringComparison.OrdinalIgnoreCase));
 
             if (source == null)
             { 
-                source = reportWrapper.reportDefinition.FirstOrDefault(r =>
+                source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
                 Fention(row.FileName, r.FileName) &&
                     string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase));
             }
@@ -152,14 +152,14 @@ public partial class Report_Config : ComponentBase, IDisposable
         foreach (var row in mapping.Where(x => x.error == false).ToList())
         {
             
-            var source = reportWrapper.reportDefinition.FirstOrDefault(r =>
+            var source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
                 Fention(row.FileName, r.FileName) &&
                 string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase) &&
                 string.Equals(r.REF, row.Reference, StringComparison.OrdinalIgnoreCase));
 
             if (source == null)
             {
-                source = reportWrapper.reportDefinition.FirstOrDefault(r =>
+                source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
                 Fention(row.FileName, r.FileName) &&
                 string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase));
             }           

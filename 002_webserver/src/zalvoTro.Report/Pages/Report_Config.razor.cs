@@ -199,9 +199,9 @@ namespace zalvoTro.Report.Pages
 
         private void RenderSelectedReportTitle(RenderTreeBuilder builder)
         {
-            builder.AddContent(11, selectedTreeNode.ReportId);
+            builder.AddContent(11, kk.ReportId);
             builder.AddContent(12, ho.쟴쟍());
-            builder.AddContent(13, selectedTreeNode.Name);
+            builder.AddContent(13, kk.Name);
         }
 
         private void RenderHeaderActions(RenderTreeBuilder builder)

@@ -33,7 +33,7 @@ public partial class Report_Config: ComponentBase, IDisposable {
 
     private async Task RestoreBackupAsync(JsonElement reportsJson, JsonElement backupsJson) {
         try {
-            aiIsWorking = true;
+            loading = true;
             jv  = T(I18n.R12);
 
             await InvokeAsync(StateHasChanged);
@@ -41,8 +41,8 @@ public partial class Report_Config: ComponentBase, IDisposable {
             var reportData = JsonSerializer.Deserialize<ReportWrapper>(reportsJson.GetRawText());
 
             if (reportData?.Reports == null) {
-                snackBar.Add(T(I18n.R15), Severity.Error);
-                aiIsWorking = false;
+                SnackbarRef.Add(T(I18n.R15), Severity.Error);
+                loading = false;
                 return;
             }
             await SaveReportsAsync(reportData);
@@ -78,14 +78,14 @@ public partial class Report_Config: ComponentBase, IDisposable {
             }
 
             _reports  = reportData.Reports.Values.OrderBy(r => r.Name).ToList();
-            aiIsWorking = false;
-            snackBar.Add(T(I18n.R14).Replace("{0}", totalSave.ToString()), Severity.Success);
+            loading = false;
+            SnackbarRef.Add(T(I18n.R14).Replace("{0}", totalSave.ToString()), Severity.Success);
             await InvokeAsync(StateHasChanged);
             reportData = null;
         } catch (Exception ex) {
-            aiIsWorking = false;
+            loading = false;
             Console.WriteLine($@"Process file error. {ex.Message}");
-            snackBar.Add(T(I18n.R16) + ex.Message, Severity.Error);
+            SnackbarRef.Add(T(I18n.R16) + ex.Message, Severity.Error);
             await InvokeAsync(StateHasChanged);
         }
     }

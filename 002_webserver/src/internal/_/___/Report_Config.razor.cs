@@ -121,11 +121,11 @@ namespace zalvoTro.Report.Pages
 		private void ToggleCell(string cell)
 		{
 			km = cell;
-			if (jz?.reportDefinition == null)
+			if (_reportDefinitions?.reportDefinition == null)
 			{
 				return;
 			}
-			ReportDefinition definition = jz.reportDefinition.FirstOrDefault((ReportDefinition d) => d.CELL.ToString() == cell);
+			ReportDefinition definition = _reportDefinitions.reportDefinition.FirstOrDefault((ReportDefinition d) => d.CELL.ToString() == cell);
 			if (definition == null)
 			{
 				return;
@@ -177,7 +177,7 @@ namespace zalvoTro.Report.Pages
 			{
 				kl.ChildrenLoaded = false;
 				kj = kl;
-				foreach (ReportNode root in jy)
+				foreach (ReportNode root in menus)
 				{
 					foreach (ReportNode node in FindPath(root, kj))
 					{
@@ -248,7 +248,7 @@ namespace zalvoTro.Report.Pages
 
 		private LockedDialogAnswer GetLockedAnswer(string question)
 		{
-			if (lb.TryGetValue(question, out var answer))
+			if (_lockedDialogAnswers.TryGetValue(question, out var answer))
 			{
 				return answer;
 			}
@@ -301,7 +301,7 @@ namespace zalvoTro.Report.Pages
 		{
 			lc.Clear();
 			le.Clear();
-			foreach (LockedDialogAnswer locked in lb.Values.Where((LockedDialogAnswer answer) => !string.IsNullOrEmpty(answer.Question)))
+			foreach (LockedDialogAnswer locked in _lockedDialogAnswers.Values.Where((LockedDialogAnswer answer) => !string.IsNullOrEmpty(answer.Question)))
 			{
 				lc.Add(locked.Question);
 				ReportDialog dialog = jx.Dialog.FirstOrDefault((ReportDialog d) => d.Question == locked.Question);

@@ -109,12 +109,12 @@ public partial class Report_Config : IDisposable
         // ####### Lokale Selektionsvorgaben
         try
         {
-            UserDialogLocal = await GetUserDialogAsync();
+            _selectedUserAnswers = await GetUserDialogAsync();
         }
         catch (Exception ex)
         {
             Console.WriteLine($"{Jn("h")}{ex.Message}");
-            UserDialogLocal = new UserDialogAnswers();
+            _selectedUserAnswers = new UserDialogAnswers();
         }
 
         // TreeView
@@ -151,7 +151,7 @@ public partial class Report_Config : IDisposable
         selectedReport = node;
         ActiveInformation(true);
         nodeText = GetCsString(Jn("t"));
-        selectedTreeNode = selectedReport;
+        kk = selectedReport;
 
         stationLabel = selectedReport.Name;
         isNewReport = string.IsNullOrEmpty(selectedReport.FileName);
@@ -160,10 +160,10 @@ public partial class Report_Config : IDisposable
             ? $"{GetCsString(Jn("u"))}{Jn("y")}{selectedReport.ReportId}{Jn("v")}{selectedReport.Name}"
             : $"{GetCsString(Jn("w"))}{Jn("y")}{selectedReport.ReportId}{Jn("v")}{selectedReport.Name}";
 
-        reportDefinitions = new AlriTec.ReportGenerator.ReportDefinitions();
-        lastValidationResult = null;
+        _reportDefinitions = new AlriTec.ReportGenerator.ReportDefinitions();
+        lf = null;
 
-        mappingRows = new List<MappingRow>();
+        Rows = new List<MappingRow>();
         parameterNameList = new List<string>();
         _lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
         hasLockedSheetName = new HashSet<string>();
@@ -176,9 +176,9 @@ public partial class Report_Config : IDisposable
 
         if (string.IsNullOrEmpty(selectedReport.FileName))
         {
-            if (reportDefinitions?.Note != null && reportDefinitions.Note.Any())
+            if (_reportDefinitions?.Note != null && _reportDefinitions.Note.Any())
             {
-                parameterNameList = new List<string>(reportDefinitions.Note);
+                parameterNameList = new List<string>(_reportDefinitions.Note);
             }
         }
 
@@ -186,13 +186,13 @@ public partial class Report_Config : IDisposable
         {
             await LoadReportDefinitionAsync(selectedReport);
 
-            if (reportDefinitions?.reportDefinition != null && reportDefinitions.reportDefinition.Any())
+            if (_reportDefinitions?.reportDefinition != null && _reportDefinitions.reportDefinition.Any())
             {
-                lastValidationResult = ValidateReportDefinitionOnLoad();
+                lf = ValidateReportDefinitionOnLoad();
 
-                if (lastValidationResult != null && !lastValidationResult.IsValid)
+                if (lf != null && !lf.IsValid)
                 {
-                    SnackbarRef.Add($"{Jn("x")}{GetCsString("pm_ValidationErrorsFound").Replace("{N}", lastValidationResult.Errors.Count.ToString())}",
+                    SnackbarRef.Add($"{Jn("x")}{GetCsString("pm_ValidationErrorsFound").Replace("{N}", lf.Errors.Count.ToString())}",
                    Severity.Warning, cfg => { cfg.ShowCloseIcon = true; cfg.VisibleStateDuration = 10000; },
                    null);
                 }

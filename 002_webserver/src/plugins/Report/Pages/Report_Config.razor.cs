@@ -87,7 +87,7 @@ namespace zalvoTro.Report.Pages
                             return;
                         }
 
-                        mappingRows = mapping.Mapping;
+                        Rows = mapping.Mapping;
 
                         if (mapping.LockedDialogAnswers != null)
                         {
@@ -144,7 +144,7 @@ namespace zalvoTro.Report.Pages
                                     FileName = fileName,
                                     Title = editedName ?? selectedNode.Name,
                                     Created = DateTime.Now,
-                                    CreatedBy = SessionService.UserId,
+                                    CreatedBy = AppPluginService.UserId,
                                     Note = (lg?.Any() == true) ? lg : null
                                 });
      
@@ -154,7 +154,7 @@ namespace zalvoTro.Report.Pages
                                 selectedNode.FileName = fileName;
 
                                 isMappingMissing = false;
-                                if (parentNode != null && !parentNode.Children.Any(e => Matches(e, selectedNode.NodeId)))
+                                if (kl != null && !kl.Children.Any(e => Matches(e, selectedNode.NodeId)))
                                 {
                                     var node = new ReportNode
                                     {
@@ -168,8 +168,8 @@ namespace zalvoTro.Report.Pages
                                         IsLeaf = true,
                                         ParentId = selectedNode.ParentId
                                     };
-                                    parentNode.Children.Add(node);
-                                    ApplyNodeFilter(parentNode);
+                                    kl.Children.Add(node);
+                                    ApplyNodeFilter(kl);
                                 }
 
                                 SnackbarRef.Add(translatedMappingFileSuccessfullyLoaded.Replace(fileNamePlaceholder, fileName), Severity.Success);
@@ -191,12 +191,12 @@ namespace zalvoTro.Report.Pages
                            _reportDefinitions.reportDefinition.Any() 
                       )
                     {
-                        mappingValidation = ValidateMapping();
-                        if (mappingValidation != null && !mappingValidation.IsValid)
+                        lf = ValidateMapping();
+                        if (lf != null && !lf.IsValid)
                         {
                             var prefix = "Z';`/ib`)jq>@%/p";
                             //not all mapped, warning
-                            SnackbarRef.Add(prefix + translatedMapNotValidFormatError.Replace(errorCountPlaceholder, $"{mappingValidation.Errors.Count}"), Severity.Warning,
+                            SnackbarRef.Add(prefix + translatedMapNotValidFormatError.Replace(errorCountPlaceholder, $"{lf.Errors.Count}"), Severity.Warning,
                             configure: s => s.ActionColor = Color.Error);
                         }
                     }
@@ -216,7 +216,7 @@ namespace zalvoTro.Report.Pages
         {
             SetLoading(true);
             reportTitle = Translate("ACTIVITY_REPORT");
-            mappingRows = new List<MappingRow>();
+            Rows = new List<MappingRow>();
             hasChanges = false;
             _lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
             selectedKeys = new HashSet<string>();
@@ -237,7 +237,7 @@ namespace zalvoTro.Report.Pages
             session = new SessionDto();
             try
             {
-                var response = await SessionService.ApiHttpClient.PostAsync(sessionEndpoint,
+                var response = await AppPluginService.ApiHttpClient.PostAsync(sessionEndpoint,
                     new StringContent(string.Empty, Encoding.UTF8, sessionContentType));
                 response.EnsureSuccessStatusCode();
                 if (!response.IsSuccessStatusCode)
@@ -255,7 +255,7 @@ namespace zalvoTro.Report.Pages
             var reportIds = _reports.Where(r => r.Id != Guid.Empty.ToString()).SelectMany(r => r.Id.Split(",")).ToArray();
 
             List<ReportNode> nodes;
-            using (var socket = new GarpSocket(SessionService.ApiHttpClient, session.SessionId, SessionService.CompanyId))
+            using (var socket = new GarpSocket(AppPluginService.ApiHttpClient, session.SessionId, AppPluginService.CompanyId))
             {
                 var generator = new ReportGenerator(socket);
                 generator.Callback += Callback;

@@ -26,7 +26,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             EventCallback.Factory.Create<ReportNode>(this, (node) => OnSelectGeneratorAsync(node)));
         c.AddAttribute(4, nameof(MudTreeView<ReportNode>.ChildContent), (RenderFragment)(cc =>
         {
-            foreach (var node in jy)
+            foreach (var node in menus)
                 cc.AddContent(5, RenderTreeItem(node));
         }));
         c.CloseComponent();
@@ -300,10 +300,10 @@ public partial class Report_Config : ComponentBase, IDisposable
                             c.OpenElement(0, "div");
                             c.AddAttribute(1, "style", "max-width: 100%; overflow-x: auto; -webkit-overflow-scrolling: touch; position: relative; padding: 5px");
                             c.AddAttribute(3, "class", "max-width: 100%; overflow-x: auto; -webkit-overflow-scrolling: touch; position: relative; padding: 5px");
-                            if (jz?.reportDefinition != null && jz.reportDefinition.Any())
+                            if (_reportDefinitions?.reportDefinition != null && _reportDefinitions.reportDefinition.Any())
                             {
                                 c.OpenComponent<ReportAbsoluteLayout>(4);
-                                c.AddComponentParameter(5, nameof(ReportAbsoluteLayout.ReportDefinitions), jz);
+                                c.AddComponentParameter(5, nameof(ReportAbsoluteLayout.ReportDefinitions), _reportDefinitions);
                                 c.AddComponentParameter(6, nameof(ReportAbsoluteLayout.Anchors), Masked());
                                 c.AddComponentParameter(7, nameof(ReportAbsoluteLayout.Selected), km);
                                 c.AddComponentParameter(8, nameof(ReportAbsoluteLayout.SelectedChanged), EventCallback.Factory.Create<string>(this, value => 
@@ -322,10 +322,10 @@ public partial class Report_Config : ComponentBase, IDisposable
                         cccc.AddComponentParameter(11, nameof(MudTabPanel.Text), Lang(nameof(ReportGenerator.ReportGenerator_Report_Tab_Layout)));
                         cccc.AddAttribute(12, nameof(MudTabPanel.ChildContent), (RenderFragment)(c =>
                         {
-                            if (jz?.reportDefinition != null && jz.reportDefinition.Any())
+                            if (_reportDefinitions?.reportDefinition != null && _reportDefinitions.reportDefinition.Any())
                             {
                                 c.OpenComponent<MudTable<ReportDefinition>>(0);
-                                c.AddComponentParameter(1, nameof(MudTable<ReportDefinition>.Items), jz.reportDefinition);
+                                c.AddComponentParameter(1, nameof(MudTable<ReportDefinition>.Items), _reportDefinitions.reportDefinition);
                                 c.AddComponentParameter(2, nameof(MudTable<ReportDefinition>.Dense), kp!.Config!.GridDense);
                                 c.AddComponentParameter(3, nameof(MudTable<ReportDefinition>.Hover), kp!.Config!.GridHover);
                                 c.AddComponentParameter(4, nameof(MudTable<ReportDefinition>.Bordered), kp!.Config!.GridBordered);

@@ -156,12 +156,12 @@ public partial class Report_Config : ComponentBase
             }
             else
             {
-                _snackbar.Add(this.Translate(_z.л), Severity.Warning);
+                SnackbarRef.Add(this.Translate(_z.л), Severity.Warning);
             }
         }
         catch (Exception ex)
         {
-            _snackbar.Add(ex.Message, Severity.Error);
+            SnackbarRef.Add(ex.Message, Severity.Error);
         }
     }
 
@@ -213,7 +213,7 @@ public partial class Report_Config : ComponentBase
             }
 
             await this.InvokeAsync(this.StateHasChanged);
-            _snackbar.Add(this.Translate(_z.три), Severity.Info);
+            SnackbarRef.Add(this.Translate(_z.три), Severity.Info);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace zalvoTro.Report.Pages
             try
             {
                 L(true);
-                _statusMessage = L(ho.쟄재());
+                jv = L(ho.쟄재());
                 await InvokeAsync(StateHasChanged);
 
                 var mappingWrapper = await LoadMappingWrapperAsync();
@@ -32,13 +32,13 @@ namespace zalvoTro.Report.Pages
                             foreach (var fileEntry in reportInfo.Files)
                             {
                                 if (string.IsNullOrEmpty(fileEntry.FileName)) continue;
-                                _statusMessage = L(ho.쟄재()) + ho.잇() + fileEntry.FileName + ho.쟴자();
+                                jv = L(ho.쟄재()) + ho.잇() + fileEntry.FileName + ho.쟴자();
                                 await InvokeAsync(StateHasChanged);
 
                                 try
                                 {
                                     var filePath = Path.Combine(AppHelper.PluginPath, ho.쟄쟵() + fileEntry.FileName);
-                                    byte[] fileBytes = await _pluginLoader.ApiHttpClient.GetByteArrayAsync(filePath);
+                                    byte[] fileBytes = await AppPluginService.ApiHttpClient.GetByteArrayAsync(filePath);
                                     string txt = System.Text.Encoding.UTF8.GetString(fileBytes);
                                     if (!string.IsNullOrWhiteSpace(txt))
                                         try
@@ -69,12 +69,12 @@ namespace zalvoTro.Report.Pages
                 var fn = ho.쟓잿() + DateTime.Now.ToString(ho.쟓쟴()) + ho.읻();
                 L(false);
                 await JSRuntime.InvokeVoidAsync(ho.쟓잕(), fn, combined);
-                _Snackbar.Add(L(ho.쟓쟊()).Replace(ho.쟴쟊(), idToData.Count.ToString()), MudBlazor.Severity.Success);
+                SnackbarRef.Add(L(ho.쟓쟊()).Replace(ho.쟴쟊(), idToData.Count.ToString()), MudBlazor.Severity.Success);
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ho.쟓자() + ex.Message);
-                _Snackbar.Add(L(ho.쟓쟫()) + ex.Message, MudBlazor.Severity.Error);
+                SnackbarRef.Add(L(ho.쟓쟫()) + ex.Message, MudBlazor.Severity.Error);
             }
         }
 
@@ -84,7 +84,7 @@ namespace zalvoTro.Report.Pages
             {
                 if (Rows == null || !Rows.Any())
                 {
-                    _Snackbar.Add(L(ho.쟓쟄()), MudBlazor.Severity.Info);
+                    SnackbarRef.Add(L(ho.쟓쟄()), MudBlazor.Severity.Info);
                     return;
                 }
 
@@ -93,13 +93,13 @@ namespace zalvoTro.Report.Pages
                 wrapper.LockedDialogAnswers = _lockedDialogAnswers;
 
                 var mapping_wrapper = await LoadMappingWrapperAsync();
-                string parentId = _selectedRow?.ParentId ?? string.Empty;
+                string parentId = kk?.ParentId ?? string.Empty;
                 object? selectedReportWithId = null;
                 if (!string.IsNullOrEmpty(parentId))
                 {
                     if (mapping_wrapper?.Reports != null && mapping_wrapper.Reports.TryGetValue(parentId, out var reportInfo))
                     {
-                        var matchFile = reportInfo.Files?.FirstOrDefault(f => f.FileName == _selectedRow.FileName);
+                        var matchFile = reportInfo.Files?.FirstOrDefault(f => f.FileName == kk.FileName);
                         if (matchFile != null)
                         {
                             selectedReportWithId = new
@@ -128,8 +128,8 @@ namespace zalvoTro.Report.Pages
                 string json = JsonSerializer.Serialize(outObj, new JsonSerializerOptions { WriteIndented = true });
 
                 string saveFile =
-                    !string.IsNullOrEmpty(_selectedRow?.FileName)
-                        ? _selectedRow.FileName
+                    !string.IsNullOrEmpty(kk?.FileName)
+                        ? kk.FileName
                         : ho.쟓쟓() + DateTime.Now.ToString(ho.쟓쟴()) + ho.읻();
 
                 if (!saveFile.EndsWith(ho.읻(), StringComparison.OrdinalIgnoreCase)) saveFile += ho.읻();
@@ -137,12 +137,12 @@ namespace zalvoTro.Report.Pages
 
                 await JSRuntime.InvokeVoidAsync(ho.쟓잕(), saveFile, json);
 
-                _Snackbar.Add(L(ho.쟓쟙()), MudBlazor.Severity.Success);
+                SnackbarRef.Add(L(ho.쟓쟙()), MudBlazor.Severity.Success);
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ho.쟓쟍() + ex.Message);
-                _Snackbar.Add(L(ho.쟓쟫()) + ex.Message, MudBlazor.Severity.Error);
+                SnackbarRef.Add(L(ho.쟓쟫()) + ex.Message, MudBlazor.Severity.Error);
             }
         }
 
@@ -150,17 +150,17 @@ namespace zalvoTro.Report.Pages
         {
             jt = true;
             L(true);
-            _statusMessage = L(ho.쟄잡());
-            reportConfig.Dialog.Clear();
+            jv = L(ho.쟄잡());
+            _reportModel.Dialog.Clear();
             reportDialog.Clear();
-            reportConfig.Id = ReportModel.Id;
-            reportConfig.Name = ReportModel.Name;
-            var httpClient = _pluginLoader.ApiHttpClient;
+            _reportModel.Id = _reportModel.Id;
+            _reportModel.Name = _reportModel.Name;
+            var httpClient = AppPluginService.ApiHttpClient;
             List<KeyValuePair<string, string>> questions = new List<KeyValuePair<string, string>>();
-            string json = JsonSerializer.Serialize(ReportModel);
-            using (GarpSocket s = new GarpSocket(httpClient, _sessioninfo.SessionId, _pluginLoader.CompanyId))
+            string json = JsonSerializer.Serialize(_reportModel);
+            using (GarpSocket s = new GarpSocket(httpClient, _sessioninfo.SessionId, AppPluginService.CompanyId))
             {
-                await new GarpSystem(s).AutoLogin(_pluginLoader.UserId, _pluginLoader.UserId, ho.쟓잴(), AppState.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
+                await new GarpSystem(s).AutoLogin(AppPluginService.UserId, AppPluginService.UserId, ho.쟓잴(), AppState.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
                 ReportGenerator reportGenerator = new ReportGenerator(s);
                 reportGenerator.Callback += _CallbackHandler;
                 questions = await reportGenerator.GetReportDialogAsync(json, LocalLanguageService.languagePrefix);
@@ -176,7 +176,7 @@ namespace zalvoTro.Report.Pages
                     Question = kvp.Key,
                     Answer = kvp.Value
                 };
-                reportConfig.Dialog.Add(qa);
+                _reportModel.Dialog.Add(qa);
             }
 
             StateInit();

@@ -51,9 +51,9 @@ namespace zalvoTro.Report.Pages
                         IsLeaf = true,
                         ParentId = selectedOutputNode.ParentId
                     };
-                    if (selectedReportNode is not null && !selectedReportNode.Children.Any(c => c.Id == newNode.Id))
+                    if (kl is not null && !kl.Children.Any(c => c.Id == newNode.Id))
                     {
-                        var tnodes = selectedReportNode.Children.Where(a => !a.IsLeaf).ToList();
+                        var tnodes = kl.Children.Where(a => !a.IsLeaf).ToList();
                         var isAdded = false;
                         if (tnodes.Any())
                         {
@@ -73,8 +73,8 @@ namespace zalvoTro.Report.Pages
                         }
                         if (!isAdded)
                         {
-                            selectedReportNode.Children.Add(newNode);
-                            RefreshNode(selectedReportNode);
+                            kl.Children.Add(newNode);
+                            RefreshNode(kl);
                         }
                         await InvokeAsync(StateHasChanged);
                     }
@@ -109,7 +109,7 @@ namespace zalvoTro.Report.Pages
                 Console.WriteLine($"[EDPR.BLAZOR]: Exception {e.Message}");
             }
 
-            _snackbar.Add($"{Localize("Report.Config.FileSaved")} {fileName}", Severity.Success);
+            SnackbarRef.Add($"{Localize("Report.Config.FileSaved")} {fileName}", Severity.Success);
         }
 
         private async Task AddNode()
