@@ -22,8 +22,8 @@ namespace zalvoTro.Report.Pages
         {
             try
             {
-                var fileName = a.ho.쟊잚() + 쟋쟱.UserId + a.ho.읻();
-                var rawStr = await AppHelper.GetFile(쟋쟱, fileName);
+                var fileName = a.ho.쟊잚() + AppPluginService.UserId + a.ho.읻();
+                var rawStr = await AppHelper.GetFile(AppPluginService, fileName);
                 if (!string.IsNullOrWhiteSpace(rawStr))
                 {
                     var settings = JsonSerializer.Deserialize<PluginSettings.Settings>(rawStr);
@@ -34,7 +34,7 @@ namespace zalvoTro.Report.Pages
                 }
 
                 var defaultFileName = a.ho.쟓잼();
-                var defaultRawStr = await AppHelper.GetFile(쟋쟱, defaultFileName);
+                var defaultRawStr = await AppHelper.GetFile(AppPluginService, defaultFileName);
                 if (!string.IsNullOrWhiteSpace(defaultRawStr))
                 {
                     var settings = JsonSerializer.Deserialize<PluginSettings.Settings>(defaultRawStr);
@@ -60,7 +60,7 @@ namespace zalvoTro.Report.Pages
             try
             {
                 var fileName = System.IO.Path.Combine(AppHelper.PluginPath, a.ho.쟄쟵() + node.FileName);
-                var bytes = await 쟋쟱.ApiHttpClient.GetByteArrayAsync(fileName);
+                var bytes = await AppPluginService.ApiHttpClient.GetByteArrayAsync(fileName);
                 var raw = Encoding.UTF8.GetString(bytes);
                 if (string.IsNullOrEmpty(raw))
                     return;
@@ -101,7 +101,7 @@ namespace zalvoTro.Report.Pages
             var reportPath = System.IO.Path.Combine(AppHelper.PluginPath, a.ho.쟓잖());
             try
             {
-                var bytes = await 쟋쟱.ApiHttpClient.GetByteArrayAsync(reportPath);
+                var bytes = await AppPluginService.ApiHttpClient.GetByteArrayAsync(reportPath);
 
                 return System.Text.Json.JsonSerializer.Deserialize<zalvoTro.Report.Models.ReportWrapper>(
                         System.Text.Encoding.UTF8.GetString(bytes)
@@ -115,10 +115,10 @@ namespace zalvoTro.Report.Pages
         
         private async Task<zalvoTro.Report.Models.UserDialogAnswers> LoadUserDialogAnswersAsync()
         {
-            var fileName = System.IO.Path.Combine(AppHelper.PluginPath, a.ho.쟓쟗() + 쟋쟱.UserId + a.ho.읻());
+            var fileName = System.IO.Path.Combine(AppHelper.PluginPath, a.ho.쟓쟗() + AppPluginService.UserId + a.ho.읻());
             try
             {
-                var bytes = await 쟋쟱.ApiHttpClient.GetByteArrayAsync(fileName);
+                var bytes = await AppPluginService.ApiHttpClient.GetByteArrayAsync(fileName);
 
                 return System.Text.Json.JsonSerializer.Deserialize<zalvoTro.Report.Models.UserDialogAnswers>(
                         System.Text.Encoding.UTF8.GetString(bytes)

@@ -14,7 +14,7 @@ public partial class Report_Config : ComponentBase, IDisposable
     {
         _jsonStatusMessage = Lng(HlaseniZahajeniGenerovani);
         await InvokeAsync(StateHasChanged);
-        _mapovani.Clear();
+        Rows.Clear();
 
         if (_reportDefinitions?.reportDefinition != null && rawResults != null && rawResults.Count > 0)
         {
@@ -138,10 +138,10 @@ public partial class Report_Config : ComponentBase, IDisposable
                                     Hold = holdKeys.Contains(key),
                                     Sum = false
                                 };
-                                _mapovani.Add(newRow);
+                                Rows.Add(newRow);
                             }
 
-                            _mapovani = _mapovani.OrderBy(k => k.Row).ThenBy(k => k.Column).ToList();
+                            Rows = Rows.OrderBy(k => k.Row).ThenBy(k => k.Column).ToList();
 
                             _jsonStatusMessage = Lng(HlaseniUkonceniGenerovani);
                             await InvokeAsync(StateHasChanged);
@@ -174,7 +174,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             int smazano = 0;
 
             var smazatPolozky = new List<MappingRow>();
-            foreach (var polozka in _mapovani.Where(r => r.Format != null && r.Format.StartsWith(InterniFormatPrefix)).ToList())
+            foreach (var polozka in Rows.Where(r => r.Format != null && r.Format.StartsWith(InterniFormatPrefix)).ToList())
             {
                 if (_reportDefinitions!.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == polozka.Cell) == null)
                 {
@@ -184,11 +184,11 @@ public partial class Report_Config : ComponentBase, IDisposable
 
             foreach (var polozka in smazatPolozky)
             {
-                _mapovani.Remove(polozka);
+                Rows.Remove(polozka);
                 smazano++;
             }
 
-            var existujiciRadky = _mapovani
+            var existujiciRadky = Rows
                 .Where(r => r.Format != null && r.Format.StartsWith(PrefixReport))
                 .ToList();
 

@@ -11,11 +11,11 @@ public partial class Report_Config
         ("Microsoft.Performance", "CA1814: Avoid jagged arrays.", Justification = "<Pending>")]
     private async Task Fetch_Datas()
     {
-        this.SessionObject = new SessionDto();
+        this._sessioninfo = new SessionDto();
 
         try
         {
-            HttpResponseMessage response = await this.FrontendAPIClient.ApiHttpClient.PostAsync("api/Authentication/CreateSession",
+            HttpResponseMessage response = await this.AppPluginService.ApiHttpClient.PostAsync("api/Authentication/CreateSession",
                 new StringContent(string.Empty, System.Text.Encoding.UTF8, "application/json"));
 
             response.EnsureSuccessStatusCode();
@@ -26,14 +26,14 @@ public partial class Report_Config
                 throw new Exception($"Login failed: {response.StatusCode}, {error}");
             }
 
-            this.SessionObject = await response.Content.ReadFromJsonAsync<SessionDto>();
+            this._sessioninfo = await response.Content.ReadFromJsonAsync<SessionDto>();
         }
         catch (Exception ex)
         {
             Console.WriteLine("Session could not be created: " + ex.Message);
         }
 
-        using (var Socket = new GarpSocket(this.FrontendAPIClient.ApiHttpClient, this.SessionObject.SessionId, this.FrontendAPIClient.CompanyId))
+        using (var Socket = new GarpSocket(this.AppPluginService.ApiHttpClient, this._sessioninfo.SessionId, this.AppPluginService.CompanyId))
         {
             ReportGenerator Generator = new ReportGenerator(Socket);
             {
@@ -157,16 +157,16 @@ public partial class Report_Config
             }
         }
 
-        this.DeleteSession(this.SessionObject);
+        this.DeleteSession(this._sessioninfo);
     }
 
     private async Task Post_Report(string data)
     {
-        this.SessionObject = new SessionDto();
+        this._sessioninfo = new SessionDto();
 
         try
         {
-            HttpResponseMessage response = await this.FrontendAPIClient.ApiHttpClient.PostAsync("api/Authentication/CreateSession",
+            HttpResponseMessage response = await this.AppPluginService.ApiHttpClient.PostAsync("api/Authentication/CreateSession",
                 new StringContent(string.Empty, System.Text.Encoding.UTF8, "application/json"));
 
             response.EnsureSuccessStatusCode();
@@ -177,22 +177,22 @@ public partial class Report_Config
                 throw new Exception($"Login failed: {response.StatusCode}, {error}");
             }
 
-            this.SessionObject = await response.Content.ReadFromJsonAsync<SessionDto>();
+            this._sessioninfo = await response.Content.ReadFromJsonAsync<SessionDto>();
         }
         catch (Exception ex)
         {
             Console.WriteLine("Session could not be created: " + ex.Message);
         }
 
-        var httpClient = this.FrontendAPIClient.ApiHttpClient;
+        var httpClient = this.AppPluginService.ApiHttpClient;
 
-        using var Socket = new GarpSocket(httpClient, this.SessionObject.SessionId, this.FrontendAPIClient.CompanyId);
+        using var Socket = new GarpSocket(httpClient, this._sessioninfo.SessionId, this.AppPluginService.CompanyId);
         {
             var system = new GarpSystem(Socket);
 
             await system.AutoLogin(
-                this.FrontendAPIClient.UserId,
-                this.FrontendAPIClient.UserId,
+                this.AppPluginService.UserId,
+                this.AppPluginService.UserId,
                 "net.garpframework.Rapportgenerator.Frontend",
                 (await this.AppState.GetInfoAsync()).License.MaxUsers.ToString())
                 .ConfigureAwait(true);
@@ -203,14 +203,14 @@ public partial class Report_Config
 
             this._reportDefinitions = reportDefinitionTemp;
 
-            this.DeleteSession(this.SessionObject);
+            this.DeleteSession(this._sessioninfo);
             this.OnAlriTecProcessCallback(false);
         }
     }
 
     private async Task<string> DialogAccessValue(string data)
     {
-        var httpClient = this.FrontendAPIClient.ApiHttpClient;
+        var httpClient = this.AppPluginService.ApiHttpClient;
         HttpResponseMessage response = await httpClient.PostAsync("api/Authentication/CreateSession",
            new StringContent(string.Empty, System.Text.Encoding.UTF8, "application/json"));
 
@@ -220,8 +220,8 @@ public partial class Report_Config
             throw new Exception($"Login failed: {response.StatusCode}, {error}");
         }
 
-        this.SessionObject = await response.Content.ReadFromJsonAsync<SessionDto>();
-        using var Socket = new GarpSocket(httpClient, this.SessionObject.SessionId, this.FrontendAPIClient.CompanyId);
+        this._sessioninfo = await response.Content.ReadFromJsonAsync<SessionDto>();
+        using var Socket = new GarpSocket(httpClient, this._sessioninfo.SessionId, this.AppPluginService.CompanyId);
         {
             GarpDataSet ResultSet = await Socket.GetDataSetAsync(data).ConfigureAwait(true);
             return await this.ReportSettingsModal.DialogAccessValue(this, ResultSet);

@@ -266,13 +266,13 @@ namespace zalvoTro.Report.Pages
             var sessionsJson = await AppPluginService.ApiHttpClient.GetStreamAsync(path_sessions);
 
             var sessions = await JsonSerializer.DeserializeAsync<List<SessionDto>>(sessionsJson);
-            jn = sessions?.FirstOrDefault();
-            _path = jn?.NasMapping;
-            _host = jn?.NasMapping;
+            _sessioninfo = sessions?.FirstOrDefault();
+            _path = _sessioninfo?.NasMapping;
+            _host = _sessioninfo?.NasMapping;
             kp = await LoadSettingsAsync();
             _lastSaveDb = kp.Config.LastModification ?? "#";
             _excel = PackageEngine.Create("package");
-            jn.EndPoint = jn.EndPoint?.ToUpper();
+            _sessioninfo.EndPoint = _sessioninfo.EndPoint?.ToUpper();
             await AppState.LoadDataSourceAsync();
            kp = await LoadSettingsAsync();
             kp = await LoadSettingsAsync();
@@ -300,7 +300,7 @@ namespace zalvoTro.Report.Pages
 
         public void Dispose()
         {
-            DeleteSession(jn);
+            DeleteSession(_sessioninfo);
         }
         private async Task<string> HandleInsertVariablesAsync(string url)
         {
@@ -350,7 +350,7 @@ namespace zalvoTro.Report.Pages
                 try
                 {
 
-                    var response = await AppPluginService.ApiHttpClient.PatchAsync($"{AppState.ApiUrl}/api/Session/{jn.SessionId}", JsonContent.Create(content));
+                    var response = await AppPluginService.ApiHttpClient.PatchAsync($"{AppState.ApiUrl}/api/Session/{_sessioninfo.SessionId}", JsonContent.Create(content));
                 }
                 catch { }
 
@@ -488,7 +488,7 @@ namespace zalvoTro.Report.Pages
                         getTextTranslate("ai.report.txt.uploading_file1"),
                         getTextTranslate("ai.report.txt.uploading_file2"),
                         getTextTranslate("ai.report.txt.uploading_file3")
-                    }, jn.TargetLanguage);
+                    }, _sessioninfo.TargetLanguage);
 
 
 

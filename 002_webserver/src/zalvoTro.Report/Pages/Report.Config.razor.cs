@@ -44,13 +44,13 @@ public partial class Report_Config
 
             {   
                 var session = new SessionDto();
-                var response = await pParent.ApiHttpClient.PostAsync($"api/session/create",
+                var response = await AppPluginService.ApiHttpClient.PostAsync($"api/session/create",
                     new StringContent(string.Empty, Encoding.UTF8, "application/json"));
                 response.EnsureSuccessStatusCode();
 
                 session = await response.Content.ReadFromJsonAsync<SessionDto>() ?? new ();
 
-                using (var socket = new GarpSocket(pParent.ApiHttpClient, session.SessionId, pParent.CompanyId))
+                using (var socket = new GarpSocket(AppPluginService.ApiHttpClient, session.SessionId, AppPluginService.CompanyId))
                 {
                     var reportGenerator = new ReportGenerator(socket);
                     reportGenerator.Callback += GetReportGeneratorLabel;
@@ -88,8 +88,8 @@ public partial class Report_Config
         reportModel.Dialog = reportObject.Dialog;
         var reportJson = JsonSerializer.Serialize(reportModel);
 
-        var _httpClient = pParent.ApiHttpClient;
-        session = new SessionDto();
+        var _httpClient = AppPluginService.ApiHttpClient;
+        _sessioninfo = new SessionDto();
         
         var mappingConfig = new MappingConfig() {
             Mapping = new List<MappingRow>()
@@ -100,7 +100,7 @@ public partial class Report_Config
         {
             try
             {
-                var response = await pParent.ApiHttpClient.PostAsync($"api/session/create",
+                var response = await AppPluginService.ApiHttpClient.PostAsync($"api/session/create",
                     new StringContent(string.Empty, Encoding.UTF8, "application/json"));
                 response.EnsureSuccessStatusCode();
                 if (!response.IsSuccessStatusCode)
@@ -109,17 +109,17 @@ public partial class Report_Config
                     throw new Exception($"{LangResource("ErrorCreatingSession")}{response.StatusCode} / {error}");
                 }
                 
-                session = await response.Content.ReadFromJsonAsync<SessionDto>();
+                _sessioninfo = await response.Content.ReadFromJsonAsync<SessionDto>();
             }
             catch(Exception ex)
             {
                 Console.WriteLine($"{LangResource("ExceptionCreatingSession")}{ex.Message}");
             }
-            using GarpSocket _socket = new GarpSocket(_httpClient, session.SessionId, pParent.CompanyId);
+            using GarpSocket _socket = new GarpSocket(_httpClient, _sessioninfo.SessionId, AppPluginService.CompanyId);
             var reportGenerator = new ReportGenerator(_socket);
             reportGenerator.Callback += GetReportGeneratorLabel;
             rawResults = await reportGenerator.RunReportAsync(reportJson, MyBreakAfterPage, this.MyBufferRecordSize, LocalLanguageService.languagePrefix);
-            DeleteSession(session); 
+            DeleteSession(_sessioninfo); 
             await RefreshUI();
         }
         loading = false;
@@ -184,7 +184,7 @@ public partial class Report_Config
                         Answer = d.Answer,
                         IsLocked = true,
                         LockedDate = DateTime.Now,
-                        LockedBy = pParent.UserId
+                        LockedBy = AppPluginService.UserId
                     };
             }
             else

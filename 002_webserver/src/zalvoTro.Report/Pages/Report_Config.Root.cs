@@ -18,9 +18,6 @@ public partial class Report_Config
 {
     // ---- services: one inject each (F1), the fragments' other names point at it
     private ISnackbar snackbar => SnackbarRef;
-    private IAppPluginService FrontendAPIClient => AppPluginService;
-    private IAppPluginService pParent => AppPluginService;
-    private IAppPluginService 쟋쟱 => AppPluginService;
 
     // ---- localisation: every helper goes through LocalLanguageService (getTextTranslate, F1)
     internal string Translate(string key) => getTextTranslate(key);
@@ -35,11 +32,7 @@ public partial class Report_Config
     private string GetCsString(string key) => getTextTranslate(key);
 
     // ---- session, settings
-    private SessionDto jn { get => _sessioninfo; set => _sessioninfo = value; }
-    private SessionDto SessionObject { get => _sessioninfo; set => _sessioninfo = value; }
-    private SessionDto session { get => _sessioninfo; set => _sessioninfo = value; }
     private PluginSettings.Settings kp { get => currentSettings; set => currentSettings = value; }
-    private PluginSettings.Settings mySettings { get => currentSettings; set => currentSettings = value; }
 
     // ---- tree, selection
     // F17: a root whose children are the folders of both tree roots (the folders hold the mapped reports)
@@ -54,8 +47,6 @@ public partial class Report_Config
 
     // ---- definitions, mapping rows, validation
     private List<MappingRow> kc { get => Rows; set => Rows = value; }
-    private List<MappingRow> _mapovani { get => Rows; set => Rows = value; }
-    private List<MappingRow> mapping { get => Rows; set => Rows = value; }
     private MappingValidationResult? lf;
 
     // ---- dialog answers: the report's dialog (jx), locked answers, question sets

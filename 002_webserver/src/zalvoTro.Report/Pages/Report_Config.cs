@@ -77,7 +77,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             }
 
             kk = null;    
-            this.mapping = new List<MappingRow>();
+            this.Rows = new List<MappingRow>();
             isEditable = true;
             await InvokeAsync(StateHasChanged);
             snackbar.Add(string.Concat(L(ho.hhx), ho.lo ,mappingFileName), Severity.Success);
@@ -116,7 +116,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         int changed = 0, unchanged = 0, cleared = 0, missing = 0;
 
         var fechos = new List<MappingRow>();
-        foreach(var row in mapping.Where(x => x.error == true))
+        foreach(var row in Rows.Where(x => x.error == true))
         {
             var source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
                 Fention(row.FileName, r.FileName) &&
@@ -144,12 +144,12 @@ public partial class Report_Config : ComponentBase, IDisposable
 
         foreach (var row in fechos)
         {
-            mapping.Remove(row);
+            Rows.Remove(row);
             cleared++;
         }
 
 
-        foreach (var row in mapping.Where(x => x.error == false).ToList())
+        foreach (var row in Rows.Where(x => x.error == false).ToList())
         {
             
             var source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
@@ -180,7 +180,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                 // 1. Check for celula duplicada (excluindo a si mesma pelo mesmo nome de ficheiro)
                 if (newCell != ho.nho && oldCell != newCell)
                 {
-                    var duplicateRow = mapping.FirstOrDefault(r => string.Equals(r.FileName, row.FileName, StringComparison.OrdinalIgnoreCase) && string.Equals(r.Cell, newCell, StringComparison.OrdinalIgnoreCase));
+                    var duplicateRow = Rows.FirstOrDefault(r => string.Equals(r.FileName, row.FileName, StringComparison.OrdinalIgnoreCase) && string.Equals(r.Cell, newCell, StringComparison.OrdinalIgnoreCase));
                     if (duplicateRow != null)
                     {
                         System.Console.WriteLine($"{ho.oiq}{oldCell}{ho.oir}{newCell}{ho.ois}{duplicateRow.Cell}");
@@ -215,7 +215,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
         foreach(var row in fechos)
         {
-            mapping.Remove(row);
+            Rows.Remove(row);
             cleared++;
         }
 

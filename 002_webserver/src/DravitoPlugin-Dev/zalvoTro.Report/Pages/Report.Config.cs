@@ -14,7 +14,7 @@ using System.Text.Json;
 public partial class Report_Config: ComponentBase, IDisposable {
     private async Task<string> GetPromptAsync(string fileName) {
         var prompt   = string.Empty;
-        var garpSock = new GarpSocket(AppPluginService.ApiHttpClient, jn?.SessionId, AppPluginService.CompanyId);
+        var garpSock = new GarpSocket(AppPluginService.ApiHttpClient, _sessioninfo?.SessionId, AppPluginService.CompanyId);
         try {
             var p04      = new GarpDataSet();
             p04          = await GarpTable.InitTableAsync(garpSock, I18n.P04, [I18n.P04_01, I18n.P04_22, I18n.P04_28]);

@@ -35,16 +35,16 @@ public partial class Report_Config : IDisposable
 
         var settings_ = await GetSettingsAsync();
         var settings = settings_;
-        mySettings = settings;
+        currentSettings = settings;
 
-        MyBreakAfterPage = mySettings.Magic.BreakAfterPage;
-        MyCandidateStartPart = mySettings.Magic.CandidateStartPart;
-        MyCandidateEndPart = mySettings.Magic.CandidateEndPart;
-        MyDistinctCount = mySettings.Magic.DistinctCount;
-        MyHoldFactor = mySettings.Magic.HoldFactor;
+        MyBreakAfterPage = currentSettings.Magic.BreakAfterPage;
+        MyCandidateStartPart = currentSettings.Magic.CandidateStartPart;
+        MyCandidateEndPart = currentSettings.Magic.CandidateEndPart;
+        MyDistinctCount = currentSettings.Magic.DistinctCount;
+        MyHoldFactor = currentSettings.Magic.HoldFactor;
 
-        MyBufferRecordSize = mySettings.Config.BufferRecordSize;
-        if (!mySettings.Config.UseBufferReading) MyBufferRecordSize = -1;
+        MyBufferRecordSize = currentSettings.Config.BufferRecordSize;
+        if (!currentSettings.Config.UseBufferReading) MyBufferRecordSize = -1;
 
         try
         {

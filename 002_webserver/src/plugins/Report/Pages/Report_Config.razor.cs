@@ -234,7 +234,7 @@ namespace zalvoTro.Report.Pages
 
         private async Task<List<ReportNode>> GetReportNodesAsync(string reportType)
         {
-            session = new SessionDto();
+            _sessioninfo = new SessionDto();
             try
             {
                 var response = await AppPluginService.ApiHttpClient.PostAsync(sessionEndpoint,
@@ -245,7 +245,7 @@ namespace zalvoTro.Report.Pages
                     string errorMsg = await response.Content.ReadAsStringAsync();
                     throw new Exception($"t??{response.StatusCode}~??{errorMsg}");
                 }
-                session = await response.Content.ReadFromJsonAsync<SessionDto>();
+                _sessioninfo = await response.Content.ReadFromJsonAsync<SessionDto>();
             }
             catch (Exception ex)
             {
@@ -255,7 +255,7 @@ namespace zalvoTro.Report.Pages
             var reportIds = _reports.Where(r => r.Id != Guid.Empty.ToString()).SelectMany(r => r.Id.Split(",")).ToArray();
 
             List<ReportNode> nodes;
-            using (var socket = new GarpSocket(AppPluginService.ApiHttpClient, session.SessionId, AppPluginService.CompanyId))
+            using (var socket = new GarpSocket(AppPluginService.ApiHttpClient, _sessioninfo.SessionId, AppPluginService.CompanyId))
             {
                 var generator = new ReportGenerator(socket);
                 generator.Callback += Callback;
@@ -264,7 +264,7 @@ namespace zalvoTro.Report.Pages
                     : await generator.GetReportsBufferedAsync(reportType, reportIds, MyBufferRecordSize, LocalLanguageService.languagePrefix).ConfigureAwait(true);
             }
 
-            DeleteSession(session);
+            DeleteSession(_sessioninfo);
             return nodes;
         }
     }
