@@ -144,12 +144,12 @@ public partial class Report_Config
 
         // Pidgin Locked Prüfen
         if (lc.Any() == false
-            && dialogLocked.Any()
+            && _lockedDialogAnswers.Any()
             && dialogLockForce.Any() == false)
         {
             var result = await DialogService.ShowMessageBox(
                         LangResource("DialogTitlesperrstatus"),
-                        ((MarkupString)LangResource("DialogQuestionLockpigeon").Replace("{COUNT}", dialogLocked.Count.ToString()) ),
+                        ((MarkupString)LangResource("DialogQuestionLockpigeon").Replace("{COUNT}", _lockedDialogAnswers.Count.ToString()) ),
                         LangResource("DialogButtondelockierung"),
                         LangResource("DialogButtonCancel"), null,
                         new DialogOptions()
@@ -163,14 +163,14 @@ public partial class Report_Config
 
         if(lc.Any() == false 
             && dialogLockForce.Any() == false 
-            && dialogLocked.Any() == false
+            && _lockedDialogAnswers.Any() == false
             && dialogUnLock.Any() == false )
         {
             snackbar.Add(LangResource("SnackbarChangeSomething"), Severity.Info);
             return;
         }
 
-        dialogLocked.Clear();
+        _lockedDialogAnswers.Clear();
 
         // alle gesperrten holen
         foreach (var item in lc)
@@ -178,7 +178,7 @@ public partial class Report_Config
             var d = reportObject.Dialog?.FirstOrDefault(x=>x.Question == item);
             if(d != null)
             {
-                dialogLocked[item] = new LockedDialogAnswer
+                _lockedDialogAnswers[item] = new LockedDialogAnswer
                     {
                         Question = item,
                         Answer = d.Answer,
@@ -200,11 +200,11 @@ public partial class Report_Config
         if (!string.IsNullOrEmpty(kk.FileName))
         { 
             await reportUpload();
-            snackbar.Add($"{LangResource("SnackbarReportPosted")}{dialogLocked.Count}{LangResource("SnackbarReportPostedTrail")}", Severity.Success);
+            snackbar.Add($"{LangResource("SnackbarReportPosted")}{_lockedDialogAnswers.Count}{LangResource("SnackbarReportPostedTrail")}", Severity.Success);
         }
         else
         {
-            snackbar.Add(LangResource("SnackbarBadthere").Replace("{COUNT}", dialogLocked.Count.ToString() ), Severity.Info);
+            snackbar.Add(LangResource("SnackbarBadthere").Replace("{COUNT}", _lockedDialogAnswers.Count.ToString() ), Severity.Info);
         }
     }
 

@@ -74,7 +74,6 @@ public partial class Report_Config
     private ReportNode currentReportHeader = new();
 
     // ---- questions the user locks (dialogNotLocked), unlocks (dialogUnLock) and forces open (dialogLockForce)
-    private Dictionary<string, LockedDialogAnswer> dialogLocked { get => _lockedDialogAnswers; set => _lockedDialogAnswers = value; }
     private HashSet<string> dialogUnLock = new();
     private HashSet<string> dialogLockForce = new();
     private bool IsAnswerLocked(string question) => IsQuestionLocked(question);
