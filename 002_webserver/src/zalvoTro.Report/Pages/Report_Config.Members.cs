@@ -22,7 +22,6 @@ public partial class Report_Config
     private bool ky;
     private bool loading;
     private string jv = string.Empty;
-    private string _jsonStatusMessage { get => jv; set => jv = value; }
     private void SetLoading(bool value) { loading = value; if (!value) jv = string.Empty; }
     private void winOpen(bool value) => SetLoading(value);
     private void ZobrazitProgres(bool value) => SetLoading(value);

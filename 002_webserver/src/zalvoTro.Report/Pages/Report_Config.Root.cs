@@ -27,7 +27,6 @@ public partial class Report_Config
     private string Lang(string key) => getTextTranslate(key);
     private string Lng(string key) => getTextTranslate(key);
     private string GetText(string key) => getTextTranslate(key);
-    private string T(string key) => getTextTranslate(key);
     private string LangResource(string key) => getTextTranslate(key);
     private string GetCsString(string key) => getTextTranslate(key);
 
