@@ -98,7 +98,7 @@ public partial class Report : ComponentBase, IDisposable
     private async Task WaitWebSocketAsync()
     {
         var ws = new ClientWebSocket();
-        var websocketUrl = $"ws://127.0.0.1:20002/ws/REPORT.{UserId}/";
+        var websocketUrl = GetWebSocketUrl();
         Console.WriteLine($"[{DateTime.Now.ToString()}] websocketUrl {websocketUrl})");
 
         try
@@ -219,7 +219,7 @@ public partial class Report : ComponentBase, IDisposable
 
     private bool IsMatchFilter(string value, ColumnFilter filter, ColumnOption option)
     {
-        switch (filter.Operator)
+        switch ((FilterOperator)filter.Operator)
         {
             case FilterOperator.Contains:
                 return value.Contains(filter.Value, StringComparison.OrdinalIgnoreCase);
@@ -379,7 +379,6 @@ public partial class Report : ComponentBase, IDisposable
             {
                 Page = state.Page,
                 PageSize = state.PageSize,
-                Columns = new List<ColumnState>()
             };
             GridData<DynamicRow>? gridData = new GridData<DynamicRow>()
             {
@@ -516,10 +515,10 @@ public partial class Report : ComponentBase, IDisposable
                 try
                 {
                     int fullYear = 2000 + year;
-                    DateTime firstDayOfYear = new DateTime(fullYear, 1, 1);
+                    DateTime firstDayOfYear = new DateTime(fullYear, month, 1);
                     int diffToMonday = DayOfWeek.Monday - firstDayOfYear.DayOfWeek;
                     DateTime firstMondayOfYear = firstDayOfYear.AddDays(diffToMonday > 0 ? diffToMonday - 7 : diffToMonday);
-                    DateTime targetMonday = firstMondayOfYear.AddDays((month - 1) * 7 + (week - 1));
+                    DateTime targetMonday = firstMondayOfYear.AddDays((week - 1) * 7);
 
                     return targetMonday.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 }
@@ -557,10 +556,10 @@ public partial class Report : ComponentBase, IDisposable
                 try
                 {
                     int fullYear = 2000 + year;
-                    DateTime firstDayOfYear = new DateTime(fullYear, 1, 1);
+                    DateTime firstDayOfYear = new DateTime(fullYear, month, 1);
                     int diffToMonday = DayOfWeek.Monday - firstDayOfYear.DayOfWeek;
                     DateTime firstMondayOfYear = firstDayOfYear.AddDays(diffToMonday > 0 ? diffToMonday - 7 : diffToMonday);
-                    return firstMondayOfYear.AddDays((month - 1) * 7 + (week - 1));
+                    return firstMondayOfYear.AddDays((week - 1) * 7);
                 }
                 catch
                 {
@@ -685,7 +684,7 @@ public partial class Report : ComponentBase, IDisposable
     {
         foreach (var a in _lockedDialogAnswers.Values.Where(x => x.IsLocked))
         {
-            var dlg = _reportModel.Dialog.FirstOrDefault(x => x.Text == a.TextKey);
+            var dlg = _reportModel.Dialog.FirstOrDefault(x => x.Question == a.Question);
             if (dlg != null)
             {
                 dlg.Answer = a.Answer;
