@@ -22,8 +22,8 @@ namespace zalvoTro.Report.Pages
         {
             try
             {
-                var fileName = a.ho.쟊잚() + 쟋쟱.UserId + a.ho.읻();
-                var rawStr = await 쟋쟯.GetFile(쟋쟱, fileName);
+                var fileName = a.ho.쟊잚() + AppPluginService.UserId + a.ho.읻();
+                var rawStr = await AppHelper.GetFile(AppPluginService, fileName);
                 if (!string.IsNullOrWhiteSpace(rawStr))
                 {
                     var settings = JsonSerializer.Deserialize<PluginSettings.Settings>(rawStr);
@@ -34,7 +34,7 @@ namespace zalvoTro.Report.Pages
                 }
 
                 var defaultFileName = a.ho.쟓잼();
-                var defaultRawStr = await 쟋쟯.GetFile(쟋쟱, defaultFileName);
+                var defaultRawStr = await AppHelper.GetFile(AppPluginService, defaultFileName);
                 if (!string.IsNullOrWhiteSpace(defaultRawStr))
                 {
                     var settings = JsonSerializer.Deserialize<PluginSettings.Settings>(defaultRawStr);
@@ -59,19 +59,19 @@ namespace zalvoTro.Report.Pages
 
             try
             {
-                var fileName = System.IO.Path.Combine(쟋쟯.PluginPath, a.ho.쟄쟵() + node.FileName);
-                var bytes = await 쟋쟱.ApiHttpClient.GetByteArrayAsync(fileName);
+                var fileName = System.IO.Path.Combine(AppHelper.PluginPath, a.ho.쟄쟵() + node.FileName);
+                var bytes = await AppPluginService.ApiHttpClient.GetByteArrayAsync(fileName);
                 var raw = Encoding.UTF8.GetString(bytes);
                 if (string.IsNullOrEmpty(raw))
                     return;
 
                 var config = JsonSerializer.Deserialize<MappingConfig>(raw);
                 kc = config?.Mapping ?? new List<MappingRow>();
-                lb = config?.LockedDialogAnswers ?? new Dictionary<string, LockedDialogAnswer>();
+                _lockedDialogAnswers = config?.LockedDialogAnswers ?? new Dictionary<string, LockedDialogAnswer>();
                 ld = config?.DateFormatQuestions ?? new HashSet<string>();
                 lc.Clear();
                 le.Clear();
-                foreach (var answer in lb.Values.Where(a => !string.IsNullOrWhiteSpace(a.Question)))
+                foreach (var answer in _lockedDialogAnswers.Values.Where(a => !string.IsNullOrWhiteSpace(a.Question)))
                 {
                     lc.Add(answer.Question);
                 }
@@ -90,7 +90,7 @@ namespace zalvoTro.Report.Pages
             {
                 Console.WriteLine(a.ho.쟓쟲() + ex.Message);
                 kc = new List<MappingRow>();
-                lb = new Dictionary<string, LockedDialogAnswer>();
+                _lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
                 lc.Clear();
                 le.Clear();
             }
@@ -98,10 +98,10 @@ namespace zalvoTro.Report.Pages
         
         private async Task<zalvoTro.Report.Models.ReportWrapper> LoadReportWrapperAsync()
         {
-            var reportPath = System.IO.Path.Combine(쟋쟯.PluginPath, a.ho.쟓잖());
+            var reportPath = System.IO.Path.Combine(AppHelper.PluginPath, a.ho.쟓잖());
             try
             {
-                var bytes = await 쟋쟱.ApiHttpClient.GetByteArrayAsync(reportPath);
+                var bytes = await AppPluginService.ApiHttpClient.GetByteArrayAsync(reportPath);
 
                 return System.Text.Json.JsonSerializer.Deserialize<zalvoTro.Report.Models.ReportWrapper>(
                         System.Text.Encoding.UTF8.GetString(bytes)
@@ -115,10 +115,10 @@ namespace zalvoTro.Report.Pages
         
         private async Task<zalvoTro.Report.Models.UserDialogAnswers> LoadUserDialogAnswersAsync()
         {
-            var fileName = System.IO.Path.Combine(쟋쟯.PluginPath, a.ho.쟓쟗() + 쟋쟱.UserId + a.ho.읻());
+            var fileName = System.IO.Path.Combine(AppHelper.PluginPath, a.ho.쟓쟗() + AppPluginService.UserId + a.ho.읻());
             try
             {
-                var bytes = await 쟋쟱.ApiHttpClient.GetByteArrayAsync(fileName);
+                var bytes = await AppPluginService.ApiHttpClient.GetByteArrayAsync(fileName);
 
                 return System.Text.Json.JsonSerializer.Deserialize<zalvoTro.Report.Models.UserDialogAnswers>(
                         System.Text.Encoding.UTF8.GetString(bytes)
@@ -139,10 +139,10 @@ namespace zalvoTro.Report.Pages
                 return;
             }
 
-            if (jz?.reportDefinition == null)
+            if (_reportDefinitions?.reportDefinition == null)
                 return;
 
-            var reportDef = jz.reportDefinition.FirstOrDefault(r => r.CELL.ToString() == mapKey);
+            var reportDef = _reportDefinitions.reportDefinition.FirstOrDefault(r => r.CELL.ToString() == mapKey);
             if (reportDef == null)
                 return;            
             

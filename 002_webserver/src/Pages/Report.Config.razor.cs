@@ -40,9 +40,9 @@ public partial class Report_Config
 
     private void RenderCellChips(RenderTreeBuilder builder)
     {
-        if (reportDefinitions?.reportDefinition != null)
+        if (_reportDefinitions?.reportDefinition != null)
         {
-            foreach (var cell in reportDefinitions.reportDefinition.Where(x => !string.IsNullOrEmpty(x.KD3)))
+            foreach (var cell in _reportDefinitions.reportDefinition.Where(x => !string.IsNullOrEmpty(x.KD3)))
             {
                 string cellText = cell.CELL.ToString();
                 string cellLabel = cellText + " - " + cell.Description;
@@ -69,7 +69,7 @@ public partial class Report_Config
 
     private void SetSelectedXml(string value)
     {
-        selectedXml = value;
+        km = value;
     }
 
     private void RenderSelectFileText(RenderTreeBuilder builder)
@@ -149,11 +149,11 @@ public partial class Report_Config
         builder.CloseElement();
         builder.AddMarkupContent(814, "\n");
         builder.OpenComponent<MudTable<ReportRawFormat>>(815);
-        builder.AddComponentParameter(816, nameof(MudTable<ReportRawFormat>.Items), (IEnumerable<ReportRawFormat>)reportRawFormats);
-        builder.AddComponentParameter(817, nameof(MudTable<ReportRawFormat>.Hover), pluginSettings.Config.GridHover);
-        builder.AddComponentParameter(818, nameof(MudTable<ReportRawFormat>.Dense), pluginSettings.Config.GridDense);
-        builder.AddComponentParameter(819, nameof(MudTable<ReportRawFormat>.Bordered), pluginSettings.Config.GridBordered);
-        builder.AddComponentParameter(820, nameof(MudTable<ReportRawFormat>.Striped), pluginSettings.Config.GridStriped);
+        builder.AddComponentParameter(816, nameof(MudTable<ReportRawFormat>.Items), (IEnumerable<ReportRawFormat>)rawFormats);
+        builder.AddComponentParameter(817, nameof(MudTable<ReportRawFormat>.Hover), currentSettings.Config.GridHover);
+        builder.AddComponentParameter(818, nameof(MudTable<ReportRawFormat>.Dense), currentSettings.Config.GridDense);
+        builder.AddComponentParameter(819, nameof(MudTable<ReportRawFormat>.Bordered), currentSettings.Config.GridBordered);
+        builder.AddComponentParameter(820, nameof(MudTable<ReportRawFormat>.Striped), currentSettings.Config.GridStriped);
         builder.AddComponentParameter(821, nameof(MudTable<ReportRawFormat>.FixedHeader), true);
         builder.AddComponentParameter(822, nameof(MudTable<ReportRawFormat>.Height), "200px");
         builder.AddComponentParameter(823, nameof(MudTable<ReportRawFormat>.HeaderContent), (RenderFragment)RenderTemplatesTableHeader);
@@ -236,7 +236,7 @@ public partial class Report_Config
 
     private void RenderTemplatesCount(RenderTreeBuilder builder)
     {
-        builder.AddContent(876, Localize(LanguageKeys.cp_templates_found_format).Replace("{0}", reportRawFormats.Count.ToString()));
+        builder.AddContent(876, Localize(LanguageKeys.cp_templates_found_format).Replace("{0}", rawFormats.Count.ToString()));
     }
 
     private void RenderLoadingPaper(RenderTreeBuilder builder)
@@ -266,7 +266,7 @@ public partial class Report_Config
 
     private void RenderLoadingMessage(RenderTreeBuilder builder)
     {
-        builder.AddContent(898, loadingMessage);
+        builder.AddContent(898, jv);
     }
 
     private void SetDrawerOpen(bool value)

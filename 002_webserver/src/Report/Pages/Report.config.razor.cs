@@ -12,13 +12,13 @@ public partial class Report_Config : ComponentBase, IDisposable
 {
     private async Task GenerovatMapovani()
     {
-        _jsonStatusMessage = Lng(HlaseniZahajeniGenerovani);
+        jv = Lng(HlaseniZahajeniGenerovani);
         await InvokeAsync(StateHasChanged);
-        _mapovani.Clear();
+        Rows.Clear();
 
-        if (_filtrovaneAsociace?.reportDefinition != null && _jsonData != null && _jsonData.Count > 0)
+        if (_reportDefinitions?.reportDefinition != null && rawResults != null && rawResults.Count > 0)
         {
-            var filtrovaneDefinice = _filtrovaneAsociace.reportDefinition
+            var filtrovaneDefinice = _reportDefinitions.reportDefinition
                 .Where(d => d.KD1 != null
                             && int.TryParse(d.KD1, out int kd1Val)
                             && !RequiredKd1Common.Contains(kd1Val)
@@ -32,9 +32,9 @@ public partial class Report_Config : ComponentBase, IDisposable
                 var pocetZiskanychHodnot = new Dictionary<int, int>();
                 var ziskaneHodnoty = new Dictionary<int, HashSet<string>>();
 
-                foreach (var group in _jsonData)
+                foreach (var group in rawResults)
                 {
-                    _jsonStatusMessage = Lng(HlaseniGeneruji).Replace(StringPouzeHlaska, (_jsonData.IndexOf(group) + 1).ToString()).Replace(StringPouzeBloky, _jsonData.Count.ToString());
+                    jv = Lng(HlaseniGeneruji).Replace(StringPouzeHlaska, (rawResults.IndexOf(group) + 1).ToString()).Replace(StringPouzeBloky, rawResults.Count.ToString());
                     await InvokeAsync(StateHasChanged);
                     if (group != null)
                     {
@@ -58,7 +58,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                     }
                 }
 
-                _jsonStatusMessage = Lng(HlaseniSeskupeniReport);
+                jv = Lng(HlaseniSeskupeniReport);
                 await InvokeAsync(StateHasChanged);
                 var dostupneReportyIds = filtrovaneDefinice
                     .Where(d => d.KD3 != null && _vybraneCastiReportu.Any(cast => d.KD3.Contains(cast)))
@@ -69,10 +69,10 @@ public partial class Report_Config : ComponentBase, IDisposable
                 var candidateReports = filtrovaneDefinice;
                 if (dostupneReportyIds.Any())
                 {
-                    _jsonStatusMessage = Lng(HlaseniVzdalenost).Replace(StringPouzeVzdalenost, HlaseniVzdalenostSplneno);
+                    jv = Lng(HlaseniVzdalenost).Replace(StringPouzeVzdalenost, HlaseniVzdalenostSplneno);
                     await InvokeAsync(StateHasChanged);
                     int optimalniInterval = -1;
-                    for (int d = _mappingMezniVzdalenost; d <= _mappingMaximalniVzdalenost; d++)
+                    for (int d = MyCandidateStartPart; d <= MyCandidateEndPart; d++)
                     {
                         if (candidateReports.Any(def => ziskaneHodnoty.ContainsKey(def.CELL) && ziskaneHodnoty[def.CELL].Count <= d))
                         {
@@ -83,7 +83,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
                     if (optimalniInterval != -1)
                     {
-                        _jsonStatusMessage = Lng(HlaseniVzdalenost).Replace(StringPouzeVzdalenost, optimalniInterval.ToString());
+                        jv = Lng(HlaseniVzdalenost).Replace(StringPouzeVzdalenost, optimalniInterval.ToString());
                         await InvokeAsync(StateHasChanged);
                         var bezKonstantniValues = candidateReports.Where(d => ziskaneHodnoty.ContainsKey(d.CELL) && ziskaneHodnoty[d.CELL].Count > RequiredKd1Common.Count).ToList();
 
@@ -92,7 +92,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
                         if (platneKlice.Any())
                         {
-                            _jsonStatusMessage = Lng(HlaseniVyberKandidatu);
+                            jv = Lng(HlaseniVyberKandidatu);
                             await InvokeAsync(StateHasChanged);
                             var relevantCandidates = platneKlice.Where(key => ziskaneHodnoty.ContainsKey(key) && ziskaneHodnoty[key].Count == optimalniInterval).ToList();
 
@@ -103,7 +103,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
                             int maxPocetVyskytu = relevantCandidates.Max(key => pocetZiskanychHodnot[key]);
 
-                            _jsonStatusMessage = Lng(HlaseniNejlepsiSloupec);
+                            jv = Lng(HlaseniNejlepsiSloupec);
                             await InvokeAsync(StateHasChanged);
                             var finalniSkupinaKlicu = relevantCandidates.Where(key => pocetZiskanychHodnot[key] == maxPocetVyskytu).ToList();
 
@@ -116,7 +116,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                             await InvokeAsync(StateHasChanged);
                             var holdKeys = new HashSet<int>(platneKlice.Where(key => ziskaneHodnoty.ContainsKey(key) && ziskaneHodnoty[key].Count < optimalniInterval));
 
-                            _jsonStatusMessage = Lng(HlaseniVytvareniRadku);
+                            jv = Lng(HlaseniVytvareniRadku);
                             await InvokeAsync(StateHasChanged);
                             foreach (var key in platneKlice)
                             {
@@ -138,12 +138,12 @@ public partial class Report_Config : ComponentBase, IDisposable
                                     Hold = holdKeys.Contains(key),
                                     Sum = false
                                 };
-                                _mapovani.Add(newRow);
+                                Rows.Add(newRow);
                             }
 
-                            _mapovani = _mapovani.OrderBy(k => k.Row).ThenBy(k => k.Column).ToList();
+                            Rows = Rows.OrderBy(k => k.Row).ThenBy(k => k.Column).ToList();
 
-                            _jsonStatusMessage = Lng(HlaseniUkonceniGenerovani);
+                            jv = Lng(HlaseniUkonceniGenerovani);
                             await InvokeAsync(StateHasChanged);
                             await Task.Delay(400);
                             ZobrazitProgres(false);
@@ -174,9 +174,9 @@ public partial class Report_Config : ComponentBase, IDisposable
             int smazano = 0;
 
             var smazatPolozky = new List<MappingRow>();
-            foreach (var polozka in _mapovani.Where(r => r.Format != null && r.Format.StartsWith(InterniFormatPrefix)).ToList())
+            foreach (var polozka in Rows.Where(r => r.Format != null && r.Format.StartsWith(InterniFormatPrefix)).ToList())
             {
-                if (_filtrovaneAsociace!.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == polozka.Cell) == null)
+                if (_reportDefinitions!.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == polozka.Cell) == null)
                 {
                     smazatPolozky.Add(polozka);
                 }
@@ -184,20 +184,20 @@ public partial class Report_Config : ComponentBase, IDisposable
 
             foreach (var polozka in smazatPolozky)
             {
-                _mapovani.Remove(polozka);
+                Rows.Remove(polozka);
                 smazano++;
             }
 
-            var existujiciRadky = _mapovani
+            var existujiciRadky = Rows
                 .Where(r => r.Format != null && r.Format.StartsWith(PrefixReport))
                 .ToList();
 
             foreach (var radek in existujiciRadky)
             {
-                var definice = _filtrovaneAsociace!.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == radek.Cell);
+                var definice = _reportDefinitions!.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == radek.Cell);
                 if (definice == null)
                 {
-                    definice = _filtrovaneAsociace.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == Regex.Replace(radek.Format!, @"\D", ""));
+                    definice = _reportDefinitions.reportDefinition!.FirstOrDefault(d => d.CELL.ToString() == Regex.Replace(radek.Format!, @"\D", ""));
                 }
 
                 if (definice != null)
@@ -261,7 +261,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
             if (smazano > 0)
             {
-                _vstupniZpravy.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Ok)
+                SnackbarRef.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Ok)
                     .Replace(StringVarSablonaZmeny, aktualizovano.ToString())
                     .Replace(StringVarSablonaNeni, pocetNenalezenoVSablone.ToString())
                     .Replace(StringVarSablonaSmazano, smazano.ToString())
@@ -270,7 +270,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             }
             else if (celkemNalezenoVSablone > 0)
             {
-                _vstupniZpravy.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Diff)
+                SnackbarRef.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Diff)
                     .Replace(StringVarSablonaZmeny, aktualizovano.ToString())
                     .Replace(StringVarSablonaNeni, pocetNenalezenoVSablone.ToString())
                     .Replace(StringVarSablonaNalezeno, celkemNalezenoVSablone.ToString()), Severity.Warning,
@@ -278,13 +278,13 @@ public partial class Report_Config : ComponentBase, IDisposable
             }
             else if (pocetNenalezenoVSablone > 0)
             {
-                _vstupniZpravy.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Missing)
+                SnackbarRef.Add(Lng(Loc.MessageText.Ptani_Reports_Template_Missing)
                     .Replace(StringVarSablonaZmeny, aktualizovano.ToString())
                     .Replace(StringVarSablonaNeni, pocetNenalezenoVSablone.ToString()), Severity.Warning);
             }
             else
             {
-                _vstupniZpravy.Add(Lng(Loc.MessageText.Ptani_Reports_Template_None)
+                SnackbarRef.Add(Lng(Loc.MessageText.Ptani_Reports_Template_None)
                     .Replace(StringPouzeBloky, aktualizovano.ToString())
                     , Severity.Success);
             }

@@ -33,7 +33,7 @@ public partial class Report_Config
         try
         {
             loading = true;
-            sloading = LangResource("StartReport");
+            jv = LangResource("StartReport");
 
             reportModel.RangeFrom = reportObject.RangeFrom;
             reportModel.RangeTo = reportObject.RangeTo;
@@ -44,23 +44,23 @@ public partial class Report_Config
 
             {   
                 var session = new SessionDto();
-                var response = await pParent.ApiHttpClient.PostAsync($"api/session/create",
+                var response = await AppPluginService.ApiHttpClient.PostAsync($"api/session/create",
                     new StringContent(string.Empty, Encoding.UTF8, "application/json"));
                 response.EnsureSuccessStatusCode();
 
                 session = await response.Content.ReadFromJsonAsync<SessionDto>() ?? new ();
 
-                using (var socket = new GarpSocket(pParent.ApiHttpClient, session.SessionId, pParent.CompanyId))
+                using (var socket = new GarpSocket(AppPluginService.ApiHttpClient, session.SessionId, AppPluginService.CompanyId))
                 {
                     var reportGenerator = new ReportGenerator(socket);
                     reportGenerator.Callback += GetReportGeneratorLabel;
-                    rawFormats = await reportGenerator.RawReportAsync(reportJson, this.path);
+                    rawFormats = await reportGenerator.RawReportAsync(reportJson, this.MyBufferRecordSize);
                 }
                 DeleteSession(session); 
             }
 
             loading = false;
-            sloading = string.Empty;
+            jv = string.Empty;
             await InvokeAsync(StateHasChanged);
 
             snackbar.Add(
@@ -71,7 +71,7 @@ public partial class Report_Config
         catch (Exception ex)
         {
             loading = false;
-            sloading = string.Empty;
+            jv = string.Empty;
             Console.WriteLine($"{LangResource("ConsoleException")}{ex.Message}"); 
             snackbar.Add($"{LangResource("SnackbarException")}{ex.Message}", Severity.Error);
             await InvokeAsync(StateHasChanged);
@@ -81,26 +81,26 @@ public partial class Report_Config
     private async Task RunReportParallel()
     {
         loading = true;
-        sloading = LangResource("StartReport");
+        jv = LangResource("StartReport");
         reportModel.RangeFrom = reportObject.RangeFrom;
         reportModel.RangeTo = reportObject.RangeTo;
         reportModel.Date = reportObject.Date;
         reportModel.Dialog = reportObject.Dialog;
         var reportJson = JsonSerializer.Serialize(reportModel);
 
-        var _httpClient = pParent.ApiHttpClient;
-        session = new SessionDto();
+        var _httpClient = AppPluginService.ApiHttpClient;
+        _sessioninfo = new SessionDto();
         
         var mappingConfig = new MappingConfig() {
             Mapping = new List<MappingRow>()
         };
 
-        sloading = LangResource("CreateSession");
+        jv = LangResource("CreateSession");
         await InvokeAsync(StateHasChanged);
         {
             try
             {
-                var response = await pParent.ApiHttpClient.PostAsync($"api/session/create",
+                var response = await AppPluginService.ApiHttpClient.PostAsync($"api/session/create",
                     new StringContent(string.Empty, Encoding.UTF8, "application/json"));
                 response.EnsureSuccessStatusCode();
                 if (!response.IsSuccessStatusCode)
@@ -109,17 +109,17 @@ public partial class Report_Config
                     throw new Exception($"{LangResource("ErrorCreatingSession")}{response.StatusCode} / {error}");
                 }
                 
-                session = await response.Content.ReadFromJsonAsync<SessionDto>();
+                _sessioninfo = await response.Content.ReadFromJsonAsync<SessionDto>();
             }
             catch(Exception ex)
             {
                 Console.WriteLine($"{LangResource("ExceptionCreatingSession")}{ex.Message}");
             }
-            using GarpSocket _socket = new GarpSocket(_httpClient, session.SessionId, pParent.CompanyId);
+            using GarpSocket _socket = new GarpSocket(_httpClient, _sessioninfo.SessionId, AppPluginService.CompanyId);
             var reportGenerator = new ReportGenerator(_socket);
             reportGenerator.Callback += GetReportGeneratorLabel;
-            rawResults = await reportGenerator.RunReportAsync(reportJson, dictFee, this.path, _appState.languagePrefix);
-            DeleteSession(session); 
+            rawResults = await reportGenerator.RunReportAsync(reportJson, MyBreakAfterPage, this.MyBufferRecordSize, LocalLanguageService.languagePrefix);
+            DeleteSession(_sessioninfo); 
             await RefreshUI();
         }
         loading = false;
@@ -136,20 +136,20 @@ public partial class Report_Config
             return;
         }
 
-        if (rawFormat == null)
+        if (kk == null)
         {
             snackbar.Add(LangResource("SnackbarRunreport"), Severity.Warning);
             return;
         }
 
         // Pidgin Locked Prüfen
-        if (dialogNotLocked.Any() == false
-            && dialogLocked.Any()
+        if (lc.Any() == false
+            && _lockedDialogAnswers.Any()
             && dialogLockForce.Any() == false)
         {
-            var result = await _dialog.ShowMessageBox(
+            var result = await DialogService.ShowMessageBox(
                         LangResource("DialogTitlesperrstatus"),
-                        ((MarkupString)LangResource("DialogQuestionLockpigeon").Replace("{COUNT}", dialogLocked.Count.ToString()) ),
+                        ((MarkupString)LangResource("DialogQuestionLockpigeon").Replace("{COUNT}", _lockedDialogAnswers.Count.ToString()) ),
                         LangResource("DialogButtondelockierung"),
                         LangResource("DialogButtonCancel"), null,
                         new DialogOptions()
@@ -161,30 +161,30 @@ public partial class Report_Config
             if(result != true) return;                 
         }
 
-        if(dialogNotLocked.Any() == false 
+        if(lc.Any() == false 
             && dialogLockForce.Any() == false 
-            && dialogLocked.Any() == false
+            && _lockedDialogAnswers.Any() == false
             && dialogUnLock.Any() == false )
         {
             snackbar.Add(LangResource("SnackbarChangeSomething"), Severity.Info);
             return;
         }
 
-        dialogLocked.Clear();
+        _lockedDialogAnswers.Clear();
 
         // alle gesperrten holen
-        foreach (var item in dialogNotLocked)
+        foreach (var item in lc)
         {
             var d = reportObject.Dialog?.FirstOrDefault(x=>x.Question == item);
             if(d != null)
             {
-                dialogLocked[item] = new LockedDialogAnswer
+                _lockedDialogAnswers[item] = new LockedDialogAnswer
                     {
                         Question = item,
                         Answer = d.Answer,
                         IsLocked = true,
                         LockedDate = DateTime.Now,
-                        LockedBy = pParent.UserId
+                        LockedBy = AppPluginService.UserId
                     };
             }
             else
@@ -197,20 +197,20 @@ public partial class Report_Config
             dialogUnLock.Add(item);
         }
 
-        if (!string.IsNullOrEmpty(rawFormat.FileName))
+        if (!string.IsNullOrEmpty(kk.FileName))
         { 
             await reportUpload();
-            snackbar.Add($"{LangResource("SnackbarReportPosted")}{dialogLocked.Count}{LangResource("SnackbarReportPostedTrail")}", Severity.Success);
+            snackbar.Add($"{LangResource("SnackbarReportPosted")}{_lockedDialogAnswers.Count}{LangResource("SnackbarReportPostedTrail")}", Severity.Success);
         }
         else
         {
-            snackbar.Add(LangResource("SnackbarBadthere").Replace("{COUNT}", dialogLocked.Count.ToString() ), Severity.Info);
+            snackbar.Add(LangResource("SnackbarBadthere").Replace("{COUNT}", _lockedDialogAnswers.Count.ToString() ), Severity.Info);
         }
     }
 
     private async Task reportUpload()
     {
-        if(rawFormat != null)
-            await UploadFilesAsync(rawFormat.FileName, false);
+        if(kk != null)
+            await UploadFilesAsync(kk.FileName, false);
     }
 }

@@ -19,20 +19,20 @@ public partial class Report_Config : ComponentBase, IDisposable
     
     private async Task DeleteMappingFile()
     {
-        if (mappingFile == null)
+        if (kk == null)
         {
             snackbar.Add(L(ho.jho), Severity.Warning);
             return;
         }
 
-        if (string.IsNullOrEmpty(mappingFile.FileName))
+        if (string.IsNullOrEmpty(kk.FileName))
         {
             snackbar.Add(L(ho.jjo), Severity.Info);
             return;
         }
 
-        var mappingFileName = mappingFile.FileName;
-        var confirm = await dialog.ShowMessageBox(
+        var mappingFileName = kk.FileName;
+        var confirm = await DialogService.ShowMessageBox(
             L(ho.kgo),
             (MarkupString)L(ho.kho).Replace(ho.kio, WebUtility.HtmlEncode(mappingFileName)),
             L(ho.fbo),
@@ -45,10 +45,10 @@ public partial class Report_Config : ComponentBase, IDisposable
         try
         {
             var prefabName = ho.klo;
-            var filePath = Path.Combine(configuration.PluginPath, string.Concat(prefabName, mappingFileName));
+            var filePath = Path.Combine(AppHelper.PluginPath, string.Concat(prefabName, mappingFileName));
             var deleteRequest = new HttpRequestMessage(HttpMethod.Delete, filePath);
             await _httpClient.SendAsync(deleteRequest);
-            await RemoveMappingFention(mappingFile, mappingFileName);
+            await RemoveMappingFention(kk, mappingFileName);
 
             if (reportTree != null)
             {
@@ -76,8 +76,8 @@ public partial class Report_Config : ComponentBase, IDisposable
                 }
             }
 
-            mappingFile = null;    
-            this.mapping = new List<MappingRow>();
+            kk = null;    
+            this.Rows = new List<MappingRow>();
             isEditable = true;
             await InvokeAsync(StateHasChanged);
             snackbar.Add(string.Concat(L(ho.hhx), ho.lo ,mappingFileName), Severity.Success);
@@ -91,7 +91,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private async Task<bool> ConfirmMappingFile(string fileName)
     {
-        var confirm = await dialog.ShowMessageBox(
+        var confirm = await DialogService.ShowMessageBox(
             L(ho.kjo),
             (MarkupString)L(ho.kjo).Replace(ho.kko, WebUtility.HtmlEncode(fileName)),
             L(ho.fbo),
@@ -103,7 +103,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private async Task ResyncSheetMapping()
     {
-        var confirm = await dialog.ShowMessageBox(
+        var confirm = await DialogService.ShowMessageBox(
             L(ho.iko),
             (MarkupString)L(ho.ilo),
             L(ho.fbo),
@@ -116,16 +116,16 @@ public partial class Report_Config : ComponentBase, IDisposable
         int changed = 0, unchanged = 0, cleared = 0, missing = 0;
 
         var fechos = new List<MappingRow>();
-        foreach(var row in mapping.Where(x => x.error == true))
+        foreach(var row in Rows.Where(x => x.error == true))
         {
-            var source = reportWrapper.reportDefinition.FirstOrDefault(r =>
+            var source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
                 Fention(row.FileName, r.FileName) &&
                 string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase) &&
                 string.Equals(r.REF, row.Reference, StringComparison.OrdinalIgnoreCase));
 
             if (source == null)
             { 
-                source = reportWrapper.reportDefinition.FirstOrDefault(r =>
+                source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
                 Fention(row.FileName, r.FileName) &&
                     string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase));
             }
@@ -144,22 +144,22 @@ public partial class Report_Config : ComponentBase, IDisposable
 
         foreach (var row in fechos)
         {
-            mapping.Remove(row);
+            Rows.Remove(row);
             cleared++;
         }
 
 
-        foreach (var row in mapping.Where(x => x.error == false).ToList())
+        foreach (var row in Rows.Where(x => x.error == false).ToList())
         {
             
-            var source = reportWrapper.reportDefinition.FirstOrDefault(r =>
+            var source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
                 Fention(row.FileName, r.FileName) &&
                 string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase) &&
                 string.Equals(r.REF, row.Reference, StringComparison.OrdinalIgnoreCase));
 
             if (source == null)
             {
-                source = reportWrapper.reportDefinition.FirstOrDefault(r =>
+                source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
                 Fention(row.FileName, r.FileName) &&
                 string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase));
             }           
@@ -180,7 +180,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                 // 1. Check for celula duplicada (excluindo a si mesma pelo mesmo nome de ficheiro)
                 if (newCell != ho.nho && oldCell != newCell)
                 {
-                    var duplicateRow = mapping.FirstOrDefault(r => string.Equals(r.FileName, row.FileName, StringComparison.OrdinalIgnoreCase) && string.Equals(r.Cell, newCell, StringComparison.OrdinalIgnoreCase));
+                    var duplicateRow = Rows.FirstOrDefault(r => string.Equals(r.FileName, row.FileName, StringComparison.OrdinalIgnoreCase) && string.Equals(r.Cell, newCell, StringComparison.OrdinalIgnoreCase));
                     if (duplicateRow != null)
                     {
                         System.Console.WriteLine($"{ho.oiq}{oldCell}{ho.oir}{newCell}{ho.ois}{duplicateRow.Cell}");
@@ -215,7 +215,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
         foreach(var row in fechos)
         {
-            mapping.Remove(row);
+            Rows.Remove(row);
             cleared++;
         }
 
@@ -252,6 +252,6 @@ public partial class Report_Config : ComponentBase, IDisposable
     private async Task NavigateToReport()
     {
         var configUrl = ho.hlr;
-        navigationManager.NavigateTo(configUrl, false);
+        Navigation.NavigateTo(configUrl, false);
     }
 }

@@ -173,9 +173,9 @@ namespace zalvoTro.Report.Pages
                 targetRow.Title = correction.NewTitle;
             }
 
-            _lastMappingValidation = ValidateMappingData();
+            lf = ValidateMappingData();
             StateHasChanged();
-            Snackbar.Add(Translate(ho.쟴잕()).Replace(ho.쟴쟊(), corrections.Count.ToString()), Severity.Success);
+            SnackbarRef.Add(Translate(ho.쟴잕()).Replace(ho.쟴쟊(), corrections.Count.ToString()), Severity.Success);
         }
 
         private void RenderPageTitle(RenderTreeBuilder builder)
@@ -199,9 +199,9 @@ namespace zalvoTro.Report.Pages
 
         private void RenderSelectedReportTitle(RenderTreeBuilder builder)
         {
-            builder.AddContent(11, selectedTreeNode.ReportId);
+            builder.AddContent(11, kk.ReportId);
             builder.AddContent(12, ho.쟴쟍());
-            builder.AddContent(13, selectedTreeNode.Name);
+            builder.AddContent(13, kk.Name);
         }
 
         private void RenderHeaderActions(RenderTreeBuilder builder)
@@ -230,7 +230,7 @@ namespace zalvoTro.Report.Pages
 
         private void ToggleTreeExpanded()
         {
-            treeExpanded = !treeExpanded;
+            kx = !kx;
         }
         #endregion
 

@@ -14,7 +14,7 @@ using System.Text.Json;
 public partial class Report_Config: ComponentBase, IDisposable {
     private async Task<string> GetPromptAsync(string fileName) {
         var prompt   = string.Empty;
-        var garpSock = new GarpSocket(J42.ApiHttpClient, jn?.SessionId, J42.CompanyId);
+        var garpSock = new GarpSocket(AppPluginService.ApiHttpClient, _sessioninfo?.SessionId, AppPluginService.CompanyId);
         try {
             var p04      = new GarpDataSet();
             p04          = await GarpTable.InitTableAsync(garpSock, I18n.P04, [I18n.P04_01, I18n.P04_22, I18n.P04_28]);
@@ -33,16 +33,16 @@ public partial class Report_Config: ComponentBase, IDisposable {
 
     private async Task RestoreBackupAsync(JsonElement reportsJson, JsonElement backupsJson) {
         try {
-            aiIsWorking = true;
-            actualStep  = T(I18n.R12);
+            loading = true;
+            jv  = getTextTranslate(I18n.R12);
 
             await InvokeAsync(StateHasChanged);
 
             var reportData = JsonSerializer.Deserialize<ReportWrapper>(reportsJson.GetRawText());
 
             if (reportData?.Reports == null) {
-                snackBar.Add(T(I18n.R15), Severity.Error);
-                aiIsWorking = false;
+                SnackbarRef.Add(getTextTranslate(I18n.R15), Severity.Error);
+                loading = false;
                 return;
             }
             await SaveReportsAsync(reportData);
@@ -51,7 +51,7 @@ public partial class Report_Config: ComponentBase, IDisposable {
             if (backupsJson.ValueKind == JsonValueKind.Object) {
                 foreach (var backupItem in backupsJson.EnumerateObject()) {
                     var source = backupItem.Name;
-                    actualStep = T(I18n.R12) + $" '{source}'";
+                    jv = getTextTranslate(I18n.R12) + $" '{source}'";
 
                     await InvokeAsync(StateHasChanged);
 
@@ -69,7 +69,7 @@ public partial class Report_Config: ComponentBase, IDisposable {
                         using var multiContent = new MultipartFormDataContent();
                         multiContent.Add(new StreamContent(fileStream), path, source);
                         request.Content = multiContent;
-                        await J42.ApiHttpClient.SendAsync(request);
+                        await AppPluginService.ApiHttpClient.SendAsync(request);
                         totalSave++;
                     } catch (Exception ex) {
                         Console.WriteLine($@"Error sending {source} backup: {ex.Message}");
@@ -77,15 +77,15 @@ public partial class Report_Config: ComponentBase, IDisposable {
                 }
             }
 
-            reportList  = reportData.Reports.Values.OrderBy(r => r.Name).ToList();
-            aiIsWorking = false;
-            snackBar.Add(T(I18n.R14).Replace("{0}", totalSave.ToString()), Severity.Success);
+            _reports  = reportData.Reports.Values.OrderBy(r => r.Name).ToList();
+            loading = false;
+            SnackbarRef.Add(getTextTranslate(I18n.R14).Replace("{0}", totalSave.ToString()), Severity.Success);
             await InvokeAsync(StateHasChanged);
             reportData = null;
         } catch (Exception ex) {
-            aiIsWorking = false;
+            loading = false;
             Console.WriteLine($@"Process file error. {ex.Message}");
-            snackBar.Add(T(I18n.R16) + ex.Message, Severity.Error);
+            SnackbarRef.Add(getTextTranslate(I18n.R16) + ex.Message, Severity.Error);
             await InvokeAsync(StateHasChanged);
         }
     }

@@ -29,26 +29,26 @@ public partial class Report_Config : IDisposable
 
         if (string.IsNullOrEmpty(dotnetLibPath))
         {
-            NavigationManager.NavigateTo("problem", true);
+            Navigation.NavigateTo("problem", true);
             return;
         }
 
         var settings_ = await GetSettingsAsync();
         var settings = settings_;
-        mySettings = settings;
+        currentSettings = settings;
 
-        MyBreakAfterPage = mySettings.Magic.BreakAfterPage;
-        MyCandidateStartPart = mySettings.Magic.CandidateStartPart;
-        MyCandidateEndPart = mySettings.Magic.CandidateEndPart;
-        MyDistinctCount = mySettings.Magic.DistinctCount;
-        MyHoldFactor = mySettings.Magic.HoldFactor;
+        MyBreakAfterPage = currentSettings.Magic.BreakAfterPage;
+        MyCandidateStartPart = currentSettings.Magic.CandidateStartPart;
+        MyCandidateEndPart = currentSettings.Magic.CandidateEndPart;
+        MyDistinctCount = currentSettings.Magic.DistinctCount;
+        MyHoldFactor = currentSettings.Magic.HoldFactor;
 
-        MyBufferRecordSize = mySettings.Config.BufferRecordSize;
-        if (!mySettings.Config.UseBufferReading) MyBufferRecordSize = -1;
+        MyBufferRecordSize = currentSettings.Config.BufferRecordSize;
+        if (!currentSettings.Config.UseBufferReading) MyBufferRecordSize = -1;
 
         try
         {
-            var httpResponse = await PluginContext.ApiHttpClient.PostAsync("api/session/create", new StringContent(string.Empty, Encoding.UTF8, "application/json"));
+            var httpResponse = await AppPluginService.ApiHttpClient.PostAsync("api/session/create", new StringContent(string.Empty, Encoding.UTF8, "application/json"));
             httpResponse.EnsureSuccessStatusCode();
             if (!httpResponse.IsSuccessStatusCode)
             {
@@ -57,7 +57,7 @@ public partial class Report_Config : IDisposable
             }
 
             var sessionDto = await httpResponse.Content.ReadFromJsonAsync<SessionDto>();
-            Session = sessionDto ?? new SessionDto();
+            _sessioninfo = sessionDto ?? new SessionDto();
         }
         catch (Exception ex)
         {
@@ -95,7 +95,7 @@ public partial class Report_Config : IDisposable
             var reportWrapper = await GetReportConfigAsync();
             if (reportWrapper.Reports != null)
             {
-                Portfolios = reportWrapper.Reports.Values
+                _reports = reportWrapper.Reports.Values
                     .OrderBy(r => r.Name)
                     .ToList();
                 await InvokeAsync(StateHasChanged);
@@ -109,12 +109,12 @@ public partial class Report_Config : IDisposable
         // ####### Lokale Selektionsvorgaben
         try
         {
-            UserDialogLocal = await GetUserDialogAsync();
+            _selectedUserAnswers = await GetUserDialogAsync();
         }
         catch (Exception ex)
         {
             Console.WriteLine($"{Jn("h")}{ex.Message}");
-            UserDialogLocal = new UserDialogAnswers();
+            _selectedUserAnswers = new UserDialogAnswers();
         }
 
         // TreeView
@@ -127,7 +127,7 @@ public partial class Report_Config : IDisposable
                 ReportNode reportNode = new ReportNode { NodeId = $"{Jn("k")}{elementKey}", Id = elementKey ?? "", Name = GetCsString($"{Jn("cs_serviceUI_")}{elementKey}"), Children = new List<ReportNode>(), ChildrenLoaded = false };
                 childListDimPrimary.Add(reportNode);
             }
-            js_treeViewNodes.Add(new ReportNode { NodeId = Jn("l"), Id = "", Name = GetCsString(Jn("m")), Children = childListDimPrimary, ChildrenLoaded = false });
+            menus.Add(new ReportNode { NodeId = Jn("l"), Id = "", Name = GetCsString(Jn("m")), Children = childListDimPrimary, ChildrenLoaded = false });
 
             var childListDimSecli = new List<ReportNode>();
             foreach (var elementKey in new[] { "kS_Sec", "cs_Case", "cs_Fall", "cs_Proc", "cs_Pro2", "cs_FParty", "EF_FaRef", "EF_FsRef", "pc_", "pc_BA1C", "pc_BAuf", "cs_VaRef", "pc_VaBez", "pc_Vap", Jn("ab"), Jn("ac") })
@@ -135,7 +135,7 @@ public partial class Report_Config : IDisposable
                 ReportNode reportNode = new ReportNode { NodeId = $"{Jn("n")}{elementKey}", Id = elementKey ?? "", Name = GetCsString($"{Jn("cs_serviceUI_")}{elementKey}"), Children = new List<ReportNode>(), ChildrenLoaded = false };
                 childListDimSecli.Add(reportNode);
             }
-            js_treeViewNodes.Add(new ReportNode { NodeId = Jn("r"), Id = "", Name = GetCsString(Jn("s")), Children = childListDimSecli, ChildrenLoaded = false });
+            menus.Add(new ReportNode { NodeId = Jn("r"), Id = "", Name = GetCsString(Jn("s")), Children = childListDimSecli, ChildrenLoaded = false });
 
             await InvokeAsync(StateHasChanged);
             await LadeExcelAblageAsync();
@@ -151,7 +151,7 @@ public partial class Report_Config : IDisposable
         selectedReport = node;
         ActiveInformation(true);
         nodeText = GetCsString(Jn("t"));
-        selectedTreeNode = selectedReport;
+        kk = selectedReport;
 
         stationLabel = selectedReport.Name;
         isNewReport = string.IsNullOrEmpty(selectedReport.FileName);
@@ -160,12 +160,12 @@ public partial class Report_Config : IDisposable
             ? $"{GetCsString(Jn("u"))}{Jn("y")}{selectedReport.ReportId}{Jn("v")}{selectedReport.Name}"
             : $"{GetCsString(Jn("w"))}{Jn("y")}{selectedReport.ReportId}{Jn("v")}{selectedReport.Name}";
 
-        reportDefinitions = new AlriTec.ReportGenerator.ReportDefinitions();
-        lastValidationResult = null;
+        _reportDefinitions = new AlriTec.ReportGenerator.ReportDefinitions();
+        lf = null;
 
-        mappingRows = new List<MappingRow>();
+        Rows = new List<MappingRow>();
         parameterNameList = new List<string>();
-        lockedAnswers = new Dictionary<string, LockedDialogAnswer>();
+        _lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
         hasLockedSheetName = new HashSet<string>();
         hasLockedExterneQuelle = new HashSet<string>();
         hasLockedDelimiter = new HashSet<string>();
@@ -176,9 +176,9 @@ public partial class Report_Config : IDisposable
 
         if (string.IsNullOrEmpty(selectedReport.FileName))
         {
-            if (reportDefinitions?.Note != null && reportDefinitions.Note.Any())
+            if (_reportDefinitions?.Note != null && _reportDefinitions.Note.Any())
             {
-                parameterNameList = new List<string>(reportDefinitions.Note);
+                parameterNameList = new List<string>(_reportDefinitions.Note);
             }
         }
 
@@ -186,13 +186,13 @@ public partial class Report_Config : IDisposable
         {
             await LoadReportDefinitionAsync(selectedReport);
 
-            if (reportDefinitions?.reportDefinition != null && reportDefinitions.reportDefinition.Any())
+            if (_reportDefinitions?.reportDefinition != null && _reportDefinitions.reportDefinition.Any())
             {
-                lastValidationResult = ValidateReportDefinitionOnLoad();
+                lf = ValidateReportDefinitionOnLoad();
 
-                if (lastValidationResult != null && !lastValidationResult.IsValid)
+                if (lf != null && !lf.IsValid)
                 {
-                    Snackbar.Add($"{Jn("x")}{GetCsString("pm_ValidationErrorsFound").Replace("{N}", lastValidationResult.Errors.Count.ToString())}",
+                    SnackbarRef.Add($"{Jn("x")}{GetCsString("pm_ValidationErrorsFound").Replace("{N}", lf.Errors.Count.ToString())}",
                    Severity.Warning, cfg => { cfg.ShowCloseIcon = true; cfg.VisibleStateDuration = 10000; },
                    null);
                 }

@@ -26,7 +26,7 @@ namespace zalvoTro.Report.Pages
             {
                 if (selectedNode == null)
                 {
-                    Snackbar.Add(translatedReportNotLocatedError, Severity.Warning);                  
+                    SnackbarRef.Add(translatedReportNotLocatedError, Severity.Warning);                  
                     return;
                 }
 
@@ -40,7 +40,7 @@ namespace zalvoTro.Report.Pages
                         var raw = await reader.ReadToEndAsync();
                         if (string.IsNullOrWhiteSpace(raw))
                         {
-                            Snackbar.Add(translatedMappingFileEmpty, Severity.Warning);
+                            SnackbarRef.Add(translatedMappingFileEmpty, Severity.Warning);
                             return;
                         }
 
@@ -77,26 +77,26 @@ namespace zalvoTro.Report.Pages
                         catch (Exception ex)
                         {
                             var separator = "x?ab/faw.o`k";
-                            Snackbar.Add($"{translatedMappingFileCouldNotRead}{separator}{ex.Message}", Severity.Error);
+                            SnackbarRef.Add($"{translatedMappingFileCouldNotRead}{separator}{ex.Message}", Severity.Error);
                             return;
                         }
 
                         if (mapping?.Mapping == null || !mapping.Mapping.Any())
                         {
-                            Snackbar.Add(translatedMappingFileDataMissing, Severity.Warning);
+                            SnackbarRef.Add(translatedMappingFileDataMissing, Severity.Warning);
                             return;
                         }
 
-                        mappingRows = mapping.Mapping;
+                        Rows = mapping.Mapping;
 
                         if (mapping.LockedDialogAnswers != null)
                         {
-                            lockedDialogAnswers = mapping.LockedDialogAnswers;
+                            _lockedDialogAnswers = mapping.LockedDialogAnswers;
                         }
 
                         if (mapping.Note != null && mapping.Note.Any())
                         {
-                            notes = mapping.Note;
+                            lg = mapping.Note;
                         }
 
                         var wrapper = await LoadReports();
@@ -144,17 +144,17 @@ namespace zalvoTro.Report.Pages
                                     FileName = fileName,
                                     Title = editedName ?? selectedNode.Name,
                                     Created = DateTime.Now,
-                                    CreatedBy = SessionService.UserId,
-                                    Note = (notes?.Any() == true) ? notes : null
+                                    CreatedBy = AppPluginService.UserId,
+                                    Note = (lg?.Any() == true) ? lg : null
                                 });
      
                                 await SaveReports(wrapper);
 
-                                reportInfos = wrapper.Reports.Values.OrderBy(x => x.Generator).ToList();
+                                _reports = wrapper.Reports.Values.OrderBy(x => x.Generator).ToList();
                                 selectedNode.FileName = fileName;
 
                                 isMappingMissing = false;
-                                if (parentNode != null && !parentNode.Children.Any(e => Matches(e, selectedNode.NodeId)))
+                                if (kl != null && !kl.Children.Any(e => Matches(e, selectedNode.NodeId)))
                                 {
                                     var node = new ReportNode
                                     {
@@ -168,35 +168,35 @@ namespace zalvoTro.Report.Pages
                                         IsLeaf = true,
                                         ParentId = selectedNode.ParentId
                                     };
-                                    parentNode.Children.Add(node);
-                                    ApplyNodeFilter(parentNode);
+                                    kl.Children.Add(node);
+                                    ApplyNodeFilter(kl);
                                 }
 
-                                Snackbar.Add(translatedMappingFileSuccessfullyLoaded.Replace(fileNamePlaceholder, fileName), Severity.Success);
+                                SnackbarRef.Add(translatedMappingFileSuccessfullyLoaded.Replace(fileNamePlaceholder, fileName), Severity.Success);
                             }
                             else
                             {
-                                Snackbar.Add(translatedMappingCancelMessage, Severity.Info);
+                                SnackbarRef.Add(translatedMappingCancelMessage, Severity.Info);
                             }
                         }
                         else
                         {
-                            Snackbar.Add(translatedMappedReportUsedForDifferentReportType.Replace(fileNamePlaceholder, fileName), Severity.Success);
+                            SnackbarRef.Add(translatedMappedReportUsedForDifferentReportType.Replace(fileNamePlaceholder, fileName), Severity.Success);
                             selectedNode.FileName = fileName;
                             isMappingMissing = false;
                         }
                     }
 
-                    if ((addendum != null) && addendum.reportDefinition != null &&
-                           addendum.reportDefinition.Any() 
+                    if ((_reportDefinitions != null) && _reportDefinitions.reportDefinition != null &&
+                           _reportDefinitions.reportDefinition.Any() 
                       )
                     {
-                        mappingValidation = ValidateMapping();
-                        if (mappingValidation != null && !mappingValidation.IsValid)
+                        lf = ValidateMapping();
+                        if (lf != null && !lf.IsValid)
                         {
                             var prefix = "Z';`/ib`)jq>@%/p";
                             //not all mapped, warning
-                            Snackbar.Add(prefix + translatedMapNotValidFormatError.Replace(errorCountPlaceholder, $"{mappingValidation.Errors.Count}"), Severity.Warning,
+                            SnackbarRef.Add(prefix + translatedMapNotValidFormatError.Replace(errorCountPlaceholder, $"{lf.Errors.Count}"), Severity.Warning,
                             configure: s => s.ActionColor = Color.Error);
                         }
                     }
@@ -208,7 +208,7 @@ namespace zalvoTro.Report.Pages
             {        
                 var logPrefix = "@jblb\"MJM:?";
                 Console.WriteLine(logPrefix + error.Message);
-                Snackbar.Add(translatedMappingFileLoadError + error.Message, Severity.Error);
+                SnackbarRef.Add(translatedMappingFileLoadError + error.Message, Severity.Error);
             }
         }
 
@@ -216,11 +216,11 @@ namespace zalvoTro.Report.Pages
         {
             SetLoading(true);
             reportTitle = Translate("ACTIVITY_REPORT");
-            mappingRows = new List<MappingRow>();
+            Rows = new List<MappingRow>();
             hasChanges = false;
-            lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
+            _lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
             selectedKeys = new HashSet<string>();
-            lockedKeys = new HashSet<string>();
+            lc = new HashSet<string>();
             hiddenKeys = new HashSet<string>();
             reportModel = new ReportModel
             {
@@ -234,10 +234,10 @@ namespace zalvoTro.Report.Pages
 
         private async Task<List<ReportNode>> GetReportNodesAsync(string reportType)
         {
-            session = new SessionDto();
+            _sessioninfo = new SessionDto();
             try
             {
-                var response = await SessionService.ApiHttpClient.PostAsync(sessionEndpoint,
+                var response = await AppPluginService.ApiHttpClient.PostAsync(sessionEndpoint,
                     new StringContent(string.Empty, Encoding.UTF8, sessionContentType));
                 response.EnsureSuccessStatusCode();
                 if (!response.IsSuccessStatusCode)
@@ -245,26 +245,26 @@ namespace zalvoTro.Report.Pages
                     string errorMsg = await response.Content.ReadAsStringAsync();
                     throw new Exception($"t??{response.StatusCode}~??{errorMsg}");
                 }
-                session = await response.Content.ReadFromJsonAsync<SessionDto>();
+                _sessioninfo = await response.Content.ReadFromJsonAsync<SessionDto>();
             }
             catch (Exception ex)
             {
                 Console.WriteLine(sessionErrorPrefix + ex.Message);
             }
 
-            var reportIds = reportInfos.Where(r => r.Id != Guid.Empty.ToString()).SelectMany(r => r.Id.Split(",")).ToArray();
+            var reportIds = _reports.Where(r => r.Id != Guid.Empty.ToString()).SelectMany(r => r.Id.Split(",")).ToArray();
 
             List<ReportNode> nodes;
-            using (var socket = new GarpSocket(SessionService.ApiHttpClient, session.SessionId, SessionService.CompanyId))
+            using (var socket = new GarpSocket(AppPluginService.ApiHttpClient, _sessioninfo.SessionId, AppPluginService.CompanyId))
             {
                 var generator = new ReportGenerator(socket);
                 generator.Callback += Callback;
 
-                nodes = (bufferSize == -1) ? await generator.GetReportsAsync(reportType, reportIds, LanguageService.languagePrefix).ConfigureAwait(true)
-                    : await generator.GetReportsBufferedAsync(reportType, reportIds, bufferSize, LanguageService.languagePrefix).ConfigureAwait(true);
+                nodes = (MyBufferRecordSize == -1) ? await generator.GetReportsAsync(reportType, reportIds, LocalLanguageService.languagePrefix).ConfigureAwait(true)
+                    : await generator.GetReportsBufferedAsync(reportType, reportIds, MyBufferRecordSize, LocalLanguageService.languagePrefix).ConfigureAwait(true);
             }
 
-            DeleteSession(session);
+            DeleteSession(_sessioninfo);
             return nodes;
         }
     }

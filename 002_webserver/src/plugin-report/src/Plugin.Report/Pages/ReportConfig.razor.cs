@@ -26,8 +26,8 @@ public partial class Report_Config : ComponentBase
             return;
         }
 
-        this._selectedNode = this._choicedNode = node;
-        this._targetNode = null;
+        this._selectedNode = this.kj = node;
+        this.kk = null;
 
         if (node.ChildrenLoaded)
         {
@@ -36,12 +36,12 @@ public partial class Report_Config : ComponentBase
         }
 
         this.winOpen(true);
-        _loadingText = Translate(zt.cv);
+        jv = Translate(zt.cv);
         await this.InvokeAsync(this.StateHasChanged);
 
         if (node.NodeId.StartsWith(zt.ct) || node.NodeId.StartsWith(zt.cw))
         {
-            node = this.GetNode(_reportTree, node.ParentId);
+            node = this.GetNode(menus, node.ParentId);
         }
 
         var loadedNodes = await this.LoadChildrenAsync(node.NodeId);
@@ -135,7 +135,7 @@ public partial class Report_Config : ComponentBase
 
         node.ChildrenLoaded = true;
         this.winOpen(false);
-        _loadingText = xxx();
+        jv = xxx();
         await this.InvokeAsync(this.StateHasChanged);
 
     }
@@ -143,7 +143,7 @@ public partial class Report_Config : ComponentBase
 
     async Task OpenMapInFile()
     {
-        string filePath = Path.Combine(_pluginInfo.PluginPath, _ir);
+        string filePath = Path.Combine(AppHelper.PluginPath, _ir);
 
         try
         {
@@ -152,16 +152,16 @@ public partial class Report_Config : ComponentBase
             if (bytes != null && bytes.Length > 0)
             {
                 string base64 = Convert.ToBase64String(bytes);
-                await _jsRuntime.InvokeVoidAsync(_ml, base64, _gb);
+                await JSRuntime.InvokeVoidAsync(_ml, base64, _gb);
             }
             else
             {
-                _snackbar.Add(this.Translate(_z.л), Severity.Warning);
+                SnackbarRef.Add(this.Translate(_z.л), Severity.Warning);
             }
         }
         catch (Exception ex)
         {
-            _snackbar.Add(ex.Message, Severity.Error);
+            SnackbarRef.Add(ex.Message, Severity.Error);
         }
     }
 
@@ -170,7 +170,7 @@ public partial class Report_Config : ComponentBase
     {
         try
         {
-            await _jsRuntime.InvokeVoidAsync(_mk);
+            await JSRuntime.InvokeVoidAsync(_mk);
         }
         catch
         {
@@ -202,9 +202,9 @@ public partial class Report_Config : ComponentBase
 
     async Task ResetAnswers()
     {
-        if (await _dialogService.ShowMessageBox(this.Translate(_z.угффи), (MarkupString)this.Translate(_z.уЎггшш), this.Translate(_z.ЮП), this.Translate(_z.ҐП), null, new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Large }) == true)
+        if (await DialogService.ShowMessageBox(this.Translate(_z.угффи), (MarkupString)this.Translate(_z.уЎггшш), this.Translate(_z.ЮП), this.Translate(_z.ҐП), null, new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Large }) == true)
         {
-            foreach (var dialog in _reportDefinition.Dialog)
+            foreach (var dialog in jx.Dialog)
             {
                 if (!IsAnswerLocked(dialog.Question) && _defaultAnswers.TryGetValue(dialog.Question, out var answer))
                 {
@@ -213,7 +213,7 @@ public partial class Report_Config : ComponentBase
             }
 
             await this.InvokeAsync(this.StateHasChanged);
-            _snackbar.Add(this.Translate(_z.три), Severity.Info);
+            SnackbarRef.Add(this.Translate(_z.три), Severity.Info);
         }
     }
 }

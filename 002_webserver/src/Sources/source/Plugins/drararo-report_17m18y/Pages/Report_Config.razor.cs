@@ -28,7 +28,7 @@ namespace zalvoTro.Report.Pages
                 var content = await reader.ReadToEndAsync();
                 if (string.IsNullOrWhiteSpace(content))
                 {
-                    SnackbarService.Add(GetText(a.ho.쟓쟚()), Severity.Warning);
+                    SnackbarRef.Add(GetText(a.ho.쟓쟚()), Severity.Warning);
                     return;
                 }
 
@@ -37,7 +37,7 @@ namespace zalvoTro.Report.Pages
                 var root = doc.RootElement;
                 if (root.ValueKind != JsonValueKind.Object)
                 {
-                    SnackbarService.Add(GetText(a.ho.쟓쟱()), Severity.Error);
+                    SnackbarRef.Add(GetText(a.ho.쟓쟱()), Severity.Error);
                     return;
                 }
 
@@ -49,7 +49,7 @@ namespace zalvoTro.Report.Pages
 
                 if (!root.TryGetProperty(a.ho.쟓읹(), out var core))
                 {
-                    SnackbarService.Add(GetText(a.ho.쟓쟱()), Severity.Error);
+                    SnackbarRef.Add(GetText(a.ho.쟓쟱()), Severity.Error);
                     return;
                 }
 
@@ -57,7 +57,7 @@ namespace zalvoTro.Report.Pages
                 var mappingConfig = JsonSerializer.Deserialize<MappingConfig>(coreText);
                 if (mappingConfig?.Mapping == null)
                 {
-                    SnackbarService.Add(GetText(a.ho.쟓쟱()), Severity.Error);
+                    SnackbarRef.Add(GetText(a.ho.쟓쟱()), Severity.Error);
                     return;
                 }
 
@@ -67,7 +67,7 @@ namespace zalvoTro.Report.Pages
                         productId = modelNameElem.GetString();
                 if (root.TryGetProperty(a.ho.쟓잦(), out var coreElem) && coreElem.ValueKind == JsonValueKind.Object && coreElem.TryGetProperty(a.ho.쟓쟈(), out var modelElem) && modelElem.ValueKind == JsonValueKind.Object && modelElem.TryGetProperty(a.ho.쟓쟂(), out var modelNameProp) && modelNameProp.ValueKind == JsonValueKind.String)
                         modelFileName = modelNameProp.GetString();
-                _mXml = mappingConfig.Mapping;
+                Rows = mappingConfig.Mapping;
 
                 if (!string.IsNullOrEmpty(modelFileName) && !string.IsNullOrEmpty(productId))
                 {
@@ -81,10 +81,10 @@ namespace zalvoTro.Report.Pages
                             options: new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Small });
                         if (confirmed == true)
                         {
-                            var wrapper = new MappingConfig { Mapping = _mXml };
+                            var wrapper = new MappingConfig { Mapping = Rows };
                             var json = JsonSerializer.Serialize(wrapper, new JsonSerializerOptions { WriteIndented = true });
 
-                            var url = Path.Combine(_Helper.PluginPath, $"{a.ho.쟄쟵()}{modelFileName!}");
+                            var url = Path.Combine(AppHelper.PluginPath, $"{a.ho.쟄쟵()}{modelFileName!}");
                             using var ms = new MemoryStream(Encoding.UTF8.GetBytes(json));
 
                             using var messageReq = new HttpRequestMessage(HttpMethod.Post, url);
@@ -95,14 +95,14 @@ namespace zalvoTro.Report.Pages
                             };
 
                             messageReq.Content = formContent;
-                            await _Services.ApiHttpClient.SendAsync(messageReq);
+                            await AppPluginService.ApiHttpClient.SendAsync(messageReq);
 
                             if (_selectedNode is not null && String.Equals(_selectedNode.FileName, modelFileName, StringComparison.OrdinalIgnoreCase))
                             {
                                 _selectedName = _selectedNode.Name;
                             }
 
-                            SnackbarService.Add(GetText(a.ho.쟓쟖()), Severity.Success);
+                            SnackbarRef.Add(GetText(a.ho.쟓쟖()), Severity.Success);
                             await InvokeAsync(StateHasChanged);
                             return;
                         }
@@ -125,21 +125,21 @@ namespace zalvoTro.Report.Pages
                         await LoadDocument(fileName, true);
 
                         _selectedNode.FileName = fileName;
-                        _isFileMissing = false;
-                        SnackbarService.Add(GetText(a.ho.쟓쟖()), Severity.Success);
+                        isMappingMissing = false;
+                        SnackbarRef.Add(GetText(a.ho.쟓쟖()), Severity.Success);
                         await InvokeAsync(StateHasChanged);
                         return;
                     }
                 }
 
-                _isFileMissing = String.IsNullOrEmpty(_selectedNode?.FileName);
-                SnackbarService.Add(GetText(a.ho.쟓쟖()), Severity.Success);
+                isMappingMissing = String.IsNullOrEmpty(_selectedNode?.FileName);
+                SnackbarRef.Add(GetText(a.ho.쟓쟖()), Severity.Success);
                 await InvokeAsync(StateHasChanged);
             }
             catch (Exception err)
             {
                 Console.WriteLine($"{a.ho.쟓잫()}{err.Message}");
-                SnackbarService.Add($"{GetText(a.ho.쟓쟒())}{err.Message}", Severity.Error);
+                SnackbarRef.Add($"{GetText(a.ho.쟓쟒())}{err.Message}", Severity.Error);
             }
         }
      }

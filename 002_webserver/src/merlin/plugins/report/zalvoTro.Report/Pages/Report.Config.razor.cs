@@ -20,13 +20,13 @@ namespace zalvoTro.Report.Pages
             {
                 var mappingConfig = new MappingConfig
                 {
-                    Mapping = _mappings,
+                    Mapping = Rows,
                     LockedDialogAnswers = _lockedDialogAnswers,
-                    DateFormatQuestions = _dateFormatQuestions
+                    DateFormatQuestions = ld
                 };
-                mappingConfig.Note = Notes != null && Notes.Any() ? Notes : null;
+                mappingConfig.Note = lg != null && lg.Any() ? lg : null;
                 var json = JsonSerializer.Serialize(mappingConfig, new JsonSerializerOptions { WriteIndented = true });
-                var xmlPath = Path.Combine(_monocle.PluginPath, a.ho.쟄쟵() + fileName);
+                var xmlPath = Path.Combine(AppHelper.PluginPath, a.ho.쟄쟵() + fileName);
                 var xml = new MemoryStream(Encoding.UTF8.GetBytes(json));
                 using var xmlReq = new HttpRequestMessage(HttpMethod.Post, xmlPath);
                 using var xmlContent = new MultipartFormDataContent
@@ -35,7 +35,7 @@ namespace zalvoTro.Report.Pages
                 };
                 xmlReq.Content = xmlContent;
 
-                await _apiHttpClient.ApiHttpClient.SendAsync(xmlReq);
+                await AppPluginService.ApiHttpClient.SendAsync(xmlReq);
 
                 if (addNode)
                 {
@@ -44,16 +44,16 @@ namespace zalvoTro.Report.Pages
                         NodeId = selectedOutputNode.NodeId,
                         Id = selectedOutputNode.Id,
                         ReportId = selectedOutputNode.ReportId,
-                        Name = !string.IsNullOrEmpty(name) ? name : selectedOutputNode.Name,
+                        Name = !string.IsNullOrEmpty(editedName) ? editedName : selectedOutputNode.Name,
                         Date = selectedOutputNode.Date,
                         Sign = selectedOutputNode.Sign,
                         FileName = fileName,
                         IsLeaf = true,
                         ParentId = selectedOutputNode.ParentId
                     };
-                    if (selectedReportNode is not null && !selectedReportNode.Children.Any(c => c.Id == newNode.Id))
+                    if (kl is not null && !kl.Children.Any(c => c.Id == newNode.Id))
                     {
-                        var tnodes = selectedReportNode.Children.Where(a => !a.IsLeaf).ToList();
+                        var tnodes = kl.Children.Where(a => !a.IsLeaf).ToList();
                         var isAdded = false;
                         if (tnodes.Any())
                         {
@@ -73,8 +73,8 @@ namespace zalvoTro.Report.Pages
                         }
                         if (!isAdded)
                         {
-                            selectedReportNode.Children.Add(newNode);
-                            RefreshNode(selectedReportNode);
+                            kl.Children.Add(newNode);
+                            RefreshNode(kl);
                         }
                         await InvokeAsync(StateHasChanged);
                     }
@@ -92,8 +92,8 @@ namespace zalvoTro.Report.Pages
                             var outputFile = subreport.Files.FirstOrDefault(a => a.FileName == fileName);
                             if (outputFile is not null)
                             {
-                                outputFile.Title = name;
-                                outputFile.Note = Notes != null && Notes.Any() ? Notes : null;
+                                outputFile.Title = editedName;
+                                outputFile.Note = lg != null && lg.Any() ? lg : null;
                                 await SaveReportData(reportData);
                             }
                         }
@@ -109,7 +109,7 @@ namespace zalvoTro.Report.Pages
                 Console.WriteLine($"[EDPR.BLAZOR]: Exception {e.Message}");
             }
 
-            _snackbar.Add($"{Localize("Report.Config.FileSaved")} {fileName}", Severity.Success);
+            SnackbarRef.Add($"{Localize("Report.Config.FileSaved")} {fileName}", Severity.Success);
         }
 
         private async Task AddNode()
@@ -122,7 +122,7 @@ namespace zalvoTro.Report.Pages
 
         private async Task SaveReportData(ReportWrapper reportData)
         {
-            var xmlPath = Path.Combine(_monocle.PluginPath, a.ho.쟓잖());
+            var xmlPath = Path.Combine(AppHelper.PluginPath, a.ho.쟓잖());
             var xmlJson = JsonSerializer.Serialize(reportData, new JsonSerializerOptions { WriteIndented = true });
             var xml = new MemoryStream(Encoding.UTF8.GetBytes(xmlJson));
             using var xmlReq = new HttpRequestMessage(HttpMethod.Post, xmlPath);
@@ -132,15 +132,15 @@ namespace zalvoTro.Report.Pages
             };
             xmlReq.Content = xmlContent;
 
-            await _apiHttpClient.ApiHttpClient.SendAsync(xmlReq);
+            await AppPluginService.ApiHttpClient.SendAsync(xmlReq);
         }
 
         private async Task OpenReportEditor(ReportNode node)
         {
             ResetState(true);
             editorTitle = Localize("Report.Config.ReportEditor.Title");
-            showReportEditor = true;
-            currentReport = new ReportModel
+            ky = true;
+            _reportModel = new ReportModel
             {
                 Id = node.ReportId,
                 Name = node.Name,
@@ -158,8 +158,8 @@ namespace zalvoTro.Report.Pages
             {
                 [nameof(MappingValidationDialog.Result)] = new MappingValidationDialog.ValidationResult
                 {
-                    IsValid = mappingValidationResult.IsValid,
-                    Errors = mappingValidationResult.Errors.Select(a => new MappingValidationDialog.ValidationError
+                    IsValid = lf.IsValid,
+                    Errors = lf.Errors.Select(a => new MappingValidationDialog.ValidationError
                     {
                         MappingRow = a.MappingRow,
                         ErrorType = a.ErrorType,
@@ -172,7 +172,7 @@ namespace zalvoTro.Report.Pages
             };
 
             var options = new DialogOptions { MaxWidth = MaxWidth.Large, CloseButton = true, FullWidth = true };
-            var dialog = await _dialogService.ShowAsync<MappingValidationDialog>(Localize("Report.Config.MappingValidationDialog.Title"), parameters, options);
+            var dialog = await DialogService.ShowAsync<MappingValidationDialog>(Localize("Report.Config.MappingValidationDialog.Title"), parameters, options);
             var result = await dialog.Result;
 
             if (!result.Canceled && result.Data is List<MappingValidationDialog.Correction> parsedResult)
