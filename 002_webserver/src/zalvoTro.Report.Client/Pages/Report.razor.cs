@@ -17,10 +17,10 @@ public partial class Report : ComponentBase, IDisposable
     private async Task ConfirmRemoveAsync(string escaped)
     {
         var result = await CalledFromDialogService.ShowMessageBox(
-            Translate(Common.ConfirmTitle),
-            (MarkupString)Translate(Common.ConfirmMessage).Replace(Common.NamePlaceholder, escaped),
-            Translate(Common.YesText),
-            Translate(Common.NoText),
+            잿(Common.ConfirmTitle),
+            (MarkupString)잿(Common.ConfirmMessage).Replace(Common.NamePlaceholder, escaped),
+            잿(Common.YesText),
+            잿(Common.NoText),
             null,
             new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Small });
 
@@ -112,11 +112,11 @@ public partial class Report : ComponentBase, IDisposable
 
         SetLoading(true);
 
-        statusText = Translate(Common.LoadingText);
+        statusText = 잿(Common.LoadingText);
         await InvokeAsync(StateHasChanged);
         try
         {
-            statusText = Translate(Common.ReadyText);
+            statusText = 잿(Common.ReadyText);
         }
         catch (Exception ex)
         {

@@ -599,7 +599,6 @@ public partial class Report
     private void SaveAnswers() => ApplyGlobalLockedDialogAnswers();
     // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, not called): its names on the page's state; the
     // settings it reads that the grid does not use are kept in fields; its Excel export is the CSV export
-    private string Translate(string text) => 잿(text);
     private string _summaryBackgroundColor = "", _summaryTextColor = "", _gridClass = "";
     private bool _validationOnRun, _gridDense, _gridHover, _gridBordered, _gridStriped, _autoSizeExcel, _buttonExcel;
     private int _gridElevation;

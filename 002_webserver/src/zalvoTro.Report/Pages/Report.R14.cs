@@ -25,7 +25,6 @@ public partial class Report
     private string UserId => GARPAppPluginService.UserId;
     private string CompanyCode => GARPAppPluginService.CompanyId;
     private ReportParams PluginParams => new(ReportId ?? reportModel.Id ?? "", "", new());
-    private string GetTranslation(string key) => 잿(key);
     private Task OnSearchTextChangedAsync() => reloadNonMudDataGrid();
     private Task DisposeResourcesAsync() => Task.CompletedTask; // the page holds nothing else to release
     private Task LoadSchedule() => started = StartAsync(); // set before the first render (GenerateReport answers at once)

@@ -180,7 +180,7 @@ public partial class Report : ComponentBase, IDisposable
             string mergedKey = GetOrderedKeys().First();
             var mergedKeys = string.Join($"%2C", GetOrderedKeys().Select(key => $"{key}"));
             totalRow.Values[mergedKey] = $"{_numberOfResultsFoundToken} {datas.Count()}{_resultsRangeIndicatorPlaceholder}" +
-                $"{GetTranslation(_pageNumberToken)}{_separator}{GetTranslation(_totalPagesToken)}" +
+                $"{잿(_pageNumberToken)}{_separator}{잿(_totalPagesToken)}" +
                 $"{_separator}{mergedKeys}";
         }
         else
@@ -203,7 +203,7 @@ public partial class Report : ComponentBase, IDisposable
         }
 
         if (GetOrderedKeys().Any())
-            datay.Values[GetOrderedKeys().First()] = GetTranslation(_totalToken) ?? GarpHelper.sEmpty;
+            datay.Values[GetOrderedKeys().First()] = 잿(_totalToken) ?? GarpHelper.sEmpty;
         datay.IsSummaryRow = true;
         return datay;
     }
@@ -289,22 +289,22 @@ public partial class Report : ComponentBase, IDisposable
             {
                 int heights = JsonSerializer.Deserialize<int>(json.Substring(5));
                 rowCount = heights;
-                statusText = $"{GetTranslation(_result)}{_countPrefix}{heights}{_countSuffix}";
+                statusText = $"{잿(_result)}{_countPrefix}{heights}{_countSuffix}";
                 InvokeAsync(ReceiveRowCount);
                 InvokeAsync(ReceiveHeightAdjust);
             }
             else if (json.StartsWith(_reportFilter))
             {
-                statusText = GetTranslation(_resultDisplay);
+                statusText = 잿(_resultDisplay);
             }
             else if (json.StartsWith(_query))
             {
-                statusText = GetTranslation(_queryExecute);
+                statusText = 잿(_queryExecute);
                 InvokeAsync(ReceiveQueryExecute);
             }
             else if (json.StartsWith(_excelDown))
             {
-                statusText = GetTranslation(_excelDownLoad);
+                statusText = 잿(_excelDownLoad);
                 InvokeAsync(ReceiveExcelDownload);
             }
             else if (!json.StartsWith(_ignore))
@@ -321,8 +321,8 @@ public partial class Report : ComponentBase, IDisposable
                     {
                         reportModel.Index = reportModel.Id.Substring(2, 3) + index;
                     }
-                    reportModel.Index = GetTranslation(_indexKeyPrefix + reportModel.Index);
-                    _indexLabel = GetTranslation(_indexLabelKey) + _separator + reportModel.Index;
+                    reportModel.Index = 잿(_indexKeyPrefix + reportModel.Index);
+                    _indexLabel = 잿(_indexLabelKey) + _separator + reportModel.Index;
                     InvokeAsync(ReceiveReportView);
                 }
                 else if (json.Equals(_fetchQuery))
@@ -342,7 +342,7 @@ public partial class Report : ComponentBase, IDisposable
                 else if (json.StartsWith(_message))
                 {
                     string[] parts = (json.Length > 7 ? json.Substring(7) : json).Split(',', StringSplitOptions.TrimEntries);
-                    string message = GetTranslation(_messageTemplate)
+                    string message = 잿(_messageTemplate)
                         .Replace(_placeholder0, parts[0])
                         .Replace(_placeholder1, parts[1])
                         .Replace(_placeholder2, parts[2])
@@ -390,8 +390,8 @@ public partial class Report : ComponentBase, IDisposable
                 {
                     PageDisplayRow = PageDisplayRow,
                     HasSummaryRowAtBottom = false,
-                    UiSetting = zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, GetTranslation).Items,
-                    UiSettingCodeForReset = zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, GetTranslation).Items[0].UiSettingCode,
+                    UiSetting = zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, 잿).Items,
+                    UiSettingCodeForReset = zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, 잿).Items[0].UiSettingCode,
                     Columns = new List<SelectedColumn>() { }
                 };
             }
@@ -401,7 +401,7 @@ public partial class Report : ComponentBase, IDisposable
 
 
             Console.WriteLine($"[LoadServerData] Server.Request.Before.");
-            (GridData<DynamicRow> gridDataV, CalledFromAppHelperSettings) = await ReportGeneratorWrapper.LoadServerData(state, CalledFromAppHelperSettings, gridData, zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, GetTranslation));
+            (GridData<DynamicRow> gridDataV, CalledFromAppHelperSettings) = await ReportGeneratorWrapper.LoadServerData(state, CalledFromAppHelperSettings, gridData, zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, 잿));
             gridData = gridDataV;
             Console.WriteLine($"[LoadServerData] ReportGenerator.SetUiColumn.");
 
@@ -437,10 +437,10 @@ public partial class Report : ComponentBase, IDisposable
                 var subtotals = ReportGeneratorWrapper.GetSubtotals(items.ToList(), categoryKey, GetOrderedKeys());
                 items = items.Concat(subtotals);
 
-                var grandTotal = ReportGeneratorWrapper.GetGrandTotal(items.ToList(), categoryKey, GetOrderedKeys(), GetTranslation(_totalToken));
+                var grandTotal = ReportGeneratorWrapper.GetGrandTotal(items.ToList(), categoryKey, GetOrderedKeys(), 잿(_totalToken));
                 items = items.Concat(grandTotal);
 
-                items = ReportGeneratorWrapper.TranslateSubtotals(items, categoryKey, v => GetTranslation(v));
+                items = ReportGeneratorWrapper.TranslateSubtotals(items, categoryKey, v => 잿(v));
             }
             else if (_hasCategory)
             {
