@@ -597,7 +597,7 @@ public partial class Report
 
     // the locked answers over the questions
     private void SaveAnswers() => ApplyGlobalLockedDialogAnswers();
-    // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, not called): its names on the page's state; the
+    // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, not called): it names the page's state directly; the
     // settings it reads that the grid does not use are kept in fields; its Excel export is the CSV export
     private string _summaryBackgroundColor = "", _summaryTextColor = "", _gridClass = "";
     private bool _validationOnRun, _gridDense, _gridHover, _gridBordered, _gridStriped, _autoSizeExcel, _buttonExcel;
