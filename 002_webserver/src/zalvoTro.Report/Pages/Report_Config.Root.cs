@@ -40,7 +40,6 @@ public partial class Report_Config
     private ReportNode? kj;
     private ReportNode? kl;
     private ReportNode? kk;
-    private ReportNode? selectedReport { get => kk; set => kk = value; }
     private ReportNode? selectedNode { get => kk; set => kk = value; }
     private ReportNode? selectedOutputNode { get => kk; set => kk = value; }
 

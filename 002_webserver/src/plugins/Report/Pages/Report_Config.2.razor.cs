@@ -148,17 +148,16 @@ public partial class Report_Config : IDisposable
 
     async Task ReportSelectedHandler(ReportNode node)
     {
-        selectedReport = node;
+        kk = node;
         ActiveInformation(true);
         nodeText = GetCsString(Jn("t"));
-        kk = selectedReport;
 
-        stationLabel = selectedReport.Name;
-        isNewReport = string.IsNullOrEmpty(selectedReport.FileName);
+        stationLabel = kk.Name;
+        isNewReport = string.IsNullOrEmpty(kk.FileName);
 
-        nodeTitle = selectedReport.NodeId.StartsWith(Jn("n"))
-            ? $"{GetCsString(Jn("u"))}{Jn("y")}{selectedReport.ReportId}{Jn("v")}{selectedReport.Name}"
-            : $"{GetCsString(Jn("w"))}{Jn("y")}{selectedReport.ReportId}{Jn("v")}{selectedReport.Name}";
+        nodeTitle = kk.NodeId.StartsWith(Jn("n"))
+            ? $"{GetCsString(Jn("u"))}{Jn("y")}{kk.ReportId}{Jn("v")}{kk.Name}"
+            : $"{GetCsString(Jn("w"))}{Jn("y")}{kk.ReportId}{Jn("v")}{kk.Name}";
 
         _reportDefinitions = new AlriTec.ReportGenerator.ReportDefinitions();
         lf = null;
@@ -172,9 +171,9 @@ public partial class Report_Config : IDisposable
 
         await InvokeAsync(StateHasChanged);
 
-        await ThRptAsync(selectedReport.ReportId);
+        await ThRptAsync(kk.ReportId);
 
-        if (string.IsNullOrEmpty(selectedReport.FileName))
+        if (string.IsNullOrEmpty(kk.FileName))
         {
             if (_reportDefinitions?.Note != null && _reportDefinitions.Note.Any())
             {
@@ -182,9 +181,9 @@ public partial class Report_Config : IDisposable
             }
         }
 
-        if (!string.IsNullOrEmpty(selectedReport.FileName))
+        if (!string.IsNullOrEmpty(kk.FileName))
         {
-            await LoadReportDefinitionAsync(selectedReport);
+            await LoadReportDefinitionAsync(kk);
 
             if (_reportDefinitions?.reportDefinition != null && _reportDefinitions.reportDefinition.Any())
             {
