@@ -104,8 +104,8 @@ namespace zalvoTro.Report.Pages
             return LocalLanguageService.Get(key) ?? key;
         }
 
-        private string SessionBackgroundColor => kp.Config.TextRowBackgroundColor;
-        private string SessionTextColor => kp.Config.TextRowTextColor;
+        private string SessionBackgroundColor => currentSettings.Config.TextRowBackgroundColor;
+        private string SessionTextColor => currentSettings.Config.TextRowTextColor;
 
         private string? newFilterText
         {
@@ -269,17 +269,17 @@ namespace zalvoTro.Report.Pages
             _sessioninfo = sessions?.FirstOrDefault();
             _path = _sessioninfo?.NasMapping;
             _host = _sessioninfo?.NasMapping;
-            kp = await LoadSettingsAsync();
-            _lastSaveDb = kp.Config.LastModification ?? "#";
+            currentSettings = await LoadSettingsAsync();
+            _lastSaveDb = currentSettings.Config.LastModification ?? "#";
             _excel = PackageEngine.Create("package");
             _sessioninfo.EndPoint = _sessioninfo.EndPoint?.ToUpper();
             await AppState.LoadDataSourceAsync();
-           kp = await LoadSettingsAsync();
-            kp = await LoadSettingsAsync();
+           currentSettings = await LoadSettingsAsync();
+            currentSettings = await LoadSettingsAsync();
 
-            kp.Config.DefaultWorkSheets.ToList().ForEach(item => kp.Config.SelectedWorkSheet.Add(item.ToUpper()));
+            currentSettings.Config.DefaultWorkSheets.ToList().ForEach(item => currentSettings.Config.SelectedWorkSheet.Add(item.ToUpper()));
 
-            _lastSaveDb = kp.Config.LastModification ?? AppHelper.DEFAULT_DATE;
+            _lastSaveDb = currentSettings.Config.LastModification ?? AppHelper.DEFAULT_DATE;
         }
 
         private async Task SaveAction()
@@ -482,7 +482,7 @@ namespace zalvoTro.Report.Pages
         {
             while (_isGlobalUploading == true)
             {
-                _lastSaveDb = kp.Config.LastModification ?? AppHelper.DEFAULT_DATE;
+                _lastSaveDb = currentSettings.Config.LastModification ?? AppHelper.DEFAULT_DATE;
                 var ouput = await LocalLanguageService.TranslateAsync(new List<string>
                     {
                         getTextTranslate("ai.report.txt.uploading_file1"),

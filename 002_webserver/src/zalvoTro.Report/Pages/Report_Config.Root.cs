@@ -31,7 +31,6 @@ public partial class Report_Config
     private string GetCsString(string key) => getTextTranslate(key);
 
     // ---- session, settings
-    private PluginSettings.Settings kp { get => currentSettings; set => currentSettings = value; }
 
     // ---- tree, selection
     // F17: a root whose children are the folders of both tree roots (the folders hold the mapped reports)

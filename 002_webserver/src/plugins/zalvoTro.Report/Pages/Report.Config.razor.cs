@@ -326,10 +326,10 @@ public partial class Report_Config : ComponentBase, IDisposable
                             {
                                 c.OpenComponent<MudTable<ReportDefinition>>(0);
                                 c.AddComponentParameter(1, nameof(MudTable<ReportDefinition>.Items), _reportDefinitions.reportDefinition);
-                                c.AddComponentParameter(2, nameof(MudTable<ReportDefinition>.Dense), kp!.Config!.GridDense);
-                                c.AddComponentParameter(3, nameof(MudTable<ReportDefinition>.Hover), kp!.Config!.GridHover);
-                                c.AddComponentParameter(4, nameof(MudTable<ReportDefinition>.Bordered), kp!.Config!.GridBordered);
-                                c.AddComponentParameter(5, nameof(MudTable<ReportDefinition>.Striped), kp!.Config!.GridStriped);
+                                c.AddComponentParameter(2, nameof(MudTable<ReportDefinition>.Dense), currentSettings!.Config!.GridDense);
+                                c.AddComponentParameter(3, nameof(MudTable<ReportDefinition>.Hover), currentSettings!.Config!.GridHover);
+                                c.AddComponentParameter(4, nameof(MudTable<ReportDefinition>.Bordered), currentSettings!.Config!.GridBordered);
+                                c.AddComponentParameter(5, nameof(MudTable<ReportDefinition>.Striped), currentSettings!.Config!.GridStriped);
                                 c.AddComponentParameter(6, nameof(MudTable<ReportDefinition>.FixedHeader), true);
                                 c.AddComponentParameter(7, nameof(MudTable<ReportDefinition>.Height), "");
                                 c.AddComponentParameter(8, nameof(MudTable<ReportDefinition>.Filter), new Func<ReportDefinition, bool>(MatchFilter));
