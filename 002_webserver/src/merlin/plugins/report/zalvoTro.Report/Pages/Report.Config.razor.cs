@@ -14,7 +14,7 @@ namespace zalvoTro.Report.Pages
     {
         private async Task SaveOutputFile(string fileName, bool addNode)
         {
-            if (selectedOutputNode is null) return;
+            if (kk is null) return;
 
             try
             {
@@ -41,15 +41,15 @@ namespace zalvoTro.Report.Pages
                 {
                     var newNode = new ReportNode
                     {
-                        NodeId = selectedOutputNode.NodeId,
-                        Id = selectedOutputNode.Id,
-                        ReportId = selectedOutputNode.ReportId,
-                        Name = !string.IsNullOrEmpty(editedName) ? editedName : selectedOutputNode.Name,
-                        Date = selectedOutputNode.Date,
-                        Sign = selectedOutputNode.Sign,
+                        NodeId = kk.NodeId,
+                        Id = kk.Id,
+                        ReportId = kk.ReportId,
+                        Name = !string.IsNullOrEmpty(editedName) ? editedName : kk.Name,
+                        Date = kk.Date,
+                        Sign = kk.Sign,
                         FileName = fileName,
                         IsLeaf = true,
-                        ParentId = selectedOutputNode.ParentId
+                        ParentId = kk.ParentId
                     };
                     if (kl is not null && !kl.Children.Any(c => c.Id == newNode.Id))
                     {
@@ -78,7 +78,7 @@ namespace zalvoTro.Report.Pages
                         }
                         await InvokeAsync(StateHasChanged);
                     }
-                    selectedOutputNode = newNode;
+                    kk = newNode;
                     showAddNode = false;
                     await SerializeNode(newNode, fileName);
                 }
@@ -87,7 +87,7 @@ namespace zalvoTro.Report.Pages
                     try
                     {
                         var reportData = await GetReportData();
-                        if (reportData?.Reports is not null && reportData.Reports.TryGetValue(selectedOutputNode.ParentId, out var subreport))
+                        if (reportData?.Reports is not null && reportData.Reports.TryGetValue(kk.ParentId, out var subreport))
                         {
                             var outputFile = subreport.Files.FirstOrDefault(a => a.FileName == fileName);
                             if (outputFile is not null)
@@ -114,9 +114,9 @@ namespace zalvoTro.Report.Pages
 
         private async Task AddNode()
         {
-            if (selectedOutputNode is null) return;
+            if (kk is null) return;
 
-            var fileName = $"{selectedOutputNode.ParentId.Replace("/", "-").Replace("\\", "-").Replace("_", "-")}-{selectedOutputNode.Id}-{Guid.NewGuid():N}.json";
+            var fileName = $"{kk.ParentId.Replace("/", "-").Replace("\\", "-").Replace("_", "-")}-{kk.Id}-{Guid.NewGuid():N}.json";
             await SaveOutputFile(fileName, true);
         }
 
