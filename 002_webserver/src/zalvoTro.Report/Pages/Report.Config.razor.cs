@@ -35,10 +35,10 @@ public partial class Report_Config
             loading = true;
             jv = LangResource("StartReport");
 
-            reportModel.RangeFrom = reportObject.RangeFrom;
-            reportModel.RangeTo = reportObject.RangeTo;
-            reportModel.Date = reportObject.Date;
-            reportModel.Dialog = reportObject.Dialog;
+            reportModel.RangeFrom = _reportModel.RangeFrom;
+            reportModel.RangeTo = _reportModel.RangeTo;
+            reportModel.Date = _reportModel.Date;
+            reportModel.Dialog = _reportModel.Dialog;
             var reportJson = JsonSerializer.Serialize(reportModel);
             await InvokeAsync(StateHasChanged);
 
@@ -82,10 +82,10 @@ public partial class Report_Config
     {
         loading = true;
         jv = LangResource("StartReport");
-        reportModel.RangeFrom = reportObject.RangeFrom;
-        reportModel.RangeTo = reportObject.RangeTo;
-        reportModel.Date = reportObject.Date;
-        reportModel.Dialog = reportObject.Dialog;
+        reportModel.RangeFrom = _reportModel.RangeFrom;
+        reportModel.RangeTo = _reportModel.RangeTo;
+        reportModel.Date = _reportModel.Date;
+        reportModel.Dialog = _reportModel.Dialog;
         var reportJson = JsonSerializer.Serialize(reportModel);
 
         var _httpClient = AppPluginService.ApiHttpClient;
@@ -130,7 +130,7 @@ public partial class Report_Config
     /// </summary>
     private async Task PostReport()
     {
-        if (reportObject?.Dialog == null || !reportObject.Dialog.Any() ) 
+        if (_reportModel?.Dialog == null || !_reportModel.Dialog.Any() ) 
         {
             snackbar.Add(LangResource("SnackbarEnterliquidity"), Severity.Warning);
             return;
@@ -175,7 +175,7 @@ public partial class Report_Config
         // alle gesperrten holen
         foreach (var item in lc)
         {
-            var d = reportObject.Dialog?.FirstOrDefault(x=>x.Question == item);
+            var d = _reportModel.Dialog?.FirstOrDefault(x=>x.Question == item);
             if(d != null)
             {
                 _lockedDialogAnswers[item] = new LockedDialogAnswer
