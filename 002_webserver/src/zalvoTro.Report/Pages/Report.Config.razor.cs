@@ -35,11 +35,11 @@ public partial class Report_Config
             loading = true;
             jv = LangResource("StartReport");
 
-            reportModel.RangeFrom = _reportModel.RangeFrom;
-            reportModel.RangeTo = _reportModel.RangeTo;
-            reportModel.Date = _reportModel.Date;
-            reportModel.Dialog = _reportModel.Dialog;
-            var reportJson = JsonSerializer.Serialize(reportModel);
+            _reportModel.RangeFrom = _reportModel.RangeFrom;
+            _reportModel.RangeTo = _reportModel.RangeTo;
+            _reportModel.Date = _reportModel.Date;
+            _reportModel.Dialog = _reportModel.Dialog;
+            var reportJson = JsonSerializer.Serialize(_reportModel);
             await InvokeAsync(StateHasChanged);
 
             {   
@@ -82,11 +82,11 @@ public partial class Report_Config
     {
         loading = true;
         jv = LangResource("StartReport");
-        reportModel.RangeFrom = _reportModel.RangeFrom;
-        reportModel.RangeTo = _reportModel.RangeTo;
-        reportModel.Date = _reportModel.Date;
-        reportModel.Dialog = _reportModel.Dialog;
-        var reportJson = JsonSerializer.Serialize(reportModel);
+        _reportModel.RangeFrom = _reportModel.RangeFrom;
+        _reportModel.RangeTo = _reportModel.RangeTo;
+        _reportModel.Date = _reportModel.Date;
+        _reportModel.Dialog = _reportModel.Dialog;
+        var reportJson = JsonSerializer.Serialize(_reportModel);
 
         var _httpClient = AppPluginService.ApiHttpClient;
         _sessioninfo = new SessionDto();

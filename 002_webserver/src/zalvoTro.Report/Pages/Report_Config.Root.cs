@@ -47,7 +47,6 @@ public partial class Report_Config
 
     // ---- dialog answers: the report's dialog (jx), locked answers, question sets
     internal ReportModel jx { get => _reportModel; set => _reportModel = value; }
-    private ReportModel reportModel { get => _reportModel; set => _reportModel = value; }
     // lc: locked questions, le: fixed (date) questions, ld: the mapping's date-format questions
     private HashSet<string> lc = new();
     private HashSet<string> le = new();

@@ -222,7 +222,7 @@ namespace zalvoTro.Report.Pages
             selectedKeys = new HashSet<string>();
             lc = new HashSet<string>();
             hiddenKeys = new HashSet<string>();
-            reportModel = new ReportModel
+            _reportModel = new ReportModel
             {
                 Id = located.ReportId,
                 Name = located.Name,
