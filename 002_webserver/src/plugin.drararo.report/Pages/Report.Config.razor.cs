@@ -83,7 +83,7 @@ namespace zalvoTro.Report.Pages
                 ka = value;
                 if (value.HasValue)
                 {
-                    jx.Date = value.Value.ToString("yyyy-MM-dd");
+                    _reportModel.Date = value.Value.ToString("yyyy-MM-dd");
                 }
             }
         }
@@ -342,7 +342,7 @@ namespace zalvoTro.Report.Pages
                 var content = new
                 {
                     UpdatedAt = DateTime.UtcNow,
-                    FirstModification = jx.CreatedAt,
+                    FirstModification = _reportModel.CreatedAt,
                     Type = "text/xml",
                     LastFile = AppHelper.FILE_DATA,
                     Content = _action_number,
@@ -441,17 +441,17 @@ namespace zalvoTro.Report.Pages
                 else if (json.StartsWith("IND$"))
                 {
                     var cell = JsonSerializer.Deserialize<string>(json.Substring(5));
-                    jx.Index = cell;
-                    if (jx.Id.StartsWith("WB"))
+                    _reportModel.Index = cell;
+                    if (_reportModel.Id.StartsWith("WB"))
                     {
-                        jx.Index = jx.Id.Substring(2, 2) + cell;
+                        _reportModel.Index = _reportModel.Id.Substring(2, 2) + cell;
                     }
-                    if (jx.Id.StartsWith("MN"))
+                    if (_reportModel.Id.StartsWith("MN"))
                     {
-                        jx.Index = jx.Id.Substring(2, 3) + cell;
+                        _reportModel.Index = _reportModel.Id.Substring(2, 3) + cell;
                     }
-                    jx.Index = getTextTranslate("ai.report.txt.index_col" + jx.Index);
-                    ko = getTextTranslate("ai.report.txt.index_zone") + " - " + jx.Index;
+                    _reportModel.Index = getTextTranslate("ai.report.txt.index_col" + _reportModel.Index);
+                    ko = getTextTranslate("ai.report.txt.index_zone") + " - " + _reportModel.Index;
 
                     _ = InvokeAsync(() => StateHasChanged());
                 }
@@ -535,7 +535,7 @@ namespace zalvoTro.Report.Pages
 
         private async Task ExportExcel()
         {
-            if (jx == null) return;
+            if (_reportModel == null) return;
             await PackageEngine.GenerationExcelTemplate(AppState.ApiUrl);
             await Task.Yield();
         }

@@ -109,7 +109,7 @@ public partial class Report_Config
     {
         if (node == null)
             return;
-        if (jx.Dialog == null || !jx.Dialog.Any())
+        if (_reportModel.Dialog == null || !_reportModel.Dialog.Any())
             await OpenReportEditor(node);
         ky = true;
     }
@@ -117,13 +117,13 @@ public partial class Report_Config
     // ---- mapping: sample run and generation (F15 RunReportParallel, F6 GenerovatMapovani), re-sync (F6), validation (F18, F11)
     private async Task RunMappingAsync()
     {
-        if (kk != null && jx.Id != kk.ReportId)
+        if (kk != null && _reportModel.Id != kk.ReportId)
         {
-            jx = new ReportModel { Id = kk.ReportId, Name = kk.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
+            _reportModel = new ReportModel { Id = kk.ReportId, Name = kk.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
             await LoadReportDialogs();
         }
         // the sample run returns the cells the model names: all cells of the report's layout
-        jx.Data ??= _reportDefinitions.reportDefinition.Select(d => d.CELL).Distinct().Select(cell => new ReportColumn { KEY = cell }).ToList();
+        _reportModel.Data ??= _reportDefinitions.reportDefinition.Select(d => d.CELL).Distinct().Select(cell => new ReportColumn { KEY = cell }).ToList();
         await RunReportParallel();
         await GenerovatMapovani();
         lf = ValidateMappingData();
@@ -252,10 +252,10 @@ public partial class Report_Config
     // the user's answers of this report, kept for the next time (the file LoadUserDialogAnswersAsync reads)
     internal async Task handleCreateDialog()
     {
-        if (kk == null || jx.Dialog == null)
+        if (kk == null || _reportModel.Dialog == null)
             return;
         var answers = await LoadUserDialogAnswersAsync();
-        answers.Reports[kk.ReportId ?? kk.NodeId] = jx.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
+        answers.Reports[kk.ReportId ?? kk.NodeId] = _reportModel.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
         await AppHelper.SaveFile(AppPluginService, JsonSerializer.Serialize(answers), a.ho.쟓쟗() + AppPluginService.UserId + a.ho.읻());
         _selectedUserAnswers = answers;
         SnackbarRef.Add(Translate("ReportConfig.Dialog.Saved"), Severity.Success);

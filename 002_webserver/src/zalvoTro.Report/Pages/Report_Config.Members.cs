@@ -69,7 +69,7 @@ public partial class Report_Config
     private HashSet<string> selectedKeys = new();
     private HashSet<string> hiddenKeys = new();
     private Dictionary<string, string> reportDialog = new();
-    private Dictionary<string, string> _defaultAnswers => jx.Dialog?.ToDictionary(d => d.Question, d => d.Answer) ?? new();
+    private Dictionary<string, string> _defaultAnswers => _reportModel.Dialog?.ToDictionary(d => d.Question, d => d.Answer) ?? new();
     private ReportNode currentReportHeader = new();
 
     // ---- questions the user locks (dialogNotLocked), unlocks (dialogUnLock) and forces open (dialogLockForce)

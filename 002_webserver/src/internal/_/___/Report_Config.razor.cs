@@ -194,7 +194,7 @@ namespace zalvoTro.Report.Pages
 			jt = false;
 			lc = [];
 			le = [];
-			jx = new ReportModel
+			_reportModel = new ReportModel
 			{
 				Dialog = []
 			};
@@ -304,7 +304,7 @@ namespace zalvoTro.Report.Pages
 			foreach (LockedDialogAnswer locked in _lockedDialogAnswers.Values.Where((LockedDialogAnswer answer) => !string.IsNullOrEmpty(answer.Question)))
 			{
 				lc.Add(locked.Question);
-				ReportDialog dialog = jx.Dialog.FirstOrDefault((ReportDialog d) => d.Question == locked.Question);
+				ReportDialog dialog = _reportModel.Dialog.FirstOrDefault((ReportDialog d) => d.Question == locked.Question);
 				if (dialog != null)
 				{
 					dialog.Answer = locked.Answer;

@@ -204,7 +204,7 @@ public partial class Report_Config : ComponentBase
     {
         if (await DialogService.ShowMessageBox(this.Translate(_z.угффи), (MarkupString)this.Translate(_z.уЎггшш), this.Translate(_z.ЮП), this.Translate(_z.ҐП), null, new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Large }) == true)
         {
-            foreach (var dialog in jx.Dialog)
+            foreach (var dialog in _reportModel.Dialog)
             {
                 if (!IsAnswerLocked(dialog.Question) && _defaultAnswers.TryGetValue(dialog.Question, out var answer))
                 {
