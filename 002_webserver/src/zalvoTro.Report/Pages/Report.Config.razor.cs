@@ -63,7 +63,7 @@ public partial class Report_Config
             jv = string.Empty;
             await InvokeAsync(StateHasChanged);
 
-            snackbar.Add(
+            SnackbarRef.Add(
                 LangResource("SnackbarRunReport")
                     .Replace("{COUNT}", rawFormats.Count.ToString()),
                 Severity.Success);
@@ -73,7 +73,7 @@ public partial class Report_Config
             loading = false;
             jv = string.Empty;
             Console.WriteLine($"{LangResource("ConsoleException")}{ex.Message}"); 
-            snackbar.Add($"{LangResource("SnackbarException")}{ex.Message}", Severity.Error);
+            SnackbarRef.Add($"{LangResource("SnackbarException")}{ex.Message}", Severity.Error);
             await InvokeAsync(StateHasChanged);
         }
     }
@@ -132,13 +132,13 @@ public partial class Report_Config
     {
         if (_reportModel?.Dialog == null || !_reportModel.Dialog.Any() ) 
         {
-            snackbar.Add(LangResource("SnackbarEnterliquidity"), Severity.Warning);
+            SnackbarRef.Add(LangResource("SnackbarEnterliquidity"), Severity.Warning);
             return;
         }
 
         if (kk == null)
         {
-            snackbar.Add(LangResource("SnackbarRunreport"), Severity.Warning);
+            SnackbarRef.Add(LangResource("SnackbarRunreport"), Severity.Warning);
             return;
         }
 
@@ -166,7 +166,7 @@ public partial class Report_Config
             && _lockedDialogAnswers.Any() == false
             && dialogUnLock.Any() == false )
         {
-            snackbar.Add(LangResource("SnackbarChangeSomething"), Severity.Info);
+            SnackbarRef.Add(LangResource("SnackbarChangeSomething"), Severity.Info);
             return;
         }
 
@@ -200,11 +200,11 @@ public partial class Report_Config
         if (!string.IsNullOrEmpty(kk.FileName))
         { 
             await reportUpload();
-            snackbar.Add($"{LangResource("SnackbarReportPosted")}{_lockedDialogAnswers.Count}{LangResource("SnackbarReportPostedTrail")}", Severity.Success);
+            SnackbarRef.Add($"{LangResource("SnackbarReportPosted")}{_lockedDialogAnswers.Count}{LangResource("SnackbarReportPostedTrail")}", Severity.Success);
         }
         else
         {
-            snackbar.Add(LangResource("SnackbarBadthere").Replace("{COUNT}", _lockedDialogAnswers.Count.ToString() ), Severity.Info);
+            SnackbarRef.Add(LangResource("SnackbarBadthere").Replace("{COUNT}", _lockedDialogAnswers.Count.ToString() ), Severity.Info);
         }
     }
 

@@ -17,7 +17,6 @@ namespace zalvoTro.Report.Pages;
 public partial class Report_Config
 {
     // ---- services: one inject each (F1), the fragments' other names point at it
-    private ISnackbar snackbar => SnackbarRef;
 
     // ---- localisation: every helper goes through LocalLanguageService (getTextTranslate, F1)
     internal string Translate(string key) => getTextTranslate(key);

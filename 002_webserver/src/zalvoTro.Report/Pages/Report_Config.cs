@@ -21,13 +21,13 @@ public partial class Report_Config : ComponentBase, IDisposable
     {
         if (kk == null)
         {
-            snackbar.Add(L(ho.jho), Severity.Warning);
+            SnackbarRef.Add(L(ho.jho), Severity.Warning);
             return;
         }
 
         if (string.IsNullOrEmpty(kk.FileName))
         {
-            snackbar.Add(L(ho.jjo), Severity.Info);
+            SnackbarRef.Add(L(ho.jjo), Severity.Info);
             return;
         }
 
@@ -80,11 +80,11 @@ public partial class Report_Config : ComponentBase, IDisposable
             this.Rows = new List<MappingRow>();
             isEditable = true;
             await InvokeAsync(StateHasChanged);
-            snackbar.Add(string.Concat(L(ho.hhx), ho.lo ,mappingFileName), Severity.Success);
+            SnackbarRef.Add(string.Concat(L(ho.hhx), ho.lo ,mappingFileName), Severity.Success);
         }
         catch (Exception ex)
         {
-            snackbar.Add(string.Concat(L(ho.hhy), ho.lo, ex.Message), Severity.Error);
+            SnackbarRef.Add(string.Concat(L(ho.hhy), ho.lo, ex.Message), Severity.Error);
         }
         await InvokeAsync(StateHasChanged);
     }
@@ -223,7 +223,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
         if (cleared > 0)
         {
-            snackbar.Add(L(ho.ijm)
+            SnackbarRef.Add(L(ho.ijm)
                     .Replace(ho.nhp, changed.ToString())
                     .Replace(ho.nhr, unchanged.ToString())
                     .Replace(ho.nht, cleared.ToString())
@@ -231,20 +231,20 @@ public partial class Report_Config : ComponentBase, IDisposable
         }
         else if ( missing > 0 )
         {
-            snackbar.Add(L(ho.ijo)
+            SnackbarRef.Add(L(ho.ijo)
                     .Replace(ho.nhp, changed.ToString())
                     .Replace(ho.nhr, unchanged.ToString())
                     .Replace(ho.nhq, missing.ToString()), Severity.Warning);
         }
         else if (unchanged > 0)
         {
-            snackbar.Add(L(ho.ijk)
+            SnackbarRef.Add(L(ho.ijk)
                     .Replace(ho.nhp, changed.ToString())
                     .Replace(ho.nhr, unchanged.ToString()), Severity.Warning);
         }
         else
         {
-            snackbar.Add(L(ho.hho)
+            SnackbarRef.Add(L(ho.hho)
                     .Replace(ho.nge, changed.ToString()), Severity.Success);
         }
     }
