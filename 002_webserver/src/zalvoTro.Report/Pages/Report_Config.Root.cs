@@ -38,7 +38,6 @@ public partial class Report_Config
     private ReportNode? kj;
     private ReportNode? kl;
     private ReportNode? kk;
-    private ReportNode? selectedNode { get => kk; set => kk = value; }
 
     // ---- definitions, mapping rows, validation
     private List<MappingRow> kc { get => Rows; set => Rows = value; }

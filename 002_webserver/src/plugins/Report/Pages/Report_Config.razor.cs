@@ -24,7 +24,7 @@ namespace zalvoTro.Report.Pages
         {
             try
             {
-                if (selectedNode == null)
+                if (kk == null)
                 {
                     SnackbarRef.Add(translatedReportNotLocatedError, Severity.Warning);                  
                     return;
@@ -100,7 +100,7 @@ namespace zalvoTro.Report.Pages
                         }
 
                         var wrapper = await LoadReports();
-                        var parentId = selectedNode.ParentId;
+                        var parentId = kk.ParentId;
 
                         var alreadyMapped = false;
                         if (wrapper?.Reports != null &&
@@ -140,9 +140,9 @@ namespace zalvoTro.Report.Pages
 
                                 report.Files.Add(new MappingFileEntry
                                 {
-                                    Id = selectedNode.Id,
+                                    Id = kk.Id,
                                     FileName = fileName,
-                                    Title = editedName ?? selectedNode.Name,
+                                    Title = editedName ?? kk.Name,
                                     Created = DateTime.Now,
                                     CreatedBy = AppPluginService.UserId,
                                     Note = (lg?.Any() == true) ? lg : null
@@ -151,22 +151,22 @@ namespace zalvoTro.Report.Pages
                                 await SaveReports(wrapper);
 
                                 _reports = wrapper.Reports.Values.OrderBy(x => x.Generator).ToList();
-                                selectedNode.FileName = fileName;
+                                kk.FileName = fileName;
 
                                 isMappingMissing = false;
-                                if (kl != null && !kl.Children.Any(e => Matches(e, selectedNode.NodeId)))
+                                if (kl != null && !kl.Children.Any(e => Matches(e, kk.NodeId)))
                                 {
                                     var node = new ReportNode
                                     {
-                                        NodeId = selectedNode.NodeId,
-                                        Id = selectedNode.Id,
-                                        ReportId = selectedNode.ReportId,
-                                        Name = editedName ?? selectedNode.Name,
-                                        Date = selectedNode.Date,
-                                        Sign = selectedNode.Sign,
+                                        NodeId = kk.NodeId,
+                                        Id = kk.Id,
+                                        ReportId = kk.ReportId,
+                                        Name = editedName ?? kk.Name,
+                                        Date = kk.Date,
+                                        Sign = kk.Sign,
                                         FileName = fileName,
                                         IsLeaf = true,
-                                        ParentId = selectedNode.ParentId
+                                        ParentId = kk.ParentId
                                     };
                                     kl.Children.Add(node);
                                     ApplyNodeFilter(kl);
@@ -182,7 +182,7 @@ namespace zalvoTro.Report.Pages
                         else
                         {
                             SnackbarRef.Add(translatedMappedReportUsedForDifferentReportType.Replace(fileNamePlaceholder, fileName), Severity.Success);
-                            selectedNode.FileName = fileName;
+                            kk.FileName = fileName;
                             isMappingMissing = false;
                         }
                     }
