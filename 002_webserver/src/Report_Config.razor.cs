@@ -66,7 +66,7 @@ namespace zalvoTro.Report.Pages
                     return;
 
                 var config = JsonSerializer.Deserialize<MappingConfig>(raw);
-                kc = config?.Mapping ?? new List<MappingRow>();
+                Rows = config?.Mapping ?? new List<MappingRow>();
                 _lockedDialogAnswers = config?.LockedDialogAnswers ?? new Dictionary<string, LockedDialogAnswer>();
                 ld = config?.DateFormatQuestions ?? new HashSet<string>();
                 lc.Clear();
@@ -89,7 +89,7 @@ namespace zalvoTro.Report.Pages
             catch (Exception ex)
             {
                 Console.WriteLine(a.ho.쟓쟲() + ex.Message);
-                kc = new List<MappingRow>();
+                Rows = new List<MappingRow>();
                 _lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
                 lc.Clear();
                 le.Clear();
@@ -147,7 +147,7 @@ namespace zalvoTro.Report.Pages
                 return;            
             
             if(mapKey != a.ho.쟄잎())  {
-                var existing = kc.FirstOrDefault(m => m.Cell == mapKey);
+                var existing = Rows.FirstOrDefault(m => m.Cell == mapKey);
                 if (existing != null)
                 {
                     var confirm = await 자(mapKey);
@@ -156,7 +156,7 @@ namespace zalvoTro.Report.Pages
                         row.Cell = a.ho.잿();
                         return;
                     }
-                    kc.Remove(existing);
+                    Rows.Remove(existing);
                 }
             }
 

@@ -92,7 +92,7 @@ namespace zalvoTro.Report.Pages
         {
             get
             {
-                return kc
+                return Rows
                     .Where(m => !string.IsNullOrWhiteSpace(m.Source))
                     .Select(m => m.Source)
                     .ToHashSet();
@@ -229,7 +229,7 @@ namespace zalvoTro.Report.Pages
 
                     }).ToList();
 
-                    kc.AddRange(data);
+                    Rows.AddRange(data);
 
                     _fileDisplayNames[file.Name] = $"({reportId ?? reportIndex ?? reportLabel ?? "-"}) {file.Name}";
                     this._files.Remove(file);

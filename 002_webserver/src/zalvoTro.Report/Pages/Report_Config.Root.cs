@@ -40,7 +40,6 @@ public partial class Report_Config
     private ReportNode? kk;
 
     // ---- definitions, mapping rows, validation
-    private List<MappingRow> kc { get => Rows; set => Rows = value; }
     private MappingValidationResult? lf;
 
     // ---- dialog answers: the report's dialog (jx), locked answers, question sets

@@ -64,54 +64,54 @@ namespace zalvoTro.Report.Pages
 
 		private void AddMappingRow()
 		{
-			kc.Add(new MappingRow { Cell = a.ho.잿(), Text = a.ho.잿(), Format = a.ho.잮() });
+			Rows.Add(new MappingRow { Cell = a.ho.잿(), Text = a.ho.잿(), Format = a.ho.잮() });
 		}
 
 		private void MoveRowUp(MappingRow row)
 		{
-			int index = kc.IndexOf(row);
+			int index = Rows.IndexOf(row);
 			if (index <= 0)
 			{
 				return;
 			}
-			kc.RemoveAt(index);
-			kc.Insert(index - 1, row);
+			Rows.RemoveAt(index);
+			Rows.Insert(index - 1, row);
 		}
 
 		private void MoveRowDown(MappingRow row)
 		{
-			int index = kc.IndexOf(row);
-			if (index < 0 || index >= kc.Count - 1)
+			int index = Rows.IndexOf(row);
+			if (index < 0 || index >= Rows.Count - 1)
 			{
 				return;
 			}
-			kc.RemoveAt(index);
-			kc.Insert(index + 1, row);
+			Rows.RemoveAt(index);
+			Rows.Insert(index + 1, row);
 		}
 
 		private void InsertRowBefore(MappingRow row)
 		{
-			int index = kc.IndexOf(row);
+			int index = Rows.IndexOf(row);
 			if (index < 0)
 			{
 				return;
 			}
-			kc.Insert(index, new MappingRow { Cell = a.ho.잿(), Text = a.ho.잿(), Format = a.ho.잮() });
+			Rows.Insert(index, new MappingRow { Cell = a.ho.잿(), Text = a.ho.잿(), Format = a.ho.잮() });
 		}
 
 		private void InsertRowAfter(MappingRow row)
 		{
-			int index = kc.IndexOf(row);
+			int index = Rows.IndexOf(row);
 			if (index < 0)
 			{
 				return;
 			}
-			kc.Insert(index + 1, new MappingRow { Cell = a.ho.잿(), Text = a.ho.잿(), Format = a.ho.잮() });
+			Rows.Insert(index + 1, new MappingRow { Cell = a.ho.잿(), Text = a.ho.잿(), Format = a.ho.잮() });
 		}
 
 		private void RemoveRow(MappingRow row)
 		{
-			kc.Remove(row);
+			Rows.Remove(row);
 			if (km == row.Cell)
 			{
 				km = null;
@@ -130,10 +130,10 @@ namespace zalvoTro.Report.Pages
 			{
 				return;
 			}
-			MappingRow existing = kc.FirstOrDefault((MappingRow r) => r.Cell == cell);
+			MappingRow existing = Rows.FirstOrDefault((MappingRow r) => r.Cell == cell);
 			if (existing != null)
 			{
-				kc.Remove(existing);
+				Rows.Remove(existing);
 				return;
 			}
 			int.TryParse(definition.FX4, out var row);
@@ -149,7 +149,7 @@ namespace zalvoTro.Report.Pages
 				Title = definition.TXT ?? a.ho.잿(),
 				Format = ResolveFormat(definition.KD1, definition.KD5)
 			};
-			kc.Add(mappingRow);
+			Rows.Add(mappingRow);
 		}
 
 		private static string NormalizeText(string value)

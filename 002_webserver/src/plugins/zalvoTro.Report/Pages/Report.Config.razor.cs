@@ -215,7 +215,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             cc.OpenComponent<MudMenuItem>(0);
             cc.AddComponentParameter(1, nameof(MudMenuItem.Icon), "");
             cc.AddComponentParameter(2, nameof(MudMenuItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => OnMappingDownloadAsync()));
-            cc.AddComponentParameter(3, nameof(MudMenuItem.Disabled), kc is null || !kc.Any());
+            cc.AddComponentParameter(3, nameof(MudMenuItem.Disabled), Rows is null || !Rows.Any());
             cc.AddAttribute(4, nameof(MudMenuItem.ChildContent), (RenderFragment)(ccc => ccc.AddContent(0, Lang(nameof(ReportGenerator.ReportGenerator_Report_Download_Map)))));
             cc.CloseComponent();
 
