@@ -16,8 +16,6 @@ namespace zalvoTro.Report.Pages;
 // the fragments share, and the other names under which the fragments use it (each points at the one).
 public partial class Report_Config
 {
-    // ---- services: one inject each (F1), the fragments' other names point at it
-
     // ---- localisation: every helper goes through LocalLanguageService (getTextTranslate, F1)
     internal string Translate(string key) => getTextTranslate(key);
     private string 잿(string key) => getTextTranslate(key);
@@ -29,8 +27,6 @@ public partial class Report_Config
     private string LangResource(string key) => getTextTranslate(key);
     private string GetCsString(string key) => getTextTranslate(key);
 
-    // ---- session, settings
-
     // ---- tree, selection
     // F17: a root whose children are the folders of both tree roots (the folders hold the mapped reports)
     private ReportNode reportTree => new() { Children = menus.SelectMany(root => root.Children).ToList() };
@@ -39,7 +35,7 @@ public partial class Report_Config
     private ReportNode? kl;
     private ReportNode? kk;
 
-    // ---- definitions, mapping rows, validation
+    // ---- validation
     private MappingValidationResult? lf;
 
     // ---- dialog answers: the report's dialog (jx), locked answers, question sets
