@@ -252,7 +252,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
 
         await Call(page, "handleCreateDialog");
         var answers = JsonSerializer.Deserialize<UserDialogAnswers>(await ReadStoreFileAsync("Configuration/dialoganswers_ADM.json"))!;
-        Assert.Equal("260131", answers.Reports["01-TRA"].First(a => a.Question == year.Question).Answer);
+        Assert.Equal("260131", answers.Reports["RA01TRA"].First(a => a.Question == year.Question).Answer);
     }
 
     [Fact]

@@ -8,7 +8,7 @@ public partial class ReportPageTests
     [Fact]
     public async Task TheSettingsMenuExportsTheGridAsCsv()
     {
-        var page = Open("01-TRA");
+        var page = Open("RA01TRA");
         await Run(page, 10);
 
         await Act(e => e.ClickAsync(new()), () => page.Find(".mud-menu button"));

@@ -82,9 +82,9 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     [Fact]
     public async Task OpeningTheReportStartsASessionAndShowsItsQuestionsAndColumns()
     {
-        var page = Open("01-KTL");
+        var page = Open("RA01KTL");
 
-        Assert.Contains("01-KTL", page.Find("h6").TextContent);
+        Assert.Contains("RA01KTL", page.Find("h6").TextContent);
         Assert.NotNull(Field(page, "ACCOUNT_FROM"));
         Assert.NotNull(Field(page, "ACCOUNT_TO"));
         Assert.Equal(["Account", "Name"], page.FindAll("th").Select(h => h.QuerySelector("span")!.TextContent.Trim()));
@@ -97,7 +97,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         {
             ["ACCOUNT_TO"] = new() { Question = "ACCOUNT_TO", Answer = "4999", LockedBy = "Controller", LockedDate = new DateTime(2026, 1, 2) },
         });
-        var page = Open("01-KTL", locked);
+        var page = Open("RA01KTL", locked);
 
         var to = Field(page, "ACCOUNT_TO");
         Assert.True(to.HasAttribute("readonly"));
@@ -113,7 +113,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     [Fact]
     public async Task TheRunFillsTheGridPageByPageAndSortsAmountsAsNumbers()
     {
-        var page = Open("01-TRA");
+        var page = Open("RA01TRA");
         await Run(page, 10);
         Assert.Contains("1-10 of 21", page.FindAll(".mud-table-pagination-caption").Last().TextContent);
 
@@ -126,7 +126,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     [Fact]
     public async Task SearchAndAColumnFilterNarrowTheRowsAndTheFilterShowsAsAChip()
     {
-        var page = Open("01-TRA");
+        var page = Open("RA01TRA");
         await Run(page, 10);
 
         page.Find("input[placeholder='Search']").Input("Sales");
@@ -145,7 +145,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     [Fact]
     public async Task GroupingAddsASubtotalPerGroupAndAGrandTotalOverAllRows()
     {
-        var page = Open("01-TRA");
+        var page = Open("RA01TRA");
         await Run(page, 10);
         await Act(e => e.ClickAsync(new()), () => Button(page, "Columns"));
         await Act(e => e.ChangeAsync(new() { Value = false }), () => Popover("label", l => l.TextContent.Contains("Cost centre")).QuerySelector("input")!);
@@ -184,7 +184,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     {
         var report = new AlriTec.ReportGenerator.ReportModel
         {
-            Id = "01-KTL", Name = "KTL.01.Accounts",
+            Id = "RA01KTL", Name = "KTL.01.Accounts",
             Data = [new AlriTec.ReportGenerator.ReportColumn { KEY = 2, TXT = "Account name" }],
         };
         JSInterop.Setup<string?>("getStoredSetting", "reportCache").SetResult(JsonSerializer.Serialize(report));
@@ -203,7 +203,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     [Fact]
     public async Task ViewsAreSavedLoadedMadeDefaultAndDeletedThroughTheViewDialogs()
     {
-        var page = Open("01-TRA");
+        var page = Open("RA01TRA");
         await Run(page, 10);
         await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
         page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
@@ -221,7 +221,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
 
         await Act(e => { e.Click(); return Task.CompletedTask; }, () => Button(page, "Views"));
         CloseDialog<ManageViewsDialog>(("setdefault", "Amounts"));
-        await page.WaitForAssertionAsync(async () => Assert.Contains("\"DefaultViews\":{\"01-TRA\":\"Amounts\"}", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
+        await page.WaitForAssertionAsync(async () => Assert.Contains("\"DefaultViews\":{\"RA01TRA\":\"Amounts\"}", await StoredFile("Configuration/reportviews_")), TimeSpan.FromSeconds(5));
         var reopened = Render<ReportPage>();
         reopened.WaitForAssertion(() => Assert.Contains(reopened.FindAll("th span[style]"), s => s.TextContent.Contains("Amount ▲")), TimeSpan.FromSeconds(10));
 
@@ -233,7 +233,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     [Fact]
     public async Task DialogAnswersAreSavedAndRestored()
     {
-        var page = Open("01-TRA");
+        var page = Open("RA01TRA");
         Field(page, "TYPE").Change("F");
         await Act(e => e.ClickAsync(new()), () => Button(page, "Save answers"));
         await page.WaitForAssertionAsync(async () => Assert.Contains("\"Answer\":\"F\"", await StoredFile("Configuration/dialoganswers_")), TimeSpan.FromSeconds(5));
@@ -254,7 +254,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     [Fact]
     public async Task TheGridIsExportedToExcelJsonAndPdf()
     {
-        var page = Open("01-TRA");
+        var page = Open("RA01TRA");
         await Run(page, 10);
 
         await Act(e => e.ClickAsync(new()), () => Button(page, "Excel"));
@@ -267,7 +267,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         var rows = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(Convert.FromBase64String((string)json.Arguments[0]!))!;
         Assert.Equal(20, rows.Count);
         Assert.Equal("Opening balance", rows[0]["Text"]);
-        Assert.Equal("01-TRA.json", json.Arguments[1]);
+        Assert.Equal("RA01TRA.json", json.Arguments[1]);
 
         await Act(e => e.ClickAsync(new()), () => Button(page, "PDF"));
         Assert.Contains("<td>Depreciation Q1</td>", JSInterop.VerifyInvoke("printReport").Arguments[1] as string);
@@ -283,7 +283,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         settings.Export.ButtonJSON = false;
         await helper.SaveConfig(host.Plugin(user), settings, user);
 
-        var page = Open("01-TRA");
+        var page = Open("RA01TRA");
 
         Assert.Contains(page.FindAll("button"), b => b.TextContent.Trim() == "Excel");
         Assert.DoesNotContain(page.FindAll("button"), b => b.TextContent.Trim() is "PDF" or "JSON");
@@ -292,7 +292,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     [Fact]
     public async Task TheHelpDrawerOpensAndCloses()
     {
-        var page = Open("01-TRA");
+        var page = Open("RA01TRA");
         Assert.Empty(page.FindAll(".mud-drawer--open"));
 
         await Act(e => e.ClickAsync(new()), () => Button(page, "Help"));

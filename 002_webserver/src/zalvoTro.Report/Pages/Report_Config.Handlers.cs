@@ -117,9 +117,9 @@ public partial class Report_Config
     // ---- mapping: sample run and generation (F15 RunReportParallel, F6 GenerovatMapovani), re-sync (F6), validation (F18, F11)
     private async Task RunMappingAsync()
     {
-        if (kk != null && _reportModel.Id != kk.ReportId)
+        if (kk != null && _reportModel.Id != kk.NodeId)
         {
-            _reportModel = new ReportModel { Id = kk.ReportId, Name = kk.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
+            _reportModel = new ReportModel { Id = kk.NodeId, Name = kk.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
             await LoadReportDialogs();
         }
         // the sample run returns the cells the model names: all cells of the report's layout
@@ -255,7 +255,7 @@ public partial class Report_Config
         if (kk == null || _reportModel.Dialog == null)
             return;
         var answers = await LoadUserDialogAnswersAsync();
-        answers.Reports[kk.ReportId ?? kk.NodeId] = _reportModel.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
+        answers.Reports[kk.NodeId] = _reportModel.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
         await AppHelper.SaveFile(AppPluginService, JsonSerializer.Serialize(answers), a.ho.쟓쟗() + AppPluginService.UserId + a.ho.읻());
         _selectedUserAnswers = answers;
         SnackbarRef.Add(Translate("ReportConfig.Dialog.Saved"), Severity.Success);

@@ -171,7 +171,7 @@ public partial class Report_Config : IDisposable
 
         await InvokeAsync(StateHasChanged);
 
-        await ThRptAsync(kk.ReportId);
+        await ThRptAsync(kk.NodeId);
 
         if (string.IsNullOrEmpty(kk.FileName))
         {

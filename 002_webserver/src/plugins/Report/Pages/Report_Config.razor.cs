@@ -224,7 +224,7 @@ namespace zalvoTro.Report.Pages
             hiddenKeys = new HashSet<string>();
             _reportModel = new ReportModel
             {
-                Id = located.ReportId,
+                Id = located.NodeId,
                 Name = located.Name,
                 Date = DateTime.Now.ToString("yyyy-MM-dd"),
                 Dialog = new List<ReportDialog>()

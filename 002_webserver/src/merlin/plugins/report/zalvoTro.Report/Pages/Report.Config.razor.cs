@@ -142,7 +142,7 @@ namespace zalvoTro.Report.Pages
             ky = true;
             _reportModel = new ReportModel
             {
-                Id = node.ReportId,
+                Id = node.NodeId,
                 Name = node.Name,
                 Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                 Dialog = new List<ReportDialog>()
