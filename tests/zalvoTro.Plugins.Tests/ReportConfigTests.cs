@@ -196,10 +196,12 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Equal(("2", "Account name                  T1 KPL.TX1", "KPL.TX1"), (row.Cell, row.Title, row.Source));
     }
 
-    [Fact]
-    public async Task SavesAMappingAndItsRegistryEntryReloadsItAndDeletesIt()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public async Task SavesAMappingAndItsRegistryEntryReloadsItAndDeletesIt(bool bufferedReading)
     {
-        await WriteStoreFileAsync("Configuration/settings.json", """{ "Config": { "UseBufferReading": false } }""");
+        await WriteStoreFileAsync("Configuration/settings.json", $$"""{ "Config": { "UseBufferReading": {{(bufferedReading ? "true" : "false")}} } }""");
         var page = await OpenAsync();
         await SelectReportAsync(page, "01-KTL");
         await Call(page, "ToggleCell", "1");
@@ -209,7 +211,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
 
         var registry = JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!;
         var entry = registry.Reports["RA01"].Files.Single();
-        Assert.Equal("RA01KTL", entry.Id);
+        Assert.Equal(("01", "KTL"), (registry.Reports["RA01"].Generator, entry.Id));
         var saved = JsonSerializer.Deserialize<MappingConfig>(await ReadStoreFileAsync("Configuration/" + entry.FileName))!;
         Assert.Equal("1", saved.Mapping.Single().Cell);
         Assert.Equal(["a note"], saved.Note);
@@ -219,6 +221,12 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         var again = await OpenAsync(second);
         await SelectReportAsync(again, entry.FileName);
         Assert.Equal("1", Rows(again).Single().Cell);
+        // saving it again updates its file
+        await Call(again, "ToggleCell", "2");
+        await again.InvokeAsync(() => Invoke<Task>(again, "SaveMapping"));
+        var updated = JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports["RA01"].Files.Single();
+        Assert.Equal((entry.FileName, entry.Title), (updated.FileName, updated.Title));
+        Assert.Equal(2, JsonSerializer.Deserialize<MappingConfig>(await ReadStoreFileAsync("Configuration/" + entry.FileName))!.Mapping.Count);
 
         var delete = again.InvokeAsync(() => Invoke<Task>(again, "DeleteMappingFile"));
         await ConfirmAsync(again);

@@ -143,7 +143,7 @@ namespace AlriTec
                         if(Callback != null) { _message = a.ho.쟅()+JsonSerializer.Serialize(node); Callback(ref _message); }
                         result.Add(node);
 
-                        var parts = files.Where(f => f.EndsWith(a.ho.쟄쟉())).Select(f => f.Split('_')).FirstOrDefault();
+                        var parts = files.Where(f => IsMappingForNode(f, node)).Select(f => f.Split('_')).FirstOrDefault();
                         if(parts != null && parts.Length >= 3){string fileName = parts[1]; string name = parts[2];
                             fileNode = new ReportNode { ParentId = node.ParentId, NodeId = node.NodeId, ReportId = node.ReportId, Id = node.Id, Name = name,
                                                 Date = node.Date, FileName = fileName, Sign = node.Sign,

@@ -23,7 +23,7 @@ namespace AlriTec
             F_SRCH_FIRST = a.ho.잴쟙(), F_SRCH_NEXT = a.ho.잴잴(), F_SRCH_SHORT_ID = a.ho.잂(), DATA_LIMIT_VALUE = a.ho.잴잕(),
             REPORT_ID_SEPARATOR = a.ho.쟊쟠(), LANGUAGE_KEY_SEPARATOR = a.ho.잩(), NODE_MESSAGE_PREFIX = a.ho.쟅();
 
-        private static bool IsMappingForNode(string mapping, ReportNode node) => SplitMapping(mapping)[0].Equals(node.NodeId);
+        private static bool IsMappingForNode(string mapping, ReportNode node) => SplitMapping(mapping)[0].Equals(node.ReportId);
 
         private static string[] SplitMapping(string mapping) => mapping.Split('_');
 

@@ -31,8 +31,8 @@ namespace zalvoTro.Report.Models
         public string Generator { get; set; } = a.ho.잿();
         public List<MappingFileEntry> Files { get; set; } = new();
         public string Name => Generator;
-        // the mapped reports of the generator as ReportGenerator.GetNodesAsync takes them: "<node id>_<file>_<title>", comma separated
-        public string Id => string.Join(",", Files.Select(f => f.Id + "_" + f.FileName + "_" + f.Title));
+        // the mapped reports of the generator as ReportGenerator.GetNodesAsync takes them: "<report id>_<file>_<title>", comma separated
+        public string Id => string.Join(",", Files.Select(f => Generator + a.ho.쟊쟠() + f.Id + "_" + f.FileName + "_" + f.Title));
     }
 
     public class MappingFileEntry

@@ -158,13 +158,14 @@ public partial class Report_Config
         jt = false;
     }
 
-    // a new mapping file of the selected report in the registry (report.xml), under its generator (the report's folder)
+    // a new mapping file of the selected report in the registry (report.xml), under its generator (the report's folder, its
+    // number the folder id's digits) with the report's id in it: generator + id is the report the ERP runs (favourites page)
     private async Task SerializeNode(ReportNode node, string fileName)
     {
         var wrapper = await LoadReportWrapperAsync();
         if (!wrapper.Reports.TryGetValue(node.ParentId, out var report))
-            wrapper.Reports[node.ParentId] = report = new ReportInfo { Generator = node.ParentId };
-        report.Files.Add(new MappingFileEntry { Id = node.NodeId, FileName = fileName, Title = node.Name, CreatedBy = AppPluginService.UserId, Note = lg.Any() ? lg : null });
+            wrapper.Reports[node.ParentId] = report = new ReportInfo { Generator = node.ParentId[2..] };
+        report.Files.Add(new MappingFileEntry { Id = node.Id, FileName = fileName, Title = node.Name, CreatedBy = AppPluginService.UserId, Note = lg.Any() ? lg : null });
         await SaveReportData(wrapper);
         _reports = wrapper.Reports.Values.OrderBy(r => r.Name).ToList();
         node.FileName = fileName;

@@ -53,7 +53,7 @@ public partial class Report_Config
     private string stationLabel = string.Empty;
     private string reportTitle = string.Empty;
     private string editorTitle = string.Empty;
-    private string? editedName;
+    private string? editedName => stationLabel;   // the save names the mapping by the name the selection set (ReportSelectedHandler)
     private string _selectedName = string.Empty;
     private bool isNewReport;
     private bool isMappingMissing;

@@ -51,7 +51,7 @@ namespace zalvoTro.Report.Pages
                         IsLeaf = true,
                         ParentId = kk.ParentId
                     };
-                    if (kl is not null && !kl.Children.Any(c => c.Id == newNode.Id))
+                    if (kl is not null && !kl.Children.Any(c => c.Id == newNode.Id && c.FileName == newNode.FileName))
                     {
                         var tnodes = kl.Children.Where(a => !a.IsLeaf).ToList();
                         var isAdded = false;
