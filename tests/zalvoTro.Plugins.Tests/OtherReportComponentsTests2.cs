@@ -62,6 +62,26 @@ public class OtherReportComponentsTests2(HostFixture host)
     }
 
     [Fact]
+    public async Task PickingExportSortIconReSortsTheShownRowsAscendingThenDescending()
+    {
+        await using var ctx = NewContext();
+        ctx.Render<MudPopoverProvider>();
+        var page = WaitForRows(ctx.Render<PickingExport>(), 4);
+        int[] SoldTo()
+        {
+            var column = page.FindAll(".mud-tabs th").ToList().FindIndex(th => th.TextContent.Contains("Sold to"));
+            return [.. page.FindAll(".mud-tabs tbody tr").Select(tr => int.Parse(tr.Children[column].TextContent))];
+        }
+        Task ClickSortIcon() => page.InvokeAsync(() => page.FindAll("th").First(th => th.TextContent.Contains("Sold to")).QuerySelector("button[title=Sort]")!.Click());
+        Assert.Equal([1001, 1002, 1001, 1003], SoldTo());   // the API's order
+
+        await ClickSortIcon();
+        page.WaitForAssertion(() => Assert.Equal([1001, 1001, 1002, 1003], SoldTo()));
+        await ClickSortIcon();
+        page.WaitForAssertion(() => Assert.Equal([1003, 1002, 1001, 1001], SoldTo()));
+    }
+
+    [Fact]
     public async Task PickingExportAsksTheApiForTheDueRangeOfTheFilterDialogAndHidesColumnsOfTheColumnDialog()
     {
         await using var ctx = NewContext();

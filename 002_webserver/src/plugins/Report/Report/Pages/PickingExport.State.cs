@@ -76,7 +76,6 @@ namespace zalvoTro.Report.Pages
                 _shipVias = [.. Values(ColumnRegex.text)];
             _items = [.. _items.Union(report.ColumnOptions.Where(c => c.Format == ColumnRegex.qty).Select(c => c.Id!))];
             await InitializeSaveAndSort(reportLabel);
-            FilterSortAndPaginateOutput(reportLabel);
         }
 
         private static dynamic? ToValue(JsonElement value) => value.ValueKind switch

@@ -313,6 +313,7 @@ namespace zalvoTro.Report.Pages
                         break;
                     }
             }
+            FilterSortAndPaginateOutput(reportLabel);
             _reports[reportLabel].TotalPages = (int)Math.Ceiling((double)_reports[reportLabel].FilterOutput.Count / _reports[reportLabel].RowsPerPage);
             return saveTask;
         }
