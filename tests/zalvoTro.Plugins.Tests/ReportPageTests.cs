@@ -241,7 +241,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Assert.Contains("Answers saved", page.Markup);
 
         await Act(e => { e.Click(); return Task.CompletedTask; }, () => Button(page, "Restore answers"));
-        dialogs.WaitForAssertion(() => Assert.Contains("Restore answers confirm.", dialogs.Markup), TimeSpan.FromSeconds(5));
+        dialogs.WaitForAssertion(() => Assert.Contains("Put your saved answers back", dialogs.Markup), TimeSpan.FromSeconds(5));
         await Act(e => e.ClickAsync(new()), () => dialogs.FindAll("button").First(b => b.TextContent.Trim() == "OK"));
         page.WaitForAssertion(() => Assert.Equal("F", Field(page, "TYPE").GetAttribute("value")), TimeSpan.FromSeconds(5));
         await Run(page, 5);
