@@ -138,7 +138,7 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
 
         // A key that is no key (not hex, not a licence) changes nothing.
         await page.Find(".mud-card-header-actions button").ClickAsync(new());
-        await page.WaitForAssertionAsync(() => Assert.Contains("Plugin PCD Management", page.Markup));
+        await page.WaitForAssertionAsync(() => Assert.Contains(Texts["Plugin PCD Management"], page.Markup));
         await page.FindAll("input").Last().ChangeAsync("not-a-key");
         await page.FindAll("button").Single(b => b.TextContent.Contains("Update")).ClickAsync(new());
         await page.WaitForAssertionAsync(() => Assert.True(LoadButton(page)!.HasAttribute("disabled")));
@@ -337,5 +337,5 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
     }
 
     private static IElement? LoadButton(IRenderedComponent<PcdPage> page) =>
-        page.FindAll("button").FirstOrDefault(b => b.TextContent.Contains("PCD Client License"));
+        page.FindAll("button").FirstOrDefault(b => b.TextContent.Contains(Texts["PCD Client License"]));
 }

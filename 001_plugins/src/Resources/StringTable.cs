@@ -70,7 +70,7 @@ namespace Resources
         // Other label keys (card titles, admin tooltip, selectors, drill-down and lookup titles).
         public static string CardTitle() => "ExistingBalanceSheet";
         public static string 찤() => "ProfitCalculator";
-        public static string 찺() => "Settings";
+        public static string 찺() => "Setup";
         public static string 첐첕() => "Year";
         public static string 첐첐() => "Period";
         public static string 첐찠() => "Costcenter";
