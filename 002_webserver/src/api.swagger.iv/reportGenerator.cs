@@ -691,6 +691,8 @@ namespace AlriTec
             }
 
 
+            // a layout cell: the _MASTER record and a row half without text are none
+            if (REPORT || string.IsNullOrEmpty(title)) return;
             reportDefinitions.reportDefinition.Add(node);
 
 
@@ -833,6 +835,8 @@ namespace AlriTec
             }
 
 
+            // a layout cell: the _MASTER record and a row half without text are none
+            if (REPORT || string.IsNullOrEmpty(title)) return;
             reportDefinitions.reportDefinition.Add(node);
 
 
