@@ -308,7 +308,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                                 c.AddComponentParameter(7, nameof(ReportAbsoluteLayout.Selected), km);
                                 c.AddComponentParameter(8, nameof(ReportAbsoluteLayout.SelectedChanged), EventCallback.Factory.Create<string>(this, value => 
                                 {
-                                    km = value;
+                                    ToggleCell(value);
                                 }));
                                 c.CloseComponent();
                             }
