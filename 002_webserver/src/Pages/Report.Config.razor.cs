@@ -317,6 +317,7 @@ public partial class Report_Config
         builder.AddComponentParameter(944, nameof(MudText.Class), "mb-4");
         builder.AddAttribute(945, nameof(MudText.ChildContent), (RenderFragment)RenderColorsCodeText);
         builder.CloseComponent();
+        builder.AddContent(946, (RenderFragment)RenderCellChips);
         builder.AddMarkupContent(947, "\n");
         builder.OpenComponent<MudExpansionPanels>(948);
         builder.AddAttribute(949, nameof(MudExpansionPanels.ChildContent), (RenderFragment)RenderHelpPanels);

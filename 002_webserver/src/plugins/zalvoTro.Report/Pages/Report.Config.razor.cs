@@ -265,6 +265,13 @@ public partial class Report_Config : ComponentBase, IDisposable
             }));
             cc.AddComponentParameter(12, "title", Lang(nameof(ReportGenerator.ReportGenerator_Action_Manual)));
             cc.CloseComponent();
+
+            cc.OpenComponent<MudIconButton>(13);
+            cc.AddComponentParameter(14, nameof(MudIconButton.Icon), Icons.Material.Filled.Palette);
+            cc.AddComponentParameter(15, nameof(MudIconButton.Variant), Variant.Outlined);
+            cc.AddComponentParameter(16, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => kw = !kw));
+            cc.AddComponentParameter(17, "title", Localize(LanguageKeys.cp_title));
+            cc.CloseComponent();
         }));
         c.CloseComponent();
 
