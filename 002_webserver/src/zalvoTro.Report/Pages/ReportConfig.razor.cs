@@ -95,6 +95,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.AddComponentParameter(14, "RowClassFunc", new Func<MappingRow, int, string>(MappingRowClass));
         b.AddComponentParameter(15, "HeaderContent", (RenderFragment)RenderMappingHeader);
         b.AddComponentParameter(16, "RowTemplate", (RenderFragment<MappingRow>)RenderMappingRow);
+        b.AddComponentParameter(46, "Filter", new Func<MappingRow, bool>(row => string.IsNullOrEmpty(mSearchFilter) || $"{row.Cell} {row.Text} {row.Source} {row.Title}".Contains(mSearchFilter, StringComparison.OrdinalIgnoreCase)));
         b.CloseComponent();
 
         b.OpenElement(17, "div");
@@ -213,6 +214,14 @@ public partial class Report_Config : ComponentBase, IDisposable
             g.AddAttribute(5, "ChildContent", (RenderFragment)(t => t.AddContent(0, L(""))));
             g.CloseComponent();
         }));
+        b.CloseComponent();
+
+        b.OpenComponent<MudTextField<string>>(19);
+        b.AddComponentParameter(20, "Value", mSearchFilter);
+        b.AddComponentParameter(21, "ValueChanged", EventCallback.Factory.Create<string>(this, OnSearchFilterChanged));
+        b.AddComponentParameter(22, "Placeholder", L(nameof(ReportGeneratorText.ReportGenerator_Action_Search)));
+        b.AddComponentParameter(23, "Adornment", Adornment.Start);
+        b.AddComponentParameter(24, "AdornmentIcon", Icons.Material.Filled.Search);
         b.CloseComponent();
     }
 
