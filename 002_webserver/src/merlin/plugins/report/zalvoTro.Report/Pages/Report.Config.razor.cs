@@ -22,7 +22,7 @@ namespace zalvoTro.Report.Pages
                 {
                     Mapping = Rows,
                     LockedDialogAnswers = _lockedDialogAnswers,
-                    DateFormatQuestions = ld
+                    DateFormatQuestions = le
                 };
                 mappingConfig.Note = lg != null && lg.Any() ? lg : null;
                 var json = JsonSerializer.Serialize(mappingConfig, new JsonSerializerOptions { WriteIndented = true });
