@@ -2,7 +2,7 @@
 window.reportConfig = {
     // the start-up check: the library that serves this script
     libraryPath: function (name) { return "_content/" + name; },
-    // a hidden InputFile of the page (import: report-config-import, Excel definitions: report-config-excel)
+    // a hidden InputFile of the page (import: report-config-import, Excel definitions: report-config-excel, restore: report-config-restore)
     openFile: function (id) { var input = document.getElementById(id || "report-config-import"); if (input) input.click(); },
     downloadBase64: function (base64, fileName) { download(fileName, "application/octet-stream", atob(base64)); }
 };

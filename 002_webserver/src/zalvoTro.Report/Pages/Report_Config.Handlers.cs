@@ -81,20 +81,6 @@ public partial class Report_Config
         await HandleSubmitAsync();
     }
 
-    // an export with the mapping and its config as separate elements (F9 mLoadFileAsync)
-    private async Task BuildMappingFieldsFromCore(JsonElement mappingElement, JsonElement mappingConfigElement)
-    {
-        var config = JsonSerializer.Deserialize<MappingConfig>(mappingConfigElement.GetRawText()) ?? new MappingConfig();
-        if (mappingElement.ValueKind == JsonValueKind.Array)
-            config.Mapping = JsonSerializer.Deserialize<List<MappingRow>>(mappingElement.GetRawText()) ?? config.Mapping;
-        Rows = config.Mapping;
-        _lockedDialogAnswers = config.LockedDialogAnswers ?? new();
-        ld = config.DateFormatQuestions ?? new();
-        lg = config.Note ?? new();
-        ApplyLockedAnswers();
-        await InvokeAsync(StateHasChanged);
-    }
-
     // ---- the dialog-answer editor (R1, ReportDialogAnswers)
     private Task OnEditClick() => EditNodeAsync(kk);
 

@@ -243,7 +243,7 @@ public static class LanguageKeys
 
 public static class I18n
 {
-    public const string BackupPath = "backup/", P04 = "P04", P04_01 = "0401", P04_22 = "0422", P04_28 = "0428", P04_29 = "0429",
+    public const string BackupPath = "Configuration/", P04 = "P04", P04_01 = "0401", P04_22 = "0422", P04_28 = "0428", P04_29 = "0429",
         R12 = "ReportConfig.Restore.Step", R14 = "ReportConfig.Restore.Done", R15 = "ReportConfig.Restore.NoReports", R16 = "ReportConfig.Restore.Error";
 }
 

@@ -15,7 +15,7 @@ namespace zalvoTro.Report.Pages;
 // The render root (the page's markup, report.config/Pages/Report_Config.razor, renders it first): the decompiled pieces
 // in their sequence order (title and header 3-32, the tree, tabs, definition and mapping tables 33-621 from the
 // hand-written pieces, mapping editor, templates, loading 622-898, drawer 922-1012, help drawer 1013-1208), then the
-// dialog-answer editor and the two file inputs.
+// dialog-answer editor and the file inputs (import, Excel definitions, restore).
 public partial class Report_Config
 {
     private void RenderRoot(RenderTreeBuilder builder)
@@ -114,6 +114,12 @@ public partial class Report_Config
         builder.AddAttribute(1223, "accept", ".xlsx");
         builder.AddAttribute(1224, "hidden", true);
         builder.AddComponentParameter(1225, nameof(InputFile.OnChange), EventCallback.Factory.Create<InputFileChangeEventArgs>(this, OnExcelDefinitionsSelected));
+        builder.CloseComponent();
+        builder.OpenComponent<InputFile>(1226);
+        builder.AddAttribute(1227, "id", "report-config-restore");
+        builder.AddAttribute(1228, "accept", ".json");
+        builder.AddAttribute(1229, "hidden", true);
+        builder.AddComponentParameter(1230, nameof(InputFile.OnChange), EventCallback.Factory.Create<InputFileChangeEventArgs>(this, mLoadFileAsync));
         builder.CloseComponent();
     }
 

@@ -206,7 +206,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         c.AddAttribute(5, "class", "d-flex gap-2 flex-wrap");
 
         c.OpenComponent<MudMenu>(6);
-        c.AddComponentParameter(7, nameof(MudMenu.Icon), "");
+        c.AddComponentParameter(7, nameof(MudMenu.Icon), Icons.Material.Filled.MoreVert);
         c.AddComponentParameter(8, nameof(MudMenu.AnchorOrigin), Origin.TopCenter);
         c.AddComponentParameter(9, nameof(MudMenu.TransformOrigin), Origin.TopCenter);
         c.AddComponentParameter(10, nameof(MudMenu.Disabled), IsGeneratorMenuDisabled());
@@ -234,6 +234,11 @@ public partial class Report_Config : ComponentBase, IDisposable
             cc.AddComponentParameter(13, nameof(MudMenuItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => OnDownloadCustomizedMappingAsync()));
             cc.AddComponentParameter(14, nameof(MudMenuItem.Disabled), kk == null);
             cc.AddAttribute(15, nameof(MudMenuItem.ChildContent), (RenderFragment)(ccc => ccc.AddContent(0, Lang(nameof(ReportGenerator.ReportGenerator_Report_Download_Custom)))));
+            cc.CloseComponent();
+
+            cc.OpenComponent<MudMenuItem>(16);
+            cc.AddComponentParameter(17, nameof(MudMenuItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => JSRuntime.InvokeVoidAsync("reportConfig.openFile", "report-config-restore").AsTask()));
+            cc.AddAttribute(18, nameof(MudMenuItem.ChildContent), (RenderFragment)(ccc => ccc.AddContent(0, Lang("ReportConfig.Restore"))));
             cc.CloseComponent();
         }));
         c.CloseComponent();

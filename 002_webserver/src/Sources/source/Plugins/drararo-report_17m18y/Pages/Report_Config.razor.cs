@@ -43,7 +43,7 @@ namespace zalvoTro.Report.Pages
 
                 if (root.TryGetProperty(a.ho.쟓쟡(), out var mappingElem) && root.TryGetProperty(a.ho.쟓잛(), out var mappingConfigElem))
                 {
-                    await BuildMappingFieldsFromCore(mappingElem, mappingConfigElem);
+                    await RestoreBackupAsync(mappingElem, mappingConfigElem);
                     return;
                 }
 
