@@ -277,6 +277,13 @@ public partial class Report_Config : ComponentBase, IDisposable
             cc.AddComponentParameter(16, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => kw = !kw));
             cc.AddComponentParameter(17, "title", Localize(LanguageKeys.cp_title));
             cc.CloseComponent();
+
+            cc.OpenComponent<MudIconButton>(18);
+            cc.AddComponentParameter(19, nameof(MudIconButton.Icon), Icons.Material.Filled.Assessment);
+            cc.AddComponentParameter(20, nameof(MudIconButton.Variant), Variant.Outlined);
+            cc.AddComponentParameter(21, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, NavigateToReport));
+            cc.AddComponentParameter(22, "title", Lang("SUI_Report_Report"));
+            cc.CloseComponent();
         }));
         c.CloseComponent();
 
