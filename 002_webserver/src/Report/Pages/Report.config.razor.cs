@@ -249,6 +249,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                     if (radekAktualizovan)
                     {
                         aktualizovano++;
+                        celkemNalezenoVSablone++;
                     }
                 }
                 else

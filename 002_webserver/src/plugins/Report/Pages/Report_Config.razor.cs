@@ -229,6 +229,7 @@ namespace zalvoTro.Report.Pages
                 Date = DateTime.Now.ToString("yyyy-MM-dd"),
                 Dialog = new List<ReportDialog>()
             };
+            SetLoading(false);
             await RefreshAsync();
         }
 
