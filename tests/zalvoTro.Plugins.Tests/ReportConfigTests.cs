@@ -181,19 +181,36 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Equal(2, dialog.Instance.Result.Errors.Single().SuggestedNewCell);
     }
 
+    /// <summary>What the page joins to the mapping: a click on a layout cell maps and unmaps it, a question marked as a date
+    /// in the dialog-answer editor is saved with the mapping, and the re-sync after the template changed moves the rows and
+    /// reports how many it changed.</summary>
     [Fact]
-    public async Task ResyncAfterTheTemplateChangedMovesRowsToTheirCells()
+    public async Task LayoutClicksDateQuestionsAndResyncReachTheMapping()
     {
         var page = await OpenAsync();
-        await SelectReportAsync(page, "01-KTL");
-        var row = new MappingRow { Cell = "2", Row = 9, Column = 9, Format = "G", Title = "old" };
-        Rows(page).Add(row);
+        await SelectReportAsync(page, "01-TRA");
+        Task ClickCell(string text) => page.FindAll(".report-layout-cell").First(c => c.TextContent.StartsWith(text)).ClickAsync(new());
 
+        await ClickCell("Date");
+        await ClickCell("Text");
+        Assert.Equal(["3", "4"], Rows(page).Select(r => r.Cell));
+        await ClickCell("Date");
+        var row = Rows(page).Single();
+        Assert.Equal(("4", "KTR.TX1", 18), (row.Cell, row.Source, row.Column));
+
+        await Call(page, "setIsDateQuestion", "YEAR");
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+        var entry = JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports.Values.Single().Files.Single();
+        var saved = JsonSerializer.Deserialize<MappingConfig>(await ReadStoreFileAsync("Configuration/" + entry.FileName))!;
+        Assert.Equal(["YEAR"], saved.DateFormatQuestions);
+
+        (row.Cell, row.Row, row.Title) = ("2", 9, "old");
         var resync = page.InvokeAsync(() => Invoke<Task>(page, "AktualizovatMapovaniZeSablony"));
         await ConfirmAsync(page);
         await resync;
-
-        Assert.Equal(("2", "Account name                  T1 KPL.TX1", "KPL.TX1"), (row.Cell, row.Title, row.Source));
+        Assert.Equal(("2", 1, "Period                        N1 KTR.PNC"), (row.Cell, row.Row, row.Title));
+        var message = context.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Last();
+        Assert.Equal(("1 rows updated, 0 not found.", Severity.Warning), (message.Message, message.Severity));
     }
 
     [Fact]
@@ -278,8 +295,9 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Equal("2", Rows(page).Single().Cell);
     }
 
+    /// <summary>Export all writes the registry and every mapping into one file; restoring it brings both back.</summary>
     [Fact]
-    public async Task ExportsAllMappings()
+    public async Task ExportsAllMappingsAndRestoresTheBackup()
     {
         var page = await OpenAsync();
         await WriteStoreFileAsync("Configuration/report.xml", """{ "Reports": { "RA01": { "Generator": "RA01", "Files": [ { "Id": "RA01KTL", "FileName": "x.json", "Title": "X" } ] } } }""");
@@ -291,6 +309,15 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         var json = (string)download.Invocations.Single().Arguments[1]!;
         Assert.Contains("\"mapping_wrapper\"", json);
         Assert.Contains("\"x.json\"", json);
+
+        File.Delete(await StorePathAsync("Configuration/x.json"));
+        await WriteStoreFileAsync("Configuration/report.xml", """{ "Reports": {} }""");
+        var restore = page.FindComponents<Microsoft.AspNetCore.Components.Forms.InputFile>().Single(i => Equals(i.Instance.AdditionalAttributes?["id"], "report-config-restore"));
+        await Task.Run(() => restore.UploadFiles(InputFileContent.CreateFromText(json, "backup.json")));
+
+        await page.WaitForAssertionAsync(() => Assert.True(File.Exists(StorePathAsync("Configuration/x.json").Result)), TimeSpan.FromSeconds(5));
+        Assert.Equal("1", JsonSerializer.Deserialize<MappingConfig>(await ReadStoreFileAsync("Configuration/x.json"))!.Mapping.Single().Cell);
+        Assert.Equal("x.json", JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports["RA01"].Files.Single().FileName);
     }
 
     [Fact]
