@@ -33,20 +33,23 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Services.AddSingleton<AppHelper>();
         Services.AddSingleton<LocalLanguageService>();
         Services.AddScoped<AppStateService>();
+        JSInterop.Setup<string>("getStoredSetting", "token").SetResult("host-token");
     }
 
     public Task InitializeAsync() => Task.CompletedTask;
 
     Task IAsyncLifetime.DisposeAsync() => base.DisposeAsync().AsTask();
 
-    private IRenderedComponent<ReportPage> Open(string reportId, string? locked = null)
+    // the report as the favourites page leaves it in the browser's storage (with its mapped cells, else the definition's)
+    private IRenderedComponent<ReportPage> Open(string reportId, string? locked = null, params AlriTec.ReportGenerator.ReportColumn[] cells)
     {
+        JSInterop.Setup<string?>("getStoredSetting", "reportCache").SetResult(JsonSerializer.Serialize(new AlriTec.ReportGenerator.ReportModel { Id = reportId, Name = reportId, Data = [.. cells] }));
         JSInterop.Setup<string?>("getStoredSetting", "lockedDialogAnswersCache").SetResult(locked);
         popovers = Render<MudPopoverProvider>();
         dialogs = Render<MudDialogProvider>();
-        Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/Report?report=" + reportId);
         var page = Render<ReportPage>();
         page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("th")), TimeSpan.FromSeconds(10));
+        page.WaitForAssertion(() => Assert.Contains(reportId, page.Find(".mud-expand-panel-text").TextContent), TimeSpan.FromSeconds(10));
         return page;
     }
 

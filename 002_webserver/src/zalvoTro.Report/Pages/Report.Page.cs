@@ -82,7 +82,7 @@ public partial class Report
                 ToolbarButton(t, 219, Icons.Material.Filled.Save, "SUI_Report_SaveView", SaveViewAsync);
                 ToolbarButton(t, 220, Icons.Material.Filled.SaveAs, "SUI_Report_SaveViewAs", SaveViewAsAsync);
                 ToolbarButton(t, 221, Icons.Material.Filled.FolderOpen, "SUI_Report_ManageViews", ManageViewsAsync);
-                if (CalledFromAppHelperSettings?.Export.ButtonExcel ?? true)
+                if (_buttonExcel)
                     ToolbarButton(t, 222, Icons.Material.Filled.GridOn, "SUI_Report_ExportExcel", RenderExcel);
                 if (_buttonPdf)
                     ToolbarButton(t, 223, Icons.Material.Filled.PictureAsPdf, "SUI_Report_ExportPdf", ExportPdf);
@@ -157,7 +157,8 @@ public partial class Report
     private void ToolbarButton(RenderTreeBuilder t, int seq, string icon, string key, Action onClick)
         => ToolbarButton(t, seq, icon, key, () => { onClick(); return Task.CompletedTask; });
 
-    // start-up: session, settings, saved answers and views, the chosen report (favourites page or ?report=), locked answers
+    // start-up: the plug-in's path and language before the first render; then (JS interop at hand) the first commit's
+    // InitializeAsync (token, session, settings, saved answers and views, the report handed over in the browser's storage)
     private PluginSettings.Settings? CalledFromAppHelperSettings;
 
     private Task started = Task.CompletedTask;
@@ -166,18 +167,6 @@ public partial class Report
     {
         await CalledFromAppHelper.InitializeAndSetPath();
         try { await CalledFromLanguageService.InitializeAndLoad(GARPAppPluginService, CalledFromAppHelper); } catch { }
-        await CreateSession();
-        CalledFromAppHelperSettings = await CalledFromAppHelper.LoadConfig(GARPAppPluginService, GARPAppPluginService.UserId);
-        if (CalledFromAppHelperSettings != null)
-        {
-            configuredPageSize = CalledFromAppHelperSettings.Report.RowsPerPage;
-            rowsPerPage = configuredPageSize > 0 ? configuredPageSize : rowsPerPage;
-            _buttonPdf = CalledFromAppHelperSettings.Export.ButtonPDF;
-            _buttonJson = CalledFromAppHelperSettings.Export.ButtonJSON;
-        }
-        userDialogAnswers = await LoadUserDialogAnswersAsync();
-        userReportViews = await LoadUserReportViewsAsync();
-        isLoading = false;
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -185,33 +174,18 @@ public partial class Report
         if (!firstRender)
             return;
         await started;
-        string? cached = null, locked = null, dates = null;
-        try
-        {
-            cached = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, a.ho.쟔쟥());
-            locked = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, "lockedDialogAnswersCache");
-            dates = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, "DateFormatQuestionsCache");
-        }
-        catch (Exception ex)
-        {
-            Console.WriteLine(ex.Message);
-        }
-        if (!string.IsNullOrWhiteSpace(dates))
-            dateFormatQuestions = JsonSerializer.Deserialize<HashSet<string>>(dates) ?? new();
-        await OpenReportAsync(cached, locked);
+        if (!string.IsNullOrWhiteSpace(ReportId)) // the README's way in: the report named in the query, handed over as the favourites page does
+            await CalledFromJsRuntime.InvokeVoidAsync("storeReportSettings", Common.ReportResultKey, JsonSerializer.Serialize(new ReportModel { Id = ReportId, Name = ReportId, Data = new() }));
+        await InitializeAsync();
+        await OpenReportAsync();
     }
 
     internal const string StorageGetItem = "getStoredSetting";
 
-    // The report handed over by the favourites page (its JSON and locked answers), else the one named in the query string.
-    internal async Task OpenReportAsync(string? reportCache, string? lockedCache)
+    // The report InitializeAsync read: its questions from the ERP, and the definition's cells where the report names none.
+    internal async Task OpenReportAsync()
     {
-        if (!string.IsNullOrWhiteSpace(ReportId))
-            reportModel = new ReportModel { Id = ReportId, Name = ReportId, Data = new List<ReportColumn>() };
-        else if (!string.IsNullOrWhiteSpace(reportCache))
-            reportModel = JsonSerializer.Deserialize<ReportModel>(reportCache) ?? reportModel;
-        if (!string.IsNullOrWhiteSpace(lockedCache))
-            lockedDialogAnswers = JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(lockedCache) ?? new();
+        SetLoading(false);
         if (string.IsNullOrEmpty(reportModel.Id))
         {
             statusText = 잿("SUI_Report_NoReport");
@@ -219,9 +193,6 @@ public partial class Report
             await InvokeAsync(StateHasChanged);
             return;
         }
-        reportModel.Date ??= DateTime.Today.ToString(DateAnswerFormat);
-        reportModel.Data ??= new List<ReportColumn>();
-        reportModel.Dialog = new List<ReportDialog>();
         try
         {
             using var socket = new AlriTec.GarpSocket(GARPAppPluginService.ApiHttpClient, currentSession.SessionId, GARPAppPluginService.CompanyId);
@@ -238,7 +209,8 @@ public partial class Report
         ApplySavedAnswers();
         ApplyGlobalLockedDialogAnswers();
         reportTitle = reportModel.Name;
-        columnOptions = reportModel.Data.Select(c => new ColumnOption { Id = c.Id, Name = string.IsNullOrWhiteSpace(c.TXT) ? c.Id : c.TXT, Format = c.Format, IsSelected = true, Export = true }).ToList();
+        if (columnOptions.Count == 0) // the definition's cells
+            columnOptions = reportModel.Data.Select(c => new ColumnOption { Id = c.Id, Name = string.IsNullOrWhiteSpace(c.TXT) ? c.Id : c.TXT, Format = c.Format, IsSelected = true, Export = true }).ToList();
         isReportModelLoading = false;
         statusText = 잿(a.ho.쟙쟟());
         await InvokeAsync(StateHasChanged);
