@@ -3,6 +3,8 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using Xunit;
+using zalvoTro.Report.Resources.Helper;
+using static AlriTec.ReportGenerator;
 using ReportPage = zalvoTro.Report.Pages.Report;
 
 namespace zalvoTro.Plugins.Tests;
@@ -11,6 +13,32 @@ namespace zalvoTro.Plugins.Tests;
 /// configuration page saves it (date column D with yyMMdd values, amount N).</summary>
 public partial class ReportPageTests
 {
+    private static readonly ReportColumn[] Mapped =
+    [
+        new() { KEY = 1, TXT = "Account", Format = "G" }, new() { KEY = 2, TXT = "Period", Format = "G" },
+        new() { KEY = 3, TXT = "Date", Format = "D" }, new() { KEY = 4, TXT = "Text", Format = "G" },
+        new() { KEY = 5, TXT = "Amount", Format = "N", Summarize = true }, new() { KEY = 6, TXT = "Cost centre", Format = "G" },
+    ];
+
+    [Fact]
+    public async Task TheSavedSettingsReachTheGrid()
+    {
+        var helper = new AppHelper();
+        await helper.InitializeAndSetPath();
+        var settings = new PluginSettings.Settings();
+        (settings.Report.RowsPerPage, settings.Report.GridDense, settings.Report.GridStriped, settings.Report.GridBordered) = (20, false, false, true);
+        settings.Report.SummaryBackgroundColor = "#123456";
+        await helper.SaveConfig(host.Plugin(user), settings, user);
+
+        var page = Open("01-TRA", null, Mapped);
+        await Run(page, 20);
+
+        var grid = page.FindComponent<MudDataGrid<ReportPage.DynamicRow>>().Instance;
+        Assert.Equal((20, false, false, true), (grid.RowsPerPage, grid.Dense, grid.Striped, grid.Bordered));
+        await Act(e => e.ClickAsync(new()), () => page.FindAll(".mud-table-pagination-actions button").Last());
+        page.WaitForAssertion(() => Assert.Contains("background-color: #123456", page.Find("tbody tr.mud-table-row td span").GetAttribute("style")), TimeSpan.FromSeconds(5));
+    }
+
     [Fact]
     public void WithoutTheHostsTokenThePageGoesToTheLogin()
     {

@@ -115,12 +115,16 @@ public partial class Report
             c.AddComponentParameter(231, "ChildContent", (RenderFragment)(x => x.AddContent(232, statusText)));
             c.CloseComponent();
             c.OpenComponent<MudDataGrid<DynamicRow>>(347);
+            c.SetKey(rowsPerPage); // the grid takes RowsPerPage only when it is made: a new page size makes a new grid
             c.AddComponentParameter(497, "ServerData", new Func<GridState<DynamicRow>, Task<GridData<DynamicRow>>>(LoadServerData));
             c.AddComponentParameter(498, "Columns", (RenderFragment)scope.RenderColumns);
-            c.AddComponentParameter(499, "Dense", true);
-            c.AddComponentParameter(500, "Hover", true);
-            c.AddComponentParameter(501, "Striped", true);
+            c.AddComponentParameter(499, "Dense", _gridDense);
+            c.AddComponentParameter(500, "Hover", _gridHover);
+            c.AddComponentParameter(501, "Striped", _gridStriped);
             c.AddComponentParameter(502, "RowsPerPage", rowsPerPage);
+            c.AddComponentParameter(507, "Bordered", _gridBordered);
+            c.AddComponentParameter(508, "Elevation", _gridElevation);
+            c.AddComponentParameter(509, "Class", _gridClass);
             c.AddComponentParameter(503, "Loading", isLoading);
             c.AddComponentParameter(504, "RowStyleFunc", new Func<DynamicRow, int, string>(NonMudDataGridRenderCellColor));
             c.AddComponentParameter(505, "Height", _isMaximized ? "calc(100vh - 160px)" : "");
@@ -569,8 +573,8 @@ public partial class Report
 
     // the locked answers over the questions
     private void SaveAnswers() => ApplyGlobalLockedDialogAnswers();
-    // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, not called): it names the page's state directly; the
-    // settings it reads that the grid does not use are kept in fields; its Excel export is the CSV export
+    // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, the page's InitializeAsync): it names the page's state
+    // directly; the grid, its summary rows and the toolbar use the settings it reads; its Excel export is the CSV export
     private string _summaryBackgroundColor = "", _summaryTextColor = "", _gridClass = "";
     private bool _validationOnRun, _gridDense, _gridHover, _gridBordered, _gridStriped, _autoSizeExcel, _buttonExcel;
     private int _gridElevation;

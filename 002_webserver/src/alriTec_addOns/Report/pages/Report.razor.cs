@@ -98,7 +98,7 @@ namespace zalvoTro.Report.Pages
                 return null;
             }
 
-            return ( "background-color: tomato; color: white; font-weight: bold;");
+            return $"background-color: {_summaryBackgroundColor}; color: {_summaryTextColor}; font-weight: bold;";
         }
 
         private async Task reloadNonMudDataGrid()
