@@ -35,7 +35,7 @@ public class ReportFilterRulesTests
 
     [Fact]
     public void DatesCompareAsDatesInADateColumn()
-        => Assert.True(Matches("2026-02-15", 5, "2026-01-31", "D"));
+        => Assert.True(Matches("260215", 5, "260131", "D"));
 
     [Theory]
     [InlineData("-8000.00", -8000.00)]

@@ -49,4 +49,19 @@ public partial class ReportPageTests
         var navigation = Services.GetRequiredService<NavigationManager>();
         page.WaitForAssertion(() => Assert.EndsWith("/login?redirectTo=Report", navigation.Uri), TimeSpan.FromSeconds(5));
     }
+
+    [Fact]
+    public async Task TheFilterOfADateColumnPicksADate()
+    {
+        var page = Open("01-TRA", null, Mapped);
+        await Run(page, 10);
+
+        await Act(e => e.ClickAsync(new()), () => page.FindAll("th")[2].QuerySelector("button")!);
+        MudDatePicker? picker = null;
+        popovers.WaitForAssertion(() => picker = popovers.FindComponent<MudDatePicker>().Instance, TimeSpan.FromSeconds(5));
+        await popovers.InvokeAsync(() => picker!.DateChanged.InvokeAsync(new DateTime(2026, 1, 15)));
+        await Act(e => e.ClickAsync(new()), () => Popover("button", b => b.TextContent.Trim() == "Apply filter"));
+
+        page.WaitForAssertion(() => Assert.Equal([.. Enumerable.Repeat("260115", 6), ""], Rows(page).Select(r => r[2])), TimeSpan.FromSeconds(5));
+    }
 }

@@ -139,11 +139,13 @@ namespace zalvoTro.Report.Pages
                         p.CloseComponent();
                     }
                     else
-                    p.OpenComponent<MudTextField<string>>(433);
-                    p.AddComponentParameter(434, "Label", page.잿("SUI_Report_Value"));
-                    p.AddComponentParameter(435, "Value", page.columnFilterText);
-                    p.AddComponentParameter(436, "ValueChanged", EventCallback.Factory.Create<string>(page, Owner.SetFilterText));
-                    p.CloseComponent();
+                    {
+                        p.OpenComponent<MudTextField<string>>(433);
+                        p.AddComponentParameter(434, "Label", page.잿("SUI_Report_Value"));
+                        p.AddComponentParameter(435, "Value", page.columnFilterText);
+                        p.AddComponentParameter(436, "ValueChanged", EventCallback.Factory.Create<string>(page, Owner.SetFilterText));
+                        p.CloseComponent();
+                    }
                     p.OpenComponent<MudSelect<int>>(440);
                     p.AddComponentParameter(441, "Label", page.잿("SUI_Report_Join"));
                     p.AddComponentParameter(442, "Value", page.columnLogicalOperators.TryGetValue(ColumnName, out var join) ? join : 1);

@@ -238,8 +238,8 @@ public partial class Report : ComponentBase, IDisposable
                         return leftNumber > rightNumber;
                     }
                     if (option.Format == _dateFormat
-                        && DateTime.TryParse(value, out DateTime leftDate)
-                        && DateTime.TryParse(filter.Value, out DateTime rightDate))
+                        && ParseDateAnswer(value) is DateTime leftDate
+                        && ParseDateAnswer(filter.Value) is DateTime rightDate)
                     {
                         return leftDate > rightDate;
                     }
@@ -254,8 +254,8 @@ public partial class Report : ComponentBase, IDisposable
                         return leftNumber < rightNumber;
                     }
                     if (option.Format == _dateFormat
-                        && DateTime.TryParse(value, out DateTime leftDate)
-                        && DateTime.TryParse(filter.Value, out DateTime rightDate))
+                        && ParseDateAnswer(value) is DateTime leftDate
+                        && ParseDateAnswer(filter.Value) is DateTime rightDate)
                     {
                         return leftDate < rightDate;
                     }

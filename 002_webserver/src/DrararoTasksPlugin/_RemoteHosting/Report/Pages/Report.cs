@@ -15,7 +15,7 @@ public partial class Report : ComponentBase, IDisposable
         var selectedField = columnOptions.FirstOrDefault(f => f.Id == columnId);
 
         var selectedDate = selectedField?.Format == FieldFormat.Date && this.selectedDate.HasValue
-                ? this.selectedDate.Value.ToString("yyyy-MM-dd")
+                ? this.selectedDate.Value.ToString(DateAnswerFormat)
                 : columnFilterText;
 
         if (!extensionDataGridColumnFilter.Any(f => f.ColumnId == columnId && f.Operator == _selectedOption && f.Value == selectedDate))
