@@ -64,4 +64,18 @@ public partial class ReportPageTests
 
         page.WaitForAssertion(() => Assert.Equal([.. Enumerable.Repeat("260115", 6), ""], Rows(page).Select(r => r[2])), TimeSpan.FromSeconds(5));
     }
+
+    [Theory]
+    [InlineData("Date", 2, "260101", "260315")]
+    [InlineData("Amount", 4, "-62000.00", "120000.00")]
+    public async Task AMappedReportSortsByItsColumnsFormatBothWays(string column, int index, string first, string firstDescending)
+    {
+        var page = Open("01-TRA", null, Mapped);
+        await Run(page, 10);
+
+        await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith(column)));
+        page.WaitForAssertion(() => Assert.Equal(first, Rows(page)[0][index]), TimeSpan.FromSeconds(5));
+        await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith(column)));
+        page.WaitForAssertion(() => Assert.Equal(firstDescending, Rows(page)[0][index]), TimeSpan.FromSeconds(5));
+    }
 }

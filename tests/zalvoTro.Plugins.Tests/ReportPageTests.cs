@@ -114,16 +114,11 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
-    public async Task TheRunFillsTheGridPageByPageAndSortsAmountsAsNumbers()
+    public async Task TheRunFillsTheGridPageByPage()
     {
         var page = Open("01-TRA");
         await Run(page, 10);
         Assert.Contains("1-10 of 21", page.FindAll(".mud-table-pagination-caption").Last().TextContent);
-
-        await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
-        page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
-        await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
-        page.WaitForAssertion(() => Assert.Equal("120000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
     }
 
     [Fact]

@@ -132,7 +132,7 @@ namespace zalvoTro.Report.Pages
 
         private DateTime GetSortDateAscending(DynamicRow row)
         {
-            if (!DateTime.TryParse(row[selectedSortingColumn], out DateTime value))
+            if (ParseDateAnswer(row[selectedSortingColumn]) is not DateTime value)
             {
                 return DateTime.MinValue;
             }
@@ -141,7 +141,7 @@ namespace zalvoTro.Report.Pages
 
         private DateTime GetSortDateDescending(DynamicRow row)
         {
-            if (!DateTime.TryParse(row[selectedSortingColumn], out DateTime value))
+            if (ParseDateAnswer(row[selectedSortingColumn]) is not DateTime value)
             {
                 return DateTime.MinValue;
             }
