@@ -32,6 +32,7 @@ public partial class ReportConfigTests
         var stored = favourites.JSInterop.Invocations["storeReportSettings"].ToDictionary(i => (string)i.Arguments[0]!, i => (string?)i.Arguments[1]);
 
         await using var report = new PluginPageContext(fixture, "ADM");
+        report.JSInterop.Setup<string?>("getStoredSetting", "token").SetResult("host-token");
         foreach (var (key, value) in stored)
             report.JSInterop.Setup<string?>("getStoredSetting", key).SetResult(value);
         report.Services.GetRequiredService<NavigationManager>().NavigateTo(favourites.Services.GetRequiredService<NavigationManager>().Uri);

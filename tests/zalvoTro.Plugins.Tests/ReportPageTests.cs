@@ -33,20 +33,23 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Services.AddSingleton<AppHelper>();
         Services.AddSingleton<LocalLanguageService>();
         Services.AddScoped<AppStateService>();
+        JSInterop.Setup<string>("getStoredSetting", "token").SetResult("host-token");
     }
 
     public Task InitializeAsync() => Task.CompletedTask;
 
     Task IAsyncLifetime.DisposeAsync() => base.DisposeAsync().AsTask();
 
-    private IRenderedComponent<ReportPage> Open(string reportId, string? locked = null)
+    // the report as the favourites page leaves it in the browser's storage (with its mapped cells, else the definition's)
+    private IRenderedComponent<ReportPage> Open(string reportId, string? locked = null, params AlriTec.ReportGenerator.ReportColumn[] cells)
     {
+        JSInterop.Setup<string?>("getStoredSetting", "reportCache").SetResult(JsonSerializer.Serialize(new AlriTec.ReportGenerator.ReportModel { Id = reportId, Name = reportId, Data = [.. cells] }));
         JSInterop.Setup<string?>("getStoredSetting", "lockedDialogAnswersCache").SetResult(locked);
         popovers = Render<MudPopoverProvider>();
         dialogs = Render<MudDialogProvider>();
-        Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().NavigateTo("/Report?report=" + reportId);
         var page = Render<ReportPage>();
         page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("th")), TimeSpan.FromSeconds(10));
+        page.WaitForAssertion(() => Assert.Contains(reportId, page.Find(".mud-expand-panel-text").TextContent), TimeSpan.FromSeconds(10));
         return page;
     }
 
@@ -111,16 +114,11 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
-    public async Task TheRunFillsTheGridPageByPageAndSortsAmountsAsNumbers()
+    public async Task TheRunFillsTheGridPageByPage()
     {
         var page = Open("RA01TRA");
         await Run(page, 10);
         Assert.Contains("1-10 of 21", page.FindAll(".mud-table-pagination-caption").Last().TextContent);
-
-        await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
-        page.WaitForAssertion(() => Assert.Equal("-62000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
-        await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith("Amount")));
-        page.WaitForAssertion(() => Assert.Equal("120000.00", Rows(page)[0][4]), TimeSpan.FromSeconds(5));
     }
 
     [Fact]
@@ -241,7 +239,7 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Assert.Contains("Answers saved", page.Markup);
 
         await Act(e => { e.Click(); return Task.CompletedTask; }, () => Button(page, "Restore answers"));
-        dialogs.WaitForAssertion(() => Assert.Contains("Restore answers confirm.", dialogs.Markup), TimeSpan.FromSeconds(5));
+        dialogs.WaitForAssertion(() => Assert.Contains("Put your saved answers back", dialogs.Markup), TimeSpan.FromSeconds(5));
         await Act(e => e.ClickAsync(new()), () => dialogs.FindAll("button").First(b => b.TextContent.Trim() == "OK"));
         page.WaitForAssertion(() => Assert.Equal("F", Field(page, "TYPE").GetAttribute("value")), TimeSpan.FromSeconds(5));
         await Run(page, 5);

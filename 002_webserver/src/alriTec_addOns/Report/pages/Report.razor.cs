@@ -98,7 +98,7 @@ namespace zalvoTro.Report.Pages
                 return null;
             }
 
-            return ( "background-color: tomato; color: white; font-weight: bold;");
+            return $"background-color: {_summaryBackgroundColor}; color: {_summaryTextColor}; font-weight: bold;";
         }
 
         private async Task reloadNonMudDataGrid()
@@ -132,7 +132,7 @@ namespace zalvoTro.Report.Pages
 
         private DateTime GetSortDateAscending(DynamicRow row)
         {
-            if (!DateTime.TryParse(row[selectedSortingColumn], out DateTime value))
+            if (ParseDateAnswer(row[selectedSortingColumn]) is not DateTime value)
             {
                 return DateTime.MinValue;
             }
@@ -141,7 +141,7 @@ namespace zalvoTro.Report.Pages
 
         private DateTime GetSortDateDescending(DynamicRow row)
         {
-            if (!DateTime.TryParse(row[selectedSortingColumn], out DateTime value))
+            if (ParseDateAnswer(row[selectedSortingColumn]) is not DateTime value)
             {
                 return DateTime.MinValue;
             }
