@@ -30,7 +30,7 @@ public partial class ReportPageTests
         settings.Report.SummaryBackgroundColor = "#123456";
         await helper.SaveConfig(host.Plugin(user), settings, user);
 
-        var page = Open("01-TRA", null, Mapped);
+        var page = Open("RA01TRA", null, Mapped);
         await Run(page, 20);
 
         var grid = page.FindComponent<MudDataGrid<ReportPage.DynamicRow>>().Instance;
@@ -53,7 +53,7 @@ public partial class ReportPageTests
     [Fact]
     public async Task TheFilterOfADateColumnPicksADate()
     {
-        var page = Open("01-TRA", null, Mapped);
+        var page = Open("RA01TRA", null, Mapped);
         await Run(page, 10);
 
         await Act(e => e.ClickAsync(new()), () => page.FindAll("th")[2].QuerySelector("button")!);
@@ -70,7 +70,7 @@ public partial class ReportPageTests
     [InlineData("Amount", 4, "-62000.00", "120000.00")]
     public async Task AMappedReportSortsByItsColumnsFormatBothWays(string column, int index, string first, string firstDescending)
     {
-        var page = Open("01-TRA", null, Mapped);
+        var page = Open("RA01TRA", null, Mapped);
         await Run(page, 10);
 
         await Act(e => e.ClickAsync(new()), () => page.FindAll("th span[style]").First(s => s.TextContent.StartsWith(column)));

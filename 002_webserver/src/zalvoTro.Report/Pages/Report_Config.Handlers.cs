@@ -103,9 +103,9 @@ public partial class Report_Config
     // ---- mapping: sample run and generation (F15 RunReportParallel, F6 GenerovatMapovani), re-sync (F6), validation (F18, F11)
     private async Task RunMappingAsync()
     {
-        if (kk != null && _reportModel.Id != kk.ReportId)
+        if (kk != null && _reportModel.Id != kk.NodeId)
         {
-            _reportModel = new ReportModel { Id = kk.ReportId, Name = kk.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
+            _reportModel = new ReportModel { Id = kk.NodeId, Name = kk.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
             await LoadReportDialogs();
         }
         // the sample run returns the cells the model names: all cells of the report's layout
@@ -144,13 +144,14 @@ public partial class Report_Config
         jt = false;
     }
 
-    // a new mapping file of the selected report in the registry (report.xml), under its generator (the report's folder)
+    // a new mapping file of the selected report in the registry (report.xml), under its generator (the report's folder, its
+    // number the folder id's digits) with the report's id in it: generator + id is the report the ERP runs (favourites page)
     private async Task SerializeNode(ReportNode node, string fileName)
     {
         var wrapper = await LoadReportWrapperAsync();
         if (!wrapper.Reports.TryGetValue(node.ParentId, out var report))
-            wrapper.Reports[node.ParentId] = report = new ReportInfo { Generator = node.ParentId };
-        report.Files.Add(new MappingFileEntry { Id = node.NodeId, FileName = fileName, Title = node.Name, CreatedBy = AppPluginService.UserId, Note = lg.Any() ? lg : null });
+            wrapper.Reports[node.ParentId] = report = new ReportInfo { Generator = node.ParentId[2..] };
+        report.Files.Add(new MappingFileEntry { Id = node.Id, FileName = fileName, Title = node.Name, CreatedBy = AppPluginService.UserId, Note = lg.Any() ? lg : null });
         await SaveReportData(wrapper);
         _reports = wrapper.Reports.Values.OrderBy(r => r.Name).ToList();
         node.FileName = fileName;
@@ -241,7 +242,7 @@ public partial class Report_Config
         if (kk == null || _reportModel.Dialog == null)
             return;
         var answers = await LoadUserDialogAnswersAsync();
-        answers.Reports[kk.ReportId ?? kk.NodeId] = _reportModel.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
+        answers.Reports[kk.NodeId] = _reportModel.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
         await AppHelper.SaveFile(AppPluginService, JsonSerializer.Serialize(answers), a.ho.쟓쟗() + AppPluginService.UserId + a.ho.읻());
         _selectedUserAnswers = answers;
         SnackbarRef.Add(Translate("ReportConfig.Dialog.Saved"), Severity.Success);

@@ -51,7 +51,7 @@ namespace zalvoTro.Report.Pages
                         IsLeaf = true,
                         ParentId = kk.ParentId
                     };
-                    if (kl is not null && !kl.Children.Any(c => c.Id == newNode.Id))
+                    if (kl is not null && !kl.Children.Any(c => c.Id == newNode.Id && c.FileName == newNode.FileName))
                     {
                         var tnodes = kl.Children.Where(a => !a.IsLeaf).ToList();
                         var isAdded = false;
@@ -142,7 +142,7 @@ namespace zalvoTro.Report.Pages
             ky = true;
             _reportModel = new ReportModel
             {
-                Id = node.ReportId,
+                Id = node.NodeId,
                 Name = node.Name,
                 Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                 Dialog = new List<ReportDialog>()
