@@ -282,7 +282,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             cc.AddComponentParameter(19, nameof(MudIconButton.Icon), Icons.Material.Filled.Assessment);
             cc.AddComponentParameter(20, nameof(MudIconButton.Variant), Variant.Outlined);
             cc.AddComponentParameter(21, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, NavigateToReport));
-            cc.AddComponentParameter(22, "title", Lang("SUI_Report_Report"));
+            cc.AddComponentParameter(22, "title", Lang("LABEL_BACK_TO_REPORT"));
             cc.CloseComponent();
         }));
         c.CloseComponent();
