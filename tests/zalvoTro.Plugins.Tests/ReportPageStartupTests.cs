@@ -50,6 +50,18 @@ public partial class ReportPageTests
         page.WaitForAssertion(() => Assert.EndsWith("/login?redirectTo=Report", navigation.Uri), TimeSpan.FromSeconds(5));
     }
 
+    [Theory]
+    [InlineData(null)]   // nothing handed over yet
+    [InlineData("{}")]   // the settings page's "clear" of the report cache
+    public void WithNoReportHandedOverThePageSaysSo(string? reportCache)
+    {
+        JSInterop.Setup<string?>("getStoredSetting", "reportCache").SetResult(reportCache);
+        Render<MudPopoverProvider>();
+        var page = Render<ReportPage>();
+
+        page.WaitForAssertion(() => Assert.Contains("No report chosen", page.Markup), TimeSpan.FromSeconds(5));
+    }
+
     [Fact]
     public async Task TheFilterOfADateColumnPicksADate()
     {

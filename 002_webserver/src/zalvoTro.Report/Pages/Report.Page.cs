@@ -180,7 +180,8 @@ public partial class Report
         await started;
         if (!string.IsNullOrWhiteSpace(ReportId)) // the README's way in: the report named in the query, handed over as the favourites page does
             await CalledFromJsRuntime.InvokeVoidAsync("storeReportSettings", Common.ReportResultKey, JsonSerializer.Serialize(new ReportModel { Id = ReportId, Name = ReportId, Data = new() }));
-        await InitializeAsync();
+        try { await InitializeAsync(); } // with no report handed over (none stored, or the settings page's cleared "{}") it stops at the report
+        catch (Exception ex) { Console.WriteLine(ex.Message); }
         await OpenReportAsync();
     }
 
