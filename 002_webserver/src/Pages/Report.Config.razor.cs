@@ -344,7 +344,7 @@ public partial class Report_Config
         builder.CloseComponent();
         builder.AddMarkupContent(1004, "\n");
         builder.OpenComponent<MudButton>(1005);
-        builder.AddComponentParameter(1006, nameof(MudButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, SaveMapping));
+        builder.AddComponentParameter(1006, nameof(MudButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, CloseDrawer));
         builder.AddComponentParameter(1007, nameof(MudButton.Color), Color.Primary);
         builder.AddComponentParameter(1008, nameof(MudButton.Variant), Variant.Filled);
         builder.AddComponentParameter(1009, nameof(MudButton.FullWidth), true);
