@@ -103,24 +103,22 @@ public partial class Report_Config
         }));
         builder.CloseComponent();
 
-        builder.OpenComponent<InputFile>(1216);
-        builder.AddAttribute(1217, "id", "report-config-import");
-        builder.AddAttribute(1218, "accept", ".json");
-        builder.AddAttribute(1219, "hidden", true);
-        builder.AddComponentParameter(1220, nameof(InputFile.OnChange), EventCallback.Factory.Create<InputFileChangeEventArgs>(this, OnMappingFileSelected));
+        HiddenFileInput(builder, 1216, "report-config-import", ".json", OnMappingFileSelected);
+        HiddenFileInput(builder, 1221, "report-config-excel", ".xlsx", OnExcelDefinitionsSelected);
+        HiddenFileInput(builder, 1226, "report-config-restore", ".json", mLoadFileAsync);
+    }
+
+    // a hidden InputFile that report-config.js opens by its id
+    private void HiddenFileInput(RenderTreeBuilder builder, int sequence, string id, string accept, Func<InputFileChangeEventArgs, Task> onChange)
+    {
+        builder.OpenRegion(sequence);
+        builder.OpenComponent<InputFile>(0);
+        builder.AddAttribute(1, "id", id);
+        builder.AddAttribute(2, "accept", accept);
+        builder.AddAttribute(3, "hidden", true);
+        builder.AddComponentParameter(4, nameof(InputFile.OnChange), EventCallback.Factory.Create(this, onChange));
         builder.CloseComponent();
-        builder.OpenComponent<InputFile>(1221);
-        builder.AddAttribute(1222, "id", "report-config-excel");
-        builder.AddAttribute(1223, "accept", ".xlsx");
-        builder.AddAttribute(1224, "hidden", true);
-        builder.AddComponentParameter(1225, nameof(InputFile.OnChange), EventCallback.Factory.Create<InputFileChangeEventArgs>(this, OnExcelDefinitionsSelected));
-        builder.CloseComponent();
-        builder.OpenComponent<InputFile>(1226);
-        builder.AddAttribute(1227, "id", "report-config-restore");
-        builder.AddAttribute(1228, "accept", ".json");
-        builder.AddAttribute(1229, "hidden", true);
-        builder.AddComponentParameter(1230, nameof(InputFile.OnChange), EventCallback.Factory.Create<InputFileChangeEventArgs>(this, mLoadFileAsync));
-        builder.CloseComponent();
+        builder.CloseRegion();
     }
 
     // ---- pieces the render methods call and no fragment has
