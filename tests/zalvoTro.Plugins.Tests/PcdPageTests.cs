@@ -236,6 +236,15 @@ public class PcdPageTests(HostFixture fixture) : IAsyncLifetime
         await LoadButton(page)!.ClickAsync(new());
         await page.WaitForAssertionAsync(() => Assert.Equal("-149500", Value(page, "Equity")), TimeSpan.FromSeconds(15));
         Assert.Equal("0", Value(page, "Stocks"));
+
+        // A saved setup whose line has no range at all (null) loads nothing for that line, and the other lines all the same.
+        await WriteStoreFileAsync(MemoFile, """{"Revenue": null, "Equity": "1930-1930"}""");
+        var saved = Open(DemoPlugin());
+        await WaitForStartUp(saved);
+        await Select(saved, 0, "6");
+        await LoadButton(saved)!.ClickAsync(new());
+        await saved.WaitForAssertionAsync(() => Assert.Equal("-149500", Value(saved, "Equity")), TimeSpan.FromSeconds(15));
+        Assert.Equal("0", Value(saved, "Revenue"));
     }
 
     [Fact]

@@ -194,7 +194,7 @@ namespace zalvoTro.PCD.Pages
                         NumberStyles.AllowLeadingSign | NumberStyles.AllowParentheses |
                         NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent;
 
-            var peridetails = lineId.Split('|');
+            var peridetails = (lineId ?? string.Empty).Split('|');
             var bgt101 = StringTable.LabelBalance();
             var bgt104 = StringTable.LabelBalance();
 
