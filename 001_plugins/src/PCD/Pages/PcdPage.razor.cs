@@ -35,10 +35,10 @@ namespace zalvoTro.PCD.Pages
                 if (isError)
                 {
                     builder.OpenComponent<MudAlert>(1232);
-                    builder.AddComponentParameter(1233, "Severity", Severity.Success);
+                    builder.AddComponentParameter(1233, "Severity", Severity.Error);
                     builder.AddAttribute(1234, "ChildContent", new RenderFragment(content =>
                     {
-                        content.AddContent(1235, Translate("_updateSuccess"));
+                        content.AddContent(1235, Translate("LABEL_ERROR"));
                         content.AddContent(1236, StringTable.StatusSeparator());
                         content.AddContent(1237, statusMessage);
                     }));
