@@ -205,11 +205,11 @@ namespace zalvoTro.PCD.Pages
 
                         if (showRow)
                         {
-                            await tableAcctCav.Find($"{companyId}{StringTable.AccountFindPrefix()}{tableAcctmph.GetFieldByName(StringTable.AccountNumberField()).Value().PadRight(9, ' ')}{StringTable.AccountFindSuffix()}");
+                            var found = await tableAcctCav.Find($"{companyId}{StringTable.AccountFindPrefix()}{tableAcctmph.GetFieldByName(StringTable.AccountNumberField()).Value().PadRight(9, ' ')}{StringTable.AccountFindSuffix()}");
                             item = new AccountDto()
                             {
                                 AccountNumber = tableAcctmph.GetFieldByName(StringTable.AccountNumberField()).Value(),
-                                Name = tableAcctCav.GetFieldByName(StringTable.NameField()).Value(),
+                                Name = found ? tableAcctCav.GetFieldByName(StringTable.NameField()).Value() : string.Empty,
                                 Period2 = tableAcctmph.GetFieldByName(StringTable.PeriodField()).Value(),
                                 CostCenter = tableAcctmph.GetFieldByName(StringTable.CostCenterField()).Value(),
                                 Project2 = tableAcctmph.GetFieldByName(StringTable.ProjectField()).Value(),
