@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -369,15 +370,15 @@ namespace AlriTec
 
 
                 txt2 = "<span id=\"cell" + row1[_parm.CELL].ToString()
-                            + "\" title=\"" + txt.Trim()
+                            + "\" title=\"" + WebUtility.HtmlEncode(txt.Trim())
                             + "\" data-cell=\"" + row1[_parm.CELL].ToString().Trim()
-                            + "\" data-text=\"" + row1[_parm.TXT].ToString().Trim()
+                            + "\" data-text=\"" + WebUtility.HtmlEncode(row1[_parm.TXT].ToString().Trim())
                             + "\" data-pos=\"" + D1
                             + row1[_parm.FX4].ToString().Trim()
                             + " " + U2
                             + row1[_parm.FX5].ToString().Trim()
                             + " " + D2
-                            + row1[_parm.SRC].ToString().Trim()
+                            + WebUtility.HtmlEncode(row1[_parm.SRC].ToString().Trim())
                             + "\" data-class=\"" + n4
                             + "\"" + n9
                             + ">";
@@ -410,7 +411,7 @@ namespace AlriTec
 
                 s1 = s1.PadRight(n5 + n6);
 
-                nxx = nxx + txt2 + n2.Trim() + n3;
+                nxx = nxx + txt2 + WebUtility.HtmlEncode(n2.Trim()) + n3;
 
                 zw += n2.Trim().Length;
 
