@@ -44,6 +44,13 @@ public class ReportGeneratorTests(HostFixture host)
     }
 
     [Fact]
+    public async Task FolderListingHoldsOnlyTheFoldersOfItsHeaderRows()
+    {
+        Assert.Equal(["Account list", "Postings"], (await Generator().GetReportGroupsAsync("RA=01")).Select(g => g.Name));
+        Assert.Equal(["Account list", "Postings"], (await Generator().GetReportGroupsBufferAsync("RA=01", 5)).Select(g => g.Name));
+    }
+
+    [Fact]
     public async Task LayoutPreviewShowsCellTextWithQuotesAndAngleBracketsAsText()
     {
         // a cell of the layout's part P whose caption holds quotes and angle brackets

@@ -8,7 +8,7 @@ namespace AlriTec
         public async Task<List<ReportGroup>> GetFolders(string rootFolder)
         {
             var folders = new List<ReportGroup>();
-            var folder = new ReportGroup();
+            ReportGroup? folder = null;
             int idx;
             var currentPath = string.Empty;
             var reportCounter = 3;
@@ -52,7 +52,7 @@ namespace AlriTec
                 else
                 {
                     foreach (var child in (f.GetFieldByName(a.ho.쟄쟔()).Value() + f.GetFieldByName(a.ho.쟄쟙()).Value()).Select((c, i) => new { c, i }).GroupBy(g => g.i / reportCounter).Select(group => group.Select(elem => elem.c)).Select(s => new string(s.ToArray())))
-                        folder.Children.Add(child);
+                        folder?.Children.Add(child);
                 }
                 await f.Next();
             }
@@ -73,7 +73,7 @@ namespace AlriTec
         public async Task<List<ReportGroup>> GetFoldersBufferedAsync(string rootFolder, int readCounter)
         {
             var folders = new List<ReportGroup>();
-            var folder = new ReportGroup();
+            ReportGroup? folder = null;
             int idx;
             var currentPath = string.Empty;
             var reportCounter = 3;
@@ -121,7 +121,7 @@ namespace AlriTec
                     else
                     {
                         foreach (var child in (fr[a.ho.쟄쟔()] + fr[a.ho.쟄쟙()]).Select((c, i) => new { c, i }).GroupBy(g => g.i / reportCounter).Select(group => group.Select(elem => elem.c)).Select(s => new string(s.ToArray())))
-                            folder.Children.Add(child);
+                            folder?.Children.Add(child);
                     }
                 }
                 f.bufferRead = true;
