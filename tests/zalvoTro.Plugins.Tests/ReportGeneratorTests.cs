@@ -51,6 +51,14 @@ public class ReportGeneratorTests(HostFixture host)
     }
 
     [Fact]
+    public async Task ReportsOfAFolderAreListedWithoutFieldMappings()
+    {
+        var nodes = await Generator().GetNodesAsync("RA01", null, null);
+
+        Assert.Equal(["01-KTL", "01-TRA"], nodes.Select(n => n.ReportId));
+    }
+
+    [Fact]
     public async Task LayoutPreviewShowsCellTextWithQuotesAndAngleBracketsAsText()
     {
         // a cell of the layout's part P whose caption holds quotes and angle brackets

@@ -204,7 +204,7 @@ namespace AlriTec
                             }
                             children.Add(node);
 
-                            foreach (var parts in fieldMappings.Where(mapping => IsMappingForNode(mapping, node)).Select(mapping => SplitMapping(mapping)).Where(split => IsValidMapping(split)).ToList())
+                            foreach (var parts in (fieldMappings ?? []).Where(mapping => IsMappingForNode(mapping, node)).Select(mapping => SplitMapping(mapping)).Where(split => IsValidMapping(split)).ToList())
                             {
                                 if (parts != null && parts.Length >= 3)
                                 {
