@@ -287,6 +287,7 @@ namespace AlriTec
                         }
                         definitionCounter++;
 
+                        value = "";
                         if (!string.IsNullOrEmpty(row["LpText2"]))
                         {
                             value = row["LpText2"];
