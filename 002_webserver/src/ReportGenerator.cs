@@ -284,6 +284,7 @@ namespace AlriTec
 					}
 
 					count++;
+					TargetDesc = "Ö";
 					if (!string.IsNullOrEmpty(garpDataSet.GetFieldByName("SIZEF").Value()))
 					{
 						TargetDesc = garpDataSet.GetFieldByName("SIZEF").Value();
