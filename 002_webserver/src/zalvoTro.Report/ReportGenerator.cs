@@ -309,7 +309,10 @@ namespace AlriTec
 
         public async Task<List<KeyValuePair<string, string>>> SetRange(string reportJson = null, string key = "Ö")
         {
-            _reportModel = System.Text.Json.JsonSerializer.Deserialize<ReportModel>(reportJson);
+            if (reportJson != null)
+            {
+                _reportModel = System.Text.Json.JsonSerializer.Deserialize<ReportModel>(reportJson);
+            }
 
             string keys = await GiveKey("J", 0, -1, key, "");
             return System.Text.Json.JsonSerializer.Deserialize<List<KeyValuePair<string, string>>>(keys);
