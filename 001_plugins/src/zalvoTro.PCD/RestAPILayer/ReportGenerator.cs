@@ -42,7 +42,7 @@ namespace AlriTec {
         int strlen = si0Lgd;
         if (si0Lgd < 0)
         {
-          strlen = 32767 + (32768 - si0Lgd * -1);
+          strlen = 32768 + (32768 - si0Lgd * -1);
         }
         Rest = reader.ReadBytes(strlen - 48);
       }

@@ -54,7 +54,7 @@ public partial class ReportGenerator : IDisposable
         {
             base.ReadObject(reader);
             int num = si0Lgd;
-            if (si0Lgd < 0) num = 32767 + (32768 - si0Lgd * -1);
+            if (si0Lgd < 0) num = 32768 + (32768 - si0Lgd * -1);
             ResponseData = reader.ReadBytes(num - 48);
         }
 
