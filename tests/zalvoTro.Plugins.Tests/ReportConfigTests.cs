@@ -340,6 +340,38 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.True(Get<bool>(page, "kx"));
     }
 
+    // ---- when the host or the ERP fails: no session, a failed sample run, a backup the host did not save, a registry entry with no file list
+
+    /// <summary>Without a session the report's layout is not asked for (nor the report groups): the page ends its loading.</summary>
+    [Fact]
+    public async Task WithoutASessionTheLayoutAndGroupRequestsStop()
+    {
+        var page = await OpenAsync();
+        await Click(page, "01");
+        await page.WaitForAssertionAsync(() => Assert.Contains("01-KTL", page.Markup), TimeSpan.FromSeconds(10));
+        FailOnHost(page, request => request.RequestUri!.AbsolutePath.EndsWith("/CreateSession"));
+
+        await Click(page, "01-KTL");
+        await Call(page, "Fetch_Datas");
+
+        Assert.Equal("KTL", Get<ReportNode>(page, "kk").Id);
+        Assert.False(Get<bool>(page, "loading"));
+        Assert.Empty(Get<ReportDefinitions>(page, "_reportDefinitions").reportDefinition);
+    }
+
+    // the page's API client from here on: the host answers these requests with an error, the others as before
+    private void FailOnHost(IRenderedComponent<Report_Config> page, Func<HttpRequestMessage, bool> fails) =>
+        typeof(Report_Config).GetProperty("AppPluginService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(page.Instance, new FailingPluginService(fixture.CreateDefaultClient(new FailingHost(fails)), "001", "ADM"));
+
+    private sealed record FailingPluginService(HttpClient ApiHttpClient, string CompanyId, string UserId) : IAppPluginService;
+
+    private sealed class FailingHost(Func<HttpRequestMessage, bool> fails) : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            fails(request) ? Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.InternalServerError)) : base.SendAsync(request, cancellationToken);
+    }
+
     // ---- helpers
 
     private async Task<IRenderedComponent<Report_Config>> OpenAsync(BunitContext? other = null)

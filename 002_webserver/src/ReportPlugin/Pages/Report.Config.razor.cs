@@ -33,9 +33,12 @@ public partial class Report_Config
             Console.WriteLine("Session could not be created: " + ex.Message);
         }
 
+        if (string.IsNullOrEmpty(this._sessioninfo?.SessionId)) return;
+
         using (var Socket = new GarpSocket(this.AppPluginService.ApiHttpClient, this._sessioninfo.SessionId, this.AppPluginService.CompanyId))
         {
             ReportGenerator Generator = new ReportGenerator(Socket);
+            try
             {
                 Generator.Callback += this.OnAlriTecProcessCallback;
 
@@ -155,9 +158,11 @@ public partial class Report_Config
                 await InvokeAsync(StateHasChanged);
 
             }
+            finally
+            {
+                this.DeleteSession(this._sessioninfo);
+            }
         }
-
-        this.DeleteSession(this._sessioninfo);
     }
 
     private async Task Post_Report(string data)
@@ -182,6 +187,12 @@ public partial class Report_Config
         catch (Exception ex)
         {
             Console.WriteLine("Session could not be created: " + ex.Message);
+        }
+
+        if (string.IsNullOrEmpty(this._sessioninfo?.SessionId))
+        {
+            this.OnAlriTecProcessCallback(false);
+            return;
         }
 
         var httpClient = this.AppPluginService.ApiHttpClient;
@@ -222,9 +233,14 @@ public partial class Report_Config
 
         this._sessioninfo = await response.Content.ReadFromJsonAsync<SessionDto>();
         using var Socket = new GarpSocket(httpClient, this._sessioninfo.SessionId, this.AppPluginService.CompanyId);
+        try
         {
             GarpDataSet ResultSet = await Socket.GetDataSetAsync(data).ConfigureAwait(true);
             return await this.ReportSettingsModal.DialogAccessValue(this, ResultSet);
+        }
+        finally
+        {
+            this.DeleteSession(this._sessioninfo);
         }
     }
 }
