@@ -359,6 +359,25 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Empty(Get<ReportDefinitions>(page, "_reportDefinitions").reportDefinition);
     }
 
+    /// <summary>A sample run whose session cannot be opened says so, ends the loading and builds no rows from the page's
+    /// earlier run.</summary>
+    [Fact]
+    public async Task ASampleRunWithoutASessionSaysSoAndEndsItsLoading()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-TRA");
+        await Call(page, "RunMappingAsync");
+        Assert.NotEmpty(Rows(page));
+        FailOnHost(page, request => request.RequestUri!.AbsolutePath.EndsWith("/session/create"));
+
+        await page.FindAll("button").First(b => b.TextContent.Trim() == "Generate from a sample run").ClickAsync(new());
+
+        var message = context.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Last();
+        Assert.Equal(("The sample run failed: no session with the ERP could be opened.", Severity.Error), (message.Message, message.Severity));
+        Assert.False(Get<bool>(page, "loading"));
+        Assert.Empty(Rows(page));
+    }
+
     // the page's API client from here on: the host answers these requests with an error, the others as before
     private void FailOnHost(IRenderedComponent<Report_Config> page, Func<HttpRequestMessage, bool> fails) =>
         typeof(Report_Config).GetProperty("AppPluginService", BindingFlags.Instance | BindingFlags.NonPublic)!

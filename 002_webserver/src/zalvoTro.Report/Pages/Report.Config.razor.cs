@@ -50,13 +50,19 @@ public partial class Report_Config
 
                 session = await response.Content.ReadFromJsonAsync<SessionDto>() ?? new ();
 
-                using (var socket = new GarpSocket(AppPluginService.ApiHttpClient, session.SessionId, AppPluginService.CompanyId))
+                try
                 {
-                    var reportGenerator = new ReportGenerator(socket);
-                    reportGenerator.Callback += GetReportGeneratorLabel;
-                    rawFormats = await reportGenerator.RawReportAsync(reportJson, this.MyBufferRecordSize);
+                    using (var socket = new GarpSocket(AppPluginService.ApiHttpClient, session.SessionId, AppPluginService.CompanyId))
+                    {
+                        var reportGenerator = new ReportGenerator(socket);
+                        reportGenerator.Callback += GetReportGeneratorLabel;
+                        rawFormats = await reportGenerator.RawReportAsync(reportJson, this.MyBufferRecordSize);
+                    }
                 }
-                DeleteSession(session); 
+                finally
+                {
+                    DeleteSession(session); 
+                }
             }
 
             loading = false;
@@ -97,6 +103,7 @@ public partial class Report_Config
 
         jv = LangResource("CreateSession");
         await InvokeAsync(StateHasChanged);
+        try
         {
             try
             {
@@ -115,12 +122,20 @@ public partial class Report_Config
             {
                 Console.WriteLine($"{LangResource("ExceptionCreatingSession")}{ex.Message}");
             }
+            if (string.IsNullOrEmpty(_sessioninfo?.SessionId))
+                throw new Exception(LangResource("ErrorCreatingSession"));
             using GarpSocket _socket = new GarpSocket(_httpClient, _sessioninfo.SessionId, AppPluginService.CompanyId);
             var reportGenerator = new ReportGenerator(_socket);
             reportGenerator.Callback += GetReportGeneratorLabel;
             rawResults = await reportGenerator.RunReportAsync(reportJson, MyBreakAfterPage, this.MyBufferRecordSize, LocalLanguageService.languagePrefix);
             DeleteSession(_sessioninfo); 
             await RefreshUI();
+        }
+        catch (Exception ex)
+        {
+            DeleteSession(_sessioninfo);
+            rawResults = new();
+            SnackbarRef.Add($"{LangResource("SnackbarException")}{ex.Message}", Severity.Error);
         }
         loading = false;
     }
