@@ -378,6 +378,22 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Empty(Rows(page));
     }
 
+    [Fact]
+    public async Task ARestoreCountsOnlyTheBackupsTheHostSaved()
+    {
+        var page = await OpenAsync();
+        FailOnHost(page, request => request.Method == HttpMethod.Post && request.RequestUri!.AbsolutePath.EndsWith("/Configuration/y.json"));
+        var backup = """{ "mapping_wrapper": { "Reports": { "RA01": { "Generator": "RA01", "Files": [ { "Id": "RA01KTL", "FileName": "y.json", "Title": "Y" } ] } } }, "dataById": { "y.json": { "Mapping": [ { "Cell": "1" } ] } } }""";
+        written.Add(await StorePathAsync("Configuration/y.json"));
+
+        var restore = page.FindComponents<Microsoft.AspNetCore.Components.Forms.InputFile>().Single(i => Equals(i.Instance.AdditionalAttributes?["id"], "report-config-restore"));
+        await Task.Run(() => restore.UploadFiles(InputFileContent.CreateFromText(backup, "backup.json")));
+
+        var snackbar = context.Services.GetRequiredService<ISnackbar>();
+        await page.WaitForAssertionAsync(() => Assert.NotEmpty(snackbar.ShownSnackbars), TimeSpan.FromSeconds(5));
+        Assert.Equal("0 files restored.", snackbar.ShownSnackbars.Last().Message);
+    }
+
     // the page's API client from here on: the host answers these requests with an error, the others as before
     private void FailOnHost(IRenderedComponent<Report_Config> page, Func<HttpRequestMessage, bool> fails) =>
         typeof(Report_Config).GetProperty("AppPluginService", BindingFlags.Instance | BindingFlags.NonPublic)!

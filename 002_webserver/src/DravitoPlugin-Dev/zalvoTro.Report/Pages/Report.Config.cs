@@ -69,7 +69,8 @@ public partial class Report_Config: ComponentBase, IDisposable {
                         using var multiContent = new MultipartFormDataContent();
                         multiContent.Add(new StreamContent(fileStream), path, source);
                         request.Content = multiContent;
-                        await AppPluginService.ApiHttpClient.SendAsync(request);
+                        using var response     = await AppPluginService.ApiHttpClient.SendAsync(request);
+                        response.EnsureSuccessStatusCode();
                         totalSave++;
                     } catch (Exception ex) {
                         Console.WriteLine($@"Error sending {source} backup: {ex.Message}");
