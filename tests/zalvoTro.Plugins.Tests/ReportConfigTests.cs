@@ -394,6 +394,24 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Equal("0 files restored.", snackbar.ShownSnackbars.Last().Message);
     }
 
+    [Fact]
+    public async Task AnImportedMappingIsAddedToAGeneratorEntryWithNoFileList()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        await WriteStoreFileAsync("Configuration/report.xml", """{ "Reports": { "RA01": { "Generator": "RA01", "Files": null } } }""");
+        written.Add(await StorePathAsync("Configuration/ktl.json"));
+
+        var import = page.FindComponents<Microsoft.AspNetCore.Components.Forms.InputFile>().Single(i => Equals(i.Instance.AdditionalAttributes?["id"], "report-config-import"));
+        var upload = Task.Run(() => import.UploadFiles(InputFileContent.CreateFromText("""{ "Mapping": [ { "Cell": "2" } ] }""", "ktl.json")));
+        await ConfirmAsync(page);
+        await upload;
+
+        var registry = JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!;
+        Assert.Equal("ktl.json", registry.Reports["RA01"].Files.Single().FileName);
+        Assert.Equal("ktl.json", Get<ReportNode>(page, "kk").FileName);
+    }
+
     // the page's API client from here on: the host answers these requests with an error, the others as before
     private void FailOnHost(IRenderedComponent<Report_Config> page, Func<HttpRequestMessage, bool> fails) =>
         typeof(Report_Config).GetProperty("AppPluginService", BindingFlags.Instance | BindingFlags.NonPublic)!

@@ -138,6 +138,7 @@ namespace zalvoTro.Report.Pages
                                     wrapper.Reports[parentId] = report;
                                 }
 
+                                report.Files ??= new List<MappingFileEntry>();
                                 report.Files.Add(new MappingFileEntry
                                 {
                                     Id = kk.Id,
@@ -256,16 +257,21 @@ namespace zalvoTro.Report.Pages
             var reportIds = _reports.Where(r => r.Id != Guid.Empty.ToString()).SelectMany(r => r.Id.Split(",")).ToArray();
 
             List<ReportNode> nodes;
-            using (var socket = new GarpSocket(AppPluginService.ApiHttpClient, _sessioninfo.SessionId, AppPluginService.CompanyId))
+            try
             {
-                var generator = new ReportGenerator(socket);
-                generator.Callback += Callback;
+                using (var socket = new GarpSocket(AppPluginService.ApiHttpClient, _sessioninfo.SessionId, AppPluginService.CompanyId))
+                {
+                    var generator = new ReportGenerator(socket);
+                    generator.Callback += Callback;
 
-                nodes = (MyBufferRecordSize == -1) ? await generator.GetReportsAsync(reportType, reportIds, LocalLanguageService.languagePrefix).ConfigureAwait(true)
-                    : await generator.GetReportsBufferedAsync(reportType, reportIds, MyBufferRecordSize, LocalLanguageService.languagePrefix).ConfigureAwait(true);
+                    nodes = (MyBufferRecordSize == -1) ? await generator.GetReportsAsync(reportType, reportIds, LocalLanguageService.languagePrefix).ConfigureAwait(true)
+                        : await generator.GetReportsBufferedAsync(reportType, reportIds, MyBufferRecordSize, LocalLanguageService.languagePrefix).ConfigureAwait(true);
+                }
             }
-
-            DeleteSession(_sessioninfo);
+            finally
+            {
+                DeleteSession(_sessioninfo);
+            }
             return nodes;
         }
     }
