@@ -340,6 +340,91 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.True(Get<bool>(page, "kx"));
     }
 
+    // ---- when the host or the ERP fails: no session, a failed sample run, a backup the host did not save, a registry entry with no file list
+
+    /// <summary>Without a session the report's layout is not asked for (nor the report groups): the page ends its loading.</summary>
+    [Fact]
+    public async Task WithoutASessionTheLayoutAndGroupRequestsStop()
+    {
+        var page = await OpenAsync();
+        await Click(page, "01");
+        await page.WaitForAssertionAsync(() => Assert.Contains("01-KTL", page.Markup), TimeSpan.FromSeconds(10));
+        FailOnHost(page, request => request.RequestUri!.AbsolutePath.EndsWith("/CreateSession"));
+
+        await Click(page, "01-KTL");
+        await Call(page, "Fetch_Datas");
+
+        Assert.Equal("KTL", Get<ReportNode>(page, "kk").Id);
+        Assert.False(Get<bool>(page, "loading"));
+        Assert.Empty(Get<ReportDefinitions>(page, "_reportDefinitions").reportDefinition);
+    }
+
+    /// <summary>A sample run whose session cannot be opened says so, ends the loading and builds no rows from the page's
+    /// earlier run.</summary>
+    [Fact]
+    public async Task ASampleRunWithoutASessionSaysSoAndEndsItsLoading()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-TRA");
+        await Call(page, "RunMappingAsync");
+        Assert.NotEmpty(Rows(page));
+        FailOnHost(page, request => request.RequestUri!.AbsolutePath.EndsWith("/session/create"));
+
+        await page.FindAll("button").First(b => b.TextContent.Trim() == "Generate from a sample run").ClickAsync(new());
+
+        var message = context.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Last();
+        Assert.Equal(("The sample run failed: no session with the ERP could be opened.", Severity.Error), (message.Message, message.Severity));
+        Assert.False(Get<bool>(page, "loading"));
+        Assert.Empty(Rows(page));
+    }
+
+    [Fact]
+    public async Task ARestoreCountsOnlyTheBackupsTheHostSaved()
+    {
+        var page = await OpenAsync();
+        FailOnHost(page, request => request.Method == HttpMethod.Post && request.RequestUri!.AbsolutePath.EndsWith("/Configuration/y.json"));
+        var backup = """{ "mapping_wrapper": { "Reports": { "RA01": { "Generator": "RA01", "Files": [ { "Id": "RA01KTL", "FileName": "y.json", "Title": "Y" } ] } } }, "dataById": { "y.json": { "Mapping": [ { "Cell": "1" } ] } } }""";
+        written.Add(await StorePathAsync("Configuration/y.json"));
+
+        var restore = page.FindComponents<Microsoft.AspNetCore.Components.Forms.InputFile>().Single(i => Equals(i.Instance.AdditionalAttributes?["id"], "report-config-restore"));
+        await Task.Run(() => restore.UploadFiles(InputFileContent.CreateFromText(backup, "backup.json")));
+
+        var snackbar = context.Services.GetRequiredService<ISnackbar>();
+        await page.WaitForAssertionAsync(() => Assert.NotEmpty(snackbar.ShownSnackbars), TimeSpan.FromSeconds(5));
+        Assert.Equal("0 files restored.", snackbar.ShownSnackbars.Last().Message);
+    }
+
+    [Fact]
+    public async Task AnImportedMappingIsAddedToAGeneratorEntryWithNoFileList()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        await WriteStoreFileAsync("Configuration/report.xml", """{ "Reports": { "RA01": { "Generator": "RA01", "Files": null } } }""");
+        written.Add(await StorePathAsync("Configuration/ktl.json"));
+
+        var import = page.FindComponents<Microsoft.AspNetCore.Components.Forms.InputFile>().Single(i => Equals(i.Instance.AdditionalAttributes?["id"], "report-config-import"));
+        var upload = Task.Run(() => import.UploadFiles(InputFileContent.CreateFromText("""{ "Mapping": [ { "Cell": "2" } ] }""", "ktl.json")));
+        await ConfirmAsync(page);
+        await upload;
+
+        var registry = JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!;
+        Assert.Equal("ktl.json", registry.Reports["RA01"].Files.Single().FileName);
+        Assert.Equal("ktl.json", Get<ReportNode>(page, "kk").FileName);
+    }
+
+    // the page's API client from here on: the host answers these requests with an error, the others as before
+    private void FailOnHost(IRenderedComponent<Report_Config> page, Func<HttpRequestMessage, bool> fails) =>
+        typeof(Report_Config).GetProperty("AppPluginService", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(page.Instance, new FailingPluginService(fixture.CreateDefaultClient(new FailingHost(fails)), "001", "ADM"));
+
+    private sealed record FailingPluginService(HttpClient ApiHttpClient, string CompanyId, string UserId) : IAppPluginService;
+
+    private sealed class FailingHost(Func<HttpRequestMessage, bool> fails) : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            fails(request) ? Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.InternalServerError)) : base.SendAsync(request, cancellationToken);
+    }
+
     // ---- helpers
 
     private async Task<IRenderedComponent<Report_Config>> OpenAsync(BunitContext? other = null)
