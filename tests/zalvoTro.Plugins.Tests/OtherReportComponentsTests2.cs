@@ -104,6 +104,23 @@ public class OtherReportComponentsTests2(HostFixture host)
         page.WaitForAssertion(() => Assert.DoesNotContain(page.FindAll(".mud-tabs th"), th => th.TextContent.Contains("LAMP-02")));
         Assert.Contains(page.FindAll(".mud-tabs th"), th => th.TextContent.Contains("CHAIR-01"));
     }
+
+    [Fact]
+    public async Task PickingJobsFollowTheSortColumnsInTheirPriorityOrder()
+    {
+        await using var ctx = NewContext();
+        ctx.Render<MudPopoverProvider>();
+        var page = WaitForRows(ctx.Render<PickingExport>(), 4);
+        Task ClickSortIcon(string column) => page.InvokeAsync(() => page.FindAll(".mud-tabs th").First(th => th.TextContent.Contains(column)).QuerySelector("button[title=Sort]")!.Click());
+
+        // sold-to ascending first, then the chairs descending
+        await ClickSortIcon("Sold to");
+        await ClickSortIcon("CHAIR-01");
+        await ClickSortIcon("CHAIR-01");
+
+        page.WaitForAssertion(() => Assert.Equal(["1001", "1002", "1003"],
+            page.FindAll("tr").Where(tr => tr.TextContent.Contains("JOB0")).Select(tr => tr.Children[2].TextContent)));
+    }
 }
 
 /// <summary>The test-report generator (issue 9) on a copy of the host's sample project; the desktop LocalBridge answers

@@ -105,11 +105,8 @@ namespace zalvoTro.Report.Pages
                         })
                         .ToList();
 
-                    // Group by SelectedValue and then sort by SelectedValue within the group
+                    // The selected values in the columns' sort priority order
                     var groupedByValueYX = sortValues
-                        .GroupBy(sv => sv.SelectedValue)
-                        .OrderBy(g => g.Key) // Sort by SelectedValue
-                        .SelectMany(g => g.OrderBy(sv => sv.SelectedValue)) // 'a' for sold-to-code, 'b' for quantity
                         .Select(sv => sv.SelectedValue);
 
                     return groupedByValueYX;
