@@ -16,12 +16,12 @@ namespace zalvoTro.Plugins.Tests;
 [Collection(nameof(HostCollection))]
 public class OtherReportComponentsTests2(HostFixture host)
 {
-    private BunitContext NewContext()
+    private BunitContext NewContext(Plugin.Shared.IAppPluginService? api = null)
     {
         var ctx = new BunitContext();
         ctx.JSInterop.Mode = JSRuntimeMode.Loose;
         ctx.Services.AddMudServices();
-        ctx.Services.AddSingleton(host.Plugin());
+        ctx.Services.AddSingleton(api ?? host.Plugin());
         ctx.Services.AddScoped<ToastService>();
         ctx.Services.AddScoped<ApiClient>();
         ctx.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?>
@@ -120,6 +120,46 @@ public class OtherReportComponentsTests2(HostFixture host)
 
         page.WaitForAssertion(() => Assert.Equal(["1001", "1002", "1003"],
             page.FindAll("tr").Where(tr => tr.TextContent.Contains("JOB0")).Select(tr => tr.Children[2].TextContent)));
+    }
+
+    // A query API of three orders, the second without a ship-via, and a quantity column of the stage "picked"; it keeps
+    // the addresses it was asked.
+    private sealed class QueryApi : HttpMessageHandler, Plugin.Shared.IAppPluginService
+    {
+        public List<string> Asked { get; } = [];
+        public HttpClient ApiHttpClient => new(this, false) { BaseAddress = new Uri("http://localhost/") };
+        public string CompanyId => "001";
+        public string UserId => "ADM";
+
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            Asked.Add(Uri.UnescapeDataString(request.RequestUri!.PathAndQuery));
+            return Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.OK) { Content = new StringContent("""
+                { "columns": [
+                    { "id": "soldto", "name": "Sold to", "format": "sold", "group": "Order", "sortable": true },
+                    { "id": "shipdate", "name": "Ship date", "format": "date", "group": "Order" },
+                    { "id": "shipvia", "name": "Ship via", "format": "text", "group": "Order" },
+                    { "id": "CHAIR-01", "name": "CHAIR-01", "format": "qty", "group": "WorkFlow", "sortable": true, "defaultValue": "picked" } ],
+                  "rows": [
+                    { "soldto": 1001, "shipdate": "2026-01-12", "shipvia": "Post", "CHAIR-01": 4 },
+                    { "soldto": 1002, "shipdate": "2026-01-14", "shipvia": null, "CHAIR-01": 2 },
+                    { "soldto": 1003, "shipdate": "2026-01-20", "shipvia": "Post", "CHAIR-01": 1 } ] }
+                """) });
+        }
+    }
+
+    [Fact]
+    public async Task PickingExportColumnFilterAndItsSuggestionsPassOverARowWithoutAValue()
+    {
+        await using var ctx = NewContext(new QueryApi());
+        var popovers = ctx.Render<MudPopoverProvider>();
+        var page = WaitForRows(ctx.Render<PickingExport>(), 3);
+
+        Assert.Equal(["Post"], await page.InvokeAsync(() => page.Instance.NetSuiteEDI("shipvia", "Po").AsTask()));
+        await page.InvokeAsync(() => page.FindAll(".mud-tabs th").First(th => th.TextContent.Contains("Ship via")).QuerySelector("button[title=Filter]")!.Click());
+        var shipVia = popovers.FindComponents<MudAutocomplete<string>>().Single(a => a.Instance.Label == "Ship via");
+        await page.InvokeAsync(() => shipVia.Instance.ValueChanged.InvokeAsync("Post"));
+        WaitForRows(page, 2);
     }
 }
 

@@ -69,7 +69,7 @@ namespace zalvoTro.Report.Pages
             report.Data = response.Data.Rows.Select(r => r.ToDictionary(c => c.Key, c => ToValue(c.Value))).ToList();
             if (report.RowsPerPage == 0)
                 report.RowsPerPage = _defaultRowsPerPage.GetValueOrDefault(reportLabel, pageSizes[0]);
-            string[] Values(string format) => report.Data.SelectMany(r => report.ColumnOptions.Where(c => c.Format == format && r.ContainsKey(c.Id!))
+            string[] Values(string format) => report.Data.SelectMany(r => report.ColumnOptions.Where(c => c.Format == format && r.GetValueOrDefault(c.Id!) is not null)
                 .Select(c => (string)Convert.ToString(r[c.Id!]))).Distinct().Order().ToArray();
             _dates = [.. _dates.Union(Values(ColumnRegex.date))];
             if (reportLabel == MPTSummary.Value)
@@ -161,7 +161,7 @@ namespace zalvoTro.Report.Pages
             if (date != null && _due is [var from, var to, ..])
                 rows = rows.Where(r => DateTime.TryParse((string?)Convert.ToString(r.GetValueOrDefault(date)), out var d) && (from == null || d >= from) && (to == null || d <= to));
             foreach (var filter in report.ColumnFilters.Where(f => !string.IsNullOrEmpty(f.Value)))
-                rows = rows.Where(r => (string)Convert.ToString(r.GetValueOrDefault(filter.ColumnId)) is var text
+                rows = rows.Where(r => (string)Convert.ToString(r.GetValueOrDefault(filter.ColumnId)) is string text
                     && (filter.Operator == 1 ? string.Equals(text, filter.Value, StringComparison.OrdinalIgnoreCase) : text.Contains(filter.Value, StringComparison.OrdinalIgnoreCase)));
             IOrderedEnumerable<Dictionary<string, dynamic?>>? sorted = null;
             foreach (var (key, order) in report.SortOrder.Where(s => s.Value != 0).OrderBy(s => Math.Abs(s.Value)))
