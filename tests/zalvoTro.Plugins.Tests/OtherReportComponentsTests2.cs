@@ -161,6 +161,18 @@ public class OtherReportComponentsTests2(HostFixture host)
         await page.InvokeAsync(() => shipVia.Instance.ValueChanged.InvokeAsync("Post"));
         WaitForRows(page, 2);
     }
+
+    [Fact]
+    public async Task PickingExportReloadAsksTheApiForTheStagesTheUserAllows()
+    {
+        var api = new QueryApi();
+        await using var ctx = NewContext(api);
+        ctx.Render<MudPopoverProvider>();
+        var page = WaitForRows(ctx.Render<PickingExport>(), 3);
+
+        await page.InvokeAsync(() => page.FindAll("button").First(b => b.TextContent.Contains("Reload")).Click());
+        page.WaitForAssertion(() => Assert.Matches(@"^/api/v1/query/picking-summary\?.*q=.*'CHAIR-01'", api.Asked.Last()));
+    }
 }
 
 /// <summary>The test-report generator (issue 9) on a copy of the host's sample project; the desktop LocalBridge answers

@@ -339,6 +339,7 @@ namespace zalvoTro.Report.Pages
 
             queryBuilder = (queryRestrictions.Count == 0) ? queryBuilder :
                                         $"{queryBuilder}&q={String.Join(" AND ", queryRestrictions)}";
+            await BuildApiUrl(reportLabel, [queryBuilder], BuildFilterQuery());
 
             switch (reportLabel)
             {
