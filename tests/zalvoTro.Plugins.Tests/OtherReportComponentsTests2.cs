@@ -179,8 +179,9 @@ public class OtherReportComponentsTests2(HostFixture host)
 /// that it is not available, as the plug-in's components.js does.</summary>
 public class TestReportGeneratorTests
 {
-    [Fact]
-    public async Task GeneratorListsTheProjectTemplatesAndItsFileEditorRenamesAGroupOnDisk()
+    private const string NotAvailable = """{"Body":{},"error":"not available on this machine"}""";
+
+    private static string CopyOfTheSampleProject()
     {
         var project = Directory.CreateTempSubdirectory("test-report").FullName;
         var sample = Path.Combine(AppContext.BaseDirectory, "SampleProject");
@@ -190,13 +191,32 @@ public class TestReportGeneratorTests
             Directory.CreateDirectory(Path.GetDirectoryName(target)!);
             File.Copy(file, target);
         }
-        await using var ctx = new BunitContext();
+        return project;
+    }
+
+    // The generator on the project.
+    private static BunitContext NewContext(string project)
+    {
+        var ctx = new BunitContext();
         ctx.JSInterop.Mode = JSRuntimeMode.Loose;
-        ctx.JSInterop.Setup<string>("LocalBridge.call", _ => true).SetResult("""{"Body":{},"error":"not available on this machine"}""");
+        ctx.JSInterop.Setup<string>("LocalBridge.call", _ => true).SetResult(NotAvailable);
         ctx.Services.AddMudServices();
         new Plugin.DrararoReport.Registration().RegisterServices(ctx.Services);
         ctx.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["ProjectPath"] = project }).Build());
         ctx.Render<MudPopoverProvider>();
+        return ctx;
+    }
+
+    private static JsonElement Design(string project) => JsonDocument.Parse(File.ReadAllText(Path.Combine(project, "T_보고서_Reports.json"))).RootElement;
+
+    private static string[] Files(string project, string nodeTag) =>
+        [.. Design(project).GetProperty(nodeTag).GetProperty("files").EnumerateArray().Select(f => f.GetString()!)];
+
+    [Fact]
+    public async Task GeneratorListsTheProjectTemplatesAndItsFileEditorRenamesAGroupOnDisk()
+    {
+        var project = CopyOfTheSampleProject();
+        await using var ctx = NewContext(project);
         var dialogs = ctx.Render<MudDialogProvider>();
         var page = ctx.Render<TestReportGenerator>();
 
@@ -211,5 +231,36 @@ public class TestReportGeneratorTests
         dialogs.WaitForAssertion(() => Assert.True(File.Exists(Path.Combine(project, "T_보고서_1", "overview.md"))));
         Assert.False(File.Exists(Path.Combine(project, "T_보고서_1", "summary.md")));
         Assert.Contains("\"nickname\": \"overview\"", await File.ReadAllTextAsync(Path.Combine(project, "T_보고서_Reports.json")));
+        // the renamed file stays the row's file in the design file
+        Assert.Equal(["T_보고서_1/overview.md"], Files(project, "T_보고서_1"));
+    }
+
+    [Fact]
+    public async Task FileEditorSaveKeepsEachRowsFilesAndDropsOnlyATypeScriptFileThatIsGone()
+    {
+        var project = CopyOfTheSampleProject();
+        // a third row: the cover and a TypeScript file that is no longer there
+        File.WriteAllText(Path.Combine(project, "T_보고서_Reports.json"), """
+            {
+              "T_보고서_1": { "nickname": "summary", "jsonKey": "template", "template": "summary.md", "files": [ "T_보고서_1/summary.md" ] },
+              "T_보고서_2": { "nickname": "main", "jsonKey": "template", "template": "main.py", "files": [ "main.py" ] },
+              "T_보고서_3": { "nickname": "cover", "jsonKey": "template", "template": "cover.md", "files": [ "T_보고서_대문/cover.md", "T_보고서_대문/chart.ts" ] }
+            }
+            """);
+        await using var ctx = NewContext(project);
+        var dialogs = ctx.Render<MudDialogProvider>();
+        var page = ctx.Render<TestReportGenerator>();
+        page.WaitForAssertion(() => Assert.Contains("with_fill_body.txt", page.Markup));
+
+        await page.InvokeAsync(() => page.FindAll("button").First(b => b.TextContent.Contains(AppStrings.InitFilesLabel)).Click());
+        dialogs.WaitForAssertion(() => Assert.Contains(dialogs.FindAll(".mud-dialog tr"), tr => tr.TextContent.Contains("summary.md")));
+        // the file's own name field: rename the one file, then the editor saves the design file and packages.json
+        await dialogs.InvokeAsync(() => dialogs.FindAll(".mud-dialog tr").First(tr => tr.TextContent.Contains("summary.md")).QuerySelectorAll("input")[1].Change("notes.md"));
+
+        dialogs.WaitForAssertion(() => Assert.True(File.Exists(Path.Combine(project, "T_보고서_1", "notes.md"))));
+        Assert.Equal(["T_보고서_1/notes.md"], Files(project, "T_보고서_1"));
+        Assert.Equal(["T_보고서_대문/cover.md"], Files(project, "T_보고서_3"));
+        var autostart = JsonDocument.Parse(File.ReadAllText(Path.Combine(project, "packages.json"))).RootElement.GetProperty("autostart");
+        Assert.Contains("T_보고서_1/notes.md", autostart.EnumerateArray().Select(f => f.GetString()));
     }
 }

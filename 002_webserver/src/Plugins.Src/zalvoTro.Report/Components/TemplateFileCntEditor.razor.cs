@@ -248,15 +248,14 @@ public partial class TemplateFileCntEditor : ComponentBase, Plugins.Shared.Contr
                 .Select(p => new { Full = p, Exists = File.Exists(p) }).ToList();
 
             if (full.All(x => x.Exists)) continue;
-            json.Files = full.Where(x => x.Exists)
-                .Select(x => ReportInitializerService.NormalizeRelative(Path.GetRelativePath(CurrentProjectPath, x.Full))).ToArray();
+            json.Files = json.Files.Where(f => !full.Any(x => !x.Exists
+                && x.Full == Path.Combine(CurrentProjectPath, ReportInitializerService.NormalizeRelative(f).Replace('/', Path.DirectorySeparatorChar)))).ToArray();
         }
 
         // 'PY(Python)' Desc를 'Files' 기반 데이터로 변경(초기 입력시 'main.py' 기본파일명은 추가하지 않음)
         foreach (var (nodeTag, json) in ReportJson)
         {
             json.Files = json.Files
-                .Where(f => f.EndsWith(".py", StringComparison.OrdinalIgnoreCase))
                 .Select(f => Path.Combine(CurrentProjectPath, f.Replace('/', Path.DirectorySeparatorChar)))
                 .Select(p => MakeRelativeOrAbsolute(CurrentProjectPath, p))
                 .Distinct(StringComparer.OrdinalIgnoreCase)
