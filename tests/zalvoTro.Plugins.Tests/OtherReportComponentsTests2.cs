@@ -194,12 +194,14 @@ public class TestReportGeneratorTests
         return project;
     }
 
-    // The generator on the project.
-    private static BunitContext NewContext(string project)
+    // The generator on the project, the bridge answering each of its API names with the answer given, else as not available.
+    private static BunitContext NewContext(string project, Dictionary<string, string>? answers = null)
     {
         var ctx = new BunitContext();
         ctx.JSInterop.Mode = JSRuntimeMode.Loose;
-        ctx.JSInterop.Setup<string>("LocalBridge.call", _ => true).SetResult(NotAvailable);
+        ctx.JSInterop.Setup<string>("LocalBridge.call", i => answers?.ContainsKey((string)i.Arguments[2]!) != true).SetResult(NotAvailable);
+        foreach (var (apiName, answer) in answers ?? [])
+            ctx.JSInterop.Setup<string>("LocalBridge.call", i => (string)i.Arguments[2]! == apiName).SetResult(answer);
         ctx.Services.AddMudServices();
         new Plugin.DrararoReport.Registration().RegisterServices(ctx.Services);
         ctx.Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?> { ["ProjectPath"] = project }).Build());
@@ -262,5 +264,26 @@ public class TestReportGeneratorTests
         Assert.Equal(["T_보고서_대문/cover.md"], Files(project, "T_보고서_3"));
         var autostart = JsonDocument.Parse(File.ReadAllText(Path.Combine(project, "packages.json"))).RootElement.GetProperty("autostart");
         Assert.Contains("T_보고서_1/notes.md", autostart.EnumerateArray().Select(f => f.GetString()));
+    }
+
+    [Fact]
+    public async Task InitAndCreateShowTheBridgesFailureAndOnlyAnAnswerWithoutErrorAsStarted()
+    {
+        await using var ctx = NewContext(CopyOfTheSampleProject(), new()
+        {
+            ["init"] = """{"Body":{},"error":"InfluxDB is not running"}""",
+            ["report"] = """{"Body":{"report":"done"}}""",
+        });
+        var page = ctx.Render<TestReportGenerator>();
+        page.WaitForAssertion(() => Assert.Contains("with_fill_body.txt", page.Markup));
+        var shown = ctx.Services.GetRequiredService<ISnackbar>();
+
+        await page.InvokeAsync(() => page.FindAll("button").First(b => b.TextContent.Contains("cut_by_commandblocks")).Click());
+        Assert.Equal($"{AppStrings.ReportInitFailMsg}: InfluxDB is not running", Assert.Single(shown.ShownSnackbars).Message);
+
+        // the failed call is over: the next one is not refused as a duplicate
+        shown.Clear();
+        await page.InvokeAsync(() => page.FindAll("button").First(b => b.TextContent.Contains("보고서 생성")).Click());
+        Assert.EndsWith(AppStrings.ReportCreateStartMsg, Assert.Single(shown.ShownSnackbars).Message);
     }
 }

@@ -205,7 +205,14 @@ public partial class TestReportGenerator : ComponentBase, IDisposable
         Body: body,
         Callback: async (res) =>
         {
-            Toast.Show("보고서 알림", string.IsNullOrEmpty(toastMessage) ? $"{apiPath} 완료" : toastMessage);
+            using var doc = JsonDocument.Parse(res);
+            if (doc.RootElement.ValueKind == JsonValueKind.Object && doc.RootElement.TryGetProperty("error", out var error))
+                Toast.Show(errorMsg, error.ToString());
+            else
+            {
+                await onSuccess(res);
+                Toast.Show("보고서 알림", string.IsNullOrEmpty(toastMessage) ? $"{apiPath} 완료" : toastMessage);
+            }
             _apiCts?.Cancel();
             updateFlag(false);
         }
@@ -225,7 +232,7 @@ public partial class TestReportGenerator : ComponentBase, IDisposable
             project_path = ProviderContext.ProjectInfo?.FilePath ?? "",
             timecut = DateTime.Now.ToString("yyyyMMdd_HHmmss"),
             gpt_reference = (Data.ReferenceChecked.Count > 0) ? string.Join(",", Data.ReferenceChecked) : AppStrings.NoReference,
-            ai_model = "ai_model",
+            ai_model = Model.GetValueString(AppStrings.AiModelKey),
             content = ReportTemplateList.FirstOrDefault(e => e.IsChecked)?.Template ?? "",
             logo_path = Model.GetValue("logo_path")
         }, _ => Task.CompletedTask, AppStrings.ReportCreateFailMsg, AppStrings.ReportCreateStartMsg);
