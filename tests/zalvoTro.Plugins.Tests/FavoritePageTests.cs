@@ -128,6 +128,21 @@ public class FavoritePageTests(HostFixture host)
     }
 
     [Fact]
+    public async Task FavouritesThatCannotBeReadAreReportedAndNotSavedOver()
+    {
+        await using var ctx = Context("FAVBAD");
+        // cut off while it was written
+        const string stored = """{ "UserId": "FAVBAD", "Reports": [ { "Generator": "RG01", "Id": "KTL", "FileName": "01-KTL.json" } """;
+        ctx.Put("favorites_FAVBAD.json", stored);
+        var page = Page(ctx);
+        page.WaitForAssertion(() => Assert.Contains(ctx.Services.GetRequiredService<ISnackbar>().ShownSnackbars, s => s.Severity == Severity.Error));
+
+        await Row(page, "Postings").QuerySelector("button[title='Add to favourites']")!.ClickAsync(new());
+
+        Assert.Equal(stored, File.ReadAllText(ctx.StoreFile("favorites_FAVBAD.json")));
+    }
+
+    [Fact]
     public async Task ExportDownloadsTheUsersFavourites()
     {
         await using var ctx = Context("FAVEXP");

@@ -23,6 +23,7 @@ public partial class Report_Favorite : ComponentBase
     private const string FavoritesTab = "FAVORITES";
     HashSet<string> favoriteSet = new();
     UserFavorites favorites = new();
+    bool favoritesUnreadable = false;
     private SessionDto sessionDto = new SessionDto();
     private bool cookiesEnabled = true;
     private string selectedGenerator = string.Empty;
@@ -483,8 +484,13 @@ public partial class Report_Favorite : ComponentBase
                 return user;
             }
         }
-        catch (Exception)
+        catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.NotFound)
         {
+        }
+        catch (Exception ex)
+        {
+            favoritesUnreadable = true;
+            Snackbar.Add(ex.Message, Severity.Error);
         }
         return new UserFavorites { UserId = Service.UserId };
     }
@@ -532,11 +538,12 @@ public partial class Report_Favorite : ComponentBase
             using var request = new HttpRequestMessage(HttpMethod.Post, filename);
             using var form = new MultipartFormDataContent { { new StreamContent(memoryStream), filename, $"favorites_{Service.UserId}.json" } };
             request.Content = form;
-            await Service.ApiHttpClient.SendAsync(request);
+            (await Service.ApiHttpClient.SendAsync(request)).EnsureSuccessStatusCode();
         }
         catch (Exception ex)
         {
             Console.WriteLine($"Error saving favorites: {ex.Message}");
+            Snackbar.Add(ex.Message, Severity.Error);
         }
     }
     // CHECK FILTERED MAPPING FILES LIST
@@ -662,7 +669,7 @@ public partial class Report_Favorite : ComponentBase
     private async Task AddFavoriteAsync(string generator, string id, string fileName)
     {
         var entry = new FavoriteReport { Generator = generator, Id = id, FileName = fileName };
-        if (favorites.Reports.Any(x => x.Generator == generator && x.Id == id && x.FileName == fileName))
+        if (favoritesUnreadable || favorites.Reports.Any(x => x.Generator == generator && x.Id == id && x.FileName == fileName))
         {
             return;
         }
