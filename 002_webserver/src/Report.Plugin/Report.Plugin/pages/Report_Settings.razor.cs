@@ -110,8 +110,9 @@ public partial class @Report_Settings
                 ParseColours();
             }
         }
-        catch
+        catch (Exception ex)
         {
+            Snackbar.Add(ex.Message, Severity.Error);
         }
     }
 
