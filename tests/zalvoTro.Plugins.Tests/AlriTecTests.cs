@@ -25,6 +25,23 @@ public class AlriTecTests(HostFixture host)
     }
 
     [Fact]
+    public async Task TwoLoginsAtOnceEachKeepTheirOwnErrors()
+    {
+        using var bothConnected = new Barrier(2);
+        Task<List<string>> Login(string user) => Task.Run(async () =>
+        {
+            var socket = Socket();
+            bothConnected.SignalAndWait();
+            await new GarpSystem(socket).AutoLogin(user, "", "", "5");
+            return GarpSocket.ErrorMessage;
+        });
+
+        var errors = await Task.WhenAll(Login("XXX"), Login("ADM"));
+        Assert.Single(errors[0]);
+        Assert.Empty(errors[1]);
+    }
+
+    [Fact]
     public async Task DataSourceReadFindsAKeyAndWalksARange()
     {
         var accounts = await GarpTable.InitTableAsync(Socket(), "KPL", AccountFields);

@@ -19,8 +19,8 @@ public class GarpSocket : IDisposable
     
     private CallbackEventhandler _callback;
     public event CallbackEventhandler Callback { add => _callback += value; remove => _callback -= value; }
-    private static List<string> _errorMessage;
-    public static List<string> ErrorMessage { get { return _errorMessage; } set { _errorMessage = value; } }
+    private static AsyncLocal<List<string>> _errorMessage = new AsyncLocal<List<string>>();
+    public static List<string> ErrorMessage { get { return _errorMessage.Value; } set { _errorMessage.Value = value; } }
     public GarpSocket(HttpClient httpClient, string sessionId, string companyId)
     {
         this._httpClient = httpClient;
