@@ -83,6 +83,7 @@ public class GarpSystem
         }
         catch (Exception ex)
         {
+            GarpSocket.ErrorMessage.Add(ex.Message);
         }
     }
 

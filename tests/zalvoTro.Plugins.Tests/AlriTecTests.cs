@@ -42,6 +42,17 @@ public class AlriTecTests(HostFixture host)
     }
 
     [Fact]
+    public async Task ATransactionThatFailsIsReportedAndNotTakenForSuccess()
+    {
+        var noSession = new GarpSocket(host.CreateClient(), "", "001");
+
+        await new GarpSystem(noSession).AutoLogin("ADM", "", "", "5");
+        Assert.Single(GarpSocket.ErrorMessage);
+
+        await Assert.ThrowsAsync<HttpRequestException>(() => new Accounting(noSession).AccountPlanForCompaniesAsync("", ""));
+    }
+
+    [Fact]
     public async Task DataSourceReadFindsAKeyAndWalksARange()
     {
         var accounts = await GarpTable.InitTableAsync(Socket(), "KPL", AccountFields);

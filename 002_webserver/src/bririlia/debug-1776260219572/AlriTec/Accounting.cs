@@ -314,7 +314,7 @@ public class Accounting
         {
             await this._garpSocket.TransactAsync(request, request).ConfigureAwait(false);
         }
-        catch (Exception) { }
+        catch (Exception) { throw; }
 
         result = request.GetKop() + request.GetSi0Fnr();
 
