@@ -134,4 +134,15 @@ public class AlriTecTests(HostFixture host)
         Assert.Equal([120000m, 25000m, -8000m, 12500m], thisYear.Take(4));
         Assert.Equal(5, balance.TYP.Count);
     }
+
+    [Fact]
+    public async Task AccountBalancesWithNoFiscalYearAreThoseOfTheCurrentYear()
+    {
+        var accounting = new Accounting(Socket());
+        var currentYear = await accounting.GetAccountBalance((DateTime.Today.Year % 10).ToString(), "1930", "", "", "", "1930");
+
+        var noYear = await accounting.GetAccountBalance("", "1930", "", "", "", "1930");
+
+        Assert.Equal(currentYear.TYP.SelectMany(t => t.PER.Select(p => p.SLD)), noYear.TYP.SelectMany(t => t.PER.Select(p => p.SLD)));
+    }
 }

@@ -331,7 +331,7 @@ public class Accounting
         request.SetSi0Fnr(a.ho._nemw());
         request.SetRpt(a.ho._nemu());
         request.SetBor(_garpSocket.company);
-        request.SetTpt(RAR[0]);
+        request.SetTpt(string.IsNullOrEmpty(RAR) ? ' ' : RAR[0]);
         request.kst = short.TryParse(KST, out var kst) ? kst : (short)0;
         request.SetDat(KTO);
         request.SetRar(RAR);
