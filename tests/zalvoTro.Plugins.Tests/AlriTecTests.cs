@@ -112,6 +112,18 @@ public class AlriTecTests(HostFixture host)
     }
 
     [Fact]
+    public async Task ArrayElementsAskedForSinglyAreCutFromTheirField()
+    {
+        var layout = await GarpTable.InitTableAsync(Socket(), "PP10", ["1020", "10303", "10305", "10401", "104012"]);
+
+        Assert.True(await layout!.Find("RA01TRAA06"));
+        Assert.Equal("12", layout.GetFieldByName("10303").Value().Trim());
+        Assert.Equal("49", layout.GetFieldByName("10305").Value().Trim());
+        Assert.Equal("2", layout.GetFieldByName("10401").Value());
+        Assert.Equal("", layout.GetFieldByName("104012").Value());
+    }
+
+    [Fact]
     public async Task ServerFileIsReadInChunksUntilItsEnd()
     {
         var system = new GarpSystem(Socket());

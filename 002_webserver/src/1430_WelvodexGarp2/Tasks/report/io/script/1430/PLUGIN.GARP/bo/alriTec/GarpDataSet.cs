@@ -16,6 +16,7 @@ namespace AlriTec
     public class GarpDataSet
     {
         private const short ModeExact = 0, ModeFrom = 1, ModeAfter = 2, NotFound = 112;
+        private const int ArrayElements = 12;
 
         private readonly GarpSocket? socket;
         private string company = string.Empty;
@@ -184,13 +185,13 @@ namespace AlriTec
 
         /// <summary>
         /// A field id names 4 characters; a longer name is an element of an array field ("10401" … "104012" = elements
-        /// 1 … 12 of 1040), which comes as its field: the elements side by side, in equal parts of the field's width.
+        /// 1 … 12 of 1040), which comes as its field: its twelve elements side by side, in equal parts of the field's width.
         /// </summary>
         private string Element(GarpField field, string text)
         {
             if (field.name.Length <= 4 || !int.TryParse(field.name.Substring(4), out int index))
                 return text;
-            int width = field.width / fields.Count(f => f.name.Length > 4 && f.name.StartsWith(field.name.Substring(0, 4)));
+            int width = field.width / ArrayElements;
             return text.PadRight(field.width).Substring((index - 1) * width, width);
         }
     }
