@@ -138,6 +138,20 @@ public class AlriTecTests(HostFixture host)
     }
 
     [Fact]
+    public async Task AnImageIsReadUnderTheFirstTypeFoundAndThatTypeIsKept()
+    {
+        var expected = await File.ReadAllBytesAsync(Path.Combine(AppContext.BaseDirectory, "Data", "files", "logo.png"));
+
+        var files = new McFileIo(Socket());
+        Assert.Equal(expected, await files.GetImage("logo"));
+        Assert.Equal(".png", files.fileType);
+
+        files = new McFileIo(Socket());
+        Assert.Equal(expected, await files.GetImage2("logo"));
+        Assert.Equal(".png", files.fileType);
+    }
+
+    [Fact]
     public async Task AccountBalancesAreSummedPerTypeAndPeriod()
     {
         var balance = await new Accounting(Socket()).GetAccountBalance("6", "1930", "", "", "", "1930");

@@ -44,6 +44,7 @@ namespace AlriTec {
                 {
                     result = await ReadServerFileAsync(filenumber).ConfigureAwait(true);
                     await CloseServerFile(filenumber);
+                    fileType = element;
                     break;
                 }
                 else if (result != null)
@@ -95,6 +96,7 @@ namespace AlriTec {
 
                     result = msr.ToArray();
                     await CloseServerFile(filenumber);
+                    fileType = element;
                     break;
                 }
                 else if (result != null)
