@@ -208,7 +208,7 @@ namespace AlriTec {
                     fnbin = Utils.Utf8Encoding.GetBytes(filename);
                     Console.WriteLine("Bład przy ładowaniu pliku : " + ei.Message);
                 }
-                Array.Copy(fnbin, 0, openfile.sicFNM, 0, filename.Length);
+                Array.Copy(fnbin, 0, openfile.sicFNM, 0, fnbin.Length);
                 GarpUtilities.Fill(openfile.sicFNM, fnbin.Length, openfile.sicFNM.Length, (byte)0x20);
 
                 openfile.FillBlankRight(socket.company, openfile.si0Bol);
@@ -251,7 +251,7 @@ namespace AlriTec {
             catch (Exception es)
             {
                 Console.WriteLine(es.Message);
-
+                throw;
             }
 
             return Array.Empty<byte>();
