@@ -46,7 +46,7 @@ public class GarpSystem
     private bool IsItemFileName(String item)
     {
         if (item == null)
-            return true;
+            return false;
         return !item.Contains("..")
             && item.IndexOfAny(new[] { '/', '\\' }) < 0
             && !item.Contains(garpSocket.OSGarpDirectorySeparator);
@@ -159,7 +159,7 @@ public class GarpSystem
             }
             catch (Exception ex)
             {
-                break;
+                throw;
             }
             if (read.si0Lgd <= 48)
                 break;
