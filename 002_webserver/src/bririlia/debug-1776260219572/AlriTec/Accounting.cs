@@ -223,7 +223,7 @@ public class Accounting
         {
             if (string.IsNullOrEmpty(s)) s = a.ho._1st();
 
-            spr = 32;
+            spr = (byte)s[0];
         }
 
         public string GetFiller()
