@@ -116,6 +116,7 @@ namespace AlriTec
                 catch (Exception ex)
                 {
                     GarpSocket.ErrorMessage.Add(string.Format(a.ho.잴쟬(), System.Reflection.MethodBase.GetCurrentMethod()!.ReflectedType!.Name, System.Reflection.MethodBase.GetCurrentMethod()!.Name, ex.Message));
+                    throw;
                 }
             }  
             return table;
@@ -299,6 +300,7 @@ namespace AlriTec
             catch (Exception ex)
             {
                 GarpSocket.ErrorMessage.Add(string.Format(a.ho.잴쟬(), System.Reflection.MethodBase.GetCurrentMethod()!.ReflectedType!.Name, System.Reflection.MethodBase.GetCurrentMethod()!.Name, ex.Message));
+                throw;
             }
         }
         public class Field
