@@ -383,10 +383,10 @@ namespace AlriTec
         {
             text = TrimValue(text);
 
-            TriggerChanged();
-
             oldValue = value;
             value = text;
+
+            TriggerChanged();
         }
 
         public void Value(string text, bool triggerChange)
