@@ -25,6 +25,34 @@ public class AlriTecTests(HostFixture host)
     }
 
     [Fact]
+    public async Task TwoLoginsAtOnceEachKeepTheirOwnErrors()
+    {
+        using var bothConnected = new Barrier(2);
+        Task<List<string>> Login(string user) => Task.Run(async () =>
+        {
+            var socket = Socket();
+            bothConnected.SignalAndWait();
+            await new GarpSystem(socket).AutoLogin(user, "", "", "5");
+            return GarpSocket.ErrorMessage;
+        });
+
+        var errors = await Task.WhenAll(Login("XXX"), Login("ADM"));
+        Assert.Single(errors[0]);
+        Assert.Empty(errors[1]);
+    }
+
+    [Fact]
+    public async Task ATransactionThatFailsIsReportedAndNotTakenForSuccess()
+    {
+        var noSession = new GarpSocket(host.CreateClient(), "", "001");
+
+        await new GarpSystem(noSession).AutoLogin("ADM", "", "", "5");
+        Assert.Single(GarpSocket.ErrorMessage);
+
+        await Assert.ThrowsAsync<HttpRequestException>(() => new Accounting(noSession).AccountPlanForCompaniesAsync("", ""));
+    }
+
+    [Fact]
     public async Task DataSourceReadFindsAKeyAndWalksARange()
     {
         var accounts = await GarpTable.InitTableAsync(Socket(), "KPL", AccountFields);
@@ -84,6 +112,18 @@ public class AlriTecTests(HostFixture host)
     }
 
     [Fact]
+    public async Task ArrayElementsAskedForSinglyAreCutFromTheirField()
+    {
+        var layout = await GarpTable.InitTableAsync(Socket(), "PP10", ["1020", "10303", "10305", "10401", "104012"]);
+
+        Assert.True(await layout!.Find("RA01TRAA06"));
+        Assert.Equal("12", layout.GetFieldByName("10303").Value().Trim());
+        Assert.Equal("49", layout.GetFieldByName("10305").Value().Trim());
+        Assert.Equal("2", layout.GetFieldByName("10401").Value());
+        Assert.Equal("", layout.GetFieldByName("104012").Value());
+    }
+
+    [Fact]
     public async Task ServerFileIsReadInChunksUntilItsEnd()
     {
         var system = new GarpSystem(Socket());
@@ -98,6 +138,20 @@ public class AlriTecTests(HostFixture host)
     }
 
     [Fact]
+    public async Task AnImageIsReadUnderTheFirstTypeFoundAndThatTypeIsKept()
+    {
+        var expected = await File.ReadAllBytesAsync(Path.Combine(AppContext.BaseDirectory, "Data", "files", "logo.png"));
+
+        var files = new McFileIo(Socket());
+        Assert.Equal(expected, await files.GetImage("logo"));
+        Assert.Equal(".png", files.fileType);
+
+        files = new McFileIo(Socket());
+        Assert.Equal(expected, await files.GetImage2("logo"));
+        Assert.Equal(".png", files.fileType);
+    }
+
+    [Fact]
     public async Task AccountBalancesAreSummedPerTypeAndPeriod()
     {
         var balance = await new Accounting(Socket()).GetAccountBalance("6", "1930", "", "", "", "1930");
@@ -105,5 +159,16 @@ public class AlriTecTests(HostFixture host)
         var thisYear = balance.TYP.Single(t => t.TYP == "D").PER.Select(p => decimal.Parse(p.SLD, CultureInfo.InvariantCulture)).ToList();
         Assert.Equal([120000m, 25000m, -8000m, 12500m], thisYear.Take(4));
         Assert.Equal(5, balance.TYP.Count);
+    }
+
+    [Fact]
+    public async Task AccountBalancesWithNoFiscalYearAreThoseOfTheCurrentYear()
+    {
+        var accounting = new Accounting(Socket());
+        var currentYear = await accounting.GetAccountBalance((DateTime.Today.Year % 10).ToString(), "1930", "", "", "", "1930");
+
+        var noYear = await accounting.GetAccountBalance("", "1930", "", "", "", "1930");
+
+        Assert.Equal(currentYear.TYP.SelectMany(t => t.PER.Select(p => p.SLD)), noYear.TYP.SelectMany(t => t.PER.Select(p => p.SLD)));
     }
 }

@@ -223,7 +223,7 @@ public class Accounting
         {
             if (string.IsNullOrEmpty(s)) s = a.ho._1st();
 
-            spr = 32;
+            spr = (byte)s[0];
         }
 
         public string GetFiller()
@@ -314,7 +314,7 @@ public class Accounting
         {
             await this._garpSocket.TransactAsync(request, request).ConfigureAwait(false);
         }
-        catch (Exception) { }
+        catch (Exception) { throw; }
 
         result = request.GetKop() + request.GetSi0Fnr();
 
@@ -331,7 +331,7 @@ public class Accounting
         request.SetSi0Fnr(a.ho._nemw());
         request.SetRpt(a.ho._nemu());
         request.SetBor(_garpSocket.company);
-        request.SetTpt(RAR[0]);
+        request.SetTpt(string.IsNullOrEmpty(RAR) ? ' ' : RAR[0]);
         request.kst = short.TryParse(KST, out var kst) ? kst : (short)0;
         request.SetDat(KTO);
         request.SetRar(RAR);

@@ -44,6 +44,7 @@ namespace AlriTec {
                 {
                     result = await ReadServerFileAsync(filenumber).ConfigureAwait(true);
                     await CloseServerFile(filenumber);
+                    fileType = element;
                     break;
                 }
                 else if (result != null)
@@ -95,6 +96,7 @@ namespace AlriTec {
 
                     result = msr.ToArray();
                     await CloseServerFile(filenumber);
+                    fileType = element;
                     break;
                 }
                 else if (result != null)
@@ -206,7 +208,7 @@ namespace AlriTec {
                     fnbin = Utils.Utf8Encoding.GetBytes(filename);
                     Console.WriteLine("Bład przy ładowaniu pliku : " + ei.Message);
                 }
-                Array.Copy(fnbin, 0, openfile.sicFNM, 0, filename.Length);
+                Array.Copy(fnbin, 0, openfile.sicFNM, 0, fnbin.Length);
                 GarpUtilities.Fill(openfile.sicFNM, fnbin.Length, openfile.sicFNM.Length, (byte)0x20);
 
                 openfile.FillBlankRight(socket.company, openfile.si0Bol);
@@ -249,7 +251,7 @@ namespace AlriTec {
             catch (Exception es)
             {
                 Console.WriteLine(es.Message);
-
+                throw;
             }
 
             return Array.Empty<byte>();
