@@ -110,7 +110,7 @@ public partial class Report : ComponentBase, IDisposable
                     if (responseImage != null && responseImage.Length > 0)
                     {
                         var base64Image = Convert.ToBase64String(responseImage);
-                        var contentBuffer = $"<img loading=\"lazy\" style=\"{Defaults.general.imageStyle}\" src=\"data:image/png;base64,{base64Image}\" />\n<span>{value}</span>\n";
+                        var contentBuffer = $"<img loading=\"lazy\" style=\"{Defaults.general.imageStyle}\" src=\"data:image/png;base64,{base64Image}\" />\n<span>{System.Net.WebUtility.HtmlEncode(value)}</span>\n";
 
                         dynamicRow.Values[$"{selectedImageColumn}"] = contentBuffer;
                     }
