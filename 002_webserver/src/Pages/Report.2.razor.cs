@@ -62,12 +62,12 @@ public partial class Report : ComponentBase, IDisposable
             {
                 try
                 {
-                    var requestCompany = new HttpRequestMessage(new HttpMethod(Defaults.httpMethods.Post), Defaults.dashboardDefault.dashboardList)
+                    using var requestCompany = new HttpRequestMessage(new HttpMethod(Defaults.httpMethods.Post), Defaults.dashboardDefault.dashboardList)
                     {
                         Content = new StringContent("", Encoding.UTF8, Defaults.httpMethods.mediaType)
                     };
 
-                    var responseCompany = await GARPAppPluginService.ApiHttpClient.SendAsync(requestCompany).ConfigureAwait(true);
+                    using var responseCompany = await GARPAppPluginService.ApiHttpClient.SendAsync(requestCompany).ConfigureAwait(true);
 
                     var content = await responseCompany.Content.ReadAsStringAsync();
 
