@@ -140,6 +140,7 @@ public partial class Report : ComponentBase, IDisposable
                 var receivedMessage = System.Text.Encoding.UTF8.GetString(ms.ToArray());
                 Console.WriteLine($"[{DateTime.Now.ToString()}] WaitWebSocketAsync receivedMessage: {receivedMessage}");
                 ApplyWebSocketMessage(ref receivedMessage);
+                if (!receivedMessage.TrimStart().StartsWith('{')) continue; // row and status messages are not JSON; only an object carries isEnd
                 var root = JsonSerializer.Deserialize<JsonElement>(receivedMessage);
                 if (root.TryGetProperty("isEnd", out var isEndProp) && isEndProp.GetBoolean())
                 {
