@@ -97,7 +97,7 @@ public partial class Report : ComponentBase, IDisposable
     }
     private async Task WaitWebSocketAsync()
     {
-        var ws = new ClientWebSocket();
+        using var ws = new ClientWebSocket();
         var websocketUrl = GetWebSocketUrl();
         Console.WriteLine($"[{DateTime.Now.ToString()}] websocketUrl {websocketUrl})");
 
