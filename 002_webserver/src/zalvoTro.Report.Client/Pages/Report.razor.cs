@@ -125,10 +125,11 @@ public partial class Report : ComponentBase, IDisposable
 
         var 리포트결과 = await CalledFromJsRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.ReportResultKey);
         reportJson = 리포트결과;
-        reportModel = System.Text.Json.JsonSerializer.Deserialize<ReportModel>(reportJson) ?? new ReportModel();
+        reportModel = (string.IsNullOrEmpty(reportJson) ? null : System.Text.Json.JsonSerializer.Deserialize<ReportModel>(reportJson)) ?? new ReportModel();
 
         reportModel.Date = DateTime.Now.ToString(Common.DateFormat);
         reportModel.Dialog = new List<ReportDialog>();
+        reportModel.Data ??= new List<ReportColumn>();
 
         // 읽기
         try
