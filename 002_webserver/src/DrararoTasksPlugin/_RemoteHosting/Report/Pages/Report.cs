@@ -77,7 +77,8 @@ public partial class Report : ComponentBase, IDisposable
         {
             if (userDialogAnswers.Reports.Remove(reportModel.Id))
             {
-                await SaveDialogAnswersToServer();
+                if (!await SaveDialogAnswersToServer())
+                    return;
 
                 await InvokeAsync(StateHasChanged);
 

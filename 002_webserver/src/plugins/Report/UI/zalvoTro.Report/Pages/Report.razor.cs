@@ -19,11 +19,11 @@ public partial class Report : ComponentBase, IDisposable
 
             userDialogAnswers.Reports[reportModel.Id] = answers;
 
-            await SaveDialogAnswersToServer();
-            Snackbar.Add(잿("DialogAnswersSaved"), Severity.Success);
+            if (await SaveDialogAnswersToServer())
+                Snackbar.Add(잿("DialogAnswersSaved"), Severity.Success);
         }
     }
-    public async Task SaveDialogAnswersToServer()
+    public async Task<bool> SaveDialogAnswersToServer()
     {
         try
         {
@@ -38,11 +38,15 @@ public partial class Report : ComponentBase, IDisposable
             {
                 Content = content
             };
-            await GARPAppPluginService.ApiHttpClient.SendAsync(request);
+            using var response = await GARPAppPluginService.ApiHttpClient.SendAsync(request);
+            response.EnsureSuccessStatusCode();
+            return true;
         }
         catch (Exception ex)
         {
             Console.WriteLine($"Error saving dialog answers: {ex.Message}");
+            Snackbar.Add(ex.Message, Severity.Error);
+            return false;
         }
     }
     private async Task SaveReportViewsToServer()
