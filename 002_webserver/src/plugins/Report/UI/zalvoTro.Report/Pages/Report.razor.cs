@@ -49,7 +49,7 @@ public partial class Report : ComponentBase, IDisposable
             return false;
         }
     }
-    private async Task SaveReportViewsToServer()
+    private async Task<bool> SaveReportViewsToServer()
     {
         try
         {
@@ -65,11 +65,15 @@ public partial class Report : ComponentBase, IDisposable
             {
                 Content = content
             };
-            await GARPAppPluginService.ApiHttpClient.SendAsync(request);
+            using var response = await GARPAppPluginService.ApiHttpClient.SendAsync(request);
+            response.EnsureSuccessStatusCode();
+            return true;
         }
         catch (Exception ex)
         {
             Console.WriteLine($"Error SaveReportViewsToServer: {ex.Message}");
+            Snackbar.Add(ex.Message, Severity.Error);
+            return false;
         }
     }
     private async Task SaveReportViewAsync(string viewName, bool isEditMode)
@@ -97,7 +101,7 @@ public partial class Report : ComponentBase, IDisposable
             userReportViews.Reports[reportModel.Id] = new Dictionary<string, ReportView>();
         userReportViews.Reports[reportModel.Id][viewName] = reportView;
         selectedViewName = viewName;
-        await SaveReportViewsToServer();
+        if (!await SaveReportViewsToServer()) return;
         var msg = isEditMode ? 잿("ReportViewUpdated").Replace("{0}", viewName) : 잿("ReportViewSaved").Replace("{0}", viewName);
         Snackbar.Add(msg, Severity.Success);
     }
