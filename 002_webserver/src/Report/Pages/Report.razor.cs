@@ -141,6 +141,7 @@ public partial class Report : ComponentBase, IDisposable
                         select option.Name).ToList());
         selectedSortingColumn = "";
         extensionDataGridColumnFilter.Clear();
+        groupedColumnIds.Clear();
         pageNumbers.Clear();
         pageInput = a.ho.잿();
         isDefaultView = true;
