@@ -502,7 +502,7 @@ public partial class Report
     private async Task ExportPdf()
     {
         var columns = GetColumnOrder();
-        var html = new StringBuilder(ReportLocalizedTexts.html_style).Append(ReportLocalizedTexts.table1).Append(reportModel.Name).Append(ReportLocalizedTexts.table3).Append(ReportLocalizedTexts.table_start);
+        var html = new StringBuilder(ReportLocalizedTexts.html_style).Append(ReportLocalizedTexts.table1).Append(System.Net.WebUtility.HtmlEncode(reportModel.Name)).Append(ReportLocalizedTexts.table3).Append(ReportLocalizedTexts.table_start);
         foreach (var c in columns)
             html.Append(ReportLocalizedTexts.table_header).Append(System.Net.WebUtility.HtmlEncode(GetColumnName(c))).Append(ReportLocalizedTexts.close_header);
         html.Append(ReportLocalizedTexts.close_header_row);
@@ -513,7 +513,7 @@ public partial class Report
                 html.Append(ReportLocalizedTexts.table_data).Append(System.Net.WebUtility.HtmlEncode(row[c])).Append(ReportLocalizedTexts.close_data);
             html.Append(ReportLocalizedTexts.close_tr);
         }
-        await CalledFromJsRuntime.InvokeVoidAsync("printReport", ExportFileName(""), html.Append("</table>").ToString());
+        await CalledFromJsRuntime.InvokeVoidAsync("printReport", System.Net.WebUtility.HtmlEncode(ExportFileName("")), html.Append("</table>").ToString());
     }
     // row images and charts (Pages/Report.2.razor.cs): the column chosen for images shows each row's image from the plug-in's folder
     // the plug-in's image folder (the name 'Plugins' kept inside the page, not to hide the Plugins namespace)
