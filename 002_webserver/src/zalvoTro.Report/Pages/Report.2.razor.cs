@@ -35,7 +35,7 @@ namespace zalvoTro.Report.Pages
          report.Append(ReportLocalizedTexts.html_style);
          report.Append(ReportLocalizedTexts.html_body);
 
-         report.Append(ReportLocalizedTexts.table1).Append(잿(ReportLocalizedTexts.scan)).Append(ReportLocalizedTexts.table2).Append(reportModel.Name).Append(ReportLocalizedTexts.table3);
+         report.Append(ReportLocalizedTexts.table1).Append(잿(ReportLocalizedTexts.scan)).Append(ReportLocalizedTexts.table2).Append(System.Net.WebUtility.HtmlEncode(reportModel.Name)).Append(ReportLocalizedTexts.table3);
          report.Append(ReportLocalizedTexts.table_start);
 
          foreach (var header in exports)
@@ -50,7 +50,7 @@ namespace zalvoTro.Report.Pages
             report.Append(ReportLocalizedTexts.tr);
             foreach (var row_data in exports)
             {
-               report.Append(ReportLocalizedTexts.table_data).Append(row[row_data.key]).Append(ReportLocalizedTexts.close_data);
+               report.Append(ReportLocalizedTexts.table_data).Append(System.Net.WebUtility.HtmlEncode(row[row_data.key])).Append(ReportLocalizedTexts.close_data);
             }
             report.Append(ReportLocalizedTexts.close_tr);
          }
