@@ -495,7 +495,8 @@ public partial class Report
     private async Task ExportJson()
     {
         var columns = GetColumnOrder();
-        var rows = ExportRows().Select(r => columns.ToDictionary(GetColumnName, c => r[c]));
+        var keys = columns.ToDictionary(c => c, c => columns.Count(o => GetColumnName(o) == GetColumnName(c)) > 1 ? $"{GetColumnName(c)} ({c})" : GetColumnName(c)); // a caption two columns share gets the column's id
+        var rows = ExportRows().Select(r => columns.ToDictionary(c => keys[c], c => r[c]));
         await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(JsonSerializer.SerializeToUtf8Bytes(rows)), ExportFileName(".json"));
     }
 
