@@ -48,6 +48,8 @@ namespace zalvoTro.Report.Pages
                     c.AddComponentParameter(536, "Text", $"{page.GetColumnName(filter.ColumnId)} {page.잿("SUI_Report_Option" + filter.Operator)} {filter.Value}");
                     c.AddComponentParameter(537, "OnClose", EventCallback.Factory.Create<MudChip<string>>(page, () => page.UpdateFilterAndReload(filter)));
                     c.CloseComponent();
+                    if (filter == 쟍쟉.Last())
+                        break;
                     c.OpenElement(538, "span");
                     c.AddAttribute(539, "class", 쟍임);
                     c.AddContent(540, page.잿("SUI_Report_Choice2"));
