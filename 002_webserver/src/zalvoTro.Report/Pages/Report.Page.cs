@@ -202,7 +202,7 @@ public partial class Report
         {
             using var socket = new AlriTec.GarpSocket(GARPAppPluginService.ApiHttpClient, currentSession.SessionId, GARPAppPluginService.CompanyId);
             var generator = new AlriTec.ReportGenerator(socket);
-            foreach (var question in await generator.GetReportDialogAsync(reportModel.Id) ?? new())
+            foreach (var question in (await generator.GetReportDialogAsync(reportModel.Id) ?? new()).DistinctBy(q => q.Key.Trim()))
                 reportModel.Dialog.Add(new ReportDialog { Question = question.Key.Trim(), Answer = question.Value?.Trim() ?? "" });
             if (reportModel.Data.Count == 0)
                 reportModel.Data = ReadCells(await generator.readTheReportDefinitionAsync('F', reportModel.Id, "", [], 'E'));

@@ -166,7 +166,7 @@ public partial class Report : ComponentBase
 
 		}
 
-		foreach (var system2 in answerhelp)
+		foreach (var system2 in answerhelp.DistinctBy(x => x.Key))
 		{
 			var answerStatic = new ReportGenerator.ReportDialog
 			{
