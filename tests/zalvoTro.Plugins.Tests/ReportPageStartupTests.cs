@@ -60,6 +60,8 @@ public partial class ReportPageTests
         var page = Render<ReportPage>();
 
         page.WaitForAssertion(() => Assert.Contains("No report chosen", page.Markup), TimeSpan.FromSeconds(5));
+        // the start-up runs to its end (the date questions handed over are its last read)
+        page.WaitForAssertion(() => Assert.Contains(JSInterop.Invocations["getStoredSetting"], i => (string?)i.Arguments[0] == "DateFormatQuestionsCache"), TimeSpan.FromSeconds(5));
     }
 
     [Fact]

@@ -160,6 +160,22 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         Assert.Equal("162930.00", Rows(page).Last()[4]);
     }
 
+    [Fact]
+    public async Task ResetColumnsEndsTheGrouping()
+    {
+        var page = Open("RA01TRA");
+        await Run(page, 10);
+        await Act(e => e.ClickAsync(new()), () => Button(page, "Group"));
+        await Act(e => e.ChangeAsync(new() { Value = true }), () => Popover("label", l => l.TextContent.Contains("Account") && l.QuerySelector("input")?.IsChecked() == false).QuerySelector("input")!);
+        page.WaitForAssertion(() => Assert.Contains("1-10 of 30", page.FindAll(".mud-table-pagination-caption").Last().TextContent), TimeSpan.FromSeconds(5));
+
+        await Act(e => e.ClickAsync(new()), () => page.Find(".mud-menu button"));
+        await Act(e => e.ClickAsync(new()), () => Popover(".mud-menu-item", i => i.TextContent.Contains("Reset columns")));
+
+        page.WaitForAssertion(() => Assert.Contains("1-10 of 21", page.FindAll(".mud-table-pagination-caption").Last().TextContent), TimeSpan.FromSeconds(5));
+        Assert.DoesNotContain(Rows(page), r => r[0].EndsWith("Total"));
+    }
+
     // the dialog's own buttons close it with this result (issue 8 cascades the instance); here the test closes it the same way
     private T CloseDialog<T>(object result) where T : Microsoft.AspNetCore.Components.IComponent
     {
@@ -229,6 +245,24 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
+    public async Task AnswersAndAViewThatTheFileStoreCannotWriteAreNotReportedAsSaved()
+    {
+        var helper = new AppHelper();
+        await helper.InitializeAndSetPath();
+        foreach (var prefix in new[] { "dialoganswers_", "reportviews_" }) // a folder where the store would write the file
+            Directory.CreateDirectory(Path.Combine(host.FileStore, helper.PluginPath, "Configuration", prefix + user + ".json"));
+        var snackbars = Services.GetRequiredService<ISnackbar>();
+        var page = Open("RA01TRA");
+
+        await Act(e => e.ClickAsync(new()), () => Button(page, "Save answers"));
+        page.WaitForAssertion(() => Assert.Equal(Severity.Error, Assert.Single(snackbars.ShownSnackbars).Severity), TimeSpan.FromSeconds(5));
+        snackbars.Clear();
+        await Act(e => { e.Click(); return Task.CompletedTask; }, () => Button(page, "Save view"));
+        CloseDialog<SaveViewDialog>(("Amounts", false));
+        page.WaitForAssertion(() => Assert.Equal(Severity.Error, Assert.Single(snackbars.ShownSnackbars).Severity), TimeSpan.FromSeconds(5));
+    }
+
+    [Fact]
     public async Task DialogAnswersAreSavedAndRestored()
     {
         var page = Open("RA01TRA");
@@ -269,6 +303,37 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
 
         await Act(e => e.ClickAsync(new()), () => Button(page, "PDF"));
         Assert.Contains("<td>Depreciation Q1</td>", JSInterop.VerifyInvoke("printReport").Arguments[1] as string);
+    }
+
+    [Fact]
+    public async Task AReportNameWithMarkupCharactersIsEncodedInTheExcelAndPdfExports()
+    {
+        JSInterop.Setup<string?>("getStoredSetting", "reportCache").SetResult(JsonSerializer.Serialize(new AlriTec.ReportGenerator.ReportModel { Id = "RA01TRA", Name = "P&L <Q1>", Data = [] }));
+        JSInterop.Setup<string?>("getStoredSetting", "lockedDialogAnswersCache").SetResult(null);
+        popovers = Render<MudPopoverProvider>();
+        var page = Render<ReportPage>();
+        page.WaitForAssertion(() => Assert.Contains("P&L <Q1>", page.Find(".mud-expand-panel-text").TextContent), TimeSpan.FromSeconds(10));
+        await Run(page, 10);
+
+        await Act(e => e.ClickAsync(new()), () => Button(page, "Excel"));
+        Assert.Contains("P&amp;L &lt;Q1&gt;", JSInterop.VerifyInvoke("downloadExcel").Arguments[0] as string);
+        await Act(e => e.ClickAsync(new()), () => Button(page, "PDF"));
+        var pdf = JSInterop.VerifyInvoke("printReport");
+        Assert.Equal("P&amp;L &lt;Q1&gt;", pdf.Arguments[0]);
+        Assert.Contains("<h3>P&amp;L &lt;Q1&gt;</h3>", pdf.Arguments[1] as string);
+    }
+
+    [Fact]
+    public async Task TwoColumnsWithOneCaptionAreBothInTheJsonExport()
+    {
+        var page = Open("RA01TRA", null, new() { KEY = 1, TXT = "Account" }, new() { KEY = 4, TXT = "Text" }, new() { KEY = 6, TXT = "Text" });
+        await Run(page, 10);
+
+        await Act(e => e.ClickAsync(new()), () => Button(page, "JSON"));
+        var json = JSInterop.VerifyInvoke("downloadBase64File");
+        var rows = JsonSerializer.Deserialize<List<Dictionary<string, string>>>(Convert.FromBase64String((string)json.Arguments[0]!))!;
+        Assert.Equal(["Account", "Text (4)", "Text (6)"], rows[0].Keys);
+        Assert.Equal("Opening balance", rows[0]["Text (4)"]);
     }
 
     [Fact]
