@@ -202,7 +202,7 @@ public partial class Report
         {
             using var socket = new AlriTec.GarpSocket(GARPAppPluginService.ApiHttpClient, currentSession.SessionId, GARPAppPluginService.CompanyId);
             var generator = new AlriTec.ReportGenerator(socket);
-            foreach (var question in await generator.GetReportDialogAsync(reportModel.Id) ?? new())
+            foreach (var question in (await generator.GetReportDialogAsync(reportModel.Id) ?? new()).DistinctBy(q => q.Key.Trim()))
                 reportModel.Dialog.Add(new ReportDialog { Question = question.Key.Trim(), Answer = question.Value?.Trim() ?? "" });
             if (reportModel.Data.Count == 0)
                 reportModel.Data = ReadCells(await generator.readTheReportDefinitionAsync('F', reportModel.Id, "", [], 'E'));
@@ -495,14 +495,15 @@ public partial class Report
     private async Task ExportJson()
     {
         var columns = GetColumnOrder();
-        var rows = ExportRows().Select(r => columns.ToDictionary(GetColumnName, c => r[c]));
+        var keys = columns.ToDictionary(c => c, c => columns.Count(o => GetColumnName(o) == GetColumnName(c)) > 1 ? $"{GetColumnName(c)} ({c})" : GetColumnName(c)); // a caption two columns share gets the column's id
+        var rows = ExportRows().Select(r => columns.ToDictionary(c => keys[c], c => r[c]));
         await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(JsonSerializer.SerializeToUtf8Bytes(rows)), ExportFileName(".json"));
     }
 
     private async Task ExportPdf()
     {
         var columns = GetColumnOrder();
-        var html = new StringBuilder(ReportLocalizedTexts.html_style).Append(ReportLocalizedTexts.table1).Append(reportModel.Name).Append(ReportLocalizedTexts.table3).Append(ReportLocalizedTexts.table_start);
+        var html = new StringBuilder(ReportLocalizedTexts.html_style).Append(ReportLocalizedTexts.table1).Append(System.Net.WebUtility.HtmlEncode(reportModel.Name)).Append(ReportLocalizedTexts.table3).Append(ReportLocalizedTexts.table_start);
         foreach (var c in columns)
             html.Append(ReportLocalizedTexts.table_header).Append(System.Net.WebUtility.HtmlEncode(GetColumnName(c))).Append(ReportLocalizedTexts.close_header);
         html.Append(ReportLocalizedTexts.close_header_row);
@@ -513,7 +514,7 @@ public partial class Report
                 html.Append(ReportLocalizedTexts.table_data).Append(System.Net.WebUtility.HtmlEncode(row[c])).Append(ReportLocalizedTexts.close_data);
             html.Append(ReportLocalizedTexts.close_tr);
         }
-        await CalledFromJsRuntime.InvokeVoidAsync("printReport", ExportFileName(""), html.Append("</table>").ToString());
+        await CalledFromJsRuntime.InvokeVoidAsync("printReport", System.Net.WebUtility.HtmlEncode(ExportFileName("")), html.Append("</table>").ToString());
     }
     // row images and charts (Pages/Report.2.razor.cs): the column chosen for images shows each row's image from the plug-in's folder
     // the plug-in's image folder (the name 'Plugins' kept inside the page, not to hide the Plugins namespace)

@@ -19,11 +19,11 @@ public partial class Report : ComponentBase, IDisposable
 
             userDialogAnswers.Reports[reportModel.Id] = answers;
 
-            await SaveDialogAnswersToServer();
-            Snackbar.Add(잿("DialogAnswersSaved"), Severity.Success);
+            if (await SaveDialogAnswersToServer())
+                Snackbar.Add(잿("DialogAnswersSaved"), Severity.Success);
         }
     }
-    public async Task SaveDialogAnswersToServer()
+    public async Task<bool> SaveDialogAnswersToServer()
     {
         try
         {
@@ -38,14 +38,18 @@ public partial class Report : ComponentBase, IDisposable
             {
                 Content = content
             };
-            await GARPAppPluginService.ApiHttpClient.SendAsync(request);
+            using var response = await GARPAppPluginService.ApiHttpClient.SendAsync(request);
+            response.EnsureSuccessStatusCode();
+            return true;
         }
         catch (Exception ex)
         {
             Console.WriteLine($"Error saving dialog answers: {ex.Message}");
+            Snackbar.Add(ex.Message, Severity.Error);
+            return false;
         }
     }
-    private async Task SaveReportViewsToServer()
+    private async Task<bool> SaveReportViewsToServer()
     {
         try
         {
@@ -61,11 +65,15 @@ public partial class Report : ComponentBase, IDisposable
             {
                 Content = content
             };
-            await GARPAppPluginService.ApiHttpClient.SendAsync(request);
+            using var response = await GARPAppPluginService.ApiHttpClient.SendAsync(request);
+            response.EnsureSuccessStatusCode();
+            return true;
         }
         catch (Exception ex)
         {
             Console.WriteLine($"Error SaveReportViewsToServer: {ex.Message}");
+            Snackbar.Add(ex.Message, Severity.Error);
+            return false;
         }
     }
     private async Task SaveReportViewAsync(string viewName, bool isEditMode)
@@ -93,7 +101,7 @@ public partial class Report : ComponentBase, IDisposable
             userReportViews.Reports[reportModel.Id] = new Dictionary<string, ReportView>();
         userReportViews.Reports[reportModel.Id][viewName] = reportView;
         selectedViewName = viewName;
-        await SaveReportViewsToServer();
+        if (!await SaveReportViewsToServer()) return;
         var msg = isEditMode ? 잿("ReportViewUpdated").Replace("{0}", viewName) : 잿("ReportViewSaved").Replace("{0}", viewName);
         Snackbar.Add(msg, Severity.Success);
     }
