@@ -340,7 +340,8 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.True(Get<bool>(page, "kx"));
     }
 
-    // ---- when the host or the ERP fails: no session, a failed sample run, a backup the host did not save, a registry entry with no file list
+    // ---- when the host or the ERP fails: no session, a failed sample run, a backup the host did not save, a registry entry with no file list,
+    // a mapping the host does not store, import or delete, a host that lists no session
 
     /// <summary>Without a session the report's layout is not asked for (nor the report groups): the page ends its loading.</summary>
     [Fact]
@@ -411,6 +412,33 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Equal("ktl.json", registry.Reports["RA01"].Files.Single().FileName);
         Assert.Equal("ktl.json", Get<ReportNode>(page, "kk").FileName);
     }
+
+    /// <summary>When the host does not store a mapping or its registry entry, the page says so, and a new mapping is not added.</summary>
+    [Fact]
+    public async Task AMappingTheHostDoesNotStoreIsReportedNotSaved()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        await Call(page, "ToggleCell", "1");
+        FailOnHost(page, request => request.Method == HttpMethod.Post);
+
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+
+        Assert.Equal(Severity.Error, LastMessage().Severity);
+        Assert.True(string.IsNullOrEmpty(Get<ReportNode>(page, "kk").FileName));
+
+        // saved, then saved again when the registry cannot be written
+        FailOnHost(page, _ => false);
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+        written.Add(await StorePathAsync("Configuration/" + Get<ReportNode>(page, "kk").FileName));
+        Assert.Equal(Severity.Success, LastMessage().Severity);
+        context.Services.GetRequiredService<ISnackbar>().Clear();
+        FailOnHost(page, request => request.Method == HttpMethod.Post && request.RequestUri!.AbsolutePath.EndsWith("/report.xml"));
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+        Assert.Equal(Severity.Error, LastMessage().Severity);
+    }
+
+    private Snackbar LastMessage() => context.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Last();
 
     // the page's API client from here on: the host answers these requests with an error, the others as before
     private void FailOnHost(IRenderedComponent<Report_Config> page, Func<HttpRequestMessage, bool> fails) =>

@@ -35,7 +35,8 @@ namespace zalvoTro.Report.Pages
                 };
                 xmlReq.Content = xmlContent;
 
-                await AppPluginService.ApiHttpClient.SendAsync(xmlReq);
+                using var response = await AppPluginService.ApiHttpClient.SendAsync(xmlReq);
+                response.EnsureSuccessStatusCode();
 
                 if (addNode)
                 {
@@ -101,12 +102,15 @@ namespace zalvoTro.Report.Pages
                     catch (Exception e)
                     {
                         Console.WriteLine($"[EDPR.BLAZOR]: Exception {e.Message}");
+                        throw;
                     }
                 }
             }
             catch (Exception e)
             {
                 Console.WriteLine($"[EDPR.BLAZOR]: Exception {e.Message}");
+                SnackbarRef.Add(e.Message, Severity.Error);
+                return;
             }
 
             SnackbarRef.Add($"{Localize("Report.Config.FileSaved")} {fileName}", Severity.Success);
@@ -132,7 +136,8 @@ namespace zalvoTro.Report.Pages
             };
             xmlReq.Content = xmlContent;
 
-            await AppPluginService.ApiHttpClient.SendAsync(xmlReq);
+            using var response = await AppPluginService.ApiHttpClient.SendAsync(xmlReq);
+            response.EnsureSuccessStatusCode();
         }
 
         private async Task OpenReportEditor(ReportNode node)
