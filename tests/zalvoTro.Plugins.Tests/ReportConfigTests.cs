@@ -438,6 +438,37 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Equal(Severity.Error, LastMessage().Severity);
     }
 
+    /// <summary>An exported mapping imported over its saved file, or as a new mapping, when the host does not store it: the
+    /// page says so and does not report it imported.</summary>
+    [Fact]
+    public async Task AnImportTheHostDoesNotStoreIsReportedNotImported()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        await Call(page, "ToggleCell", "1");
+        var download = context.JSInterop.SetupVoid("downloadJsonFile", _ => true);
+        download.SetVoidResult();
+        await page.InvokeAsync(() => Invoke<Task>(page, "OnMappingDownloadAsync"));
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+        written.Add(await StorePathAsync("Configuration/" + Get<ReportNode>(page, "kk").FileName));
+        await page.InvokeAsync(() => Invoke<Task>(page, "OnMappingDownloadAsync"));
+        var exports = download.Invocations.Select(i => (string)i.Arguments[1]!).ToList();
+        FailOnHost(page, request => request.Method == HttpMethod.Post);
+        var restore = page.FindComponents<Microsoft.AspNetCore.Components.Forms.InputFile>().Single(i => Equals(i.Instance.AdditionalAttributes?["id"], "report-config-restore"));
+
+        // over the saved file (the second export), as a new mapping (the first)
+        foreach (var json in new[] { exports[1], exports[0] })
+        {
+            var messages = context.Services.GetRequiredService<ISnackbar>();
+            messages.Clear();
+            var upload = Task.Run(() => restore.UploadFiles(InputFileContent.CreateFromText(json, "export.json")));
+            await ConfirmAsync(page);
+            await upload;
+            await page.WaitForAssertionAsync(() => Assert.Contains(messages.ShownSnackbars, m => m.Severity == Severity.Error), TimeSpan.FromSeconds(5));
+            Assert.DoesNotContain(messages.ShownSnackbars, m => m.Severity == Severity.Success);
+        }
+    }
+
     private Snackbar LastMessage() => context.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Last();
 
     // the page's API client from here on: the host answers these requests with an error, the others as before

@@ -95,7 +95,8 @@ namespace zalvoTro.Report.Pages
                             };
 
                             messageReq.Content = formContent;
-                            await AppPluginService.ApiHttpClient.SendAsync(messageReq);
+                            using var response = await AppPluginService.ApiHttpClient.SendAsync(messageReq);
+                            response.EnsureSuccessStatusCode();
 
                             if (_selectedNode is not null && String.Equals(_selectedNode.FileName, modelFileName, StringComparison.OrdinalIgnoreCase))
                             {
@@ -123,6 +124,7 @@ namespace zalvoTro.Report.Pages
                         string guid = Guid.NewGuid().ToString(a.ho.잎());
                         string fileName = $"{parentId}{a.ho.쟊쟠()}{_selectedNode!.Id}{a.ho.쟊쟠()}{guid}{a.ho.읻()}";
                         await LoadDocument(fileName, true);
+                        if (_selectedNode.FileName != fileName) return;
 
                         _selectedNode.FileName = fileName;
                         isMappingMissing = false;
