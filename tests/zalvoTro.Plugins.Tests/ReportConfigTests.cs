@@ -469,12 +469,46 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         }
     }
 
+    /// <summary>When the host does not delete the mapping's file, the page says so and keeps the mapping; a mapping whose
+    /// file is already gone is still deleted.</summary>
+    [Fact]
+    public async Task AMappingTheHostDoesNotDeleteIsKept()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        await Call(page, "ToggleCell", "1");
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+        var file = Get<ReportNode>(page, "kk").FileName;
+        written.Add(await StorePathAsync("Configuration/" + file));
+        FailOnHost(page, request => request.Method == HttpMethod.Delete);
+
+        var delete = page.InvokeAsync(() => Invoke<Task>(page, "DeleteMappingFile"));
+        await ConfirmAsync(page);
+        await delete;
+
+        Assert.Equal(Severity.Error, LastMessage().Severity);
+        Assert.Equal(file, JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports["RA01"].Files.Single().FileName);
+        Assert.Equal(file, Get<ReportNode>(page, "kk").FileName);
+        Assert.Single(Rows(page));
+
+        FailOnHost(page, _ => false);
+        File.Delete(await StorePathAsync("Configuration/" + file));
+        delete = page.InvokeAsync(() => Invoke<Task>(page, "DeleteMappingFile"));
+        await ConfirmAsync(page);
+        await delete;
+        Assert.Empty(JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports);
+    }
+
     private Snackbar LastMessage() => context.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Last();
 
-    // the page's API client from here on: the host answers these requests with an error, the others as before
-    private void FailOnHost(IRenderedComponent<Report_Config> page, Func<HttpRequestMessage, bool> fails) =>
-        typeof(Report_Config).GetProperty("AppPluginService", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .SetValue(page.Instance, new FailingPluginService(fixture.CreateDefaultClient(new FailingHost(fails)), "001", "ADM"));
+    // the page's API client from here on (it injects it under two names): the host answers these requests with an error,
+    // the others as before
+    private void FailOnHost(IRenderedComponent<Report_Config> page, Func<HttpRequestMessage, bool> fails)
+    {
+        var service = new FailingPluginService(fixture.CreateDefaultClient(new FailingHost(fails)), "001", "ADM");
+        foreach (var name in new[] { "AppPluginService", "_pluginService" })
+            typeof(Report_Config).GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(page.Instance, service);
+    }
 
     private sealed record FailingPluginService(HttpClient ApiHttpClient, string CompanyId, string UserId) : IAppPluginService;
 

@@ -47,7 +47,8 @@ public partial class Report_Config : ComponentBase, IDisposable
             var prefabName = ho.klo;
             var filePath = Path.Combine(AppHelper.PluginPath, string.Concat(prefabName, mappingFileName));
             var deleteRequest = new HttpRequestMessage(HttpMethod.Delete, filePath);
-            await _httpClient.SendAsync(deleteRequest);
+            using var deleteResponse = await _httpClient.SendAsync(deleteRequest);
+            if (deleteResponse.StatusCode != HttpStatusCode.NotFound) deleteResponse.EnsureSuccessStatusCode();
             await RemoveMappingFention(kk, mappingFileName);
 
             if (reportTree != null)
