@@ -216,8 +216,8 @@ public partial class Report_Config : ComponentBase, IDisposable
 
         foreach(var row in fechos)
         {
-            Rows.Remove(row);
-            cleared++;
+            if (Rows.Remove(row))
+                cleared++;
         }
 
         mappingState = GetMappingState();
