@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using System.Reflection;
 using System.Text.Json;
 using Bunit;
@@ -497,6 +498,20 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         await ConfirmAsync(page);
         await delete;
         Assert.Empty(JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports);
+    }
+
+    /// <summary>The host lists no session: the page's session start-up goes on without one (the ERP calls open one).</summary>
+    [Fact]
+    public async Task StartsWhenTheHostListsNoSession()
+    {
+        var page = await OpenAsync();
+        var host = fixture.CreateClient();
+        foreach (var session in (await host.GetFromJsonAsync<List<SessionDto>>("/api/Session"))!)
+            await host.DeleteAsync("/api/Session/" + session.SessionId);
+
+        await Call(page, "InitSessionAsync");
+
+        Assert.Empty(Get<SessionDto>(page, "_sessioninfo").SessionId);
     }
 
     private Snackbar LastMessage() => context.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Last();

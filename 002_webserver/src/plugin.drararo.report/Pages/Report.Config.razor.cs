@@ -266,7 +266,7 @@ namespace zalvoTro.Report.Pages
             var sessionsJson = await AppPluginService.ApiHttpClient.GetStreamAsync(path_sessions);
 
             var sessions = await JsonSerializer.DeserializeAsync<List<SessionDto>>(sessionsJson);
-            _sessioninfo = sessions?.FirstOrDefault();
+            _sessioninfo = sessions?.FirstOrDefault() ?? new SessionDto();
             _path = _sessioninfo?.NasMapping;
             _host = _sessioninfo?.NasMapping;
             currentSettings = await LoadSettingsAsync();
