@@ -341,6 +341,19 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.True(Get<bool>(page, "kx"));
     }
 
+    /// <summary>A heart beat of the page's session ends when the page is closed.</summary>
+    [Fact]
+    public async Task TheHeartBeatEndsWhenThePageCloses()
+    {
+        var page = await OpenAsync();
+        Task beat = null!;
+        await page.InvokeAsync(() => { beat = Invoke<Task>(page, "HeartBeat"); });
+
+        await context.DisposeComponentsAsync();
+
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => beat.WaitAsync(TimeSpan.FromSeconds(5)));
+    }
+
     // ---- when the host or the ERP fails: no session, a failed sample run, a backup the host did not save, a registry entry with no file list,
     // a mapping the host does not store, import or delete, a host that lists no session
 

@@ -300,6 +300,7 @@ namespace zalvoTro.Report.Pages
 
         public void Dispose()
         {
+            _heartBeatCancel.Cancel();
             DeleteSession(_sessioninfo);
         }
         private async Task<string> HandleInsertVariablesAsync(string url)
@@ -335,6 +336,7 @@ namespace zalvoTro.Report.Pages
                 (arg.FX5?.Contains(kf, StringComparison.OrdinalIgnoreCase) ?? false) ||
                 (arg.Source?.Contains(kf, StringComparison.OrdinalIgnoreCase) ?? false);
         }
+        private readonly CancellationTokenSource _heartBeatCancel = new();
         private async Task HeartBeat()
         {
             while (true)
@@ -350,11 +352,11 @@ namespace zalvoTro.Report.Pages
                 try
                 {
 
-                    var response = await AppPluginService.ApiHttpClient.PatchAsync($"{AppState.ApiUrl}/api/Session/{_sessioninfo.SessionId}", JsonContent.Create(content));
+                    using var response = await AppPluginService.ApiHttpClient.PatchAsync($"{AppState.ApiUrl}/api/Session/{_sessioninfo.SessionId}", JsonContent.Create(content));
                 }
                 catch { }
 
-                await Task.Delay(10000);
+                await Task.Delay(10000, _heartBeatCancel.Token);
             }
         }
         private void ReceiveMessage(ref string json)
