@@ -217,7 +217,7 @@ namespace zalvoTro.Report.Pages
                         : !string.IsNullOrWhiteSpace(x.Ref1)
                             ? x.Ref1
                             : !string.IsNullOrWhiteSpace(x.TXT)
-                                ? x.TXT.StartsWith("=") ? x.TXT.Substring(2) : x.TXT
+                                ? x.TXT.StartsWith("=") ? x.TXT.Substring(1) : x.TXT
                                 : x.CELL ?? x.FirstCell ?? string.Empty,
 
                         TXT = x.TXT ?? string.Empty,
