@@ -74,6 +74,7 @@ namespace zalvoTro.Report.Pages
             catch (Exception ex)
             {
                 Console.WriteLine(ho.쟓자() + ex.Message);
+                L(false);
                 SnackbarRef.Add(L(ho.쟓쟫()) + ex.Message, MudBlazor.Severity.Error);
             }
         }
