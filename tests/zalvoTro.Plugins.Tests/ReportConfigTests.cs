@@ -254,7 +254,8 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.DoesNotContain(entry.FileName, again.Markup);
     }
 
-    /// <summary>The dialog-answer editor: the report's questions from the ERP, locked and date questions, the user's answers kept.</summary>
+    /// <summary>The dialog-answer editor: the report's questions from the ERP, locked and date questions, the user's answers kept,
+    /// the questions asked again.</summary>
     [Fact]
     public async Task EditsLocksAndKeepsTheReportsDialogAnswers()
     {
@@ -279,6 +280,10 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         await Call(page, "handleCreateDialog");
         var answers = JsonSerializer.Deserialize<UserDialogAnswers>(await ReadStoreFileAsync("Configuration/dialoganswers_ADM.json"))!;
         Assert.Equal("260131", answers.Reports["RA01TRA"].First(a => a.Question == year.Question).Answer);
+
+        // the editor's button that asks the ERP for the questions again shows it is busy until they are there
+        await Call(page, "handleCreateLockedDialogs");
+        Assert.False(Get<bool>(page, "jt"));
     }
 
     [Fact]

@@ -159,12 +159,19 @@ namespace zalvoTro.Report.Pages
             var httpClient = AppPluginService.ApiHttpClient;
             List<KeyValuePair<string, string>> questions = new List<KeyValuePair<string, string>>();
             string json = JsonSerializer.Serialize(_reportModel);
-            using (GarpSocket s = new GarpSocket(httpClient, _sessioninfo.SessionId, AppPluginService.CompanyId))
+            try
             {
-                await new GarpSystem(s).AutoLogin(AppPluginService.UserId, AppPluginService.UserId, ho.쟓잴(), AppState.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
-                ReportGenerator reportGenerator = new ReportGenerator(s);
-                reportGenerator.Callback += _CallbackHandler;
-                questions = await reportGenerator.GetReportDialogAsync(json, LocalLanguageService.languagePrefix);
+                using (GarpSocket s = new GarpSocket(httpClient, _sessioninfo.SessionId, AppPluginService.CompanyId))
+                {
+                    await new GarpSystem(s).AutoLogin(AppPluginService.UserId, AppPluginService.UserId, ho.쟓잴(), AppState.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
+                    ReportGenerator reportGenerator = new ReportGenerator(s);
+                    reportGenerator.Callback += _CallbackHandler;
+                    questions = await reportGenerator.GetReportDialogAsync(json, LocalLanguageService.languagePrefix);
+                }
+            }
+            catch (Exception ex)
+            {
+                SnackbarRef.Add(ex.Message, MudBlazor.Severity.Error);
             }
 
             foreach (var kvp in questions)
@@ -182,6 +189,7 @@ namespace zalvoTro.Report.Pages
 
             StateInit();
 
+            jt = false;
             L(false);
             await InvokeAsync(StateHasChanged);
         }
