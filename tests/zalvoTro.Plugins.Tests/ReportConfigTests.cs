@@ -359,6 +359,19 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         await Assert.ThrowsAnyAsync<OperationCanceledException>(() => beat.WaitAsync(TimeSpan.FromSeconds(5)));
     }
 
+    /// <summary>A list item of the help drawer, rendered by the drawer's list-item helpers, carries the value it is given.</summary>
+    [Fact]
+    public void HelpDrawerListItemsCarryTheirValue()
+    {
+        context.Services.AddMudServices();
+        var item = typeof(Report_Config).GetNestedType("쟊", BindingFlags.NonPublic)!.GetMethod("잿")!.MakeGenericMethod(typeof(string));
+        RenderFragment content = c => c.AddContent(0, "text");
+
+        var list = context.Render<MudList<string>>(p => p.Add(l => l.ChildContent, (RenderFragment)(b => item.Invoke(null, [b, 0, "value", 1, Icons.Material.Filled.Help, 2, content]))));
+
+        Assert.Equal("value", list.FindComponent<MudListItem<string>>().Instance.Value);
+    }
+
     // ---- when the host or the ERP fails: no session, a failed sample run, a backup the host did not save, a registry entry with no file list,
     // a mapping the host does not store, import or delete, a host that lists no session
 

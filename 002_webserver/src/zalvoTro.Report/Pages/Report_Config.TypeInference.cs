@@ -13,6 +13,7 @@ private static class 쟊
     private static void ListItem<T>(RenderTreeBuilder builder, int seq, T value, int seq1, string icon, int seq2, RenderFragment content)
     {
         builder.OpenComponent<MudListItem<T>>(seq);
+        builder.AddComponentParameter(seq, nameof(MudListItem<T>.Value), value);
         builder.AddComponentParameter(seq1, nameof(MudListItem<T>.Icon), icon);
         builder.AddAttribute(seq2, nameof(MudListItem<T>.ChildContent), content);
         builder.CloseComponent();
