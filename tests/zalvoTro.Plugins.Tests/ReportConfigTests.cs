@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using System.Reflection;
 using System.Text.Json;
 using Bunit;
@@ -253,7 +254,8 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.DoesNotContain(entry.FileName, again.Markup);
     }
 
-    /// <summary>The dialog-answer editor: the report's questions from the ERP, locked and date questions, the user's answers kept.</summary>
+    /// <summary>The dialog-answer editor: the report's questions from the ERP, locked and date questions, the user's answers kept,
+    /// the questions asked again.</summary>
     [Fact]
     public async Task EditsLocksAndKeepsTheReportsDialogAnswers()
     {
@@ -278,6 +280,10 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         await Call(page, "handleCreateDialog");
         var answers = JsonSerializer.Deserialize<UserDialogAnswers>(await ReadStoreFileAsync("Configuration/dialoganswers_ADM.json"))!;
         Assert.Equal("260131", answers.Reports["RA01TRA"].First(a => a.Question == year.Question).Answer);
+
+        // the editor's button that asks the ERP for the questions again shows it is busy until they are there
+        await Call(page, "handleCreateLockedDialogs");
+        Assert.False(Get<bool>(page, "jt"));
     }
 
     [Fact]
@@ -340,7 +346,34 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.True(Get<bool>(page, "kx"));
     }
 
-    // ---- when the host or the ERP fails: no session, a failed sample run, a backup the host did not save, a registry entry with no file list
+    /// <summary>A heart beat of the page's session ends when the page is closed.</summary>
+    [Fact]
+    public async Task TheHeartBeatEndsWhenThePageCloses()
+    {
+        var page = await OpenAsync();
+        Task beat = null!;
+        await page.InvokeAsync(() => { beat = Invoke<Task>(page, "HeartBeat"); });
+
+        await context.DisposeComponentsAsync();
+
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => beat.WaitAsync(TimeSpan.FromSeconds(5)));
+    }
+
+    /// <summary>A list item of the help drawer, rendered by the drawer's list-item helpers, carries the value it is given.</summary>
+    [Fact]
+    public void HelpDrawerListItemsCarryTheirValue()
+    {
+        context.Services.AddMudServices();
+        var item = typeof(Report_Config).GetNestedType("쟊", BindingFlags.NonPublic)!.GetMethod("잿")!.MakeGenericMethod(typeof(string));
+        RenderFragment content = c => c.AddContent(0, "text");
+
+        var list = context.Render<MudList<string>>(p => p.Add(l => l.ChildContent, (RenderFragment)(b => item.Invoke(null, [b, 0, "value", 1, Icons.Material.Filled.Help, 2, content]))));
+
+        Assert.Equal("value", list.FindComponent<MudListItem<string>>().Instance.Value);
+    }
+
+    // ---- when the host or the ERP fails: no session, a failed sample run, a backup the host did not save, a registry entry with no file list,
+    // a mapping the host does not store, import or delete, a host that lists no session
 
     /// <summary>Without a session the report's layout is not asked for (nor the report groups): the page ends its loading.</summary>
     [Fact]
@@ -412,10 +445,116 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Equal("ktl.json", Get<ReportNode>(page, "kk").FileName);
     }
 
-    // the page's API client from here on: the host answers these requests with an error, the others as before
-    private void FailOnHost(IRenderedComponent<Report_Config> page, Func<HttpRequestMessage, bool> fails) =>
-        typeof(Report_Config).GetProperty("AppPluginService", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .SetValue(page.Instance, new FailingPluginService(fixture.CreateDefaultClient(new FailingHost(fails)), "001", "ADM"));
+    /// <summary>When the host does not store a mapping or its registry entry, the page says so, and a new mapping is not added.</summary>
+    [Fact]
+    public async Task AMappingTheHostDoesNotStoreIsReportedNotSaved()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        await Call(page, "ToggleCell", "1");
+        FailOnHost(page, request => request.Method == HttpMethod.Post);
+
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+
+        Assert.Equal(Severity.Error, LastMessage().Severity);
+        Assert.True(string.IsNullOrEmpty(Get<ReportNode>(page, "kk").FileName));
+
+        // saved, then saved again when the registry cannot be written
+        FailOnHost(page, _ => false);
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+        written.Add(await StorePathAsync("Configuration/" + Get<ReportNode>(page, "kk").FileName));
+        Assert.Equal(Severity.Success, LastMessage().Severity);
+        context.Services.GetRequiredService<ISnackbar>().Clear();
+        FailOnHost(page, request => request.Method == HttpMethod.Post && request.RequestUri!.AbsolutePath.EndsWith("/report.xml"));
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+        Assert.Equal(Severity.Error, LastMessage().Severity);
+    }
+
+    /// <summary>An exported mapping imported over its saved file, or as a new mapping, when the host does not store it: the
+    /// page says so and does not report it imported.</summary>
+    [Fact]
+    public async Task AnImportTheHostDoesNotStoreIsReportedNotImported()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        await Call(page, "ToggleCell", "1");
+        var download = context.JSInterop.SetupVoid("downloadJsonFile", _ => true);
+        download.SetVoidResult();
+        await page.InvokeAsync(() => Invoke<Task>(page, "OnMappingDownloadAsync"));
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+        written.Add(await StorePathAsync("Configuration/" + Get<ReportNode>(page, "kk").FileName));
+        await page.InvokeAsync(() => Invoke<Task>(page, "OnMappingDownloadAsync"));
+        var exports = download.Invocations.Select(i => (string)i.Arguments[1]!).ToList();
+        FailOnHost(page, request => request.Method == HttpMethod.Post);
+        var restore = page.FindComponents<Microsoft.AspNetCore.Components.Forms.InputFile>().Single(i => Equals(i.Instance.AdditionalAttributes?["id"], "report-config-restore"));
+
+        // over the saved file (the second export), as a new mapping (the first)
+        foreach (var json in new[] { exports[1], exports[0] })
+        {
+            var messages = context.Services.GetRequiredService<ISnackbar>();
+            messages.Clear();
+            var upload = Task.Run(() => restore.UploadFiles(InputFileContent.CreateFromText(json, "export.json")));
+            await ConfirmAsync(page);
+            await upload;
+            await page.WaitForAssertionAsync(() => Assert.Contains(messages.ShownSnackbars, m => m.Severity == Severity.Error), TimeSpan.FromSeconds(5));
+            Assert.DoesNotContain(messages.ShownSnackbars, m => m.Severity == Severity.Success);
+        }
+    }
+
+    /// <summary>When the host does not delete the mapping's file, the page says so and keeps the mapping; a mapping whose
+    /// file is already gone is still deleted.</summary>
+    [Fact]
+    public async Task AMappingTheHostDoesNotDeleteIsKept()
+    {
+        var page = await OpenAsync();
+        await SelectReportAsync(page, "01-KTL");
+        await Call(page, "ToggleCell", "1");
+        await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
+        var file = Get<ReportNode>(page, "kk").FileName;
+        written.Add(await StorePathAsync("Configuration/" + file));
+        FailOnHost(page, request => request.Method == HttpMethod.Delete);
+
+        var delete = page.InvokeAsync(() => Invoke<Task>(page, "DeleteMappingFile"));
+        await ConfirmAsync(page);
+        await delete;
+
+        Assert.Equal(Severity.Error, LastMessage().Severity);
+        Assert.Equal(file, JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports["RA01"].Files.Single().FileName);
+        Assert.Equal(file, Get<ReportNode>(page, "kk").FileName);
+        Assert.Single(Rows(page));
+
+        FailOnHost(page, _ => false);
+        File.Delete(await StorePathAsync("Configuration/" + file));
+        delete = page.InvokeAsync(() => Invoke<Task>(page, "DeleteMappingFile"));
+        await ConfirmAsync(page);
+        await delete;
+        Assert.Empty(JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports);
+    }
+
+    /// <summary>The host lists no session: the page's session start-up goes on without one (the ERP calls open one).</summary>
+    [Fact]
+    public async Task StartsWhenTheHostListsNoSession()
+    {
+        var page = await OpenAsync();
+        var host = fixture.CreateClient();
+        foreach (var session in (await host.GetFromJsonAsync<List<SessionDto>>("/api/Session"))!)
+            await host.DeleteAsync("/api/Session/" + session.SessionId);
+
+        await Call(page, "InitSessionAsync");
+
+        Assert.Empty(Get<SessionDto>(page, "_sessioninfo").SessionId);
+    }
+
+    private Snackbar LastMessage() => context.Services.GetRequiredService<ISnackbar>().ShownSnackbars.Last();
+
+    // the page's API client from here on (it injects it under two names): the host answers these requests with an error,
+    // the others as before
+    private void FailOnHost(IRenderedComponent<Report_Config> page, Func<HttpRequestMessage, bool> fails)
+    {
+        var service = new FailingPluginService(fixture.CreateDefaultClient(new FailingHost(fails)), "001", "ADM");
+        foreach (var name in new[] { "AppPluginService", "_pluginService" })
+            typeof(Report_Config).GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(page.Instance, service);
+    }
 
     private sealed record FailingPluginService(HttpClient ApiHttpClient, string CompanyId, string UserId) : IAppPluginService;
 
