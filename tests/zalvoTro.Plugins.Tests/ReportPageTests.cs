@@ -306,9 +306,9 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
     }
 
     [Fact]
-    public async Task AReportNameWithMarkupCharactersIsEncodedInTheExcelAndPdfExports()
+    public async Task AReportNameAndACaptionWithMarkupCharactersAreEncodedInTheExcelAndPdfExports()
     {
-        JSInterop.Setup<string?>("getStoredSetting", "reportCache").SetResult(JsonSerializer.Serialize(new AlriTec.ReportGenerator.ReportModel { Id = "RA01TRA", Name = "P&L <Q1>", Data = [] }));
+        JSInterop.Setup<string?>("getStoredSetting", "reportCache").SetResult(JsonSerializer.Serialize(new AlriTec.ReportGenerator.ReportModel { Id = "RA01TRA", Name = "P&L <Q1>", Data = [new() { KEY = 1, TXT = "Account <no>" }] }));
         JSInterop.Setup<string?>("getStoredSetting", "lockedDialogAnswersCache").SetResult(null);
         popovers = Render<MudPopoverProvider>();
         var page = Render<ReportPage>();
@@ -316,7 +316,9 @@ public partial class ReportPageTests : BunitContext, IAsyncLifetime
         await Run(page, 10);
 
         await Act(e => e.ClickAsync(new()), () => Button(page, "Excel"));
-        Assert.Contains("P&amp;L &lt;Q1&gt;", JSInterop.VerifyInvoke("downloadExcel").Arguments[0] as string);
+        var excel = JSInterop.VerifyInvoke("downloadExcel").Arguments[0] as string;
+        Assert.Contains("P&amp;L &lt;Q1&gt;", excel);
+        Assert.Contains("Account &lt;no&gt;", excel);
         await Act(e => e.ClickAsync(new()), () => Button(page, "PDF"));
         var pdf = JSInterop.VerifyInvoke("printReport");
         Assert.Equal("P&amp;L &lt;Q1&gt;", pdf.Arguments[0]);

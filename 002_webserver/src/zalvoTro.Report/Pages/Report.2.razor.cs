@@ -40,7 +40,7 @@ namespace zalvoTro.Report.Pages
 
          foreach (var header in exports)
          {
-            report.Append(ReportLocalizedTexts.table_header).Append(header.header).Append(ReportLocalizedTexts.close_header);
+            report.Append(ReportLocalizedTexts.table_header).Append(System.Net.WebUtility.HtmlEncode(header.header)).Append(ReportLocalizedTexts.close_header);
          }
          report.Append(ReportLocalizedTexts.close_header_row);
 
