@@ -75,7 +75,7 @@ namespace zalvoTro.Report.Pages
                     if (allReports?.Reports is not null && allReports.Reports.TryGetValue(productId!, out var report) && report?.Files is not null && report!.Files.Any(_ => _.FileName == modelFileName))
                     {
                         var confirmed = await DialogService.ShowMessageBox(GetText(a.ho.쟓쟰()),
-                            (MarkupString)GetText(a.ho.쟓잒())!.Replace(a.ho.쟄읽(), modelFileName),
+                            (MarkupString)GetText(a.ho.쟓잒())!.Replace(a.ho.쟄읽(), System.Net.WebUtility.HtmlEncode(modelFileName)),
                             GetText(a.ho.쟫쟅()),
                             GetText(a.ho.쟫잺()),
                             options: new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Small });
