@@ -61,7 +61,7 @@ namespace zalvoTro.PCD.Pages
             builder.AddComponentParameter(657, StringTable.챎(), IsDisabled);
             builder.CloseComponent();
             builder.AddMarkupContent(658, StringTable.찹());
-            global::첕.첕.찡<string>(builder, 659, 660, StringTable.첍(), 661, Variant.Outlined, 662, Margin.Dense, 663, IsDense, 664, IsOutlined, 665, UseLargeTypo ? Typo.body1 : Typo.h5, 666, Model.NetFinancial, 667, EventCallback.Factory.Create<string>(this, new Action<string>(SetNetFinancial)));
+            global::TypeInference.ComponentFactory.CreateNetFinancialField<string>(builder, 659, 660, StringTable.첍(), 661, Variant.Outlined, 662, Margin.Dense, 663, IsDense, 664, IsOutlined, 665, UseLargeTypo ? Typo.body1 : Typo.h5, 666, Model.NetFinancial, 667, EventCallback.Factory.Create<string>(this, new Action<string>(SetNetFinancial)));
         }
 
         private Task ShowNetFinancialInfo()
@@ -110,7 +110,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderResultsAfterNetFinancialValueContent(RenderTreeBuilder builder)
         {
-            global::첕.첕.찙<string>(builder, 685, 686, StringTable.첍(), 687, Variant.Outlined, 688, Margin.Dense, 689, Placeholder, 690, true, 691, IsOutlined, 692, Adornment.Start, 693, StringTable.첉(), 694, Color.Info, 695, Model.ResultsAfterNetFinancial, 696, EventCallback.Factory.Create<string>(this, new Action<string>(SetResultsAfterNetFinancial)));
+            global::TypeInference.ComponentFactory.CreateResultsAfterNetFinancialField<string>(builder, 685, 686, StringTable.첍(), 687, Variant.Outlined, 688, Margin.Dense, 689, Placeholder, 690, true, 691, IsOutlined, 692, Adornment.Start, 693, StringTable.첉(), 694, Color.Info, 695, Model.ResultsAfterNetFinancial, 696, EventCallback.Factory.Create<string>(this, new Action<string>(SetResultsAfterNetFinancial)));
         }
 
         private void SetResultsAfterNetFinancial(string value)
@@ -166,7 +166,7 @@ namespace zalvoTro.PCD.Pages
             builder.AddComponentParameter(722, StringTable.챎(), IsDisabled);
             builder.CloseComponent();
             builder.AddMarkupContent(723, StringTable.찹());
-            global::첕.첕.챰<string>(builder, 724, 725, StringTable.첍(), 726, Variant.Outlined, 727, Margin.Dense, 728, IsDense, 729, IsOutlined, 730, UseLargeTypo ? Typo.body1 : Typo.h5, 731, Model.Other, 732, EventCallback.Factory.Create<string>(this, new Action<string>(SetOther)));
+            global::TypeInference.ComponentFactory.CreateOtherField<string>(builder, 724, 725, StringTable.첍(), 726, Variant.Outlined, 727, Margin.Dense, 728, IsDense, 729, IsOutlined, 730, UseLargeTypo ? Typo.body1 : Typo.h5, 731, Model.Other, 732, EventCallback.Factory.Create<string>(this, new Action<string>(SetOther)));
         }
 
         private Task ShowOtherInfo()
@@ -215,7 +215,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderResultsValueContent(RenderTreeBuilder builder)
         {
-            global::첕.첕.챹<string>(builder, 750, 751, StringTable.첍(), 752, Variant.Outlined, 753, Margin.Dense, 754, Placeholder, 755, true, 756, IsOutlined, 757, Adornment.Start, 758, StringTable.첉(), 759, Color.Info, 760, Model.Results, 761, EventCallback.Factory.Create<string>(this, new Action<string>(SetResults)));
+            global::TypeInference.ComponentFactory.CreateResultsField<string>(builder, 750, 751, StringTable.첍(), 752, Variant.Outlined, 753, Margin.Dense, 754, Placeholder, 755, true, 756, IsOutlined, 757, Adornment.Start, 758, StringTable.첉(), 759, Color.Info, 760, Model.Results, 761, EventCallback.Factory.Create<string>(this, new Action<string>(SetResults)));
         }
 
         private void SetResults(string value)
@@ -333,15 +333,15 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderOptions(RenderTreeBuilder builder)
         {
-            global::첕.첕.RenderRadioOption<string>(builder, 798, 799, StringTable.챊(), 800, Size.Small, 801, new RenderFragment(RenderFirstOptionText));
+            global::TypeInference.ComponentFactory.RenderRadioOption<string>(builder, 798, 799, StringTable.챊(), 800, Size.Small, 801, new RenderFragment(RenderFirstOptionText));
             builder.AddMarkupContent(803, StringTable.찹());
-            global::첕.첕.첐<string>(builder, 804, 805, StringTable.찪(), 806, Size.Small, 807, new RenderFragment(RenderSecondOptionText));
+            global::TypeInference.ComponentFactory.RenderRadioOption<string>(builder, 804, 805, StringTable.찪(), 806, Size.Small, 807, new RenderFragment(RenderSecondOptionText));
             builder.AddMarkupContent(809, StringTable.찹());
-            global::첕.첕.찠<string>(builder, 810, 811, StringTable.찜(), 812, Size.Small, 813, new RenderFragment(RenderThirdOptionText));
+            global::TypeInference.ComponentFactory.RenderRadioOption<string>(builder, 810, 811, StringTable.찜(), 812, Size.Small, 813, new RenderFragment(RenderThirdOptionText));
             builder.AddMarkupContent(815, StringTable.찹());
-            global::첕.첕.챷<string>(builder, 816, 817, StringTable.첀(), 818, Size.Small, 819, new RenderFragment(RenderFourthOptionText));
+            global::TypeInference.ComponentFactory.RenderRadioOption<string>(builder, 816, 817, StringTable.첀(), 818, Size.Small, 819, new RenderFragment(RenderFourthOptionText));
             builder.AddMarkupContent(821, StringTable.찹());
-            global::첕.첕.찙<string>(builder, 822, 823, StringTable.첄(), 824, Size.Small, 825, new RenderFragment(RenderFifthOptionText));
+            global::TypeInference.ComponentFactory.RenderRadioOption<string>(builder, 822, 823, StringTable.첄(), 824, Size.Small, 825, new RenderFragment(RenderFifthOptionText));
         }
 
         private void RenderFirstOptionText(RenderTreeBuilder builder)
@@ -397,7 +397,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderProfitField(RenderTreeBuilder builder)
         {
-            global::첕.첕.ag<string>(builder, 841, 842, StringTable.첍(), 843, UseLargeTypo ? Typo.h5 : Typo.body1, 844, Variant.Outlined, 845, Margin.Dense, 846, ProfitHelperText, 847, true, 848, IsOutlined, 849, Model.Profit, 850, EventCallback.Factory.Create<string>(this, new Action<string>(SetProfit)));
+            global::TypeInference.ComponentFactory.CreateProfitField<string>(builder, 841, 842, StringTable.첍(), 843, UseLargeTypo ? Typo.h5 : Typo.body1, 844, Variant.Outlined, 845, Margin.Dense, 846, ProfitHelperText, 847, true, 848, IsOutlined, 849, Model.Profit, 850, EventCallback.Factory.Create<string>(this, new Action<string>(SetProfit)));
         }
 
         private void SetProfit(string value)

@@ -1,5 +1,5 @@
-// The Razor compiler's generated helpers that PcdPage's render pieces call, under the names the decompiler
-// gave them: each opens one MudBlazor component and passes its parameters; only what the callers use.
+// The Razor type-inference helpers that PcdPage's render pieces call: each opens one MudBlazor component
+// and passes its parameters; only what the callers use.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
@@ -101,13 +101,22 @@ internal static class TypeInference
         public static void CreateResultField<T>(RenderTreeBuilder b, int seq, int s0, string c, int s1, Variant v, int s2, Margin m, int s3, string p, int s4, bool i, int s5, bool cl,
             int s6, Adornment a, int s7, string icon, int s8, Color color, int s9, T value, int s10, EventCallback<T> changed)
             => RenderAdornedTextField(b, seq, s0, c, s1, v, s2, m, s3, p, s4, i, s5, cl, s6, a, s7, icon, s8, color, s9, value, s10, changed);
-    }
-}
 
-namespace 첕
-{
-    internal static class 첕
-    {
+        // Net financial items and other items (amount lines); results after net financial items and results (computed).
+        public static void CreateNetFinancialField<T>(RenderTreeBuilder b, int seq, int s0, string c, int s1, Variant v, int s2, Margin m, int s3, bool i, int s4, bool cl, int s5, Typo t, int s6, T value, int s7, EventCallback<T> changed)
+            => RenderTextField(b, seq, s0, c, s1, v, s2, m, s3, i, s4, cl, s5, t, s6, value, s7, changed);
+
+        public static void CreateOtherField<T>(RenderTreeBuilder b, int seq, int s0, string c, int s1, Variant v, int s2, Margin m, int s3, bool i, int s4, bool cl, int s5, Typo t, int s6, T value, int s7, EventCallback<T> changed)
+            => RenderTextField(b, seq, s0, c, s1, v, s2, m, s3, i, s4, cl, s5, t, s6, value, s7, changed);
+
+        public static void CreateResultsAfterNetFinancialField<T>(RenderTreeBuilder b, int seq, int s0, string c, int s1, Variant v, int s2, Margin m, int s3, string p, int s4, bool i, int s5, bool cl,
+            int s6, Adornment a, int s7, string icon, int s8, Color color, int s9, T value, int s10, EventCallback<T> changed)
+            => RenderAdornedTextField(b, seq, s0, c, s1, v, s2, m, s3, p, s4, i, s5, cl, s6, a, s7, icon, s8, color, s9, value, s10, changed);
+
+        public static void CreateResultsField<T>(RenderTreeBuilder b, int seq, int s0, string c, int s1, Variant v, int s2, Margin m, int s3, string p, int s4, bool i, int s5, bool cl,
+            int s6, Adornment a, int s7, string icon, int s8, Color color, int s9, T value, int s10, EventCallback<T> changed)
+            => RenderAdornedTextField(b, seq, s0, c, s1, v, s2, m, s3, p, s4, i, s5, cl, s6, a, s7, icon, s8, color, s9, value, s10, changed);
+
         // Year and period: a select with its items.
         public static void RenderSelect<T>(RenderTreeBuilder builder, int seq, int s0, T value, int s1, EventCallback<T> valueChanged, int s2, RenderFragment items)
         {
@@ -118,11 +127,8 @@ namespace 첕
             builder.CloseComponent();
         }
 
-        public static void 첐<T>(RenderTreeBuilder b, int seq, int s0, T value, int s1, EventCallback<T> changed, int s2, RenderFragment items)
-            => RenderSelect(b, seq, s0, value, s1, changed, s2, items);
-
         // Cost centre, project, extra: Variant, Margin, Immediate, Value.
-        public static void ag<T>(RenderTreeBuilder builder, int seq, int s0, Variant variant, int s1, Margin margin, int s2, bool immediate, int s3, T value, int s4, EventCallback<T> valueChanged)
+        public static void CreateDimensionField<T>(RenderTreeBuilder builder, int seq, int s0, Variant variant, int s1, Margin margin, int s2, bool immediate, int s3, T value, int s4, EventCallback<T> valueChanged)
         {
             builder.OpenComponent<MudTextField<T>>(seq);
             builder.AddComponentParameter(s0, "Variant", variant);
@@ -133,14 +139,8 @@ namespace 첕
             builder.CloseComponent();
         }
 
-        public static void 첐<T>(RenderTreeBuilder b, int seq, int s0, Variant v, int s1, Margin m, int s2, bool i, int s3, T value, int s4, EventCallback<T> changed)
-            => ag(b, seq, s0, v, s1, m, s2, i, s3, value, s4, changed);
-
-        public static void 찠<T>(RenderTreeBuilder b, int seq, int s0, Variant v, int s1, Margin m, int s2, bool i, int s3, T value, int s4, EventCallback<T> changed)
-            => ag(b, seq, s0, v, s1, m, s2, i, s3, value, s4, changed);
-
         // Profit: Class, Typo, Variant, Margin, HelperText, Immediate, Clearable, Value.
-        public static void ag<T>(RenderTreeBuilder builder, int seq, int s0, string cls, int s1, Typo typo, int s2, Variant variant, int s3, Margin margin, int s4, string helperText,
+        public static void CreateProfitField<T>(RenderTreeBuilder builder, int seq, int s0, string cls, int s1, Typo typo, int s2, Variant variant, int s3, Margin margin, int s4, string helperText,
             int s5, bool immediate, int s6, bool clearable, int s7, T value, int s8, EventCallback<T> valueChanged)
         {
             builder.OpenComponent<MudTextField<T>>(seq);
@@ -156,21 +156,6 @@ namespace 첕
             builder.CloseComponent();
         }
 
-        // Net financial items and other items (amount lines); results after net financial items and results (computed).
-        public static void 찡<T>(RenderTreeBuilder b, int seq, int s0, string c, int s1, Variant v, int s2, Margin m, int s3, bool i, int s4, bool cl, int s5, Typo t, int s6, T value, int s7, EventCallback<T> changed)
-            => global::TypeInference.RenderTextField(b, seq, s0, c, s1, v, s2, m, s3, i, s4, cl, s5, t, s6, value, s7, changed);
-
-        public static void 챰<T>(RenderTreeBuilder b, int seq, int s0, string c, int s1, Variant v, int s2, Margin m, int s3, bool i, int s4, bool cl, int s5, Typo t, int s6, T value, int s7, EventCallback<T> changed)
-            => global::TypeInference.RenderTextField(b, seq, s0, c, s1, v, s2, m, s3, i, s4, cl, s5, t, s6, value, s7, changed);
-
-        public static void 찙<T>(RenderTreeBuilder b, int seq, int s0, string c, int s1, Variant v, int s2, Margin m, int s3, string p, int s4, bool i, int s5, bool cl,
-            int s6, Adornment a, int s7, string icon, int s8, Color color, int s9, T value, int s10, EventCallback<T> changed)
-            => global::TypeInference.RenderAdornedTextField(b, seq, s0, c, s1, v, s2, m, s3, p, s4, i, s5, cl, s6, a, s7, icon, s8, color, s9, value, s10, changed);
-
-        public static void 챹<T>(RenderTreeBuilder b, int seq, int s0, string c, int s1, Variant v, int s2, Margin m, int s3, string p, int s4, bool i, int s5, bool cl,
-            int s6, Adornment a, int s7, string icon, int s8, Color color, int s9, T value, int s10, EventCallback<T> changed)
-            => global::TypeInference.RenderAdornedTextField(b, seq, s0, c, s1, v, s2, m, s3, p, s4, i, s5, cl, s6, a, s7, icon, s8, color, s9, value, s10, changed);
-
         // The balance types: one radio each, Value, Size, label.
         public static void RenderRadioOption<T>(RenderTreeBuilder builder, int seq, int s0, T value, int s1, Size size, int s2, RenderFragment label)
         {
@@ -180,14 +165,6 @@ namespace 첕
             builder.AddComponentParameter(s2, "ChildContent", label);
             builder.CloseComponent();
         }
-
-        public static void 첐<T>(RenderTreeBuilder b, int seq, int s0, T value, int s1, Size size, int s2, RenderFragment label) => RenderRadioOption(b, seq, s0, value, s1, size, s2, label);
-
-        public static void 찠<T>(RenderTreeBuilder b, int seq, int s0, T value, int s1, Size size, int s2, RenderFragment label) => RenderRadioOption(b, seq, s0, value, s1, size, s2, label);
-
-        public static void 챷<T>(RenderTreeBuilder b, int seq, int s0, T value, int s1, Size size, int s2, RenderFragment label) => RenderRadioOption(b, seq, s0, value, s1, size, s2, label);
-
-        public static void 찙<T>(RenderTreeBuilder b, int seq, int s0, T value, int s1, Size size, int s2, RenderFragment label) => RenderRadioOption(b, seq, s0, value, s1, size, s2, label);
     }
 }
 
@@ -196,19 +173,19 @@ namespace zalvoTro.PCD.Pages
     // The cached static item lists of the year and period selects.
     internal static class FragmentCache
     {
-        public static RenderFragment 찠챚, 찠챳;
+        public static RenderFragment YearItems, PeriodItems;
 
-        public static class 찠챽
+        public static class ItemRenderers
         {
             // Fiscal years by their one-digit code, the last ten.
-            public static void 첕(RenderTreeBuilder builder)
+            public static void Years(RenderTreeBuilder builder)
             {
                 for (var year = DateTime.Now.Year; year > DateTime.Now.Year - 10; year--)
                     Item(builder, (year % 10).ToString(), year.ToString());
             }
 
             // Periods 1-12; 0 = all.
-            public static void 챆(RenderTreeBuilder builder)
+            public static void Periods(RenderTreeBuilder builder)
             {
                 for (var period = 0; period <= 12; period++)
                     Item(builder, period.ToString(), period.ToString());

@@ -62,8 +62,8 @@ namespace zalvoTro.PCD.Pages
         private void RenderYearSelect(RenderTreeBuilder builder)
         {
             var yearChanged = EventCallback.Factory.Create<string>(this, SetYear);
-            var options = FragmentCache.찠챚 ?? (FragmentCache.찠챚 = new RenderFragment(FragmentCache.찠챽.첕));
-            global::첕.첕.RenderSelect<string>(builder, 879, 880, Year, 881, yearChanged, 882, options);
+            var options = FragmentCache.YearItems ?? (FragmentCache.YearItems = new RenderFragment(FragmentCache.ItemRenderers.Years));
+            global::TypeInference.ComponentFactory.RenderSelect<string>(builder, 879, 880, Year, 881, yearChanged, 882, options);
         }
 
         private void SetYear(string value)
@@ -135,8 +135,8 @@ namespace zalvoTro.PCD.Pages
         private void RenderPeriodSelect(RenderTreeBuilder builder)
         {
             var periodChanged = EventCallback.Factory.Create<string>(this, SetPeriod);
-            var options = FragmentCache.찠챳 ?? (FragmentCache.찠챳 = new RenderFragment(FragmentCache.찠챽.챆));
-            global::첕.첕.첐<string>(builder, 960, 961, Period, 962, periodChanged, 963, options);
+            var options = FragmentCache.PeriodItems ?? (FragmentCache.PeriodItems = new RenderFragment(FragmentCache.ItemRenderers.Periods));
+            global::TypeInference.ComponentFactory.RenderSelect<string>(builder, 960, 961, Period, 962, periodChanged, 963, options);
         }
 
         private void SetPeriod(string value)
@@ -215,7 +215,7 @@ namespace zalvoTro.PCD.Pages
             builder.CloseComponent();
             builder.AddMarkupContent(1116, StringTable.첐챷());
             var costcenterChanged = EventCallback.Factory.Create<string>(this, SetCostcenter);
-            global::첕.첕.ag<string>(builder, 1117, 1118, Variant.Outlined, 1119, Margin.Dense, 1120, true, 1121, Costcenter, 1122, costcenterChanged);
+            global::TypeInference.ComponentFactory.CreateDimensionField<string>(builder, 1117, 1118, Variant.Outlined, 1119, Margin.Dense, 1120, true, 1121, Costcenter, 1122, costcenterChanged);
         }
 
         private Task PickCostcenterAsync()
@@ -299,7 +299,7 @@ namespace zalvoTro.PCD.Pages
             builder.CloseComponent();
             builder.AddMarkupContent(1156, StringTable.첐챷());
             var projectChanged = EventCallback.Factory.Create<string>(this, SetProject);
-            global::첕.첕.첐<string>(builder, 1157, 1158, Variant.Outlined, 1159, Margin.Dense, 1160, true, 1161, Project, 1162, projectChanged);
+            global::TypeInference.ComponentFactory.CreateDimensionField<string>(builder, 1157, 1158, Variant.Outlined, 1159, Margin.Dense, 1160, true, 1161, Project, 1162, projectChanged);
         }
 
         private Task PickProjectAsync()
@@ -383,7 +383,7 @@ namespace zalvoTro.PCD.Pages
             builder.CloseComponent();
             builder.AddMarkupContent(1196, StringTable.첐챷());
             var extraChanged = EventCallback.Factory.Create<string>(this, SetExtra);
-            global::첕.첕.찠<string>(builder, 1197, 1198, Variant.Outlined, 1199, Margin.Dense, 1200, true, 1201, Extra, 1202, extraChanged);
+            global::TypeInference.ComponentFactory.CreateDimensionField<string>(builder, 1197, 1198, Variant.Outlined, 1199, Margin.Dense, 1200, true, 1201, Extra, 1202, extraChanged);
         }
 
         private Task PickExtraAsync()
