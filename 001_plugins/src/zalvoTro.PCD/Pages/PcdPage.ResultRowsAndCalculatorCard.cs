@@ -293,23 +293,23 @@ namespace zalvoTro.PCD.Pages
             builder.CloseComponent();
             builder.AddMarkupContent(932, StringTable.찻());
             builder.OpenComponent<MudGrid>(933);
-            builder.AddAttribute(934, StringTable.찫(), new RenderFragment(첐챬));
+            builder.AddAttribute(934, StringTable.찫(), new RenderFragment(RenderPeriodItems));
             builder.CloseComponent();
             builder.AddMarkupContent(1083, StringTable.찻());
             builder.OpenComponent<MudGrid>(1084);
-            builder.AddAttribute(1085, StringTable.찫(), new RenderFragment(첐찞));
+            builder.AddAttribute(1085, StringTable.찫(), new RenderFragment(RenderCostcenterItems));
             builder.CloseComponent();
             builder.AddMarkupContent(1123, StringTable.찻());
             builder.OpenComponent<MudGrid>(1124);
-            builder.AddAttribute(1125, StringTable.찫(), new RenderFragment(첐첋));
+            builder.AddAttribute(1125, StringTable.찫(), new RenderFragment(RenderProjectItems));
             builder.CloseComponent();
             builder.AddMarkupContent(1163, StringTable.찻());
             builder.OpenComponent<MudGrid>(1164);
-            builder.AddAttribute(1165, StringTable.찫(), new RenderFragment(첐찾));
+            builder.AddAttribute(1165, StringTable.찫(), new RenderFragment(RenderExtraItems));
             builder.CloseComponent();
             builder.AddMarkupContent(1203, StringTable.찻());
             builder.OpenComponent<MudGrid>(1204);
-            builder.AddAttribute(1205, StringTable.찫(), new RenderFragment(첐챤));
+            builder.AddAttribute(1205, StringTable.찫(), new RenderFragment(RenderLicenseStatusAndActions));
             builder.CloseComponent();
         }
 
@@ -413,7 +413,7 @@ namespace zalvoTro.PCD.Pages
             builder.AddMarkupContent(856, StringTable.챉());
             builder.OpenComponent<MudItem>(857);
             builder.AddComponentParameter(858, StringTable.첆(), 7);
-            builder.AddAttribute(859, StringTable.찫(), new RenderFragment(첐첗));
+            builder.AddAttribute(859, StringTable.찫(), new RenderFragment(RenderYearSection));
             builder.CloseComponent();
         }
     }

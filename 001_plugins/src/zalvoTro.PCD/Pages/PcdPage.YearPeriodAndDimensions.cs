@@ -10,7 +10,7 @@ namespace zalvoTro.PCD.Pages
 {
     public partial class PcdPage : ComponentBase, IDisposable
     {
-        private void 첐첗(RenderTreeBuilder builder)
+        private void RenderYearSection(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudText>(860);
             builder.AddComponentParameter(861, StringTable.챹(), Typo.h4);
@@ -71,7 +71,7 @@ namespace zalvoTro.PCD.Pages
             Year = value;
         }
 
-        private void 첐챬(RenderTreeBuilder builder)
+        private void RenderPeriodItems(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudItem>(935);
             builder.AddComponentParameter(936, StringTable.첆(), 5);
@@ -144,7 +144,7 @@ namespace zalvoTro.PCD.Pages
             Period = value;
         }
 
-        private void 첐찞(RenderTreeBuilder builder)
+        private void RenderCostcenterItems(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudItem>(1086);
             builder.AddComponentParameter(1087, StringTable.첆(), 5);
@@ -228,7 +228,7 @@ namespace zalvoTro.PCD.Pages
             Costcenter = value;
         }
 
-        private void 첐첋(RenderTreeBuilder builder)
+        private void RenderProjectItems(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudItem>(1126);
             builder.AddComponentParameter(1127, StringTable.첆(), 5);
@@ -312,7 +312,7 @@ namespace zalvoTro.PCD.Pages
             Project = value;
         }
 
-        private void 첐찾(RenderTreeBuilder builder)
+        private void RenderExtraItems(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudItem>(1166);
             builder.AddComponentParameter(1167, StringTable.첆(), 5);
@@ -396,7 +396,7 @@ namespace zalvoTro.PCD.Pages
             Extra = value;
         }
 
-        private void 첐챤(RenderTreeBuilder builder)
+        private void RenderLicenseStatusAndActions(RenderTreeBuilder builder)
         {
             if (showAdvanced)
             {
