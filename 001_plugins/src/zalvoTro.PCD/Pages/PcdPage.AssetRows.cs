@@ -344,14 +344,14 @@ namespace zalvoTro.PCD.Pages
         }
         #endregion
         #region # 2. Event Handlers
-        private Task OnLiquidFundsFocusAsync() => SearchAccountsByDis(StringTable.LiquidFundsLabel());
-        private Task OnReceivablesFocusAsync() => SearchAccountsByDis(StringTable.ReceivablesLabel());
-        private Task OnStocksFocusAsync() => SearchAccountsByDis(StringTable.StocksLabel());
-        private Task OnOngoingWorkFocusAsync() => SearchAccountsByDis(StringTable.OngoingWorkLabel());
-        private Task OnFixedAssetsFocusAsync() => SearchAccountsByDis(StringTable.FixedAssetsLabel());
+        private Task OnLiquidFundsFocusAsync() => SearchAccountsByLine(StringTable.LiquidFundsLabel());
+        private Task OnReceivablesFocusAsync() => SearchAccountsByLine(StringTable.ReceivablesLabel());
+        private Task OnStocksFocusAsync() => SearchAccountsByLine(StringTable.StocksLabel());
+        private Task OnOngoingWorkFocusAsync() => SearchAccountsByLine(StringTable.OngoingWorkLabel());
+        private Task OnFixedAssetsFocusAsync() => SearchAccountsByLine(StringTable.FixedAssetsLabel());
         #endregion
         #region # 6. Form Methods
-        private void OnLiquidFundsChange(string v) => Model.LiquidFounds = v;
+        private void OnLiquidFundsChange(string value) => Model.LiquidFounds = value;
         private void OnReceivablesChange(string value) => Model.Receivables = value;
         private void OnStocksChange(string value) => Model.Stocks = value;
         private void OnOngoingWorkChange(string value) => Model.OngoingWork = value;

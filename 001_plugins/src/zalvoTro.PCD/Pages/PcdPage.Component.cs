@@ -75,11 +75,11 @@ namespace zalvoTro.PCD.Pages
                 RenderDimensions(builder);
         }
 
-        // Starts in amounts mode, with a blank form, then CheckSpeakerActivityAsync does the start-up.
+        // Starts in amounts mode, with a blank form, then StartUpAsync does the start-up.
         protected override async Task OnInitializedAsync()
         {
-            await DisableZeroValueAsync();
-            await CheckSpeakerActivityAsync();
+            await ResetToAmountsModeAsync();
+            await StartUpAsync();
             var memo = await _plugin.GetFile(plugin, FileName + StringTable.SettingsFileType());
             if (!string.IsNullOrWhiteSpace(memo))
                 ModelSetting = JsonSerializer.Deserialize<pcdModelAccounts>(memo) ?? ModelSetting;
@@ -106,10 +106,10 @@ namespace zalvoTro.PCD.Pages
         private async Task Update()
         {
             await SaveMemoAsync();
-            await ChangeCompress();
+            await LeaveSetupModeAsync();
         }
 
-        private Task Refresh() => SearchAccountsByDis(accountTarget);
+        private Task Refresh() => SearchAccountsByLine(accountTarget);
 
         private void ShowPage()
         {
@@ -210,8 +210,8 @@ namespace zalvoTro.PCD.Pages
         // The start-up's language pack (from the plug-in these lines came from): texts of the localiser.
         private sealed class LanguagePack(Func<string, string> translate)
         {
-            public string CreatePackingRule => translate("Loading");
-            public string EditPackingRule => translate("Profit");
+            public string LoadingText => translate("Loading");
+            public string ProfitText => translate("Profit");
             public string PackingRule => translate(nameof(PackingRule));
             public string LogisticalSortingRule => translate(nameof(LogisticalSortingRule));
             public string CapacityRule => translate(nameof(CapacityRule));

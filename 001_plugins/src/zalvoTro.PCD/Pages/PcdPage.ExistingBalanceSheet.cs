@@ -55,7 +55,7 @@ public partial class PcdPage : ComponentBase, IDisposable
                 paper.OpenComponent<MudIconButton>(0);
                 paper.AddAttribute(1, nameof(MudIconButton.Icon), Icons.Material.Outlined.Create);
                 paper.AddAttribute(2, nameof(MudIconButton.Color), Color.Primary);
-                paper.AddAttribute(3, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => SearchAccountsByDis(labelKey)));
+                paper.AddAttribute(3, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => SearchAccountsByLine(labelKey)));
                 paper.AddAttribute(4, nameof(MudIconButton.Disabled), IsDisabled);
                 paper.CloseComponent();
 

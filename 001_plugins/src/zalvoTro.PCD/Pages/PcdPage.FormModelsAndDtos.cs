@@ -160,7 +160,7 @@ public partial class PcdPage : ComponentBase, IDisposable
     public class AmountTypes
     {
         private string _yearResults = StringTable.챊();
-        private string _preciusYear = StringTable.찪();
+        private string _previousYear = StringTable.찪();
         private string _budget = StringTable.찜();
         private string _forecast = StringTable.첀();
         private string _accrual = StringTable.첄();
@@ -170,10 +170,10 @@ public partial class PcdPage : ComponentBase, IDisposable
             get => _yearResults;
             set => _yearResults = value;
         }
-        public string PreciusYear
+        public string PreviousYear
         {
-            get => _preciusYear;
-            set => _preciusYear = value;
+            get => _previousYear;
+            set => _previousYear = value;
         }
         public string Budget
         {

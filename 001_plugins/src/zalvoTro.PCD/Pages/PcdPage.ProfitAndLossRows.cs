@@ -104,7 +104,7 @@ namespace zalvoTro.PCD.Pages
 
 		private Task OnRevenueHelpClicked()
 		{
-			return SearchAccountsByDis(StringTable.RevenueKey());
+			return SearchAccountsByLine(StringTable.RevenueKey());
 		}
 
 		private void SetRevenue(string value)
@@ -163,7 +163,7 @@ namespace zalvoTro.PCD.Pages
 
 		private Task OnCostsOfGoodsHelpClicked()
 		{
-			return SearchAccountsByDis(StringTable.CostsOfGoodsKey());
+			return SearchAccountsByLine(StringTable.CostsOfGoodsKey());
 		}
 
 		private void SetCostsOfGoods(string value)
@@ -222,7 +222,7 @@ namespace zalvoTro.PCD.Pages
 
 		private Task OnPersonnelCostsHelpClicked()
 		{
-			return SearchAccountsByDis(StringTable.PersonnelCostsKey());
+			return SearchAccountsByLine(StringTable.PersonnelCostsKey());
 		}
 
 		private void SetPersonnelCosts(string value)
@@ -281,7 +281,7 @@ namespace zalvoTro.PCD.Pages
 
 		private Task OnOtherExpensesHelpClicked()
 		{
-			return SearchAccountsByDis(StringTable.OtherExpensesKey());
+			return SearchAccountsByLine(StringTable.OtherExpensesKey());
 		}
 
 		private void SetOtherExpenses(string value)
@@ -340,7 +340,7 @@ namespace zalvoTro.PCD.Pages
 
 		private Task OnDepreciationHelpClicked()
 		{
-			return SearchAccountsByDis(StringTable.DepreciationKey());
+			return SearchAccountsByLine(StringTable.DepreciationKey());
 		}
 
 		private void SetDepreciation(string value)

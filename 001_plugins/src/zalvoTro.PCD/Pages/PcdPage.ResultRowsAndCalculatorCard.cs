@@ -66,7 +66,7 @@ namespace zalvoTro.PCD.Pages
 
         private Task ShowNetFinancialInfo()
         {
-            return SearchAccountsByDis(StringTable.첔());
+            return SearchAccountsByLine(StringTable.첔());
         }
 
         private void SetNetFinancial(string value)
@@ -171,7 +171,7 @@ namespace zalvoTro.PCD.Pages
 
         private Task ShowOtherInfo()
         {
-            return SearchAccountsByDis(StringTable.첅());
+            return SearchAccountsByLine(StringTable.첅());
         }
 
         private void SetOther(string value)
@@ -325,7 +325,7 @@ namespace zalvoTro.PCD.Pages
         {
             builder.OpenComponent<MudRadioGroup<string>>(793);
             builder.AddComponentParameter(794, StringTable.첃(), SelectedOption);
-            builder.AddComponentParameter(795, StringTable.챦(), EventCallback.Factory.Create<string>(this, new Func<string, Task>(ListenerInput)));
+            builder.AddComponentParameter(795, StringTable.챦(), EventCallback.Factory.Create<string>(this, new Func<string, Task>(OnBalanceTypeChanged)));
             builder.AddComponentParameter(796, StringTable.챎(), IsDisabled);
             builder.AddAttribute(797, StringTable.찫(), new RenderFragment(RenderOptions));
             builder.CloseComponent();

@@ -108,7 +108,7 @@ namespace zalvoTro.PCD.Pages
                 builder.OpenComponent<MudButton>(1272);
                 builder.AddComponentParameter(1273, "Variant", Variant.Filled);
                 builder.AddComponentParameter(1274, "Color", Color.Info);
-                builder.AddComponentParameter(1275, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, DisableZeroValueAsync));
+                builder.AddComponentParameter(1275, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, ResetToAmountsModeAsync));
                 builder.AddComponentParameter(1276, "StartIcon", Icons.Material.Filled.Close);
                 builder.AddAttribute(1277, "ChildContent", new RenderFragment(content => content.AddContent(1278, Translate("Uninstall"))));
                 builder.CloseComponent();

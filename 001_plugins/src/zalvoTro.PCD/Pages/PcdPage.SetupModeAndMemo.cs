@@ -51,8 +51,8 @@ namespace zalvoTro.PCD.Pages
             PcdResult(pcdResult);
         }
 
-        #region ListenerInput
-        private async Task ListenerInput(string s)
+        #region OnBalanceTypeChanged
+        private async Task OnBalanceTypeChanged(string s)
         {
             SelectedOption = s;
             EditModel = new pcdModelCalc();
@@ -78,7 +78,7 @@ namespace zalvoTro.PCD.Pages
                 EditModel.CopyFrom(ModelPeriodProp);
             }
 
-            await DisableZeroValueAsync();
+            await ResetToAmountsModeAsync();
             await FillForm();
         }
         #endregion
@@ -103,8 +103,8 @@ namespace zalvoTro.PCD.Pages
         }
         #endregion
 
-        #region DisableZeroValueAsync
-        public async Task DisableZeroValueAsync()
+        #region ResetToAmountsModeAsync
+        public async Task ResetToAmountsModeAsync()
         {
             showAdvanced = false;
             showPrimaryAction = true;
@@ -131,8 +131,8 @@ namespace zalvoTro.PCD.Pages
         }
         #endregion
 
-        #region ChangeCompress
-        public async Task ChangeCompress()
+        #region LeaveSetupModeAsync
+        public async Task LeaveSetupModeAsync()
         {
             showAdvanced = false;
             showPrimaryAction = true;

@@ -119,7 +119,7 @@ namespace zalvoTro.PCD.Pages
             this.dimensions = result;
             await InvokeAsync(StateHasChanged);
         }
-        private async Task CheckSpeakerActivityAsync()
+        private async Task StartUpAsync()
         {
             await LoadLanguagePackAsync();
 
@@ -167,8 +167,8 @@ namespace zalvoTro.PCD.Pages
                 this._localizer.languagePrefix = user.LanguageCode1;
                 await this._localizer.InitializeAndLoad(this.plugin, null);
 
-                this.loadingText = this._languagePack.CreatePackingRule;
-                this.NoticeText = this._languagePack.EditPackingRule;
+                this.loadingText = this._languagePack.LoadingText;
+                this.NoticeText = this._languagePack.ProfitText;
 
                 await InvokeAsync(StateHasChanged);
             }
@@ -205,20 +205,20 @@ namespace zalvoTro.PCD.Pages
             }
         }
 
-        private async Task SearchAccountsByDis(string cluster)
+        private async Task SearchAccountsByLine(string line)
         {
-            this.loadingText = string.Concat(this._languagePack.CreatePackingRule, StringTable.LoadingSeparator(), Translate(cluster), StringTable.LoadingSuffix());
+            this.loadingText = string.Concat(this._languagePack.LoadingText, StringTable.LoadingSeparator(), Translate(line), StringTable.LoadingSuffix());
             this.isLoading = true;
             this.accountsVisible = true;
-            this.accountTarget = cluster;
-            await GetAccounts(cluster).ConfigureAwait(false);
+            this.accountTarget = line;
+            await GetAccounts(line).ConfigureAwait(false);
         }
-        private async Task SearchItemSubGroupByDis(string cluster)
+        private async Task SearchDimensionsByType(string dimensionType)
         {
-            this.loadingText = string.Concat(this._languagePack.CreatePackingRule, StringTable.LoadingSeparator(), Translate(cluster), StringTable.LoadingSuffix());
+            this.loadingText = string.Concat(this._languagePack.LoadingText, StringTable.LoadingSeparator(), Translate(dimensionType), StringTable.LoadingSuffix());
             this.isLoading = true;
             this.dimensionsVisible = true;
-            await GetDimensions(cluster).ConfigureAwait(false);
+            await GetDimensions(dimensionType).ConfigureAwait(false);
         }
         private Task ClearMakingUnitField(bool value)
         {

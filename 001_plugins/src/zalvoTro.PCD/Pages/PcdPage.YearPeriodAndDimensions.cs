@@ -220,7 +220,7 @@ namespace zalvoTro.PCD.Pages
 
         private Task PickCostcenterAsync()
         {
-            return SearchItemSubGroupByDis(StringTable.첐찠());
+            return SearchDimensionsByType(StringTable.첐찠());
         }
 
         private void SetCostcenter(string value)
@@ -304,7 +304,7 @@ namespace zalvoTro.PCD.Pages
 
         private Task PickProjectAsync()
         {
-            return SearchItemSubGroupByDis(StringTable.첐찙());
+            return SearchDimensionsByType(StringTable.첐찙());
         }
 
         private void SetProject(string value)
@@ -388,7 +388,7 @@ namespace zalvoTro.PCD.Pages
 
         private Task PickExtraAsync()
         {
-            return SearchItemSubGroupByDis(StringTable.첐챹());
+            return SearchDimensionsByType(StringTable.첐챹());
         }
 
         private void SetExtra(string value)
