@@ -22,11 +22,11 @@ namespace zalvoTro.PCD.Pages
         {
             var account = new AccountDto();
             var result = new List<AccountDto>();
-            var field = string.Empty;
+            var accountRanges = string.Empty;
             var include = true;
             var sign = 1;
-            var line = plugin.CompanyId;
-            var ses = session?.SessionId;
+            var companyId = plugin.CompanyId;
+            var sessionId = session?.SessionId;
             var clientHttp = plugin.ApiHttpClient;
 
             //loading
@@ -34,26 +34,26 @@ namespace zalvoTro.PCD.Pages
             accounts = result;
             await InvokeAsync(StateHasChanged);
 
-            foreach (var pr in ModelSetting.GetType().GetProperties())
+            foreach (var property in ModelSetting.GetType().GetProperties())
             {
-                if (pr.Name.Equals(target))
+                if (property.Name.Equals(target))
                 {
-                    string? value = pr.GetValue(ModelSetting)?.ToString();
-                    field = value;
+                    string? value = property.GetValue(ModelSetting)?.ToString();
+                    accountRanges = value;
                 }
             }
 
-            titleText = Translate(StringTable.AccountsTitle()) + StringTable.Separator() + field;
+            titleText = Translate(StringTable.AccountsTitle()) + StringTable.Separator() + accountRanges;
             if (!string.IsNullOrEmpty(Costcenter)) { titleText += $"{StringTable.DetailOpen()}{Translate(StringTable.CostcenterLabel())}{StringTable.Separator()}{Costcenter}{StringTable.DetailClose()}"; }
             if (!string.IsNullOrEmpty(Project)) { titleText += $"{StringTable.DetailOpen()}{Translate(StringTable.ProjectLabel())}{StringTable.Separator()}{Project}{StringTable.DetailClose()}"; }
             if (!string.IsNullOrEmpty(Extra)) { titleText += $"{StringTable.DetailOpen()}{Translate(StringTable.ExtraLabel())}{StringTable.Separator()}{Extra}{StringTable.DetailClose()}"; }
 
-            if (!string.IsNullOrEmpty(field))
+            if (!string.IsNullOrEmpty(accountRanges))
             {
-                // Split into item codes
-                var itemCodes = field.Split('|');
-                var text = StringTable.Empty();
-                var item = StringTable.Empty();
+                // Split into account ranges
+                var ranges = accountRanges.Split('|');
+                var fromAccount = StringTable.Empty();
+                var toAccount = StringTable.Empty();
                 var period = int.Parse(Period);
                 if (period.Equals(0))
                 {
@@ -83,56 +83,56 @@ namespace zalvoTro.PCD.Pages
                 }
 
                 // create a new garp socket to pull multiple info
-                var garp = new GarpSocket(clientHttp, ses, line);
+                var garp = new GarpSocket(clientHttp, sessionId, companyId);
                 try
                 {
-                    var set = await GarpTable.InitTableAsync(garp, StringTable.TransactionTable(), new List<string>
+                    var postingTable = await GarpTable.InitTableAsync(garp, StringTable.TransactionTable(), new List<string>
                     {
                         StringTable.CompanyField(), StringTable.YearField(), StringTable.AccountField(), StringTable.PeriodField(),
                         StringTable.RecordTypeField(), StringTable.CostcenterField(), StringTable.ProjectField(), StringTable.ExtraField(), StringTable.DateField(), StringTable.AmountField()
                     });
 
-                    var sets = await GarpTable.InitTableAsync(garp, StringTable.AccountTable(), new List<string>
+                    var accountTable = await GarpTable.InitTableAsync(garp, StringTable.AccountTable(), new List<string>
                     {
                         StringTable.CompanyField(), StringTable.RecordTypeField(), StringTable.NumberField(), StringTable.TextField()
                     });
 
-                    foreach (var v in itemCodes)
+                    foreach (var range in ranges)
                     {
-                        if (!v.Contains('-')) continue; // a blank or malformed range holds no accounts
-                        text = v.Substring(0, v.IndexOf('-')).Trim();
-                        item = v.Substring(v.IndexOf('-') + 1).Trim();
+                        if (!range.Contains('-')) continue; // a blank or malformed range holds no accounts
+                        fromAccount = range.Substring(0, range.IndexOf('-')).Trim();
+                        toAccount = range.Substring(range.IndexOf('-') + 1).Trim();
 
                         #region Account names
                         var index = new Dictionary<string, string>();
-                        sets.Range(line + StringTable.AccountKeyPrefix() + text.PadRight(9, ' ') + StringTable.AccountKeySuffix(), line + StringTable.AccountKeyPrefix() + item.PadRight(9, ' ') + StringTable.AccountKeySuffix());
-                        sets.bufferRead = true;
-                        sets.bufferReadCounter = 1;
-                        await sets.First().ConfigureAwait(false);
+                        accountTable.Range(companyId + StringTable.AccountKeyPrefix() + fromAccount.PadRight(9, ' ') + StringTable.AccountKeySuffix(), companyId + StringTable.AccountKeyPrefix() + toAccount.PadRight(9, ' ') + StringTable.AccountKeySuffix());
+                        accountTable.bufferRead = true;
+                        accountTable.bufferReadCounter = 1;
+                        await accountTable.First().ConfigureAwait(false);
 
-                        while (!sets.Eof)
+                        while (!accountTable.Eof)
                         {
-                            sets.bufferRead = true;
-                            sets.bufferReadCounter = 5;
-                            foreach (var rw in sets.bufferTable)
+                            accountTable.bufferRead = true;
+                            accountTable.bufferReadCounter = 5;
+                            foreach (var rw in accountTable.bufferTable)
                             {
                                 index[rw[StringTable.NumberField()].Trim()] = rw[StringTable.TextField()].Trim();
                             }
-                            await sets.Next().ConfigureAwait(false);
+                            await accountTable.Next().ConfigureAwait(false);
                         }
 
                         #endregion
 
-                        set.Range(line + Year + text.PadRight(6, ' '), line + Year + item.PadRight(6, ' '));
-                        set.bufferRead = true;
-                        set.bufferReadCounter = 1;
-                        await set.First().ConfigureAwait(false);
+                        postingTable.Range(companyId + Year + fromAccount.PadRight(6, ' '), companyId + Year + toAccount.PadRight(6, ' '));
+                        postingTable.bufferRead = true;
+                        postingTable.bufferReadCounter = 1;
+                        await postingTable.First().ConfigureAwait(false);
 
-                        while (!set.Eof)
+                        while (!postingTable.Eof)
                         {
-                            set.bufferRead = true;
-                            set.bufferReadCounter = 5;
-                            foreach (var row in set.bufferTable)
+                            postingTable.bufferRead = true;
+                            postingTable.bufferReadCounter = 5;
+                            foreach (var row in postingTable.bufferTable)
                             {
                                 var current = int.Parse(row[StringTable.PeriodField()]);
                                 include = row[StringTable.RecordTypeField()].Equals(SelectedOption);
@@ -157,7 +157,7 @@ namespace zalvoTro.PCD.Pages
                                     result.Add(account);
                                 }
                             }
-                            await set.Next().ConfigureAwait(false);
+                            await postingTable.Next().ConfigureAwait(false);
                         }
 
                     }
@@ -179,11 +179,11 @@ namespace zalvoTro.PCD.Pages
             var dimension = new DimensionDto();
             var result = new List<DimensionDto>();
             var include = true;
-            var line = plugin.CompanyId;
-            var ses = session?.SessionId;
+            var companyId = plugin.CompanyId;
+            var sessionId = session?.SessionId;
             var clientHttp = plugin.ApiHttpClient;
-            var range = string.Empty;
-            var flag = string.Empty;
+            var tableName = string.Empty;
+            var recordType = string.Empty;
 
             //loading
             isLoading = true;
@@ -194,51 +194,51 @@ namespace zalvoTro.PCD.Pages
             {
                 case var t when t == StringTable.CostcenterTarget():
                     subtitleText = Translate(StringTable.CostcenterSubtitle());
-                    range = StringTable.CostcenterTable();
-                    flag = StringTable.CostcenterRecordType();
+                    tableName = StringTable.CostcenterTable();
+                    recordType = StringTable.CostcenterRecordType();
                     break;
                 case var t when t == StringTable.ProjectTarget():
                     subtitleText = Translate(StringTable.ProjectSubtitle());
-                    range = StringTable.ProjectTable();
-                    flag = StringTable.ProjectRecordType();
+                    tableName = StringTable.ProjectTable();
+                    recordType = StringTable.ProjectRecordType();
                     break;
                 case var t when t == StringTable.ExtraTarget():
                     subtitleText = Translate(StringTable.ExtraSubtitle());
-                    range = StringTable.ExtraTable();
-                    flag = StringTable.ExtraRecordType();
+                    tableName = StringTable.ExtraTable();
+                    recordType = StringTable.ExtraRecordType();
                     break;
 
             }
                 // create a new garp socket to pull multiple info
-                var garp = new GarpSocket(clientHttp, ses, line);
+                var garp = new GarpSocket(clientHttp, sessionId, companyId);
             try
             {
-                    var set = await GarpTable.InitTableAsync(garp, range, new List<string>
+                    var table = await GarpTable.InitTableAsync(garp, tableName, new List<string>
                 {
                     StringTable.CompanyField(), StringTable.RecordTypeField(), StringTable.NumberField(), StringTable.TextField(), StringTable.Text2Field(), StringTable.Group1Field(), StringTable.GroupField()
                 });
 
-                await set.FindNext(line).ConfigureAwait(false);
-                while (!set.Eof)
+                await table.FindNext(companyId).ConfigureAwait(false);
+                while (!table.Eof)
                 {
                     try
                     {
                         include = true;
                         
-                        include = !set.GetFieldByName(StringTable.GroupField()).Value().ToLower().Equals(StringTable.ExcludedGroup());
+                        include = !table.GetFieldByName(StringTable.GroupField()).Value().ToLower().Equals(StringTable.ExcludedGroup());
 
-                        if (!set.GetFieldByName(StringTable.CompanyField()).Value().Equals(line)) { break; }
-                        if (!set.GetFieldByName(StringTable.RecordTypeField()).Value().Equals(flag)) { include = false; }
+                        if (!table.GetFieldByName(StringTable.CompanyField()).Value().Equals(companyId)) { break; }
+                        if (!table.GetFieldByName(StringTable.RecordTypeField()).Value().Equals(recordType)) { include = false; }
 
                         if (include)
                         {
                             dimension = new DimensionDto
                             {
-                                Number = set.GetFieldByName(StringTable.NumberField()).Value(),
-                                Name = set.GetFieldByName(StringTable.TextField()).Value(),
-                                Note = set.GetFieldByName(StringTable.Text2Field()).Value(),
-                                Sign = set.GetFieldByName(StringTable.Group1Field()).Value(),
-                                Type = flag
+                                Number = table.GetFieldByName(StringTable.NumberField()).Value(),
+                                Name = table.GetFieldByName(StringTable.TextField()).Value(),
+                                Note = table.GetFieldByName(StringTable.Text2Field()).Value(),
+                                Sign = table.GetFieldByName(StringTable.Group1Field()).Value(),
+                                Type = recordType
                             };
                             result.Add(dimension);
                         }
@@ -247,15 +247,15 @@ namespace zalvoTro.PCD.Pages
                     {
                         dimension = new DimensionDto
                         {
-                            Number = set.GetFieldByName(StringTable.NumberField()).Value(),
+                            Number = table.GetFieldByName(StringTable.NumberField()).Value(),
                             Name = ex.Message,
                             Note = StringTable.ErrorText(),
                             Sign = StringTable.Empty(),
-                            Type = flag
+                            Type = recordType
                         };
                         result.Add(dimension);
                     }
-                    await set.Next().ConfigureAwait(false);
+                    await table.Next().ConfigureAwait(false);
                 }
             }
             finally

@@ -194,9 +194,9 @@ namespace zalvoTro.PCD.Pages
                         NumberStyles.AllowLeadingSign | NumberStyles.AllowParentheses |
                         NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent;
 
-            var peridetails = (lineId ?? string.Empty).Split('|');
-            var bgt101 = StringTable.LabelBalance();
-            var bgt104 = StringTable.LabelBalance();
+            var accountRanges = (lineId ?? string.Empty).Split('|');
+            var fromAccount = StringTable.LabelBalance();
+            var toAccount = StringTable.LabelBalance();
 
             decimal AccBalThisyear = 0;
             decimal AccBalPreviousyear = 0;
@@ -204,10 +204,10 @@ namespace zalvoTro.PCD.Pages
             decimal AccBalPrognos = 0;
             decimal AccBalPeriod = 0;
             int sign = 1;
-            int periodYear = int.Parse(period);
-            if (periodYear.Equals(0))
+            int lastPeriod = int.Parse(period);
+            if (lastPeriod.Equals(0))
             {
-                periodYear = 24;
+                lastPeriod = 24;
             }
 
             switch (fieldName)
@@ -239,13 +239,13 @@ namespace zalvoTro.PCD.Pages
                         break;
                     }
             }
-            foreach (var periodDetail in peridetails)
+            foreach (var accountRange in accountRanges)
             {
-                if (!periodDetail.Contains('-')) continue; // a blank or malformed range holds no accounts
-                bgt101 = periodDetail.Substring(0, periodDetail.IndexOf('-')).Trim();
-                bgt104 = periodDetail.Substring(periodDetail.IndexOf('-') + 1).Trim();
+                if (!accountRange.Contains('-')) continue; // a blank or malformed range holds no accounts
+                fromAccount = accountRange.Substring(0, accountRange.IndexOf('-')).Trim();
+                toAccount = accountRange.Substring(accountRange.IndexOf('-') + 1).Trim();
 
-                accountBalance = await GetAccountBalance(sessionId, year, bgt101, costcenter, project, extra, bgt104);
+                accountBalance = await GetAccountBalance(sessionId, year, fromAccount, costcenter, project, extra, toAccount);
 
                 foreach (var type in accountBalance.TYP)
                 {
@@ -284,7 +284,7 @@ namespace zalvoTro.PCD.Pages
                     }
                          i++;
 
-                     if (i > periodYear) { break; }
+                     if (i > lastPeriod) { break; }
 
                     }
 
@@ -292,7 +292,7 @@ namespace zalvoTro.PCD.Pages
                 }
             }
 
-            peridetails = null;
+            accountRanges = null;
             accountBalance = null;
             amounts.AmountThisYear = AccBalThisyear * sign;
             amounts.AmountPreviousYear = AccBalPreviousyear * sign;

@@ -40,8 +40,8 @@ namespace zalvoTro.PCD.Pages
         {
             AccountDto item;
             var dtoList = new List<AccountDto>();
-            string rowSelected = string.Empty;
-            var multipli = 1;
+            string accountRanges = string.Empty;
+            var multiplier = 1;
 
             var companyId = this.plugin.CompanyId;
             var sessionId = this.session?.SessionId;
@@ -55,11 +55,11 @@ namespace zalvoTro.PCD.Pages
                 if (prop.Name.Equals(account))
                 {
                     var value = prop.GetValue(this.ModelSetting)?.ToString();
-                    rowSelected = value;
+                    accountRanges = value;
                 }
             }
 
-            this.titleText = $"{this.Translate(StringTable.AccountLabelKey())}{StringTable.KeyValueSeparator()}{rowSelected}";
+            this.titleText = $"{this.Translate(StringTable.AccountLabelKey())}{StringTable.KeyValueSeparator()}{accountRanges}";
 
             if (!string.IsNullOrEmpty(this.Costcenter))
             {
@@ -76,67 +76,67 @@ namespace zalvoTro.PCD.Pages
                 this.titleText += $"{StringTable.SegmentSeparator()}{this.Translate(StringTable.ExtraLabelKey())}{StringTable.KeyValueSeparator()}{this.Extra}{StringTable.SegmentSuffix()}";
             }
 
-            if (!string.IsNullOrEmpty(rowSelected))
+            if (!string.IsNullOrEmpty(accountRanges))
             {
-                var sectionsArray = rowSelected.Split('|');
+                var sectionsArray = accountRanges.Split('|');
 
-                var monthStart = StringTable.DefaultMonth();
-                var monthEnd = StringTable.DefaultMonth();
-                var monthsNumbNow = int.Parse(this.Period);
-                if (monthsNumbNow.Equals(0))
+                var fromAccount = StringTable.DefaultMonth();
+                var toAccount = StringTable.DefaultMonth();
+                var lastPeriod = int.Parse(this.Period);
+                if (lastPeriod.Equals(0))
                 {
-                    monthsNumbNow = 24;
+                    lastPeriod = 24;
                 }
 
                 switch (account)
                 {
                     case var _ when account == StringTable.PositiveAccountKey1():
-                        multipli = 1;
+                        multiplier = 1;
                         break;
                     case var _ when account == StringTable.PositiveAccountKey2():
-                        multipli = 1;
+                        multiplier = 1;
                         break;
                     case var _ when account == StringTable.PositiveAccountKey3():
-                        multipli = 1;
+                        multiplier = 1;
                         break;
                     case var _ when account == StringTable.PositiveAccountKey4():
-                        multipli = 1;
+                        multiplier = 1;
                         break;
                     case var _ when account == StringTable.PositiveAccountKey5():
-                        multipli = 1;
+                        multiplier = 1;
                         break;
                     case var _ when account == StringTable.PositiveAccountKey6():
-                        multipli = 1;
+                        multiplier = 1;
                         break;
                     case var _ when account == StringTable.PositiveAccountKey7():
-                        multipli = 1;
+                        multiplier = 1;
                         break;
                     case var _ when account == StringTable.PositiveAccountKey8():
-                        multipli = 1;
+                        multiplier = 1;
                         break;
                     case var _ when account == StringTable.PositiveAccountKey9():
-                        multipli = 1;
+                        multiplier = 1;
                         break;
                     case var _ when account == StringTable.NegativeAccountKey1():
-                        multipli = -1;
+                        multiplier = -1;
                         break;
                     case var _ when account == StringTable.NegativeAccountKey2():
-                        multipli = -1;
+                        multiplier = -1;
                         break;
                     case var _ when account == StringTable.NegativeAccountKey3():
-                        multipli = -1;
+                        multiplier = -1;
                         break;
                     case var _ when account == StringTable.NegativeAccountKey4():
-                        multipli = -1;
+                        multiplier = -1;
                         break;
                     case var _ when account == StringTable.NegativeAccountKey5():
-                        multipli = -1;
+                        multiplier = -1;
                         break;
                     case var _ when account == StringTable.NegativeAccountKey6():
-                        multipli = -1;
+                        multiplier = -1;
                         break;
                     case var _ when account == StringTable.NegativeAccountKey7():
-                        multipli = -1;
+                        multiplier = -1;
                         break;
                 }
 
@@ -172,10 +172,10 @@ namespace zalvoTro.PCD.Pages
 
                 foreach (var section in sectionsArray)
                 {
-                    monthStart = section.Substring(0, section.IndexOf('-')).Trim();
-                    monthEnd = section.Substring(section.IndexOf('-') + 1).Trim();
+                    fromAccount = section.Substring(0, section.IndexOf('-')).Trim();
+                    toAccount = section.Substring(section.IndexOf('-') + 1).Trim();
 
-                    tableAcctmph.Range($"{companyId}{this.Year}{monthStart.PadRight(6, ' ')}", $"{companyId}{this.Year}{monthEnd.PadRight(6, ' ')}");
+                    tableAcctmph.Range($"{companyId}{this.Year}{fromAccount.PadRight(6, ' ')}", $"{companyId}{this.Year}{toAccount.PadRight(6, ' ')}");
                     await tableAcctmph.First().ConfigureAwait(false);
                     while (!tableAcctmph.Eof)
                     {
@@ -183,7 +183,7 @@ namespace zalvoTro.PCD.Pages
 
                         var month = int.Parse(tableAcctmph.GetFieldByName(StringTable.PeriodField()).Value());
                         showRow = tableAcctmph.GetFieldByName(StringTable.TypeField()).Value().Equals(this.SelectedOption);
-                        if (month > monthsNumbNow)
+                        if (month > lastPeriod)
                         {
                             showRow = false;
                         }
@@ -215,7 +215,7 @@ namespace zalvoTro.PCD.Pages
                                 Project2 = tableAcctmph.GetFieldByName(StringTable.ProjectField()).Value(),
                                 Extra2 = tableAcctmph.GetFieldByName(StringTable.ExtraField()).Value(),
                                 Date = tableAcctmph.GetFieldByName(StringTable.DateField()).Value(),
-                                Amount = (decimal.Parse(tableAcctmph.GetFieldByName(StringTable.AmountField()).Value(), System.Globalization.NumberStyles.Any, System.Globalization.NumberFormatInfo.InvariantInfo) * multipli).ToString(StringTable.AmountFormat()).Replace(StringTable.AmountSearchText(), StringTable.AmountReplaceText()),
+                                Amount = (decimal.Parse(tableAcctmph.GetFieldByName(StringTable.AmountField()).Value(), System.Globalization.NumberStyles.Any, System.Globalization.NumberFormatInfo.InvariantInfo) * multiplier).ToString(StringTable.AmountFormat()).Replace(StringTable.AmountSearchText(), StringTable.AmountReplaceText()),
                                 Type = tableAcctmph.GetFieldByName(StringTable.TypeField()).Value(),
                             };
                             dtoList.Add(item);

@@ -32,17 +32,17 @@ namespace zalvoTro.PCD.Pages
             Model.LiabilitesAndEquity = Translate(StringTable.LiabilitiesPart1()) + StringTable.Separator() + Translate(StringTable.LiabilitiesPart2()) + StringTable.Separator() + Translate(StringTable.LiabilitiesPart3()) + StringTable.Separator() + Translate(StringTable.LiabilitiesPart4()) + StringTable.Separator() + Translate(StringTable.YearResultPart());
             Model.Profit = Translate(StringTable.ProfitPart());
 
-            var s = ModelSetting.GetType();
-            var p = Model.GetType();
+            var settingsType = ModelSetting.GetType();
+            var modelType = Model.GetType();
 
-            foreach (var item in s.GetProperties())
+            foreach (var item in settingsType.GetProperties())
             {
                 var value = item.GetValue(ModelSetting)?.ToString();
                 var name = item.Name;
-                var temp = p.GetProperty(name);
-                if (temp != null && value != null)
+                var modelProperty = modelType.GetProperty(name);
+                if (modelProperty != null && value != null)
                 {
-                    temp.SetValue(Model, value);
+                    modelProperty.SetValue(Model, value);
                 }
                 StateHasChanged();
             }
@@ -52,9 +52,9 @@ namespace zalvoTro.PCD.Pages
         }
 
         #region OnBalanceTypeChanged
-        private async Task OnBalanceTypeChanged(string s)
+        private async Task OnBalanceTypeChanged(string balanceType)
         {
-            SelectedOption = s;
+            SelectedOption = balanceType;
             EditModel = new pcdModelCalc();
 
             if (SelectedOption == StringTable.ModelDOption())
@@ -86,17 +86,17 @@ namespace zalvoTro.PCD.Pages
         #region FillForm
         private async Task FillForm()
         {
-            var temp = EditModel.GetType();
-            var p = Model.GetType();
+            var editType = EditModel.GetType();
+            var modelType = Model.GetType();
 
-            foreach (var item in temp.GetProperties())
+            foreach (var item in editType.GetProperties())
             {
-                decimal temp2 = (decimal)item.GetValue(EditModel);
+                decimal amount = (decimal)item.GetValue(EditModel);
                 string name = item.Name;
-                var temp3 = p.GetProperty(name);
-                if (temp3 != null)
+                var modelProperty = modelType.GetProperty(name);
+                if (modelProperty != null)
                 {
-                    temp3.SetValue(Model, temp2.ToString(StringTable.AmountFormat()));
+                    modelProperty.SetValue(Model, amount.ToString(StringTable.AmountFormat()));
                 }
             }
             StateHasChanged();
@@ -180,17 +180,17 @@ namespace zalvoTro.PCD.Pages
         #region SaveMemoAsync
         public async Task SaveMemoAsync()
         {
-            var s = Model.GetType();
-            var p = ModelSetting.GetType();
+            var modelType = Model.GetType();
+            var settingsType = ModelSetting.GetType();
 
-            foreach (var item in s.GetProperties())
+            foreach (var item in modelType.GetProperties())
             {
                 var value = item.GetValue(Model)?.ToString();
                 var name = item.Name;
-                var temp4 = p.GetProperty(name);
-                if (temp4 != null)
+                var settingProperty = settingsType.GetProperty(name);
+                if (settingProperty != null)
                 {
-                    temp4.SetValue(ModelSetting, value);
+                    settingProperty.SetValue(ModelSetting, value);
                 }
             }
 
