@@ -591,7 +591,7 @@ namespace AlriTec {
 				await ds.Next();
 			}
 
-			List<string> icons = new List<string>(50){"1080","1081","1082","1083","1084","1085","1086","1087"
+			List<string> fontKeys = new List<string>(50){"1080","1081","1082","1083","1084","1085","1086","1087"
 				,"1097"
 				,"_MASTER","_OUTER1","_OUTER2","_SEGMENT","_GARP"
 				,"1070","1090","#","1091"
@@ -603,11 +603,11 @@ namespace AlriTec {
 			string fontName = string.Empty;
 			string fontSize = string.Empty;
 
-			foreach(string icon in icons){
+			foreach(string fontKey in fontKeys){
 				fontName = string.Empty;
 				fontSize = string.Empty;
         ds.SetRange(string.Empty, string.Empty);
-        bool Found = await ds.Find(reportId + "#" + icon).ConfigureAwait(true);
+        bool Found = await ds.Find(reportId + "#" + fontKey).ConfigureAwait(true);
 				if(Found){
 					if(!string.IsNullOrEmpty(ds.GetFieldByName("1030").Value())){
 						fontName =ds.GetFieldByName("1030").Value();
@@ -728,7 +728,7 @@ namespace AlriTec {
         Callback(ref _message);
       }
 
-			List<string> icons = new List<string>(50){"1080","1081","1082","1083","1084","1085","1086","1087"
+			List<string> fontKeys = new List<string>(50){"1080","1081","1082","1083","1084","1085","1086","1087"
 				,"1097"
 				,"_MASTER","_OUTER1","_OUTER2","_SEGMENT","_GARP"
 				,"1070","1090","#","1091"
@@ -740,11 +740,11 @@ namespace AlriTec {
 			string fontName = string.Empty;
 			string fontSize = string.Empty;
 
-      foreach (string icon in icons){
+      foreach (string fontKey in fontKeys){
         fontName = string.Empty;
         fontSize = string.Empty;
         ds.SetRange(string.Empty, string.Empty);
-        bool Found = await ds.Find(reportId + "#" + icon).ConfigureAwait(true);
+        bool Found = await ds.Find(reportId + "#" + fontKey).ConfigureAwait(true);
         if (Found)
         {
           if (!string.IsNullOrEmpty(ds.GetFieldByName("1030").Value()))
@@ -1125,7 +1125,7 @@ namespace AlriTec {
 
     public async Task<string> tempfileTheReportExecutionAsync()
     {
-      string sfnTemp = string.Empty;
+      string tempFileName = string.Empty;
 
       HPK00C usage = new HPK00C();
       usage.si0Fn1 = System.Convert.ToByte('F');
@@ -1142,8 +1142,8 @@ namespace AlriTec {
       {
       }
 
-      sfnTemp = usage.GetTID();
-      return sfnTemp;
+      tempFileName = usage.GetTID();
+      return tempFileName;
     }
 
     public async Task<byte[]> readTheReportDefinitionAsync(char typeOfMission, string report, string fileName, byte[] data, char language)
@@ -1248,7 +1248,7 @@ namespace AlriTec {
       return result;
     }
 
-    public async Task<string> runTheReportDefinitionRawAsync(char typeOfMission, string report, string fileName, Dictionary<string, string> dialogs, int[] cells, int breakCell, char runMetod, bool previewData = false)
+    public async Task<string> runTheReportDefinitionRawAsync(char typeOfMission, string report, string fileName, Dictionary<string, string> dialogs, int[] cells, int breakCell, char runMethod, bool previewData = false)
     {
       string data = string.Empty;
       bool sendReply = true;
@@ -1259,7 +1259,7 @@ namespace AlriTec {
       HPK003 usage = new HPK003();
       usage.si0Fn1 = System.Convert.ToByte('F');
       usage.si0Fn2 = System.Convert.ToByte('R');
-      usage.si0Fn3 = System.Convert.ToByte(runMetod);
+      usage.si0Fn3 = System.Convert.ToByte(runMethod);
       usage.funktion = System.Convert.ToByte(typeOfMission);
       usage.Settxt(report);
       usage.flag1 = 0x20;
@@ -1315,30 +1315,30 @@ namespace AlriTec {
           {
             using (MemoryStream ms = new MemoryStream(usage.Record))
             {
-              using (BinaryReader zz = new BinaryReader(ms, Utils.Cp850Encoding))
+              using (BinaryReader reader = new BinaryReader(ms, Utils.Cp850Encoding))
               {
 
-                zz.ReadBytes(3);
-                zz.ReadBytes(1);
-                zz.ReadInt16();
-                zz.ReadBytes(1);
-                zz.ReadBytes(11);
-                short ant = zz.ReadInt16();
+                reader.ReadBytes(3);
+                reader.ReadBytes(1);
+                reader.ReadInt16();
+                reader.ReadBytes(1);
+                reader.ReadBytes(11);
+                short ant = reader.ReadInt16();
 
-                for (int zi = 0; zi < ant - 1; zi++)
+                for (int i = 0; i < ant - 1; i++)
                 {
-                  short l_rad = zz.ReadInt16();
-                  short l_kod = zz.ReadInt16();
-                  short l1 = zz.ReadInt16();
-                  byte l1b = zz.ReadByte();
-                  byte l1bb = zz.ReadByte();
-                  short l2 = zz.ReadInt16();
-                  byte[] bytes = zz.ReadBytes(l2);
-                  string s5 = Utils.Cp850Encoding.GetString(bytes);
+                  short cell = reader.ReadInt16();
+                  short l_kod = reader.ReadInt16();
+                  short l1 = reader.ReadInt16();
+                  byte l1b = reader.ReadByte();
+                  byte l1bb = reader.ReadByte();
+                  short textLength = reader.ReadInt16();
+                  byte[] bytes = reader.ReadBytes(textLength);
+                  string cellText = Utils.Cp850Encoding.GetString(bytes);
 
-                  if (Array.IndexOf(cells, (int)l_rad) > -1)
+                  if (Array.IndexOf(cells, (int)cell) > -1)
                   {
-                    if (l_rad == breakCell)
+                    if (cell == breakCell)
                     {
                       if (line != null)
                       {
@@ -1355,7 +1355,7 @@ namespace AlriTec {
                     {
                       line = new List<KeyValuePair<int, string>>();
                     }
-                    line.Add(new KeyValuePair<int, string>((int)l_rad, s5));
+                    line.Add(new KeyValuePair<int, string>((int)cell, cellText));
                   }
                 }
               }
@@ -1385,7 +1385,7 @@ namespace AlriTec {
         lines.Add(line);
       }
 
-      if (runMetod.Equals('I'))
+      if (runMethod.Equals('I'))
       {
         data = JsonSerializer.Serialize(dialogLines);
       }
@@ -1396,22 +1396,22 @@ namespace AlriTec {
       return data;
     }
 
-    public async Task<char> GetprinterIDAsync(string TID, string BKT)
+    public async Task<char> GetprinterIDAsync(string pageFormat, string guid)
     {
-      char crID = 'S';
+      char printerId = 'S';
       HPK008 usage = new HPK008();
       usage.si0Fn1 = System.Convert.ToByte('F');
       usage.si0Fn2 = System.Convert.ToByte('S');
-      usage.SetPaperSize(TID);
-      usage.SetTID(BKT);
+      usage.SetPaperSize(pageFormat);
+      usage.SetTID(guid);
       usage.SetCompany(_company);
       try
       {
         await _socket.TransactAsync(usage, usage).ConfigureAwait(true);
-        crID = usage.GetFlag();
+        printerId = usage.GetFlag();
       }
       catch { }
-      return crID;
+      return printerId;
     }
 	}
 }
