@@ -1,7 +1,6 @@
-// The PCD plug-in's string table: the obfuscator moved the plug-in's string literals into this class,
-// and the class itself was missing. Rebuilt from the callers: each value is what the code that calls it needs.
-// The Korean-named members keep the names the callers use (de-obfuscator output); the comment on each group
-// says what they are.
+// The PCD plug-in's string table: the literals its code uses (texts, label keys, account ranges, ERP data
+// sources and fields, component parameter names, markup), each behind a parameterless method that its callers
+// call by name. The comment on each group says what its members are.
 using MudBlazor;
 
 namespace Resources

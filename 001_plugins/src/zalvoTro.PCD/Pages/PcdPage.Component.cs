@@ -1,6 +1,6 @@
-// The page's root: the route, the services it injects, the render tree that calls the fragments' render
-// pieces in the order of their Razor sequence numbers, the start-up, and one declaration for each member
-// that the fragments use (several under other names; their users point at the one kept here).
+// The page's main part: the route, the services it injects, the page state, the render tree that calls the
+// render pieces of the other PcdPage files in the order of their Razor sequence numbers, the start-up, and the
+// members and models those pieces share.
 using System.Globalization;
 using System.Text.Json;
 using System.Text.RegularExpressions;
@@ -207,7 +207,7 @@ namespace zalvoTro.PCD.Pages
             public decimal PersonnelCosts { get; set; }
         }
 
-        // The start-up's language pack (from the plug-in these lines came from): texts of the localiser.
+        // The start-up's language pack: texts of the localiser (the rule names are those LoadTotalDimension shows).
         private sealed class LanguagePack(Func<string, string> translate)
         {
             public string LoadingText => translate("Loading");
@@ -217,7 +217,7 @@ namespace zalvoTro.PCD.Pages
             public string CapacityRule => translate(nameof(CapacityRule));
         }
 
-        // LoadTotalDimension (nothing calls it) reads the rule registers of the plug-in it came from; the PCD has none.
+        // LoadTotalDimension (nothing calls it) reads packing, sorting and capacity rule registers; the PCD has none.
         private sealed class RuleTables
         {
             public string TblStrVp = "", TblMsk = "", TblStrLs = "", TblLsk = "", TblStrCp = "", TblCsk = "";
