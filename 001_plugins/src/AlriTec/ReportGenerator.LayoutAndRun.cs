@@ -1355,7 +1355,7 @@ namespace AlriTec {
                     {
                       line = new List<KeyValuePair<int, string>>();
                     }
-                    line.Add(new KeyValuePair<int, string>((int)cell, cellText));
+                    line.Add(new KeyValuePair<int, string>(cell, cellText));
                   }
                 }
               }

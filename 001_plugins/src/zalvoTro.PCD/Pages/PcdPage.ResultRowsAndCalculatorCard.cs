@@ -57,11 +57,11 @@ namespace zalvoTro.PCD.Pages
             builder.OpenComponent<MudIconButton>(653);
             builder.AddComponentParameter(654, StringTable.챝(), StringTable.챜());
             builder.AddComponentParameter(655, StringTable.챿(), Color.Primary);
-            builder.AddComponentParameter(656, StringTable.첂(), EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(ShowNetFinancialInfo)));
+            builder.AddComponentParameter(656, StringTable.첂(), EventCallback.Factory.Create<MouseEventArgs>(this, ShowNetFinancialInfo));
             builder.AddComponentParameter(657, StringTable.챎(), IsDisabled);
             builder.CloseComponent();
             builder.AddMarkupContent(658, StringTable.찹());
-            global::TypeInference.ComponentFactory.CreateNetFinancialField<string>(builder, 659, 660, StringTable.첍(), 661, Variant.Outlined, 662, Margin.Dense, 663, IsDense, 664, IsOutlined, 665, UseLargeTypo ? Typo.body1 : Typo.h5, 666, Model.NetFinancial, 667, EventCallback.Factory.Create<string>(this, new Action<string>(SetNetFinancial)));
+            global::TypeInference.ComponentFactory.CreateNetFinancialField<string>(builder, 659, 660, StringTable.첍(), 661, Variant.Outlined, 662, Margin.Dense, 663, IsDense, 664, IsOutlined, 665, UseLargeTypo ? Typo.body1 : Typo.h5, 666, Model.NetFinancial, 667, EventCallback.Factory.Create<string>(this, SetNetFinancial));
         }
 
         private Task ShowNetFinancialInfo()
@@ -110,7 +110,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderResultsAfterNetFinancialValueContent(RenderTreeBuilder builder)
         {
-            global::TypeInference.ComponentFactory.CreateResultsAfterNetFinancialField<string>(builder, 685, 686, StringTable.첍(), 687, Variant.Outlined, 688, Margin.Dense, 689, Placeholder, 690, true, 691, IsOutlined, 692, Adornment.Start, 693, StringTable.첉(), 694, Color.Info, 695, Model.ResultsAfterNetFinancial, 696, EventCallback.Factory.Create<string>(this, new Action<string>(SetResultsAfterNetFinancial)));
+            global::TypeInference.ComponentFactory.CreateResultsAfterNetFinancialField<string>(builder, 685, 686, StringTable.첍(), 687, Variant.Outlined, 688, Margin.Dense, 689, Placeholder, 690, true, 691, IsOutlined, 692, Adornment.Start, 693, StringTable.첉(), 694, Color.Info, 695, Model.ResultsAfterNetFinancial, 696, EventCallback.Factory.Create<string>(this, SetResultsAfterNetFinancial));
         }
 
         private void SetResultsAfterNetFinancial(string value)
@@ -162,11 +162,11 @@ namespace zalvoTro.PCD.Pages
             builder.OpenComponent<MudIconButton>(718);
             builder.AddComponentParameter(719, StringTable.챝(), StringTable.챜());
             builder.AddComponentParameter(720, StringTable.챿(), Color.Primary);
-            builder.AddComponentParameter(721, StringTable.첂(), EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(ShowOtherInfo)));
+            builder.AddComponentParameter(721, StringTable.첂(), EventCallback.Factory.Create<MouseEventArgs>(this, ShowOtherInfo));
             builder.AddComponentParameter(722, StringTable.챎(), IsDisabled);
             builder.CloseComponent();
             builder.AddMarkupContent(723, StringTable.찹());
-            global::TypeInference.ComponentFactory.CreateOtherField<string>(builder, 724, 725, StringTable.첍(), 726, Variant.Outlined, 727, Margin.Dense, 728, IsDense, 729, IsOutlined, 730, UseLargeTypo ? Typo.body1 : Typo.h5, 731, Model.Other, 732, EventCallback.Factory.Create<string>(this, new Action<string>(SetOther)));
+            global::TypeInference.ComponentFactory.CreateOtherField<string>(builder, 724, 725, StringTable.첍(), 726, Variant.Outlined, 727, Margin.Dense, 728, IsDense, 729, IsOutlined, 730, UseLargeTypo ? Typo.body1 : Typo.h5, 731, Model.Other, 732, EventCallback.Factory.Create<string>(this, SetOther));
         }
 
         private Task ShowOtherInfo()
@@ -215,7 +215,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderResultsValueContent(RenderTreeBuilder builder)
         {
-            global::TypeInference.ComponentFactory.CreateResultsField<string>(builder, 750, 751, StringTable.첍(), 752, Variant.Outlined, 753, Margin.Dense, 754, Placeholder, 755, true, 756, IsOutlined, 757, Adornment.Start, 758, StringTable.첉(), 759, Color.Info, 760, Model.Results, 761, EventCallback.Factory.Create<string>(this, new Action<string>(SetResults)));
+            global::TypeInference.ComponentFactory.CreateResultsField<string>(builder, 750, 751, StringTable.첍(), 752, Variant.Outlined, 753, Margin.Dense, 754, Placeholder, 755, true, 756, IsOutlined, 757, Adornment.Start, 758, StringTable.첉(), 759, Color.Info, 760, Model.Results, 761, EventCallback.Factory.Create<string>(this, SetResults));
         }
 
         private void SetResults(string value)
@@ -273,7 +273,7 @@ namespace zalvoTro.PCD.Pages
             builder.OpenComponent<MudIconButton>(780);
             builder.AddComponentParameter(781, StringTable.챝(), StringTable.찯());
             builder.AddComponentParameter(782, StringTable.챿(), Color.Default);
-            builder.AddComponentParameter(783, StringTable.첂(), EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(Init)));
+            builder.AddComponentParameter(783, StringTable.첂(), EventCallback.Factory.Create<MouseEventArgs>(this, Init));
             builder.AddComponentParameter(784, StringTable.첓(), StringTable.찘());
             builder.CloseComponent();
         }
@@ -325,7 +325,7 @@ namespace zalvoTro.PCD.Pages
         {
             builder.OpenComponent<MudRadioGroup<string>>(793);
             builder.AddComponentParameter(794, StringTable.첃(), SelectedOption);
-            builder.AddComponentParameter(795, StringTable.챦(), EventCallback.Factory.Create<string>(this, new Func<string, Task>(OnBalanceTypeChanged)));
+            builder.AddComponentParameter(795, StringTable.챦(), EventCallback.Factory.Create<string>(this, OnBalanceTypeChanged));
             builder.AddComponentParameter(796, StringTable.챎(), IsDisabled);
             builder.AddAttribute(797, StringTable.찫(), new RenderFragment(RenderOptions));
             builder.CloseComponent();
@@ -397,7 +397,7 @@ namespace zalvoTro.PCD.Pages
 
         private void RenderProfitField(RenderTreeBuilder builder)
         {
-            global::TypeInference.ComponentFactory.CreateProfitField<string>(builder, 841, 842, StringTable.첍(), 843, UseLargeTypo ? Typo.h5 : Typo.body1, 844, Variant.Outlined, 845, Margin.Dense, 846, ProfitHelperText, 847, true, 848, IsOutlined, 849, Model.Profit, 850, EventCallback.Factory.Create<string>(this, new Action<string>(SetProfit)));
+            global::TypeInference.ComponentFactory.CreateProfitField<string>(builder, 841, 842, StringTable.첍(), 843, UseLargeTypo ? Typo.h5 : Typo.body1, 844, Variant.Outlined, 845, Margin.Dense, 846, ProfitHelperText, 847, true, 848, IsOutlined, 849, Model.Profit, 850, EventCallback.Factory.Create<string>(this, SetProfit));
         }
 
         private void SetProfit(string value)
