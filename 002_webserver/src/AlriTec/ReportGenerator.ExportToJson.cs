@@ -207,34 +207,34 @@ public partial class ReportGenerator : IDisposable
                     TextIndex = TextIndex + rwr.KD5;
                 }
             }
-            CreateLines(ref slashes, ref dt, _parm.SRC, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(slashes, LengthHeader1, false, PageWidht, ref fullText, _parm.SRC, IndexProcess);
+            UpdateCustomBuilderArray(ref slashes, ref dt, _parm.SRC, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(slashes, LengthHeader1, false, PageWidht, ref fullText, _parm.SRC, IndexProcess);
 
-            CreateLines(ref horline1, ref dt, _parm.KD2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(horline1, LengthHeader2, false, PageWidht, ref fullText, _parm.KD2, IndexProcess);
+            UpdateCustomBuilderArray(ref horline1, ref dt, _parm.KD2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(horline1, LengthHeader2, false, PageWidht, ref fullText, _parm.KD2, IndexProcess);
 
-            CreateLines(ref horline2, ref dt, _parm.KD4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(horline2, ExtraLine1, true, PageWidht, ref fullText, _parm.KD4, IndexProcess);
+            UpdateCustomBuilderArray(ref horline2, ref dt, _parm.KD4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(horline2, ExtraLine1, true, PageWidht, ref fullText, _parm.KD4, IndexProcess);
 
-            CreateLines(ref horline3, ref dt, _parm.KD3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(horline3, ExtraLine2, true, PageWidht, ref fullText, _parm.KD3, IndexProcess);
+            UpdateCustomBuilderArray(ref horline3, ref dt, _parm.KD3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(horline3, ExtraLine2, true, PageWidht, ref fullText, _parm.KD3, IndexProcess);
 
-            CreateLines(ref headers1, ref dt, _parm.KD1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(headers1, ExtraLine3, true, PageWidht, ref fullText, _parm.KD1, IndexProcess);
-            CreateLines(ref headers2, ref dt, _parm.FX1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(headers2, ExtraLine4, true, PageWidht, ref fullText, _parm.FX1, IndexProcess);
-            CreateLines(ref headers3, ref dt, _parm.FX2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(headers3, ExtraLine5, true, PageWidht, ref fullText, _parm.FX2, IndexProcess);
-            CreateLines(ref foots1, ref dt, _parm.FX3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(foots1, ExtraLine6, true, PageWidht, ref fullText, _parm.FX3, IndexProcess);
-            CreateLines(ref foots2, ref dt, _parm.FX4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(foots2, ExtraLine7, true, PageWidht, ref fullText, _parm.FX4, IndexProcess);
-            CreateLines(ref extraLines, ref dt, _parm.KD7, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(extraLines, ExtraLine8, true, PageWidht, ref fullText, _parm.KD7, IndexProcess);
-            CreateLines(ref itertext, ref dt, _parm.FX5, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(itertext, LengthFoot1 - StartFoot1, false, PageWidht, ref fullText, _parm.FX5, IndexProcess);
-            CreateLines(ref footLines, ref dt, _parm.FX6, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(footLines, LengthFoot2 - StartFoot2, false, PageWidht, ref fullText, _parm.FX7, IndexProcess);
+            UpdateCustomBuilderArray(ref headers1, ref dt, _parm.KD1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(headers1, ExtraLine3, true, PageWidht, ref fullText, _parm.KD1, IndexProcess);
+            UpdateCustomBuilderArray(ref headers2, ref dt, _parm.FX1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(headers2, ExtraLine4, true, PageWidht, ref fullText, _parm.FX1, IndexProcess);
+            UpdateCustomBuilderArray(ref headers3, ref dt, _parm.FX2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(headers3, ExtraLine5, true, PageWidht, ref fullText, _parm.FX2, IndexProcess);
+            UpdateCustomBuilderArray(ref foots1, ref dt, _parm.FX3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(foots1, ExtraLine6, true, PageWidht, ref fullText, _parm.FX3, IndexProcess);
+            UpdateCustomBuilderArray(ref foots2, ref dt, _parm.FX4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(foots2, ExtraLine7, true, PageWidht, ref fullText, _parm.FX4, IndexProcess);
+            UpdateCustomBuilderArray(ref extraLines, ref dt, _parm.KD7, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(extraLines, ExtraLine8, true, PageWidht, ref fullText, _parm.KD7, IndexProcess);
+            UpdateCustomBuilderArray(ref itertext, ref dt, _parm.FX5, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(itertext, LengthFoot1 - StartFoot1, false, PageWidht, ref fullText, _parm.FX5, IndexProcess);
+            UpdateCustomBuilderArray(ref footLines, ref dt, _parm.FX6, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(footLines, LengthFoot2 - StartFoot2, false, PageWidht, ref fullText, _parm.FX7, IndexProcess);
 
 
             if (horline2.Count > 0) jsonReport.Part = 1;
@@ -376,34 +376,34 @@ public partial class ReportGenerator : IDisposable
                     TextIndex = TextIndex + rwr.KD5;
                 }
             }
-            CreateLines(ref slashes, ref dt, _parm.SRC, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(slashes, LengthHeader1, false, PageWidht, ref fullText, _parm.SRC, IndexProcess);
+            UpdateCustomBuilderArray(ref slashes, ref dt, _parm.SRC, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(slashes, LengthHeader1, false, PageWidht, ref fullText, _parm.SRC, IndexProcess);
 
-            CreateLines(ref horline1, ref dt, _parm.KD2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(horline1, LengthHeader2, false, PageWidht, ref fullText, _parm.KD2, IndexProcess);
+            UpdateCustomBuilderArray(ref horline1, ref dt, _parm.KD2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(horline1, LengthHeader2, false, PageWidht, ref fullText, _parm.KD2, IndexProcess);
 
-            CreateLines(ref horline2, ref dt, _parm.KD4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(horline2, ExtraLine1, true, PageWidht, ref fullText, _parm.KD4, IndexProcess);
+            UpdateCustomBuilderArray(ref horline2, ref dt, _parm.KD4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(horline2, ExtraLine1, true, PageWidht, ref fullText, _parm.KD4, IndexProcess);
 
-            CreateLines(ref horline3, ref dt, _parm.KD3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(horline3, ExtraLine2, true, PageWidht, ref fullText, _parm.KD3, IndexProcess);
+            UpdateCustomBuilderArray(ref horline3, ref dt, _parm.KD3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(horline3, ExtraLine2, true, PageWidht, ref fullText, _parm.KD3, IndexProcess);
 
-            CreateLines(ref headers1, ref dt, _parm.KD1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(headers1, ExtraLine3, true, PageWidht, ref fullText, _parm.KD1, IndexProcess);
-            CreateLines(ref headers2, ref dt, _parm.FX1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(headers2, ExtraLine4, true, PageWidht, ref fullText, _parm.FX1, IndexProcess);
-            CreateLines(ref headers3, ref dt, _parm.FX2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(headers3, ExtraLine5, true, PageWidht, ref fullText, _parm.FX2, IndexProcess);
-            CreateLines(ref foots1, ref dt, _parm.FX3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(foots1, ExtraLine6, true, PageWidht, ref fullText, _parm.FX3, IndexProcess);
-            CreateLines(ref foots2, ref dt, _parm.FX4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(foots2, ExtraLine7, true, PageWidht, ref fullText, _parm.FX4, IndexProcess);
-            CreateLines(ref extraLines, ref dt, _parm.KD7, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(extraLines, ExtraLine8, true, PageWidht, ref fullText, _parm.KD7, IndexProcess);
-            CreateLines(ref itertext, ref dt, _parm.FX5, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(itertext, LengthFoot1 - StartFoot1, false, PageWidht, ref fullText, _parm.FX5, IndexProcess);
-            CreateLines(ref footLines, ref dt, _parm.FX6, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
-            FindHorLine(footLines, LengthFoot2 - StartFoot2, false, PageWidht, ref fullText, _parm.FX7, IndexProcess);
+            UpdateCustomBuilderArray(ref headers1, ref dt, _parm.KD1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(headers1, ExtraLine3, true, PageWidht, ref fullText, _parm.KD1, IndexProcess);
+            UpdateCustomBuilderArray(ref headers2, ref dt, _parm.FX1, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(headers2, ExtraLine4, true, PageWidht, ref fullText, _parm.FX1, IndexProcess);
+            UpdateCustomBuilderArray(ref headers3, ref dt, _parm.FX2, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(headers3, ExtraLine5, true, PageWidht, ref fullText, _parm.FX2, IndexProcess);
+            UpdateCustomBuilderArray(ref foots1, ref dt, _parm.FX3, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(foots1, ExtraLine6, true, PageWidht, ref fullText, _parm.FX3, IndexProcess);
+            UpdateCustomBuilderArray(ref foots2, ref dt, _parm.FX4, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(foots2, ExtraLine7, true, PageWidht, ref fullText, _parm.FX4, IndexProcess);
+            UpdateCustomBuilderArray(ref extraLines, ref dt, _parm.KD7, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(extraLines, ExtraLine8, true, PageWidht, ref fullText, _parm.KD7, IndexProcess);
+            UpdateCustomBuilderArray(ref itertext, ref dt, _parm.FX5, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(itertext, LengthFoot1 - StartFoot1, false, PageWidht, ref fullText, _parm.FX5, IndexProcess);
+            UpdateCustomBuilderArray(ref footLines, ref dt, _parm.FX6, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
+            SendCustomPage(footLines, LengthFoot2 - StartFoot2, false, PageWidht, ref fullText, _parm.FX7, IndexProcess);
 
 
             if(horline2.Count > 0)jsonReport.Part = 1;

@@ -44,10 +44,10 @@ namespace AlriTec
 				{
 					count++;
 					Visible = 0;
-					AddReportDefinition(codReport, reportDefinitions, count, garpDataSet, Visible);
+					UpdateReportDefinitions(codReport, reportDefinitions, count, garpDataSet, Visible);
 					count++;
 					Visible = 6;
-					AddReportDefinition(codReport, reportDefinitions, count, garpDataSet, Visible);
+					UpdateReportDefinitions(codReport, reportDefinitions, count, garpDataSet, Visible);
 				}
 
 				if (garpDataSet.GetFieldByName("DESCR").Value().Replace(codReport, "Ö").Trim().Equals("PAGE"))

@@ -41,8 +41,8 @@ namespace AlriTec
                 {
                     if (decimal.TryParse(row["Lptag"].Replace(programName, ""), out _))
                     {
-                        ReportGenerator.AddReportDefinition(programName, reportDefinitions, ++definitionCounter, row, 0);
-                        ReportGenerator.AddReportDefinition(programName, reportDefinitions, ++definitionCounter, row, 6);
+                        ReportGenerator.UpdateReportDefinitions(programName, reportDefinitions, ++definitionCounter, row, 0);
+                        ReportGenerator.UpdateReportDefinitions(programName, reportDefinitions, ++definitionCounter, row, 6);
                     }
                     if (row["Lptag"].Replace(programName, "").Trim().Equals("LpSeitenformat"))
                     {

@@ -845,14 +845,6 @@ namespace AlriTec
         }
         #endregion private static void UpdateReportDefinitions(string cell, ReportDefinitions reportDefinitions, int maxExt, Dictionary<string, string> iter1, int ext)
 
-        void AddReportDefinition(string cell, ReportDefinitions reportDefinitions, int maxExt, GarpDataSet iter1, int ext) => UpdateReportDefinitions(cell, reportDefinitions, maxExt, iter1, ext);
-
-        static void AddReportDefinition(string cell, ReportDefinitions reportDefinitions, int maxExt, Dictionary<string, string> iter1, int ext) => UpdateReportDefinitions(cell, reportDefinitions, maxExt, iter1, ext);
-
-        void CreateLines(ref Dictionary<int, string> ccc, ref DataTable ddd, string rtype, int bx, string ResultLine, int sx, string D1, string U2, string D2, int[] AmmendDetailLine) => UpdateCustomBuilderArray(ref ccc, ref ddd, rtype, bx, ResultLine, sx, D1, U2, D2, AmmendDetailLine);
-
-        private void FindHorLine(Dictionary<int, string> lines, int lineCount, bool fullPage, int fixedWidth, ref string page, string pageType, int width) => SendCustomPage(lines, lineCount, fullPage, fixedWidth, ref page, pageType, width);
-
         #endregion  GARPs methods
 
 
