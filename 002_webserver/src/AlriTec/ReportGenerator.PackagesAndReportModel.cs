@@ -780,45 +780,45 @@ public partial class ReportGenerator : IDisposable
 
         private int _lengthFoot1;
 
-        private int 쟎잸;
+        private int _lengthFoot2;
 
-        private int 쟎쟲;
+        private int _extraLine1;
 
-        private int 쟎잖;
+        private int _extraLine2;
 
-        private int 쟎잼;
+        private int _extraLine3;
 
-        private int 쟎잞;
+        private int _extraLine4;
 
-        private int 쟎쟗;
+        private int _extraLine5;
 
-        private int 쟎잰;
+        private int _extraLine6;
 
-        private int 쟎쟛;
+        private int _extraLine7;
 
-        private int 쟎잹;
+        private int _extraLine8;
 
-        private string 쟎쟐;
+        private string _textPackage;
 
-        private bool 쟎잃;
+        private bool _headerEqual;
 
-        private bool 쟎잠;
+        private bool _footEqual;
 
-        private bool 쟎쟞;
+        private bool _footFixed;
 
-        private string 쟎잆;
+        private string _pageOrientation;
 
-        private string 쟎쟕;
+        private string _pageBackgrundImage1;
 
-        private string 쟎쟁;
+        private string _pageBackgrundImage2;
 
-        private int 쟎쟜;
+        private int _pageMarginTop;
 
-        private int 쟎잝;
+        private int _pageMarginLeft;
 
-        private int 쟎읻;
+        private int _pageScaleHorisontel;
 
-        private int 쟎잧;
+        private int _pageScaleVertical;
 
         public List<ReportDefinition> reportDefinition
         {
