@@ -244,150 +244,150 @@ namespace AlriTec
 
         #endregion private void SendCustomPage(Dictionary<int, string> lines, int lineCount, bool fullPage, int fixedWidth, ref string page, string pageType, int width)
 
-        #region private void UpdateCustomBuilderArray(   ref Dictionary<int, string> ccc, ref DataTable ddd, string rtype, int bx, string ResultLine, int sx, string D1, string U2, string D2, int[] AmmendDetailLine)
+        #region private void UpdateCustomBuilderArray(   ref Dictionary<int, string> lines, ref DataTable definitions, string partName, int pageWidth, string ResultLine, int indent, string rowTag, string columnTag, string sourceTag, int[] mappedCells)
 
         /// <summary>
         /// UpdateCustomBuilderArray
         /// </summary>
-        /// <param name="ccc"></param>
-        /// <param name="ddd"></param>
-        /// <param name="rtype"></param>
-        /// <param name="bx"></param>
+        /// <param name="lines"></param>
+        /// <param name="definitions"></param>
+        /// <param name="partName"></param>
+        /// <param name="pageWidth"></param>
         /// <param name="ResultLine"></param>
-        /// <param name="sx"></param>
-        /// <param name="D1"></param>
-        /// <param name="U2"></param>
-        /// <param name="D2"></param>
-        /// <param name="AmmendDetailLine"></param>
-        void UpdateCustomBuilderArray(   ref Dictionary<int, string> ccc, ref DataTable ddd, string rtype, int bx, string ResultLine, int sx, string D1, string U2, string D2, int[] AmmendDetailLine)
+        /// <param name="indent"></param>
+        /// <param name="rowTag"></param>
+        /// <param name="columnTag"></param>
+        /// <param name="sourceTag"></param>
+        /// <param name="mappedCells"></param>
+        void UpdateCustomBuilderArray(   ref Dictionary<int, string> lines, ref DataTable definitions, string partName, int pageWidth, string ResultLine, int indent, string rowTag, string columnTag, string sourceTag, int[] mappedCells)
         {
             try
             {
 
 
-            ccc = new Dictionary<int, string>();
+            lines = new Dictionary<int, string>();
 
-            int zq = 0;
-            int zw = 1;
-            int ex = 0;
-            string n1 = string.Empty;
-            string txt;
-            string txt2;
-            string age = "<div class=\"" + rtype + "\">";
-            age += string.Empty.PadRight(sx, ' ');
-            string n2;
+            int column = 0;
+            int position = 1;
+            int previousRow = 0;
+            string partCode = string.Empty;
+            string text;
+            string spanStart;
+            string lineStart = "<div class=\"" + partName + "\">";
+            lineStart += string.Empty.PadRight(indent, ' ');
+            string cellText;
 
-            n1 = rtype.Replace("KD", string.Empty);
-            if (rtype.Equals(_parm.SRC)) { n1 = "P"; }
-            if (rtype.Equals(_parm.KD2)) { n1 = "Y"; }
-            if (rtype.Equals(_parm.FX5)) { n1 = "D"; }
-            if (rtype.Equals(_parm.FX6)) { n1 = "X"; }
+            partCode = partName.Replace("KD", string.Empty);
+            if (partName.Equals(_parm.SRC)) { partCode = "P"; }
+            if (partName.Equals(_parm.KD2)) { partCode = "Y"; }
+            if (partName.Equals(_parm.FX5)) { partCode = "D"; }
+            if (partName.Equals(_parm.FX6)) { partCode = "X"; }
 
-            string n3 = "</span>";
+            string spanEnd = "</span>";
 
-            string Exp9 = string.Format(_parm.KD3 + " = '{0}'", n1);
+            string rowFilter = string.Format(_parm.KD3 + " = '{0}'", partCode);
 
-            DataView dataView1 = new DataView() {Table = ddd};
+            DataView view = new DataView() {Table = definitions};
 
-            txt = string.Empty;
+            text = string.Empty;
 
-            int n5 = 0;
-            int n6 = 0;
-            int n7 = 0;
+            int start = 0;
+            int length = 0;
+            int rowIndex = 0;
 
-            string n4 = "cell";
-            string nxx = age ?? string.Empty ;
-            string n9 = string.Empty;
+            string cssClass = "cell";
+            string line = lineStart ?? string.Empty ;
+            string classAttribute = string.Empty;
 
 
-            string s1 = string.Empty;
-            dataView1.RowFilter = Exp9;
-            dataView1.Sort = _parm.FX4 + ", " + _parm.FX5;
+            string plainLine = string.Empty;
+            view.RowFilter = rowFilter;
+            view.Sort = _parm.FX4 + ", " + _parm.FX5;
 
-            if (bx > 0) { s1 = s1.PadRight(bx, ' '); }
+            if (pageWidth > 0) { plainLine = plainLine.PadRight(pageWidth, ' '); }
             else
             {
-                s1 = string.Empty.PadRight(2000, ' ');
+                plainLine = string.Empty.PadRight(2000, ' ');
             }
 
-            foreach (DataRow row1 in dataView1.ToTable().Rows)
+            foreach (DataRow row in view.ToTable().Rows)
             {
 
 
-                n7 = short.Parse(row1[_parm.FX4].ToString()) - 1;
+                rowIndex = short.Parse(row[_parm.FX4].ToString()) - 1;
 
-                txt = row1[_parm.TXT].ToString();
+                text = row[_parm.TXT].ToString();
 
-                n5 = short.Parse(row1[_parm.FX5].ToString());
-                n6 = short.Parse(row1[_parm.FX3].ToString());
+                start = short.Parse(row[_parm.FX5].ToString());
+                length = short.Parse(row[_parm.FX3].ToString());
 
 
-                if (row1[_parm.SRC].ToString().Trim().Equals("ö"))
+                if (row[_parm.SRC].ToString().Trim().Equals("ö"))
                 {
-                    n5 = short.Parse(row1[_parm.FX1].ToString());
-                    n6 = short.Parse(row1[_parm.FX2].ToString());
-                    txt = ResultLine.PadRight(n5 + n6).Substring(n5 - 1, n6);
-                    n5 = short.Parse(row1[_parm.FX5].ToString());
-                    n6 = short.Parse(row1[_parm.FX3].ToString());
+                    start = short.Parse(row[_parm.FX1].ToString());
+                    length = short.Parse(row[_parm.FX2].ToString());
+                    text = ResultLine.PadRight(start + length).Substring(start - 1, length);
+                    start = short.Parse(row[_parm.FX5].ToString());
+                    length = short.Parse(row[_parm.FX3].ToString());
 
                 }
 
-                n2 = txt.PadRight(n6).Substring(0, n6);
+                cellText = text.PadRight(length).Substring(0, length);
 
-                if (short.Parse(row1[_parm.FX4].ToString()) != ex)
+                if (short.Parse(row[_parm.FX4].ToString()) != previousRow)
                 {
-                    nxx = age ?? string.Empty;
-                    zw = 1;
+                    line = lineStart ?? string.Empty;
+                    position = 1;
                 }
 
 
-                ex = short.Parse(row1[_parm.FX4].ToString());
+                previousRow = short.Parse(row[_parm.FX4].ToString());
 
-                zq = short.Parse(row1[_parm.FX5].ToString());
+                column = short.Parse(row[_parm.FX5].ToString());
 
-                if (row1[_parm.SRC].ToString().Trim().StartsWith("#"))
+                if (row[_parm.SRC].ToString().Trim().StartsWith("#"))
                 {
-                    n4 = "cell-source";
+                    cssClass = "cell-source";
                 }
-                else if (row1[_parm.SRC].ToString().Trim().StartsWith("_"))
+                else if (row[_parm.SRC].ToString().Trim().StartsWith("_"))
                 {
-                    n4 = "cell-text";
+                    cssClass = "cell-text";
                 }
                 else
                 {
-                    n4 = "cell";
+                    cssClass = "cell";
                 }
 
-                n9 = " class=\"" + n4 + "\"";
+                classAttribute = " class=\"" + cssClass + "\"";
 
 
-                if (Array.IndexOf(AmmendDetailLine, row1[_parm.CELL]) > -1)
+                if (Array.IndexOf(mappedCells, row[_parm.CELL]) > -1)
                 {
-                    n4 = "cell-mapped";
+                    cssClass = "cell-mapped";
 
-                    n9 = " class=\"" + n4 + "\" data-mapped=\"" + n4 + "\"";
+                    classAttribute = " class=\"" + cssClass + "\" data-mapped=\"" + cssClass + "\"";
                 }
 
 
-                txt2 = "<span id=\"cell" + row1[_parm.CELL].ToString()
-                            + "\" title=\"" + WebUtility.HtmlEncode(txt.Trim())
-                            + "\" data-cell=\"" + row1[_parm.CELL].ToString().Trim()
-                            + "\" data-text=\"" + WebUtility.HtmlEncode(row1[_parm.TXT].ToString().Trim())
-                            + "\" data-pos=\"" + D1
-                            + row1[_parm.FX4].ToString().Trim()
-                            + " " + U2
-                            + row1[_parm.FX5].ToString().Trim()
-                            + " " + D2
-                            + WebUtility.HtmlEncode(row1[_parm.SRC].ToString().Trim())
-                            + "\" data-class=\"" + n4
-                            + "\"" + n9
+                spanStart = "<span id=\"cell" + row[_parm.CELL].ToString()
+                            + "\" title=\"" + WebUtility.HtmlEncode(text.Trim())
+                            + "\" data-cell=\"" + row[_parm.CELL].ToString().Trim()
+                            + "\" data-text=\"" + WebUtility.HtmlEncode(row[_parm.TXT].ToString().Trim())
+                            + "\" data-pos=\"" + rowTag
+                            + row[_parm.FX4].ToString().Trim()
+                            + " " + columnTag
+                            + row[_parm.FX5].ToString().Trim()
+                            + " " + sourceTag
+                            + WebUtility.HtmlEncode(row[_parm.SRC].ToString().Trim())
+                            + "\" data-class=\"" + cssClass
+                            + "\"" + classAttribute
                             + ">";
 
-                if (zq > zw)
+                if (column > position)
                 {
-                    for (; zw < zq; zw++)
+                    for (; position < column; position++)
                     {
-                        nxx = nxx + " ";
+                        line = line + " ";
                     }
                 }
 
@@ -395,32 +395,32 @@ namespace AlriTec
 
 
 
-                if (ccc.ContainsKey(n7))
+                if (lines.ContainsKey(rowIndex))
                 {
-                    s1 = ccc[n7].ToString();
+                    plainLine = lines[rowIndex].ToString();
                 }
                 else
                 {
-                    for (int xz = ccc.Count; xz < n7; xz++)
+                    for (int missingRow = lines.Count; missingRow < rowIndex; missingRow++)
                     {
-                        ccc.Add(xz, string.Empty);
+                        lines.Add(missingRow, string.Empty);
                     }
 
-                    s1 = string.Empty;
+                    plainLine = string.Empty;
                 }
 
-                s1 = s1.PadRight(n5 + n6);
+                plainLine = plainLine.PadRight(start + length);
 
-                nxx = nxx + txt2 + WebUtility.HtmlEncode(n2.Trim()) + n3;
+                line = line + spanStart + WebUtility.HtmlEncode(cellText.Trim()) + spanEnd;
 
-                zw += n2.Trim().Length;
+                position += cellText.Trim().Length;
 
-                StringBuilder st = new StringBuilder(s1);
-                st.Remove(n5 - 1, n6);
-                st.Insert(n5 - 1, n2.PadRight(n6, ' '));
-                s1 = st.ToString();
+                StringBuilder builder = new StringBuilder(plainLine);
+                builder.Remove(start - 1, length);
+                builder.Insert(start - 1, cellText.PadRight(length, ' '));
+                plainLine = builder.ToString();
 
-                ccc[n7] = nxx;
+                lines[rowIndex] = line;
 
 
 
@@ -436,7 +436,7 @@ namespace AlriTec
 
         }
 
-        #endregion private void UpdateCustomBuilderArray(   ref Dictionary<int, string> ccc, ref DataTable ddd, string rtype, int bx, string ResultLine, int sx, string D1, string U2, string D2, int[] AmmendDetailLine)
+        #endregion private void UpdateCustomBuilderArray(   ref Dictionary<int, string> lines, ref DataTable definitions, string partName, int pageWidth, string ResultLine, int indent, string rowTag, string columnTag, string sourceTag, int[] mappedCells)
 
         #region public async Task<ReportDefinitions> GetReportIndexAsync(string reportId)
 
@@ -553,132 +553,132 @@ namespace AlriTec
 
         #endregion public async Task<List<ReportRawFormat>> RawReportAsync(string reportJson, int bufferSize)
 
-        #region private static void UpdateReportDefinitions(string cell, ReportDefinitions reportDefinitions, int maxExt, GarpDataSet iter1, int ext)
+        #region private static void UpdateReportDefinitions(string reportId, ReportDefinitions reportDefinitions, int cellNumber, GarpDataSet dataSet, int fieldOffset)
 
         /// <summary>
         /// UpdateReportDefinitions
         /// </summary>
-        /// <param name="cell"></param>
+        /// <param name="reportId"></param>
         /// <param name="reportDefinitions"></param>
-        /// <param name="maxExt"></param>
-        /// <param name="iter1"></param>
-        /// <param name="ext"></param>
+        /// <param name="cellNumber"></param>
+        /// <param name="dataSet"></param>
+        /// <param name="fieldOffset"></param>
 
-        static void UpdateReportDefinitions(string cell, ReportDefinitions reportDefinitions, int maxExt, GarpDataSet iter1, int ext)
+        static void UpdateReportDefinitions(string reportId, ReportDefinitions reportDefinitions, int cellNumber, GarpDataSet dataSet, int fieldOffset)
         {
-            bool VSBL = false;
-            bool REPORT = false;
+            bool visible = false;
+            bool isMaster = false;
 
             var node = new ReportDefinition();
 
-            string FONT = "1070";
+            string textField = "1070";
 
-            if (ext > 0)
+            if (fieldOffset > 0)
             {
-                FONT = "1090";
+                textField = "1090";
 
             }
 
             string title = string.Empty;
-            string FXID1 = string.Empty;
-            string FXID2 = string.Empty;
-            string FXID3 = string.Empty;
-            string FXID4 = string.Empty;
-            string FXID5 = string.Empty;
-            string FXID6 = string.Empty;
+            string kd1 = string.Empty;
+            string kd2 = string.Empty;
+            string kd3 = string.Empty;
+            string kd4 = string.Empty;
+            string kd5 = string.Empty;
+            string kd6 = string.Empty;
 
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName(FONT).Value()))
+            if (!string.IsNullOrEmpty(dataSet.GetFieldByName(textField).Value()))
             {
-                title = iter1.GetFieldByName(FONT).Value();
+                title = dataSet.GetFieldByName(textField).Value();
             }
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (1 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(dataSet.GetFieldByName("1040" + (1 + fieldOffset).ToString()).Value()))
             {
-                FXID1 = iter1.GetFieldByName("1040" + (1 + ext).ToString()).Value().Trim();
+                kd1 = dataSet.GetFieldByName("1040" + (1 + fieldOffset).ToString()).Value().Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (2 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(dataSet.GetFieldByName("1040" + (2 + fieldOffset).ToString()).Value()))
             {
-                FXID2 = iter1.GetFieldByName("1040" + (2 + ext).ToString()).Value().Trim();
+                kd2 = dataSet.GetFieldByName("1040" + (2 + fieldOffset).ToString()).Value().Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (3 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(dataSet.GetFieldByName("1040" + (3 + fieldOffset).ToString()).Value()))
             {
-                FXID3 = iter1.GetFieldByName("1040" + (3 + ext).ToString()).Value().Trim();
+                kd3 = dataSet.GetFieldByName("1040" + (3 + fieldOffset).ToString()).Value().Trim();
             }
 
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (4 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(dataSet.GetFieldByName("1040" + (4 + fieldOffset).ToString()).Value()))
             {
-                FXID4 = iter1.GetFieldByName("1040" + (4 + ext).ToString()).Value().Trim();
+                kd4 = dataSet.GetFieldByName("1040" + (4 + fieldOffset).ToString()).Value().Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (5 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(dataSet.GetFieldByName("1040" + (5 + fieldOffset).ToString()).Value()))
             {
-                FXID5 = iter1.GetFieldByName("1040" + (5 + ext).ToString()).Value().Trim();
+                kd5 = dataSet.GetFieldByName("1040" + (5 + fieldOffset).ToString()).Value().Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1.GetFieldByName("1040" + (6 + ext).ToString()).Value()))
+            if (!string.IsNullOrEmpty(dataSet.GetFieldByName("1040" + (6 + fieldOffset).ToString()).Value()))
             {
-                FXID6 = iter1.GetFieldByName("1040" + (6 + ext).ToString()).Value().Trim();
+                kd6 = dataSet.GetFieldByName("1040" + (6 + fieldOffset).ToString()).Value().Trim();
             }
 
 
             node = new ReportDefinition()
             {
-                KEY = iter1.GetFieldByName("1020").Value().Trim(),
+                KEY = dataSet.GetFieldByName("1020").Value().Trim(),
                 Font = title.PadRight(40).Substring(30, 1),
                 Terms = title.PadRight(40).Substring(31, 1),
                 Source = title.PadRight(40).Substring(33).Trim(),
                 TXT = title,
                 Description = title.PadRight(40).Substring(0, 20).Trim(),
-                KD3 = FXID3,
-                CELL = maxExt,
+                KD3 = kd3,
+                CELL = cellNumber,
 
-                FX3 = iter1.GetFieldByName("1030" + (3 + ext).ToString()).Value().Trim(),
-                FX5 = iter1.GetFieldByName("1030" + (5 + ext).ToString()).Value().Trim(),
-                FX4 = iter1.GetFieldByName("1030" + (4 + ext).ToString()).Value().Trim(),
+                FX3 = dataSet.GetFieldByName("1030" + (3 + fieldOffset).ToString()).Value().Trim(),
+                FX5 = dataSet.GetFieldByName("1030" + (5 + fieldOffset).ToString()).Value().Trim(),
+                FX4 = dataSet.GetFieldByName("1030" + (4 + fieldOffset).ToString()).Value().Trim(),
 
-                KD1 = FXID1,
-                KD2 = FXID2,
-                KD4 = FXID4,
-                KD5 = FXID5,
-                KD6 = FXID6,
+                KD1 = kd1,
+                KD2 = kd2,
+                KD4 = kd4,
+                KD5 = kd5,
+                KD6 = kd6,
 
-                FX1 = iter1.GetFieldByName("1030" + (1 + ext).ToString()).Value().Trim(),
-                FX2 = iter1.GetFieldByName("1030" + (2 + ext).ToString()).Value().Trim(),
-                FX6 = iter1.GetFieldByName("1030" + (6 + ext).ToString()).Value().Trim(),
+                FX1 = dataSet.GetFieldByName("1030" + (1 + fieldOffset).ToString()).Value().Trim(),
+                FX2 = dataSet.GetFieldByName("1030" + (2 + fieldOffset).ToString()).Value().Trim(),
+                FX6 = dataSet.GetFieldByName("1030" + (6 + fieldOffset).ToString()).Value().Trim(),
 
             };
 
-            VSBL = false;
-            if (node.KEY.Trim().Equals(cell.Trim() + "_MASTER"))
+            visible = false;
+            if (node.KEY.Trim().Equals(reportId.Trim() + "_MASTER"))
             {
-                REPORT = true;
+                isMaster = true;
             }
 
-            if (node.KD3.Equals("P")) { VSBL = true; }
-            if (node.KD3.Equals("Y")) { VSBL = true; }
-            if (node.KD3.Equals("T")) { VSBL = true; }
-            if (node.KD3.Equals("S")) { VSBL = true; }
-            if (node.KD3.Equals("3")) { VSBL = true; }
-            if (node.KD3.Equals("R")) { VSBL = true; }
-            if (node.KD3.Equals("4")) { VSBL = true; }
-            if (node.KD3.Equals("5")) { VSBL = true; }
-            if (node.KD3.Equals("7")) { VSBL = true; }
-            if (node.KD3.Equals("9")) { VSBL = true; }
-            if (node.KD3.Equals("D")) { VSBL = true; }
-            if (node.KD3.Equals("X")) { VSBL = true; }
+            if (node.KD3.Equals("P")) { visible = true; }
+            if (node.KD3.Equals("Y")) { visible = true; }
+            if (node.KD3.Equals("T")) { visible = true; }
+            if (node.KD3.Equals("S")) { visible = true; }
+            if (node.KD3.Equals("3")) { visible = true; }
+            if (node.KD3.Equals("R")) { visible = true; }
+            if (node.KD3.Equals("4")) { visible = true; }
+            if (node.KD3.Equals("5")) { visible = true; }
+            if (node.KD3.Equals("7")) { visible = true; }
+            if (node.KD3.Equals("9")) { visible = true; }
+            if (node.KD3.Equals("D")) { visible = true; }
+            if (node.KD3.Equals("X")) { visible = true; }
 
-            if (node.Source.Trim().Equals(string.Empty)) { VSBL = false; }
-            if (node.FX3.Trim().Equals("0")) { VSBL = false; }
-            if (node.FX4.Equals("0")) { VSBL = false; }
-            if (node.FX5.Equals("0")) { VSBL = false; }
-            if (REPORT) { VSBL = false; }
-            node.VISIBLE = VSBL;
+            if (node.Source.Trim().Equals(string.Empty)) { visible = false; }
+            if (node.FX3.Trim().Equals("0")) { visible = false; }
+            if (node.FX4.Equals("0")) { visible = false; }
+            if (node.FX5.Equals("0")) { visible = false; }
+            if (isMaster) { visible = false; }
+            node.VISIBLE = visible;
 
-            if (VSBL)
+            if (visible)
             {
                 node.Title = "Cell " + node.CELL
                         + ": " + node.Description
@@ -693,136 +693,136 @@ namespace AlriTec
 
 
             // a layout cell: the _MASTER record and a row half without text are none
-            if (REPORT || string.IsNullOrEmpty(title)) return;
+            if (isMaster || string.IsNullOrEmpty(title)) return;
             reportDefinitions.reportDefinition.Add(node);
 
 
 
         }
-        #endregion private static void UpdateReportDefinitions(string cell, ReportDefinitions reportDefinitions, int maxExt, GarpDataSet iter1, int ext)
+        #endregion private static void UpdateReportDefinitions(string reportId, ReportDefinitions reportDefinitions, int cellNumber, GarpDataSet dataSet, int fieldOffset)
 
-        #region private static void UpdateReportDefinitions(string cell, ReportDefinitions reportDefinitions, int maxExt, Dictionary<string, string> iter1, int ext)
+        #region private static void UpdateReportDefinitions(string reportId, ReportDefinitions reportDefinitions, int cellNumber, Dictionary<string, string> row, int fieldOffset)
 
         /// <summary>
         /// UpdateReportDefinitions
         /// </summary>
-        /// <param name="cell"></param>
+        /// <param name="reportId"></param>
         /// <param name="reportDefinitions"></param>
-        /// <param name="maxExt"></param>
-        /// <param name="iter1"></param>
-        /// <param name="ext"></param>
+        /// <param name="cellNumber"></param>
+        /// <param name="row"></param>
+        /// <param name="fieldOffset"></param>
 
-        static void UpdateReportDefinitions(string cell, ReportDefinitions reportDefinitions, int maxExt, Dictionary<string, string> iter1, int ext)
+        static void UpdateReportDefinitions(string reportId, ReportDefinitions reportDefinitions, int cellNumber, Dictionary<string, string> row, int fieldOffset)
         {
-            bool VSBL = false;
-            bool REPORT = false;
+            bool visible = false;
+            bool isMaster = false;
 
-            string FONT = "1070";
-            if (ext > 0)
+            string textField = "1070";
+            if (fieldOffset > 0)
             {
-                FONT = "1090";
+                textField = "1090";
 
             }
 
             string title = string.Empty;
-            string FXID1 = string.Empty;
-            string FXID2 = string.Empty;
-            string FXID3 = string.Empty;
-            string FXID4 = string.Empty;
-            string FXID5 = string.Empty;
-            string FXID6 = string.Empty;
+            string kd1 = string.Empty;
+            string kd2 = string.Empty;
+            string kd3 = string.Empty;
+            string kd4 = string.Empty;
+            string kd5 = string.Empty;
+            string kd6 = string.Empty;
 
 
-            if (!string.IsNullOrEmpty(iter1[FONT]))
+            if (!string.IsNullOrEmpty(row[textField]))
             {
-                title = iter1[FONT];
+                title = row[textField];
             }
 
-            if (!string.IsNullOrEmpty(iter1["1040" + (1 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(row["1040" + (1 + fieldOffset).ToString()]))
             {
-                FXID1 = iter1["1040" + (1 + ext).ToString()].Trim();
+                kd1 = row["1040" + (1 + fieldOffset).ToString()].Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1["1040" + (2 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(row["1040" + (2 + fieldOffset).ToString()]))
             {
-                FXID2 = iter1["1040" + (2 + ext).ToString()].Trim();
+                kd2 = row["1040" + (2 + fieldOffset).ToString()].Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1["1040" + (3 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(row["1040" + (3 + fieldOffset).ToString()]))
             {
-                FXID3 = iter1["1040" + (3 + ext).ToString()].Trim();
+                kd3 = row["1040" + (3 + fieldOffset).ToString()].Trim();
             }
 
 
-            if (!string.IsNullOrEmpty(iter1["1040" + (4 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(row["1040" + (4 + fieldOffset).ToString()]))
             {
-                FXID4 = iter1["1040" + (4 + ext).ToString()].Trim();
+                kd4 = row["1040" + (4 + fieldOffset).ToString()].Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1["1040" + (5 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(row["1040" + (5 + fieldOffset).ToString()]))
             {
-                FXID5 = iter1["1040" + (5 + ext).ToString()].Trim();
+                kd5 = row["1040" + (5 + fieldOffset).ToString()].Trim();
             }
 
-            if (!string.IsNullOrEmpty(iter1["1040" + (6 + ext).ToString()]))
+            if (!string.IsNullOrEmpty(row["1040" + (6 + fieldOffset).ToString()]))
             {
-                FXID6 = iter1["1040" + (6 + ext).ToString()].Trim();
+                kd6 = row["1040" + (6 + fieldOffset).ToString()].Trim();
             }
 
             var node = new ReportDefinition()
             {
-                KEY = iter1["1020"].Trim(),
+                KEY = row["1020"].Trim(),
                 Font = title.PadRight(40).Substring(30, 1),
                 Terms = title.PadRight(40).Substring(31, 1),
                 Source = title.PadRight(40).Substring(33).Trim(),
                 TXT = title,
                 Description = title.PadRight(40).Substring(0, 20).Trim(),
-                KD3 = FXID3,
-                CELL = maxExt,
+                KD3 = kd3,
+                CELL = cellNumber,
 
-                FX3 = iter1["1030" + (3 + ext).ToString()].Trim(),
-                FX5 = iter1["1030" + (5 + ext).ToString()].Trim(),
-                FX4 = iter1["1030" + (4 + ext).ToString()].Trim(),
+                FX3 = row["1030" + (3 + fieldOffset).ToString()].Trim(),
+                FX5 = row["1030" + (5 + fieldOffset).ToString()].Trim(),
+                FX4 = row["1030" + (4 + fieldOffset).ToString()].Trim(),
 
-                KD1 = FXID1,
-                KD2 = FXID2,
-                KD4 = FXID4,
-                KD5 = FXID5,
-                KD6 = FXID6,
+                KD1 = kd1,
+                KD2 = kd2,
+                KD4 = kd4,
+                KD5 = kd5,
+                KD6 = kd6,
 
-                FX1 = iter1["1030" + (1 + ext).ToString()].Trim(),
-                FX2 = iter1["1030" + (2 + ext).ToString()].Trim(),
-                FX6 = iter1["1030" + (6 + ext).ToString()].Trim(),
+                FX1 = row["1030" + (1 + fieldOffset).ToString()].Trim(),
+                FX2 = row["1030" + (2 + fieldOffset).ToString()].Trim(),
+                FX6 = row["1030" + (6 + fieldOffset).ToString()].Trim(),
 
             };
 
-            VSBL = false;
-            if (node.KEY.Trim().Equals(cell.Trim() + "_MASTER"))
+            visible = false;
+            if (node.KEY.Trim().Equals(reportId.Trim() + "_MASTER"))
             {
-                REPORT = true;
+                isMaster = true;
             }
 
-            if (node.KD3.Equals("P")) { VSBL = true; }
-            if (node.KD3.Equals("Y")) { VSBL = true; }
-            if (node.KD3.Equals("T")) { VSBL = true; }
-            if (node.KD3.Equals("S")) { VSBL = true; }
-            if (node.KD3.Equals("3")) { VSBL = true; }
-            if (node.KD3.Equals("R")) { VSBL = true; }
-            if (node.KD3.Equals("4")) { VSBL = true; }
-            if (node.KD3.Equals("5")) { VSBL = true; }
-            if (node.KD3.Equals("7")) { VSBL = true; }
-            if (node.KD3.Equals("9")) { VSBL = true; }
-            if (node.KD3.Equals("D")) { VSBL = true; }
-            if (node.KD3.Equals("X")) { VSBL = true; }
+            if (node.KD3.Equals("P")) { visible = true; }
+            if (node.KD3.Equals("Y")) { visible = true; }
+            if (node.KD3.Equals("T")) { visible = true; }
+            if (node.KD3.Equals("S")) { visible = true; }
+            if (node.KD3.Equals("3")) { visible = true; }
+            if (node.KD3.Equals("R")) { visible = true; }
+            if (node.KD3.Equals("4")) { visible = true; }
+            if (node.KD3.Equals("5")) { visible = true; }
+            if (node.KD3.Equals("7")) { visible = true; }
+            if (node.KD3.Equals("9")) { visible = true; }
+            if (node.KD3.Equals("D")) { visible = true; }
+            if (node.KD3.Equals("X")) { visible = true; }
 
-            if (node.Source.Trim().Equals(string.Empty)) { VSBL = false; }
-            if (node.FX3.Trim().Equals("0")) { VSBL = false; }
-            if (node.FX4.Equals("0")) { VSBL = false; }
-            if (node.FX5.Equals("0")) { VSBL = false; }
-            if (REPORT) { VSBL = false; }
-            node.VISIBLE = VSBL;
+            if (node.Source.Trim().Equals(string.Empty)) { visible = false; }
+            if (node.FX3.Trim().Equals("0")) { visible = false; }
+            if (node.FX4.Equals("0")) { visible = false; }
+            if (node.FX5.Equals("0")) { visible = false; }
+            if (isMaster) { visible = false; }
+            node.VISIBLE = visible;
 
-            if (VSBL)
+            if (visible)
             {
                 node.Title = "Cell " + node.CELL
                         + ": " + node.Description
@@ -837,13 +837,13 @@ namespace AlriTec
 
 
             // a layout cell: the _MASTER record and a row half without text are none
-            if (REPORT || string.IsNullOrEmpty(title)) return;
+            if (isMaster || string.IsNullOrEmpty(title)) return;
             reportDefinitions.reportDefinition.Add(node);
 
 
 
         }
-        #endregion private static void UpdateReportDefinitions(string cell, ReportDefinitions reportDefinitions, int maxExt, Dictionary<string, string> iter1, int ext)
+        #endregion private static void UpdateReportDefinitions(string reportId, ReportDefinitions reportDefinitions, int cellNumber, Dictionary<string, string> row, int fieldOffset)
 
         #endregion  GARPs methods
 
