@@ -18,7 +18,7 @@ public partial class ReportGenerator : IDisposable
         jsonReport.data = new List<Object>();
         jsonReport.Data = new List<ReportColumn>();
         var garp = new ReportColumn();
-        var gs = new List<ReportColumn>();
+        var columns = new List<ReportColumn>();
         var parent = new List<Object>();
         int[] parentCols = new int[1];
 
@@ -80,7 +80,7 @@ public partial class ReportGenerator : IDisposable
         string hF = _parm.F;
         string hC = _parm.C;
         string hT = _parm.T;
-        string hFile = _iledpg.ФАЙЛ;
+        string hFile = _posFileTag.ФАЙЛ;
 
         if (indexProcess == -1)
         {
@@ -130,29 +130,29 @@ public partial class ReportGenerator : IDisposable
             dt.CaseSensitive = true;
 
 
-            foreach (var rwr in reportDefinitions.reportDefinition)
+            foreach (var definition in reportDefinitions.reportDefinition)
             {
-                if (rwr.VISIBLE)
+                if (definition.VISIBLE)
                 {
                     DataRow rwnew = dt.NewRow();
-                    rwnew[_parm.CELL] = rwr.CELL;
-                    rwnew[_parm.CLAVE] = rwr.KEY;
-                    rwnew[_parm.TXT] = rwr.TXT.Length > 20 ? rwr.TXT.Substring(0,20) : rwr.TXT;
-                    rwnew[_parm.FONT] = rwr.Font;
-                    rwnew[_parm.TERM] = rwr.Terms;
-                    rwnew[_parm.SRC] = rwr.Source;
-                    rwnew[_parm.KD1] = rwr.KD1;
-                    rwnew[_parm.KD2] = rwr.KD2;
-                    rwnew[_parm.KD3] = rwr.KD3;
-                    rwnew[_parm.KD4] = rwr.KD4;
-                    rwnew[_parm.KD5] = rwr.KD5;
-                    rwnew[_parm.KD6] = rwr.KD6;
-                    rwnew[_parm.FX1] = rwr.FX1;
-                    rwnew[_parm.FX2] = rwr.FX2;
-                    rwnew[_parm.FX3] = rwr.FX3;
-                    rwnew[_parm.FX4] = rwr.FX4;
-                    rwnew[_parm.FX5] = rwr.FX5;
-                    rwnew[_parm.FX6] = rwr.FX6;
+                    rwnew[_parm.CELL] = definition.CELL;
+                    rwnew[_parm.CLAVE] = definition.KEY;
+                    rwnew[_parm.TXT] = definition.TXT.Length > 20 ? definition.TXT.Substring(0,20) : definition.TXT;
+                    rwnew[_parm.FONT] = definition.Font;
+                    rwnew[_parm.TERM] = definition.Terms;
+                    rwnew[_parm.SRC] = definition.Source;
+                    rwnew[_parm.KD1] = definition.KD1;
+                    rwnew[_parm.KD2] = definition.KD2;
+                    rwnew[_parm.KD3] = definition.KD3;
+                    rwnew[_parm.KD4] = definition.KD4;
+                    rwnew[_parm.KD5] = definition.KD5;
+                    rwnew[_parm.KD6] = definition.KD6;
+                    rwnew[_parm.FX1] = definition.FX1;
+                    rwnew[_parm.FX2] = definition.FX2;
+                    rwnew[_parm.FX3] = definition.FX3;
+                    rwnew[_parm.FX4] = definition.FX4;
+                    rwnew[_parm.FX5] = definition.FX5;
+                    rwnew[_parm.FX6] = definition.FX6;
                     dt.Rows.Add(rwnew);
                     if (!rwnew[_parm.KD3].ToString().Equals(string.Empty) && !rwnew[_parm.TXT].ToString().Equals(string.Empty))
                     {
@@ -165,33 +165,33 @@ public partial class ReportGenerator : IDisposable
                                     PageWidht = int.Parse(rwnew[_parm.FX5].ToString()) + int.Parse(rwnew[_parm.FX3].ToString());
                                 }
 
-                                ReportColumn iex = new ReportColumn()
+                                ReportColumn column = new ReportColumn()
                                 {
                                     KEY = int.Parse(rwnew[_parm.CELL].ToString()),
                                     TXT = rwnew[_parm.TXT].ToString(),
                                     DEL = _parm.D + rwnew[_parm.KD3].ToString()
                                 };
-                                iex.POS = $"1_INP_X1_F1_{hC}_{rwnew[_parm.FX4].ToString()}_{hF}_{rwnew[_parm.FX5].ToString()}_{hT}_{int.Parse(rwnew[_parm.CELL].ToString())}_{hFile}_{rwnew[_parm.SRC].ToString().Trim()}_";
+                                column.POS = $"1_INP_X1_F1_{hC}_{rwnew[_parm.FX4].ToString()}_{hF}_{rwnew[_parm.FX5].ToString()}_{hT}_{int.Parse(rwnew[_parm.CELL].ToString())}_{hFile}_{rwnew[_parm.SRC].ToString().Trim()}_";
 
 
 
-                                iex.Sort = rwnew[_parm.KD3].ToString() + _parm.SLS + rwnew[_parm.FX4].ToString() + _parm.SL + rwnew[_parm.FX5].ToString();
-                                iex.Format = rwnew[_parm.KD1].ToString();
-                                iex.Break = false;
-                                iex.Hold = false;
-                                iex.Summarize = false;
-                                iex.COL = int.Parse(rwnew[_parm.FX5].ToString());
-                                iex.ROW = int.Parse(rwnew[_parm.FX4].ToString());
-                                iex.Source = rwnew[_parm.SRC].ToString();
-                                iex.Part = rwnew[_parm.KD3].ToString();
-                                gs.Add(iex);
-                                parent.Add(iex);
+                                column.Sort = rwnew[_parm.KD3].ToString() + _parm.SLS + rwnew[_parm.FX4].ToString() + _parm.SL + rwnew[_parm.FX5].ToString();
+                                column.Format = rwnew[_parm.KD1].ToString();
+                                column.Break = false;
+                                column.Hold = false;
+                                column.Summarize = false;
+                                column.COL = int.Parse(rwnew[_parm.FX5].ToString());
+                                column.ROW = int.Parse(rwnew[_parm.FX4].ToString());
+                                column.Source = rwnew[_parm.SRC].ToString();
+                                column.Part = rwnew[_parm.KD3].ToString();
+                                columns.Add(column);
+                                parent.Add(column);
                             }
                         }
                     }
                 }
 
-                if (rwr.KEY.StartsWith(processCode + _parm.BL) && TextName.Equals(string.Empty))
+                if (definition.KEY.StartsWith(processCode + _parm.BL) && TextName.Equals(string.Empty))
                 {
                     if (processCode.StartsWith(_parm.GW))
                     {
@@ -203,8 +203,8 @@ public partial class ReportGenerator : IDisposable
                         TextIndex = processCode.Substring(2, 3);
                         TextName = TextIndex + _parm.SL + processCode.Substring(5);
                     }
-                    TextName = TextName + _parm.SLS + rwr.TXT;
-                    TextIndex = TextIndex + rwr.KD5;
+                    TextName = TextName + _parm.SLS + definition.TXT;
+                    TextIndex = TextIndex + definition.KD5;
                 }
             }
             UpdateCustomBuilderArray(ref slashes, ref dt, _parm.SRC, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
@@ -248,7 +248,7 @@ public partial class ReportGenerator : IDisposable
 
             jsonReport.preview = fullText;
             jsonReport.data = parent;
-            jsonReport.Data = gs;
+            jsonReport.Data = columns;
             jsonReport.Id = processCode;
             jsonReport.Name = TextName;
             jsonReport.Index = TextIndex;
@@ -301,29 +301,29 @@ public partial class ReportGenerator : IDisposable
             dt.CaseSensitive = true;
 
 
-            foreach (var rwr in reportDefinitions.reportDefinition)
+            foreach (var definition in reportDefinitions.reportDefinition)
             {
-                if (rwr.VISIBLE)
+                if (definition.VISIBLE)
                 {
                     DataRow rwnew = dt.NewRow();
-                    rwnew[_parm.CELL] = rwr.CELL;
-                    rwnew[_parm.CLAVE] = rwr.KEY;
-                    rwnew[_parm.TXT] = rwr.TXT.Length > 20 ? rwr.TXT.Substring(0, 20) : rwr.TXT;
-                    rwnew[_parm.FONT] = rwr.Font;
-                    rwnew[_parm.TERM] = rwr.Terms;
-                    rwnew[_parm.SRC] = rwr.Source;
-                    rwnew[_parm.KD1] = rwr.KD1;
-                    rwnew[_parm.KD2] = rwr.KD2;
-                    rwnew[_parm.KD3] = rwr.KD3;
-                    rwnew[_parm.KD4] = rwr.KD4;
-                    rwnew[_parm.KD5] = rwr.KD5;
-                    rwnew[_parm.KD6] = rwr.KD6;
-                    rwnew[_parm.FX1] = rwr.FX1;
-                    rwnew[_parm.FX2] = rwr.FX2;
-                    rwnew[_parm.FX3] = rwr.FX3;
-                    rwnew[_parm.FX4] = rwr.FX4;
-                    rwnew[_parm.FX5] = rwr.FX5;
-                    rwnew[_parm.FX6] = rwr.FX6;
+                    rwnew[_parm.CELL] = definition.CELL;
+                    rwnew[_parm.CLAVE] = definition.KEY;
+                    rwnew[_parm.TXT] = definition.TXT.Length > 20 ? definition.TXT.Substring(0, 20) : definition.TXT;
+                    rwnew[_parm.FONT] = definition.Font;
+                    rwnew[_parm.TERM] = definition.Terms;
+                    rwnew[_parm.SRC] = definition.Source;
+                    rwnew[_parm.KD1] = definition.KD1;
+                    rwnew[_parm.KD2] = definition.KD2;
+                    rwnew[_parm.KD3] = definition.KD3;
+                    rwnew[_parm.KD4] = definition.KD4;
+                    rwnew[_parm.KD5] = definition.KD5;
+                    rwnew[_parm.KD6] = definition.KD6;
+                    rwnew[_parm.FX1] = definition.FX1;
+                    rwnew[_parm.FX2] = definition.FX2;
+                    rwnew[_parm.FX3] = definition.FX3;
+                    rwnew[_parm.FX4] = definition.FX4;
+                    rwnew[_parm.FX5] = definition.FX5;
+                    rwnew[_parm.FX6] = definition.FX6;
                     dt.Rows.Add(rwnew);
                     if (!rwnew[_parm.KD3].ToString().Equals(string.Empty) && !rwnew[_parm.TXT].ToString().Equals(string.Empty) )
                     {
@@ -336,31 +336,31 @@ public partial class ReportGenerator : IDisposable
                                     PageWidht = int.Parse(rwnew[_parm.FX5].ToString()) + int.Parse(rwnew[_parm.FX3].ToString());
                                 }
 
-                                ReportColumn iex = new ReportColumn()
+                                ReportColumn column = new ReportColumn()
                                 {
                                     KEY = int.Parse(rwnew[_parm.CELL].ToString()),
                                     TXT = rwnew[_parm.TXT].ToString(),
                                     DEL = _parm.D + rwnew[_parm.KD3].ToString()
                                 };
-                                iex.POS = $"1_INP_X1_F1_{hC}_{rwnew[_parm.FX4].ToString()}_{hF}_{rwnew[_parm.FX5].ToString()}_{hT}_{int.Parse(rwnew[_parm.CELL].ToString())}_{hFile}_{rwnew[_parm.SRC].ToString().Trim()}_";
+                                column.POS = $"1_INP_X1_F1_{hC}_{rwnew[_parm.FX4].ToString()}_{hF}_{rwnew[_parm.FX5].ToString()}_{hT}_{int.Parse(rwnew[_parm.CELL].ToString())}_{hFile}_{rwnew[_parm.SRC].ToString().Trim()}_";
 
-                                iex.Sort = rwnew[_parm.KD3].ToString() + _parm.SLS + rwnew[_parm.FX4].ToString() + _parm.SL + rwnew[_parm.FX5].ToString();
-                                iex.Format = rwnew[_parm.KD1].ToString();
-                                iex.Break = false;
-                                iex.Hold = false;
-                                iex.Summarize = false;
-                                iex.COL = int.Parse(rwnew[_parm.FX5].ToString());
-                                iex.ROW = int.Parse(rwnew[_parm.FX4].ToString());
-                                iex.Source = rwnew[_parm.SRC].ToString();
-                                iex.Part = rwnew[_parm.KD3].ToString();
-                                gs.Add(iex);
-                                parent.Add(iex);
+                                column.Sort = rwnew[_parm.KD3].ToString() + _parm.SLS + rwnew[_parm.FX4].ToString() + _parm.SL + rwnew[_parm.FX5].ToString();
+                                column.Format = rwnew[_parm.KD1].ToString();
+                                column.Break = false;
+                                column.Hold = false;
+                                column.Summarize = false;
+                                column.COL = int.Parse(rwnew[_parm.FX5].ToString());
+                                column.ROW = int.Parse(rwnew[_parm.FX4].ToString());
+                                column.Source = rwnew[_parm.SRC].ToString();
+                                column.Part = rwnew[_parm.KD3].ToString();
+                                columns.Add(column);
+                                parent.Add(column);
                             }
                         }
                     }
                 }
 
-                if (rwr.KEY.StartsWith(processCode + _parm.BL) && TextName.Equals(string.Empty))
+                if (definition.KEY.StartsWith(processCode + _parm.BL) && TextName.Equals(string.Empty))
                 {
                     if (processCode.StartsWith(_parm.GW))
                     {
@@ -372,8 +372,8 @@ public partial class ReportGenerator : IDisposable
                         TextIndex = processCode.Substring(2, 3);
                         TextName = TextIndex + _parm.SL + processCode.Substring(5);
                     }
-                    TextName = TextName + _parm.SLS + rwr.TXT;
-                    TextIndex = TextIndex + rwr.KD5;
+                    TextName = TextName + _parm.SLS + definition.TXT;
+                    TextIndex = TextIndex + definition.KD5;
                 }
             }
             UpdateCustomBuilderArray(ref slashes, ref dt, _parm.SRC, PageWidht, TextPackage, IndexProcess, hC, hF, hFile, parentCols);
@@ -417,7 +417,7 @@ public partial class ReportGenerator : IDisposable
 
             jsonReport.preview = fullText;
             jsonReport.data = parent;
-            jsonReport.Data = gs;
+            jsonReport.Data = columns;
             jsonReport.Id = processCode;
             jsonReport.Name = TextName;
             jsonReport.Index = TextIndex;
@@ -434,7 +434,7 @@ public partial class ReportGenerator : IDisposable
         public const string NUMBER = "0", D = "D", SL = ".", SLS = ".", BL = "_MASTER", GW = "WB", GB = "MN", C = "C", F = "F", T = "T";
     }
 
-    private static class _iledpg
+    private static class _posFileTag
     {
         public const string ФАЙЛ = "FILE";
     }

@@ -20,16 +20,16 @@ namespace AlriTec
                 idx = 3;
             }
 
-            var f = new GarpDataSet();
+            var dataSet = new GarpDataSet();
 
-            f = await GarpTable.InitTableAsync(_socket, a.ho.쟓읺(), new List<string> { a.ho.쟄잴(), a.ho.쟄쟔(), a.ho.쟄쟙(), a.ho.쟍잰(), a.ho.쟍쟛(), a.ho.쟍잹(), a.ho.쟍쟐(), a.ho.쟍잃(), a.ho.쟍잠(), a.ho.쟍잷(), a.ho.쟍쟇(), a.ho.쟍쟷(), a.ho.쟍장(), a.ho.쟙쟶(), a.ho.쟍쟆(), a.ho.쟫잳(), a.ho.쟫잻(), a.ho.쟫잊(), a.ho.쟫인(), a.ho.쟫잌(), a.ho.쟍쟞(), a.ho.쟍잺(), a.ho.쟍쟅(), a.ho.쟍쟘(), a.ho.쟍일(), a.ho.쟍잂(), a.ho.쟍잙() });
-            f.SetRange(rootFolder ?? Utils.zerostr, rootFolder + Utils.maxstr);
+            dataSet = await GarpTable.InitTableAsync(_socket, a.ho.쟓읺(), new List<string> { a.ho.쟄잴(), a.ho.쟄쟔(), a.ho.쟄쟙(), a.ho.쟍잰(), a.ho.쟍쟛(), a.ho.쟍잹(), a.ho.쟍쟐(), a.ho.쟍잃(), a.ho.쟍잠(), a.ho.쟍잷(), a.ho.쟍쟇(), a.ho.쟍쟷(), a.ho.쟍장(), a.ho.쟙쟶(), a.ho.쟍쟆(), a.ho.쟫잳(), a.ho.쟫잻(), a.ho.쟫잊(), a.ho.쟫인(), a.ho.쟫잌(), a.ho.쟍쟞(), a.ho.쟍잺(), a.ho.쟍쟅(), a.ho.쟍쟘(), a.ho.쟍일(), a.ho.쟍잂(), a.ho.쟍잙() });
+            dataSet.SetRange(rootFolder ?? Utils.zerostr, rootFolder + Utils.maxstr);
 
-            await f.First();
+            await dataSet.First();
 
-            while (!f.Eof)
+            while (!dataSet.Eof)
             {
-                if (f.GetFieldByName(a.ho.쟄잴()).Value().EndsWith(a.ho.쟄쟉()))
+                if (dataSet.GetFieldByName(a.ho.쟄잴()).Value().EndsWith(a.ho.쟄쟉()))
                 {
                     if (folder != null)
                     {
@@ -44,17 +44,17 @@ namespace AlriTec
                     folder = new ReportGroup()
                     {
                         ParentId = rootFolder,
-                        NodeId = f.GetFieldByName(a.ho.쟄잴()).Value().Replace(a.ho.쟄쟉(), Utils.zerostr),
-                        Id = f.GetFieldByName(a.ho.쟄잴()).Value().Replace(a.ho.쟓쟤(), Utils.zerostr).Replace(a.ho.쟓쟑(), Utils.zerostr).Replace(a.ho.쟄쟉(), Utils.zerostr).Substring(idx),
-                        Name = f.GetFieldByName(a.ho.쟄쟔()).Value(),
+                        NodeId = dataSet.GetFieldByName(a.ho.쟄잴()).Value().Replace(a.ho.쟄쟉(), Utils.zerostr),
+                        Id = dataSet.GetFieldByName(a.ho.쟄잴()).Value().Replace(a.ho.쟓쟤(), Utils.zerostr).Replace(a.ho.쟓쟑(), Utils.zerostr).Replace(a.ho.쟄쟉(), Utils.zerostr).Substring(idx),
+                        Name = dataSet.GetFieldByName(a.ho.쟄쟔()).Value(),
                     };
                 }
                 else
                 {
-                    foreach (var child in (f.GetFieldByName(a.ho.쟄쟔()).Value() + f.GetFieldByName(a.ho.쟄쟙()).Value()).Select((c, i) => new { c, i }).GroupBy(g => g.i / reportCounter).Select(group => group.Select(elem => elem.c)).Select(s => new string(s.ToArray())))
+                    foreach (var child in (dataSet.GetFieldByName(a.ho.쟄쟔()).Value() + dataSet.GetFieldByName(a.ho.쟄쟙()).Value()).Select((c, i) => new { c, i }).GroupBy(g => g.i / reportCounter).Select(group => group.Select(elem => elem.c)).Select(s => new string(s.ToArray())))
                         folder?.Children.Add(child);
                 }
-                await f.Next();
+                await dataSet.Next();
             }
 
             if (folder != null)
@@ -85,20 +85,20 @@ namespace AlriTec
                 idx = 3;
             }
 
-            var f = new GarpDataSet();
+            var dataSet = new GarpDataSet();
 
-            f = await GarpTable.InitTableAsync(_socket, a.ho.쟓읺(), new List<string> { a.ho.쟄잴(), a.ho.쟄쟔(), a.ho.쟄쟙(), a.ho.쟍잰(), a.ho.쟍쟛(), a.ho.쟍잹(), a.ho.쟍쟐(), a.ho.쟍잃(), a.ho.쟍잠(), a.ho.쟍잷(), a.ho.쟍쟇(), a.ho.쟍쟷(), a.ho.쟍장(), a.ho.쟙쟶(), a.ho.쟍쟆(), a.ho.쟫잳(), a.ho.쟫잻(), a.ho.쟫잊(), a.ho.쟫인(), a.ho.쟫잌(), a.ho.쟍쟞(), a.ho.쟍잺(), a.ho.쟍쟅(), a.ho.쟍쟘(), a.ho.쟍일(), a.ho.쟍잂(), a.ho.쟍잙() });
-            f.SetRange(rootFolder ?? Utils.zerostr, rootFolder + Utils.maxstr);
-            f.bufferRead = true;
-            f.bufferReadCounter = 1;
+            dataSet = await GarpTable.InitTableAsync(_socket, a.ho.쟓읺(), new List<string> { a.ho.쟄잴(), a.ho.쟄쟔(), a.ho.쟄쟙(), a.ho.쟍잰(), a.ho.쟍쟛(), a.ho.쟍잹(), a.ho.쟍쟐(), a.ho.쟍잃(), a.ho.쟍잠(), a.ho.쟍잷(), a.ho.쟍쟇(), a.ho.쟍쟷(), a.ho.쟍장(), a.ho.쟙쟶(), a.ho.쟍쟆(), a.ho.쟫잳(), a.ho.쟫잻(), a.ho.쟫잊(), a.ho.쟫인(), a.ho.쟫잌(), a.ho.쟍쟞(), a.ho.쟍잺(), a.ho.쟍쟅(), a.ho.쟍쟘(), a.ho.쟍일(), a.ho.쟍잂(), a.ho.쟍잙() });
+            dataSet.SetRange(rootFolder ?? Utils.zerostr, rootFolder + Utils.maxstr);
+            dataSet.bufferRead = true;
+            dataSet.bufferReadCounter = 1;
 
-            await f.First();
+            await dataSet.First();
 
-            while (!f.Eof)
+            while (!dataSet.Eof)
             {
-                foreach (Dictionary<string, string> fr in f.bufferTable)
+                foreach (Dictionary<string, string> row in dataSet.bufferTable)
                 {
-                    if (fr[a.ho.쟄잴()].EndsWith(a.ho.쟄쟉()))
+                    if (row[a.ho.쟄잴()].EndsWith(a.ho.쟄쟉()))
                     {
                         if (folder != null)
                         {
@@ -113,20 +113,20 @@ namespace AlriTec
                         folder = new ReportGroup()
                         {
                             ParentId = rootFolder,
-                            NodeId = fr[a.ho.쟄잴()].Replace(a.ho.쟄쟉(), Utils.zerostr),
-                            Id = fr[a.ho.쟄잴()].Replace(a.ho.쟓쟤(), Utils.zerostr).Replace(a.ho.쟓쟑(), Utils.zerostr).Replace(a.ho.쟄쟉(), Utils.zerostr).Substring(idx),
-                            Name = fr[a.ho.쟄쟔()],
+                            NodeId = row[a.ho.쟄잴()].Replace(a.ho.쟄쟉(), Utils.zerostr),
+                            Id = row[a.ho.쟄잴()].Replace(a.ho.쟓쟤(), Utils.zerostr).Replace(a.ho.쟓쟑(), Utils.zerostr).Replace(a.ho.쟄쟉(), Utils.zerostr).Substring(idx),
+                            Name = row[a.ho.쟄쟔()],
                         };
                     }
                     else
                     {
-                        foreach (var child in (fr[a.ho.쟄쟔()] + fr[a.ho.쟄쟙()]).Select((c, i) => new { c, i }).GroupBy(g => g.i / reportCounter).Select(group => group.Select(elem => elem.c)).Select(s => new string(s.ToArray())))
+                        foreach (var child in (row[a.ho.쟄쟔()] + row[a.ho.쟄쟙()]).Select((c, i) => new { c, i }).GroupBy(g => g.i / reportCounter).Select(group => group.Select(elem => elem.c)).Select(s => new string(s.ToArray())))
                             folder?.Children.Add(child);
                     }
                 }
-                f.bufferRead = true;
-                f.bufferReadCounter = readCounter;
-                await f.Next();
+                dataSet.bufferRead = true;
+                dataSet.bufferReadCounter = readCounter;
+                await dataSet.Next();
             }
 
             if (folder != null)
@@ -149,17 +149,17 @@ namespace AlriTec
             reports.reportFont = new List<ReportFont>();
             var report = new ReportDefinition();
 
-            var f = new GarpDataSet();
+            var dataSet = new GarpDataSet();
 
-            f = await GarpTable.InitTableAsync(_socket, a.ho.쟓읺(), new List<string> { a.ho.쟄잴(), a.ho.쟄쟔(), a.ho.쟄쟙(), a.ho.쟍잰(), a.ho.쟍쟛(), a.ho.쟍잹(), a.ho.쟍쟐(), a.ho.쟍잃(), a.ho.쟍잠(), a.ho.쟍잷(), a.ho.쟍쟇(), a.ho.쟍쟷(), a.ho.쟍장(), a.ho.쟙쟶(), a.ho.쟍쟆(), a.ho.쟫잳(), a.ho.쟫잻(), a.ho.쟫잊(), a.ho.쟫인(), a.ho.쟫잌(), a.ho.쟍쟞(), a.ho.쟍잺(), a.ho.쟍쟅(), a.ho.쟍쟘(), a.ho.쟍일(), a.ho.쟍잂(), a.ho.쟍잙() }).ConfigureAwait(false);
+            dataSet = await GarpTable.InitTableAsync(_socket, a.ho.쟓읺(), new List<string> { a.ho.쟄잴(), a.ho.쟄쟔(), a.ho.쟄쟙(), a.ho.쟍잰(), a.ho.쟍쟛(), a.ho.쟍잹(), a.ho.쟍쟐(), a.ho.쟍잃(), a.ho.쟍잠(), a.ho.쟍잷(), a.ho.쟍쟇(), a.ho.쟍쟷(), a.ho.쟍장(), a.ho.쟙쟶(), a.ho.쟍쟆(), a.ho.쟫잳(), a.ho.쟫잻(), a.ho.쟫잊(), a.ho.쟫인(), a.ho.쟫잌(), a.ho.쟍쟞(), a.ho.쟍잺(), a.ho.쟍쟅(), a.ho.쟍쟘(), a.ho.쟍일(), a.ho.쟍잂(), a.ho.쟍잙() }).ConfigureAwait(false);
 
             try
             {
-                if (await f.Find(rootFolder + a.ho.쟄쟉()))
+                if (await dataSet.Find(rootFolder + a.ho.쟄쟉()))
                 {
-                    reports.PageFormat = f.GetFieldByName(a.ho.쟄쟙()).Value().Substring(0, 4).Trim();
+                    reports.PageFormat = dataSet.GetFieldByName(a.ho.쟄쟙()).Value().Substring(0, 4).Trim();
 
-                    report.KD5 = f.GetFieldByName(a.ho.쟍잃()).Value().Trim();
+                    report.KD5 = dataSet.GetFieldByName(a.ho.쟍잃()).Value().Trim();
                     reports.reportDefinition.Add(report);
 
                     if (Callback != null)

@@ -265,8 +265,8 @@ namespace AlriTec
 			if (!string.IsNullOrEmpty(codeEnterprise))
 			{
 				count = -1;
-				var codRepxx = codReport.Substring(0, 1).ToLower() + codReport.Substring(2);
-				garpDataSet.SetRange($"{codRepxx}00" + codeEnterprise, codRepxx + "Ö".PadRight(3, '9') + codeEnterprise);
+				var textKeyPrefix = codReport.Substring(0, 1).ToLower() + codReport.Substring(2);
+				garpDataSet.SetRange($"{textKeyPrefix}00" + codeEnterprise, textKeyPrefix + "Ö".PadRight(3, '9') + codeEnterprise);
 				await garpDataSet.First();
 
 				while (!garpDataSet.Eof)

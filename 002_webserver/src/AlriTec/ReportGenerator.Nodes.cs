@@ -34,10 +34,10 @@ namespace AlriTec
             var children = new List<ReportNode>();
             var node = new ReportNode();
             var mappedNode = new ReportNode();
-            var level2 = new ReportNode();
-            var lst1 = new List<ReportNode>();
-            var lst2 = new List<ReportNode>();
-            var lst3 = new List<ReportNode>();
+            var child = new ReportNode();
+            var firstFolders = new List<ReportNode>();
+            var secondFolders = new List<ReportNode>();
+            var folderChildren = new List<ReportNode>();
             var level1Name = string.Empty;
             var dt = new GarpDataSet();
             var dt2 = new GarpDataSet();
@@ -47,7 +47,7 @@ namespace AlriTec
             if (string.IsNullOrEmpty(parentId))
             {
                 // First group of folders
-                lst1 = new List<ReportNode>();
+                firstFolders = new List<ReportNode>();
                 dt.SetRange(F_RANGE1_FROM, F_RANGE1_TO);
                 await dt.First();
                 while (!dt.Eof)
@@ -61,14 +61,14 @@ namespace AlriTec
                         ChildrenLoaded = false
                     };
                     level1Name = dt.GetFieldByName(F_STATCODE).Value().Replace(F_SRCH_COMMA, F_SRCH_N);
-                    lst3 = new List<ReportNode>();
+                    folderChildren = new List<ReportNode>();
                     dt2.SetRange(F_SRCH_PREFIX1 + level1Name, F_SRCH_PREFIX1 + level1Name + DATA_LIMIT_VALUE);
                     await dt2.First();
                     while (!dt2.Eof)
                     {
                         if (dt2.GetFieldByName(F_STATCODE).Value().EndsWith(F_SRCH_END))
                         {
-                            level2 = new ReportNode
+                            child = new ReportNode
                             {
                                 NodeId = dt2.GetFieldByName(F_STATCODE).Value().Replace(F_SRCH_END, F_SRCH_N),
                                 Id = dt2.GetFieldByName(F_STATCODE).Value().Replace(F_SRCH_PREFIX1, F_SRCH_N).Replace(F_SRCH_END, F_SRCH_N).Substring(2),
@@ -76,17 +76,17 @@ namespace AlriTec
                                 Children = new List<ReportNode>(),
                                 ChildrenLoaded = false
                             };
-                            lst3.Add(level2);
+                            folderChildren.Add(child);
                         }
                         await dt2.Next();
                     }
-                    node.Children = lst3;
-                    lst1.Add(node);
+                    node.Children = folderChildren;
+                    firstFolders.Add(node);
                     await dt.Next();
                 }
 
                 // Second group of folders
-                lst2 = new List<ReportNode>();
+                secondFolders = new List<ReportNode>();
                 dt.SetRange(F_RANGE2_FROM, F_RANGE2_TO);
                 await dt.First();
                 while (!dt.Eof)
@@ -100,14 +100,14 @@ namespace AlriTec
                         ChildrenLoaded = false
                     };
                     level1Name = dt.GetFieldByName(F_STATCODE).Value().Replace(F_SRCH_ALL, F_SRCH_N);
-                    lst3 = new List<ReportNode>();
+                    folderChildren = new List<ReportNode>();
                     dt2.SetRange(F_SRCH_PREFIX2 + level1Name, F_SRCH_PREFIX2 + level1Name + DATA_LIMIT_VALUE);
                     await dt2.First();
                     while (!dt2.Eof)
                     {
                         if (dt2.GetFieldByName(F_STATCODE).Value().EndsWith(F_SRCH_END))
                         {
-                            level2 = new ReportNode
+                            child = new ReportNode
                             {
                                 NodeId = dt2.GetFieldByName(F_STATCODE).Value().Replace(F_SRCH_END, F_SRCH_N),
                                 Id = dt2.GetFieldByName(F_STATCODE).Value().Replace(F_SRCH_PREFIX2, F_SRCH_N).Replace(F_SRCH_END, F_SRCH_N).Substring(3),
@@ -115,12 +115,12 @@ namespace AlriTec
                                 Children = new List<ReportNode>(),
                                 ChildrenLoaded = false
                             };
-                            lst3.Add(level2);
+                            folderChildren.Add(child);
                         }
                         await dt2.Next();
                     }
-                    node.Children = lst3;
-                    lst2.Add(node);
+                    node.Children = folderChildren;
+                    secondFolders.Add(node);
                     await dt.Next();
                 }
 
@@ -129,7 +129,7 @@ namespace AlriTec
                     NodeId = F_SRCH_COMMA,
                     Id = F_SRCH_N,
                     Name = F_SRCH_N,
-                    Children = lst1,
+                    Children = firstFolders,
                     ChildrenLoaded = false,
                 };
                 children.Add(node);
@@ -138,7 +138,7 @@ namespace AlriTec
                     NodeId = F_SRCH_ALL,
                     Id = F_SRCH_N,
                     Name = F_SRCH_N,
-                    Children = lst2,
+                    Children = secondFolders,
                     ChildrenLoaded = false,
                 };
                 children.Add(node);

@@ -265,8 +265,8 @@ namespace AlriTec
 
                 definitionCounter = -1; // setting -1 for the start counting at 0
 
-                string l09ck = programName.Substring(0, 1).ToLower() + programName.Substring(2);
-                dataSet.SetRange(l09ck + "Ö" + textPackageId, l09ck + "".PadRight(3, '9') + textPackageId);
+                string textKeyPrefix = programName.Substring(0, 1).ToLower() + programName.Substring(2);
+                dataSet.SetRange(textKeyPrefix + "Ö" + textPackageId, textKeyPrefix + "".PadRight(3, '9') + textPackageId);
                 dataSet.bufferRead = true;
                 dataSet.bufferReadCounter = 1;
                 await dataSet.First();
