@@ -35,8 +35,8 @@ namespace AlriTec {
         public async Task<byte[]> GetImage2(string id)
         {
             byte[] result = null;
-            string[] t = [".jpg", ".png", ".svg", ".bmp"];
-            foreach (string element in t)
+            string[] extensions = [".jpg", ".png", ".svg", ".bmp"];
+            foreach (string element in extensions)
             {
                 result = null;
                 short filenumber = await OpenServerFile("" + id + element, true).ConfigureAwait(true);
@@ -60,18 +60,18 @@ namespace AlriTec {
         public async Task<byte[]> GetImage(string id)
         {
             byte[] result = null;
-            string[] t = [".jpg", ".png", ".svg", ".bmp"];
+            string[] extensions = [".jpg", ".png", ".svg", ".bmp"];
             short filenumber = -1;
-            string filen;
-            foreach (string element in t)
+            string fileName;
+            foreach (string element in extensions)
             {
                 result = null;
-                filen = path + socket.OSGarpDirectorySeparator + "" + id + element;
+                fileName = path + socket.OSGarpDirectorySeparator + "" + id + element;
                 FileOpenPackage openfile = new();
                 try
                 {
                     openfile.setBol(socket.company);
-                    openfile.SetFNM(filen);
+                    openfile.SetFNM(fileName);
                     await socket.TransactAsync(openfile, openfile).ConfigureAwait(true);
                     filenumber = openfile.GetFileNo();
                 }
@@ -85,16 +85,16 @@ namespace AlriTec {
                     FileReadPackage readpack = new();
                     readpack.setBol(socket.company);
                     readpack.setFNR(filenumber);
-                    readpack.SetFNM(filen);
-                    using MemoryStream msr = new();
+                    readpack.SetFNM(fileName);
+                    using MemoryStream stream = new();
                     do
                     {
                         await socket.TransactAsync(readpack, readpack).ConfigureAwait(true);
                         if (readpack.sucBUF != null && readpack.sucBUF.Length > 0)
-                            msr.Write(readpack.sucBUF, 0, readpack.sucBUF.Length);
+                            stream.Write(readpack.sucBUF, 0, readpack.sucBUF.Length);
                     } while (readpack.sucBUF != null && readpack.sucBUF.Length > 0);
 
-                    result = msr.ToArray();
+                    result = stream.ToArray();
                     await CloseServerFile(filenumber);
                     fileType = element;
                     break;
@@ -131,8 +131,8 @@ namespace AlriTec {
             GarpDataSet gds = await GarpTable.InitTableAsync(socket, "paths", new List<string> { "PATH_TYPE", "PATH_PATH", "PATH_PATHT", "PATH_ID" }).ConfigureAwait(true);
             if (await gds.Find("0-0-0-44-" + socket.company).ConfigureAwait(true))
             {
-                string s = gds.GetFieldByName("PATH_ID").Value();
-                if (await gds.Find("0-0-0-44-" + socket.company + s).ConfigureAwait(true))
+                string pathId = gds.GetFieldByName("PATH_ID").Value();
+                if (await gds.Find("0-0-0-44-" + socket.company + pathId).ConfigureAwait(true))
                 {
                     path = gds.GetFieldByName("PATH_PATH").Value().Trim();
                     path = path + gds.GetFieldByName("PATH_PATHT").Value().Trim();
@@ -146,10 +146,10 @@ namespace AlriTec {
             GarpDataSet gds = await GarpTable.InitTableAsync(socket, "paths", new List<string> { "PATH_PATH", "PATH_PATHT", "PATH_TYPNAM" });
             if (await gds.FindKey("0-0-0-44-" + socket.company))
             {
-                string ty = "PICTURES";
+                string typeName = "PICTURES";
                 if (await gds.FindKey("0-0-0-44-" + socket.company) && !string.IsNullOrEmpty(gds.GetFieldByName("PATH_TYPNAM").Value()))
-                    ty = "";
-                if (await gds.FindKey("0-0-0-44-" + socket.company + ty) && !string.IsNullOrEmpty(gds.GetFieldByName("PATH_TYPNAM").Value()))
+                    typeName = "";
+                if (await gds.FindKey("0-0-0-44-" + socket.company + typeName) && !string.IsNullOrEmpty(gds.GetFieldByName("PATH_TYPNAM").Value()))
                 {
                     path = gds.GetFieldByName("PATH_PATH").Value().Trim();
                     path = path + gds.GetFieldByName("PATH_PATHT").Value().Trim();
@@ -179,10 +179,10 @@ namespace AlriTec {
         public async Task CloseServerFile(short filenumber)
         {
 
-            FileClosePackage file_cls = new();
-            file_cls.setBol(socket.company);
-            file_cls.setFNR(filenumber);
-            await socket.TransactAsync(file_cls, file_cls).ConfigureAwait(true);
+            FileClosePackage closePackage = new();
+            closePackage.setBol(socket.company);
+            closePackage.setFNR(filenumber);
+            await socket.TransactAsync(closePackage, closePackage).ConfigureAwait(true);
         }
 
         public async Task<int> GetServerFileSize(string filename, bool relative)
@@ -194,31 +194,31 @@ namespace AlriTec {
                     filename = path + socket.OSGarpDirectorySeparator + filename;
                 FileOpenPackage openfile = new();
 
-                FileLengthPackage flp = new();
+                FileLengthPackage lengthPackage = new();
 
                 openfile.si0Fn1 = 0x43;
                 openfile.si0Fn2 = 0x5A;
-                byte[] fnbin;
+                byte[] nameBytes;
                 try
                 {
-                    fnbin = Utils.CpISO8859Encoding.GetBytes(filename);
+                    nameBytes = Utils.CpISO8859Encoding.GetBytes(filename);
                 }
                 catch (Exception ei)
                 {
-                    fnbin = Utils.Utf8Encoding.GetBytes(filename);
+                    nameBytes = Utils.Utf8Encoding.GetBytes(filename);
                     Console.WriteLine("Bład przy ładowaniu pliku : " + ei.Message);
                 }
-                Array.Copy(fnbin, 0, openfile.sicFNM, 0, fnbin.Length);
-                GarpUtilities.Fill(openfile.sicFNM, fnbin.Length, openfile.sicFNM.Length, (byte)0x20);
+                Array.Copy(nameBytes, 0, openfile.sicFNM, 0, nameBytes.Length);
+                GarpUtilities.Fill(openfile.sicFNM, nameBytes.Length, openfile.sicFNM.Length, (byte)0x20);
 
                 openfile.FillBlankRight(socket.company, openfile.si0Bol);
 
                 openfile.sicFMO = 0x01;
 
-                await socket.TransactAsync(openfile, flp).ConfigureAwait(true);
+                await socket.TransactAsync(openfile, lengthPackage).ConfigureAwait(true);
 
-                result = flp.iLgd;
-                flp = null;
+                result = lengthPackage.iLgd;
+                lengthPackage = null;
 
             }
             catch (Exception eg)
@@ -237,15 +237,15 @@ namespace AlriTec {
                 byte[] asbyte = Array.Empty<byte>();
                 readpack.setBol(socket.company);
                 readpack.setFNR(filenumber);
-                using MemoryStream msr = new();
+                using MemoryStream stream = new();
                 do
                 {
                     await socket.TransactAsync(readpack, readpack).ConfigureAwait(true);
                     if (readpack.sucBUF != null && readpack.sucBUF.Length > 0)
-                        msr.Write(readpack.sucBUF, 0, readpack.sucBUF.Length);
+                        stream.Write(readpack.sucBUF, 0, readpack.sucBUF.Length);
                 } while (readpack.sucBUF != null && readpack.sucBUF.Length > 0);
 
-                asbyte = msr.ToArray();
+                asbyte = stream.ToArray();
                 return asbyte;
             }
             catch (Exception es)
@@ -301,8 +301,8 @@ namespace AlriTec {
                     }
                     if (fileName.EndsWith(".encr"))
                     {
-                        McCrypto mcp = new McCrypto();
-                        mcp.decrypt(result);
+                        McCrypto crypto = new McCrypto();
+                        crypto.decrypt(result);
                     }
                 }
             }
