@@ -1,9 +1,8 @@
-// The plug-ins' string table: the obfuscator moved the string literals of both plug-ins into this class
-// (one parameterless method per literal). Rebuilt from the callers: each value is inferred from how the
-// code that calls it uses the string.
+// The plug-ins' string table: the string literals of both plug-ins, one parameterless method per literal,
+// called by the code that uses the string.
 using MudBlazor;
 
-#pragma warning disable CS8981 // lower-case type name: the obfuscator's name, kept for the callers
+#pragma warning disable CS8981 // lower-case type name: the name its callers use
 
 namespace a
 {
@@ -28,7 +27,7 @@ namespace a
         public static string 쟄읽() => "{file}";
         public static string 잶() => "{cell}";
 
-        // Nav menu entry of the Report plug-in (TranslateReport/Registration.cs)
+        // Nav menu entry of the Report plug-in (Registration.cs)
         public static string 잤() => "Reports";
         public static string 쟣() => Icons.Material.Filled.Assessment;
         public static string 잜() => "report.favorite";
@@ -60,7 +59,7 @@ namespace a
         public static string 잴쟱() => "Login failed: wrong password";
         public static string 잴쟋() => "Login failed: maximum number of users reached: ";
 
-        // AlriTecTable (GarpTable/GarpFilter/GarpField): error log format, comparison symbols, filter slot names 10-12, ToString fragments
+        // GarpTable.cs (GarpTable/GarpFilter/GarpField): error log format, comparison symbols, filter slot names 10-12, ToString fragments
         public static string 잴쟬() => "{0}.{1}: {2}";
         public static string 잴쟃() => "<=,>=,<>,=,<,>";
         public static string 쟍잮() => "<=";
@@ -100,7 +99,7 @@ namespace a
         public static string 쟄잤() => "yyyyMMddHHmmss";
         public static string 쟄쟣() => "System.String";
 
-        // Report catalogue in the ERP (Services/ReportGenerator.cs): data source and its 27 fields (same ids as 001's PP1008 list)
+        // Report catalogue in the ERP (ReportGenerator's tree and folder readers): data source and its 27 fields (same ids as 001's PP1008 list)
         public static string 쟓읺() => "PP10";
         public static string 쟄잴() => "1020";
         public static string 쟄쟔() => "1030";
