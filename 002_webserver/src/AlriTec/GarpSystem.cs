@@ -53,7 +53,7 @@ public class GarpSystem
     }
     public async Task AutoLogin(String UID, string UNM, string TRM, string MXU)
     {
-        String devicename = Environment.MachineName.ToString();
+        String devicename = Environment.MachineName;
 
         if (string.IsNullOrEmpty(UNM))
            UNM = 잴쟑();
@@ -242,9 +242,9 @@ public class GarpSystem
                 iLgd = reader.ReadInt16();
                 if (cBuf == null || cBuf.Length != (si0Lgd - 47))
                 {
-                    cBuf = new byte[(int)iLgd];
+                    cBuf = new byte[iLgd];
                 }
-                cBuf = reader.ReadBytes((int)iLgd);
+                cBuf = reader.ReadBytes(iLgd);
             }
         }
     }

@@ -19,8 +19,8 @@ public static class GarpUtilities
     {
         MemoryStream ms = (MemoryStream)stream.BaseStream;
         int pos = (int)ms.Position;
-        byte[] vairbles = new byte[(int)ms.Length - pos];
-        stream.Read(vairbles, 0, vairbles.Length);
-        return vairbles;
+        byte[] remaining = new byte[(int)ms.Length - pos];
+        stream.Read(remaining, 0, remaining.Length);
+        return remaining;
     }
 }

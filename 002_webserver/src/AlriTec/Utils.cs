@@ -51,7 +51,7 @@ public static class Utils
         DirectoryInfo rootDir = source.Root;
         List<string> list = new List<string>();
         for (DirectoryInfo di = source; di != null && di.FullName != rootDir.FullName; di = di.Parent)
-            list.Add(di.FullName.ToString());
+            list.Add(di.FullName);
         list.Reverse();
         return list;
     }

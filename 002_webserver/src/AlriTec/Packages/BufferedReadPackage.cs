@@ -70,7 +70,7 @@ namespace AlriTec.Packages
                     this.resultKey = reader.ReadBytes(this.key1.Length);
                     this.resultFieldCount = reader.ReadInt16();
 
-                    int n = (int)this.recordCount;
+                    int n = this.recordCount;
                     dataReceived = n;
                     this.records = new AlriTec.tabBufferedReadDataSourceFieldPackage[n];
                     for (int i = 0; i < n; i ++) {
@@ -104,7 +104,7 @@ namespace AlriTec.Packages
                             this.records[i].sunTab[j].sunFl2 = reader.ReadByte();
                             this.records[i].sunTab[j].sunFnr = reader.ReadInt16();
                             this.records[i].sunTab[j].sunLgd = reader.ReadInt16();
-                            this.records[i].sunTab[j].sunFlt = reader.ReadBytes((int)this.records[i].sunTab[j].sunLgd);
+                            this.records[i].sunTab[j].sunFlt = reader.ReadBytes(this.records[i].sunTab[j].sunLgd);
                         }
                         dataReceived--;
                     }
@@ -163,7 +163,7 @@ namespace AlriTec.Packages
 				writer.Write(this.writeFlag2);
 				writer.Write(this.key);
 				writer.Write(this.bufferMode);
-				writer.Write(this.data, 0, (int)this.dataLength);
+				writer.Write(this.data, 0, this.dataLength);
 			}
 		}
 

@@ -74,7 +74,7 @@ namespace AlriTec.Packages
 					this.resultFields[i].sunFl2	= reader.ReadByte();   
 					this.resultFields[i].sunFnr	= reader.ReadInt16();  
 					this.resultFields[i].sunLgd	= reader.ReadInt16();  
-					this.resultFields[i].sunFlt	= reader.ReadBytes((int)this.resultFields[i].sunLgd);
+					this.resultFields[i].sunFlt	= reader.ReadBytes(this.resultFields[i].sunLgd);
 				}
 			}
 		}
