@@ -44,10 +44,10 @@ namespace AlriTec
 				{
 					count++;
 					Visible = 0;
-					AddReportDefinition(codReport, reportDefinitions, count, garpDataSet, Visible);
+					UpdateReportDefinitions(codReport, reportDefinitions, count, garpDataSet, Visible);
 					count++;
 					Visible = 6;
-					AddReportDefinition(codReport, reportDefinitions, count, garpDataSet, Visible);
+					UpdateReportDefinitions(codReport, reportDefinitions, count, garpDataSet, Visible);
 				}
 
 				if (garpDataSet.GetFieldByName("DESCR").Value().Replace(codReport, "Ö").Trim().Equals("PAGE"))
@@ -265,8 +265,8 @@ namespace AlriTec
 			if (!string.IsNullOrEmpty(codeEnterprise))
 			{
 				count = -1;
-				var codRepxx = codReport.Substring(0, 1).ToLower() + codReport.Substring(2);
-				garpDataSet.SetRange($"{codRepxx}00" + codeEnterprise, codRepxx + "Ö".PadRight(3, '9') + codeEnterprise);
+				var textKeyPrefix = codReport.Substring(0, 1).ToLower() + codReport.Substring(2);
+				garpDataSet.SetRange($"{textKeyPrefix}00" + codeEnterprise, textKeyPrefix + "Ö".PadRight(3, '9') + codeEnterprise);
 				await garpDataSet.First();
 
 				while (!garpDataSet.Eof)
