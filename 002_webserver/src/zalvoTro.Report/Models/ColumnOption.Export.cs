@@ -7,23 +7,4 @@ namespace zalvoTro.Report.Models
         public string? Filter { get; set; }
         public string? Field { get; set; } // the data source's field the column shows
     }
-
-    public partial class UserReportViews
-    {
-        // report id -> the view opened first
-        public Dictionary<string, string> DefaultViews { get; set; } = [];
-    }
-}
-
-namespace AlriTec
-{
-    public partial class ReportGenerator
-    {
-        public partial class ReportColumn
-        {
-            public string Id => KEY.ToString();
-            public bool DISPLAY { get; set; } = true;
-            public string MATCH { get; set; } = "";
-        }
-    }
 }
