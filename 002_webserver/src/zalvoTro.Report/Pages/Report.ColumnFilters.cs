@@ -65,10 +65,10 @@ public partial class Report : ComponentBase, IDisposable
     private async Task DeleteReport()
     {
         var answer = await CalledFromDialogService.ShowMessageBox(
-                잿("DeleteReportTitle"),
-                (MarkupString)잿("DeleteReportText"),
-                잿("DeleteText"),
-                잿("CancelText"),
+                Localize("DeleteReportTitle"),
+                (MarkupString)Localize("DeleteReportText"),
+                Localize("DeleteText"),
+                Localize("CancelText"),
                 null,
                 new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Small }
             );
@@ -82,7 +82,7 @@ public partial class Report : ComponentBase, IDisposable
 
                 await InvokeAsync(StateHasChanged);
 
-                Snackbar.Add(잿("DeleteResult"), Severity.Success);
+                Snackbar.Add(Localize("DeleteResult"), Severity.Success);
             }
         }
     }

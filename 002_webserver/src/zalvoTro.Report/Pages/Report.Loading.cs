@@ -33,16 +33,16 @@ public partial class Report : ComponentBase, IDisposable
         displayedRows = dataRows;
 
         // 필터
-        displayedRows = displayedRows.Where(잕).ToList();
+        displayedRows = displayedRows.Where(IsDataRow).ToList();
 
         if (!string.IsNullOrWhiteSpace(searchText))
         {
-            displayedRows = displayedRows.Where(쟊).ToList();
+            displayedRows = displayedRows.Where(MatchesSearch).ToList();
         }
 
         if (extensionDataGridColumnFilter.Any())
         {
-            displayedRows = displayedRows.Where(잿).ToList();
+            displayedRows = displayedRows.Where(MatchesColumnFilters).ToList();
         }
 
         // 정렬
@@ -72,7 +72,7 @@ public partial class Report : ComponentBase, IDisposable
         // 하위 요약행 생성 및 배치
         var rows = displayedRows.Where(row => !row.IsSummaryRow).ToList();
 
-        var tasks = 쟓();
+        var tasks = GetSumColumns();
 
         if (groupedColumnIds.Any())
         {
@@ -101,7 +101,7 @@ public partial class Report : ComponentBase, IDisposable
                     // 그룹별 요약행 추가
                     if (groupedColumnIds.Count > 0)
                     {
-                        var groupSummary = 잿(group, tasks);
+                        var groupSummary = CreateSummaryRow(group, tasks);
                         if (groupSummary != null) items.Add(groupSummary);
                     }
                 }
@@ -110,7 +110,7 @@ public partial class Report : ComponentBase, IDisposable
             // 전체 요약행은 현재 페이지가 마지막 페이지일 때만 출력
             if (rows.Any())
             {
-                var totalSummary = 잿(rows, tasks);
+                var totalSummary = CreateSummaryRow(rows, tasks);
                 if (totalSummary != null)
                     items.Add(totalSummary);
             }
@@ -191,7 +191,7 @@ public partial class Report : ComponentBase, IDisposable
     {
         if (string.IsNullOrWhiteSpace(viewName) || !userReportViews.Reports.TryGetValue(reportModel.Id, out var views) || !views.TryGetValue(viewName, out var view))
             return;
-        잿(new List<string>(view.SelectedColumns));
+        SetVisibleColumns(new List<string>(view.SelectedColumns));
         extensionDataGridColumnFilter = view.ActiveFilters.Select(filter => new ColumnFilter
         {
             ColumnId = filter.ColumnId,
@@ -213,29 +213,29 @@ public partial class Report : ComponentBase, IDisposable
 
         await NonMudDataGridRef.ReloadServerData();
 
-        Snackbar.Add(잿(a.ho.쟙잗()).Replace(a.ho.쟫장(), viewName), Severity.Success);
+        Snackbar.Add(Localize(a.ho.쟙잗()).Replace(a.ho.쟫장(), viewName), Severity.Success);
     }
 
     private async Task CloseViewDialogAsync()
     {
-        쟴잵 = false;
+        _showViewDialog = false;
         await InvokeAsync(StateHasChanged);
     }
 
     private async Task ConfirmViewDialogAsync()
     {
-        if (!string.IsNullOrWhiteSpace(쟴잷))
+        if (!string.IsNullOrWhiteSpace(_selectedViewDialogName))
         {
-            await ApplyViewAsync(쟴잷);
+            await ApplyViewAsync(_selectedViewDialogName);
         }
 
-        쟴잵 = false;
+        _showViewDialog = false;
         await InvokeAsync(StateHasChanged);
     }
 
     private async Task CloseDialogAsync()
     {
-        쟴쟇 = false;
+        _showDialog = false;
         await InvokeAsync(StateHasChanged);
     }
 }

@@ -26,10 +26,10 @@ public partial class Report
 
     private MudDataGrid<DynamicRow>? NonMudDataGridRef;
     private Dictionary<string, int> columnLogicalOperators = new();
-    private bool 쟴잹;
-    private bool 쟴잵;
-    private string 쟴잷 = "";
-    private bool 쟴쟇;
+    private bool _showHelpDrawer;
+    private bool _showViewDialog;
+    private string _selectedViewDialogName = "";
+    private bool _showDialog;
     private bool ColumnPopoverOpen;
     private bool _showColumnsPanel;
     private bool _isMaximized;
@@ -52,7 +52,7 @@ public partial class Report
 
     public Report()
     {
-        scope = new RenderScope { 쟔잉 = this };
+        scope = new RenderScope { Page = this };
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder b)
@@ -65,7 +65,7 @@ public partial class Report
             c.AddComponentParameter(4, "ChildContent", (RenderFragment)(p =>
             {
                 p.OpenComponent<MudExpansionPanel>(5);
-                p.AddComponentParameter(6, "Text", string.IsNullOrEmpty(reportTitle) ? 잿("SUI_Report_NoReport") : reportTitle);
+                p.AddComponentParameter(6, "Text", string.IsNullOrEmpty(reportTitle) ? Localize("SUI_Report_NoReport") : reportTitle);
                 p.AddComponentParameter(7, "Expanded", true);
                 p.AddComponentParameter(8, "ChildContent", (RenderFragment)scope.BuildSettingsPanel);
                 p.CloseComponent();
@@ -88,7 +88,7 @@ public partial class Report
                     ToolbarButton(t, 223, Icons.Material.Filled.PictureAsPdf, "SUI_Report_ExportPdf", ExportPdf);
                 if (_buttonJson)
                     ToolbarButton(t, 224, Icons.Material.Filled.DataObject, "SUI_Report_ExportJson", ExportJson);
-                ToolbarButton(t, 225, Icons.Material.Filled.Help, "SUI_Report_Help", () => 쟴잹 = true);
+                ToolbarButton(t, 225, Icons.Material.Filled.Help, "SUI_Report_Help", () => _showHelpDrawer = true);
             }));
             c.CloseComponent();
             c.OpenComponent<MudPopover>(150);
@@ -129,16 +129,16 @@ public partial class Report
             c.AddComponentParameter(504, "RowStyleFunc", new Func<DynamicRow, int, string>(NonMudDataGridRenderCellColor));
             c.AddComponentParameter(505, "Height", _isMaximized ? "calc(100vh - 160px)" : "");
             c.AddComponentParameter(506, "FixedHeader", true);
-            c.AddComponentParameter(511, "PagerContent", (RenderFragment)scope.잼);
-            c.AddComponentReferenceCapture(512, scope.잿);
+            c.AddComponentParameter(511, "PagerContent", (RenderFragment)scope.RenderPagerContent);
+            c.AddComponentReferenceCapture(512, scope.CaptureGrid);
             c.CloseComponent();
             c.OpenComponent<MudDrawer>(568);
-            c.AddComponentParameter(569, "Open", 쟴잹);
-            c.AddComponentParameter(570, "OpenChanged", EventCallback.Factory.Create<bool>(this, scope.잿));
+            c.AddComponentParameter(569, "Open", _showHelpDrawer);
+            c.AddComponentParameter(570, "OpenChanged", EventCallback.Factory.Create<bool>(this, scope.SetHelpDrawerOpen));
             c.AddComponentParameter(571, "Anchor", Anchor.End);
             c.AddComponentParameter(572, "Variant", DrawerVariant.Temporary);
             c.AddComponentParameter(573, "Width", "420px");
-            c.AddComponentParameter(574, "ChildContent", (RenderFragment)scope.쟛);
+            c.AddComponentParameter(574, "ChildContent", (RenderFragment)scope.RenderHelpDrawer);
             c.CloseComponent();
         }));
         b.CloseComponent();
@@ -153,7 +153,7 @@ public partial class Report
         t.AddComponentParameter(3, "Size", Size.Small);
         t.AddComponentParameter(4, "Disabled", isLoading && isReportModelLoading);
         t.AddComponentParameter(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, onClick));
-        t.AddComponentParameter(6, "ChildContent", (RenderFragment)(x => x.AddContent(7, 잿(key))));
+        t.AddComponentParameter(6, "ChildContent", (RenderFragment)(x => x.AddContent(7, Localize(key))));
         t.CloseComponent();
         t.CloseRegion();
     }
@@ -193,7 +193,7 @@ public partial class Report
         SetLoading(false);
         if (string.IsNullOrEmpty(reportModel.Id))
         {
-            statusText = 잿("SUI_Report_NoReport");
+            statusText = Localize("SUI_Report_NoReport");
             isReportModelLoading = false;
             await InvokeAsync(StateHasChanged);
             return;
@@ -217,7 +217,7 @@ public partial class Report
         if (columnOptions.Count == 0) // the definition's cells
             columnOptions = reportModel.Data.Select(c => new ColumnOption { Id = c.Id, Name = string.IsNullOrWhiteSpace(c.TXT) ? c.Id : c.TXT, Format = c.Format, IsSelected = true, Export = true }).ToList();
         isReportModelLoading = false;
-        statusText = 잿(a.ho.쟙쟟());
+        statusText = Localize(a.ho.쟙쟟());
         await InvokeAsync(StateHasChanged);
         if (userReportViews.DefaultViews.TryGetValue(reportModel.Id, out var defaultView))
             await ApplyViewAsync(defaultView);
@@ -240,7 +240,7 @@ public partial class Report
     }
 
     // the localiser and the generator's message callback
-    private string 잿(string text) => CalledFromLanguageService.Get(text) is { Length: > 0 } value && value != "N/A" ? value : text;
+    private string Localize(string text) => CalledFromLanguageService.Get(text) is { Length: > 0 } value && value != "N/A" ? value : text;
     private void Localized(ref string message) => statusText = message;
 
     private void SetLoading(bool busy)
@@ -258,7 +258,7 @@ public partial class Report
     private bool NeedsAnswer(string question) => IsQuestionLocked(question);
     private Dictionary<string, string> dialogs => userDialogAnswers.Reports.GetValueOrDefault(reportModel.Id ?? "")?.ToDictionary(d => d.Question, d => d.Answer) ?? new();
     private void UpdateColumns(List<string> names) => columnOptions.ForEach(c => c.IsSelected = names.Contains(c.Name));
-    private void OnLargeResult(int count) => statusText = $"{count} {잿("SUI_Report_Rows")}";
+    private void OnLargeResult(int count) => statusText = $"{count} {Localize("SUI_Report_Rows")}";
     private Task RunPendingActionAsync() => Task.CompletedTask; // nothing queues an action while a report runs yet
 
     private bool IsLoading() => isLoading;
@@ -275,12 +275,6 @@ public partial class Report
     private decimal? GetSummedColumnValue(string value)
         => decimal.TryParse(value, NumberStyles.Number | NumberStyles.AllowLeadingSign | NumberStyles.AllowTrailingSign, CultureInfo.InvariantCulture, out var number) ? number : null;
 
-    private void 잿(List<string> visible)
-    {
-        foreach (var column in columnOptions)
-            column.IsSelected = visible.Contains(column.Id);
-    }
-
     private async Task SetSearch(string value)
     {
         searchText = value ?? "";
@@ -288,11 +282,11 @@ public partial class Report
     }
 
     // filters: predicates of LoadServerData and the actions of the toolbar and header popovers
-    private bool 잕(DynamicRow row) => !row.IsSummaryRow;
+    private bool IsDataRow(DynamicRow row) => !row.IsSummaryRow;
 
-    private bool 쟊(DynamicRow row) => row.Values.Values.Any(v => v?.Contains(searchText, StringComparison.OrdinalIgnoreCase) == true);
+    private bool MatchesSearch(DynamicRow row) => row.Values.Values.Any(v => v?.Contains(searchText, StringComparison.OrdinalIgnoreCase) == true);
 
-    private bool 잿(DynamicRow row)
+    private bool MatchesColumnFilters(DynamicRow row)
     {
         foreach (var column in extensionDataGridColumnFilter.GroupBy(f => f.ColumnId))
         {
@@ -321,10 +315,8 @@ public partial class Report
         await ClearAllFilters();
     }
 
-    private Task 잜() => ResetColumns();
-
     // totals: the number columns, and one summary row over a set of rows
-    private List<string> 쟓() => columnOptions.Where(c => c.Format == a.ho.잎() || reportModel.Data?.Any(d => d.Id == c.Id && d.Summarize) == true).Select(c => c.Id).ToList();
+    private List<string> GetSumColumns() => columnOptions.Where(c => c.Format == a.ho.잎() || reportModel.Data?.Any(d => d.Id == c.Id && d.Summarize) == true).Select(c => c.Id).ToList();
 
     // run the report
     private async Task SubmitAsync()
@@ -332,7 +324,7 @@ public partial class Report
         try
         {
             await LoadData();
-            statusText = $"{loadedRows.Count} {잿("SUI_Report_Rows")}";
+            statusText = $"{loadedRows.Count} {Localize("SUI_Report_Rows")}";
         }
         catch (Exception ex)
         {
@@ -405,7 +397,7 @@ public partial class Report
     private async Task SaveViewWithAsync<TDialog>() where TDialog : IComponent
     {
         var parameters = new DialogParameters { ["ExistingViews"] = CurrentViews().Keys.ToList(), ["CurrentViewName"] = selectedViewName };
-        var dialog = await CalledFromDialogService.ShowAsync<TDialog>(잿("SUI_Report_SaveView"), parameters);
+        var dialog = await CalledFromDialogService.ShowAsync<TDialog>(Localize("SUI_Report_SaveView"), parameters);
         var result = await dialog.Result;
         if (result is null || result.Canceled || result.Data is not ValueTuple<string, bool> saved || string.IsNullOrWhiteSpace(saved.Item1))
             return;
@@ -416,7 +408,7 @@ public partial class Report
     private async Task ManageViewsAsync()
     {
         var parameters = new DialogParameters { ["Views"] = CurrentViews(), ["CurrentViewName"] = selectedViewName };
-        var dialog = await CalledFromDialogService.ShowAsync<ManageViewsDialog>(잿("SUI_Report_ManageViews"), parameters);
+        var dialog = await CalledFromDialogService.ShowAsync<ManageViewsDialog>(Localize("SUI_Report_ManageViews"), parameters);
         var result = await dialog.Result;
         if (result is null || result.Canceled || result.Data is not ValueTuple<string, string> chosen)
             return;
@@ -452,7 +444,6 @@ public partial class Report
     // the view-list panel (Report.2.cs) on the same views: pick one in the list, or load, make default, delete in the table
     private string? _active;
     private string? _defaultConfig => userReportViews.DefaultViews.GetValueOrDefault(reportModel.Id ?? "");
-    private string Localize(string key) => 잿(key);
     private static string ListSortKey(KeyValuePair<string, ReportView> entry) => entry.Value.Name ?? entry.Key;
     private static DateTime TableSortKey(KeyValuePair<string, ReportView> entry) => entry.Value.ModifiedDate;
     private void SelectConfig(string viewName) => _active = viewName;
@@ -570,7 +561,7 @@ public partial class Report
     private HashSet<string> lockHash = new();
     private void MyCallback(ref string message) => Localized(ref message);
     private void MyCallback(bool busy) => isReportModelLoading = busy;
-    private string MyCallback(string text) => 잿(text);
+    private string MyCallback(string text) => Localize(text);
     private static bool IsWildcardPattern(string question) => question.Contains('*') || question.Contains('?');
 
     // the locked answers over the questions

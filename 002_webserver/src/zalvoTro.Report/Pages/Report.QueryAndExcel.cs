@@ -23,7 +23,7 @@ namespace zalvoTro.Report.Pages
       public async Task RenderExcel()
       {
          SetLoading(true);
-         statusText = 잿(ReportLocalizedTexts.wait);
+         statusText = Localize(ReportLocalizedTexts.wait);
          await InvokeAsync(StateHasChanged);
 
          var report = new StringBuilder();
@@ -35,7 +35,7 @@ namespace zalvoTro.Report.Pages
          report.Append(ReportLocalizedTexts.html_style);
          report.Append(ReportLocalizedTexts.html_body);
 
-         report.Append(ReportLocalizedTexts.table1).Append(잿(ReportLocalizedTexts.scan)).Append(ReportLocalizedTexts.table2).Append(System.Net.WebUtility.HtmlEncode(reportModel.Name)).Append(ReportLocalizedTexts.table3);
+         report.Append(ReportLocalizedTexts.table1).Append(Localize(ReportLocalizedTexts.scan)).Append(ReportLocalizedTexts.table2).Append(System.Net.WebUtility.HtmlEncode(reportModel.Name)).Append(ReportLocalizedTexts.table3);
          report.Append(ReportLocalizedTexts.table_start);
 
          foreach (var header in exports)
@@ -56,7 +56,7 @@ namespace zalvoTro.Report.Pages
          }
          report.Append(ReportLocalizedTexts.table_end);
 
-         Snackbar.Add(잿(ReportLocalizedTexts.print) ?? "", Severity.Success);
+         Snackbar.Add(Localize(ReportLocalizedTexts.print) ?? "", Severity.Success);
 
          SetLoading(false);
          await InvokeAsync(StateHasChanged);
@@ -67,7 +67,7 @@ namespace zalvoTro.Report.Pages
 
       public async Task<List<DynamicRow>> QueryReport()
       {
-         statusText = 잿(ReportLocalizedTexts.wait);
+         statusText = Localize(ReportLocalizedTexts.wait);
 
          var result = new List<DynamicRow>();
 
@@ -115,7 +115,7 @@ namespace zalvoTro.Report.Pages
 
             if (reportResult == null)
             {
-               Snackbar.Add(잿(ReportLocalizedTexts.queryError) ?? "", Severity.Error);
+               Snackbar.Add(Localize(ReportLocalizedTexts.queryError) ?? "", Severity.Error);
                return [];
             }
 

@@ -181,7 +181,7 @@ public partial class Report : ComponentBase, IDisposable
             string mergedKey = GetOrderedKeys().First();
             var mergedKeys = string.Join($"%2C", GetOrderedKeys().Select(key => $"{key}"));
             totalRow.Values[mergedKey] = $"{_numberOfResultsFoundToken} {datas.Count()}{_resultsRangeIndicatorPlaceholder}" +
-                $"{잿(_pageNumberToken)}{_separator}{잿(_totalPagesToken)}" +
+                $"{Localize(_pageNumberToken)}{_separator}{Localize(_totalPagesToken)}" +
                 $"{_separator}{mergedKeys}";
         }
         else
@@ -204,7 +204,7 @@ public partial class Report : ComponentBase, IDisposable
         }
 
         if (GetOrderedKeys().Any())
-            datay.Values[GetOrderedKeys().First()] = 잿(_totalToken) ?? GarpHelper.sEmpty;
+            datay.Values[GetOrderedKeys().First()] = Localize(_totalToken) ?? GarpHelper.sEmpty;
         datay.IsSummaryRow = true;
         return datay;
     }
@@ -290,22 +290,22 @@ public partial class Report : ComponentBase, IDisposable
             {
                 int heights = JsonSerializer.Deserialize<int>(json.Substring(5));
                 rowCount = heights;
-                statusText = $"{잿(_result)}{_countPrefix}{heights}{_countSuffix}";
+                statusText = $"{Localize(_result)}{_countPrefix}{heights}{_countSuffix}";
                 InvokeAsync(ReceiveRowCount);
                 InvokeAsync(ReceiveHeightAdjust);
             }
             else if (json.StartsWith(_reportFilter))
             {
-                statusText = 잿(_resultDisplay);
+                statusText = Localize(_resultDisplay);
             }
             else if (json.StartsWith(_query))
             {
-                statusText = 잿(_queryExecute);
+                statusText = Localize(_queryExecute);
                 InvokeAsync(ReceiveQueryExecute);
             }
             else if (json.StartsWith(_excelDown))
             {
-                statusText = 잿(_excelDownLoad);
+                statusText = Localize(_excelDownLoad);
                 InvokeAsync(ReceiveExcelDownload);
             }
             else if (!json.StartsWith(_ignore))
@@ -322,8 +322,8 @@ public partial class Report : ComponentBase, IDisposable
                     {
                         reportModel.Index = reportModel.Id.Substring(2, 3) + index;
                     }
-                    reportModel.Index = 잿(_indexKeyPrefix + reportModel.Index);
-                    _indexLabel = 잿(_indexLabelKey) + _separator + reportModel.Index;
+                    reportModel.Index = Localize(_indexKeyPrefix + reportModel.Index);
+                    _indexLabel = Localize(_indexLabelKey) + _separator + reportModel.Index;
                     InvokeAsync(ReceiveReportView);
                 }
                 else if (json.Equals(_fetchQuery))
@@ -343,7 +343,7 @@ public partial class Report : ComponentBase, IDisposable
                 else if (json.StartsWith(_message))
                 {
                     string[] parts = (json.Length > 7 ? json.Substring(7) : json).Split(',', StringSplitOptions.TrimEntries);
-                    string message = 잿(_messageTemplate)
+                    string message = Localize(_messageTemplate)
                         .Replace(_placeholder0, parts[0])
                         .Replace(_placeholder1, parts[1])
                         .Replace(_placeholder2, parts[2])
@@ -391,8 +391,8 @@ public partial class Report : ComponentBase, IDisposable
                 {
                     PageDisplayRow = PageDisplayRow,
                     HasSummaryRowAtBottom = false,
-                    UiSetting = zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, 잿).Items,
-                    UiSettingCodeForReset = zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, 잿).Items[0].UiSettingCode,
+                    UiSetting = zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, Localize).Items,
+                    UiSettingCodeForReset = zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, Localize).Items[0].UiSettingCode,
                     Columns = new List<SelectedColumn>() { }
                 };
             }
@@ -402,7 +402,7 @@ public partial class Report : ComponentBase, IDisposable
 
 
             Console.WriteLine($"[LoadServerData] Server.Request.Before.");
-            (GridData<DynamicRow> gridDataV, CalledFromAppHelperSettings) = await ReportGeneratorWrapper.LoadServerData(state, CalledFromAppHelperSettings, gridData, zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, 잿));
+            (GridData<DynamicRow> gridDataV, CalledFromAppHelperSettings) = await ReportGeneratorWrapper.LoadServerData(state, CalledFromAppHelperSettings, gridData, zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, Localize));
             gridData = gridDataV;
             Console.WriteLine($"[LoadServerData] ReportGenerator.SetUiColumn.");
 
@@ -438,10 +438,10 @@ public partial class Report : ComponentBase, IDisposable
                 var subtotals = ReportGeneratorWrapper.GetSubtotals(items.ToList(), categoryKey, GetOrderedKeys());
                 items = items.Concat(subtotals);
 
-                var grandTotal = ReportGeneratorWrapper.GetGrandTotal(items.ToList(), categoryKey, GetOrderedKeys(), 잿(_totalToken));
+                var grandTotal = ReportGeneratorWrapper.GetGrandTotal(items.ToList(), categoryKey, GetOrderedKeys(), Localize(_totalToken));
                 items = items.Concat(grandTotal);
 
-                items = ReportGeneratorWrapper.TranslateSubtotals(items, categoryKey, v => 잿(v));
+                items = ReportGeneratorWrapper.TranslateSubtotals(items, categoryKey, v => Localize(v));
             }
             else if (_hasCategory)
             {

@@ -77,10 +77,10 @@ public partial class Report
     private const string UiSettingKey = "Report";
 
     // the columns a total row labels: the shown columns that are not summed
-    private List<string> GetOrderedKeys() => GetColumnOrder().Except(쟓()).ToList();
+    private List<string> GetOrderedKeys() => GetColumnOrder().Except(GetSumColumns()).ToList();
 
     // a total row over rows (R14's); a group's total also shows the group's values, its key before the label
-    private DynamicRow? 잿(IEnumerable<DynamicRow> rows, List<string> sumColumns)
+    private DynamicRow? CreateSummaryRow(IEnumerable<DynamicRow> rows, List<string> sumColumns)
     {
         var list = rows.ToList();
         var total = list.Count == 0 ? null : InsertTotalRowBeforeLastRow(list, sumColumns);
@@ -101,7 +101,7 @@ public partial class Report
     private Report ReportGeneratorWrapper => this;
     private Task<IEnumerable<DynamicRow>> GetItems() => Task.FromResult<IEnumerable<DynamicRow>>(loadedRows);
     private IEnumerable<DynamicRow> GetCalculatedOriginDataSource(List<DynamicRow> items) => items;
-    private IEnumerable<DynamicRow> GetDataRow(string categoryKey, IEnumerable<DynamicRow> items) => 잿(items, 쟓()) is { } total ? items.Append(total) : items;
+    private IEnumerable<DynamicRow> GetDataRow(string categoryKey, IEnumerable<DynamicRow> items) => CreateSummaryRow(items, GetSumColumns()) is { } total ? items.Append(total) : items;
     private GridState<DynamicRow> GetGrid(Task<IEnumerable<DynamicRow>> items) => new();
 
     private Task<ReportModel> GenerateReport(string? json)
@@ -113,10 +113,10 @@ public partial class Report
     private GridState<DynamicRow> SetUiColumn(GridState<DynamicRow> state, GridState<DynamicRow>? previous) => state ?? previous ?? new();
 
     private IEnumerable<DynamicRow> GetSubtotals(List<DynamicRow> items, string categoryKey, List<string> keys)
-        => items.GroupBy(r => r[categoryKey]).Select(g => 잿(g, 쟓())).OfType<DynamicRow>();
+        => items.GroupBy(r => r[categoryKey]).Select(g => CreateSummaryRow(g, GetSumColumns())).OfType<DynamicRow>();
 
     private IEnumerable<DynamicRow> GetGrandTotal(List<DynamicRow> items, string categoryKey, List<string> keys, string label)
-        => InsertTotalRowBeforeLastRow(items.Where(r => !r.IsSummaryRow).ToList(), 쟓()) is { } total ? [total] : [];
+        => InsertTotalRowBeforeLastRow(items.Where(r => !r.IsSummaryRow).ToList(), GetSumColumns()) is { } total ? [total] : [];
 
     private IEnumerable<DynamicRow> TranslateSubtotals(IEnumerable<DynamicRow> items, string categoryKey, Func<string, string> translate)
         => items;

@@ -16,7 +16,7 @@ public partial class Report : ComponentBase, IDisposable
     /// </summary>
     private async Task RestoreLastDialogSettings()
     {
-        if (!(await CalledFromDialogService.ShowMessageBox(잿(a.ho.쟴잼()), (MarkupString)잿(a.ho.쟓쟪()), 잿(a.ho.쟫쟅()), 잿(a.ho.쟫잺()), (string)null, new DialogOptions
+        if (!(await CalledFromDialogService.ShowMessageBox(Localize(a.ho.쟴잼()), (MarkupString)Localize(a.ho.쟓쟪()), Localize(a.ho.쟫쟅()), Localize(a.ho.쟫잺()), (string)null, new DialogOptions
         {
             CloseButton = false,
             MaxWidth = MaxWidth.Large
@@ -34,7 +34,7 @@ public partial class Report : ComponentBase, IDisposable
         }
 
         await InvokeAsync(StateHasChanged);
-        Snackbar.Add(잿(a.ho.쟓쟭()), Severity.Info);
+        Snackbar.Add(Localize(a.ho.쟓쟭()), Severity.Info);
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ public partial class Report : ComponentBase, IDisposable
             }
             else
             {
-                Snackbar.Add(잿(a.ho.쟓잟()), Severity.Warning);
+                Snackbar.Add(Localize(a.ho.쟓잟()), Severity.Warning);
             }
         }
         catch (Exception ex)
@@ -148,7 +148,7 @@ public partial class Report : ComponentBase, IDisposable
         status = a.ho.잿();
         message = a.ho.잿();
         await reloadNonMudDataGrid();
-        Snackbar.Add(잿(a.ho.쟙잪()), Severity.Info);
+        Snackbar.Add(Localize(a.ho.쟙잪()), Severity.Info);
     }
 
     /// <summary>
@@ -159,7 +159,7 @@ public partial class Report : ComponentBase, IDisposable
         isIdle = false;
         hasPendingAction = false;
         SetLoading(true);
-        loadingText = 잿(a.ho.잡());
+        loadingText = Localize(a.ho.잡());
         await InvokeAsync(StateHasChanged);
 
         loadedRows = new List<DynamicRow>();
@@ -188,10 +188,10 @@ public partial class Report : ComponentBase, IDisposable
 
         if (hasPendingAction)
         {
-            Snackbar.Add(잿(a.ho.쟙잏()) ?? a.ho.잿(), Severity.Info);
+            Snackbar.Add(Localize(a.ho.쟙잏()) ?? a.ho.잿(), Severity.Info);
             await RunPendingActionAsync().ConfigureAwait(true);
         }
 
-        Snackbar.Add(잿(a.ho.쟙쟟()) + a.ho.잇() + reportModel.Name, Severity.Success);
+        Snackbar.Add(Localize(a.ho.쟙쟟()) + a.ho.잇() + reportModel.Name, Severity.Success);
     }
 }

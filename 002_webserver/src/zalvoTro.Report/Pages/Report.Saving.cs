@@ -20,7 +20,7 @@ public partial class Report : ComponentBase, IDisposable
             userDialogAnswers.Reports[reportModel.Id] = answers;
 
             if (await SaveDialogAnswersToServer())
-                Snackbar.Add(잿("DialogAnswersSaved"), Severity.Success);
+                Snackbar.Add(Localize("DialogAnswersSaved"), Severity.Success);
         }
     }
     public async Task<bool> SaveDialogAnswersToServer()
@@ -102,7 +102,7 @@ public partial class Report : ComponentBase, IDisposable
         userReportViews.Reports[reportModel.Id][viewName] = reportView;
         selectedViewName = viewName;
         if (!await SaveReportViewsToServer()) return;
-        var msg = isEditMode ? 잿("ReportViewUpdated").Replace("{0}", viewName) : 잿("ReportViewSaved").Replace("{0}", viewName);
+        var msg = isEditMode ? Localize("ReportViewUpdated").Replace("{0}", viewName) : Localize("ReportViewSaved").Replace("{0}", viewName);
         Snackbar.Add(msg, Severity.Success);
     }
     private async Task CloseSaveViewDialog()

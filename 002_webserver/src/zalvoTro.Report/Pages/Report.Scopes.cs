@@ -12,57 +12,66 @@ namespace zalvoTro.Report.Pages
         // The compiled page's closure: its parent field, declared once, and the delegate caches its fragments fill.
         private sealed partial class RenderScope
         {
-            internal Report 쟔잉;
-            internal Report Page => 쟔잉;
+            internal Report Page;
 
-            private RenderFragment 쟙읹, 쟙읺, 쟙읾, 쟙잁, 쟙임, 쟙잒, 쟙잛, 쟙잤, 쟙잦, 쟙잨, 쟙잫, 쟙잱, 쟙잲, 쟙잴, 쟙쟀, 쟙쟂, 쟙쟃, 쟙쟄, 쟙쟈,
-                쟙쟉, 쟙쟊, 쟙쟋, 쟙쟍, 쟙쟎, 쟙쟏, 쟙쟑, 쟙쟒, 쟙쟓, 쟙쟔, 쟙쟖, 쟙쟙, 쟙쟚, 쟙쟡, 쟙쟣, 쟙쟤, 쟙쟥, 쟙쟫, 쟙쟬, 쟙쟯, 쟙쟰, 쟙쟱;
-            private Action 쟙자, 쟙잜;
-            private RenderFragment 쟔일, 쟔잂, 쟔잘, 쟔잙, 쟔잡, 쟔잣, 쟔잩, 쟔잺, 쟔잾, 쟔쟅, 쟔쟇, 쟔쟘, 쟔쟨, 쟔쟮;
-            private Action<string> 쟔장, 쟔쟷;
-            private Action<DateTime?> 쟔쟆;
-            private Action 쟔쟦;
+            private RenderFragment plannedEndPanelFragment, pebTextFragment, upcomingPanelFragment, helpPanelsFragment,
+                designEngTextFragment, installedTextFragment, plannedEndTextFragment, helpAlertFragment, projectedFinishPanelFragment,
+                helpAlertTextFragment, finishPanelFragment, projectedFinishTextFragment, helpContentFragment, inProgressTextFragment,
+                overheadTextFragment, readyToInstallTextFragment, tms62TextFragment, filterChipsPanelFragment, finishTitleFragment,
+                engineeringTextFragment, filterChipsTitleFragment, progressPanelFragment, helpUpdatedTextFragment, machineFabTextFragment,
+                inProgressPanelFragment, plannedPanelFragment, overheadPanelFragment, helpDrawerTitleFragment, helpDrawerHeaderFragment,
+                finishItemsFragment, helpHeadingFragment, linkedTextFragment, linkedPanelFragment, helpResetColumnsTextFragment,
+                mechAssyTextFragment, closeTextFragment, filterChipGroupsFragment, startPanelFragment, plannedItemsFragment,
+                notReadyToInstallTextFragment, tms80TextFragment;
+            private Action toggleFilterPanelAction, closeHelpDrawerAction;
+            private RenderFragment secondaryActionTextFragment, removeActionTextFragment, columnPopoverContentFragment,
+                reportActionsFragment, submitTextFragment, columnTitleFragment, groupPopoverContentFragment, actionsTitleFragment,
+                columnsPanelCloseButtonFragment, sharedChipTextFragment, headerTextFragment, primaryActionTextFragment,
+                columnsPanelTitleFragment, columnCloseButtonFragment;
+            private Action<string> setRangeToHandler, setRangeFromHandler;
+            private Action<DateTime?> setReportDateHandler;
+            private Action closeColumnPopoverHandler;
 
             // help drawer: alert text, reset and close button texts, close
-            internal void 잾(RenderTreeBuilder c) => c.AddContent(727, 쟔잉.잿("HELP_REPORT"));
-            internal void 쟨(RenderTreeBuilder c) => c.AddContent(741, 쟔잉.잿("SUI_Report_ResetAllColumns"));
-            internal void 잩(RenderTreeBuilder c) => c.AddContent(750, 쟔잉.잿("LABEL_CLOSE"));
-            internal void 잴() => 쟔잉.쟴잹 = false;
+            internal void RenderHelpAlertText(RenderTreeBuilder c) => c.AddContent(727, Page.Localize("HELP_REPORT"));
+            internal void RenderHelpResetColumnsText(RenderTreeBuilder c) => c.AddContent(741, Page.Localize("SUI_Report_ResetAllColumns"));
+            internal void RenderCloseText(RenderTreeBuilder c) => c.AddContent(750, Page.Localize("LABEL_CLOSE"));
+            internal void CloseHelpDrawer() => Page._showHelpDrawer = false;
         }
 
         // One column's filter chips (AND/OR shown between them when the column's filters are joined by OR).
-        private sealed class eh
+        private sealed class FilterChipsScope
         {
-            internal RenderScope 쟍쟎;
-            internal IGrouping<string, ColumnFilter> 쟍쟉;
-            internal string 쟍임;
+            internal RenderScope Scope;
+            internal IGrouping<string, ColumnFilter> Filters;
+            internal string JoinClass;
 
-            internal void 잿(RenderTreeBuilder c)
+            internal void RenderChips(RenderTreeBuilder c)
             {
-                var page = 쟍쟎.쟔잉;
-                foreach (var filter in 쟍쟉)
+                var page = Scope.Page;
+                foreach (var filter in Filters)
                 {
                     c.OpenComponent<MudChip<string>>(533);
                     c.AddComponentParameter(534, "Color", Color.Primary);
                     c.AddComponentParameter(535, "Variant", Variant.Outlined);
-                    c.AddComponentParameter(536, "Text", $"{page.GetColumnName(filter.ColumnId)} {page.잿("SUI_Report_Option" + filter.Operator)} {filter.Value}");
+                    c.AddComponentParameter(536, "Text", $"{page.GetColumnName(filter.ColumnId)} {page.Localize("SUI_Report_Option" + filter.Operator)} {filter.Value}");
                     c.AddComponentParameter(537, "OnClose", EventCallback.Factory.Create<MudChip<string>>(page, () => page.UpdateFilterAndReload(filter)));
                     c.CloseComponent();
-                    if (filter == 쟍쟉.Last())
+                    if (filter == Filters.Last())
                         break;
                     c.OpenElement(538, "span");
-                    c.AddAttribute(539, "class", 쟍임);
-                    c.AddContent(540, page.잿("SUI_Report_Choice2"));
+                    c.AddAttribute(539, "class", JoinClass);
+                    c.AddContent(540, page.Localize("SUI_Report_Choice2"));
                     c.CloseElement();
                 }
             }
         }
 
-        private sealed class dx
+        private sealed class ColumnIdSelector
         {
-            public static readonly dx 쟔쟚 = new();
-            public static Func<ColumnFilter, string> 쟔읹;
-            internal string 잿(ColumnFilter f) => f.ColumnId;
+            public static readonly ColumnIdSelector Instance = new();
+            public static Func<ColumnFilter, string> Cached;
+            internal string GetColumnId(ColumnFilter f) => f.ColumnId;
         }
 
         private sealed class DialogItemScope
@@ -81,7 +90,7 @@ namespace zalvoTro.Report.Pages
             public async Task ToggleSelectedAsync(bool value)
             {
                 Column.IsSelected = value;
-                await Parent.쟔잉.reloadNonMudDataGrid();
+                await Parent.Page.reloadNonMudDataGrid();
             }
         }
 
@@ -93,7 +102,7 @@ namespace zalvoTro.Report.Pages
             public async Task ToggleGroupedAsync(bool value)
             {
                 Column.IsGrouped = value;
-                var page = Parent.쟔잉;
+                var page = Parent.Page;
                 page.groupedColumnIds = page.columnOptions.Where(c => c.IsGrouped).Select(c => c.Id).ToList();
                 await page.reloadNonMudDataGrid();
             }
@@ -107,7 +116,7 @@ namespace zalvoTro.Report.Pages
 
             public RenderFragment RenderHeader(HeaderContext<DynamicRow> context) => c =>
             {
-                var page = Owner.쟔잉;
+                var page = Owner.Page;
                 c.OpenElement(352, "span");
                 c.AddAttribute(370, "style", "cursor: pointer");
                 c.AddAttribute(371, "onclick", EventCallback.Factory.Create<MouseEventArgs>(page, () => page.SortByAsync(ColumnName)));
@@ -128,7 +137,7 @@ namespace zalvoTro.Report.Pages
                     p.AddAttribute(364, "class", "pa-3 d-flex flex-column gap-2");
                     p.AddAttribute(365, "style", "min-width: 260px");
                     p.OpenComponent<MudSelect<int>>(400);
-                    p.AddComponentParameter(401, "Label", page.잿("SUI_Report_Operator"));
+                    p.AddComponentParameter(401, "Label", page.Localize("SUI_Report_Operator"));
                     p.AddComponentParameter(402, "Value", page._selectedOption);
                     p.AddComponentParameter(403, "ValueChanged", EventCallback.Factory.Create<int>(page, Owner.SetOption));
                     p.AddComponentParameter(404, "ChildContent", (RenderFragment)Owner.RenderOptionItems);
@@ -143,13 +152,13 @@ namespace zalvoTro.Report.Pages
                     else
                     {
                         p.OpenComponent<MudTextField<string>>(433);
-                        p.AddComponentParameter(434, "Label", page.잿("SUI_Report_Value"));
+                        p.AddComponentParameter(434, "Label", page.Localize("SUI_Report_Value"));
                         p.AddComponentParameter(435, "Value", page.columnFilterText);
                         p.AddComponentParameter(436, "ValueChanged", EventCallback.Factory.Create<string>(page, Owner.SetFilterText));
                         p.CloseComponent();
                     }
                     p.OpenComponent<MudSelect<int>>(440);
-                    p.AddComponentParameter(441, "Label", page.잿("SUI_Report_Join"));
+                    p.AddComponentParameter(441, "Label", page.Localize("SUI_Report_Join"));
                     p.AddComponentParameter(442, "Value", page.columnLogicalOperators.TryGetValue(ColumnName, out var join) ? join : 1);
                     p.AddComponentParameter(443, "ValueChanged", EventCallback.Factory.Create<int>(page, value => page.columnLogicalOperators[ColumnName] = value));
                     p.AddComponentParameter(445, "ChildContent", (RenderFragment)Owner.RenderChoiceItems);
@@ -166,7 +175,7 @@ namespace zalvoTro.Report.Pages
                     p.CloseComponent();
                     p.OpenComponent<MudButton>(461);
                     p.AddComponentParameter(462, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(page, () => page.selectedColumnFilterId = ""));
-                    p.AddComponentParameter(464, "ChildContent", (RenderFragment)Owner.잩);
+                    p.AddComponentParameter(464, "ChildContent", (RenderFragment)Owner.RenderCloseText);
                     p.CloseComponent();
                     p.CloseElement();
                 }));
@@ -176,7 +185,7 @@ namespace zalvoTro.Report.Pages
             public RenderFragment RenderCell(CellContext<DynamicRow> context) => c =>
             {
                 c.OpenElement(466, "span");
-                c.AddAttribute(467, "style", Owner.쟔잉.NonMudDataGridRenderCellColor(context.Item, 0));
+                c.AddAttribute(467, "style", Owner.Page.NonMudDataGridRenderCellColor(context.Item, 0));
                 c.AddContent(468, context.Item[ColumnName]);
                 c.CloseElement();
             };
@@ -240,19 +249,22 @@ namespace zalvoTro.Report.Pages
     }
 }
 
-// Razor's type-inference helpers of the compiled page, under their renamed names.
-namespace 잿
+// Razor's type-inference helpers for the report page's render tree: the generic MudBlazor components it creates.
+namespace zalvoTro
 {
-    internal static class 쟴
+    internal static class ReportTypeInference
     {
-        public static void 잿<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
-        public static void jj<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
-        public static void 잕<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
-        public static void 자<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
-        public static void 쟊<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
-        public static void 쟫<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content) => Item(b, seq, s1, value, s2, content);
+        // a MudListItem<string> with its value and content
+        public static void CreateMudListItem<T>(RenderTreeBuilder b, int seq, T _, int s1, object value, int s2, RenderFragment content)
+        {
+            b.OpenComponent<MudListItem<string>>(seq);
+            b.AddComponentParameter(s1, "Value", value);
+            b.AddComponentParameter(s2, "ChildContent", content);
+            b.CloseComponent();
+        }
 
-        public static void jj<T>(RenderTreeBuilder b, int seq, T _, int s1, RenderFragment content)
+        // a MudListItem<T> with its content only
+        public static void CreateMudListItem<T>(RenderTreeBuilder b, int seq, T _, int s1, RenderFragment content)
         {
             b.OpenComponent<MudListItem<T>>(seq);
             b.AddComponentParameter(s1, "ChildContent", content);
@@ -260,21 +272,13 @@ namespace 잿
         }
 
         // MudDataGridPager<T>: class, rows-per-page text, all-items text, page-size options
-        public static void 잿<T>(RenderTreeBuilder b, int seq, T _, int s1, object css, int s2, string rowsPerPage, int s3, string allItems, int s4, object pageSizeOptions)
+        public static void CreateMudDataGridPager<T>(RenderTreeBuilder b, int seq, T _, int s1, object css, int s2, string rowsPerPage, int s3, string allItems, int s4, object pageSizeOptions)
         {
             b.OpenComponent<MudDataGridPager<T>>(seq);
             b.AddComponentParameter(s1, "Class", css);
             b.AddComponentParameter(s2, "RowsPerPageString", rowsPerPage);
             b.AddComponentParameter(s3, "AllItemsText", allItems);
             b.AddComponentParameter(s4, "PageSizeOptions", pageSizeOptions);
-            b.CloseComponent();
-        }
-
-        private static void Item(RenderTreeBuilder b, int seq, int s1, object value, int s2, RenderFragment content)
-        {
-            b.OpenComponent<MudListItem<string>>(seq);
-            b.AddComponentParameter(s1, "Value", value);
-            b.AddComponentParameter(s2, "ChildContent", content);
             b.CloseComponent();
         }
     }

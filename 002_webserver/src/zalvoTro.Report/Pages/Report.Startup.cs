@@ -17,10 +17,10 @@ public partial class Report : ComponentBase, IDisposable
     private async Task ConfirmRemoveAsync(string escaped)
     {
         var result = await CalledFromDialogService.ShowMessageBox(
-            잿(Common.ConfirmTitle),
-            (MarkupString)잿(Common.ConfirmMessage).Replace(Common.NamePlaceholder, escaped),
-            잿(Common.YesText),
-            잿(Common.NoText),
+            Localize(Common.ConfirmTitle),
+            (MarkupString)Localize(Common.ConfirmMessage).Replace(Common.NamePlaceholder, escaped),
+            Localize(Common.YesText),
+            Localize(Common.NoText),
             null,
             new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Small });
 
@@ -112,11 +112,11 @@ public partial class Report : ComponentBase, IDisposable
 
         SetLoading(true);
 
-        statusText = 잿(Common.LoadingText);
+        statusText = Localize(Common.LoadingText);
         await InvokeAsync(StateHasChanged);
         try
         {
-            statusText = 잿(Common.ReadyText);
+            statusText = Localize(Common.ReadyText);
         }
         catch (Exception ex)
         {

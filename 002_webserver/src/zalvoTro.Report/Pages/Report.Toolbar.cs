@@ -33,7 +33,7 @@ namespace zalvoTro.Report.Pages
 
             internal void RenderColumnsPanelTitle(RenderTreeBuilder c)
             {
-                c.AddContent(208, Page.잿("SUI_Report_Manage_Columns"));
+                c.AddContent(208, Page.Localize("SUI_Report_Manage_Columns"));
             }
 
             internal void RenderToolbar(RenderTreeBuilder c)
@@ -47,7 +47,7 @@ namespace zalvoTro.Report.Pages
                 c.CloseComponent();
                 c.AddMarkupContent(243, "\n    ");
                 c.OpenComponent<MudTextField<string>>(244);
-                c.AddComponentParameter(245, nameof(MudTextField<string>.Placeholder), Page.잿("SUI_Report_Search"));
+                c.AddComponentParameter(245, nameof(MudTextField<string>.Placeholder), Page.Localize("SUI_Report_Search"));
                 c.AddComponentParameter(246, nameof(MudTextField<string>.Adornment), Adornment.Start);
                 c.AddComponentParameter(247, nameof(MudTextField<string>.AdornmentIcon), Icons.Material.Filled.Search);
                 c.AddComponentParameter(248, nameof(MudTextField<string>.DebounceInterval), 300d);
@@ -114,7 +114,7 @@ namespace zalvoTro.Report.Pages
                 c.AddComponentParameter(343, nameof(MudIconButton.Variant), (object?)RuntimeHelpers.TypeCheck<Variant>(Variant.Outlined));
                 c.AddComponentParameter(344, nameof(MudIconButton.Color), (object?)RuntimeHelpers.TypeCheck<Color>(Color.Info));
                 c.AddComponentParameter(345, nameof(MudIconButton.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(ToggleMaximized))));
-                c.AddComponentParameter(346, "title", (object?)Page.잿("SUI_Report_Maximize"));
+                c.AddComponentParameter(346, "title", (object?)Page.Localize("SUI_Report_Maximize"));
                 c.CloseComponent();
             }
 
@@ -187,7 +187,7 @@ namespace zalvoTro.Report.Pages
 
             internal void RenderResetFiltersText(RenderTreeBuilder c)
             {
-                c.AddContent(267, Page.잿("SUI_Report_ClearAllFilters"));
+                c.AddContent(267, Page.Localize("SUI_Report_ClearAllFilters"));
             }
 
             internal void ShowFilterPanel()
@@ -197,7 +197,7 @@ namespace zalvoTro.Report.Pages
 
             internal void RenderShowFiltersText(RenderTreeBuilder c)
             {
-                c.AddContent(272, Page.잿("SUI_Report_ShowFilters"));
+                c.AddContent(272, Page.Localize("SUI_Report_ShowFilters"));
             }
 
             internal void ShowColumnsPanel()
@@ -207,52 +207,52 @@ namespace zalvoTro.Report.Pages
 
             internal void RenderManageColumnsText(RenderTreeBuilder c)
             {
-                c.AddContent(276, Page.잿("SUI_Report_Manage_Columns"));
+                c.AddContent(276, Page.Localize("SUI_Report_Manage_Columns"));
             }
 
             internal void RenderNoColumnsText(RenderTreeBuilder c)
             {
-                c.AddContent(280, Page.잿("SUI_Report_Manage_Columns"));
+                c.AddContent(280, Page.Localize("SUI_Report_Manage_Columns"));
             }
 
             internal void RenderResetColumnsText(RenderTreeBuilder c)
             {
-                c.AddContent(287, Page.잿("SUI_Report_ResetAllColumns"));
+                c.AddContent(287, Page.Localize("SUI_Report_ResetAllColumns"));
             }
 
             internal void RenderExportCsvText(RenderTreeBuilder c)
             {
-                c.AddContent(294, Page.잿("SUI_Report_ExportCsv"));
+                c.AddContent(294, Page.Localize("SUI_Report_ExportCsv"));
             }
 
             internal void RenderExportExcelText(RenderTreeBuilder c)
             {
-                c.AddContent(301, Page.잿("SUI_Report_ExportExcel"));
+                c.AddContent(301, Page.Localize("SUI_Report_ExportExcel"));
             }
 
             internal void RenderClearColumnFiltersText(RenderTreeBuilder c)
             {
-                c.AddContent(308, Page.잿("SUI_Report_ClearColumnFilters"));
+                c.AddContent(308, Page.Localize("SUI_Report_ClearColumnFilters"));
             }
 
             internal void RenderApplyFiltersText(RenderTreeBuilder c)
             {
-                c.AddContent(316, Page.잿("SUI_Report_ApplyFilters"));
+                c.AddContent(316, Page.Localize("SUI_Report_ApplyFilters"));
             }
 
             internal void RenderClearFiltersText(RenderTreeBuilder c)
             {
-                c.AddContent(324, Page.잿("SUI_Report_ClearFilters"));
+                c.AddContent(324, Page.Localize("SUI_Report_ClearFilters"));
             }
 
             internal void RenderExportText(RenderTreeBuilder c)
             {
-                c.AddContent(332, Page.잿("SUI_Report_Export"));
+                c.AddContent(332, Page.Localize("SUI_Report_Export"));
             }
 
             internal void RenderRefreshText(RenderTreeBuilder c)
             {
-                c.AddContent(339, Page.잿("SUI_Report_Refresh"));
+                c.AddContent(339, Page.Localize("SUI_Report_Refresh"));
             }
 
             internal void ToggleMaximized()
@@ -314,32 +314,32 @@ namespace zalvoTro.Report.Pages
 
             internal void RenderOption1Text(RenderTreeBuilder c)
             {
-                c.AddContent(407, Page.잿("SUI_Report_Option1"));
+                c.AddContent(407, Page.Localize("SUI_Report_Option1"));
             }
 
             internal void RenderOption2Text(RenderTreeBuilder c)
             {
-                c.AddContent(412, Page.잿("SUI_Report_Option2"));
+                c.AddContent(412, Page.Localize("SUI_Report_Option2"));
             }
 
             internal void RenderOption3Text(RenderTreeBuilder c)
             {
-                c.AddContent(417, Page.잿("SUI_Report_Option3"));
+                c.AddContent(417, Page.Localize("SUI_Report_Option3"));
             }
 
             internal void RenderOption4Text(RenderTreeBuilder c)
             {
-                c.AddContent(422, Page.잿("SUI_Report_Option4"));
+                c.AddContent(422, Page.Localize("SUI_Report_Option4"));
             }
 
             internal void RenderOption5Text(RenderTreeBuilder c)
             {
-                c.AddContent(427, Page.잿("SUI_Report_Option5"));
+                c.AddContent(427, Page.Localize("SUI_Report_Option5"));
             }
 
             internal void RenderOption6Text(RenderTreeBuilder c)
             {
-                c.AddContent(432, Page.잿("SUI_Report_Option6"));
+                c.AddContent(432, Page.Localize("SUI_Report_Option6"));
             }
 
             internal void SetDate(DateTime? c)
@@ -361,22 +361,22 @@ namespace zalvoTro.Report.Pages
 
             internal void RenderChoice1Text(RenderTreeBuilder c)
             {
-                c.AddContent(449, Page.잿("SUI_Report_Choice1"));
+                c.AddContent(449, Page.Localize("SUI_Report_Choice1"));
             }
 
             internal void RenderChoice2Text(RenderTreeBuilder c)
             {
-                c.AddContent(454, Page.잿("SUI_Report_Choice2"));
+                c.AddContent(454, Page.Localize("SUI_Report_Choice2"));
             }
 
             internal void RenderNotSetText(RenderTreeBuilder c)
             {
-                c.AddContent(463, Page.잿("SUI_Report_Set_Not_Set"));
+                c.AddContent(463, Page.Localize("SUI_Report_Set_Not_Set"));
             }
 
             internal void RenderNoNameText(RenderTreeBuilder c)
             {
-                c.AddContent(470, Page.잿("SUI_Report_No_Name"));
+                c.AddContent(470, Page.Localize("SUI_Report_No_Name"));
             }
 
             private static void RenderSelectItem(RenderTreeBuilder c, int sequence, int valueSequence, int value, int contentSequence, RenderFragment content)
