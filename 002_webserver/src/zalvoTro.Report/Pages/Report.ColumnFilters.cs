@@ -18,9 +18,9 @@ public partial class Report : ComponentBase, IDisposable
                 ? this.selectedDate.Value.ToString(DateAnswerFormat)
                 : columnFilterText;
 
-        if (!extensionDataGridColumnFilter.Any(f => f.ColumnId == columnId && f.Operator == _selectedOption && f.Value == selectedDate))
+        if (!columnFilters.Any(f => f.ColumnId == columnId && f.Operator == _selectedOption && f.Value == selectedDate))
         {
-            extensionDataGridColumnFilter.Add(new ColumnFilter
+            columnFilters.Add(new ColumnFilter
             {
                 ColumnId = columnId,
 
@@ -32,30 +32,30 @@ public partial class Report : ComponentBase, IDisposable
 
         selectedColumnFilterId = null;
 
-        await reloadNonMudDataGrid();
+        await ReloadGridAsync();
     }
 
     private async Task ClearFilters(string columnId)
     {
-        extensionDataGridColumnFilter.RemoveAll(f => f.ColumnId == columnId);
+        columnFilters.RemoveAll(f => f.ColumnId == columnId);
 
         columnFilterText = ExpressionsTypes.Anything;
 
         selectedColumnFilterId = null;
 
-        await reloadNonMudDataGrid();
+        await ReloadGridAsync();
     }
 
     private async Task LogOut()
     {
-        CalledFromNavigation.NavigateTo("/login?redirectTo=Report", false, false);
+        Navigation.NavigateTo("/login?redirectTo=Report", false, false);
     }
 
     private async Task ShowLoader()
     {
         try
         {
-            await CalledFromJsRuntime.InvokeVoidAsync("showMagazineLoader");
+            await JSRuntime.InvokeVoidAsync("showMagazineLoader");
         }
         catch
         {
@@ -64,7 +64,7 @@ public partial class Report : ComponentBase, IDisposable
 
     private async Task DeleteReport()
     {
-        var answer = await CalledFromDialogService.ShowMessageBox(
+        var answer = await DialogService.ShowMessageBox(
                 Localize("DeleteReportTitle"),
                 (MarkupString)Localize("DeleteReportText"),
                 Localize("DeleteText"),

@@ -19,7 +19,7 @@ namespace zalvoTro.Report.Pages
             }
             internal void RenderPagerContent(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder c)
             {
-                if (Enumerable.Any<ColumnFilter>((IEnumerable<zalvoTro.Report.Models.ColumnFilter>)Page.extensionDataGridColumnFilter))
+                if (Enumerable.Any<ColumnFilter>((IEnumerable<zalvoTro.Report.Models.ColumnFilter>)Page.columnFilters))
                 {
                     c.OpenComponent<MudBlazor.MudPaper>(512);
                     c.AddComponentParameter(513, "Class", (object)"d-flex gap-4 pa-4 ma-5");
@@ -62,7 +62,7 @@ namespace zalvoTro.Report.Pages
             }
             internal void RenderFilterChipGroups(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder c)
             {
-                using (IEnumerator<IGrouping<string, ColumnFilter>> groups = Enumerable.GroupBy<ColumnFilter, string>((IEnumerable<zalvoTro.Report.Models.ColumnFilter>)Page.extensionDataGridColumnFilter, Report.ColumnIdSelector.Cached ?? (Report.ColumnIdSelector.Cached = new Func<ColumnFilter, string>(Report.ColumnIdSelector.Instance.GetColumnId))).GetEnumerator())
+                using (IEnumerator<IGrouping<string, ColumnFilter>> groups = Enumerable.GroupBy<ColumnFilter, string>((IEnumerable<zalvoTro.Report.Models.ColumnFilter>)Page.columnFilters, Report.ColumnIdSelector.Cached ?? (Report.ColumnIdSelector.Cached = new Func<ColumnFilter, string>(Report.ColumnIdSelector.Instance.GetColumnId))).GetEnumerator())
                 {
                     while (groups.MoveNext())
                     {
@@ -79,7 +79,7 @@ namespace zalvoTro.Report.Pages
             }
             internal void CaptureGrid(object c)
             {
-                Page.NonMudDataGridRef = (MudBlazor.MudDataGrid<Report.DynamicRow>)c;
+                Page.dataGrid = (MudBlazor.MudDataGrid<Report.DynamicRow>)c;
             }
             internal void SetHelpDrawerOpen(bool c)
             {

@@ -40,7 +40,7 @@ public partial class Report : ComponentBase, IDisposable
             displayedRows = displayedRows.Where(MatchesSearch).ToList();
         }
 
-        if (extensionDataGridColumnFilter.Any())
+        if (columnFilters.Any())
         {
             displayedRows = displayedRows.Where(MatchesColumnFilters).ToList();
         }
@@ -142,7 +142,7 @@ public partial class Report : ComponentBase, IDisposable
     {
         try
         {
-            var json = await CalledFromAppHelper.GetFile(GARPAppPluginService, fileName);
+            var json = await AppHelper.GetFile(GARPAppPluginService, fileName);
 
             if (string.IsNullOrWhiteSpace(json))
                 return null;
@@ -157,7 +157,7 @@ public partial class Report : ComponentBase, IDisposable
 
     private async Task<UserDialogAnswers> LoadUserDialogAnswersAsync()
     {
-        var path = Path.Combine(CalledFromAppHelper.PluginPath, string.Concat(a.ho.쟓쟗(), GARPAppPluginService.UserId, a.ho.읻()));
+        var path = Path.Combine(AppHelper.PluginPath, string.Concat(a.ho.쟓쟗(), GARPAppPluginService.UserId, a.ho.읻()));
 
         try
         {
@@ -173,7 +173,7 @@ public partial class Report : ComponentBase, IDisposable
 
     private async Task<UserReportViews> LoadUserReportViewsAsync()
     {
-        var path = Path.Combine(CalledFromAppHelper.PluginPath, string.Concat(a.ho.쟙읿(), GARPAppPluginService.UserId, a.ho.읻()));
+        var path = Path.Combine(AppHelper.PluginPath, string.Concat(a.ho.쟙읿(), GARPAppPluginService.UserId, a.ho.읻()));
 
         try
         {
@@ -192,7 +192,7 @@ public partial class Report : ComponentBase, IDisposable
         if (string.IsNullOrWhiteSpace(viewName) || !userReportViews.Reports.TryGetValue(reportModel.Id, out var views) || !views.TryGetValue(viewName, out var view))
             return;
         SetVisibleColumns(new List<string>(view.SelectedColumns));
-        extensionDataGridColumnFilter = view.ActiveFilters.Select(filter => new ColumnFilter
+        columnFilters = view.ActiveFilters.Select(filter => new ColumnFilter
         {
             ColumnId = filter.ColumnId,
             Operator = filter.Operator,
@@ -211,7 +211,7 @@ public partial class Report : ComponentBase, IDisposable
             column.IsGrouped = groupedColumnIds.Contains(column.Id);
         }
 
-        await NonMudDataGridRef.ReloadServerData();
+        await dataGrid.ReloadServerData();
 
         Snackbar.Add(Localize(a.ho.쟙잗()).Replace(a.ho.쟫장(), viewName), Severity.Success);
     }

@@ -24,7 +24,7 @@ public partial class Report
     [Inject] private ISnackbar Snackbar { get; set; } = null!;
     [SupplyParameterFromQuery(Name = "report")] public string? ReportId { get; set; }
 
-    private MudDataGrid<DynamicRow>? NonMudDataGridRef;
+    private MudDataGrid<DynamicRow>? dataGrid;
     private Dictionary<string, int> columnLogicalOperators = new();
     private bool _showHelpDrawer;
     private bool _showViewDialog;
@@ -126,7 +126,7 @@ public partial class Report
             c.AddComponentParameter(508, "Elevation", _gridElevation);
             c.AddComponentParameter(509, "Class", _gridClass);
             c.AddComponentParameter(503, "Loading", isLoading);
-            c.AddComponentParameter(504, "RowStyleFunc", new Func<DynamicRow, int, string>(NonMudDataGridRenderCellColor));
+            c.AddComponentParameter(504, "RowStyleFunc", new Func<DynamicRow, int, string>(GetSummaryRowStyle));
             c.AddComponentParameter(505, "Height", _isMaximized ? "calc(100vh - 160px)" : "");
             c.AddComponentParameter(506, "FixedHeader", true);
             c.AddComponentParameter(511, "PagerContent", (RenderFragment)scope.RenderPagerContent);
@@ -163,14 +163,14 @@ public partial class Report
 
     // start-up: the plug-in's path and language before the first render; then (JS interop at hand) the first commit's
     // InitializeAsync (token, session, settings, saved answers and views, the report handed over in the browser's storage)
-    private PluginSettings.Settings? CalledFromAppHelperSettings;
+    private PluginSettings.Settings? _settings;
 
     private Task started = Task.CompletedTask;
 
     private async Task StartAsync()
     {
-        await CalledFromAppHelper.InitializeAndSetPath();
-        try { await CalledFromLanguageService.InitializeAndLoad(GARPAppPluginService, CalledFromAppHelper); } catch { }
+        await AppHelper.InitializeAndSetPath();
+        try { await LanguageService.InitializeAndLoad(GARPAppPluginService, AppHelper); } catch { }
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -179,7 +179,7 @@ public partial class Report
             return;
         await started;
         if (!string.IsNullOrWhiteSpace(ReportId)) // the README's way in: the report named in the query, handed over as the favourites page does
-            await CalledFromJsRuntime.InvokeVoidAsync("storeReportSettings", Common.ReportResultKey, JsonSerializer.Serialize(new ReportModel { Id = ReportId, Name = ReportId, Data = new() }));
+            await JSRuntime.InvokeVoidAsync("storeReportSettings", Common.ReportResultKey, JsonSerializer.Serialize(new ReportModel { Id = ReportId, Name = ReportId, Data = new() }));
         try { await InitializeAsync(); } // with no report handed over (none stored, or the settings page's cleared "{}") it stops at the report
         catch (Exception ex) { Console.WriteLine(ex.Message); }
         await OpenReportAsync();
@@ -240,8 +240,8 @@ public partial class Report
     }
 
     // the localiser and the generator's message callback
-    private string Localize(string text) => CalledFromLanguageService.Get(text) is { Length: > 0 } value && value != "N/A" ? value : text;
-    private void Localized(ref string message) => statusText = message;
+    private string Localize(string text) => LanguageService.Get(text) is { Length: > 0 } value && value != "N/A" ? value : text;
+    private void OnGeneratorMessage(ref string message) => statusText = message;
 
     private void SetLoading(bool busy)
     {
@@ -255,8 +255,7 @@ public partial class Report
     private object? currentSelection;
     private List<int> pageNumbers = new();
     private void ClearSelection() => _selectedRow = null;
-    private bool NeedsAnswer(string question) => IsQuestionLocked(question);
-    private Dictionary<string, string> dialogs => userDialogAnswers.Reports.GetValueOrDefault(reportModel.Id ?? "")?.ToDictionary(d => d.Question, d => d.Answer) ?? new();
+    private Dictionary<string, string> savedAnswers => userDialogAnswers.Reports.GetValueOrDefault(reportModel.Id ?? "")?.ToDictionary(d => d.Question, d => d.Answer) ?? new();
     private void UpdateColumns(List<string> names) => columnOptions.ForEach(c => c.IsSelected = names.Contains(c.Name));
     private void OnLargeResult(int count) => statusText = $"{count} {Localize("SUI_Report_Rows")}";
     private Task RunPendingActionAsync() => Task.CompletedTask; // nothing queues an action while a report runs yet
@@ -269,16 +268,16 @@ public partial class Report
     private List<string> GetHiddenColumns() => columnOptions.Where(c => !c.IsSelected).Select(c => c.Id).ToList();
     private List<string> GetVisibleColumnIds() => GetColumnOrder();
     private string GetColumnName(string id) => columnOptions.FirstOrDefault(c => c.Id == id)?.Name ?? id;
-    private bool MainReportModelDialogIsHidden(string question) => hiddenDialogQuestions.Contains(question);
+    private bool IsDialogQuestionHidden(string question) => hiddenDialogQuestions.Contains(question);
     private string GetRowGroupingKey(DynamicRow row) => string.Join("|", groupedColumnIds.Select(id => row[id]));
 
-    private decimal? GetSummedColumnValue(string value)
+    private decimal? ParseNumber(string value)
         => decimal.TryParse(value, NumberStyles.Number | NumberStyles.AllowLeadingSign | NumberStyles.AllowTrailingSign, CultureInfo.InvariantCulture, out var number) ? number : null;
 
     private async Task SetSearch(string value)
     {
         searchText = value ?? "";
-        await reloadNonMudDataGrid();
+        await ReloadGridAsync();
     }
 
     // filters: predicates of LoadServerData and the actions of the toolbar and header popovers
@@ -288,7 +287,7 @@ public partial class Report
 
     private bool MatchesColumnFilters(DynamicRow row)
     {
-        foreach (var column in extensionDataGridColumnFilter.GroupBy(f => f.ColumnId))
+        foreach (var column in columnFilters.GroupBy(f => f.ColumnId))
         {
             var any = columnLogicalOperators.TryGetValue(column.Key, out var join) && join == 2;
             var option = columnOptions.FirstOrDefault(c => c.Id == column.Key) ?? new ColumnOption();
@@ -303,9 +302,9 @@ public partial class Report
 
     private async Task ClearAllFilters()
     {
-        extensionDataGridColumnFilter.Clear();
+        columnFilters.Clear();
         searchText = "";
-        await reloadNonMudDataGrid();
+        await ReloadGridAsync();
     }
 
     private async Task ClearColumnFilters()
@@ -339,9 +338,9 @@ public partial class Report
     private async Task ReloadLoadedRowsAsync()
     {
         foreach (var column in columnOptions.Where(c => string.IsNullOrEmpty(c.Format)))
-            if (loadedRows.Any(r => r[column.Id].Contains('.')) && loadedRows.All(r => r[column.Id] == "" || GetSummedColumnValue(r[column.Id]) != null))
+            if (loadedRows.Any(r => r[column.Id].Contains('.')) && loadedRows.All(r => r[column.Id] == "" || ParseNumber(r[column.Id]) != null))
                 column.Format = a.ho.잎();
-        await reloadNonMudDataGrid();
+        await ReloadGridAsync();
     }
 
     private Task FullRefresh() => SubmitAsync();
@@ -350,7 +349,7 @@ public partial class Report
     {
         isSortingAscending = selectedSortingColumn != column || !isSortingAscending;
         selectedSortingColumn = column;
-        await reloadNonMudDataGrid();
+        await ReloadGridAsync();
     }
 
     private DateTime? GetReportDate() => ParseDateAnswer(reportModel.Date);
@@ -397,7 +396,7 @@ public partial class Report
     private async Task SaveViewWithAsync<TDialog>() where TDialog : IComponent
     {
         var parameters = new DialogParameters { ["ExistingViews"] = CurrentViews().Keys.ToList(), ["CurrentViewName"] = selectedViewName };
-        var dialog = await CalledFromDialogService.ShowAsync<TDialog>(Localize("SUI_Report_SaveView"), parameters);
+        var dialog = await DialogService.ShowAsync<TDialog>(Localize("SUI_Report_SaveView"), parameters);
         var result = await dialog.Result;
         if (result is null || result.Canceled || result.Data is not ValueTuple<string, bool> saved || string.IsNullOrWhiteSpace(saved.Item1))
             return;
@@ -408,7 +407,7 @@ public partial class Report
     private async Task ManageViewsAsync()
     {
         var parameters = new DialogParameters { ["Views"] = CurrentViews(), ["CurrentViewName"] = selectedViewName };
-        var dialog = await CalledFromDialogService.ShowAsync<ManageViewsDialog>(Localize("SUI_Report_ManageViews"), parameters);
+        var dialog = await DialogService.ShowAsync<ManageViewsDialog>(Localize("SUI_Report_ManageViews"), parameters);
         var result = await dialog.Result;
         if (result is null || result.Canceled || result.Data is not ValueTuple<string, string> chosen)
             return;
@@ -472,7 +471,7 @@ public partial class Report
     private List<DynamicRow> ExportRows() => displayedRows.Count > 0 ? displayedRows : loadedRows;
 
     private async Task ExportCsv()
-        => await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(await CreateAsync(ExportRows())), ExportFileName(".csv"));
+        => await JSRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(await CreateAsync(ExportRows())), ExportFileName(".csv"));
 
     private Task<byte[]> CreateAsync(List<DynamicRow> rows)
     {
@@ -488,13 +487,13 @@ public partial class Report
         var columns = GetColumnOrder();
         var keys = columns.ToDictionary(c => c, c => columns.Count(o => GetColumnName(o) == GetColumnName(c)) > 1 ? $"{GetColumnName(c)} ({c})" : GetColumnName(c)); // a caption two columns share gets the column's id
         var rows = ExportRows().Select(r => columns.ToDictionary(c => keys[c], c => r[c]));
-        await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(JsonSerializer.SerializeToUtf8Bytes(rows)), ExportFileName(".json"));
+        await JSRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(JsonSerializer.SerializeToUtf8Bytes(rows)), ExportFileName(".json"));
     }
 
     private async Task ExportPdf()
     {
         var columns = GetColumnOrder();
-        var html = new StringBuilder(ReportLocalizedTexts.html_style).Append(ReportLocalizedTexts.table1).Append(System.Net.WebUtility.HtmlEncode(reportModel.Name)).Append(ReportLocalizedTexts.table3).Append(ReportLocalizedTexts.table_start);
+        var html = new StringBuilder(ReportLocalizedTexts.html_style).Append(ReportLocalizedTexts.headingStart).Append(System.Net.WebUtility.HtmlEncode(reportModel.Name)).Append(ReportLocalizedTexts.headingEnd).Append(ReportLocalizedTexts.table_start);
         foreach (var c in columns)
             html.Append(ReportLocalizedTexts.table_header).Append(System.Net.WebUtility.HtmlEncode(GetColumnName(c))).Append(ReportLocalizedTexts.close_header);
         html.Append(ReportLocalizedTexts.close_header_row);
@@ -505,7 +504,7 @@ public partial class Report
                 html.Append(ReportLocalizedTexts.table_data).Append(System.Net.WebUtility.HtmlEncode(row[c])).Append(ReportLocalizedTexts.close_data);
             html.Append(ReportLocalizedTexts.close_tr);
         }
-        await CalledFromJsRuntime.InvokeVoidAsync("printReport", System.Net.WebUtility.HtmlEncode(ExportFileName("")), html.Append("</table>").ToString());
+        await JSRuntime.InvokeVoidAsync("printReport", System.Net.WebUtility.HtmlEncode(ExportFileName("")), html.Append("</table>").ToString());
     }
     // row images and charts (Pages/Report.2.razor.cs): the column chosen for images shows each row's image from the plug-in's folder
     // the plug-in's image folder (the name 'Plugins' kept inside the page, not to hide the Plugins namespace)
@@ -551,21 +550,17 @@ public partial class Report
 
     private async Task<byte[]?> GetImageIsolated(string name)
     {
-        try { return await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(Path.Combine(CalledFromAppHelper.PluginPath, Defaults.pageId.pathdefault + name)); }
+        try { return await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(Path.Combine(AppHelper.PluginPath, Defaults.pageId.pathdefault + name)); }
         catch (HttpRequestException) { return null; }
     }
     // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): the report's questions again, with the stored answers and range
-    private string configPageRange => reportModel.Id ?? "";
+    private string currentReportId => reportModel.Id ?? "";
     private (InfoDto Info, bool) plugins = (new InfoDto(), false);
     private Dictionary<string, string> configDialog = new();
     private HashSet<string> lockHash = new();
-    private void MyCallback(ref string message) => Localized(ref message);
-    private void MyCallback(bool busy) => isReportModelLoading = busy;
-    private string MyCallback(string text) => Localize(text);
+    private void SetReportModelLoading(bool busy) => isReportModelLoading = busy;
     private static bool IsWildcardPattern(string question) => question.Contains('*') || question.Contains('?');
 
-    // the locked answers over the questions
-    private void SaveAnswers() => ApplyGlobalLockedDialogAnswers();
     // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, the page's InitializeAsync): it names the page's state
     // directly; the grid, its summary rows and the toolbar use the settings it reads; its Excel export is the CSV export
     private string _summaryBackgroundColor = "", _summaryTextColor = "", _gridClass = "";
@@ -573,7 +568,7 @@ public partial class Report
     private int _gridElevation;
     private Report _excelExporter => this;
     private List<DynamicRow> _exportData => ExportRows();
-    private Task PrepareAsync() => CalledFromAppHelper.InitializeAndSetPath();
+    private Task PrepareAsync() => AppHelper.InitializeAndSetPath();
     private string GetUserSettingsKey() => a.ho.잴쟥() + GARPAppPluginService.UserId + a.ho.읻();
     private Task<UserDialogAnswers> LoadDialogAnswersAsync() => LoadUserDialogAnswersAsync();
     private Task<UserReportViews> LoadReportViewsAsync() => LoadUserReportViewsAsync();
@@ -588,9 +583,9 @@ public partial class Report
     }
 
     // the date questions handed over in the browser's storage
-    private async Task readCookie()
+    private async Task ReadDateQuestionsAsync()
     {
-        var dates = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, "DateFormatQuestionsCache");
+        var dates = await JSRuntime.InvokeAsync<string?>(StorageGetItem, "DateFormatQuestionsCache");
         if (!string.IsNullOrWhiteSpace(dates))
             dateFormatQuestions = JsonSerializer.Deserialize<HashSet<string>>(dates) ?? new();
     }

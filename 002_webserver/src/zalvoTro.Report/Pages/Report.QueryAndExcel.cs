@@ -35,7 +35,7 @@ namespace zalvoTro.Report.Pages
          report.Append(ReportLocalizedTexts.html_style);
          report.Append(ReportLocalizedTexts.html_body);
 
-         report.Append(ReportLocalizedTexts.table1).Append(Localize(ReportLocalizedTexts.scan)).Append(ReportLocalizedTexts.table2).Append(System.Net.WebUtility.HtmlEncode(reportModel.Name)).Append(ReportLocalizedTexts.table3);
+         report.Append(ReportLocalizedTexts.headingStart).Append(Localize(ReportLocalizedTexts.reportKey)).Append(ReportLocalizedTexts.headingSeparator).Append(System.Net.WebUtility.HtmlEncode(reportModel.Name)).Append(ReportLocalizedTexts.headingEnd);
          report.Append(ReportLocalizedTexts.table_start);
 
          foreach (var header in exports)
@@ -56,13 +56,13 @@ namespace zalvoTro.Report.Pages
          }
          report.Append(ReportLocalizedTexts.table_end);
 
-         Snackbar.Add(Localize(ReportLocalizedTexts.print) ?? "", Severity.Success);
+         Snackbar.Add(Localize(ReportLocalizedTexts.exported) ?? "", Severity.Success);
 
          SetLoading(false);
          await InvokeAsync(StateHasChanged);
 
 
-         await CalledFromJsRuntime.InvokeVoidAsync(ReportLocalizedTexts.downloadExcel, report.ToString());
+         await JSRuntime.InvokeVoidAsync(ReportLocalizedTexts.downloadExcel, report.ToString());
       }
 
       public async Task<List<DynamicRow>> QueryReport()
@@ -77,15 +77,15 @@ namespace zalvoTro.Report.Pages
          List<List<KeyValuePair<int, string>>>? lists = new();
 
 
-         var filepath = Path.Combine(CalledFromAppHelper.PluginPath, ReportLocalizedTexts.sqlgql);
+         var filepath = Path.Combine(AppHelper.PluginPath, ReportLocalizedTexts.sqlFile);
 
          using (var garpSocket = new GarpSocket(http, currentSession.SessionId, GARPAppPluginService.CompanyId))
          {
             var garpSystem = new GarpSystem(garpSocket);
 
             ReportGenerator garpReport = new ReportGenerator(garpSocket);
-            garpReport.Callback -= Localized;
-            garpReport.Callback += Localized;
+            garpReport.Callback -= OnGeneratorMessage;
+            garpReport.Callback += OnGeneratorMessage;
 
 
             reportJson = JsonSerializer.Serialize(reportModel);
@@ -142,8 +142,8 @@ namespace zalvoTro.Report.Pages
                foreach (var header in columnOptions.ToList())
                {
                   var col = reportModel.Data.FirstOrDefault(x => x.Id == header.Id);
-                  if (col != null && !string.IsNullOrEmpty(col.TXT) && col.TXT.Contains(ReportLocalizedTexts.date) &&
-                      col.TXT.Contains(ReportLocalizedTexts.querydate))
+                  if (col != null && !string.IsNullOrEmpty(col.TXT) && col.TXT.Contains(ReportLocalizedTexts.placeholderStart) &&
+                      col.TXT.Contains(ReportLocalizedTexts.placeholderEnd))
                   {
                      try
                      {
@@ -159,7 +159,7 @@ namespace zalvoTro.Report.Pages
 
 
 
-            result = (await Task.WhenAll(reportResult.Select(asyncDelayedNonMudDataGridLoaderExample))).ToList();
+            result = (await Task.WhenAll(reportResult.Select(CreateRowAsync))).ToList();
 
          }
 

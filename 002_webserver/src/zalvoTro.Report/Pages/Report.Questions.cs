@@ -28,28 +28,28 @@ public partial class Report : ComponentBase
 			await system.AutoLogin(GARPAppPluginService.UserId, GARPAppPluginService.UserId, ReportTexts.LoginKey(), plugins.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
 
 			ReportGenerator reportGenerator = new ReportGenerator(socket);
-			reportGenerator.Callback -= MyCallback;
-			reportGenerator.Callback += MyCallback;
-			answerhelp = await reportGenerator.GetReportDialogAsync(configPageRange, CalledFromLanguageService.languagePrefix);
+			reportGenerator.Callback -= OnGeneratorMessage;
+			reportGenerator.Callback += OnGeneratorMessage;
+			answerhelp = await reportGenerator.GetReportDialogAsync(currentReportId, LanguageService.languagePrefix);
 			Console.WriteLine(ReportTexts.QuestionsReceived() + (answerhelp?.Count ?? 0) + ReportTexts.QuestionsSuffix());
 		}
 		catch (JsonException exception)
 		{
-			MyCallback(false);
+			SetReportModelLoading(false);
 			Console.WriteLine(ReportTexts.JsonErrorLog() + exception.Message);
 			var options = new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Medium };
-			string box = MyCallback(ReportTexts.ErrorTitle()) + ReportTexts.LineBreak() + MyCallback(ReportTexts.JsonErrorHint()) + ReportTexts.LineBreak() + ReportTexts.JsonErrorDetailFirst() + ReportTexts.JsonErrorDetailSecond() + ReportTexts.JsonErrorDetailThird() + exception.Message;
-			var result = await CalledFromDialogService.ShowMessageBox(MyCallback(ReportTexts.ErrorTitle()), box, ReportTexts.OkText(), null, null, options);
+			string box = Localize(ReportTexts.ErrorTitle()) + ReportTexts.LineBreak() + Localize(ReportTexts.JsonErrorHint()) + ReportTexts.LineBreak() + ReportTexts.JsonErrorDetailFirst() + ReportTexts.JsonErrorDetailSecond() + ReportTexts.JsonErrorDetailThird() + exception.Message;
+			var result = await DialogService.ShowMessageBox(Localize(ReportTexts.ErrorTitle()), box, ReportTexts.OkText(), null, null, options);
 			isReportModelLoading = false;
 			await InvokeAsync(StateHasChanged);
 			return;
 		}
 		catch (Exception exception)
 		{
-			MyCallback(false);
+			SetReportModelLoading(false);
 			Console.WriteLine(ReportTexts.ErrorLog() + exception.Message);
 			var options = new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Medium };
-			var result = await CalledFromDialogService.ShowMessageBox(MyCallback(ReportTexts.ErrorTitle()),  MyCallback(ReportTexts.ErrorMessage()) + ReportTexts.LineBreak() + exception.Message, ReportTexts.OkText(), null, null, options);
+			var result = await DialogService.ShowMessageBox(Localize(ReportTexts.ErrorTitle()),  Localize(ReportTexts.ErrorMessage()) + ReportTexts.LineBreak() + exception.Message, ReportTexts.OkText(), null, null, options);
 			isReportModelLoading = false;
 			await InvokeAsync(StateHasChanged);
 			return;
@@ -78,7 +78,7 @@ public partial class Report : ComponentBase
 
 		Console.WriteLine(ReportTexts.DialogCountPrefix() + reportModel.Dialog.Count + ReportTexts.DialogCountSuffix());
 
-		SaveAnswers();		
+		ApplyGlobalLockedDialogAnswers();		
 		if (userDialogAnswers.Reports.TryGetValue(reportModel.Id, out var test))
 		{
 			var range = test.FirstOrDefault();
@@ -111,7 +111,7 @@ public partial class Report : ComponentBase
 		await InvokeAsync(StateHasChanged);	
 	}
 
-	private async Task ReloadFiels()
+	private async Task ReloadFields()
 	{
 		reportModel.Dialog.Clear();
 		configDialog.Clear();
@@ -120,7 +120,7 @@ public partial class Report : ComponentBase
 
 		try
 		{
-			var loaded = await CalledFromJsRuntime.InvokeAsync<string>(ReportTexts.StorageGetItem(), ReportTexts.LockedAnswersKey());
+			var loaded = await JSRuntime.InvokeAsync<string>(ReportTexts.StorageGetItem(), ReportTexts.LockedAnswersKey());
 			if (!string.IsNullOrWhiteSpace(loaded))
 			{
 				lockedDialogAnswers = JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(loaded) ?? new Dictionary<string, zalvoTro.Report.Models.LockedDialogAnswer>();
@@ -134,7 +134,7 @@ public partial class Report : ComponentBase
 
 		try
 		{
-			var loadednohash = await CalledFromJsRuntime.InvokeAsync<string>(ReportTexts.StorageGetItem(), ReportTexts.LockHashKey());
+			var loadednohash = await JSRuntime.InvokeAsync<string>(ReportTexts.StorageGetItem(), ReportTexts.LockHashKey());
 			if (!string.IsNullOrWhiteSpace(loadednohash))
 			{
 				lockHash = JsonSerializer.Deserialize<HashSet<String>>(loadednohash) ?? new HashSet<String>();
@@ -154,9 +154,9 @@ public partial class Report : ComponentBase
 		await system.AutoLogin(GARPAppPluginService.UserId, GARPAppPluginService.UserId, ReportTexts.LoginKey(), plugins.Info.License.MaxUsers.ToString()).ConfigureAwait(true);
 
 		ReportGenerator reportGenerator = new ReportGenerator(socket);
-		reportGenerator.Callback -= MyCallback;
-		reportGenerator.Callback += MyCallback;
-		answerhelp = await reportGenerator.GetReportDialogAsync(configPageRange, CalledFromLanguageService.languagePrefix);
+		reportGenerator.Callback -= OnGeneratorMessage;
+		reportGenerator.Callback += OnGeneratorMessage;
+		answerhelp = await reportGenerator.GetReportDialogAsync(currentReportId, LanguageService.languagePrefix);
 
 
 
@@ -175,7 +175,7 @@ public partial class Report : ComponentBase
 			reportModel.Dialog.Add(answerStatic);
 		}
 
-		SaveAnswers();
+		ApplyGlobalLockedDialogAnswers();
 
 		if (userDialogAnswers.Reports.TryGetValue(reportModel.Id, out var test))
 		{

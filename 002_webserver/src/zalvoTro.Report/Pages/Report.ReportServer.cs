@@ -159,7 +159,7 @@ public partial class Report : ComponentBase, IDisposable
         }
     }
 
-    private DynamicRow? InsertTotalRowBeforeLastRow(IEnumerable<DynamicRow> datas, List<string> groupingKeys)
+    private DynamicRow? CreateTotalRow(IEnumerable<DynamicRow> datas, List<string> groupingKeys)
     {
         if (!groupingKeys.Any()) return null;
         if (datas.Count() < 1) return null;
@@ -173,7 +173,7 @@ public partial class Report : ComponentBase, IDisposable
         foreach (var key in groupingKeys)
         {
             decimal total = datas.Sum(d => GetDecimal(d[key]));
-            totalRow.Values[key] = total.ToString(cfNumberType, CultureInfo.CurrentCulture);
+            totalRow.Values[key] = total.ToString(totalNumberFormat, CultureInfo.CurrentCulture);
         }
 
         if (GetOrderedKeys().Any())
@@ -192,21 +192,21 @@ public partial class Report : ComponentBase, IDisposable
         return totalRow;
     }
 
-    private DynamicRow? InsertTotalRowBeforeLastRow(List<DynamicRow> datas, List<string> groupingKeys)
+    private DynamicRow? CreateTotalRow(List<DynamicRow> datas, List<string> groupingKeys)
     {
-        DynamicRow datay = new DynamicRow();
+        DynamicRow totalRow = new DynamicRow();
         if (!groupingKeys.Any()) return null;
 
         foreach (var key in groupingKeys)
         {
             decimal total = datas.Sum(d => GetDecimal(d[key]));
-            datay.Values[key] = total.ToString(cfNumberType, CultureInfo.CurrentCulture);
+            totalRow.Values[key] = total.ToString(totalNumberFormat, CultureInfo.CurrentCulture);
         }
 
         if (GetOrderedKeys().Any())
-            datay.Values[GetOrderedKeys().First()] = Localize(_totalToken) ?? GarpHelper.sEmpty;
-        datay.IsSummaryRow = true;
-        return datay;
+            totalRow.Values[GetOrderedKeys().First()] = Localize(_totalToken) ?? GarpHelper.sEmpty;
+        totalRow.IsSummaryRow = true;
+        return totalRow;
     }
 
     private decimal GetDecimal(string? value)
@@ -385,9 +385,9 @@ public partial class Report : ComponentBase, IDisposable
             {
                 Items = await GetOriginalData()
             };
-            if (CalledFromAppHelperSettings?.PageDisplayRow==null)
+            if (_settings?.PageDisplayRow==null)
             {
-                CalledFromAppHelperSettings = new Settings()
+                _settings = new Settings()
                 {
                     PageDisplayRow = PageDisplayRow,
                     HasSummaryRowAtBottom = false,
@@ -397,12 +397,12 @@ public partial class Report : ComponentBase, IDisposable
                 };
             }
 
-            PageDisplayRow = CalledFromAppHelperSettings.PageDisplayRow;
+            PageDisplayRow = _settings.PageDisplayRow;
             _ = InvokeAsync(StateHasChanged);
 
 
             Console.WriteLine($"[LoadServerData] Server.Request.Before.");
-            (GridData<DynamicRow> gridDataV, CalledFromAppHelperSettings) = await ReportGeneratorWrapper.LoadServerData(state, CalledFromAppHelperSettings, gridData, zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, Localize));
+            (GridData<DynamicRow> gridDataV, _settings) = await ReportGeneratorWrapper.LoadServerData(state, _settings, gridData, zalvoTro.Report.Initialization.InitializationUiSettings(UiSettingKey, _gridData, _gridState, Localize));
             gridData = gridDataV;
             Console.WriteLine($"[LoadServerData] ReportGenerator.SetUiColumn.");
 
@@ -428,7 +428,7 @@ public partial class Report : ComponentBase, IDisposable
         GarpHelper.ResetSubData();
         var items = await GetItems();
 
-        if (CalledFromAppHelperSettings!.HasSummaryRowAtBottom)
+        if (_settings!.HasSummaryRowAtBottom)
         {
             var categoryKey = zalvoTro.Report.Helper.GetCategoryKey(GetOrderedKeys());
             items = GetCalculatedOriginDataSource(items.ToList());

@@ -13,7 +13,7 @@ namespace zalvoTro.Report.Pages;
 // are not called: the page runs reports through the ERP and keeps answers and views in the plug-in's files.
 public partial class Report
 {
-    private HashSet<string> _userDialogAnswerKeys => dialogs.Keys.ToHashSet();
+    private HashSet<string> _userDialogAnswerKeys => savedAnswers.Keys.ToHashSet();
     private int? PageDisplayRow { get => rowsPerPage; set => rowsPerPage = value ?? rowsPerPage; }
     private bool _hasCategory => groupedColumnIds.Any();
     private GridState<DynamicRow>? _gridState;
@@ -25,7 +25,7 @@ public partial class Report
     private string UserId => GARPAppPluginService.UserId;
     private string CompanyCode => GARPAppPluginService.CompanyId;
     private ReportParams PluginParams => new(ReportId ?? reportModel.Id ?? "", "", new());
-    private Task OnSearchTextChangedAsync() => reloadNonMudDataGrid();
+    private Task OnSearchTextChangedAsync() => ReloadGridAsync();
     private Task DisposeResourcesAsync() => Task.CompletedTask; // the page holds nothing else to release
     private Task LoadSchedule() => started = StartAsync(); // set before the first render (GenerateReport answers at once)
     private void SetProcessing(bool busy) => SetLoading(busy);
@@ -45,10 +45,10 @@ public partial class Report
     private void ReceiveExcelDownload() => StateHasChanged();
     private void ReceiveReportView() => StateHasChanged();
     private void ReceiveStatusAsync() => StateHasChanged();
-    private Task ResetQueryResult() => reloadNonMudDataGrid();
-    private Task ReceiveQuery() => reloadNonMudDataGrid();
-    private Task ResetReloadResult() => reloadNonMudDataGrid();
-    private Task ReceiveReload() => reloadNonMudDataGrid();
+    private Task ResetQueryResult() => ReloadGridAsync();
+    private Task ReceiveQuery() => ReloadGridAsync();
+    private Task ResetReloadResult() => ReloadGridAsync();
+    private Task ReceiveReload() => ReloadGridAsync();
 
     // the session route of the host (api/session/end/{id}); the report socket on the host the page talks to
     private string _sessionEndpoint => a.ho.쟓쟏().Replace("start", "end/");
@@ -71,7 +71,7 @@ public partial class Report
 
     // totals: number and date formats of the columns, the separator and labels; sums keep the cells' own decimals ("G")
     private static readonly string _numberFormat = a.ho.잎(), _dateFormat = a.ho.인(), _separator = a.ho.잕잱();
-    private const string cfNumberType = "G", _totalToken = "SUI_Report_Total", _allValue = "*";
+    private const string totalNumberFormat = "G", _totalToken = "SUI_Report_Total", _allValue = "*";
     private const string _numberOfResultsFoundToken = "Σ", _resultsRangeIndicatorPlaceholder = " ", _pageNumberToken = "SUI_Report_Page",
         _totalPagesToken = "SUI_Report_Total";
     private const string UiSettingKey = "Report";
@@ -83,7 +83,7 @@ public partial class Report
     private DynamicRow? CreateSummaryRow(IEnumerable<DynamicRow> rows, List<string> sumColumns)
     {
         var list = rows.ToList();
-        var total = list.Count == 0 ? null : InsertTotalRowBeforeLastRow(list, sumColumns);
+        var total = list.Count == 0 ? null : CreateTotalRow(list, sumColumns);
         if (total == null || rows is not IGrouping<string, DynamicRow>)
             return total;
         var first = GetOrderedKeys().FirstOrDefault();
@@ -116,7 +116,7 @@ public partial class Report
         => items.GroupBy(r => r[categoryKey]).Select(g => CreateSummaryRow(g, GetSumColumns())).OfType<DynamicRow>();
 
     private IEnumerable<DynamicRow> GetGrandTotal(List<DynamicRow> items, string categoryKey, List<string> keys, string label)
-        => InsertTotalRowBeforeLastRow(items.Where(r => !r.IsSummaryRow).ToList(), GetSumColumns()) is { } total ? [total] : [];
+        => CreateTotalRow(items.Where(r => !r.IsSummaryRow).ToList(), GetSumColumns()) is { } total ? [total] : [];
 
     private IEnumerable<DynamicRow> TranslateSubtotals(IEnumerable<DynamicRow> items, string categoryKey, Func<string, string> translate)
         => items;

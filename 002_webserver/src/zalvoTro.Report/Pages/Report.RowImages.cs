@@ -22,7 +22,7 @@ public partial class Report : ComponentBase, IDisposable
         using var socket = new GarpSocket(GARPAppPluginService.ApiHttpClient, currentSession.SessionId, GARPAppPluginService.CompanyId);
 
         GarpSystem system = new(socket);
-        var companyId = Defaults.pageId.nocompany;
+        var imageName = Defaults.pageId.chartImageName;
         jsonSerialized = JsonSerializer.Serialize(reportModel);
         string? path = Defaults.pageId.pathdefault;
 
@@ -45,7 +45,7 @@ public partial class Report : ComponentBase, IDisposable
         }
 
         system.path = path;
-        var image = await GetImageIsolated(companyId).ConfigureAwait(true);
+        var image = await GetImageIsolated(imageName).ConfigureAwait(true);
 
         if(image != null)
         {
@@ -54,7 +54,7 @@ public partial class Report : ComponentBase, IDisposable
     }
     async Task UpdateRowImagesAsync()
     {
-        var pathToChart = Path.Combine(CalledFromAppHelper.PluginPath, Plugins.defaultFolder.chart + Plugins.defaultFolder.imageFile);
+        var pathToChart = Path.Combine(AppHelper.PluginPath, Plugins.defaultFolder.chart + Plugins.defaultFolder.imageFile);
         var result = await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(pathToChart).ConfigureAwait(true);
         foreach (var dynamicRow in loadedRows)
         {
@@ -62,7 +62,7 @@ public partial class Report : ComponentBase, IDisposable
             {
                 try
                 {
-                    using var requestCompany = new HttpRequestMessage(new HttpMethod(Defaults.httpMethods.Post), Defaults.dashboardDefault.dashboardList)
+                    using var requestCompany = new HttpRequestMessage(new HttpMethod(Defaults.httpMethods.Post), Defaults.sessionRoutes.create)
                     {
                         Content = new StringContent("", Encoding.UTF8, Defaults.httpMethods.mediaType)
                     };
@@ -100,7 +100,7 @@ public partial class Report : ComponentBase, IDisposable
 
                     var responseImage = await GetImageIsolated(value).ConfigureAwait(true);
 
-                    var requestImageId = new HttpRequestMessage(new HttpMethod(Defaults.httpMethods.Patch), $"{Defaults.dashboardDefault.dashboardBaseUrl}{session}")
+                    var requestImageId = new HttpRequestMessage(new HttpMethod(Defaults.httpMethods.Patch), $"{Defaults.sessionRoutes.baseUrl}{session}")
                     {
                         Content = new StringContent("", Encoding.UTF8, Defaults.httpMethods.mediaType)
                     };
@@ -129,7 +129,7 @@ public partial class Report : ComponentBase, IDisposable
             }
         }
 
-        await NonMudDataGridRef.ReloadServerData();
+        await dataGrid.ReloadServerData();
     }
 
     async void OnColumnSelectedAsync(string colName)
@@ -146,7 +146,7 @@ public partial class Report : ComponentBase, IDisposable
     else
     {
         selectedImageColumn = colName;
-        var selectedColumn = extensionDataGridColumnFilter.FirstOrDefault(p => p.ColumnId == colName);
+        var selectedColumn = columnFilters.FirstOrDefault(p => p.ColumnId == colName);
         if (selectedColumn != null)
         {
             columnFilterText = selectedColumn.Value;

@@ -16,7 +16,7 @@ public partial class Report : ComponentBase, IDisposable
     /// </summary>
     private async Task RestoreLastDialogSettings()
     {
-        if (!(await CalledFromDialogService.ShowMessageBox(Localize(a.ho.쟴잼()), (MarkupString)Localize(a.ho.쟓쟪()), Localize(a.ho.쟫쟅()), Localize(a.ho.쟫잺()), (string)null, new DialogOptions
+        if (!(await DialogService.ShowMessageBox(Localize(a.ho.쟴잼()), (MarkupString)Localize(a.ho.쟓쟪()), Localize(a.ho.쟫쟅()), Localize(a.ho.쟫잺()), (string)null, new DialogOptions
         {
             CloseButton = false,
             MaxWidth = MaxWidth.Large
@@ -27,7 +27,7 @@ public partial class Report : ComponentBase, IDisposable
 
         foreach (ReportDialog dialog in reportModel.Dialog)
         {
-            if (!NeedsAnswer(dialog.Question) && dialogs.TryGetValue(dialog.Question, out string value))
+            if (!IsQuestionLocked(dialog.Question) && savedAnswers.TryGetValue(dialog.Question, out string value))
             {
                 dialog.Answer = value;
             }
@@ -44,12 +44,12 @@ public partial class Report : ComponentBase, IDisposable
     {
         try
         {
-            string jobFilename = Path.Combine(CalledFromAppHelper.PluginPath, a.ho.쟓잪());
+            string jobFilename = Path.Combine(AppHelper.PluginPath, a.ho.쟓잪());
             byte[] fileBytes = await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(jobFilename);
             if (fileBytes != null && fileBytes.Length != 0)
             {
                 string fileContent = Convert.ToBase64String(fileBytes);
-                await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), fileContent, a.ho.쟓쟟());
+                await JSRuntime.InvokeVoidAsync(a.ho.쟓잏(), fileContent, a.ho.쟓쟟());
             }
             else
             {
@@ -73,7 +73,7 @@ public partial class Report : ComponentBase, IDisposable
         SetLoading(false);
         loadingText = a.ho.잿();
         hasPendingAction = false;
-        extensionDataGridColumnFilter.Clear();
+        columnFilters.Clear();
         status = a.ho.잿();
         currentSelection = null;
         searchText = a.ho.잿();
@@ -109,7 +109,7 @@ public partial class Report : ComponentBase, IDisposable
     {
         try
         {
-            await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잭());
+            await JSRuntime.InvokeVoidAsync(a.ho.쟓잭());
         }
         catch
         {
@@ -119,10 +119,10 @@ public partial class Report : ComponentBase, IDisposable
     /// <summary>
     /// Removes the given filter and reloads the table.
     /// </summary>
-    private async Task UpdateFilterAndReload(ColumnFilter columnFilter)
+    private async Task RemoveFilterAndReload(ColumnFilter columnFilter)
     {
-        extensionDataGridColumnFilter.Remove(columnFilter);
-        await reloadNonMudDataGrid();
+        columnFilters.Remove(columnFilter);
+        await ReloadGridAsync();
     }
 
     /// <summary>
@@ -140,14 +140,14 @@ public partial class Report : ComponentBase, IDisposable
                         where option.IsSelected && string.IsNullOrWhiteSpace(option.Filter)
                         select option.Name).ToList());
         selectedSortingColumn = "";
-        extensionDataGridColumnFilter.Clear();
+        columnFilters.Clear();
         groupedColumnIds.Clear();
         pageNumbers.Clear();
         pageInput = a.ho.잿();
         isDefaultView = true;
         status = a.ho.잿();
         message = a.ho.잿();
-        await reloadNonMudDataGrid();
+        await ReloadGridAsync();
         Snackbar.Add(Localize(a.ho.쟙잪()), Severity.Info);
     }
 

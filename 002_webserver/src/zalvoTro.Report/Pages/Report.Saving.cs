@@ -27,12 +27,12 @@ public partial class Report : ComponentBase, IDisposable
     {
         try
         {
-            var path = Path.Combine($"{CalledFromAppHelper.PluginPath}", $"{UserDown.DialogAnswersHttp}{GARPAppPluginService.UserId}{UserDown.Json}");
+            var path = Path.Combine($"{AppHelper.PluginPath}", $"{UserFiles.DialogAnswersPrefix}{GARPAppPluginService.UserId}{UserFiles.JsonExtension}");
             var jsonDialogAnswers = System.Text.Json.JsonSerializer.Serialize(userDialogAnswers, new JsonSerializerOptions { WriteIndented = true });
             using var streamDialogAnswers = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(jsonDialogAnswers));
 
             using var content = new MultipartFormDataContent();
-            content.Add(new StreamContent(streamDialogAnswers), path, $"{UserDown.DialogAnswersHttp}{GARPAppPluginService.UserId}{UserDown.Json}");
+            content.Add(new StreamContent(streamDialogAnswers), path, $"{UserFiles.DialogAnswersPrefix}{GARPAppPluginService.UserId}{UserFiles.JsonExtension}");
 
             using var request = new HttpRequestMessage(HttpMethod.Post, path)
             {
@@ -54,12 +54,12 @@ public partial class Report : ComponentBase, IDisposable
         try
         {
             // в root плагина
-            var path = Path.Combine($"{CalledFromAppHelper.PluginPath}", $"{UserDown.ReportViewsHttp}{GARPAppPluginService.UserId}{UserDown.Json}");
+            var path = Path.Combine($"{AppHelper.PluginPath}", $"{UserFiles.ReportViewsPrefix}{GARPAppPluginService.UserId}{UserFiles.JsonExtension}");
             var jsonSetup = System.Text.Json.JsonSerializer.Serialize(userReportViews, new JsonSerializerOptions { WriteIndented = true });
             using var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(jsonSetup));
 
             using var content = new MultipartFormDataContent();
-            content.Add(new StreamContent(stream), path, $"{UserDown.ReportViewsHttp}{GARPAppPluginService.UserId}{UserDown.Json}");
+            content.Add(new StreamContent(stream), path, $"{UserFiles.ReportViewsPrefix}{GARPAppPluginService.UserId}{UserFiles.JsonExtension}");
 
             using var request = new HttpRequestMessage(HttpMethod.Post, path)
             {
@@ -83,7 +83,7 @@ public partial class Report : ComponentBase, IDisposable
         {
             Name = viewName,
             SelectedColumns = new List<string>(GetColumnOrder()),
-            ActiveFilters = extensionDataGridColumnFilter.Select(f => new ColumnFilter { ColumnId = f.ColumnId, Operator = f.Operator, Value = f.Value }).ToList(),
+            ActiveFilters = columnFilters.Select(f => new ColumnFilter { ColumnId = f.ColumnId, Operator = f.Operator, Value = f.Value }).ToList(),
             GroupByColumns = new List<string>(groupedColumnIds),
             ColumnLogicalOperators = new Dictionary<string, int>(columnLogicalOperators),
             SortColumn = selectedSortingColumn,

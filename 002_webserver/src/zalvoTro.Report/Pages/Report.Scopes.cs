@@ -55,7 +55,7 @@ namespace zalvoTro.Report.Pages
                     c.AddComponentParameter(534, "Color", Color.Primary);
                     c.AddComponentParameter(535, "Variant", Variant.Outlined);
                     c.AddComponentParameter(536, "Text", $"{page.GetColumnName(filter.ColumnId)} {page.Localize("SUI_Report_Option" + filter.Operator)} {filter.Value}");
-                    c.AddComponentParameter(537, "OnClose", EventCallback.Factory.Create<MudChip<string>>(page, () => page.UpdateFilterAndReload(filter)));
+                    c.AddComponentParameter(537, "OnClose", EventCallback.Factory.Create<MudChip<string>>(page, () => page.RemoveFilterAndReload(filter)));
                     c.CloseComponent();
                     if (filter == Filters.Last())
                         break;
@@ -90,7 +90,7 @@ namespace zalvoTro.Report.Pages
             public async Task ToggleSelectedAsync(bool value)
             {
                 Column.IsSelected = value;
-                await Parent.Page.reloadNonMudDataGrid();
+                await Parent.Page.ReloadGridAsync();
             }
         }
 
@@ -104,7 +104,7 @@ namespace zalvoTro.Report.Pages
                 Column.IsGrouped = value;
                 var page = Parent.Page;
                 page.groupedColumnIds = page.columnOptions.Where(c => c.IsGrouped).Select(c => c.Id).ToList();
-                await page.reloadNonMudDataGrid();
+                await page.ReloadGridAsync();
             }
         }
 
@@ -123,7 +123,7 @@ namespace zalvoTro.Report.Pages
                 c.AddContent(353, page.GetColumnName(ColumnName) + (page.selectedSortingColumn == ColumnName ? (page.isSortingAscending ? " ▲" : " ▼") : ""));
                 c.CloseElement();
                 c.OpenComponent<MudIconButton>(354);
-                c.AddComponentParameter(355, "Icon", page.extensionDataGridColumnFilter.Any(f => f.ColumnId == ColumnName) ? Icons.Material.Filled.FilterAlt : Icons.Material.Outlined.FilterAlt);
+                c.AddComponentParameter(355, "Icon", page.columnFilters.Any(f => f.ColumnId == ColumnName) ? Icons.Material.Filled.FilterAlt : Icons.Material.Outlined.FilterAlt);
                 c.AddComponentParameter(356, "Size", Size.Small);
                 c.AddComponentParameter(357, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(page, () => page.selectedColumnFilterId = ColumnName));
                 c.CloseComponent();
@@ -185,7 +185,7 @@ namespace zalvoTro.Report.Pages
             public RenderFragment RenderCell(CellContext<DynamicRow> context) => c =>
             {
                 c.OpenElement(466, "span");
-                c.AddAttribute(467, "style", Owner.Page.NonMudDataGridRenderCellColor(context.Item, 0));
+                c.AddAttribute(467, "style", Owner.Page.GetSummaryRowStyle(context.Item, 0));
                 c.AddContent(468, context.Item[ColumnName]);
                 c.CloseElement();
             };

@@ -16,7 +16,7 @@ public partial class Report : ComponentBase, IDisposable
 {
     private async Task ConfirmRemoveAsync(string escaped)
     {
-        var result = await CalledFromDialogService.ShowMessageBox(
+        var result = await DialogService.ShowMessageBox(
             Localize(Common.ConfirmTitle),
             (MarkupString)Localize(Common.ConfirmMessage).Replace(Common.NamePlaceholder, escaped),
             Localize(Common.YesText),
@@ -49,9 +49,9 @@ public partial class Report : ComponentBase, IDisposable
     {
         await PrepareAsync();
 
-        if (string.IsNullOrEmpty(await CalledFromJsRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.TokenKey)))
+        if (string.IsNullOrEmpty(await JSRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.TokenKey)))
         {
-            CalledFromNavigation.NavigateTo(Common.LoginUrl, true);
+            Navigation.NavigateTo(Common.LoginUrl, true);
             return;
         }
 
@@ -123,7 +123,7 @@ public partial class Report : ComponentBase, IDisposable
             Console.WriteLine(ex.Message);
         }
 
-        var 리포트결과 = await CalledFromJsRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.ReportResultKey);
+        var 리포트결과 = await JSRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.ReportResultKey);
         reportJson = 리포트결과;
         reportModel = (string.IsNullOrEmpty(reportJson) ? null : System.Text.Json.JsonSerializer.Deserialize<ReportModel>(reportJson)) ?? new ReportModel();
 
@@ -134,7 +134,7 @@ public partial class Report : ComponentBase, IDisposable
         // 읽기
         try
         {
-            var lockedJson = await CalledFromJsRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.LockedAnswersKey);
+            var lockedJson = await JSRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.LockedAnswersKey);
             if (!string.IsNullOrWhiteSpace(lockedJson))
             {
                 lockedDialogAnswers = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, LockedDialogAnswer>>(lockedJson)
@@ -149,7 +149,7 @@ public partial class Report : ComponentBase, IDisposable
 
         try
         {
-            var 수집 = await CalledFromJsRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.SavedKeysKey);
+            var 수집 = await JSRuntime.InvokeAsync<string>(Common.GetItemFunction, Common.SavedKeysKey);
             if (!string.IsNullOrWhiteSpace(수집))
             {
                 lockHash = System.Text.Json.JsonSerializer.Deserialize<HashSet<string>>(수집)
@@ -176,7 +176,7 @@ public partial class Report : ComponentBase, IDisposable
             .ToList();
         SetVisibleColumns(visibleColumns);
 
-        await readCookie();
+        await ReadDateQuestionsAsync();
     }
 
     private async Task SortByValueAsync(string value)
@@ -190,13 +190,13 @@ public partial class Report : ComponentBase, IDisposable
             selectedSortingColumn = value;
             isSortingAscending = true;
         }
-        await NonMudDataGridRef.ReloadServerData();
+        await dataGrid.ReloadServerData();
     }
 
     private async Task ExportExcelAsync()
     {
         byte[] result = await _excelExporter.CreateAsync(_exportData);
 
-        await CalledFromJsRuntime.InvokeVoidAsync("saveAsFile", Common.ExportFileName, Convert.ToBase64String(result));
+        await JSRuntime.InvokeVoidAsync("saveAsFile", Common.ExportFileName, Convert.ToBase64String(result));
     }
 }

@@ -13,12 +13,12 @@ namespace zalvoTro.Report.Pages
 {
     public partial class Report : ComponentBase, IDisposable
     {
-        [Inject] private IDialogService CalledFromDialogService { get; set; } = null!;
-        [Inject] private AppStateService CalledFromAppState { get; set; } = null!;
-        [Inject] private Resources.Helper.AppHelper CalledFromAppHelper { get; set; } = null!;
-        [Inject] private Resources.Language.LocalLanguageService CalledFromLanguageService { get; set; } = null!;
-        [Inject] private NavigationManager CalledFromNavigation { get; set; } = null!;
-        [Inject] private IJSRuntime CalledFromJsRuntime { get; set; } = null!;
+        [Inject] private IDialogService DialogService { get; set; } = null!;
+        [Inject] private AppStateService AppState { get; set; } = null!;
+        [Inject] private Resources.Helper.AppHelper AppHelper { get; set; } = null!;
+        [Inject] private Resources.Language.LocalLanguageService LanguageService { get; set; } = null!;
+        [Inject] private NavigationManager Navigation { get; set; } = null!;
+        [Inject] private IJSRuntime JSRuntime { get; set; } = null!;
         [Inject] private IAppPluginService GARPAppPluginService { get; set; } = null!;
 
         private SessionDto currentSession = new SessionDto();
@@ -40,7 +40,7 @@ namespace zalvoTro.Report.Pages
         private string selectedGroupColumnId = "";
         private int currentPage = 1;
         private Dictionary<string, int> columnWidths = new Dictionary<string, int>();
-        private List<ColumnFilter> extensionDataGridColumnFilter = new List<ColumnFilter>();
+        private List<ColumnFilter> columnFilters = new List<ColumnFilter>();
         private bool isFilterPanelVisible = true;
         private DateTime? selectedDate = DateTime.Today;
         private string selectedDateFormat = "";
@@ -91,7 +91,7 @@ namespace zalvoTro.Report.Pages
             public string Part { get; set; } = "";
         }
 
-        private string? NonMudDataGridRenderCellColor(DynamicRow row, int i)
+        private string? GetSummaryRowStyle(DynamicRow row, int i)
         {
             if (!row.IsSummaryRow)
             {
@@ -101,10 +101,10 @@ namespace zalvoTro.Report.Pages
             return $"background-color: {_summaryBackgroundColor}; color: {_summaryTextColor}; font-weight: bold;";
         }
 
-        private async Task reloadNonMudDataGrid()
+        private async Task ReloadGridAsync()
         {
-            if (NonMudDataGridRef is not null)
-                await NonMudDataGridRef.ReloadServerData();
+            if (dataGrid is not null)
+                await dataGrid.ReloadServerData();
         }
 
         private bool IsSelectedSortingColumn(ColumnOption option)
@@ -163,7 +163,7 @@ namespace zalvoTro.Report.Pages
             return GetRowGroupingKey(row);
         }
 
-        private async Task<DynamicRow> asyncDelayedNonMudDataGridLoaderExample(List<KeyValuePair<int, string>> rowCells)
+        private async Task<DynamicRow> CreateRowAsync(List<KeyValuePair<int, string>> rowCells)
         {
             var rvalues = new Dictionary<string, string>();
             Dictionary<string, ReportColumn?> columnLookup = reportModel.Data.ToDictionary(c => c.Id);
@@ -186,7 +186,7 @@ namespace zalvoTro.Report.Pages
 
                 if (column?.Format == "intNumber")
                 {
-                    rvalues[columnId] = GetSummedColumnValue(value)?.ToString() ?? "";
+                    rvalues[columnId] = ParseNumber(value)?.ToString() ?? "";
                 }
                 else if (column?.Format == "b255List")
                 {
@@ -207,10 +207,10 @@ namespace zalvoTro.Report.Pages
             };
         }
 
-        private async Task reloadNonMudDataGridOnButtonClick()
+        private async Task ReloadGridOnButtonClick()
         {
-            if (NonMudDataGridRef != null)
-                await NonMudDataGridRef.ReloadServerData();
+            if (dataGrid != null)
+                await dataGrid.ReloadServerData();
         }
 
         private void OnDialogSelectChanged()
@@ -218,10 +218,10 @@ namespace zalvoTro.Report.Pages
             StateHasChanged();
         }
 
-        private async Task onSelectedSortingColumnChanged()
+        private async Task OnSelectedSortingColumnChanged()
         {
-            if (NonMudDataGridRef != null)
-                await NonMudDataGridRef!.ReloadServerData();
+            if (dataGrid != null)
+                await dataGrid!.ReloadServerData();
         }
 
         private void OnSelectedSortingColumnToggled()
@@ -246,8 +246,8 @@ namespace zalvoTro.Report.Pages
 
         private async Task OnGroupedColumnRemoved()
         {
-            if (NonMudDataGridRef != null)
-                await NonMudDataGridRef!.ReloadServerData();
+            if (dataGrid != null)
+                await dataGrid!.ReloadServerData();
         }
 
         private void OnColumnFilterSelectChanged()
@@ -255,21 +255,21 @@ namespace zalvoTro.Report.Pages
             StateHasChanged();
         }
 
-        private async Task reloadNonMudDataGridOnSelectChanged()
+        private async Task ReloadGridOnSelectChanged()
         {
-            if (NonMudDataGridRef != null)
-                await NonMudDataGridRef!.ReloadServerData();
+            if (dataGrid != null)
+                await dataGrid!.ReloadServerData();
         }
 
-        private async Task onExtensionDataGridColumnFilterTextChanged()
+        private async Task OnColumnFilterTextChanged()
         {
-            if (NonMudDataGridRef != null)
-                await NonMudDataGridRef!.ReloadServerData();
+            if (dataGrid != null)
+                await dataGrid!.ReloadServerData();
         }
 
         private bool IsVisibleDesignatedDialog(ReportDialog dialog)
         {
-            return !MainReportModelDialogIsHidden(dialog.Question);
+            return !IsDialogQuestionHidden(dialog.Question);
         }
 
         private DialogAnswer CreateDialogAnswer(ReportDialog dialog)

@@ -180,7 +180,7 @@ namespace zalvoTro.Report.Pages
                 c.OpenComponent<MudMenuItem>(303);
                 c.AddComponentParameter(304, nameof(MudMenuItem.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.FilterList));
                 c.AddComponentParameter(305, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ClearColumnFilters))));
-                c.AddComponentParameter(306, nameof(MudMenuItem.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(string.IsNullOrEmpty(Page.searchText) && !((IEnumerable<ColumnFilter>)Page.extensionDataGridColumnFilter).Any() && !((IEnumerable<string>)Page.GetHiddenColumns()).Any()));
+                c.AddComponentParameter(306, nameof(MudMenuItem.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(string.IsNullOrEmpty(Page.searchText) && !((IEnumerable<ColumnFilter>)Page.columnFilters).Any() && !((IEnumerable<string>)Page.GetHiddenColumns()).Any()));
                 c.AddAttribute(307, "ChildContent", (RenderFragment)RenderClearColumnFiltersText);
                 c.CloseComponent();
             }

@@ -119,7 +119,7 @@ internal static class Defaults
 {
     internal static class pageId
     {
-        public const string nocompany = "chart";
+        public const string chartImageName = "chart";
         public const string pathdefault = "images/";
         public const string poseTableName = "PAR";
         public const string poseTableId = "KEY";
@@ -142,10 +142,10 @@ internal static class Defaults
         public const string Patch = "PATCH";
         public const string mediaType = "application/json";
     }
-    internal static class dashboardDefault
+    internal static class sessionRoutes
     {
-        public const string dashboardList = "api/session/create";
-        public const string dashboardBaseUrl = "api/session/";
+        public const string create = "api/session/create";
+        public const string baseUrl = "api/session/";
     }
     internal static class general
     {
@@ -157,22 +157,22 @@ internal static class Defaults
 internal static class ReportLocalizedTexts
 {
     public const string wait = "SUI_Report_Wait";
-    public const string print = "SUI_Report_Exported";
-    public const string scan = "SUI_Report_Report";
+    public const string exported = "SUI_Report_Exported";
+    public const string reportKey = "SUI_Report_Report";
     public const string queryError = "SUI_Report_QueryError";
     public const string downloadExcel = "downloadExcel";
-    public const string sqlgql = "Configuration/report.sql";
-    public const string date = "{";
-    public const string querydate = "}";
+    public const string sqlFile = "Configuration/report.sql";
+    public const string placeholderStart = "{";
+    public const string placeholderEnd = "}";
     public const string company = "01";
     public const string companyPerson = "02";
     public const string html = "<html>";
     public const string html_head = "<head><meta charset=\"utf-8\"/></head>";
     public const string html_style = "<style>td,th{border:1px solid #999;padding:2px 6px}</style>";
     public const string html_body = "<body>";
-    public const string table1 = "<h3>";
-    public const string table2 = ": ";
-    public const string table3 = "</h3>";
+    public const string headingStart = "<h3>";
+    public const string headingSeparator = ": ";
+    public const string headingEnd = "</h3>";
     public const string table_start = "<table><tr>";
     public const string table_header = "<th>";
     public const string close_header = "</th>";
@@ -184,11 +184,11 @@ internal static class ReportLocalizedTexts
     public const string table_end = "</table></body></html>";
 }
 
-internal static class UserDown
+internal static class UserFiles
 {
-    public static string DialogAnswersHttp => a.ho.쟓쟗();
-    public static string ReportViewsHttp => a.ho.쟙읿();
-    public static string Json => a.ho.읻();
+    public static string DialogAnswersPrefix => a.ho.쟓쟗();
+    public static string ReportViewsPrefix => a.ho.쟙읿();
+    public static string JsonExtension => a.ho.읻();
 }
 
 internal static class FieldFormat
