@@ -17,9 +17,9 @@ public class ManageViewsDialog : ComponentBase
     [Parameter]
     public string? CurrentViewName { get; set; } = string.Empty;
     
-    [Inject] private LocalLanguageService L { get; set; } = null!;
+    [Inject] private LocalLanguageService LanguageService { get; set; } = null!;
     
-    private string Localize(string c) => L.Get(c) ?? c;
+    private string Localize(string c) => LanguageService.Get(c) ?? c;
 
     private void Cancel() => MudDialog.Close(DialogResult.Cancel());
 

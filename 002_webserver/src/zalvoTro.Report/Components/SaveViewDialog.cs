@@ -21,7 +21,7 @@ namespace zalvoTro.Report.Components
 
         private string _viewName { get; set; } = "";
 
-        [Inject] private zalvoTro.Report.Resources.Language.LocalLanguageService L { get; set; } = null!;
+        [Inject] private zalvoTro.Report.Resources.Language.LocalLanguageService LanguageService { get; set; } = null!;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -31,12 +31,12 @@ namespace zalvoTro.Report.Components
                 content.OpenComponent<MudText>(2);
                 content.AddComponentParameter(3, "Typo", Typo.h6);
                 content.AddComponentParameter(4, "Class", "mb-2");
-                content.AddAttribute(5, "ChildContent", (RenderFragment)(title => title.AddContent(6, T("SaveViewTitle"))));
+                content.AddAttribute(5, "ChildContent", (RenderFragment)(title => title.AddContent(6, Localize("SaveViewTitle"))));
                 content.CloseComponent();
                 content.AddMarkupContent(7, "<br />");
 
                 content.OpenComponent<MudTextField<string>>(8);
-                content.AddComponentParameter(9, "Label", T("ViewName"));
+                content.AddComponentParameter(9, "Label", Localize("ViewName"));
                 content.AddComponentParameter(10, "Variant", Variant.Outlined);
                 content.AddComponentParameter(11, "Immediate", true);
                 content.AddComponentParameter(12, "AutoFocus", true);
@@ -50,7 +50,7 @@ namespace zalvoTro.Report.Components
                     content.AddComponentParameter(16, "Severity", Severity.Warning);
                     content.AddComponentParameter(17, "Class", "mt-2");
                     content.AddAttribute(18, "ChildContent", (RenderFragment)(alert =>
-                        alert.AddContent(19, T("ViewAlreadyExists").Replace("{name}", _viewName))));
+                        alert.AddContent(19, Localize("ViewAlreadyExists").Replace("{name}", _viewName))));
                     content.CloseComponent();
                 }
 
@@ -61,7 +61,7 @@ namespace zalvoTro.Report.Components
                     content.AddComponentParameter(22, "Class", "mt-2");
                     content.AddAttribute(23, "ChildContent", (RenderFragment)(alert =>
                     {
-                        alert.AddContent(24, T("CurrentView"));
+                        alert.AddContent(24, Localize("CurrentView"));
                         alert.AddContent(25, ": ");
                         alert.AddContent(26, CurrentViewName);
                     }));
@@ -73,7 +73,7 @@ namespace zalvoTro.Report.Components
                 actions.OpenComponent<MudButton>(28);
                 actions.AddComponentParameter(29, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OnCancel));
                 actions.AddComponentParameter(30, "Color", Color.Default);
-                actions.AddAttribute(31, "ChildContent", (RenderFragment)(button => button.AddContent(32, T("Cancel"))));
+                actions.AddAttribute(31, "ChildContent", (RenderFragment)(button => button.AddContent(32, Localize("Cancel"))));
                 actions.CloseComponent();
                 actions.AddMarkupContent(33, "&nbsp;");
 
@@ -82,7 +82,7 @@ namespace zalvoTro.Report.Components
                 actions.AddComponentParameter(36, "Color", Color.Primary);
                 actions.AddComponentParameter(37, "Variant", Variant.Filled);
                 actions.AddComponentParameter(38, "Disabled", string.IsNullOrWhiteSpace(_viewName));
-                actions.AddAttribute(39, "ChildContent", (RenderFragment)(button => button.AddContent(40, T("Save"))));
+                actions.AddAttribute(39, "ChildContent", (RenderFragment)(button => button.AddContent(40, Localize("Save"))));
                 actions.CloseComponent();
             }));
             builder.CloseComponent();
@@ -93,7 +93,7 @@ namespace zalvoTro.Report.Components
             _viewName = CurrentViewName ?? "";
         }
 
-        private string T(string key) => L.Get(key) ?? key;
+        private string Localize(string key) => LanguageService.Get(key) ?? key;
 
         private bool AlreadyExists => !string.IsNullOrWhiteSpace(_viewName) &&
                                       (ExistingViews?.Contains(_viewName) ?? false);
