@@ -1,6 +1,6 @@
 namespace PluginSettings
 {
-    // the grid settings of the report page's WebSocket/REST fragment (R14): rows per page, a summary row at the bottom,
+    // the grid settings of the report page's report-server part: rows per page, a summary row at the bottom,
     // the view settings it starts from and the columns chosen
     public partial class Settings
     {

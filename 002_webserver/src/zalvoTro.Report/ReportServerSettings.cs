@@ -1,6 +1,6 @@
 namespace zalvoTro.Report
 {
-    // R14's view settings: one setting named after its key
+    // the report page's report-server view settings: one setting named after its key
     public static class Initialization
     {
         public sealed record UiSetting(string UiSettingCode, string Name);

@@ -1,6 +1,6 @@
 namespace zalvoTro.Report.Models
 {
-    // What the report page reads of the models beyond their first fields.
+    // A report column's export flag, its filter and the data source field it shows.
     public partial class ColumnOption
     {
         public bool Export { get; set; } = true;

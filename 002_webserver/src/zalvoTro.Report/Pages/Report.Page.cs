@@ -14,8 +14,8 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Pages;
 
-// The report page: the route the favourites page opens (/Report is declared in the WebSocket/REST fragment), the
-// render root that calls the compiled RenderScope's pieces in sequence order, and the state and actions they call by name.
+// The report page: the route the favourites page opens (/Report is declared in Report.ReportServer.cs), the render
+// root that calls RenderScope's fragments in sequence order, and the state and actions those fragments use.
 [Route("/report.main")] // where the favourites page sends the chosen report
 public partial class Report
 {
@@ -161,8 +161,8 @@ public partial class Report
     private void ToolbarButton(RenderTreeBuilder t, int seq, string icon, string key, Action onClick)
         => ToolbarButton(t, seq, icon, key, () => { onClick(); return Task.CompletedTask; });
 
-    // start-up: the plug-in's path and language before the first render; then (JS interop at hand) the first commit's
-    // InitializeAsync (token, session, settings, saved answers and views, the report handed over in the browser's storage)
+    // start-up: the plug-in's path and language before the first render; then (JS interop at hand) InitializeAsync
+    // (token, session, settings, saved answers and views, the report handed over in the browser's storage)
     private PluginSettings.Settings? _settings;
 
     private Task started = Task.CompletedTask;
@@ -248,7 +248,7 @@ public partial class Report
         isLoading = busy;
     }
 
-    // the state R10's start, run and reset keep
+    // the state that CreateSession, LoadData and ResetColumns keep
     private int rowCount, configuredPageSize = 10;
     private string loadingText = "", status = "", pageInput = "", message = "";
     private bool hasPendingAction, isDefaultView = true, isIdle = true;
@@ -440,7 +440,7 @@ public partial class Report
         await SaveReportViewsToServer();
     }
 
-    // the view-list panel (Report.2.cs) on the same views: pick one in the list, or load, make default, delete in the table
+    // the view-list panel (Report.ViewList.cs) on the same views: pick one in the list, or load, make default, delete in the table
     private string? _active;
     private string? _defaultConfig => userReportViews.DefaultViews.GetValueOrDefault(reportModel.Id ?? "");
     private static string ListSortKey(KeyValuePair<string, ReportView> entry) => entry.Value.Name ?? entry.Key;
@@ -506,7 +506,7 @@ public partial class Report
         }
         await JSRuntime.InvokeVoidAsync("printReport", System.Net.WebUtility.HtmlEncode(ExportFileName("")), html.Append("</table>").ToString());
     }
-    // row images and charts (Pages/Report.2.razor.cs): the column chosen for images shows each row's image from the plug-in's folder
+    // row images and charts (Report.RowImages.cs): the column chosen for images shows each row's image from the plug-in's folder
     // the plug-in's image folder (the name 'Plugins' kept inside the page, not to hide the Plugins namespace)
     internal static class Plugins
     {
@@ -517,7 +517,7 @@ public partial class Report
         }
     }
 
-    // the client start-up's strings (zalvoTro.Report.Client/.../Report.razor.cs): browser-storage keys and files the page uses
+    // the start-up's strings (Report.Startup.cs): browser-storage keys and files the page uses
     internal static class Common
     {
         public const string ConfirmTitle = "DeleteView";
@@ -553,7 +553,7 @@ public partial class Report
         try { return await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(Path.Combine(AppHelper.PluginPath, Defaults.pageId.pathdefault + name)); }
         catch (HttpRequestException) { return null; }
     }
-    // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): the report's questions again, with the stored answers and range
+    // Navigate/ReloadFields (Report.Questions.cs): the report's questions again, with the stored answers and range
     private string currentReportId => reportModel.Id ?? "";
     private (InfoDto Info, bool) plugins = (new InfoDto(), false);
     private Dictionary<string, string> configDialog = new();
@@ -561,7 +561,7 @@ public partial class Report
     private void SetReportModelLoading(bool busy) => isReportModelLoading = busy;
     private static bool IsWildcardPattern(string question) => question.Contains('*') || question.Contains('?');
 
-    // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, the page's InitializeAsync): it names the page's state
+    // the start-up (Report.Startup.cs, the page's InitializeAsync): it names the page's state
     // directly; the grid, its summary rows and the toolbar use the settings it reads; its Excel export is the CSV export
     private string _summaryBackgroundColor = "", _summaryTextColor = "", _gridClass = "";
     private bool _validationOnRun, _gridDense, _gridHover, _gridBordered, _gridStriped, _autoSizeExcel, _buttonExcel;

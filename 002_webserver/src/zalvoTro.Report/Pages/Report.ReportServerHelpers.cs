@@ -6,7 +6,7 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Pages;
 
-// The WebSocket/REST fragment (plugins/zalvoTro.Report/Pages/Report.razor.cs): its names for the page's state and services,
+// The report-server part of the page (Report.ReportServer.cs): its names for the page's state and services,
 // and the few helpers it calls. Its start-up is the page's one OnInitializedAsync: with no SQL report server in this host
 // GarpHelper.GetData has no data, the page keeps its model, and LoadSchedule runs the page's start-up (StartAsync).
 // Its WebSocket and REST paths (report rows over a socket, locked answers, saved answers and views from a settings API)
@@ -60,7 +60,7 @@ public partial class Report
     private const string _reportsettinguserreportview = "reportsetting/userreportview";
     private const string _deleteSessionError = "[DeleteSession] ", _applyMessageError = "[ApplyWebSocketMessage] ";
 
-    // the socket's message heads (their lengths are the ones the fragment cuts off)
+    // the socket's message heads (their lengths are the ones ApplyWebSocketMessage cuts off)
     private const string _row = "ROW", _grid = "GRID:", _reportView = "VIEW:", _message = "MESSAGE", _reportFilter = "FILTER",
         _query = "QUERY", _excelDown = "EXCEL", _ignore = "IGNORE", _fetchQuery = "FETCH", _reload = "RELOAD";
     private const string _result = "SUI_Report_Rows", _resultDisplay = "SUI_Report_Report", _queryExecute = "SUI_Report_Wait",
@@ -79,7 +79,7 @@ public partial class Report
     // the columns a total row labels: the shown columns that are not summed
     private List<string> GetOrderedKeys() => GetColumnOrder().Except(GetSumColumns()).ToList();
 
-    // a total row over rows (R14's); a group's total also shows the group's values, its key before the label
+    // a total row over rows (CreateTotalRow); a group's total also shows the group's values, its key before the label
     private DynamicRow? CreateSummaryRow(IEnumerable<DynamicRow> rows, List<string> sumColumns)
     {
         var list = rows.ToList();
@@ -97,7 +97,7 @@ public partial class Report
 
     private bool IsQuestionLocked(string question) => IsLocked(question);
 
-    // R14's grid path (not called: the page's grid loads through LoadServerData): the generator wrapper is the page
+    // the report-server grid path (LoadServerDataWrapped, not called: the page's grid loads through LoadServerData): the generator wrapper is the page
     private Report ReportGeneratorWrapper => this;
     private Task<IEnumerable<DynamicRow>> GetItems() => Task.FromResult<IEnumerable<DynamicRow>>(loadedRows);
     private IEnumerable<DynamicRow> GetCalculatedOriginDataSource(List<DynamicRow> items) => items;
@@ -121,7 +121,7 @@ public partial class Report
     private IEnumerable<DynamicRow> TranslateSubtotals(IEnumerable<DynamicRow> items, string categoryKey, Func<string, string> translate)
         => items;
 
-    // R14's report-server client: no SQL report server is configured in this host, so it has no data
+    // the report-server client, a stand-in: no SQL report server is configured in this host, so it has no data
     private static class GarpHelper
     {
         public const string sEmpty = "";

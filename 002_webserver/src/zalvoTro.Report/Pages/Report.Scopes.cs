@@ -9,7 +9,7 @@ namespace zalvoTro.Report.Pages
 {
     public partial class Report
     {
-        // The compiled page's closure: its parent field, declared once, and the delegate caches its fragments fill.
+        // The render tree's fragments share this scope: the page they render, and the delegates they cache.
         private sealed partial class RenderScope
         {
             internal Report Page;
@@ -241,7 +241,7 @@ namespace zalvoTro.Report.Pages
             }
         }
 
-        // The fields the pieces read that the models lack.
+        // The row's number, by which the fixed header and footer rows keep their order.
         public partial class DynamicRow
         {
             public int RowId { get; set; }

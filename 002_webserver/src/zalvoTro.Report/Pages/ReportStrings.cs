@@ -1,7 +1,6 @@
 namespace zalvoTro.Report.Pages;
 
-// The string tables the report page's pieces call (parameter names, markup, css classes and language keys);
-// only what their callers use.
+// The string tables of the report page's render tree (parameter names, markup, css classes and language keys).
 internal static class ReportStrings
 {
     public static string TypoParameter() => "Typo";
@@ -65,7 +64,7 @@ internal static class ReportStrings
     public static string ColumnsTitleKey() => "SUI_Report_Columns";
 }
 
-// the view-list panel's texts (Report.2.cs); the language keys are the view dialogs'
+// the view-list panel's texts (Report.ViewList.cs); the language keys are the view dialogs'
 internal static class ReportTexts
 {
     public static string HeadingClass() => "mb-2";
@@ -88,7 +87,7 @@ internal static class ReportTexts
     public static string DateFormat() => "yyyy-MM-dd HH:mm";
     public static string LoadIcon() => MudBlazor.Icons.Material.Filled.FolderOpen;
     public static string DefaultIcon() => MudBlazor.Icons.Material.Filled.Star;
-    // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): log lines, the error box, the browser-storage keys the page uses
+    // Navigate/ReloadFields (Report.Questions.cs): log lines, the error box, the browser-storage keys the page uses
     public static string NavigateStarting() => "Navigate: ";
     public static string LoginKey() => "WEB";
     public static string QuestionsReceived() => "Questions: ";
@@ -113,8 +112,8 @@ internal static class ReportTexts
     public static string LockHashLoadError() => "Locked keys: ";
 }
 
-// the row-image and chart pieces' strings (Pages/Report.2.razor.cs); table and field names are guesses, on the ERP's PAR
-// table; the session request is the host's session route; images are read from the plug-in's folder in the file store
+// the row-image and chart strings (Report.RowImages.cs); the table and fields that give the image folder are assumed
+// (the ERP's PAR table); the session request is the host's session route; images are read from the plug-in's folder in the file store
 internal static class Defaults
 {
     internal static class pageId
