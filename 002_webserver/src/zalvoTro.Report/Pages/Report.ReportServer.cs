@@ -366,10 +366,10 @@ public partial class Report : ComponentBase, IDisposable
         }
     }
 
-    private string GetOrderedColumns(string tl)
+    private string GetColumnNameByField(string field)
     {
-        return columnOptions.FirstOrDefault(c => string.Equals(tl, c.Field, StringComparison.OrdinalIgnoreCase))?.Name
-            ?? tl;
+        return columnOptions.FirstOrDefault(c => string.Equals(field, c.Field, StringComparison.OrdinalIgnoreCase))?.Name
+            ?? field;
     }
 
     private async Task<GridData<DynamicRow>> LoadServerDataWrapped(GridState<DynamicRow> state)

@@ -158,8 +158,8 @@ public partial class Report : ComponentBase, IDisposable
 			if (!string.IsNullOrEmpty(Page.reportModel.Id) && Page.userDialogAnswers.Reports.ContainsKey(Page.reportModel.Id))
 			{
 				builder.OpenComponent<MudChip<string>>(67);
-				builder.AddComponentParameter(68, ReportStrings.ColorParameter(), (Color?)Color.Info);
-				builder.AddComponentParameter(69, ReportStrings.SizeParameter(), (Size?)Size.Small);
+				builder.AddComponentParameter(68, ReportStrings.ColorParameter(), Color.Info);
+				builder.AddComponentParameter(69, ReportStrings.SizeParameter(), Size.Small);
 				builder.AddComponentParameter(70, ReportStrings.IconParameter(), ReportStrings.SharedChipIcon());
 				builder.AddAttribute(71, ReportStrings.ChildContentParameter(), sharedChipTextFragment ??= BuildSharedChipText);
 				builder.CloseComponent();

@@ -18,11 +18,11 @@ namespace zalvoTro.Report.Pages
             internal void RenderColumnsPanelCloseButton(RenderTreeBuilder c)
             {
                 c.OpenComponent<MudIconButton>(198);
-                c.AddComponentParameter(199, nameof(MudIconButton.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.Clear));
-                c.AddComponentParameter(200, nameof(MudIconButton.Color), (object?)RuntimeHelpers.TypeCheck<Color>(Color.Default));
-                c.AddComponentParameter(201, nameof(MudIconButton.Size), (object?)RuntimeHelpers.TypeCheck<Size>(Size.Small));
-                c.AddComponentParameter(202, nameof(MudIconButton.Edge), (object?)RuntimeHelpers.TypeCheck<Edge>(Edge.End));
-                c.AddComponentParameter(203, nameof(MudIconButton.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(HideColumnsPanel))));
+                c.AddComponentParameter(199, nameof(MudIconButton.Icon), Icons.Material.Filled.Clear);
+                c.AddComponentParameter(200, nameof(MudIconButton.Color), Color.Default);
+                c.AddComponentParameter(201, nameof(MudIconButton.Size), Size.Small);
+                c.AddComponentParameter(202, nameof(MudIconButton.Edge), Edge.End);
+                c.AddComponentParameter(203, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(HideColumnsPanel)));
                 c.CloseComponent();
             }
 
@@ -39,7 +39,7 @@ namespace zalvoTro.Report.Pages
             internal void RenderToolbar(RenderTreeBuilder c)
             {
                 c.OpenComponent<MudText>(237);
-                c.AddComponentParameter(238, nameof(MudText.Typo), (object?)RuntimeHelpers.TypeCheck<Typo>(Typo.h5));
+                c.AddComponentParameter(238, nameof(MudText.Typo), Typo.h5);
                 c.AddAttribute(239, "ChildContent", (RenderFragment)RenderReportName);
                 c.CloseComponent();
                 c.AddMarkupContent(241, "\n    ");
@@ -62,59 +62,59 @@ namespace zalvoTro.Report.Pages
                 c.CloseComponent();
                 c.AddMarkupContent(256, "\n    ");
                 c.OpenComponent<MudMenu>(257);
-                c.AddComponentParameter(258, nameof(MudMenu.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.Settings));
-                c.AddComponentParameter(259, nameof(MudMenu.AnchorOrigin), (object?)RuntimeHelpers.TypeCheck<Origin?>(Origin.TopCenter));
-                c.AddComponentParameter(260, nameof(MudMenu.TransformOrigin), (object?)RuntimeHelpers.TypeCheck<Origin>(Origin.TopCenter));
-                c.AddComponentParameter(261, nameof(MudMenu.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(Page.IsLoading()));
+                c.AddComponentParameter(258, nameof(MudMenu.Icon), Icons.Material.Filled.Settings);
+                c.AddComponentParameter(259, nameof(MudMenu.AnchorOrigin), Origin.TopCenter);
+                c.AddComponentParameter(260, nameof(MudMenu.TransformOrigin), Origin.TopCenter);
+                c.AddComponentParameter(261, nameof(MudMenu.Disabled), Page.IsLoading());
                 c.AddAttribute(262, "ChildContent", (RenderFragment)RenderSettingsMenu);
                 c.CloseComponent();
                 if (Page._showApplyButton)
                 {
                     c.OpenComponent<MudButton>(309);
-                    c.AddComponentParameter(310, nameof(MudButton.StartIcon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.FilterAlt));
-                    c.AddComponentParameter(311, nameof(MudButton.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(Page.IsLoading()));
-                    c.AddComponentParameter(312, nameof(MudButton.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ApplyFilters))));
-                    c.AddComponentParameter(313, nameof(MudButton.Color), (object?)RuntimeHelpers.TypeCheck<Color>(Color.Primary));
-                    c.AddComponentParameter(314, nameof(MudButton.Variant), (object?)RuntimeHelpers.TypeCheck<Variant>(Variant.Outlined));
+                    c.AddComponentParameter(310, nameof(MudButton.StartIcon), Icons.Material.Filled.FilterAlt);
+                    c.AddComponentParameter(311, nameof(MudButton.Disabled), Page.IsLoading());
+                    c.AddComponentParameter(312, nameof(MudButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ApplyFilters)));
+                    c.AddComponentParameter(313, nameof(MudButton.Color), Color.Primary);
+                    c.AddComponentParameter(314, nameof(MudButton.Variant), Variant.Outlined);
                     c.AddAttribute(315, "ChildContent", (RenderFragment)RenderApplyFiltersText);
                     c.CloseComponent();
                 }
                 if (Page._showClearFiltersButton)
                 {
                     c.OpenComponent<MudButton>(317);
-                    c.AddComponentParameter(318, nameof(MudButton.StartIcon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.ClearAll));
-                    c.AddComponentParameter(319, nameof(MudButton.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(Page.IsLoading()));
-                    c.AddComponentParameter(320, nameof(MudButton.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ClearAllFilters))));
-                    c.AddComponentParameter(321, nameof(MudButton.Color), (object?)RuntimeHelpers.TypeCheck<Color>(Color.Secondary));
-                    c.AddComponentParameter(322, nameof(MudButton.Variant), (object?)RuntimeHelpers.TypeCheck<Variant>(Variant.Outlined));
+                    c.AddComponentParameter(318, nameof(MudButton.StartIcon), Icons.Material.Filled.ClearAll);
+                    c.AddComponentParameter(319, nameof(MudButton.Disabled), Page.IsLoading());
+                    c.AddComponentParameter(320, nameof(MudButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ClearAllFilters)));
+                    c.AddComponentParameter(321, nameof(MudButton.Color), Color.Secondary);
+                    c.AddComponentParameter(322, nameof(MudButton.Variant), Variant.Outlined);
                     c.AddAttribute(323, "ChildContent", (RenderFragment)RenderClearFiltersText);
                     c.CloseComponent();
                 }
                 if (Page._showExportButton)
                 {
                     c.OpenComponent<MudButton>(325);
-                    c.AddComponentParameter(326, nameof(MudButton.StartIcon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.FileDownload));
-                    c.AddComponentParameter(327, nameof(MudButton.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(Page.IsLoading()));
-                    c.AddComponentParameter(328, nameof(MudButton.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.RenderExcel))));
-                    c.AddComponentParameter(329, nameof(MudButton.Color), (object?)RuntimeHelpers.TypeCheck<Color>(Color.Info));
-                    c.AddComponentParameter(330, nameof(MudButton.Variant), (object?)RuntimeHelpers.TypeCheck<Variant>(Variant.Outlined));
+                    c.AddComponentParameter(326, nameof(MudButton.StartIcon), Icons.Material.Filled.FileDownload);
+                    c.AddComponentParameter(327, nameof(MudButton.Disabled), Page.IsLoading());
+                    c.AddComponentParameter(328, nameof(MudButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.RenderExcel)));
+                    c.AddComponentParameter(329, nameof(MudButton.Color), Color.Info);
+                    c.AddComponentParameter(330, nameof(MudButton.Variant), Variant.Outlined);
                     c.AddAttribute(331, "ChildContent", (RenderFragment)RenderExportText);
                     c.CloseComponent();
                 }
                 c.OpenComponent<MudButton>(333);
-                c.AddComponentParameter(334, nameof(MudButton.StartIcon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.Refresh));
-                c.AddComponentParameter(335, nameof(MudButton.Variant), (object?)RuntimeHelpers.TypeCheck<Variant>(Variant.Filled));
-                c.AddComponentParameter(336, nameof(MudButton.Color), (object?)RuntimeHelpers.TypeCheck<Color>(Color.Surface));
-                c.AddComponentParameter(337, nameof(MudButton.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.FullRefresh))));
+                c.AddComponentParameter(334, nameof(MudButton.StartIcon), Icons.Material.Filled.Refresh);
+                c.AddComponentParameter(335, nameof(MudButton.Variant), Variant.Filled);
+                c.AddComponentParameter(336, nameof(MudButton.Color), Color.Surface);
+                c.AddComponentParameter(337, nameof(MudButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.FullRefresh)));
                 c.AddAttribute(338, "ChildContent", (RenderFragment)RenderRefreshText);
                 c.CloseComponent();
                 c.AddMarkupContent(340, "\n    ");
                 c.OpenComponent<MudIconButton>(341);
-                c.AddComponentParameter(342, nameof(MudIconButton.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.Fullscreen));
-                c.AddComponentParameter(343, nameof(MudIconButton.Variant), (object?)RuntimeHelpers.TypeCheck<Variant>(Variant.Outlined));
-                c.AddComponentParameter(344, nameof(MudIconButton.Color), (object?)RuntimeHelpers.TypeCheck<Color>(Color.Info));
-                c.AddComponentParameter(345, nameof(MudIconButton.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(ToggleMaximized))));
-                c.AddComponentParameter(346, "title", (object?)Page.Localize("SUI_Report_Maximize"));
+                c.AddComponentParameter(342, nameof(MudIconButton.Icon), Icons.Material.Filled.Fullscreen);
+                c.AddComponentParameter(343, nameof(MudIconButton.Variant), Variant.Outlined);
+                c.AddComponentParameter(344, nameof(MudIconButton.Color), Color.Info);
+                c.AddComponentParameter(345, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(ToggleMaximized)));
+                c.AddComponentParameter(346, "title", Page.Localize("SUI_Report_Maximize"));
                 c.CloseComponent();
             }
 
@@ -131,26 +131,26 @@ namespace zalvoTro.Report.Pages
             internal void RenderSettingsMenu(RenderTreeBuilder c)
             {
                 c.OpenComponent<MudMenuItem>(263);
-                c.AddComponentParameter(264, nameof(MudMenuItem.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.FilterListOff));
-                c.AddComponentParameter(265, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ClearAllFilters))));
+                c.AddComponentParameter(264, nameof(MudMenuItem.Icon), Icons.Material.Filled.FilterListOff);
+                c.AddComponentParameter(265, nameof(MudMenuItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ClearAllFilters)));
                 c.AddAttribute(266, "ChildContent", (RenderFragment)RenderResetFiltersText);
                 c.CloseComponent();
                 c.AddMarkupContent(268, "\n");
                 c.OpenComponent<MudMenuItem>(269);
-                c.AddComponentParameter(270, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(ShowFilterPanel))));
+                c.AddComponentParameter(270, nameof(MudMenuItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(ShowFilterPanel)));
                 c.AddAttribute(271, "ChildContent", (RenderFragment)RenderShowFiltersText);
                 c.CloseComponent();
                 if (Page.GetAllColumns().Any())
                 {
                     c.OpenComponent<MudMenuItem>(273);
-                    c.AddComponentParameter(274, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(ShowColumnsPanel))));
+                    c.AddComponentParameter(274, nameof(MudMenuItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(ShowColumnsPanel)));
                     c.AddAttribute(275, "ChildContent", (RenderFragment)RenderManageColumnsText);
                     c.CloseComponent();
                 }
                 else
                 {
                     c.OpenComponent<MudMenuItem>(277);
-                    c.AddComponentParameter(278, nameof(MudMenuItem.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(true));
+                    c.AddComponentParameter(278, nameof(MudMenuItem.Disabled), true);
                     c.AddAttribute(279, "ChildContent", (RenderFragment)RenderNoColumnsText);
                     c.CloseComponent();
                 }
@@ -158,29 +158,29 @@ namespace zalvoTro.Report.Pages
                 c.CloseComponent();
                 c.AddMarkupContent(282, "\n");
                 c.OpenComponent<MudMenuItem>(283);
-                c.AddComponentParameter(284, nameof(MudMenuItem.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.ViewColumn));
-                c.AddComponentParameter(285, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ResetColumns))));
+                c.AddComponentParameter(284, nameof(MudMenuItem.Icon), Icons.Material.Filled.ViewColumn);
+                c.AddComponentParameter(285, nameof(MudMenuItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ResetColumns)));
                 c.AddAttribute(286, "ChildContent", (RenderFragment)RenderResetColumnsText);
                 c.CloseComponent();
                 c.AddMarkupContent(288, "\n");
                 c.OpenComponent<MudMenuItem>(289);
-                c.AddComponentParameter(290, nameof(MudMenuItem.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.Description));
-                c.AddComponentParameter(291, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ExportCsv))));
-                c.AddComponentParameter(292, nameof(MudMenuItem.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(!Page.HasRows()));
+                c.AddComponentParameter(290, nameof(MudMenuItem.Icon), Icons.Material.Filled.Description);
+                c.AddComponentParameter(291, nameof(MudMenuItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ExportCsv)));
+                c.AddComponentParameter(292, nameof(MudMenuItem.Disabled), !Page.HasRows());
                 c.AddAttribute(293, "ChildContent", (RenderFragment)RenderExportCsvText);
                 c.CloseComponent();
                 c.AddMarkupContent(295, "\n");
                 c.OpenComponent<MudMenuItem>(296);
-                c.AddComponentParameter(297, nameof(MudMenuItem.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.Settings));
-                c.AddComponentParameter(298, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.RenderExcel))));
-                c.AddComponentParameter(299, nameof(MudMenuItem.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(!Page.HasRows()));
+                c.AddComponentParameter(297, nameof(MudMenuItem.Icon), Icons.Material.Filled.Settings);
+                c.AddComponentParameter(298, nameof(MudMenuItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.RenderExcel)));
+                c.AddComponentParameter(299, nameof(MudMenuItem.Disabled), !Page.HasRows());
                 c.AddAttribute(300, "ChildContent", (RenderFragment)RenderExportExcelText);
                 c.CloseComponent();
                 c.AddMarkupContent(302, "\n");
                 c.OpenComponent<MudMenuItem>(303);
-                c.AddComponentParameter(304, nameof(MudMenuItem.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.FilterList));
-                c.AddComponentParameter(305, nameof(MudMenuItem.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ClearColumnFilters))));
-                c.AddComponentParameter(306, nameof(MudMenuItem.Disabled), (object?)RuntimeHelpers.TypeCheck<bool>(string.IsNullOrEmpty(Page.searchText) && !((IEnumerable<ColumnFilter>)Page.columnFilters).Any() && !((IEnumerable<string>)Page.GetHiddenColumns()).Any()));
+                c.AddComponentParameter(304, nameof(MudMenuItem.Icon), Icons.Material.Filled.FilterList);
+                c.AddComponentParameter(305, nameof(MudMenuItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Func<Task>(Page.ClearColumnFilters)));
+                c.AddComponentParameter(306, nameof(MudMenuItem.Disabled), string.IsNullOrEmpty(Page.searchText) && !Page.columnFilters.Any() && !Page.GetHiddenColumns().Any());
                 c.AddAttribute(307, "ChildContent", (RenderFragment)RenderClearColumnFiltersText);
                 c.CloseComponent();
             }
@@ -268,8 +268,8 @@ namespace zalvoTro.Report.Pages
                     scope.Owner = this;
                     scope.ColumnName = columnName;
                     c.OpenComponent<TemplateColumn<DynamicRow>>(348);
-                    c.AddComponentParameter(349, nameof(TemplateColumn<DynamicRow>.Sortable), (object?)RuntimeHelpers.TypeCheck<bool?>(new bool?(false)));
-                    c.AddComponentParameter(350, nameof(TemplateColumn<DynamicRow>.Hideable), (object?)RuntimeHelpers.TypeCheck<bool?>(new bool?(true)));
+                    c.AddComponentParameter(349, nameof(TemplateColumn<DynamicRow>.Sortable), false);
+                    c.AddComponentParameter(350, nameof(TemplateColumn<DynamicRow>.Hideable), true);
                     c.AddAttribute(351, nameof(TemplateColumn<DynamicRow>.HeaderTemplate), new RenderFragment<HeaderContext<DynamicRow>>(scope.RenderHeader));
                     c.AddAttribute(496, nameof(TemplateColumn<DynamicRow>.CellTemplate), new RenderFragment<CellContext<DynamicRow>>(scope.RenderCell));
                     c.CloseComponent();
@@ -279,11 +279,11 @@ namespace zalvoTro.Report.Pages
             internal void RenderRowDetailCloseButton(RenderTreeBuilder c)
             {
                 c.OpenComponent<MudIconButton>(385);
-                c.AddComponentParameter(386, nameof(MudIconButton.Icon), (object?)RuntimeHelpers.TypeCheck<string>(Icons.Material.Filled.Clear));
-                c.AddComponentParameter(387, nameof(MudIconButton.Color), (object?)RuntimeHelpers.TypeCheck<Color>(Color.Default));
-                c.AddComponentParameter(388, nameof(MudIconButton.Size), (object?)RuntimeHelpers.TypeCheck<Size>(Size.Small));
-                c.AddComponentParameter(389, nameof(MudIconButton.Edge), (object?)RuntimeHelpers.TypeCheck<Edge>(Edge.End));
-                c.AddComponentParameter(390, nameof(MudIconButton.OnClick), (object?)RuntimeHelpers.TypeCheck<EventCallback<MouseEventArgs>>(EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(ClearSelectedRow))));
+                c.AddComponentParameter(386, nameof(MudIconButton.Icon), Icons.Material.Filled.Clear);
+                c.AddComponentParameter(387, nameof(MudIconButton.Color), Color.Default);
+                c.AddComponentParameter(388, nameof(MudIconButton.Size), Size.Small);
+                c.AddComponentParameter(389, nameof(MudIconButton.Edge), Edge.End);
+                c.AddComponentParameter(390, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(Page, new Action(ClearSelectedRow)));
                 c.CloseComponent();
             }
 

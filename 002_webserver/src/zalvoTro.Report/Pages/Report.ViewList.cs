@@ -44,7 +44,7 @@ namespace zalvoTro.Report.Pages
 
             builder.OpenComponent<MudStack>(8);
             builder.AddComponentParameter(9, "Row", true);
-            builder.AddComponentParameter(10, "Justify", (Justify?)Justify.FlexEnd);
+            builder.AddComponentParameter(10, "Justify", Justify.FlexEnd);
             builder.AddComponentParameter(11, "Spacing", 2);
             builder.AddComponentParameter(12, "ChildContent", (RenderFragment)(buttons =>
             {
@@ -69,8 +69,8 @@ namespace zalvoTro.Report.Pages
         {
             builder.OpenComponent<MudStack>(0);
             builder.AddComponentParameter(1, "Row", true);
-            builder.AddComponentParameter(2, "AlignItems", (AlignItems?)AlignItems.Center);
-            builder.AddComponentParameter(3, "Justify", (Justify?)Justify.SpaceBetween);
+            builder.AddComponentParameter(2, "AlignItems", AlignItems.Center);
+            builder.AddComponentParameter(3, "Justify", Justify.SpaceBetween);
             builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(stack =>
             {
                 stack.OpenElement(0, ReportTexts.ItemElement());
@@ -98,8 +98,8 @@ namespace zalvoTro.Report.Pages
         private RenderFragment DefaultChip() => builder =>
         {
             builder.OpenComponent<MudChip<string>>(0);
-            builder.AddComponentParameter(1, "Size", (Size?)Size.Small);
-            builder.AddComponentParameter(2, "Color", (Color?)Color.Primary);
+            builder.AddComponentParameter(1, "Size", Size.Small);
+            builder.AddComponentParameter(2, "Color", Color.Primary);
             builder.AddComponentParameter(3, "ChildContent", LocalizedText(ReportTexts.DefaultKey()));
             builder.CloseComponent();
         };
@@ -123,7 +123,7 @@ namespace zalvoTro.Report.Pages
 
             builder.OpenComponent<MudStack>(11);
             builder.AddComponentParameter(12, "Row", true);
-            builder.AddComponentParameter(13, "Justify", (Justify?)Justify.FlexEnd);
+            builder.AddComponentParameter(13, "Justify", Justify.FlexEnd);
             builder.AddComponentParameter(14, "Spacing", 2);
             builder.AddComponentParameter(15, "ChildContent", (RenderFragment)(buttons =>
             {
