@@ -92,8 +92,7 @@ namespace zalvoTro.Report.Pages
 
             if (reportModel.Data?.Any(x => x.MATCH == Defines.elevenDigitsNumber) ?? false)
             {
-               var person = new GarpDataSet();
-               person = await GarpTable.InitTableAsync(garpSocket, Defines.gblist0001, new List<string>() { DbColumn.company, Defines.user, Defines.gblist0001Person, "서무부부차장" }).ConfigureAwait(true);
+               var person = await GarpTable.InitTableAsync(garpSocket, Defines.gblist0001, new List<string>() { DbColumn.company, Defines.user, Defines.gblist0001Person, "서무부부차장" }).ConfigureAwait(true);
 
                if (await person.Find(ReportLocalizedTexts.company + garpSocket.company).ConfigureAwait(true))
                {

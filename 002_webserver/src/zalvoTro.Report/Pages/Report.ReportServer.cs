@@ -667,9 +667,8 @@ public partial class Report : ComponentBase, IDisposable
             var res = await ApiHttpClient.GetAsync($"{apiURL + _reportsettinglockeddialoganswer}?companyCode={CompanyCode}&projectCode={PluginParams!.Projcode}&menuReportCode={PluginParams!.Rptcode}");
             if (res.IsSuccessStatusCode)
             {
-                var data = JsonSerializer.Deserialize<GlobalLockedDialogAnswers>(await res.Content.ReadAsStringAsync())
+                return JsonSerializer.Deserialize<GlobalLockedDialogAnswers>(await res.Content.ReadAsStringAsync())
                     ?? new GlobalLockedDialogAnswers();
-                return data;
             }
 
             Console.WriteLine($"[LoadGlobalLockedDialogAnswers] API {res.StatusCode}: {await res.Content.ReadAsStringAsync()}");
@@ -700,9 +699,8 @@ public partial class Report : ComponentBase, IDisposable
             var res = await ApiHttpClient.GetAsync($"{apiURL + _reportsettinguserdialoganswer}?companyCode={CompanyCode}&reportCode={PluginParams!.Rptcode}&userCode={UserId}");
             if (res.IsSuccessStatusCode)
             {
-                var data = JsonSerializer.Deserialize<UserDialogAnswers>(await res.Content.ReadAsStringAsync())
+                return JsonSerializer.Deserialize<UserDialogAnswers>(await res.Content.ReadAsStringAsync())
                     ?? new UserDialogAnswers();
-                return data;
             }
             Console.WriteLine($"[LoadUserDialogAnswers] API {res.StatusCode}: {await res.Content.ReadAsStringAsync()}");
 
@@ -721,10 +719,8 @@ public partial class Report : ComponentBase, IDisposable
             var res = await ApiHttpClient.GetAsync($"{apiURL + _reportsettinguserreportview}?companyCode={CompanyCode}&reportCode={PluginParams!.Rptcode}&userCode={UserId}");
             if (res.IsSuccessStatusCode)
             {
-                var data = JsonSerializer.Deserialize<UserReportViews>(await res.Content.ReadAsStringAsync())
+                return JsonSerializer.Deserialize<UserReportViews>(await res.Content.ReadAsStringAsync())
                     ?? new UserReportViews();
-
-                return data;
             }
             Console.WriteLine($"[LoadUserReportViews] API {res.StatusCode}: {await res.Content.ReadAsStringAsync()}");
 

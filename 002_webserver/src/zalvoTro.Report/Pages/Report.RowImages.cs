@@ -26,8 +26,7 @@ public partial class Report : ComponentBase, IDisposable
         jsonSerialized = JsonSerializer.Serialize(reportModel);
         string? path = Defaults.pageId.pathdefault;
 
-        GarpDataSet poses = new();
-        poses = await GarpTable.InitTableAsync(socket, Defaults.pageId.poseTableName, [Defaults.pageId.poseTableId,
+        GarpDataSet poses = await GarpTable.InitTableAsync(socket, Defaults.pageId.poseTableName, [Defaults.pageId.poseTableId,
                                                                                         Defaults.pageId.poseTableTitle,
                                                                                         Defaults.pageId.poseTableImageField,
                                                                                         Defaults.pageId.poseTableFolderField]).ConfigureAwait(true);
