@@ -14,8 +14,8 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Pages;
 
-// The report page: the route the favourites page opens (/Report is declared in the WebSocket/REST fragment), the
-// render root that calls the compiled RenderScope's pieces in sequence order, and the state and actions they call by name.
+// The report page: the route the favourites page opens (/Report is declared in Report.ReportServer.cs), the render
+// root that calls RenderScope's fragments in sequence order, and the state and actions those fragments use.
 [Route("/report.main")] // where the favourites page sends the chosen report
 public partial class Report
 {
@@ -24,12 +24,12 @@ public partial class Report
     [Inject] private ISnackbar Snackbar { get; set; } = null!;
     [SupplyParameterFromQuery(Name = "report")] public string? ReportId { get; set; }
 
-    private MudDataGrid<DynamicRow>? NonMudDataGridRef;
+    private MudDataGrid<DynamicRow>? dataGrid;
     private Dictionary<string, int> columnLogicalOperators = new();
-    private bool 쟴잹;
-    private bool 쟴잵;
-    private string 쟴잷 = "";
-    private bool 쟴쟇;
+    private bool _showHelpDrawer;
+    private bool _showViewDialog;
+    private string _selectedViewDialogName = "";
+    private bool _showDialog;
     private bool ColumnPopoverOpen;
     private bool _showColumnsPanel;
     private bool _isMaximized;
@@ -52,7 +52,7 @@ public partial class Report
 
     public Report()
     {
-        scope = new RenderScope { 쟔잉 = this };
+        scope = new RenderScope { Page = this };
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder b)
@@ -65,7 +65,7 @@ public partial class Report
             c.AddComponentParameter(4, "ChildContent", (RenderFragment)(p =>
             {
                 p.OpenComponent<MudExpansionPanel>(5);
-                p.AddComponentParameter(6, "Text", string.IsNullOrEmpty(reportTitle) ? 잿("SUI_Report_NoReport") : reportTitle);
+                p.AddComponentParameter(6, "Text", string.IsNullOrEmpty(reportTitle) ? Localize("SUI_Report_NoReport") : reportTitle);
                 p.AddComponentParameter(7, "Expanded", true);
                 p.AddComponentParameter(8, "ChildContent", (RenderFragment)scope.BuildSettingsPanel);
                 p.CloseComponent();
@@ -88,7 +88,7 @@ public partial class Report
                     ToolbarButton(t, 223, Icons.Material.Filled.PictureAsPdf, "SUI_Report_ExportPdf", ExportPdf);
                 if (_buttonJson)
                     ToolbarButton(t, 224, Icons.Material.Filled.DataObject, "SUI_Report_ExportJson", ExportJson);
-                ToolbarButton(t, 225, Icons.Material.Filled.Help, "SUI_Report_Help", () => 쟴잹 = true);
+                ToolbarButton(t, 225, Icons.Material.Filled.Help, "SUI_Report_Help", () => _showHelpDrawer = true);
             }));
             c.CloseComponent();
             c.OpenComponent<MudPopover>(150);
@@ -126,19 +126,19 @@ public partial class Report
             c.AddComponentParameter(508, "Elevation", _gridElevation);
             c.AddComponentParameter(509, "Class", _gridClass);
             c.AddComponentParameter(503, "Loading", isLoading);
-            c.AddComponentParameter(504, "RowStyleFunc", new Func<DynamicRow, int, string>(NonMudDataGridRenderCellColor));
+            c.AddComponentParameter(504, "RowStyleFunc", new Func<DynamicRow, int, string>(GetSummaryRowStyle));
             c.AddComponentParameter(505, "Height", _isMaximized ? "calc(100vh - 160px)" : "");
             c.AddComponentParameter(506, "FixedHeader", true);
-            c.AddComponentParameter(511, "PagerContent", (RenderFragment)scope.잼);
-            c.AddComponentReferenceCapture(512, scope.잿);
+            c.AddComponentParameter(511, "PagerContent", (RenderFragment)scope.RenderPagerContent);
+            c.AddComponentReferenceCapture(512, scope.CaptureGrid);
             c.CloseComponent();
             c.OpenComponent<MudDrawer>(568);
-            c.AddComponentParameter(569, "Open", 쟴잹);
-            c.AddComponentParameter(570, "OpenChanged", EventCallback.Factory.Create<bool>(this, scope.잿));
+            c.AddComponentParameter(569, "Open", _showHelpDrawer);
+            c.AddComponentParameter(570, "OpenChanged", EventCallback.Factory.Create<bool>(this, scope.SetHelpDrawerOpen));
             c.AddComponentParameter(571, "Anchor", Anchor.End);
             c.AddComponentParameter(572, "Variant", DrawerVariant.Temporary);
             c.AddComponentParameter(573, "Width", "420px");
-            c.AddComponentParameter(574, "ChildContent", (RenderFragment)scope.쟛);
+            c.AddComponentParameter(574, "ChildContent", (RenderFragment)scope.RenderHelpDrawer);
             c.CloseComponent();
         }));
         b.CloseComponent();
@@ -153,7 +153,7 @@ public partial class Report
         t.AddComponentParameter(3, "Size", Size.Small);
         t.AddComponentParameter(4, "Disabled", isLoading && isReportModelLoading);
         t.AddComponentParameter(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, onClick));
-        t.AddComponentParameter(6, "ChildContent", (RenderFragment)(x => x.AddContent(7, 잿(key))));
+        t.AddComponentParameter(6, "ChildContent", (RenderFragment)(x => x.AddContent(7, Localize(key))));
         t.CloseComponent();
         t.CloseRegion();
     }
@@ -161,16 +161,16 @@ public partial class Report
     private void ToolbarButton(RenderTreeBuilder t, int seq, string icon, string key, Action onClick)
         => ToolbarButton(t, seq, icon, key, () => { onClick(); return Task.CompletedTask; });
 
-    // start-up: the plug-in's path and language before the first render; then (JS interop at hand) the first commit's
-    // InitializeAsync (token, session, settings, saved answers and views, the report handed over in the browser's storage)
-    private PluginSettings.Settings? CalledFromAppHelperSettings;
+    // start-up: the plug-in's path and language before the first render; then (JS interop at hand) InitializeAsync
+    // (token, session, settings, saved answers and views, the report handed over in the browser's storage)
+    private PluginSettings.Settings? _settings;
 
     private Task started = Task.CompletedTask;
 
     private async Task StartAsync()
     {
-        await CalledFromAppHelper.InitializeAndSetPath();
-        try { await CalledFromLanguageService.InitializeAndLoad(GARPAppPluginService, CalledFromAppHelper); } catch { }
+        await AppHelper.InitializeAndSetPath();
+        try { await LanguageService.InitializeAndLoad(GARPAppPluginService, AppHelper); } catch { }
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -179,7 +179,7 @@ public partial class Report
             return;
         await started;
         if (!string.IsNullOrWhiteSpace(ReportId)) // the README's way in: the report named in the query, handed over as the favourites page does
-            await CalledFromJsRuntime.InvokeVoidAsync("storeReportSettings", Common.ReportResultKey, JsonSerializer.Serialize(new ReportModel { Id = ReportId, Name = ReportId, Data = new() }));
+            await JSRuntime.InvokeVoidAsync("storeReportSettings", Common.ReportResultKey, JsonSerializer.Serialize(new ReportModel { Id = ReportId, Name = ReportId, Data = new() }));
         try { await InitializeAsync(); } // with no report handed over (none stored, or the settings page's cleared "{}") it stops at the report
         catch (Exception ex) { Console.WriteLine(ex.Message); }
         await OpenReportAsync();
@@ -193,7 +193,7 @@ public partial class Report
         SetLoading(false);
         if (string.IsNullOrEmpty(reportModel.Id))
         {
-            statusText = 잿("SUI_Report_NoReport");
+            statusText = Localize("SUI_Report_NoReport");
             isReportModelLoading = false;
             await InvokeAsync(StateHasChanged);
             return;
@@ -217,7 +217,7 @@ public partial class Report
         if (columnOptions.Count == 0) // the definition's cells
             columnOptions = reportModel.Data.Select(c => new ColumnOption { Id = c.Id, Name = string.IsNullOrWhiteSpace(c.TXT) ? c.Id : c.TXT, Format = c.Format, IsSelected = true, Export = true }).ToList();
         isReportModelLoading = false;
-        statusText = 잿(a.ho.쟙쟟());
+        statusText = Localize(a.ho.쟙쟟());
         await InvokeAsync(StateHasChanged);
         if (userReportViews.DefaultViews.TryGetValue(reportModel.Id, out var defaultView))
             await ApplyViewAsync(defaultView);
@@ -240,25 +240,24 @@ public partial class Report
     }
 
     // the localiser and the generator's message callback
-    private string 잿(string text) => CalledFromLanguageService.Get(text) is { Length: > 0 } value && value != "N/A" ? value : text;
-    private void Localized(ref string message) => statusText = message;
+    private string Localize(string text) => LanguageService.Get(text) is { Length: > 0 } value && value != "N/A" ? value : text;
+    private void OnGeneratorMessage(ref string message) => statusText = message;
 
     private void SetLoading(bool busy)
     {
         isLoading = busy;
     }
 
-    // the state R10's start, run and reset keep
+    // the state that CreateSession, LoadData and ResetColumns keep
     private int rowCount, configuredPageSize = 10;
     private string loadingText = "", status = "", pageInput = "", message = "";
     private bool hasPendingAction, isDefaultView = true, isIdle = true;
     private object? currentSelection;
     private List<int> pageNumbers = new();
     private void ClearSelection() => _selectedRow = null;
-    private bool NeedsAnswer(string question) => IsQuestionLocked(question);
-    private Dictionary<string, string> dialogs => userDialogAnswers.Reports.GetValueOrDefault(reportModel.Id ?? "")?.ToDictionary(d => d.Question, d => d.Answer) ?? new();
+    private Dictionary<string, string> savedAnswers => userDialogAnswers.Reports.GetValueOrDefault(reportModel.Id ?? "")?.ToDictionary(d => d.Question, d => d.Answer) ?? new();
     private void UpdateColumns(List<string> names) => columnOptions.ForEach(c => c.IsSelected = names.Contains(c.Name));
-    private void OnLargeResult(int count) => statusText = $"{count} {잿("SUI_Report_Rows")}";
+    private void OnLargeResult(int count) => statusText = $"{count} {Localize("SUI_Report_Rows")}";
     private Task RunPendingActionAsync() => Task.CompletedTask; // nothing queues an action while a report runs yet
 
     private bool IsLoading() => isLoading;
@@ -269,32 +268,26 @@ public partial class Report
     private List<string> GetHiddenColumns() => columnOptions.Where(c => !c.IsSelected).Select(c => c.Id).ToList();
     private List<string> GetVisibleColumnIds() => GetColumnOrder();
     private string GetColumnName(string id) => columnOptions.FirstOrDefault(c => c.Id == id)?.Name ?? id;
-    private bool MainReportModelDialogIsHidden(string question) => hiddenDialogQuestions.Contains(question);
+    private bool IsDialogQuestionHidden(string question) => hiddenDialogQuestions.Contains(question);
     private string GetRowGroupingKey(DynamicRow row) => string.Join("|", groupedColumnIds.Select(id => row[id]));
 
-    private decimal? GetSummedColumnValue(string value)
+    private decimal? ParseNumber(string value)
         => decimal.TryParse(value, NumberStyles.Number | NumberStyles.AllowLeadingSign | NumberStyles.AllowTrailingSign, CultureInfo.InvariantCulture, out var number) ? number : null;
-
-    private void 잿(List<string> visible)
-    {
-        foreach (var column in columnOptions)
-            column.IsSelected = visible.Contains(column.Id);
-    }
 
     private async Task SetSearch(string value)
     {
         searchText = value ?? "";
-        await reloadNonMudDataGrid();
+        await ReloadGridAsync();
     }
 
     // filters: predicates of LoadServerData and the actions of the toolbar and header popovers
-    private bool 잕(DynamicRow row) => !row.IsSummaryRow;
+    private bool IsDataRow(DynamicRow row) => !row.IsSummaryRow;
 
-    private bool 쟊(DynamicRow row) => row.Values.Values.Any(v => v?.Contains(searchText, StringComparison.OrdinalIgnoreCase) == true);
+    private bool MatchesSearch(DynamicRow row) => row.Values.Values.Any(v => v?.Contains(searchText, StringComparison.OrdinalIgnoreCase) == true);
 
-    private bool 잿(DynamicRow row)
+    private bool MatchesColumnFilters(DynamicRow row)
     {
-        foreach (var column in extensionDataGridColumnFilter.GroupBy(f => f.ColumnId))
+        foreach (var column in columnFilters.GroupBy(f => f.ColumnId))
         {
             var any = columnLogicalOperators.TryGetValue(column.Key, out var join) && join == 2;
             var option = columnOptions.FirstOrDefault(c => c.Id == column.Key) ?? new ColumnOption();
@@ -309,9 +302,9 @@ public partial class Report
 
     private async Task ClearAllFilters()
     {
-        extensionDataGridColumnFilter.Clear();
+        columnFilters.Clear();
         searchText = "";
-        await reloadNonMudDataGrid();
+        await ReloadGridAsync();
     }
 
     private async Task ClearColumnFilters()
@@ -321,10 +314,8 @@ public partial class Report
         await ClearAllFilters();
     }
 
-    private Task 잜() => ResetColumns();
-
     // totals: the number columns, and one summary row over a set of rows
-    private List<string> 쟓() => columnOptions.Where(c => c.Format == a.ho.잎() || reportModel.Data?.Any(d => d.Id == c.Id && d.Summarize) == true).Select(c => c.Id).ToList();
+    private List<string> GetSumColumns() => columnOptions.Where(c => c.Format == a.ho.잎() || reportModel.Data?.Any(d => d.Id == c.Id && d.Summarize) == true).Select(c => c.Id).ToList();
 
     // run the report
     private async Task SubmitAsync()
@@ -332,7 +323,7 @@ public partial class Report
         try
         {
             await LoadData();
-            statusText = $"{loadedRows.Count} {잿("SUI_Report_Rows")}";
+            statusText = $"{loadedRows.Count} {Localize("SUI_Report_Rows")}";
         }
         catch (Exception ex)
         {
@@ -347,9 +338,9 @@ public partial class Report
     private async Task ReloadLoadedRowsAsync()
     {
         foreach (var column in columnOptions.Where(c => string.IsNullOrEmpty(c.Format)))
-            if (loadedRows.Any(r => r[column.Id].Contains('.')) && loadedRows.All(r => r[column.Id] == "" || GetSummedColumnValue(r[column.Id]) != null))
+            if (loadedRows.Any(r => r[column.Id].Contains('.')) && loadedRows.All(r => r[column.Id] == "" || ParseNumber(r[column.Id]) != null))
                 column.Format = a.ho.잎();
-        await reloadNonMudDataGrid();
+        await ReloadGridAsync();
     }
 
     private Task FullRefresh() => SubmitAsync();
@@ -358,7 +349,7 @@ public partial class Report
     {
         isSortingAscending = selectedSortingColumn != column || !isSortingAscending;
         selectedSortingColumn = column;
-        await reloadNonMudDataGrid();
+        await ReloadGridAsync();
     }
 
     private DateTime? GetReportDate() => ParseDateAnswer(reportModel.Date);
@@ -405,7 +396,7 @@ public partial class Report
     private async Task SaveViewWithAsync<TDialog>() where TDialog : IComponent
     {
         var parameters = new DialogParameters { ["ExistingViews"] = CurrentViews().Keys.ToList(), ["CurrentViewName"] = selectedViewName };
-        var dialog = await CalledFromDialogService.ShowAsync<TDialog>(잿("SUI_Report_SaveView"), parameters);
+        var dialog = await DialogService.ShowAsync<TDialog>(Localize("SUI_Report_SaveView"), parameters);
         var result = await dialog.Result;
         if (result is null || result.Canceled || result.Data is not ValueTuple<string, bool> saved || string.IsNullOrWhiteSpace(saved.Item1))
             return;
@@ -416,7 +407,7 @@ public partial class Report
     private async Task ManageViewsAsync()
     {
         var parameters = new DialogParameters { ["Views"] = CurrentViews(), ["CurrentViewName"] = selectedViewName };
-        var dialog = await CalledFromDialogService.ShowAsync<ManageViewsDialog>(잿("SUI_Report_ManageViews"), parameters);
+        var dialog = await DialogService.ShowAsync<ManageViewsDialog>(Localize("SUI_Report_ManageViews"), parameters);
         var result = await dialog.Result;
         if (result is null || result.Canceled || result.Data is not ValueTuple<string, string> chosen)
             return;
@@ -449,10 +440,9 @@ public partial class Report
         await SaveReportViewsToServer();
     }
 
-    // the view-list panel (Report.2.cs) on the same views: pick one in the list, or load, make default, delete in the table
+    // the view-list panel (Report.ViewList.cs) on the same views: pick one in the list, or load, make default, delete in the table
     private string? _active;
     private string? _defaultConfig => userReportViews.DefaultViews.GetValueOrDefault(reportModel.Id ?? "");
-    private string Localize(string key) => 잿(key);
     private static string ListSortKey(KeyValuePair<string, ReportView> entry) => entry.Value.Name ?? entry.Key;
     private static DateTime TableSortKey(KeyValuePair<string, ReportView> entry) => entry.Value.ModifiedDate;
     private void SelectConfig(string viewName) => _active = viewName;
@@ -481,7 +471,7 @@ public partial class Report
     private List<DynamicRow> ExportRows() => displayedRows.Count > 0 ? displayedRows : loadedRows;
 
     private async Task ExportCsv()
-        => await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(await CreateAsync(ExportRows())), ExportFileName(".csv"));
+        => await JSRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(await CreateAsync(ExportRows())), ExportFileName(".csv"));
 
     private Task<byte[]> CreateAsync(List<DynamicRow> rows)
     {
@@ -497,13 +487,13 @@ public partial class Report
         var columns = GetColumnOrder();
         var keys = columns.ToDictionary(c => c, c => columns.Count(o => GetColumnName(o) == GetColumnName(c)) > 1 ? $"{GetColumnName(c)} ({c})" : GetColumnName(c)); // a caption two columns share gets the column's id
         var rows = ExportRows().Select(r => columns.ToDictionary(c => keys[c], c => r[c]));
-        await CalledFromJsRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(JsonSerializer.SerializeToUtf8Bytes(rows)), ExportFileName(".json"));
+        await JSRuntime.InvokeVoidAsync(a.ho.쟓잏(), Convert.ToBase64String(JsonSerializer.SerializeToUtf8Bytes(rows)), ExportFileName(".json"));
     }
 
     private async Task ExportPdf()
     {
         var columns = GetColumnOrder();
-        var html = new StringBuilder(ReportLocalizedTexts.html_style).Append(ReportLocalizedTexts.table1).Append(System.Net.WebUtility.HtmlEncode(reportModel.Name)).Append(ReportLocalizedTexts.table3).Append(ReportLocalizedTexts.table_start);
+        var html = new StringBuilder(ReportLocalizedTexts.html_style).Append(ReportLocalizedTexts.headingStart).Append(System.Net.WebUtility.HtmlEncode(reportModel.Name)).Append(ReportLocalizedTexts.headingEnd).Append(ReportLocalizedTexts.table_start);
         foreach (var c in columns)
             html.Append(ReportLocalizedTexts.table_header).Append(System.Net.WebUtility.HtmlEncode(GetColumnName(c))).Append(ReportLocalizedTexts.close_header);
         html.Append(ReportLocalizedTexts.close_header_row);
@@ -514,9 +504,9 @@ public partial class Report
                 html.Append(ReportLocalizedTexts.table_data).Append(System.Net.WebUtility.HtmlEncode(row[c])).Append(ReportLocalizedTexts.close_data);
             html.Append(ReportLocalizedTexts.close_tr);
         }
-        await CalledFromJsRuntime.InvokeVoidAsync("printReport", System.Net.WebUtility.HtmlEncode(ExportFileName("")), html.Append("</table>").ToString());
+        await JSRuntime.InvokeVoidAsync("printReport", System.Net.WebUtility.HtmlEncode(ExportFileName("")), html.Append("</table>").ToString());
     }
-    // row images and charts (Pages/Report.2.razor.cs): the column chosen for images shows each row's image from the plug-in's folder
+    // row images and charts (Report.RowImages.cs): the column chosen for images shows each row's image from the plug-in's folder
     // the plug-in's image folder (the name 'Plugins' kept inside the page, not to hide the Plugins namespace)
     internal static class Plugins
     {
@@ -527,7 +517,7 @@ public partial class Report
         }
     }
 
-    // the client start-up's strings (zalvoTro.Report.Client/.../Report.razor.cs): browser-storage keys and files the page uses
+    // the start-up's strings (Report.Startup.cs): browser-storage keys and files the page uses
     internal static class Common
     {
         public const string ConfirmTitle = "DeleteView";
@@ -560,29 +550,25 @@ public partial class Report
 
     private async Task<byte[]?> GetImageIsolated(string name)
     {
-        try { return await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(Path.Combine(CalledFromAppHelper.PluginPath, Defaults.pageId.pathdefault + name)); }
+        try { return await GARPAppPluginService.ApiHttpClient.GetByteArrayAsync(Path.Combine(AppHelper.PluginPath, Defaults.pageId.pathdefault + name)); }
         catch (HttpRequestException) { return null; }
     }
-    // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): the report's questions again, with the stored answers and range
-    private string configPageRange => reportModel.Id ?? "";
+    // Navigate/ReloadFields (Report.Questions.cs): the report's questions again, with the stored answers and range
+    private string currentReportId => reportModel.Id ?? "";
     private (InfoDto Info, bool) plugins = (new InfoDto(), false);
     private Dictionary<string, string> configDialog = new();
     private HashSet<string> lockHash = new();
-    private void MyCallback(ref string message) => Localized(ref message);
-    private void MyCallback(bool busy) => isReportModelLoading = busy;
-    private string MyCallback(string text) => 잿(text);
+    private void SetReportModelLoading(bool busy) => isReportModelLoading = busy;
     private static bool IsWildcardPattern(string question) => question.Contains('*') || question.Contains('?');
 
-    // the locked answers over the questions
-    private void SaveAnswers() => ApplyGlobalLockedDialogAnswers();
-    // the client start-up (zalvoTro.Report.Client/.../Report.razor.cs, the page's InitializeAsync): it names the page's state
+    // the start-up (Report.Startup.cs, the page's InitializeAsync): it names the page's state
     // directly; the grid, its summary rows and the toolbar use the settings it reads; its Excel export is the CSV export
     private string _summaryBackgroundColor = "", _summaryTextColor = "", _gridClass = "";
     private bool _validationOnRun, _gridDense, _gridHover, _gridBordered, _gridStriped, _autoSizeExcel, _buttonExcel;
     private int _gridElevation;
     private Report _excelExporter => this;
     private List<DynamicRow> _exportData => ExportRows();
-    private Task PrepareAsync() => CalledFromAppHelper.InitializeAndSetPath();
+    private Task PrepareAsync() => AppHelper.InitializeAndSetPath();
     private string GetUserSettingsKey() => a.ho.잴쟥() + GARPAppPluginService.UserId + a.ho.읻();
     private Task<UserDialogAnswers> LoadDialogAnswersAsync() => LoadUserDialogAnswersAsync();
     private Task<UserReportViews> LoadReportViewsAsync() => LoadUserReportViewsAsync();
@@ -597,9 +583,9 @@ public partial class Report
     }
 
     // the date questions handed over in the browser's storage
-    private async Task readCookie()
+    private async Task ReadDateQuestionsAsync()
     {
-        var dates = await CalledFromJsRuntime.InvokeAsync<string?>(StorageGetItem, "DateFormatQuestionsCache");
+        var dates = await JSRuntime.InvokeAsync<string?>(StorageGetItem, "DateFormatQuestionsCache");
         if (!string.IsNullOrWhiteSpace(dates))
             dateFormatQuestions = JsonSerializer.Deserialize<HashSet<string>>(dates) ?? new();
     }

@@ -1,7 +1,6 @@
 namespace zalvoTro.Report.Pages;
 
-// The string tables the report page's pieces call (parameter names, markup, css classes and language keys);
-// only what their callers use.
+// The string tables of the report page's render tree (parameter names, markup, css classes and language keys).
 internal static class ReportStrings
 {
     public static string TypoParameter() => "Typo";
@@ -65,7 +64,7 @@ internal static class ReportStrings
     public static string ColumnsTitleKey() => "SUI_Report_Columns";
 }
 
-// the view-list panel's texts (Report.2.cs); the language keys are the view dialogs'
+// the view-list panel's texts (Report.ViewList.cs); the language keys are the view dialogs'
 internal static class ReportTexts
 {
     public static string HeadingClass() => "mb-2";
@@ -88,7 +87,7 @@ internal static class ReportTexts
     public static string DateFormat() => "yyyy-MM-dd HH:mm";
     public static string LoadIcon() => MudBlazor.Icons.Material.Filled.FolderOpen;
     public static string DefaultIcon() => MudBlazor.Icons.Material.Filled.Star;
-    // Navigate/ReloadFiels (dalsatra/.../Report.razor.cs): log lines, the error box, the browser-storage keys the page uses
+    // Navigate/ReloadFields (Report.Questions.cs): log lines, the error box, the browser-storage keys the page uses
     public static string NavigateStarting() => "Navigate: ";
     public static string LoginKey() => "WEB";
     public static string QuestionsReceived() => "Questions: ";
@@ -113,13 +112,13 @@ internal static class ReportTexts
     public static string LockHashLoadError() => "Locked keys: ";
 }
 
-// the row-image and chart pieces' strings (Pages/Report.2.razor.cs); table and field names are guesses, on the ERP's PAR
-// table; the session request is the host's session route; images are read from the plug-in's folder in the file store
+// the row-image and chart strings (Report.RowImages.cs); the table and fields that give the image folder are assumed
+// (the ERP's PAR table); the session request is the host's session route; images are read from the plug-in's folder in the file store
 internal static class Defaults
 {
     internal static class pageId
     {
-        public const string nocompany = "chart";
+        public const string chartImageName = "chart";
         public const string pathdefault = "images/";
         public const string poseTableName = "PAR";
         public const string poseTableId = "KEY";
@@ -142,10 +141,10 @@ internal static class Defaults
         public const string Patch = "PATCH";
         public const string mediaType = "application/json";
     }
-    internal static class dashboardDefault
+    internal static class sessionRoutes
     {
-        public const string dashboardList = "api/session/create";
-        public const string dashboardBaseUrl = "api/session/";
+        public const string create = "api/session/create";
+        public const string baseUrl = "api/session/";
     }
     internal static class general
     {
@@ -157,22 +156,22 @@ internal static class Defaults
 internal static class ReportLocalizedTexts
 {
     public const string wait = "SUI_Report_Wait";
-    public const string print = "SUI_Report_Exported";
-    public const string scan = "SUI_Report_Report";
+    public const string exported = "SUI_Report_Exported";
+    public const string reportKey = "SUI_Report_Report";
     public const string queryError = "SUI_Report_QueryError";
     public const string downloadExcel = "downloadExcel";
-    public const string sqlgql = "Configuration/report.sql";
-    public const string date = "{";
-    public const string querydate = "}";
+    public const string sqlFile = "Configuration/report.sql";
+    public const string placeholderStart = "{";
+    public const string placeholderEnd = "}";
     public const string company = "01";
     public const string companyPerson = "02";
     public const string html = "<html>";
     public const string html_head = "<head><meta charset=\"utf-8\"/></head>";
     public const string html_style = "<style>td,th{border:1px solid #999;padding:2px 6px}</style>";
     public const string html_body = "<body>";
-    public const string table1 = "<h3>";
-    public const string table2 = ": ";
-    public const string table3 = "</h3>";
+    public const string headingStart = "<h3>";
+    public const string headingSeparator = ": ";
+    public const string headingEnd = "</h3>";
     public const string table_start = "<table><tr>";
     public const string table_header = "<th>";
     public const string close_header = "</th>";
@@ -184,11 +183,11 @@ internal static class ReportLocalizedTexts
     public const string table_end = "</table></body></html>";
 }
 
-internal static class UserDown
+internal static class UserFiles
 {
-    public static string DialogAnswersHttp => a.ho.쟓쟗();
-    public static string ReportViewsHttp => a.ho.쟙읿();
-    public static string Json => a.ho.읻();
+    public static string DialogAnswersPrefix => a.ho.쟓쟗();
+    public static string ReportViewsPrefix => a.ho.쟙읿();
+    public static string JsonExtension => a.ho.읻();
 }
 
 internal static class FieldFormat
