@@ -20,10 +20,10 @@ public partial class ReportConfigTests
         await config.WaitForAssertionAsync(() => Assert.NotEmpty(Rows(config)), TimeSpan.FromSeconds(10));
         var type = Get<ReportModel>(config, "_reportModel").Dialog.Single(d => d.Question.Trim() == "TYPE");
         type.Answer = "F";
-        await Call(config, "setIsSimpleText", type.Question);
+        await Call(config, "setIsLocked", type.Question);
         await Call(config, "handleLockAnswers");
         await config.FindAll("button").First(b => b.TextContent.Trim() == "Save").ClickAsync(new());
-        written.Add(await StorePathAsync("Configuration/" + Get<ReportNode>(config, "kk").FileName));
+        written.Add(await StorePathAsync("Configuration/" + Get<ReportNode>(config, "selectedReport").FileName));
 
         await using var favourites = new PluginPageContext(fixture, "ADM");
         var list = favourites.RenderWithProviders<Report_Favorite>();

@@ -78,7 +78,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         var cells = Get<ReportDefinitions>(page, "_reportDefinitions").reportDefinition;
         Assert.Contains(cells, d => d.Description == "Account number" && d.Source == "KPL.NUM" && d.CELL == 1);
         Assert.Contains(cells, d => d.Description == "Account name" && d.CELL == 2);
-        Assert.Equal("RA01", Get<ReportNode>(page, "kl").NodeId);
+        Assert.Equal("RA01", Get<ReportNode>(page, "selectedFolder").NodeId);
     }
 
     [Fact]
@@ -165,7 +165,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         var corrections = new List<MappingValidationDialog.Correction> { new() { OriginalRow = rows[1], NewCell = "2", NewRow = 0, NewColumn = 0, NewPart = "1", NewSource = "KPL.TX1", NewTitle = rows[1].Title } };
         await Call(page, "OnMappingValidationCorrectionsApplied", corrections);
         Assert.Equal("2", rows[1].Cell);
-        Assert.DoesNotContain(Get<Report_Config.MappingValidationResult>(page, "lf").Errors, e => e.MappingRow == rows[1]);
+        Assert.DoesNotContain(Get<Report_Config.MappingValidationResult>(page, "mappingValidation").Errors, e => e.MappingRow == rows[1]);
     }
 
     [Fact]
@@ -223,7 +223,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         var page = await OpenAsync();
         await SelectReportAsync(page, "01-KTL");
         await Call(page, "ToggleCell", "1");
-        Get<List<string>>(page, "lg").Add("a note");
+        Get<List<string>>(page, "notes").Add("a note");
 
         await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
 
@@ -267,11 +267,11 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         Assert.Equal(["YEAR", "TYPE"], Get<ReportModel>(page, "_reportModel").Dialog.Select(d => d.Question.Trim()));
 
         var year = Get<ReportModel>(page, "_reportModel").Dialog[0];
-        await Call(page, "setIsSimpleText", year.Question);
+        await Call(page, "setIsLocked", year.Question);
         await Call(page, "setIsDateQuestion", year.Question);
         await Call(page, "setDateItem", year, (DateTime?)new DateTime(2026, 1, 31));
         Assert.Equal("260131", year.Answer);
-        Assert.True(Invoke<bool>(page, "IsSimpleText", year.Question) && Invoke<bool>(page, "IsDateQuestion", year.Question));
+        Assert.True(Invoke<bool>(page, "IsLockedQuestion", year.Question) && Invoke<bool>(page, "IsDateQuestion", year.Question));
         Assert.Equal(new DateTime(2099, 12, 31), Invoke<DateTime?>(page, "parseDateItem", "991231"));
 
         await Call(page, "handleLockAnswers");
@@ -283,7 +283,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
 
         // the editor's button that asks the ERP for the questions again shows it is busy until they are there
         await Call(page, "handleCreateLockedDialogs");
-        Assert.False(Get<bool>(page, "jt"));
+        Assert.False(Get<bool>(page, "CreatingDialog"));
     }
 
     [Fact]
@@ -343,7 +343,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         await help.Find("button").ClickAsync(new());
 
         page.WaitForAssertion(() => Assert.True(page.FindComponents<MudDrawer>()[1].Instance.Open));
-        Assert.True(Get<bool>(page, "kx"));
+        Assert.True(Get<bool>(page, "helpDrawerOpen"));
     }
 
     /// <summary>A heart beat of the page's session ends when the page is closed.</summary>
@@ -364,7 +364,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
     public void HelpDrawerListItemsCarryTheirValue()
     {
         context.Services.AddMudServices();
-        var item = typeof(Report_Config).GetNestedType("쟊", BindingFlags.NonPublic)!.GetMethod("잿")!.MakeGenericMethod(typeof(string));
+        var item = typeof(Report_Config).GetNestedType("TypeInference", BindingFlags.NonPublic)!.GetMethod("CreateMudListItem")!.MakeGenericMethod(typeof(string));
         RenderFragment content = c => c.AddContent(0, "text");
 
         var list = context.Render<MudList<string>>(p => p.Add(l => l.ChildContent, (RenderFragment)(b => item.Invoke(null, [b, 0, "value", 1, Icons.Material.Filled.Help, 2, content]))));
@@ -387,7 +387,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         await Click(page, "01-KTL");
         await Call(page, "Fetch_Datas");
 
-        Assert.Equal("KTL", Get<ReportNode>(page, "kk").Id);
+        Assert.Equal("KTL", Get<ReportNode>(page, "selectedReport").Id);
         Assert.False(Get<bool>(page, "loading"));
         Assert.Empty(Get<ReportDefinitions>(page, "_reportDefinitions").reportDefinition);
     }
@@ -442,7 +442,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
 
         var registry = JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!;
         Assert.Equal("ktl.json", registry.Reports["RA01"].Files.Single().FileName);
-        Assert.Equal("ktl.json", Get<ReportNode>(page, "kk").FileName);
+        Assert.Equal("ktl.json", Get<ReportNode>(page, "selectedReport").FileName);
     }
 
     /// <summary>When the host does not store a mapping or its registry entry, the page says so, and a new mapping is not added.</summary>
@@ -457,12 +457,12 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
 
         Assert.Equal(Severity.Error, LastMessage().Severity);
-        Assert.True(string.IsNullOrEmpty(Get<ReportNode>(page, "kk").FileName));
+        Assert.True(string.IsNullOrEmpty(Get<ReportNode>(page, "selectedReport").FileName));
 
         // saved, then saved again when the registry cannot be written
         FailOnHost(page, _ => false);
         await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
-        written.Add(await StorePathAsync("Configuration/" + Get<ReportNode>(page, "kk").FileName));
+        written.Add(await StorePathAsync("Configuration/" + Get<ReportNode>(page, "selectedReport").FileName));
         Assert.Equal(Severity.Success, LastMessage().Severity);
         context.Services.GetRequiredService<ISnackbar>().Clear();
         FailOnHost(page, request => request.Method == HttpMethod.Post && request.RequestUri!.AbsolutePath.EndsWith("/report.xml"));
@@ -482,7 +482,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         download.SetVoidResult();
         await page.InvokeAsync(() => Invoke<Task>(page, "OnMappingDownloadAsync"));
         await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
-        written.Add(await StorePathAsync("Configuration/" + Get<ReportNode>(page, "kk").FileName));
+        written.Add(await StorePathAsync("Configuration/" + Get<ReportNode>(page, "selectedReport").FileName));
         await page.InvokeAsync(() => Invoke<Task>(page, "OnMappingDownloadAsync"));
         var exports = download.Invocations.Select(i => (string)i.Arguments[1]!).ToList();
         FailOnHost(page, request => request.Method == HttpMethod.Post);
@@ -510,7 +510,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         await SelectReportAsync(page, "01-KTL");
         await Call(page, "ToggleCell", "1");
         await page.InvokeAsync(() => Invoke<Task>(page, "SaveMapping"));
-        var file = Get<ReportNode>(page, "kk").FileName;
+        var file = Get<ReportNode>(page, "selectedReport").FileName;
         written.Add(await StorePathAsync("Configuration/" + file));
         FailOnHost(page, request => request.Method == HttpMethod.Delete);
 
@@ -520,7 +520,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
 
         Assert.Equal(Severity.Error, LastMessage().Severity);
         Assert.Equal(file, JsonSerializer.Deserialize<ReportWrapper>(await ReadStoreFileAsync("Configuration/report.xml"))!.Reports["RA01"].Files.Single().FileName);
-        Assert.Equal(file, Get<ReportNode>(page, "kk").FileName);
+        Assert.Equal(file, Get<ReportNode>(page, "selectedReport").FileName);
         Assert.Single(Rows(page));
 
         FailOnHost(page, _ => false);
@@ -587,7 +587,7 @@ public partial class ReportConfigTests(HostFixture fixture) : IAsyncLifetime
         await Click(page, "01");   // the all-reports folder of the data set 01 (node RA01)
         await page.WaitForAssertionAsync(() => Assert.Contains(report, page.Markup), TimeSpan.FromSeconds(10));
         await Click(page, report);
-        await page.WaitForAssertionAsync(() => Assert.NotNull(Get<ReportNode>(page, "kk")), TimeSpan.FromSeconds(10));
+        await page.WaitForAssertionAsync(() => Assert.NotNull(Get<ReportNode>(page, "selectedReport")), TimeSpan.FromSeconds(10));
         await page.WaitForAssertionAsync(() => Assert.NotEmpty(Get<ReportDefinitions>(page, "_reportDefinitions").reportDefinition), TimeSpan.FromSeconds(10));
     }
 

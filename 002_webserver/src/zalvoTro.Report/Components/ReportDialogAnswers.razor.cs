@@ -5,24 +5,23 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Components;
 
-// The dialog-answer editor of the report configuration page: the page's dialog (jx), its locked and date
+// The dialog-answer editor of the report configuration page: the page's dialog (dialogReport), its locked and date
 // questions and their handlers (internal/_/___/Report_Config.razor.cs) under the names this markup uses.
 public partial class ReportDialogAnswers : IDisposable
 {
     [Parameter] public Report_Config Page { get; set; } = default!;
 
-    private Report_Config _backendClient => Page;
-    private ReportModel jx => Page.jx;
-    private string ko { get => Page.ko; set => Page.ko = value; }
+    private ReportModel dialogReport => Page.DialogReport;
+    private string reportJson { get => Page.ReportJson; set => Page.ReportJson = value; }
     private string updateFrom { get => Page.UpdateFrom; set => Page.UpdateFrom = value; }
-    private bool js => Page.js;
-    private bool jt => Page.jt;
-    private List<ReportInfo> kb => Page.kb;
-    private bool kw { get => Page.DialogHelpOpen; set => Page.DialogHelpOpen = value; }
+    private bool answersLocked => Page.AnswersLocked;
+    private bool creatingDialog => Page.CreatingDialog;
+    private List<ReportInfo> mappedReports => Page.MappedReports;
+    private bool helpOpen { get => Page.DialogHelpOpen; set => Page.DialogHelpOpen = value; }
 
-    private bool IsSimpleText(string question) => Page.IsSimpleText(question);
+    private bool IsLockedQuestion(string question) => Page.IsLockedQuestion(question);
     private bool IsDateQuestion(string question) => Page.IsDateQuestion(question);
-    private void setIsSimpleText(string question) => Page.setIsSimpleText(question);
+    private void setIsLocked(string question) => Page.setIsLocked(question);
     private void setIsDateQuestion(string question) => Page.setIsDateQuestion(question);
     private LockedDialogAnswer getLockedDialogAnswer(string question) => Page.getLockedDialogAnswer(question);
     private DateTime? parseDateItem(string value) => Page.parseDateItem(value);

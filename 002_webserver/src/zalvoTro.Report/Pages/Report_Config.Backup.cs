@@ -34,14 +34,14 @@ public partial class Report_Config: ComponentBase, IDisposable {
     private async Task RestoreBackupAsync(JsonElement reportsJson, JsonElement backupsJson) {
         try {
             loading = true;
-            jv  = getTextTranslate(I18n.R12);
+            statusText  = getTextTranslate(I18n.RestoreStep);
 
             await InvokeAsync(StateHasChanged);
 
             var reportData = JsonSerializer.Deserialize<ReportWrapper>(reportsJson.GetRawText());
 
             if (reportData?.Reports == null) {
-                SnackbarRef.Add(getTextTranslate(I18n.R15), Severity.Error);
+                SnackbarRef.Add(getTextTranslate(I18n.RestoreNoReports), Severity.Error);
                 loading = false;
                 return;
             }
@@ -51,7 +51,7 @@ public partial class Report_Config: ComponentBase, IDisposable {
             if (backupsJson.ValueKind == JsonValueKind.Object) {
                 foreach (var backupItem in backupsJson.EnumerateObject()) {
                     var source = backupItem.Name;
-                    jv = getTextTranslate(I18n.R12) + $" '{source}'";
+                    statusText = getTextTranslate(I18n.RestoreStep) + $" '{source}'";
 
                     await InvokeAsync(StateHasChanged);
 
@@ -80,13 +80,13 @@ public partial class Report_Config: ComponentBase, IDisposable {
 
             _reports  = reportData.Reports.Values.OrderBy(r => r.Name).ToList();
             loading = false;
-            SnackbarRef.Add(getTextTranslate(I18n.R14).Replace("{0}", totalSave.ToString()), Severity.Success);
+            SnackbarRef.Add(getTextTranslate(I18n.RestoreDone).Replace("{0}", totalSave.ToString()), Severity.Success);
             await InvokeAsync(StateHasChanged);
             reportData = null;
         } catch (Exception ex) {
             loading = false;
             Console.WriteLine($@"Process file error. {ex.Message}");
-            SnackbarRef.Add(getTextTranslate(I18n.R16) + ex.Message, Severity.Error);
+            SnackbarRef.Add(getTextTranslate(I18n.RestoreError) + ex.Message, Severity.Error);
             await InvokeAsync(StateHasChanged);
         }
     }

@@ -19,24 +19,24 @@ public partial class Report_Config : ComponentBase, IDisposable
     
     private async Task DeleteMappingFile()
     {
-        if (kk == null)
+        if (selectedReport == null)
         {
-            SnackbarRef.Add(L(ho.jho), Severity.Warning);
+            SnackbarRef.Add(Translate(ho.jho), Severity.Warning);
             return;
         }
 
-        if (string.IsNullOrEmpty(kk.FileName))
+        if (string.IsNullOrEmpty(selectedReport.FileName))
         {
-            SnackbarRef.Add(L(ho.jjo), Severity.Info);
+            SnackbarRef.Add(Translate(ho.jjo), Severity.Info);
             return;
         }
 
-        var mappingFileName = kk.FileName;
+        var mappingFileName = selectedReport.FileName;
         var confirm = await DialogService.ShowMessageBox(
-            L(ho.kgo),
-            (MarkupString)L(ho.kho).Replace(ho.kio, WebUtility.HtmlEncode(mappingFileName)),
-            L(ho.fbo),
-            L(ho.gbo),
+            Translate(ho.kgo),
+            (MarkupString)Translate(ho.kho).Replace(ho.kio, WebUtility.HtmlEncode(mappingFileName)),
+            Translate(ho.fbo),
+            Translate(ho.gbo),
             null,
             new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Small });
         if (confirm != true)
@@ -49,7 +49,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             var deleteRequest = new HttpRequestMessage(HttpMethod.Delete, filePath);
             using var deleteResponse = await _httpClient.SendAsync(deleteRequest);
             if (deleteResponse.StatusCode != HttpStatusCode.NotFound) deleteResponse.EnsureSuccessStatusCode();
-            await RemoveMappingFention(kk, mappingFileName);
+            await RemoveRegistryEntry(selectedReport, mappingFileName);
 
             if (reportTree != null)
             {
@@ -77,15 +77,15 @@ public partial class Report_Config : ComponentBase, IDisposable
                 }
             }
 
-            kk = null;    
+            selectedReport = null;    
             this.Rows = new List<MappingRow>();
             isEditable = true;
             await InvokeAsync(StateHasChanged);
-            SnackbarRef.Add(string.Concat(L(ho.hhx), ho.lo ,mappingFileName), Severity.Success);
+            SnackbarRef.Add(string.Concat(Translate(ho.hhx), ho.lo ,mappingFileName), Severity.Success);
         }
         catch (Exception ex)
         {
-            SnackbarRef.Add(string.Concat(L(ho.hhy), ho.lo, ex.Message), Severity.Error);
+            SnackbarRef.Add(string.Concat(Translate(ho.hhy), ho.lo, ex.Message), Severity.Error);
         }
         await InvokeAsync(StateHasChanged);
     }
@@ -93,10 +93,10 @@ public partial class Report_Config : ComponentBase, IDisposable
     private async Task<bool> ConfirmMappingFile(string fileName)
     {
         var confirm = await DialogService.ShowMessageBox(
-            L(ho.kjo),
-            (MarkupString)L(ho.kjo).Replace(ho.kko, WebUtility.HtmlEncode(fileName)),
-            L(ho.fbo),
-            L(ho.gbo),
+            Translate(ho.kjo),
+            (MarkupString)Translate(ho.kjo).Replace(ho.kko, WebUtility.HtmlEncode(fileName)),
+            Translate(ho.fbo),
+            Translate(ho.gbo),
             null,
             new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Small });
         return confirm ?? false;
@@ -105,10 +105,10 @@ public partial class Report_Config : ComponentBase, IDisposable
     private async Task ResyncSheetMapping()
     {
         var confirm = await DialogService.ShowMessageBox(
-            L(ho.iko),
-            (MarkupString)L(ho.ilo),
-            L(ho.fbo),
-            L(ho.gbo),
+            Translate(ho.iko),
+            (MarkupString)Translate(ho.ilo),
+            Translate(ho.fbo),
+            Translate(ho.gbo),
             null,
             new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Small });
         if (confirm != true)
@@ -120,14 +120,14 @@ public partial class Report_Config : ComponentBase, IDisposable
         foreach(var row in Rows.Where(x => x.error == true))
         {
             var source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
-                Fention(row.FileName, r.FileName) &&
+                IsSameFile(row.FileName, r.FileName) &&
                 string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase) &&
                 string.Equals(r.REF, row.Reference, StringComparison.OrdinalIgnoreCase));
 
             if (source == null)
             { 
                 source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
-                Fention(row.FileName, r.FileName) &&
+                IsSameFile(row.FileName, r.FileName) &&
                     string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase));
             }
 
@@ -154,14 +154,14 @@ public partial class Report_Config : ComponentBase, IDisposable
         {
             
             var source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
-                Fention(row.FileName, r.FileName) &&
+                IsSameFile(row.FileName, r.FileName) &&
                 string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase) &&
                 string.Equals(r.REF, row.Reference, StringComparison.OrdinalIgnoreCase));
 
             if (source == null)
             {
                 source = _reportDefinitions.reportDefinition.FirstOrDefault(r =>
-                Fention(row.FileName, r.FileName) &&
+                IsSameFile(row.FileName, r.FileName) &&
                 string.Equals(r.KD15, row.SourceSheet, StringComparison.OrdinalIgnoreCase));
             }           
 
@@ -224,7 +224,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
         if (cleared > 0)
         {
-            SnackbarRef.Add(L(ho.ijm)
+            SnackbarRef.Add(Translate(ho.ijm)
                     .Replace(ho.nhp, changed.ToString())
                     .Replace(ho.nhr, unchanged.ToString())
                     .Replace(ho.nht, cleared.ToString())
@@ -232,20 +232,20 @@ public partial class Report_Config : ComponentBase, IDisposable
         }
         else if ( missing > 0 )
         {
-            SnackbarRef.Add(L(ho.ijo)
+            SnackbarRef.Add(Translate(ho.ijo)
                     .Replace(ho.nhp, changed.ToString())
                     .Replace(ho.nhr, unchanged.ToString())
                     .Replace(ho.nhq, missing.ToString()), Severity.Warning);
         }
         else if (unchanged > 0)
         {
-            SnackbarRef.Add(L(ho.ijk)
+            SnackbarRef.Add(Translate(ho.ijk)
                     .Replace(ho.nhp, changed.ToString())
                     .Replace(ho.nhr, unchanged.ToString()), Severity.Warning);
         }
         else
         {
-            SnackbarRef.Add(L(ho.hho)
+            SnackbarRef.Add(Translate(ho.hho)
                     .Replace(ho.nge, changed.ToString()), Severity.Success);
         }
     }

@@ -69,7 +69,7 @@ public partial class Report_Config
 
     private void SetSelectedXml(string value)
     {
-        km = value;
+        selectedCell = value;
     }
 
     private void RenderSelectFileText(RenderTreeBuilder builder)
@@ -266,12 +266,12 @@ public partial class Report_Config
 
     private void RenderLoadingMessage(RenderTreeBuilder builder)
     {
-        builder.AddContent(898, jv);
+        builder.AddContent(898, statusText);
     }
 
     private void SetDrawerOpen(bool value)
     {
-        kw = value;
+        cellsDrawerOpen = value;
     }
 
     private void RenderDrawerContent(RenderTreeBuilder builder)

@@ -44,19 +44,19 @@ public partial class Report_Config
 
                 ReportNode currchild = new ReportNode();
 
-                List<ReportNode> tctList = [];
+                List<ReportNode> folderChildren = [];
 
-                foreach (ReportNode tcrlvl1 in this.menus)
+                foreach (ReportNode rootNode in this.menus)
                 {
-                    if (tcrlvl1.NodeId.StartsWith(ReportNode.DataSetId))
+                    if (rootNode.NodeId.StartsWith(ReportNode.DataSetId))
                     {
-                        foreach (ReportNode tcrlvl2 in tcrlvl1.Children)
+                        foreach (ReportNode folderNode in rootNode.Children)
                         {
-                            tctList = [];
+                            folderChildren = [];
 
                             List<ReportGroup> data = this.MyBufferRecordSize == -1
-                            ? await Generator.GetReportGroupsAsync($"{ReportGroup.DataSetGroupType}={tcrlvl2.Id}")
-                            : await Generator.GetReportGroupsAsync($"{ReportGroup.DataSetGroupType}={tcrlvl2.Id}");
+                            ? await Generator.GetReportGroupsAsync($"{ReportGroup.DataSetGroupType}={folderNode.Id}")
+                            : await Generator.GetReportGroupsAsync($"{ReportGroup.DataSetGroupType}={folderNode.Id}");
 
                             if (data.Count > 0)
                             {
@@ -69,18 +69,18 @@ public partial class Report_Config
                                         NodeId = reportGroup.NodeId,
                                         Id = reportGroup.Id,
                                         Name = reportGroup.Name,
-                                        ParentId = tcrlvl2.NodeId,
+                                        ParentId = folderNode.NodeId,
                                         Children = [],
                                         ChildrenLoaded = false,
                                     };
 
                                     if (reportGroup.Children != null && reportGroup.Children.Count > 0)
                                     {
-                                        foreach (string teg in reportGroup.Children)
+                                        foreach (string reportId in reportGroup.Children)
                                         {
                                             currchild.Children.Add(new ReportNode
                                             {
-                                                Id = teg,
+                                                Id = reportId,
                                                 NodeId = Blank,
                                                 Name = Blank,
                                                 IsLeaf = true,
@@ -89,10 +89,10 @@ public partial class Report_Config
                                         }
                                     }
 
-                                    tctList.Add(currchild);
+                                    folderChildren.Add(currchild);
                                 }
 
-                                tcrlvl2.Children = tctList
+                                folderNode.Children = folderChildren
                                     .OrderBy(m => m.ChildrenLoaded)
                                     .ThenBy(m => m.Children.Count)
                                     .ThenBy(m => m.Name)
@@ -101,15 +101,15 @@ public partial class Report_Config
                         }
                     }
 
-                    if (tcrlvl1.NodeId.StartsWith(ReportNode.GroupId))
+                    if (rootNode.NodeId.StartsWith(ReportNode.GroupId))
                     {
-                        foreach (ReportNode tcrlvl2 in tcrlvl1.Children)
+                        foreach (ReportNode folderNode in rootNode.Children)
                         {
-                            tctList = [];
+                            folderChildren = [];
 
                             List<ReportGroup> data = this.MyBufferRecordSize == -1
-                            ? await Generator.GetReportGroupsAsync($"{ReportGroup.AllGroupType}={tcrlvl2.Id}")
-                            : await Generator.GetReportGroupsAsync($"{ReportGroup.AllGroupType}={tcrlvl2.Id}");
+                            ? await Generator.GetReportGroupsAsync($"{ReportGroup.AllGroupType}={folderNode.Id}")
+                            : await Generator.GetReportGroupsAsync($"{ReportGroup.AllGroupType}={folderNode.Id}");
 
                             if (data.Count > 0)
                             {
@@ -122,18 +122,18 @@ public partial class Report_Config
                                         NodeId = reportGroup.NodeId,
                                         Id = reportGroup.Id,
                                         Name = reportGroup.Name,
-                                        ParentId = tcrlvl2.NodeId,
+                                        ParentId = folderNode.NodeId,
                                         Children = [],
                                         ChildrenLoaded = false,
                                     };
 
                                     if (reportGroup.Children != null && reportGroup.Children.Count > 0)
                                     {
-                                        foreach (string teg in reportGroup.Children)
+                                        foreach (string reportId in reportGroup.Children)
                                         {
                                             currchild.Children.Add(new ReportNode
                                             {
-                                                Id = teg,
+                                                Id = reportId,
                                                 NodeId = Blank,
                                                 Name = Blank,
                                                 IsLeaf = true,
@@ -142,10 +142,10 @@ public partial class Report_Config
                                         }
                                     }
 
-                                    tctList.Add(currchild);
+                                    folderChildren.Add(currchild);
                                 }
 
-                                tcrlvl2.Children = tctList
+                                folderNode.Children = folderChildren
                                     .OrderBy(m => m.ChildrenLoaded)
                                     .ThenBy(m => m.Children.Count)
                                     .ThenBy(m => m.Name)
@@ -165,7 +165,7 @@ public partial class Report_Config
         }
     }
 
-    private async Task Post_Report(string data)
+    private async Task LoadReportLayoutAsync(string data)
     {
         this._sessioninfo = new SessionDto();
 
@@ -191,7 +191,7 @@ public partial class Report_Config
 
         if (string.IsNullOrEmpty(this._sessioninfo?.SessionId))
         {
-            this.OnAlriTecProcessCallback(false);
+            this.SetLoading(false);
             return;
         }
 
@@ -215,7 +215,7 @@ public partial class Report_Config
             this._reportDefinitions = reportDefinitionTemp;
 
             this.DeleteSession(this._sessioninfo);
-            this.OnAlriTecProcessCallback(false);
+            this.SetLoading(false);
         }
     }
 

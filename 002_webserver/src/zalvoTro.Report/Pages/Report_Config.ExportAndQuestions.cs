@@ -16,8 +16,8 @@ namespace zalvoTro.Report.Pages
         {
             try
             {
-                L(true);
-                jv = L(ho.쟄재());
+                SetLoading(true);
+                statusText = Translate(ho.쟄재());
                 await InvokeAsync(StateHasChanged);
 
                 var mappingWrapper = await LoadMappingWrapperAsync();
@@ -32,7 +32,7 @@ namespace zalvoTro.Report.Pages
                             foreach (var fileEntry in reportInfo.Files)
                             {
                                 if (string.IsNullOrEmpty(fileEntry.FileName)) continue;
-                                jv = L(ho.쟄재()) + ho.잇() + fileEntry.FileName + ho.쟴자();
+                                statusText = Translate(ho.쟄재()) + ho.잇() + fileEntry.FileName + ho.쟴자();
                                 await InvokeAsync(StateHasChanged);
 
                                 try
@@ -67,15 +67,15 @@ namespace zalvoTro.Report.Pages
                 }, new JsonSerializerOptions { WriteIndented = true });
 
                 var fn = ho.쟓잿() + DateTime.Now.ToString(ho.쟓쟴()) + ho.읻();
-                L(false);
+                SetLoading(false);
                 await JSRuntime.InvokeVoidAsync(ho.쟓잕(), fn, combined);
-                SnackbarRef.Add(L(ho.쟓쟊()).Replace(ho.쟴쟊(), idToData.Count.ToString()), MudBlazor.Severity.Success);
+                SnackbarRef.Add(Translate(ho.쟓쟊()).Replace(ho.쟴쟊(), idToData.Count.ToString()), MudBlazor.Severity.Success);
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ho.쟓자() + ex.Message);
-                L(false);
-                SnackbarRef.Add(L(ho.쟓쟫()) + ex.Message, MudBlazor.Severity.Error);
+                SetLoading(false);
+                SnackbarRef.Add(Translate(ho.쟓쟫()) + ex.Message, MudBlazor.Severity.Error);
             }
         }
 
@@ -85,7 +85,7 @@ namespace zalvoTro.Report.Pages
             {
                 if (Rows == null || !Rows.Any())
                 {
-                    SnackbarRef.Add(L(ho.쟓쟄()), MudBlazor.Severity.Info);
+                    SnackbarRef.Add(Translate(ho.쟓쟄()), MudBlazor.Severity.Info);
                     return;
                 }
 
@@ -94,13 +94,13 @@ namespace zalvoTro.Report.Pages
                 wrapper.LockedDialogAnswers = _lockedDialogAnswers;
 
                 var mapping_wrapper = await LoadMappingWrapperAsync();
-                string parentId = kk?.ParentId ?? string.Empty;
+                string parentId = selectedReport?.ParentId ?? string.Empty;
                 object? selectedReportWithId = null;
                 if (!string.IsNullOrEmpty(parentId))
                 {
                     if (mapping_wrapper?.Reports != null && mapping_wrapper.Reports.TryGetValue(parentId, out var reportInfo))
                     {
-                        var matchFile = reportInfo.Files?.FirstOrDefault(f => f.FileName == kk.FileName);
+                        var matchFile = reportInfo.Files?.FirstOrDefault(f => f.FileName == selectedReport.FileName);
                         if (matchFile != null)
                         {
                             selectedReportWithId = new
@@ -129,8 +129,8 @@ namespace zalvoTro.Report.Pages
                 string json = JsonSerializer.Serialize(outObj, new JsonSerializerOptions { WriteIndented = true });
 
                 string saveFile =
-                    !string.IsNullOrEmpty(kk?.FileName)
-                        ? kk.FileName
+                    !string.IsNullOrEmpty(selectedReport?.FileName)
+                        ? selectedReport.FileName
                         : ho.쟓쟓() + DateTime.Now.ToString(ho.쟓쟴()) + ho.읻();
 
                 if (!saveFile.EndsWith(ho.읻(), StringComparison.OrdinalIgnoreCase)) saveFile += ho.읻();
@@ -138,20 +138,20 @@ namespace zalvoTro.Report.Pages
 
                 await JSRuntime.InvokeVoidAsync(ho.쟓잕(), saveFile, json);
 
-                SnackbarRef.Add(L(ho.쟓쟙()), MudBlazor.Severity.Success);
+                SnackbarRef.Add(Translate(ho.쟓쟙()), MudBlazor.Severity.Success);
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ho.쟓쟍() + ex.Message);
-                SnackbarRef.Add(L(ho.쟓쟫()) + ex.Message, MudBlazor.Severity.Error);
+                SnackbarRef.Add(Translate(ho.쟓쟫()) + ex.Message, MudBlazor.Severity.Error);
             }
         }
 
         public async Task OnNext()
         {
-            jt = true;
-            L(true);
-            jv = L(ho.쟄잡());
+            CreatingDialog = true;
+            SetLoading(true);
+            statusText = Translate(ho.쟄잡());
             _reportModel.Dialog.Clear();
             reportDialog.Clear();
             _reportModel.Id = _reportModel.Id;
@@ -189,8 +189,8 @@ namespace zalvoTro.Report.Pages
 
             StateInit();
 
-            jt = false;
-            L(false);
+            CreatingDialog = false;
+            SetLoading(false);
             await InvokeAsync(StateHasChanged);
         }
     }

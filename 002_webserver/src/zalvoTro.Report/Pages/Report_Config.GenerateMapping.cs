@@ -12,7 +12,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 {
     private async Task GenerovatMapovani()
     {
-        jv = Lng(HlaseniZahajeniGenerovani);
+        statusText = Lng(HlaseniZahajeniGenerovani);
         await InvokeAsync(StateHasChanged);
         Rows.Clear();
 
@@ -34,7 +34,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
                 foreach (var group in rawResults)
                 {
-                    jv = Lng(HlaseniGeneruji).Replace(StringPouzeHlaska, (rawResults.IndexOf(group) + 1).ToString()).Replace(StringPouzeBloky, rawResults.Count.ToString());
+                    statusText = Lng(HlaseniGeneruji).Replace(StringPouzeHlaska, (rawResults.IndexOf(group) + 1).ToString()).Replace(StringPouzeBloky, rawResults.Count.ToString());
                     await InvokeAsync(StateHasChanged);
                     if (group != null)
                     {
@@ -58,7 +58,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                     }
                 }
 
-                jv = Lng(HlaseniSeskupeniReport);
+                statusText = Lng(HlaseniSeskupeniReport);
                 await InvokeAsync(StateHasChanged);
                 var dostupneReportyIds = filtrovaneDefinice
                     .Where(d => d.KD3 != null && _vybraneCastiReportu.Any(cast => d.KD3.Contains(cast)))
@@ -69,7 +69,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                 var candidateReports = filtrovaneDefinice;
                 if (dostupneReportyIds.Any())
                 {
-                    jv = Lng(HlaseniVzdalenost).Replace(StringPouzeVzdalenost, HlaseniVzdalenostSplneno);
+                    statusText = Lng(HlaseniVzdalenost).Replace(StringPouzeVzdalenost, HlaseniVzdalenostSplneno);
                     await InvokeAsync(StateHasChanged);
                     int optimalniInterval = -1;
                     for (int d = MyCandidateStartPart; d <= MyCandidateEndPart; d++)
@@ -83,7 +83,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
                     if (optimalniInterval != -1)
                     {
-                        jv = Lng(HlaseniVzdalenost).Replace(StringPouzeVzdalenost, optimalniInterval.ToString());
+                        statusText = Lng(HlaseniVzdalenost).Replace(StringPouzeVzdalenost, optimalniInterval.ToString());
                         await InvokeAsync(StateHasChanged);
                         var bezKonstantniValues = candidateReports.Where(d => ziskaneHodnoty.ContainsKey(d.CELL) && ziskaneHodnoty[d.CELL].Count > RequiredKd1Common.Count).ToList();
 
@@ -92,7 +92,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
                         if (platneKlice.Any())
                         {
-                            jv = Lng(HlaseniVyberKandidatu);
+                            statusText = Lng(HlaseniVyberKandidatu);
                             await InvokeAsync(StateHasChanged);
                             var relevantCandidates = platneKlice.Where(key => ziskaneHodnoty.ContainsKey(key) && ziskaneHodnoty[key].Count == optimalniInterval).ToList();
 
@@ -103,7 +103,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
                             int maxPocetVyskytu = relevantCandidates.Max(key => pocetZiskanychHodnot[key]);
 
-                            jv = Lng(HlaseniNejlepsiSloupec);
+                            statusText = Lng(HlaseniNejlepsiSloupec);
                             await InvokeAsync(StateHasChanged);
                             var finalniSkupinaKlicu = relevantCandidates.Where(key => pocetZiskanychHodnot[key] == maxPocetVyskytu).ToList();
 
@@ -116,7 +116,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                             await InvokeAsync(StateHasChanged);
                             var holdKeys = new HashSet<int>(platneKlice.Where(key => ziskaneHodnoty.ContainsKey(key) && ziskaneHodnoty[key].Count < optimalniInterval));
 
-                            jv = Lng(HlaseniVytvareniRadku);
+                            statusText = Lng(HlaseniVytvareniRadku);
                             await InvokeAsync(StateHasChanged);
                             foreach (var key in platneKlice)
                             {
@@ -143,7 +143,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
                             Rows = Rows.OrderBy(k => k.Row).ThenBy(k => k.Column).ToList();
 
-                            jv = Lng(HlaseniUkonceniGenerovani);
+                            statusText = Lng(HlaseniUkonceniGenerovani);
                             await InvokeAsync(StateHasChanged);
                             await Task.Delay(400);
                             ZobrazitProgres(false);

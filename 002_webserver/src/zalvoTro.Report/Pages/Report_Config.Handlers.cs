@@ -29,8 +29,8 @@ public partial class Report_Config
         ["v"] = " - ", ["w"] = "ReportConfig.Report.DataSet", ["x"] = "", ["y"] = ": ", ["z"] = " .. ", ["aa"] = "", ["ab"] = "01", ["ac"] = "02",
         ["cs_serviceUI_"] = "ReportConfig.Tree.",
     };
-    private static string Ji(params string[] keys) => string.Concat(keys.Select(key => JsNames.GetValueOrDefault(key, key)));
-    private static string Jn(string key) => Names.GetValueOrDefault(key, key);
+    private static string JsName(params string[] keys) => string.Concat(keys.Select(key => JsNames.GetValueOrDefault(key, key)));
+    private static string PageText(string key) => Names.GetValueOrDefault(key, key);
 
     // the plug-in's path in the file store and the user's language, before the page asks for its script
     private async Task ConfigurePluginJsPathResolverAsync()
@@ -48,26 +48,26 @@ public partial class Report_Config
     {
         if (node == null)
             return;
-        kj = node;
+        selectedTreeNode = node;
         if (node.IsLeaf)
         {
-            kl = FindNode(menus, node.ParentId) ?? kl;
+            selectedFolder = FindNode(menus, node.ParentId) ?? selectedFolder;
             await ReportSelectedHandler(node);
             return;
         }
-        kl = node;
+        selectedFolder = node;
         await OnNodeSelected(node);
         node.IsExpanded = true;
     }
 
     private async Task OnEditItemAsync(MappingFileEntry? entry)
     {
-        var node = kj?.Children.FirstOrDefault(child => child.FileName == entry?.FileName && entry != null);
+        var node = selectedTreeNode?.Children.FirstOrDefault(child => child.FileName == entry?.FileName && entry != null);
         if (node != null)
             await OnSelectGeneratorAsync(node);
     }
 
-    private bool IsGeneratorMenuDisabled() => kk == null;
+    private bool IsGeneratorMenuDisabled() => selectedReport == null;
 
     // ---- export and import (F21 OnApply, F21 export-all, F12 file picker, F13 import)
     private Task OnMappingDownloadAsync() => OnApply();
@@ -82,7 +82,7 @@ public partial class Report_Config
     }
 
     // ---- the dialog-answer editor (R1, ReportDialogAnswers)
-    private Task OnEditClick() => EditNodeAsync(kk);
+    private Task OnEditClick() => EditNodeAsync(selectedReport);
 
     private async Task EditNodeAsync(ReportNode? node)
     {
@@ -97,22 +97,22 @@ public partial class Report_Config
             return;
         if (_reportModel.Dialog == null || !_reportModel.Dialog.Any())
             await OpenReportEditor(node);
-        ky = true;
+        dialogEditorOpen = true;
     }
 
     // ---- mapping: sample run and generation (F15 RunReportParallel, F6 GenerovatMapovani), re-sync (F6), validation (F18, F11)
     private async Task RunMappingAsync()
     {
-        if (kk != null && _reportModel.Id != kk.NodeId)
+        if (selectedReport != null && _reportModel.Id != selectedReport.NodeId)
         {
-            _reportModel = new ReportModel { Id = kk.NodeId, Name = kk.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
+            _reportModel = new ReportModel { Id = selectedReport.NodeId, Name = selectedReport.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
             await LoadReportDialogs();
         }
         // the sample run returns the cells the model names: all cells of the report's layout
         _reportModel.Data ??= _reportDefinitions.reportDefinition.Select(d => d.CELL).Distinct().Select(cell => new ReportColumn { KEY = cell }).ToList();
         await RunReportParallel();
         await GenerovatMapovani();
-        lf = ValidateMappingData();
+        mappingValidation = ValidateMappingData();
         await InvokeAsync(StateHasChanged);
     }
 
@@ -120,8 +120,8 @@ public partial class Report_Config
 
     private async Task RevalidateMappingAsync()
     {
-        lf = ValidateMappingData();
-        if (lf.IsValid)
+        mappingValidation = ValidateMappingData();
+        if (mappingValidation.IsValid)
         {
             SnackbarRef.Add(Translate("ReportConfig.Validation.Ok"), Severity.Success);
             return;
@@ -131,7 +131,7 @@ public partial class Report_Config
 
     private Task DismissValidationAsync()
     {
-        lf = null;
+        mappingValidation = null;
         return Task.CompletedTask;
     }
 
@@ -141,7 +141,7 @@ public partial class Report_Config
         await EnsureSessionAsync();
         await AppState.GetInfoAsync();
         await OnNext();
-        jt = false;
+        CreatingDialog = false;
     }
 
     // a new mapping file of the selected report in the registry (report.xml), under its generator (the report's folder, its
@@ -151,11 +151,11 @@ public partial class Report_Config
         var wrapper = await LoadReportWrapperAsync();
         if (!wrapper.Reports.TryGetValue(node.ParentId, out var report))
             wrapper.Reports[node.ParentId] = report = new ReportInfo { Generator = node.ParentId[2..] };
-        report.Files.Add(new MappingFileEntry { Id = node.Id, FileName = fileName, Title = node.Name, CreatedBy = AppPluginService.UserId, Note = lg.Any() ? lg : null });
+        report.Files.Add(new MappingFileEntry { Id = node.Id, FileName = fileName, Title = node.Name, CreatedBy = AppPluginService.UserId, Note = notes.Any() ? notes : null });
         await SaveReportData(wrapper);
         _reports = wrapper.Reports.Values.OrderBy(r => r.Name).ToList();
         node.FileName = fileName;
-        kk = node;
+        selectedReport = node;
     }
 
     // F7 DialogAccessValue: the first field of the data set the dialog asks for
@@ -190,12 +190,12 @@ public static class ReportGeneratorText
 }
 
 // String keys of the ReportConfig fragment (plugin-report/src/Plugin.Report/Pages/ReportConfig.razor.cs).
-public static class што
+public static class ReportConfigStrings
 {
-    public static class zt
+    public static class TreeStrings
     {
-        public const string bm = "Node selected: ", bo = " ", chf = " (parent ", chi = ")", bd = ",", cz = "*", ct = "#", cw = "~",
-            cv = "ReportConfig.Tree.Loading";
+        public const string NodeSelected = "Node selected: ", Space = " ", ParentStart = " (parent ", ParentEnd = ")", DataSetsRootId = ",", AllReportsRootId = "*", HashPrefix = "#", TildePrefix = "~",
+            LoadingKey = "ReportConfig.Tree.Loading";
     }
 }
 
@@ -205,25 +205,25 @@ public partial class Report_Config
     internal string UpdateFrom = string.Empty;
     internal bool DialogHelpOpen;
 
-    internal bool IsSimpleText(string question) => IsQuestionLocked(question);
+    internal bool IsLockedQuestion(string question) => IsQuestionLocked(question);
     internal bool IsDateQuestion(string question) => IsQuestionFixed(question);
-    internal void setIsSimpleText(string question) => ToggleLock(question);
+    internal void setIsLocked(string question) => ToggleLock(question);
     internal void setIsDateQuestion(string question) => ToggleFixed(question);
     internal LockedDialogAnswer getLockedDialogAnswer(string question) => GetLockedAnswer(question);
     internal DateTime? parseDateItem(string value) => ParseDate(value);
     internal void setDateItem(ReportDialog item, DateTime? date) => SetDialogDate(item, date);
     internal DateTime? parseDate() => ActionDate;
     internal void setDate(DateTime? date) => ActionDate = date;
-    internal bool isMenuDisabled() => kk == null;
+    internal bool isMenuDisabled() => selectedReport == null;
 
     // lock: the answers of the questions marked locked are stored with the mapping (F15 PostReport)
     internal Task handleLockAnswers() => PostReport();
 
     internal Task handleUnlockAnswers()
     {
-        foreach (var question in lc)
+        foreach (var question in lockedQuestions)
             dialogUnLock.Add(question);
-        lc.Clear();
+        lockedQuestions.Clear();
         _lockedDialogAnswers.Clear();
         return InvokeAsync(StateHasChanged);
     }
@@ -233,16 +233,16 @@ public partial class Report_Config
     {
         await EnsureSessionAsync();
         await OnNext();
-        js = lc.Count > 0;
+        AnswersLocked = lockedQuestions.Count > 0;
     }
 
     // the user's answers of this report, kept for the next time (the file LoadUserDialogAnswersAsync reads)
     internal async Task handleCreateDialog()
     {
-        if (kk == null || _reportModel.Dialog == null)
+        if (selectedReport == null || _reportModel.Dialog == null)
             return;
         var answers = await LoadUserDialogAnswersAsync();
-        answers.Reports[kk.NodeId] = _reportModel.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
+        answers.Reports[selectedReport.NodeId] = _reportModel.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
         await AppHelper.SaveFile(AppPluginService, JsonSerializer.Serialize(answers), a.ho.쟓쟗() + AppPluginService.UserId + a.ho.읻());
         _selectedUserAnswers = answers;
         SnackbarRef.Add(Translate("ReportConfig.Dialog.Saved"), Severity.Success);
@@ -251,16 +251,16 @@ public partial class Report_Config
     internal Task deleteAllSettings()
     {
         _lockedDialogAnswers.Clear();
-        lc.Clear();
-        le.Clear();
-        ld.Clear();
+        lockedQuestions.Clear();
+        dateQuestions.Clear();
+        mappingDateQuestions.Clear();
         return InvokeAsync(StateHasChanged);
     }
 
     internal async Task resetToSavedAsync()
     {
-        if (kk != null)
-            await LoadMappingConfigAsync(kk);
+        if (selectedReport != null)
+            await LoadMappingConfigAsync(selectedReport);
         ApplyLockedAnswers();
         await InvokeAsync(StateHasChanged);
     }

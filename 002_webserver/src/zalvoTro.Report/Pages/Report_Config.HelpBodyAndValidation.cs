@@ -121,7 +121,7 @@ public partial class Report_Config
 
     private void CloseHelpDrawer()
     {
-        kx = false;
+        helpDrawerOpen = false;
     }
 
     public class MappingValidationResult
@@ -151,5 +151,5 @@ public partial class Report_Config
         public string NewTitle { get; set; } = null!;
     }
 
-    private bool IsSelected(MappingFileEntry c) => c.FileName == kk?.FileName;
+    private bool IsSelected(MappingFileEntry c) => c.FileName == selectedReport?.FileName;
 }

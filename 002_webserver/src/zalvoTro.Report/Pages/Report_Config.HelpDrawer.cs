@@ -19,23 +19,23 @@ public partial class Report_Config : ComponentBase, IDisposable
     // 첫 번째 버튼 문구
     private void FirstActionButtonText(RenderTreeBuilder c)
     {
-        c.AddContent(1003, 잿(a.ho.잕쟆()));
+        c.AddContent(1003, Translate(a.ho.잕쟆()));
     }
 
     private void CloseDrawer()
     {
-        kw = false;
+        cellsDrawerOpen = false;
     }
 
     // 첫 번째 닫기 버튼 문구
     private void FirstCloseButtonText(RenderTreeBuilder c)
     {
-        c.AddContent(1012, 잿(a.ho.잕잺()));
+        c.AddContent(1012, Translate(a.ho.잕잺()));
     }
 
     private void SetHelpOpen(bool c)
     {
-        kx = c;
+        helpDrawerOpen = c;
     }
 
     // 도움말 드로어 내용
@@ -67,7 +67,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         c.AddComponentParameter(1029, a.ho.쟉(), a.ho.잕잆());
         c.CloseComponent();
         c.AddMarkupContent(1030, a.ho.쟴쟉());
-        c.AddContent(1031, 잿(a.ho.잕쟕()));
+        c.AddContent(1031, Translate(a.ho.잕쟕()));
     }
 
     private void HelpContainerContent(RenderTreeBuilder c)
@@ -110,7 +110,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         c.AddComponentParameter(1194, a.ho.읺(), Variant.Outlined);
         c.AddComponentParameter(1195, a.ho.읾(), true);
         c.AddComponentParameter(1196, a.ho.쟉(), a.ho.쟗());
-        c.AddComponentParameter(1197, a.ho.쟱(), EventCallback.Factory.Create<MouseEventArgs>(this, 쟍));
+        c.AddComponentParameter(1197, a.ho.쟱(), EventCallback.Factory.Create<MouseEventArgs>(this, ClearMappingAsync));
         c.AddAttribute(1198, a.ho.쟄(), (RenderFragment)ActionButtonText);
         c.CloseComponent();
         c.AddMarkupContent(1200, a.ho.쟴쟓());
@@ -128,78 +128,78 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void HelpHeadingText(RenderTreeBuilder c)
     {
-        c.AddContent(1041, 잿(a.ho.잕쟅()));
+        c.AddContent(1041, Translate(a.ho.잕쟅()));
     }
 
     private void HelpIntroText(RenderTreeBuilder c)
     {
-        c.AddContent(1046, 잿(a.ho.잕쟘()));
+        c.AddContent(1046, Translate(a.ho.잕쟘()));
     }
 
     private void HelpPanels(RenderTreeBuilder c)
     {
         c.OpenComponent<MudExpansionPanel>(1050);
-        c.AddComponentParameter(1051, a.ho.쟴잨(), 잿(a.ho.잕일()));
+        c.AddComponentParameter(1051, a.ho.쟴잨(), Translate(a.ho.잕일()));
         c.AddAttribute(1052, a.ho.쟄(), (RenderFragment)Panel1Body);
         c.CloseComponent();
         c.AddMarkupContent(1056, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1057);
-        c.AddComponentParameter(1058, a.ho.쟴잨(), 잿(a.ho.잕잂()));
+        c.AddComponentParameter(1058, a.ho.쟴잨(), Translate(a.ho.잕잂()));
         c.AddAttribute(1059, a.ho.쟄(), (RenderFragment)Panel2Body);
         c.CloseComponent();
         c.AddMarkupContent(1063, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1064);
-        c.AddComponentParameter(1065, a.ho.쟴잨(), 잿(a.ho.잕잙()));
+        c.AddComponentParameter(1065, a.ho.쟴잨(), Translate(a.ho.잕잙()));
         c.AddAttribute(1066, a.ho.쟄(), (RenderFragment)Panel3Body);
         c.CloseComponent();
         c.AddMarkupContent(1104, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1105);
-        c.AddComponentParameter(1106, a.ho.쟴잨(), 잿(a.ho.잕잡()));
+        c.AddComponentParameter(1106, a.ho.쟴잨(), Translate(a.ho.잕잡()));
         c.AddAttribute(1107, a.ho.쟄(), (RenderFragment)Panel4Body);
         c.CloseComponent();
         c.AddMarkupContent(1111, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1112);
-        c.AddComponentParameter(1113, a.ho.쟴잨(), 잿(a.ho.잕쟦()));
+        c.AddComponentParameter(1113, a.ho.쟴잨(), Translate(a.ho.잕쟦()));
         c.AddAttribute(1114, a.ho.쟄(), (RenderFragment)Panel5Body);
         c.CloseComponent();
         c.AddMarkupContent(1118, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1119);
-        c.AddComponentParameter(1120, a.ho.쟴잨(), 잿(a.ho.잕쟮()));
+        c.AddComponentParameter(1120, a.ho.쟴잨(), Translate(a.ho.잕쟮()));
         c.AddAttribute(1121, a.ho.쟄(), (RenderFragment)Panel6Body);
         c.CloseComponent();
         c.AddMarkupContent(1125, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1126);
-        c.AddComponentParameter(1127, a.ho.쟴잨(), 잿(a.ho.잕잣()));
+        c.AddComponentParameter(1127, a.ho.쟴잨(), Translate(a.ho.잕잣()));
         c.AddAttribute(1128, a.ho.쟄(), (RenderFragment)Panel7Body);
         c.CloseComponent();
         c.AddMarkupContent(1132, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1133);
-        c.AddComponentParameter(1134, a.ho.쟴잨(), 잿(a.ho.잕잘()));
+        c.AddComponentParameter(1134, a.ho.쟴잨(), Translate(a.ho.잕잘()));
         c.AddAttribute(1135, a.ho.쟄(), (RenderFragment)Panel8Body);
         c.CloseComponent();
         c.AddMarkupContent(1139, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1140);
-        c.AddComponentParameter(1141, a.ho.쟴잨(), 잿(a.ho.잕잢()));
+        c.AddComponentParameter(1141, a.ho.쟴잨(), Translate(a.ho.잕잢()));
         c.AddAttribute(1142, a.ho.쟄(), (RenderFragment)Panel9Body);
         c.CloseComponent();
         c.AddMarkupContent(1146, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1147);
-        c.AddComponentParameter(1148, a.ho.쟴잨(), 잿(a.ho.잕잾()));
+        c.AddComponentParameter(1148, a.ho.쟴잨(), Translate(a.ho.잕잾()));
         c.AddAttribute(1149, a.ho.쟄(), (RenderFragment)Panel10Body);
         c.CloseComponent();
         c.AddMarkupContent(1153, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1154);
-        c.AddComponentParameter(1155, a.ho.쟴잨(), 잿(a.ho.잕쟨()));
+        c.AddComponentParameter(1155, a.ho.쟴잨(), Translate(a.ho.잕쟨()));
         c.AddAttribute(1156, a.ho.쟄(), (RenderFragment)Panel11Body);
         c.CloseComponent();
         c.AddMarkupContent(1160, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1161);
-        c.AddComponentParameter(1162, a.ho.쟴잨(), 잿(a.ho.잕잩()));
+        c.AddComponentParameter(1162, a.ho.쟴잨(), Translate(a.ho.잕잩()));
         c.AddAttribute(1163, a.ho.쟄(), (RenderFragment)Panel12Body);
         c.CloseComponent();
         c.AddMarkupContent(1167, a.ho.쟴쟚());
         c.OpenComponent<MudExpansionPanel>(1168);
-        c.AddComponentParameter(1169, a.ho.쟴잨(), 잿(a.ho.잕쟳()));
+        c.AddComponentParameter(1169, a.ho.쟴잨(), Translate(a.ho.잕쟳()));
         c.AddAttribute(1170, a.ho.쟄(), (RenderFragment)Panel13Body);
         c.CloseComponent();
     }
@@ -213,7 +213,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel1Text(RenderTreeBuilder c)
     {
-        c.AddContent(1055, 잿(a.ho.잕잚()));
+        c.AddContent(1055, Translate(a.ho.잕잚()));
     }
 
     private void Panel2Body(RenderTreeBuilder c)
@@ -225,7 +225,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel2Text(RenderTreeBuilder c)
     {
-        c.AddContent(1062, 잿(a.ho.잕쟠()));
+        c.AddContent(1062, Translate(a.ho.잕쟠()));
     }
 
     private void Panel3Body(RenderTreeBuilder c)
@@ -243,52 +243,52 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel3Text(RenderTreeBuilder c)
     {
-        c.AddContent(1070, 잿(a.ho.잕잇()));
+        c.AddContent(1070, Translate(a.ho.잕잇()));
     }
 
     private void Panel3List(RenderTreeBuilder c)
     {
-        쟊.잿<string>(c, 1075, null, 1076, a.ho.잕읿(), 1077, Panel3Item1Text);
+        TypeInference.CreateMudListItem<string>(c, 1075, null, 1076, a.ho.잕읿(), 1077, Panel3Item1Text);
         c.AddMarkupContent(1079, a.ho.쟴쟕());
-        쟊.쟴<string>(c, 1080, null, 1081, a.ho.잕읿(), 1082, Panel3Item2Text);
+        TypeInference.CreateMudListItem<string>(c, 1080, null, 1081, a.ho.잕읿(), 1082, Panel3Item2Text);
         c.AddMarkupContent(1084, a.ho.쟴쟕());
-        쟊.잕<string>(c, 1085, null, 1086, a.ho.잕읿(), 1087, Panel3Item3Text);
+        TypeInference.CreateMudListItem<string>(c, 1085, null, 1086, a.ho.잕읿(), 1087, Panel3Item3Text);
         c.AddMarkupContent(1089, a.ho.쟴쟕());
-        쟊.jl<string>(c, 1090, null, 1091, a.ho.잕읿(), 1092, Panel3Item4Text);
+        TypeInference.CreateMudListItem<string>(c, 1090, null, 1091, a.ho.잕읿(), 1092, Panel3Item4Text);
         c.AddMarkupContent(1094, a.ho.쟴쟕());
-        쟊.자<string>(c, 1095, null, 1096, a.ho.잕읿(), 1097, Panel3Item5Text);
+        TypeInference.CreateMudListItem<string>(c, 1095, null, 1096, a.ho.잕읿(), 1097, Panel3Item5Text);
         c.AddMarkupContent(1099, a.ho.쟴쟕());
-        쟊.쟫<string>(c, 1100, null, 1101, a.ho.잕읿(), 1102, Panel3Item6Text);
+        TypeInference.CreateMudListItem<string>(c, 1100, null, 1101, a.ho.잕읿(), 1102, Panel3Item6Text);
     }
 
     private void Panel3Item1Text(RenderTreeBuilder c)
     {
-        c.AddContent(1078, 잿(a.ho.잕잗()));
+        c.AddContent(1078, Translate(a.ho.잕잗()));
     }
 
     private void Panel3Item2Text(RenderTreeBuilder c)
     {
-        c.AddContent(1083, 잿(a.ho.잕쟝()));
+        c.AddContent(1083, Translate(a.ho.잕쟝()));
     }
 
     private void Panel3Item3Text(RenderTreeBuilder c)
     {
-        c.AddContent(1088, 잿(a.ho.잕쟧()));
+        c.AddContent(1088, Translate(a.ho.잕쟧()));
     }
 
     private void Panel3Item4Text(RenderTreeBuilder c)
     {
-        c.AddContent(1093, 잿(a.ho.잕쟌()));
+        c.AddContent(1093, Translate(a.ho.잕쟌()));
     }
 
     private void Panel3Item5Text(RenderTreeBuilder c)
     {
-        c.AddContent(1098, 잿(a.ho.잕잪()));
+        c.AddContent(1098, Translate(a.ho.잕잪()));
     }
 
     private void Panel3Item6Text(RenderTreeBuilder c)
     {
-        c.AddContent(1103, 잿(a.ho.잕잏()));
+        c.AddContent(1103, Translate(a.ho.잕잏()));
     }
 
     private void Panel4Body(RenderTreeBuilder c)
@@ -300,7 +300,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel4Text(RenderTreeBuilder c)
     {
-        c.AddContent(1110, 잿(a.ho.잕쟟()));
+        c.AddContent(1110, Translate(a.ho.잕쟟()));
     }
 
     private void Panel5Body(RenderTreeBuilder c)
@@ -312,7 +312,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel5Text(RenderTreeBuilder c)
     {
-        c.AddContent(1117, 잿(a.ho.잕잟()));
+        c.AddContent(1117, Translate(a.ho.잕잟()));
     }
 
     private void Panel6Body(RenderTreeBuilder c)
@@ -324,7 +324,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel6Text(RenderTreeBuilder c)
     {
-        c.AddContent(1124, 잿(a.ho.잕잭()));
+        c.AddContent(1124, Translate(a.ho.잕잭()));
     }
 
     private void Panel7Body(RenderTreeBuilder c)
@@ -336,7 +336,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel7Text(RenderTreeBuilder c)
     {
-        c.AddContent(1131, 잿(a.ho.잕쟪()));
+        c.AddContent(1131, Translate(a.ho.잕쟪()));
     }
 
     private void Panel8Body(RenderTreeBuilder c)
@@ -348,7 +348,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel8Text(RenderTreeBuilder c)
     {
-        c.AddContent(1138, 잿(a.ho.잕쟭()));
+        c.AddContent(1138, Translate(a.ho.잕쟭()));
     }
 
     private void Panel9Body(RenderTreeBuilder c)
@@ -360,7 +360,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel9Text(RenderTreeBuilder c)
     {
-        c.AddContent(1145, 잿(a.ho.잕잮()));
+        c.AddContent(1145, Translate(a.ho.잕잮()));
     }
 
     private void Panel10Body(RenderTreeBuilder c)
@@ -372,7 +372,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel10Text(RenderTreeBuilder c)
     {
-        c.AddContent(1152, 잿(a.ho.잕쟩()));
+        c.AddContent(1152, Translate(a.ho.잕쟩()));
     }
 
     private void Panel11Body(RenderTreeBuilder c)
@@ -384,7 +384,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel11Text(RenderTreeBuilder c)
     {
-        c.AddContent(1159, 잿(a.ho.잕인()));
+        c.AddContent(1159, Translate(a.ho.잕인()));
     }
 
     private void Panel12Body(RenderTreeBuilder c)
@@ -396,7 +396,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel12Text(RenderTreeBuilder c)
     {
-        c.AddContent(1166, 잿(a.ho.잕잎()));
+        c.AddContent(1166, Translate(a.ho.잕잎()));
     }
 
     private void Panel13Body(RenderTreeBuilder c)
@@ -408,7 +408,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void Panel13Text(RenderTreeBuilder c)
     {
-        c.AddContent(1173, 잿(a.ho.잕잌()));
+        c.AddContent(1173, Translate(a.ho.잕잌()));
     }
 
     private void HelpAlertContent(RenderTreeBuilder c)
@@ -426,26 +426,26 @@ public partial class Report_Config : ComponentBase, IDisposable
         c.AddComponentParameter(1187, a.ho.쟴잱(), Size.Small);
         c.CloseComponent();
         c.AddMarkupContent(1188, a.ho.쟴잙());
-        c.AddContent(1189, 잿(a.ho.잕장()));
+        c.AddContent(1189, Translate(a.ho.잕장()));
     }
 
     private void ActionButtonText(RenderTreeBuilder c)
     {
-        c.AddContent(1199, 잿(a.ho.잕쟆()));
+        c.AddContent(1199, Translate(a.ho.잕쟆()));
     }
 
     private void CloseHelp()
     {
-        kx = false;
+        helpDrawerOpen = false;
     }
 
     private void CloseHelpButtonText(RenderTreeBuilder c)
     {
-        c.AddContent(1208, 잿(a.ho.잕잺()));
+        c.AddContent(1208, Translate(a.ho.잕잺()));
     }
 
     private void SetDialogVisible(bool c)
     {
-        ky = c;
+        dialogEditorOpen = c;
     }
 }

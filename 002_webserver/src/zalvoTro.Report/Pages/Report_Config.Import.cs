@@ -24,7 +24,7 @@ namespace zalvoTro.Report.Pages
         {
             try
             {
-                if (kk == null)
+                if (selectedReport == null)
                 {
                     SnackbarRef.Add(translatedReportNotLocatedError, Severity.Warning);                  
                     return;
@@ -96,11 +96,11 @@ namespace zalvoTro.Report.Pages
 
                         if (mapping.Note != null && mapping.Note.Any())
                         {
-                            lg = mapping.Note;
+                            notes = mapping.Note;
                         }
 
                         var wrapper = await LoadReports();
-                        var parentId = kk.ParentId;
+                        var parentId = selectedReport.ParentId;
 
                         var alreadyMapped = false;
                         if (wrapper?.Reports != null &&
@@ -141,36 +141,36 @@ namespace zalvoTro.Report.Pages
                                 report.Files ??= new List<MappingFileEntry>();
                                 report.Files.Add(new MappingFileEntry
                                 {
-                                    Id = kk.Id,
+                                    Id = selectedReport.Id,
                                     FileName = fileName,
-                                    Title = editedName ?? kk.Name,
+                                    Title = editedName ?? selectedReport.Name,
                                     Created = DateTime.Now,
                                     CreatedBy = AppPluginService.UserId,
-                                    Note = (lg?.Any() == true) ? lg : null
+                                    Note = (notes?.Any() == true) ? notes : null
                                 });
      
                                 await SaveReports(wrapper);
 
                                 _reports = wrapper.Reports.Values.OrderBy(x => x.Generator).ToList();
-                                kk.FileName = fileName;
+                                selectedReport.FileName = fileName;
 
                                 isMappingMissing = false;
-                                if (kl != null && !kl.Children.Any(e => Matches(e, kk.NodeId)))
+                                if (selectedFolder != null && !selectedFolder.Children.Any(e => Matches(e, selectedReport.NodeId)))
                                 {
                                     var node = new ReportNode
                                     {
-                                        NodeId = kk.NodeId,
-                                        Id = kk.Id,
-                                        ReportId = kk.ReportId,
-                                        Name = editedName ?? kk.Name,
-                                        Date = kk.Date,
-                                        Sign = kk.Sign,
+                                        NodeId = selectedReport.NodeId,
+                                        Id = selectedReport.Id,
+                                        ReportId = selectedReport.ReportId,
+                                        Name = editedName ?? selectedReport.Name,
+                                        Date = selectedReport.Date,
+                                        Sign = selectedReport.Sign,
                                         FileName = fileName,
                                         IsLeaf = true,
-                                        ParentId = kk.ParentId
+                                        ParentId = selectedReport.ParentId
                                     };
-                                    kl.Children.Add(node);
-                                    ApplyNodeFilter(kl);
+                                    selectedFolder.Children.Add(node);
+                                    ApplyNodeFilter(selectedFolder);
                                 }
 
                                 SnackbarRef.Add(translatedMappingFileSuccessfullyLoaded.Replace(fileNamePlaceholder, fileName), Severity.Success);
@@ -183,7 +183,7 @@ namespace zalvoTro.Report.Pages
                         else
                         {
                             SnackbarRef.Add(translatedMappedReportUsedForDifferentReportType.Replace(fileNamePlaceholder, fileName), Severity.Success);
-                            kk.FileName = fileName;
+                            selectedReport.FileName = fileName;
                             isMappingMissing = false;
                         }
                     }
@@ -192,12 +192,12 @@ namespace zalvoTro.Report.Pages
                            _reportDefinitions.reportDefinition.Any() 
                       )
                     {
-                        lf = ValidateMapping();
-                        if (lf != null && !lf.IsValid)
+                        mappingValidation = ValidateMapping();
+                        if (mappingValidation != null && !mappingValidation.IsValid)
                         {
                             var prefix = "Z';`/ib`)jq>@%/p";
                             //not all mapped, warning
-                            SnackbarRef.Add(prefix + translatedMapNotValidFormatError.Replace(errorCountPlaceholder, $"{lf.Errors.Count}"), Severity.Warning,
+                            SnackbarRef.Add(prefix + translatedMapNotValidFormatError.Replace(errorCountPlaceholder, $"{mappingValidation.Errors.Count}"), Severity.Warning,
                             configure: s => s.ActionColor = Color.Error);
                         }
                     }
@@ -221,7 +221,7 @@ namespace zalvoTro.Report.Pages
             hasChanges = false;
             _lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
             selectedKeys = new HashSet<string>();
-            lc = new HashSet<string>();
+            lockedQuestions = new HashSet<string>();
             hiddenKeys = new HashSet<string>();
             _reportModel = new ReportModel
             {

@@ -68,22 +68,22 @@ namespace zalvoTro.Report.Pages
                 var config = JsonSerializer.Deserialize<MappingConfig>(raw);
                 Rows = config?.Mapping ?? new List<MappingRow>();
                 _lockedDialogAnswers = config?.LockedDialogAnswers ?? new Dictionary<string, LockedDialogAnswer>();
-                ld = config?.DateFormatQuestions ?? new HashSet<string>();
-                lc.Clear();
-                le.Clear();
+                mappingDateQuestions = config?.DateFormatQuestions ?? new HashSet<string>();
+                lockedQuestions.Clear();
+                dateQuestions.Clear();
                 foreach (var answer in _lockedDialogAnswers.Values.Where(a => !string.IsNullOrWhiteSpace(a.Question)))
                 {
-                    lc.Add(answer.Question);
+                    lockedQuestions.Add(answer.Question);
                 }
 
-                foreach (var dateField in ld)
+                foreach (var dateField in mappingDateQuestions)
                 {
-                    le.Add(dateField);
+                    dateQuestions.Add(dateField);
                 }
 
                 if (config?.Note != null && config.Note.Any())
                 {
-                    lg = config.Note;
+                    notes = config.Note;
                 }
             }
             catch (Exception ex)
@@ -91,8 +91,8 @@ namespace zalvoTro.Report.Pages
                 Console.WriteLine(a.ho.쟓쟲() + ex.Message);
                 Rows = new List<MappingRow>();
                 _lockedDialogAnswers = new Dictionary<string, LockedDialogAnswer>();
-                lc.Clear();
-                le.Clear();
+                lockedQuestions.Clear();
+                dateQuestions.Clear();
             }
         }
         
@@ -135,7 +135,7 @@ namespace zalvoTro.Report.Pages
             if (string.IsNullOrEmpty(mapKey))
             {
                 row.Cell = a.ho.잿();
-                km = null;
+                selectedCell = null;
                 return;
             }
 
@@ -150,7 +150,7 @@ namespace zalvoTro.Report.Pages
                 var existing = Rows.FirstOrDefault(m => m.Cell == mapKey);
                 if (existing != null)
                 {
-                    var confirm = await 자(mapKey);
+                    var confirm = await ConfirmReplaceCellAsync(mapKey);
                     if (!confirm)
                     {
                         row.Cell = a.ho.잿();
@@ -168,9 +168,9 @@ namespace zalvoTro.Report.Pages
             row.Part = reportDef.KD3;
             row.Text = reportDef.Description ?? row.Text;
             row.Title = reportDef.TXT;
-            row.Format = 쟴(reportDef.KD1, reportDef.KD5);
+            row.Format = ResolveFormat(reportDef.KD1, reportDef.KD5);
             row.Source = reportDef.Source;
-            km = mapKey;
+            selectedCell = mapKey;
         }
     }
 }

@@ -14,9 +14,9 @@ public partial class Report_Config : ComponentBase, IDisposable
 {
     private bool mBusy;
 
-    private ReportNode? mSelectedNode => kk;
+    private ReportNode? mSelectedNode => selectedReport;
 
-    private MappingValidationResult? mMappingValidation => lf;
+    private MappingValidationResult? mMappingValidation => mappingValidation;
 
     private List<MappingRow> mMappingRows => Rows;
 
@@ -37,7 +37,7 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private void RenderDefinitionsCaption(RenderTreeBuilder b)
     {
-        b.AddContent(0, L(""));
+        b.AddContent(0, Translate(""));
     }
 
     private void RenderDefinitionHeader(RenderTreeBuilder b)
@@ -46,27 +46,27 @@ public partial class Report_Config : ComponentBase, IDisposable
         foreach (var key in keys)
         {
             b.OpenComponent<MudTh>(0);
-            b.AddAttribute(1, "ChildContent", (RenderFragment)(t => t.AddContent(0, L(key))));
+            b.AddAttribute(1, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(key))));
             b.CloseComponent();
         }
         b.OpenComponent<MudTh>(2);
         b.AddComponentParameter(3, "Style", "");
-        b.AddAttribute(4, "ChildContent", (RenderFragment)(t => t.AddContent(0, L(""))));
+        b.AddAttribute(4, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
         b.CloseComponent();
     }
 
     private void RenderDefinitionPager(RenderTreeBuilder b)
     {
         b.OpenComponent<MudTablePager>(0);
-        b.AddComponentParameter(1, "RowsPerPageString", L(""));
-        b.AddComponentParameter(2, "InfoFormat", L(""));
+        b.AddComponentParameter(1, "RowsPerPageString", Translate(""));
+        b.AddComponentParameter(2, "InfoFormat", Translate(""));
         b.AddComponentParameter(3, "PageSizeOptions", new int[] { 10, 25, 50, 100 });
         b.CloseComponent();
     }
 
     private void RenderMappingTabLabel(RenderTreeBuilder b)
     {
-        b.AddContent(0, L(""));
+        b.AddContent(0, Translate(""));
     }
 
     private void RenderMappingTab(RenderTreeBuilder b)
@@ -102,7 +102,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.AddAttribute(18, "class", "");
 
         b.OpenComponent<MudTextField<string>>(19);
-        b.AddComponentParameter(20, "Label", L(""));
+        b.AddComponentParameter(20, "Label", Translate(""));
         b.AddComponentParameter(21, "Value", mSqlParamsInput);
         b.AddComponentParameter(22, "ValueChanged", EventCallback.Factory.Create<string>(this, (Action<string>)(v => mSqlParamsInput = v)));
         b.CloseComponent();
@@ -120,7 +120,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.AddComponentParameter(31, "StartIcon", "");
         b.AddComponentParameter(32, "Variant", Variant.Filled);
         b.AddComponentParameter(33, "Color", Color.Warning);
-        b.AddComponentParameter(34, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => ResetMappingAsync(kk))));
+        b.AddComponentParameter(34, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => ResetMappingAsync(selectedReport))));
         b.AddAttribute(35, "ChildContent", (RenderFragment)RenderResetButtonContent);
         b.CloseComponent();
 
@@ -145,12 +145,12 @@ public partial class Report_Config : ComponentBase, IDisposable
     {
         b.OpenComponent<MudText>(0);
         b.AddComponentParameter(1, "Typo", Typo.h6);
-        b.AddAttribute(2, "ChildContent", (RenderFragment)(t => t.AddContent(0, L(""))));
+        b.AddAttribute(2, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
         b.CloseComponent();
 
         b.OpenComponent<MudText>(3);
         b.AddAttribute(4, "ChildContent", (RenderFragment)(t =>
-            t.AddContent(0, L("").Replace("{0}", mMappingValidation!.Errors.Count.ToString()))));
+            t.AddContent(0, Translate("").Replace("{0}", mMappingValidation!.Errors.Count.ToString()))));
         b.CloseComponent();
 
         b.OpenComponent<MudStack>(5);
@@ -165,7 +165,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             s.AddComponentParameter(3, "Variant", Variant.Filled);
             s.AddComponentParameter(4, "Size", Size.Small);
             s.AddComponentParameter(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(RevalidateMappingAsync)));
-            s.AddAttribute(6, "ChildContent", (RenderFragment)(t => t.AddContent(0, L(""))));
+            s.AddAttribute(6, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
             s.CloseComponent();
 
             s.OpenComponent<MudButton>(7);
@@ -174,7 +174,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             s.AddComponentParameter(10, "Variant", Variant.Filled);
             s.AddComponentParameter(11, "Size", Size.Small);
             s.AddComponentParameter(12, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(DismissValidationAsync)));
-            s.AddAttribute(13, "ChildContent", (RenderFragment)(t => t.AddContent(0, L(""))));
+            s.AddAttribute(13, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
             s.CloseComponent();
         }));
         b.CloseComponent();
@@ -187,7 +187,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.AddComponentParameter(2, "Variant", Variant.Filled);
         b.AddComponentParameter(3, "Color", Color.Primary);
         b.AddComponentParameter(4, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(RefreshMappingRows)));
-        b.AddAttribute(5, "ChildContent", (RenderFragment)(t => t.AddContent(0, L(""))));
+        b.AddAttribute(5, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
         b.CloseComponent();
 
         b.OpenComponent<MudButton>(6);
@@ -195,7 +195,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.AddComponentParameter(8, "Variant", Variant.Filled);
         b.AddComponentParameter(9, "Color", Color.Tertiary);
         b.AddComponentParameter(10, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => EditNodeAsync(mSelectedNode))));
-        b.AddAttribute(11, "ChildContent", (RenderFragment)(t => t.AddContent(0, L(""))));
+        b.AddAttribute(11, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
         b.CloseComponent();
 
         b.OpenComponent<MudBadge>(12);
@@ -211,7 +211,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             g.AddComponentParameter(2, "Variant", Variant.Filled);
             g.AddComponentParameter(3, "Color", Color.Warning);
             g.AddComponentParameter(4, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => OpenLockDialogAsync(mSelectedNode))));
-            g.AddAttribute(5, "ChildContent", (RenderFragment)(t => t.AddContent(0, L(""))));
+            g.AddAttribute(5, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
             g.CloseComponent();
         }));
         b.CloseComponent();
@@ -219,7 +219,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.OpenComponent<MudTextField<string>>(19);
         b.AddComponentParameter(20, "Value", mSearchFilter);
         b.AddComponentParameter(21, "ValueChanged", EventCallback.Factory.Create<string>(this, OnSearchFilterChanged));
-        b.AddComponentParameter(22, "Placeholder", L(nameof(ReportGeneratorText.ReportGenerator_Action_Search)));
+        b.AddComponentParameter(22, "Placeholder", Translate(nameof(ReportGeneratorText.ReportGenerator_Action_Search)));
         b.AddComponentParameter(23, "Adornment", Adornment.Start);
         b.AddComponentParameter(24, "AdornmentIcon", Icons.Material.Filled.Search);
         b.CloseComponent();
@@ -229,8 +229,8 @@ public partial class Report_Config : ComponentBase, IDisposable
     {
         var cells = new RenderFragment[]
         {
-            t => t.AddContent(0, L("")),
-            t => t.AddContent(0, L("")),
+            t => t.AddContent(0, Translate("")),
+            t => t.AddContent(0, Translate("")),
             RenderKeywordMapHeader,
             RenderSqlIdHeader,
             RenderSqlDomainHeader,

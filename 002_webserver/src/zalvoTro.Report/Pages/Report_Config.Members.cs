@@ -16,22 +16,21 @@ namespace zalvoTro.Report.Pages;
 // The members the fragments call but none of them declares: one declaration each, other names pointing at it.
 public partial class Report_Config
 {
-    // ---- flags: kw drawer 1 (cells and colours), kx help drawer, ky dialog-answer editor; one busy flag, one status text
-    private bool kw;
-    private bool kx;
-    private bool ky;
+    // ---- flags: cellsDrawerOpen drawer 1 (cells and colours), helpDrawerOpen help drawer, dialogEditorOpen dialog-answer editor; one busy flag, one status text
+    private bool cellsDrawerOpen;
+    private bool helpDrawerOpen;
+    private bool dialogEditorOpen;
     private bool loading;
-    private string jv = string.Empty;
-    private void SetLoading(bool value) { loading = value; if (!value) jv = string.Empty; }
+    private string statusText = string.Empty;
+    private void SetLoading(bool value) { loading = value; if (!value) statusText = string.Empty; }
     private void winOpen(bool value) => SetLoading(value);
     private void ZobrazitProgres(bool value) => SetLoading(value);
-    private void L(bool value) => SetLoading(value);
     private void ActiveInformation(bool value) => SetLoading(value);
-    private string xxx() => string.Empty;
-    // jr: dialog loaded, js: dialog answers locked, jt: dialog being created (R1 and ResetDialogState)
-    private bool jr;
-    internal bool js;
-    internal bool jt;
+    private string NoStatusText() => string.Empty;
+    // dialogLoaded: dialog loaded, AnswersLocked: dialog answers locked, CreatingDialog: dialog being created (R1 and ResetDialogState)
+    private bool dialogLoaded;
+    internal bool AnswersLocked;
+    internal bool CreatingDialog;
 
     // ---- Magic values and buffer size from the settings (written by OnInitializedAsync, read under older names)
     private int MyBreakAfterPage;
@@ -44,10 +43,10 @@ public partial class Report_Config
     private List<FormatOption> FormatOptions = new();
 
     // ---- the selected cell, the definition search text, titles
-    private string? km;
-    private string kf = string.Empty;
-    private string jw => kk == null ? string.Empty : kk.ReportId + " - " + kk.Name;
-    internal string ko = string.Empty;
+    private string? selectedCell;
+    private string definitionFilter = string.Empty;
+    private string selectedReportTitle => selectedReport == null ? string.Empty : selectedReport.ReportId + " - " + selectedReport.Name;
+    internal string ReportJson = string.Empty;
     private string nodeText = string.Empty;
     private string nodeTitle = string.Empty;
     private string stationLabel = string.Empty;
@@ -61,7 +60,7 @@ public partial class Report_Config
     private bool isEditable;
     private bool showAddNode;
     private bool openUploadDialog;
-    private DateTime? ka;
+    private DateTime? actionDate;
     private List<string> parameterNameList = new();
     private HashSet<string> hasLockedSheetName = new();
     private HashSet<string> hasLockedExterneQuelle = new();
@@ -130,11 +129,11 @@ public partial class Report_Config
     private string translatedMappingFileLoadError => Translate("ReportConfig.Import.Error");
     private const string sessionEndpoint = "api/session/create", sessionContentType = "application/json", sessionErrorPrefix = "Session: ";
     private const string Blank = "";
-    private const string _ir = "report.xml", _ml = "reportConfig.downloadBase64", _gb = "report.xml", _mk = "reportConfig.openFile";
-    private static class _z
+    private const string RegistryFile = "report.xml", DownloadBase64Function = "reportConfig.downloadBase64", RegistryDownloadName = "report.xml", OpenFileFunction = "reportConfig.openFile";
+    private static class TextKeys
     {
-        public const string л = "ReportConfig.NoFile", угффи = "ReportConfig.ResetAnswers.Title", уЎггшш = "ReportConfig.ResetAnswers.Question",
-            ЮП = "ReportConfig.Yes", ҐП = "ReportConfig.No", три = "ReportConfig.ResetAnswers.Done";
+        public const string NoFile = "ReportConfig.NoFile", ResetAnswersTitle = "ReportConfig.ResetAnswers.Title", ResetAnswersQuestion = "ReportConfig.ResetAnswers.Question",
+            Yes = "ReportConfig.Yes", No = "ReportConfig.No", ResetAnswersDone = "ReportConfig.ResetAnswers.Done";
     }
 
     // ---- handlers called under one name and written under another
@@ -152,7 +151,6 @@ public partial class Report_Config
     private Task UploadFilesAsync(string fileName, bool addNode) => SaveOutputFile(fileName, addNode);
     private Task LoadDocument(string fileName, bool addNode) => SaveOutputFile(fileName, addNode);
     private string GetColumnFormat(string kind, string type) => ResolveFormat(kind, type);
-    private string 쟴(string kind, string type) => ResolveFormat(kind, type);
     private MappingValidationResult ValidateMapping() => ValidateMappingData();
     private MappingValidationResult ValidateReportDefinitionOnLoad() => ValidateMappingData();
     private void RefreshNode(ReportNode? node) => SortNode(node);
@@ -161,16 +159,13 @@ public partial class Report_Config
     private ReportNode GetNode(List<ReportNode> nodes, string nodeId) => FindNode(nodes, nodeId);
     private void OnCorrect(List<MappingValidationDialog.Correction> corrections) => OnMappingValidationCorrectionsApplied(corrections);
     private Task<List<ReportNode>> LoadChildrenAsync(string nodeId) => GetReportNodesAsync(nodeId);
-    private Task ThRptAsync(string reportId) => Post_Report(reportId);
     private void StateInit() => ApplyLockedAnswers();
     private void ResetState(bool value) => ResetDialogState();
     private Task RefreshAsync() => InvokeAsync(StateHasChanged);
     private Task RefreshUI() => InvokeAsync(StateHasChanged);
     private void Callback(ref string message) => ReceiveMessage(ref message);
     private void _CallbackHandler(ref string message) => ReceiveMessage(ref message);
-    private void GetReportGeneratorLabel(ref string message) => ReceiveMessage(ref message);
     private void OnAlriTecProcessCallback(ref string message) => ReceiveMessage(ref message);
-    private void OnAlriTecProcessCallback(bool value) => SetLoading(value);
     private Func<ReportDefinition, bool> MatchFilter => ShouldDisplayRow;
     private string MappingRowClass(MappingRow row, int index) => GetRowClass(row, index);
     private void RenderTablePager(RenderTreeBuilder b) => RenderDefinitionPager(b);
@@ -181,9 +176,9 @@ public partial class Report_Config
     private void RenderSqlDomainHeader(RenderTreeBuilder b) => RenderMappingColumn3Header(b);
     private void RenderSqlRemarkHeader(RenderTreeBuilder b) => RenderMappingColumn4Header(b);
     private bool Matches(MappingFileEntry entry, string fileName) => string.Equals(entry.FileName, fileName, StringComparison.OrdinalIgnoreCase);
-    private bool Matches(ReportNode node, string nodeId) => node.NodeId == nodeId && node.FileName == kk?.FileName;
-    private bool Fention(string? rowFile, string? definitionFile) => !string.IsNullOrEmpty(rowFile) && string.Equals(rowFile, definitionFile, StringComparison.OrdinalIgnoreCase);
-    private Task RemoveMappingFention(ReportNode node, string fileName) => DeleteMapConfig(fileName, node);
+    private bool Matches(ReportNode node, string nodeId) => node.NodeId == nodeId && node.FileName == selectedReport?.FileName;
+    private bool IsSameFile(string? rowFile, string? definitionFile) => !string.IsNullOrEmpty(rowFile) && string.Equals(rowFile, definitionFile, StringComparison.OrdinalIgnoreCase);
+    private Task RemoveRegistryEntry(ReportNode node, string fileName) => DeleteMapConfig(fileName, node);
 
     // the names of the page's markup (report.config/Pages/Report_Config.razor) for the mapping rows' handlers
     private Task OnCellChanged(MappingRow row, string cell) => SelectMappingCellAsync(cell, row);
@@ -201,20 +196,19 @@ public partial class Report_Config
     private async Task ClearMappingAsync()
     {
         Rows = new List<MappingRow>();
-        km = null;
-        lf = null;
+        selectedCell = null;
+        mappingValidation = null;
         await InvokeAsync(StateHasChanged);
     }
     private void OnHeaderButtonClick() => _ = ClearMappingAsync();
     private Task RunHelpActionAsync() => ClearMappingAsync();
-    private Task 쟍() => ClearMappingAsync();
 
     // save the mapping of the selected report: a new file and registry entry, or the report's file
-    private Task SaveMapping() => kk == null ? Task.CompletedTask : string.IsNullOrEmpty(kk.FileName) ? AddNode() : SaveOutputFile(kk.FileName, false);
+    private Task SaveMapping() => selectedReport == null ? Task.CompletedTask : string.IsNullOrEmpty(selectedReport.FileName) ? AddNode() : SaveOutputFile(selectedReport.FileName, false);
     private Task SaveReport() => SaveMapping();
 
     // confirm replacing the mapping of a cell that is already mapped
-    private async Task<bool> 자(string cell) => await DialogService.ShowMessageBox(Translate("ReportConfig.Cell.Replace.Title"),
+    private async Task<bool> ConfirmReplaceCellAsync(string cell) => await DialogService.ShowMessageBox(Translate("ReportConfig.Cell.Replace.Title"),
         Translate("ReportConfig.Cell.Replace.Question").Replace("{CELL}", cell), Translate("ReportConfig.Yes"), Translate("ReportConfig.No")) == true;
 }
 
@@ -244,7 +238,7 @@ public static class LanguageKeys
 public static class I18n
 {
     public const string BackupPath = "Configuration/", P04 = "P04", P04_01 = "0401", P04_22 = "0422", P04_28 = "0428", P04_29 = "0429",
-        R12 = "ReportConfig.Restore.Step", R14 = "ReportConfig.Restore.Done", R15 = "ReportConfig.Restore.NoReports", R16 = "ReportConfig.Restore.Error";
+        RestoreStep = "ReportConfig.Restore.Step", RestoreDone = "ReportConfig.Restore.Done", RestoreNoReports = "ReportConfig.Restore.NoReports", RestoreError = "ReportConfig.Restore.Error";
 }
 
 public static class Loc

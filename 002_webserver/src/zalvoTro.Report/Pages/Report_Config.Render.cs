@@ -24,7 +24,7 @@ public partial class Report_Config
         builder.AddComponentParameter(2, nameof(MudText.Typo), Typo.h4);
         builder.AddAttribute(3, nameof(MudText.ChildContent), (RenderFragment)RenderPageTitle);
         builder.CloseComponent();
-        if (kk != null)
+        if (selectedReport != null)
         {
             builder.OpenElement(4, "div");
             builder.AddAttribute(5, "class", "d-flex align-center justify-space-between my-2");
@@ -56,7 +56,7 @@ public partial class Report_Config
                 {
                     item.AddContent(48, (RenderFragment)RenderLoadingPaper);
                 }
-                if (kk != null)
+                if (selectedReport != null)
                 {
                     item.AddContent(49, RenderMap());
                     item.OpenComponent<MudPaper>(50);
@@ -74,7 +74,7 @@ public partial class Report_Config
         builder.CloseComponent();
 
         builder.OpenComponent<MudDrawer>(915);
-        builder.AddComponentParameter(916, nameof(MudDrawer.Open), kw);
+        builder.AddComponentParameter(916, nameof(MudDrawer.Open), cellsDrawerOpen);
         builder.AddComponentParameter(917, nameof(MudDrawer.OpenChanged), EventCallback.Factory.Create<bool>(this, SetDrawerOpen));
         builder.AddComponentParameter(918, nameof(MudDrawer.Anchor), Anchor.End);
         builder.AddComponentParameter(919, nameof(MudDrawer.Variant), DrawerVariant.Temporary);
@@ -83,7 +83,7 @@ public partial class Report_Config
         builder.CloseComponent();
 
         builder.OpenComponent<MudDrawer>(1013);
-        builder.AddComponentParameter(1014, nameof(MudDrawer.Open), kx);
+        builder.AddComponentParameter(1014, nameof(MudDrawer.Open), helpDrawerOpen);
         builder.AddComponentParameter(1015, nameof(MudDrawer.OpenChanged), EventCallback.Factory.Create<bool>(this, SetHelpOpen));
         builder.AddComponentParameter(1016, nameof(MudDrawer.Anchor), Anchor.End);
         builder.AddComponentParameter(1017, nameof(MudDrawer.Variant), DrawerVariant.Temporary);
@@ -92,7 +92,7 @@ public partial class Report_Config
         builder.CloseComponent();
 
         builder.OpenComponent<MudDialog>(1209);
-        builder.AddComponentParameter(1210, nameof(MudDialog.Visible), ky);
+        builder.AddComponentParameter(1210, nameof(MudDialog.Visible), dialogEditorOpen);
         builder.AddComponentParameter(1211, nameof(MudDialog.VisibleChanged), EventCallback.Factory.Create<bool>(this, SetDialogVisible));
         builder.AddComponentParameter(1212, nameof(MudDialog.Options), new DialogOptions { MaxWidth = MaxWidth.Medium, FullWidth = true, CloseButton = true });
         builder.AddAttribute(1213, nameof(MudDialog.DialogContent), (RenderFragment)(content =>
@@ -105,7 +105,7 @@ public partial class Report_Config
 
         HiddenFileInput(builder, 1216, "report-config-import", ".json", OnMappingFileSelected);
         HiddenFileInput(builder, 1221, "report-config-excel", ".xlsx", OnExcelDefinitionsSelected);
-        HiddenFileInput(builder, 1226, "report-config-restore", ".json", mLoadFileAsync);
+        HiddenFileInput(builder, 1226, "report-config-restore", ".json", OnRestoreFileSelected);
     }
 
     // a hidden InputFile that report-config.js opens by its id

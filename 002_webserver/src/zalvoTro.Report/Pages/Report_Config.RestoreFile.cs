@@ -13,7 +13,7 @@ namespace zalvoTro.Report.Pages
     [Authorize]
     public partial class Report_Config : ComponentBase, IDisposable
     {
-        private async Task mLoadFileAsync(InputFileChangeEventArgs e)
+        private async Task OnRestoreFileSelected(InputFileChangeEventArgs e)
         {
             try
             {

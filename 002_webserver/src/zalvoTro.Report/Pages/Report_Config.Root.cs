@@ -18,9 +18,7 @@ public partial class Report_Config
 {
     // ---- localisation: every helper goes through LocalLanguageService (getTextTranslate, F1)
     internal string Translate(string key) => getTextTranslate(key);
-    private string 잿(string key) => getTextTranslate(key);
     private string Localize(string key) => getTextTranslate(key);
-    private string L(string key) => getTextTranslate(key);
     private string Lang(string key) => getTextTranslate(key);
     private string Lng(string key) => getTextTranslate(key);
     private string GetText(string key) => getTextTranslate(key);
@@ -30,22 +28,22 @@ public partial class Report_Config
     // ---- tree, selection
     // F17: a root whose children are the folders of both tree roots (the folders hold the mapped reports)
     private ReportNode reportTree => new() { Children = menus.SelectMany(root => root.Children).ToList() };
-    // kj: the node selected in the tree; kl: the generator (folder) of the selected report; kk: the selected report
-    private ReportNode? kj;
-    private ReportNode? kl;
-    private ReportNode? kk;
+    // selectedTreeNode: the node selected in the tree; selectedFolder: the generator (folder) of the selected report; selectedReport: the selected report
+    private ReportNode? selectedTreeNode;
+    private ReportNode? selectedFolder;
+    private ReportNode? selectedReport;
 
     // ---- validation
-    private MappingValidationResult? lf;
+    private MappingValidationResult? mappingValidation;
 
-    // ---- dialog answers: the report's dialog (jx), locked answers, question sets
-    internal ReportModel jx { get => _reportModel; set => _reportModel = value; }
-    // lc: locked questions, le: fixed (date) questions, ld: the mapping's date-format questions
-    private HashSet<string> lc = new();
-    private HashSet<string> le = new();
-    private HashSet<string> ld = new();
-    private List<string> lg = new();
+    // ---- dialog answers: the report's dialog (DialogReport), locked answers, question sets
+    internal ReportModel DialogReport { get => _reportModel; set => _reportModel = value; }
+    // lockedQuestions: locked questions, dateQuestions: fixed (date) questions, mappingDateQuestions: the mapping's date-format questions
+    private HashSet<string> lockedQuestions = new();
+    private HashSet<string> dateQuestions = new();
+    private HashSet<string> mappingDateQuestions = new();
+    private List<string> notes = new();
 
     // ---- registry of mapped reports
-    internal List<ReportInfo> kb { get => _reports; set => _reports = value; }
+    internal List<ReportInfo> MappedReports { get => _reports; set => _reports = value; }
 }

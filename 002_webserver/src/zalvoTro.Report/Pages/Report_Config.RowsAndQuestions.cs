@@ -14,22 +14,22 @@ namespace zalvoTro.Report.Pages
 		private string GetFormatLabel(string? label, string format) => !string.IsNullOrEmpty(label) ? label : format switch
 		{
 
-			"I" => 잿(a.ho.쟧() + format),
-			"=" => 잿(a.ho.쟧() + format),
-			"+" => 잿(a.ho.쟧() + format),
-			"-" => 잿(a.ho.쟧() + format),
-			"*" => 잿(a.ho.쟧() + format),
-			"/" => 잿(a.ho.쟧() + format),
-			"%" => 잿(a.ho.쟧() + format),
-			"Q" => 잿(a.ho.쟧() + format),
-			"D" => 잿(a.ho.쟧() + format),
-			"F" => 잿(a.ho.쟧() + format),
-			"C" => 잿(a.ho.쟧() + format),
-			"N" => 잿(a.ho.쟧() + format),
-			"V" => 잿(a.ho.쟧() + format),
-			"G" => 잿(a.ho.쟧() + format),
-			"X" => 잿(a.ho.쟧() + format),
-			"0" => 잿(a.ho.쟧() + format),
+			"I" => Translate(a.ho.쟧() + format),
+			"=" => Translate(a.ho.쟧() + format),
+			"+" => Translate(a.ho.쟧() + format),
+			"-" => Translate(a.ho.쟧() + format),
+			"*" => Translate(a.ho.쟧() + format),
+			"/" => Translate(a.ho.쟧() + format),
+			"%" => Translate(a.ho.쟧() + format),
+			"Q" => Translate(a.ho.쟧() + format),
+			"D" => Translate(a.ho.쟧() + format),
+			"F" => Translate(a.ho.쟧() + format),
+			"C" => Translate(a.ho.쟧() + format),
+			"N" => Translate(a.ho.쟧() + format),
+			"V" => Translate(a.ho.쟧() + format),
+			"G" => Translate(a.ho.쟧() + format),
+			"X" => Translate(a.ho.쟧() + format),
+			"0" => Translate(a.ho.쟧() + format),
 			_ => a.ho.쟌()
 		};
 
@@ -44,13 +44,13 @@ namespace zalvoTro.Report.Pages
 
 		private string GetRowClass(MappingRow row, int rowIndex)
 		{
-			if (km == row.Cell)
+			if (selectedCell == row.Cell)
 			{
 				return a.ho.잏();
 			}
-			if (lf?.Errors?.Any((MappingValidationError error) => error.MappingRow == row) == true)
+			if (mappingValidation?.Errors?.Any((MappingValidationError error) => error.MappingRow == row) == true)
 			{
-				string errorType = lf.Errors.First((MappingValidationError error) => error.MappingRow == row).ErrorType;
+				string errorType = mappingValidation.Errors.First((MappingValidationError error) => error.MappingRow == row).ErrorType;
 				return errorType switch
 				{
 					var s1 when s1 == a.ho.쟟() => a.ho.쟪(),
@@ -112,15 +112,15 @@ namespace zalvoTro.Report.Pages
 		private void RemoveRow(MappingRow row)
 		{
 			Rows.Remove(row);
-			if (km == row.Cell)
+			if (selectedCell == row.Cell)
 			{
-				km = null;
+				selectedCell = null;
 			}
 		}
 
 		private void ToggleCell(string cell)
 		{
-			km = cell;
+			selectedCell = cell;
 			if (_reportDefinitions?.reportDefinition == null)
 			{
 				return;
@@ -172,14 +172,14 @@ namespace zalvoTro.Report.Pages
 
 		private void RestoreSelection()
 		{
-			kk = null;
-			if (kj != null && kl != null)
+			selectedReport = null;
+			if (selectedTreeNode != null && selectedFolder != null)
 			{
-				kl.ChildrenLoaded = false;
-				kj = kl;
+				selectedFolder.ChildrenLoaded = false;
+				selectedTreeNode = selectedFolder;
 				foreach (ReportNode root in menus)
 				{
-					foreach (ReportNode node in FindPath(root, kj))
+					foreach (ReportNode node in FindPath(root, selectedTreeNode))
 					{
 						node.IsExpanded = true;
 					}
@@ -189,11 +189,11 @@ namespace zalvoTro.Report.Pages
 
 		private void ResetDialogState()
 		{
-			jr = false;
-			js = false;
-			jt = false;
-			lc = [];
-			le = [];
+			dialogLoaded = false;
+			AnswersLocked = false;
+			CreatingDialog = false;
+			lockedQuestions = [];
+			dateQuestions = [];
 			_reportModel = new ReportModel
 			{
 				Dialog = []
@@ -238,12 +238,12 @@ namespace zalvoTro.Report.Pages
 
 		private bool IsQuestionLocked(string question)
 		{
-			return lc.Contains(question);
+			return lockedQuestions.Contains(question);
 		}
 
 		private bool IsQuestionFixed(string question)
 		{
-			return le.Contains(question);
+			return dateQuestions.Contains(question);
 		}
 
 		private LockedDialogAnswer GetLockedAnswer(string question)
@@ -257,22 +257,22 @@ namespace zalvoTro.Report.Pages
 
 		private void ToggleLock(string question)
 		{
-			if (lc.Contains(question))
+			if (lockedQuestions.Contains(question))
 			{
-				lc.Remove(question);
+				lockedQuestions.Remove(question);
 				return;
 			}
-			lc.Add(question);
+			lockedQuestions.Add(question);
 		}
 
 		private void ToggleFixed(string question)
 		{
-			if (le.Contains(question))
+			if (dateQuestions.Contains(question))
 			{
-				le.Remove(question);
+				dateQuestions.Remove(question);
 				return;
 			}
-			le.Add(question);
+			dateQuestions.Add(question);
 		}
 
 		private DateTime? ParseDate(string value)
@@ -299,20 +299,20 @@ namespace zalvoTro.Report.Pages
 
 		private void ApplyLockedAnswers()
 		{
-			lc.Clear();
-			le.Clear();
+			lockedQuestions.Clear();
+			dateQuestions.Clear();
 			foreach (LockedDialogAnswer locked in _lockedDialogAnswers.Values.Where((LockedDialogAnswer answer) => !string.IsNullOrEmpty(answer.Question)))
 			{
-				lc.Add(locked.Question);
+				lockedQuestions.Add(locked.Question);
 				ReportDialog dialog = _reportModel.Dialog.FirstOrDefault((ReportDialog d) => d.Question == locked.Question);
 				if (dialog != null)
 				{
 					dialog.Answer = locked.Answer;
 				}
 			}
-			foreach (string question in ld)
+			foreach (string question in mappingDateQuestions)
 			{
-				le.Add(question);
+				dateQuestions.Add(question);
 			}
 		}
 

@@ -33,7 +33,7 @@ public partial class Report_Config
         try
         {
             loading = true;
-            jv = LangResource("StartReport");
+            statusText = LangResource("StartReport");
 
             _reportModel.RangeFrom = _reportModel.RangeFrom;
             _reportModel.RangeTo = _reportModel.RangeTo;
@@ -55,7 +55,7 @@ public partial class Report_Config
                     using (var socket = new GarpSocket(AppPluginService.ApiHttpClient, session.SessionId, AppPluginService.CompanyId))
                     {
                         var reportGenerator = new ReportGenerator(socket);
-                        reportGenerator.Callback += GetReportGeneratorLabel;
+                        reportGenerator.Callback += ReceiveMessage;
                         rawFormats = await reportGenerator.RawReportAsync(reportJson, this.MyBufferRecordSize);
                     }
                 }
@@ -66,7 +66,7 @@ public partial class Report_Config
             }
 
             loading = false;
-            jv = string.Empty;
+            statusText = string.Empty;
             await InvokeAsync(StateHasChanged);
 
             SnackbarRef.Add(
@@ -77,7 +77,7 @@ public partial class Report_Config
         catch (Exception ex)
         {
             loading = false;
-            jv = string.Empty;
+            statusText = string.Empty;
             Console.WriteLine($"{LangResource("ConsoleException")}{ex.Message}"); 
             SnackbarRef.Add($"{LangResource("SnackbarException")}{ex.Message}", Severity.Error);
             await InvokeAsync(StateHasChanged);
@@ -87,7 +87,7 @@ public partial class Report_Config
     private async Task RunReportParallel()
     {
         loading = true;
-        jv = LangResource("StartReport");
+        statusText = LangResource("StartReport");
         _reportModel.RangeFrom = _reportModel.RangeFrom;
         _reportModel.RangeTo = _reportModel.RangeTo;
         _reportModel.Date = _reportModel.Date;
@@ -101,7 +101,7 @@ public partial class Report_Config
             Mapping = new List<MappingRow>()
         };
 
-        jv = LangResource("CreateSession");
+        statusText = LangResource("CreateSession");
         await InvokeAsync(StateHasChanged);
         try
         {
@@ -126,7 +126,7 @@ public partial class Report_Config
                 throw new Exception(LangResource("ErrorCreatingSession"));
             using GarpSocket _socket = new GarpSocket(_httpClient, _sessioninfo.SessionId, AppPluginService.CompanyId);
             var reportGenerator = new ReportGenerator(_socket);
-            reportGenerator.Callback += GetReportGeneratorLabel;
+            reportGenerator.Callback += ReceiveMessage;
             rawResults = await reportGenerator.RunReportAsync(reportJson, MyBreakAfterPage, this.MyBufferRecordSize, LocalLanguageService.languagePrefix);
             DeleteSession(_sessioninfo); 
             await RefreshUI();
@@ -151,14 +151,14 @@ public partial class Report_Config
             return;
         }
 
-        if (kk == null)
+        if (selectedReport == null)
         {
             SnackbarRef.Add(LangResource("SnackbarRunreport"), Severity.Warning);
             return;
         }
 
         // Pidgin Locked Prüfen
-        if (lc.Any() == false
+        if (lockedQuestions.Any() == false
             && _lockedDialogAnswers.Any()
             && dialogLockForce.Any() == false)
         {
@@ -176,7 +176,7 @@ public partial class Report_Config
             if(result != true) return;                 
         }
 
-        if(lc.Any() == false 
+        if(lockedQuestions.Any() == false 
             && dialogLockForce.Any() == false 
             && _lockedDialogAnswers.Any() == false
             && dialogUnLock.Any() == false )
@@ -188,7 +188,7 @@ public partial class Report_Config
         _lockedDialogAnswers.Clear();
 
         // alle gesperrten holen
-        foreach (var item in lc)
+        foreach (var item in lockedQuestions)
         {
             var d = _reportModel.Dialog?.FirstOrDefault(x=>x.Question == item);
             if(d != null)
@@ -212,7 +212,7 @@ public partial class Report_Config
             dialogUnLock.Add(item);
         }
 
-        if (!string.IsNullOrEmpty(kk.FileName))
+        if (!string.IsNullOrEmpty(selectedReport.FileName))
         { 
             await reportUpload();
             SnackbarRef.Add($"{LangResource("SnackbarReportPosted")}{_lockedDialogAnswers.Count}{LangResource("SnackbarReportPostedTrail")}", Severity.Success);
@@ -225,7 +225,7 @@ public partial class Report_Config
 
     private async Task reportUpload()
     {
-        if(kk != null)
-            await UploadFilesAsync(kk.FileName, false);
+        if(selectedReport != null)
+            await UploadFilesAsync(selectedReport.FileName, false);
     }
 }

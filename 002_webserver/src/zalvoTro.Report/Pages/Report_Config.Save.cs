@@ -14,7 +14,7 @@ namespace zalvoTro.Report.Pages
     {
         private async Task SaveOutputFile(string fileName, bool addNode)
         {
-            if (kk is null) return;
+            if (selectedReport is null) return;
 
             try
             {
@@ -22,9 +22,9 @@ namespace zalvoTro.Report.Pages
                 {
                     Mapping = Rows,
                     LockedDialogAnswers = _lockedDialogAnswers,
-                    DateFormatQuestions = le
+                    DateFormatQuestions = dateQuestions
                 };
-                mappingConfig.Note = lg != null && lg.Any() ? lg : null;
+                mappingConfig.Note = notes != null && notes.Any() ? notes : null;
                 var json = JsonSerializer.Serialize(mappingConfig, new JsonSerializerOptions { WriteIndented = true });
                 var xmlPath = Path.Combine(AppHelper.PluginPath, a.ho.쟄쟵() + fileName);
                 var xml = new MemoryStream(Encoding.UTF8.GetBytes(json));
@@ -42,19 +42,19 @@ namespace zalvoTro.Report.Pages
                 {
                     var newNode = new ReportNode
                     {
-                        NodeId = kk.NodeId,
-                        Id = kk.Id,
-                        ReportId = kk.ReportId,
-                        Name = !string.IsNullOrEmpty(editedName) ? editedName : kk.Name,
-                        Date = kk.Date,
-                        Sign = kk.Sign,
+                        NodeId = selectedReport.NodeId,
+                        Id = selectedReport.Id,
+                        ReportId = selectedReport.ReportId,
+                        Name = !string.IsNullOrEmpty(editedName) ? editedName : selectedReport.Name,
+                        Date = selectedReport.Date,
+                        Sign = selectedReport.Sign,
                         FileName = fileName,
                         IsLeaf = true,
-                        ParentId = kk.ParentId
+                        ParentId = selectedReport.ParentId
                     };
-                    if (kl is not null && !kl.Children.Any(c => c.Id == newNode.Id && c.FileName == newNode.FileName))
+                    if (selectedFolder is not null && !selectedFolder.Children.Any(c => c.Id == newNode.Id && c.FileName == newNode.FileName))
                     {
-                        var tnodes = kl.Children.Where(a => !a.IsLeaf).ToList();
+                        var tnodes = selectedFolder.Children.Where(a => !a.IsLeaf).ToList();
                         var isAdded = false;
                         if (tnodes.Any())
                         {
@@ -74,12 +74,12 @@ namespace zalvoTro.Report.Pages
                         }
                         if (!isAdded)
                         {
-                            kl.Children.Add(newNode);
-                            RefreshNode(kl);
+                            selectedFolder.Children.Add(newNode);
+                            RefreshNode(selectedFolder);
                         }
                         await InvokeAsync(StateHasChanged);
                     }
-                    kk = newNode;
+                    selectedReport = newNode;
                     showAddNode = false;
                     await SerializeNode(newNode, fileName);
                 }
@@ -88,13 +88,13 @@ namespace zalvoTro.Report.Pages
                     try
                     {
                         var reportData = await GetReportData();
-                        if (reportData?.Reports is not null && reportData.Reports.TryGetValue(kk.ParentId, out var subreport))
+                        if (reportData?.Reports is not null && reportData.Reports.TryGetValue(selectedReport.ParentId, out var subreport))
                         {
                             var outputFile = subreport.Files.FirstOrDefault(a => a.FileName == fileName);
                             if (outputFile is not null)
                             {
                                 outputFile.Title = editedName;
-                                outputFile.Note = lg != null && lg.Any() ? lg : null;
+                                outputFile.Note = notes != null && notes.Any() ? notes : null;
                                 await SaveReportData(reportData);
                             }
                         }
@@ -118,9 +118,9 @@ namespace zalvoTro.Report.Pages
 
         private async Task AddNode()
         {
-            if (kk is null) return;
+            if (selectedReport is null) return;
 
-            var fileName = $"{kk.ParentId.Replace("/", "-").Replace("\\", "-").Replace("_", "-")}-{kk.Id}-{Guid.NewGuid():N}.json";
+            var fileName = $"{selectedReport.ParentId.Replace("/", "-").Replace("\\", "-").Replace("_", "-")}-{selectedReport.Id}-{Guid.NewGuid():N}.json";
             await SaveOutputFile(fileName, true);
         }
 
@@ -144,7 +144,7 @@ namespace zalvoTro.Report.Pages
         {
             ResetState(true);
             editorTitle = Localize("Report.Config.ReportEditor.Title");
-            ky = true;
+            dialogEditorOpen = true;
             _reportModel = new ReportModel
             {
                 Id = node.NodeId,
@@ -163,8 +163,8 @@ namespace zalvoTro.Report.Pages
             {
                 [nameof(MappingValidationDialog.Result)] = new MappingValidationDialog.ValidationResult
                 {
-                    IsValid = lf.IsValid,
-                    Errors = lf.Errors.Select(a => new MappingValidationDialog.ValidationError
+                    IsValid = mappingValidation.IsValid,
+                    Errors = mappingValidation.Errors.Select(a => new MappingValidationDialog.ValidationError
                     {
                         MappingRow = a.MappingRow,
                         ErrorType = a.ErrorType,

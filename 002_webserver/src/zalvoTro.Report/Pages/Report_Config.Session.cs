@@ -52,7 +52,7 @@ namespace zalvoTro.Report.Pages
         private bool _isGlobalUploading;
         private bool _isDirty;
         private ReportNode? _rootNode;
-        private ReportNode? _selectedNode { get => kk; set => kk = value; }
+        private ReportNode? _selectedNode { get => selectedReport; set => selectedReport = value; }
         private ReportNode? _editedNode;
         private string? _selectedSheet;
         private bool _isFirstDrawerOpen;
@@ -77,10 +77,10 @@ namespace zalvoTro.Report.Pages
 
         private DateTime? ActionDate
         {
-            get => ka;
+            get => actionDate;
             set
             {
-                ka = value;
+                actionDate = value;
                 if (value.HasValue)
                 {
                     _reportModel.Date = value.Value.ToString("yyyy-MM-dd");
@@ -111,18 +111,18 @@ namespace zalvoTro.Report.Pages
         {
             get
             {
-                if (lg is null || !lg.Any())
+                if (notes is null || !notes.Any())
                     return string.Empty;
-                return string.Join(Environment.NewLine, lg);
+                return string.Join(Environment.NewLine, notes);
             }
             set
             {
                 if (string.IsNullOrWhiteSpace(value))
                 {
-                    lg = new List<string>();
+                    notes = new List<string>();
                     return;
                 }
-                lg = value
+                notes = value
                     .Split(new[] { Environment.NewLine, "\n" }, StringSplitOptions.None)
                     .ToList();
             }
@@ -151,17 +151,17 @@ namespace zalvoTro.Report.Pages
 
                         double fileBlockSize = ((double)1 / _totalFiles) * 100;
 
-                        double guidProgress =
+                        double globalProgress =
                             percentGlobal + subProgress * fileBlockSize;
 
-                        if (guidProgress >= 100)
+                        if (globalProgress >= 100)
                         {
                             _progress = 100;
                             _infos.Add($"{_fileDisplayNames.GetValueOrDefault(file.Name, file.Name)} :Exec completed");
                         }
                         else
 
-                            _progress = Math.Round(guidProgress, 2);
+                            _progress = Math.Round(globalProgress, 2);
 
                         await InvokeAsync(StateHasChanged);
                     }
@@ -325,16 +325,16 @@ namespace zalvoTro.Report.Pages
 
         private bool ShouldDisplayRow(ReportDefinition arg)
         {
-            if (string.IsNullOrWhiteSpace(kf))
+            if (string.IsNullOrWhiteSpace(definitionFilter))
                 return true;
 
             return
-                arg.CELL.ToString().Contains(kf, StringComparison.OrdinalIgnoreCase) ||
-                (arg.Description?.Contains(kf, StringComparison.OrdinalIgnoreCase) ?? false) ||
-                (arg.TXT?.Contains(kf, StringComparison.OrdinalIgnoreCase) ?? false) ||
-                (arg.FX4?.Contains(kf, StringComparison.OrdinalIgnoreCase) ?? false) ||
-                (arg.FX5?.Contains(kf, StringComparison.OrdinalIgnoreCase) ?? false) ||
-                (arg.Source?.Contains(kf, StringComparison.OrdinalIgnoreCase) ?? false);
+                arg.CELL.ToString().Contains(definitionFilter, StringComparison.OrdinalIgnoreCase) ||
+                (arg.Description?.Contains(definitionFilter, StringComparison.OrdinalIgnoreCase) ?? false) ||
+                (arg.TXT?.Contains(definitionFilter, StringComparison.OrdinalIgnoreCase) ?? false) ||
+                (arg.FX4?.Contains(definitionFilter, StringComparison.OrdinalIgnoreCase) ?? false) ||
+                (arg.FX5?.Contains(definitionFilter, StringComparison.OrdinalIgnoreCase) ?? false) ||
+                (arg.Source?.Contains(definitionFilter, StringComparison.OrdinalIgnoreCase) ?? false);
         }
         private readonly CancellationTokenSource _heartBeatCancel = new();
         private async Task HeartBeat()
@@ -422,22 +422,22 @@ namespace zalvoTro.Report.Pages
                 }
                 else if (json.StartsWith("RLT$")) // Label title
                 {
-                    jv = getTextTranslate("ai.report.txt.title");
+                    statusText = getTextTranslate("ai.report.txt.title");
                 }
                 else if (json.StartsWith("RLF$")) // Label Filter
                 {
-                    jv = getTextTranslate("ai.report.txt.lib_filter");
+                    statusText = getTextTranslate("ai.report.txt.lib_filter");
                     _ = InvokeAsync(() => StateHasChanged());
                 }
                 else if (json.StartsWith("RND$")) // REAPEAT Node
                 {
 
-                    jv = getTextTranslate("ai.report.txt.rapeaceted");
+                    statusText = getTextTranslate("ai.report.txt.rapeaceted");
                     _ = InvokeAsync(() => StateHasChanged());
                 }
                 else if (json.StartsWith("RCL$"))
                 {
-                    jv = getTextTranslate("ai.report.txt.repeaceted_ln");
+                    statusText = getTextTranslate("ai.report.txt.repeaceted_ln");
                     _ = InvokeAsync(() => StateHasChanged());
                 }
                 else if (json.StartsWith("IND$"))
@@ -453,7 +453,7 @@ namespace zalvoTro.Report.Pages
                         _reportModel.Index = _reportModel.Id.Substring(2, 3) + cell;
                     }
                     _reportModel.Index = getTextTranslate("ai.report.txt.index_col" + _reportModel.Index);
-                    ko = getTextTranslate("ai.report.txt.index_zone") + " - " + _reportModel.Index;
+                    ReportJson = getTextTranslate("ai.report.txt.index_zone") + " - " + _reportModel.Index;
 
                     _ = InvokeAsync(() => StateHasChanged());
                 }
@@ -469,8 +469,8 @@ namespace zalvoTro.Report.Pages
                 }
                 else
                 {
-                    if (jv != json)
-                        jv = json;
+                    if (statusText != json)
+                        statusText = json;
 
                     _ = InvokeAsync(() => StateHasChanged());
                 }
@@ -485,7 +485,7 @@ namespace zalvoTro.Report.Pages
             while (_isGlobalUploading == true)
             {
                 _lastSaveDb = currentSettings.Config.LastModification ?? AppHelper.DEFAULT_DATE;
-                var ouput = await LocalLanguageService.TranslateAsync(new List<string>
+                var output = await LocalLanguageService.TranslateAsync(new List<string>
                     {
                         getTextTranslate("ai.report.txt.uploading_file1"),
                         getTextTranslate("ai.report.txt.uploading_file2"),
@@ -494,7 +494,7 @@ namespace zalvoTro.Report.Pages
 
 
 
-                titleService.Start(ouput.ToList());
+                titleService.Start(output.ToList());
                 await titleService.StartTask(1000, null);
                 await InvokeAsync(StateHasChanged);
             }

@@ -25,7 +25,7 @@ public partial class Report_Config : IDisposable
     {
         await ConfigurePluginJsPathResolverAsync();
 
-        string dotnetLibPath = await JS.InvokeAsync<string>(Ji("a", "b", "c", "d"), Ji("j"));
+        string dotnetLibPath = await JS.InvokeAsync<string>(JsName("a", "b", "c", "d"), JsName("j"));
 
         if (string.IsNullOrEmpty(dotnetLibPath))
         {
@@ -77,11 +77,11 @@ public partial class Report_Config : IDisposable
                                                             };
             for (int i = 1; i <= 30; i++)
             {
-                FormatOptions.Add(new FormatOption { Key = $"R{i}", Value = $"{GetCsString("pm_Zeilen_Key_Num")}{Jn("y")}{i}{Jn("z")}{i - 1}{Jn("aa")}" });
+                FormatOptions.Add(new FormatOption { Key = $"R{i}", Value = $"{GetCsString("pm_Zeilen_Key_Num")}{PageText("y")}{i}{PageText("z")}{i - 1}{PageText("aa")}" });
             }
             for (int i = 1; i < 51; i++)
             {
-                FormatOptions.Add(new FormatOption { Key = $"R$1C{i}", Value = $"{GetCsString("pm_Spalten_Key_Num")}{Jn("y")}{(900 + i).ToString()}" });
+                FormatOptions.Add(new FormatOption { Key = $"R$1C{i}", Value = $"{GetCsString("pm_Spalten_Key_Num")}{PageText("y")}{(900 + i).ToString()}" });
             }
         }
         catch (Exception ex)
@@ -113,7 +113,7 @@ public partial class Report_Config : IDisposable
         }
         catch (Exception ex)
         {
-            Console.WriteLine($"{Jn("h")}{ex.Message}");
+            Console.WriteLine($"{PageText("h")}{ex.Message}");
             _selectedUserAnswers = new UserDialogAnswers();
         }
 
@@ -122,20 +122,20 @@ public partial class Report_Config : IDisposable
         {
             // Stationen
             var childListDimPrimary = new List<ReportNode>();
-            foreach (var elementKey in new[] { Jn("o"), Jn("p"), Jn("q"), "Mt", "cs_PC", "cs_CB", "cs_FO", "cs_TN", "cs_Webdesk", "Excel", "Word", "jK_" })
+            foreach (var elementKey in new[] { PageText("o"), PageText("p"), PageText("q"), "Mt", "cs_PC", "cs_CB", "cs_FO", "cs_TN", "cs_Webdesk", "Excel", "Word", "jK_" })
             {
-                ReportNode reportNode = new ReportNode { NodeId = $"{Jn("k")}{elementKey}", Id = elementKey ?? "", Name = GetCsString($"{Jn("cs_serviceUI_")}{elementKey}"), Children = new List<ReportNode>(), ChildrenLoaded = false };
+                ReportNode reportNode = new ReportNode { NodeId = $"{PageText("k")}{elementKey}", Id = elementKey ?? "", Name = GetCsString($"{PageText("cs_serviceUI_")}{elementKey}"), Children = new List<ReportNode>(), ChildrenLoaded = false };
                 childListDimPrimary.Add(reportNode);
             }
-            menus.Add(new ReportNode { NodeId = Jn("l"), Id = "", Name = GetCsString(Jn("m")), Children = childListDimPrimary, ChildrenLoaded = false });
+            menus.Add(new ReportNode { NodeId = PageText("l"), Id = "", Name = GetCsString(PageText("m")), Children = childListDimPrimary, ChildrenLoaded = false });
 
             var childListDimSecli = new List<ReportNode>();
-            foreach (var elementKey in new[] { "kS_Sec", "cs_Case", "cs_Fall", "cs_Proc", "cs_Pro2", "cs_FParty", "EF_FaRef", "EF_FsRef", "pc_", "pc_BA1C", "pc_BAuf", "cs_VaRef", "pc_VaBez", "pc_Vap", Jn("ab"), Jn("ac") })
+            foreach (var elementKey in new[] { "kS_Sec", "cs_Case", "cs_Fall", "cs_Proc", "cs_Pro2", "cs_FParty", "EF_FaRef", "EF_FsRef", "pc_", "pc_BA1C", "pc_BAuf", "cs_VaRef", "pc_VaBez", "pc_Vap", PageText("ab"), PageText("ac") })
             {
-                ReportNode reportNode = new ReportNode { NodeId = $"{Jn("n")}{elementKey}", Id = elementKey ?? "", Name = GetCsString($"{Jn("cs_serviceUI_")}{elementKey}"), Children = new List<ReportNode>(), ChildrenLoaded = false };
+                ReportNode reportNode = new ReportNode { NodeId = $"{PageText("n")}{elementKey}", Id = elementKey ?? "", Name = GetCsString($"{PageText("cs_serviceUI_")}{elementKey}"), Children = new List<ReportNode>(), ChildrenLoaded = false };
                 childListDimSecli.Add(reportNode);
             }
-            menus.Add(new ReportNode { NodeId = Jn("r"), Id = "", Name = GetCsString(Jn("s")), Children = childListDimSecli, ChildrenLoaded = false });
+            menus.Add(new ReportNode { NodeId = PageText("r"), Id = "", Name = GetCsString(PageText("s")), Children = childListDimSecli, ChildrenLoaded = false });
 
             await InvokeAsync(StateHasChanged);
             await LadeExcelAblageAsync();
@@ -148,19 +148,19 @@ public partial class Report_Config : IDisposable
 
     async Task ReportSelectedHandler(ReportNode node)
     {
-        kk = node;
+        selectedReport = node;
         ActiveInformation(true);
-        nodeText = GetCsString(Jn("t"));
+        nodeText = GetCsString(PageText("t"));
 
-        stationLabel = kk.Name;
-        isNewReport = string.IsNullOrEmpty(kk.FileName);
+        stationLabel = selectedReport.Name;
+        isNewReport = string.IsNullOrEmpty(selectedReport.FileName);
 
-        nodeTitle = kk.NodeId.StartsWith(Jn("n"))
-            ? $"{GetCsString(Jn("u"))}{Jn("y")}{kk.ReportId}{Jn("v")}{kk.Name}"
-            : $"{GetCsString(Jn("w"))}{Jn("y")}{kk.ReportId}{Jn("v")}{kk.Name}";
+        nodeTitle = selectedReport.NodeId.StartsWith(PageText("n"))
+            ? $"{GetCsString(PageText("u"))}{PageText("y")}{selectedReport.ReportId}{PageText("v")}{selectedReport.Name}"
+            : $"{GetCsString(PageText("w"))}{PageText("y")}{selectedReport.ReportId}{PageText("v")}{selectedReport.Name}";
 
         _reportDefinitions = new AlriTec.ReportGenerator.ReportDefinitions();
-        lf = null;
+        mappingValidation = null;
 
         Rows = new List<MappingRow>();
         parameterNameList = new List<string>();
@@ -171,9 +171,9 @@ public partial class Report_Config : IDisposable
 
         await InvokeAsync(StateHasChanged);
 
-        await ThRptAsync(kk.NodeId);
+        await LoadReportLayoutAsync(selectedReport.NodeId);
 
-        if (string.IsNullOrEmpty(kk.FileName))
+        if (string.IsNullOrEmpty(selectedReport.FileName))
         {
             if (_reportDefinitions?.Note != null && _reportDefinitions.Note.Any())
             {
@@ -181,17 +181,17 @@ public partial class Report_Config : IDisposable
             }
         }
 
-        if (!string.IsNullOrEmpty(kk.FileName))
+        if (!string.IsNullOrEmpty(selectedReport.FileName))
         {
-            await LoadReportDefinitionAsync(kk);
+            await LoadReportDefinitionAsync(selectedReport);
 
             if (_reportDefinitions?.reportDefinition != null && _reportDefinitions.reportDefinition.Any())
             {
-                lf = ValidateReportDefinitionOnLoad();
+                mappingValidation = ValidateReportDefinitionOnLoad();
 
-                if (lf != null && !lf.IsValid)
+                if (mappingValidation != null && !mappingValidation.IsValid)
                 {
-                    SnackbarRef.Add($"{Jn("x")}{GetCsString("pm_ValidationErrorsFound").Replace("{N}", lf.Errors.Count.ToString())}",
+                    SnackbarRef.Add($"{PageText("x")}{GetCsString("pm_ValidationErrorsFound").Replace("{N}", mappingValidation.Errors.Count.ToString())}",
                    Severity.Warning, cfg => { cfg.ShowCloseIcon = true; cfg.VisibleStateDuration = 10000; },
                    null);
                 }

@@ -19,7 +19,7 @@ public partial class Report_Config : ComponentBase, IDisposable
     {
         c.OpenComponent<MudTreeView<ReportNode>>(0);
         c.AddComponentParameter(1, nameof(MudTreeView<ReportNode>.Hover), true);
-        c.AddComponentParameter(2, nameof(MudTreeView<ReportNode>.SelectedValue), kj);
+        c.AddComponentParameter(2, nameof(MudTreeView<ReportNode>.SelectedValue), selectedTreeNode);
         c.AddComponentParameter(
             3,
             nameof(MudTreeView<ReportNode>.SelectedValueChanged),
@@ -34,16 +34,16 @@ public partial class Report_Config : ComponentBase, IDisposable
 
     private RenderFragment RenderRightPanel() => c =>
     {
-        if (kj?.Children?.Any() == true)
+        if (selectedTreeNode?.Children?.Any() == true)
         {
             c.OpenComponent<MudPaper>(0);
             c.AddComponentParameter(1, nameof(MudPaper.Class), Classes.Background.SurfaceVariant);
             c.AddAttribute(2, nameof(MudPaper.ChildContent), (RenderFragment)(cc =>
             {
                 cc.OpenElement(0, "b");
-                cc.AddContent(1, kj.Id);
+                cc.AddContent(1, selectedTreeNode.Id);
                 cc.AddContent(2, " - ");
-                cc.AddContent(3, kj.Name);
+                cc.AddContent(3, selectedTreeNode.Name);
                 cc.CloseElement();
                 cc.AddMarkupContent(4, "<br />");
                 cc.OpenComponent<MudList<ReportNode>>(5);
@@ -116,10 +116,10 @@ public partial class Report_Config : ComponentBase, IDisposable
                     }));
                     cc2.CloseComponent();
 
-                    foreach (var gi in kj.Children.Where(c => c.Generator == kj.Id))
+                    foreach (var gi in selectedTreeNode.Children.Where(c => c.Generator == selectedTreeNode.Id))
                     {
                         var mappingInfo = _reports
-                            .Where(c => c.Generator == kj.Id) // Must be same Generator
+                            .Where(c => c.Generator == selectedTreeNode.Id) // Must be same Generator
                             .SelectMany(c => c.Files) // Only Reports
                             .FirstOrDefault(c => c.Id == gi.NodeId);
 
@@ -232,7 +232,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             cc.OpenComponent<MudMenuItem>(11);
             cc.AddComponentParameter(12, nameof(MudMenuItem.Icon), "");
             cc.AddComponentParameter(13, nameof(MudMenuItem.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => OnDownloadCustomizedMappingAsync()));
-            cc.AddComponentParameter(14, nameof(MudMenuItem.Disabled), kk == null);
+            cc.AddComponentParameter(14, nameof(MudMenuItem.Disabled), selectedReport == null);
             cc.AddAttribute(15, nameof(MudMenuItem.ChildContent), (RenderFragment)(ccc => ccc.AddContent(0, Lang(nameof(ReportGenerator.ReportGenerator_Report_Download_Custom)))));
             cc.CloseComponent();
 
@@ -266,7 +266,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             cc.AddComponentParameter(10, nameof(MudIconButton.Color), Color.Info);
             cc.AddComponentParameter(11, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => 
             {
-                kx = !kx;
+                helpDrawerOpen = !helpDrawerOpen;
             }));
             cc.AddComponentParameter(12, "title", Lang(nameof(ReportGenerator.ReportGenerator_Action_Manual)));
             cc.CloseComponent();
@@ -274,7 +274,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             cc.OpenComponent<MudIconButton>(13);
             cc.AddComponentParameter(14, nameof(MudIconButton.Icon), Icons.Material.Filled.Palette);
             cc.AddComponentParameter(15, nameof(MudIconButton.Variant), Variant.Outlined);
-            cc.AddComponentParameter(16, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => kw = !kw));
+            cc.AddComponentParameter(16, nameof(MudIconButton.OnClick), EventCallback.Factory.Create<MouseEventArgs>(this, () => cellsDrawerOpen = !cellsDrawerOpen));
             cc.AddComponentParameter(17, "title", Localize(LanguageKeys.cp_title));
             cc.CloseComponent();
 
@@ -297,7 +297,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         c.AddAttribute(2, nameof(MudExpansionPanels.ChildContent), (RenderFragment)(cc =>
         {
             cc.OpenComponent<MudExpansionPanel>(0);
-            cc.AddComponentParameter(1, nameof(MudExpansionPanel.Text), jw);
+            cc.AddComponentParameter(1, nameof(MudExpansionPanel.Text), selectedReportTitle);
             cc.AddComponentParameter(2, nameof(MudExpansionPanel.Expanded), true);
             cc.AddAttribute(3, nameof(MudExpansionPanel.ChildContent), (RenderFragment)(ccc =>
             {            
@@ -324,7 +324,7 @@ public partial class Report_Config : ComponentBase, IDisposable
                                 c.OpenComponent<ReportAbsoluteLayout>(4);
                                 c.AddComponentParameter(5, nameof(ReportAbsoluteLayout.ReportDefinitions), _reportDefinitions);
                                 c.AddComponentParameter(6, nameof(ReportAbsoluteLayout.Anchors), Masked());
-                                c.AddComponentParameter(7, nameof(ReportAbsoluteLayout.Selected), km);
+                                c.AddComponentParameter(7, nameof(ReportAbsoluteLayout.Selected), selectedCell);
                                 c.AddComponentParameter(8, nameof(ReportAbsoluteLayout.SelectedChanged), EventCallback.Factory.Create<string>(this, value => 
                                 {
                                     ToggleCell(value);
@@ -372,8 +372,8 @@ public partial class Report_Config : ComponentBase, IDisposable
                                     t.AddComponentParameter(9, nameof(MudTextField<string>.AdornmentIcon), Icons.Material.Filled.Search);
                                     t.AddComponentParameter(10, nameof(MudTextField<string>.IconSize), Size.Medium);
                                     t.AddComponentParameter(11, nameof(MudTextField<string>.Class), "email-search");
-                                    t.AddComponentParameter(12, nameof(MudTextField<string>.Value), kf);
-                                    t.AddComponentParameter(13, nameof(MudTextField<string>.ValueChanged), EventCallback.Factory.Create<string>(this, (v) => kf = v));
+                                    t.AddComponentParameter(12, nameof(MudTextField<string>.Value), definitionFilter);
+                                    t.AddComponentParameter(13, nameof(MudTextField<string>.ValueChanged), EventCallback.Factory.Create<string>(this, (v) => definitionFilter = v));
                                     t.CloseComponent();
                                 }));
                                 c.AddAttribute(10, nameof(MudTable<ReportDefinition>.HeaderContent), (RenderFragment)(c =>

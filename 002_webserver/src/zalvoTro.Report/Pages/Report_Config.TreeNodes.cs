@@ -12,22 +12,22 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.JSInterop;
 using static AlriTec.ReportGenerator;
 
-using static што;
+using static ReportConfigStrings;
 
 
 public partial class Report_Config : ComponentBase
 {
     async Task OnNodeSelected(ReportNode node)
     {
-        Console.WriteLine(zt.bm + node.NodeId + zt.bo + node.Name + zt.chf + node.ParentId + zt.chi);
+        Console.WriteLine(TreeStrings.NodeSelected + node.NodeId + TreeStrings.Space + node.Name + TreeStrings.ParentStart + node.ParentId + TreeStrings.ParentEnd);
 
-        if (node.NodeId.Equals(zt.bd) || node.NodeId.Equals(zt.cz))
+        if (node.NodeId.Equals(TreeStrings.DataSetsRootId) || node.NodeId.Equals(TreeStrings.AllReportsRootId))
         {
             return;
         }
 
-        this._selectedNode = this.kj = node;
-        this.kk = null;
+        this._selectedNode = this.selectedTreeNode = node;
+        this.selectedReport = null;
 
         if (node.ChildrenLoaded)
         {
@@ -36,10 +36,10 @@ public partial class Report_Config : ComponentBase
         }
 
         this.winOpen(true);
-        jv = Translate(zt.cv);
+        statusText = Translate(TreeStrings.LoadingKey);
         await this.InvokeAsync(this.StateHasChanged);
 
-        if (node.NodeId.StartsWith(zt.ct) || node.NodeId.StartsWith(zt.cw))
+        if (node.NodeId.StartsWith(TreeStrings.HashPrefix) || node.NodeId.StartsWith(TreeStrings.TildePrefix))
         {
             node = this.GetNode(menus, node.ParentId);
         }
@@ -135,7 +135,7 @@ public partial class Report_Config : ComponentBase
 
         node.ChildrenLoaded = true;
         this.winOpen(false);
-        jv = xxx();
+        statusText = NoStatusText();
         await this.InvokeAsync(this.StateHasChanged);
 
     }
@@ -143,7 +143,7 @@ public partial class Report_Config : ComponentBase
 
     async Task OpenMapInFile()
     {
-        string filePath = Path.Combine(AppHelper.PluginPath, _ir);
+        string filePath = Path.Combine(AppHelper.PluginPath, RegistryFile);
 
         try
         {
@@ -152,11 +152,11 @@ public partial class Report_Config : ComponentBase
             if (bytes != null && bytes.Length > 0)
             {
                 string base64 = Convert.ToBase64String(bytes);
-                await JSRuntime.InvokeVoidAsync(_ml, base64, _gb);
+                await JSRuntime.InvokeVoidAsync(DownloadBase64Function, base64, RegistryDownloadName);
             }
             else
             {
-                SnackbarRef.Add(this.Translate(_z.л), Severity.Warning);
+                SnackbarRef.Add(this.Translate(TextKeys.NoFile), Severity.Warning);
             }
         }
         catch (Exception ex)
@@ -170,7 +170,7 @@ public partial class Report_Config : ComponentBase
     {
         try
         {
-            await JSRuntime.InvokeVoidAsync(_mk);
+            await JSRuntime.InvokeVoidAsync(OpenFileFunction);
         }
         catch
         {
@@ -202,7 +202,7 @@ public partial class Report_Config : ComponentBase
 
     async Task ResetAnswers()
     {
-        if (await DialogService.ShowMessageBox(this.Translate(_z.угффи), (MarkupString)this.Translate(_z.уЎггшш), this.Translate(_z.ЮП), this.Translate(_z.ҐП), null, new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Large }) == true)
+        if (await DialogService.ShowMessageBox(this.Translate(TextKeys.ResetAnswersTitle), (MarkupString)this.Translate(TextKeys.ResetAnswersQuestion), this.Translate(TextKeys.Yes), this.Translate(TextKeys.No), null, new DialogOptions { CloseButton = false, MaxWidth = MaxWidth.Large }) == true)
         {
             foreach (var dialog in _reportModel.Dialog)
             {
@@ -213,7 +213,7 @@ public partial class Report_Config : ComponentBase
             }
 
             await this.InvokeAsync(this.StateHasChanged);
-            SnackbarRef.Add(this.Translate(_z.три), Severity.Info);
+            SnackbarRef.Add(this.Translate(TextKeys.ResetAnswersDone), Severity.Info);
         }
     }
 }

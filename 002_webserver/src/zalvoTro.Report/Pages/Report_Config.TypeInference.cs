@@ -4,13 +4,12 @@ using MudBlazor;
 
 namespace zalvoTro.Report.Pages;
 
-// Razor's type-inference helpers of the help drawer's list (Report.Config F4 Panel3List): a MudListItem<T> with its
-// value, icon and content.
+// Razor's type-inference helper of the help drawer's list (Panel3List): a MudListItem<T> with its value, icon and content.
 public partial class Report_Config
 {
-private static class 쟊
+private static class TypeInference
 {
-    private static void ListItem<T>(RenderTreeBuilder builder, int seq, T value, int seq1, string icon, int seq2, RenderFragment content)
+    public static void CreateMudListItem<T>(RenderTreeBuilder builder, int seq, T value, int seq1, string icon, int seq2, RenderFragment content)
     {
         builder.OpenComponent<MudListItem<T>>(seq);
         builder.AddComponentParameter(seq, nameof(MudListItem<T>.Value), value);
@@ -18,12 +17,5 @@ private static class 쟊
         builder.AddAttribute(seq2, nameof(MudListItem<T>.ChildContent), content);
         builder.CloseComponent();
     }
-
-    public static void 잿<T>(RenderTreeBuilder b, int s, T v, int s1, string i, int s2, RenderFragment c) => ListItem(b, s, v, s1, i, s2, c);
-    public static void 쟴<T>(RenderTreeBuilder b, int s, T v, int s1, string i, int s2, RenderFragment c) => ListItem(b, s, v, s1, i, s2, c);
-    public static void 잕<T>(RenderTreeBuilder b, int s, T v, int s1, string i, int s2, RenderFragment c) => ListItem(b, s, v, s1, i, s2, c);
-    public static void jl<T>(RenderTreeBuilder b, int s, T v, int s1, string i, int s2, RenderFragment c) => ListItem(b, s, v, s1, i, s2, c);
-    public static void 자<T>(RenderTreeBuilder b, int s, T v, int s1, string i, int s2, RenderFragment c) => ListItem(b, s, v, s1, i, s2, c);
-    public static void 쟫<T>(RenderTreeBuilder b, int s, T v, int s1, string i, int s2, RenderFragment c) => ListItem(b, s, v, s1, i, s2, c);
 }
 }

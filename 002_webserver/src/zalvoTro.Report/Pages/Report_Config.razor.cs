@@ -173,7 +173,7 @@ namespace zalvoTro.Report.Pages
                 targetRow.Title = correction.NewTitle;
             }
 
-            lf = ValidateMappingData();
+            mappingValidation = ValidateMappingData();
             StateHasChanged();
             SnackbarRef.Add(Translate(ho.쟴잕()).Replace(ho.쟴쟊(), corrections.Count.ToString()), Severity.Success);
         }
@@ -199,9 +199,9 @@ namespace zalvoTro.Report.Pages
 
         private void RenderSelectedReportTitle(RenderTreeBuilder builder)
         {
-            builder.AddContent(11, kk.ReportId);
+            builder.AddContent(11, selectedReport.ReportId);
             builder.AddContent(12, ho.쟴쟍());
-            builder.AddContent(13, kk.Name);
+            builder.AddContent(13, selectedReport.Name);
         }
 
         private void RenderHeaderActions(RenderTreeBuilder builder)
@@ -218,7 +218,7 @@ namespace zalvoTro.Report.Pages
             builder.AddComponentParameter(28, ho.쟑(), ho.쟴임());
             builder.AddComponentParameter(29, ho.읺(), Variant.Outlined);
             builder.AddComponentParameter(30, ho.쟫(), Color.Info);
-            builder.AddComponentParameter(31, ho.쟱(), EventCallback.Factory.Create<MouseEventArgs>(this, new Action(ToggleTreeExpanded)));
+            builder.AddComponentParameter(31, ho.쟱(), EventCallback.Factory.Create<MouseEventArgs>(this, new Action(ToggleHelpDrawer)));
             builder.AddComponentParameter(32, ho.쟴쟎(), Translate(ho.쟴쟤()));
             builder.CloseComponent();
         }
@@ -228,9 +228,9 @@ namespace zalvoTro.Report.Pages
             builder.AddContent(25, Translate(ho.쟴쟯()));
         }
 
-        private void ToggleTreeExpanded()
+        private void ToggleHelpDrawer()
         {
-            kx = !kx;
+            helpDrawerOpen = !helpDrawerOpen;
         }
         #endregion
 
