@@ -5,8 +5,8 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Components;
 
-// The dialog-answer editor of the report configuration page: the page's dialog (dialogReport), its locked and date
-// questions and their handlers (internal/_/___/Report_Config.razor.cs) under the names this markup uses.
+// The dialog-answer editor of the report configuration page: the page's dialog (DialogReport), its locked and date
+// questions and their handlers (Report_Config.RowsAndQuestions.cs) under the names this markup uses.
 public partial class ReportDialogAnswers : IDisposable
 {
     [Parameter] public Report_Config Page { get; set; } = default!;

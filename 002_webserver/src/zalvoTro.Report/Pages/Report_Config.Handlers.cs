@@ -12,12 +12,12 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Pages;
 
-// Handlers the render pieces call and no fragment writes; each leads to the fragment that does the work.
+// Handlers the render methods call; each leads to the method that does the work.
 public partial class Report_Config
 {
     private readonly TitleService titleService = new();
 
-    // ---- start-up (OnInitializedAsync, F14): the names of its JavaScript check and tree roots
+    // ---- start-up (OnInitializedAsync): the names of its JavaScript check and tree roots
     private static readonly Dictionary<string, string> JsNames = new()
     {
         ["a"] = "reportConfig", ["b"] = ".", ["c"] = "library", ["d"] = "Path", ["j"] = "zalvoTro.Plugins",
@@ -43,7 +43,7 @@ public partial class Report_Config
     // come from the ERP when a folder is opened (OnNodeSelected)
     private Task LadeExcelAblageAsync() => Task.CompletedTask;
 
-    // ---- tree (F2 RenderGeneratorTree): a report opens its layout, a folder loads its children (F12 OnNodeSelected)
+    // ---- tree (RenderGeneratorTree): a report opens its layout, a folder loads its children (OnNodeSelected)
     private async Task OnSelectGeneratorAsync(ReportNode node)
     {
         if (node == null)
@@ -69,7 +69,7 @@ public partial class Report_Config
 
     private bool IsGeneratorMenuDisabled() => selectedReport == null;
 
-    // ---- export and import (F21 OnApply, F21 export-all, F12 file picker, F13 import)
+    // ---- export and import (OnApply, ExportAllMappingsAsync, the file picker, OnMappingFileSelected)
     private Task OnMappingDownloadAsync() => OnApply();
     private Task OnDownloadCustomizedMappingAsync() => ExportAllMappingsAsync();
     private Task OnUploadMappingAsync() => JSRuntime.InvokeVoidAsync("reportConfig.openFile", "report-config-import").AsTask();
@@ -81,7 +81,7 @@ public partial class Report_Config
         await HandleSubmitAsync();
     }
 
-    // ---- the dialog-answer editor (R1, ReportDialogAnswers)
+    // ---- the dialog-answer editor (ReportDialogAnswers)
     private Task OnEditClick() => EditNodeAsync(selectedReport);
 
     private async Task EditNodeAsync(ReportNode? node)
@@ -100,7 +100,8 @@ public partial class Report_Config
         dialogEditorOpen = true;
     }
 
-    // ---- mapping: sample run and generation (F15 RunReportParallel, F6 GenerovatMapovani), re-sync (F6), validation (F18, F11)
+    // ---- mapping: sample run and generation (RunReportParallel, GenerovatMapovani), re-sync (AktualizovatMapovaniZeSablony),
+    // validation (ValidateMappingData, ShowMappingValidationDialog)
     private async Task RunMappingAsync()
     {
         if (selectedReport != null && _reportModel.Id != selectedReport.NodeId)
@@ -135,7 +136,7 @@ public partial class Report_Config
         return Task.CompletedTask;
     }
 
-    // the report's questions from the ERP for the page's dialog model (F21 OnNext), in a session of the page
+    // the report's questions from the ERP for the page's dialog model (OnNext), in a session of the page
     private async Task LoadReportDialogs()
     {
         await EnsureSessionAsync();
@@ -158,7 +159,7 @@ public partial class Report_Config
         selectedReport = node;
     }
 
-    // F7 DialogAccessValue: the first field of the data set the dialog asks for
+    // DialogAccessValue: the first field of the data set the dialog asks for
     private ReportSettingsModalReader ReportSettingsModal { get; } = new();
 
     private sealed class ReportSettingsModalReader
@@ -179,7 +180,7 @@ public partial class Report_Config
     }
 }
 
-// The resource names the F2 render pieces pass to Lang (nameof).
+// The resource names the tree and layout render methods pass to Lang (nameof).
 public static class ReportGeneratorText
 {
     public const string ReportGenerator_Action_Manual = "", ReportGenerator_Action_Search = "", ReportGenerator_Report_Actions = "",
@@ -189,7 +190,7 @@ public static class ReportGeneratorText
         ReportGenerator_Report_Tab_Definition = "", ReportGenerator_Report_Tab_Layout = "", ReportGenerator_Report_Template = "";
 }
 
-// String keys of the ReportConfig fragment (plugin-report/src/Plugin.Report/Pages/ReportConfig.razor.cs).
+// String keys of the tree's node handler (OnNodeSelected, Report_Config.TreeNodes.cs).
 public static class ReportConfigStrings
 {
     public static class TreeStrings
@@ -199,7 +200,7 @@ public static class ReportConfigStrings
     }
 }
 
-// The dialog-answer editor's names (ReportDialogAnswers.razor) for the handlers of internal/_/___/Report_Config.razor.cs.
+// The dialog-answer editor's names (ReportDialogAnswers.razor) for the handlers of Report_Config.RowsAndQuestions.cs.
 public partial class Report_Config
 {
     internal string UpdateFrom = string.Empty;
@@ -216,7 +217,7 @@ public partial class Report_Config
     internal void setDate(DateTime? date) => ActionDate = date;
     internal bool isMenuDisabled() => selectedReport == null;
 
-    // lock: the answers of the questions marked locked are stored with the mapping (F15 PostReport)
+    // lock: the answers of the questions marked locked are stored with the mapping (PostReport)
     internal Task handleLockAnswers() => PostReport();
 
     internal Task handleUnlockAnswers()
@@ -228,7 +229,7 @@ public partial class Report_Config
         return InvokeAsync(StateHasChanged);
     }
 
-    // the report's questions from the ERP (F21 OnNext)
+    // the report's questions from the ERP (OnNext)
     internal async Task handleCreateLockedDialogs()
     {
         await EnsureSessionAsync();

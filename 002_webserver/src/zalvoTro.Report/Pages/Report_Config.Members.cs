@@ -13,10 +13,10 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Pages;
 
-// The members the fragments call but none of them declares: one declaration each, other names pointing at it.
+// Members the page's methods share: one declaration each, and the other names they are called by, each pointing at it.
 public partial class Report_Config
 {
-    // ---- flags: cellsDrawerOpen drawer 1 (cells and colours), helpDrawerOpen help drawer, dialogEditorOpen dialog-answer editor; one busy flag, one status text
+    // ---- open drawers and dialog; one busy flag, one status text
     private bool cellsDrawerOpen;
     private bool helpDrawerOpen;
     private bool dialogEditorOpen;
@@ -27,12 +27,12 @@ public partial class Report_Config
     private void ZobrazitProgres(bool value) => SetLoading(value);
     private void ActiveInformation(bool value) => SetLoading(value);
     private string NoStatusText() => string.Empty;
-    // dialogLoaded: dialog loaded, AnswersLocked: dialog answers locked, CreatingDialog: dialog being created (R1 and ResetDialogState)
+    // the report's dialog: loaded, its answers locked, being created (the dialog-answer editor and ResetDialogState)
     private bool dialogLoaded;
     internal bool AnswersLocked;
     internal bool CreatingDialog;
 
-    // ---- Magic values and buffer size from the settings (written by OnInitializedAsync, read under older names)
+    // ---- Magic values and buffer size from the settings (written by OnInitializedAsync)
     private int MyBreakAfterPage;
     private int MyCandidateStartPart;
     private int MyCandidateEndPart;
@@ -71,7 +71,7 @@ public partial class Report_Config
     private Dictionary<string, string> _defaultAnswers => _reportModel.Dialog?.ToDictionary(d => d.Question, d => d.Answer) ?? new();
     private ReportNode currentReportHeader = new();
 
-    // ---- questions the user locks (dialogNotLocked), unlocks (dialogUnLock) and forces open (dialogLockForce)
+    // ---- questions the user unlocks (dialogUnLock) and forces open (dialogLockForce)
     private HashSet<string> dialogUnLock = new();
     private HashSet<string> dialogLockForce = new();
     private bool IsAnswerLocked(string question) => IsQuestionLocked(question);
@@ -111,7 +111,7 @@ public partial class Report_Config
     private object? _excel;
     private int _action_number;
 
-    // ---- localisation keys and texts of the import (OnMappingFileSelected) and the other fragments
+    // ---- localisation keys and texts of the import (OnMappingFileSelected) and the other handlers
     private const string mappingKey = "ReportConfigMapping", metaKey = "SelectedFile", fileKey = "File", fileNameKey = "FileName",
         fileNamePlaceholder = "{FILE}", errorCountPlaceholder = "{N}";
     private string translatedReportNotLocatedError => Translate("ReportConfig.Import.NoReport");
@@ -180,7 +180,7 @@ public partial class Report_Config
     private bool IsSameFile(string? rowFile, string? definitionFile) => !string.IsNullOrEmpty(rowFile) && string.Equals(rowFile, definitionFile, StringComparison.OrdinalIgnoreCase);
     private Task RemoveRegistryEntry(ReportNode node, string fileName) => DeleteMapConfig(fileName, node);
 
-    // the names of the page's markup (report.config/Pages/Report_Config.razor) for the mapping rows' handlers
+    // the names of the page's markup (Report_Config.razor) for the mapping rows' handlers
     private Task OnCellChanged(MappingRow row, string cell) => SelectMappingCellAsync(cell, row);
     private void MoveUp(MappingRow row) => MoveRowUp(row);
     private void MoveDown(MappingRow row) => MoveRowDown(row);
@@ -212,7 +212,7 @@ public partial class Report_Config
         Translate("ReportConfig.Cell.Replace.Question").Replace("{CELL}", cell), Translate("ReportConfig.Yes"), Translate("ReportConfig.No")) == true;
 }
 
-// The options of the markup's generator toolbar (F22).
+// The options of the markup's generator toolbar.
 public class ReportGeneratorOptions
 {
     public bool BoldHeaders { get; set; }
@@ -220,7 +220,7 @@ public class ReportGeneratorOptions
     public string UseDefault { get; set; } = "First";
 }
 
-// String keys of the fragments that name them through a class.
+// String keys that the page names through a class.
 public static class LanguageKeys
 {
     public const string Available_Cells = "Available_Cells", Colors_Code_KD3_Cells = "Colors_Code_KD3_Cells", Config_Instructions = "Config_Instructions",

@@ -12,10 +12,10 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Pages;
 
-// The render root (the page's markup, report.config/Pages/Report_Config.razor, renders it first): the decompiled pieces
-// in their sequence order (title and header 3-32, the tree, tabs, definition and mapping tables 33-621 from the
-// hand-written pieces, mapping editor, templates, loading 622-898, drawer 922-1012, help drawer 1013-1208), then the
-// dialog-answer editor and the file inputs (import, Excel definitions, restore).
+// The render root (the page's markup, Report_Config.razor, renders it first): the render methods in their sequence
+// order (title and header 3-32, the tree, tabs, definition and mapping tables 33-621, mapping editor, templates,
+// loading 622-898, drawer 922-1012, help drawer 1013-1208), then the dialog-answer editor and the file inputs
+// (import, Excel definitions, restore).
 public partial class Report_Config
 {
     private void RenderRoot(RenderTreeBuilder builder)
@@ -121,7 +121,7 @@ public partial class Report_Config
         builder.CloseRegion();
     }
 
-    // ---- pieces the render methods call and no fragment has
+    // ---- the tree items, mapping rows, chips and buttons the render methods call
     private RenderFragment RenderTreeItem(ReportNode node) => b =>
     {
         b.OpenComponent<MudTreeViewItem<ReportNode>>(0);

@@ -12,11 +12,11 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Pages;
 
-// Root of the report configuration page: the render root, the one declaration of each piece of state that
-// the fragments share, and the other names under which the fragments use it (each points at the one).
+// The report configuration page's shared state: one declaration of each piece, and the other names it is used
+// under (each points at the one).
 public partial class Report_Config
 {
-    // ---- localisation: every helper goes through LocalLanguageService (getTextTranslate, F1)
+    // ---- localisation: every helper goes through LocalLanguageService (getTextTranslate)
     internal string Translate(string key) => getTextTranslate(key);
     private string Localize(string key) => getTextTranslate(key);
     private string Lang(string key) => getTextTranslate(key);
@@ -26,9 +26,9 @@ public partial class Report_Config
     private string GetCsString(string key) => getTextTranslate(key);
 
     // ---- tree, selection
-    // F17: a root whose children are the folders of both tree roots (the folders hold the mapped reports)
+    // a root whose children are the folders of both tree roots (the folders hold the mapped reports)
     private ReportNode reportTree => new() { Children = menus.SelectMany(root => root.Children).ToList() };
-    // selectedTreeNode: the node selected in the tree; selectedFolder: the generator (folder) of the selected report; selectedReport: the selected report
+    // the node selected in the tree, the generator (folder) of the selected report, the selected report
     private ReportNode? selectedTreeNode;
     private ReportNode? selectedFolder;
     private ReportNode? selectedReport;
@@ -38,7 +38,7 @@ public partial class Report_Config
 
     // ---- dialog answers: the report's dialog (DialogReport), locked answers, question sets
     internal ReportModel DialogReport { get => _reportModel; set => _reportModel = value; }
-    // lockedQuestions: locked questions, dateQuestions: fixed (date) questions, mappingDateQuestions: the mapping's date-format questions
+    // locked questions, date questions, the mapping's date-format questions, the mapping's note
     private HashSet<string> lockedQuestions = new();
     private HashSet<string> dateQuestions = new();
     private HashSet<string> mappingDateQuestions = new();

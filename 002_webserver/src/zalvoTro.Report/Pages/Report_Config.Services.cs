@@ -3,7 +3,7 @@ using System.Text.Json;
 
 namespace zalvoTro.Report.Pages;
 
-// What the F1 fragment reads a browser file with.
+// What the Excel definitions import (HandleSubmitAsync) reads a browser file with.
 public static class ReportConfigServiceExtensions
 {
     // the browser file's stream read into memory (ClosedXML reads synchronously and seeks)
@@ -16,7 +16,7 @@ public static class ReportConfigServiceExtensions
     }
 }
 
-// Packages of the Excel designer the F1 fragment names: a Brotli/base64 payload reader; the rest do nothing here.
+// Packages of the Excel designer the session handlers name: a Brotli/base64 payload reader; the rest do nothing here.
 internal static class PackageEngine
 {
     public static object Create(string name) => name;
@@ -27,7 +27,7 @@ internal static class PackageEngine
     public static Task GenerationExcelTemplate(string apiUrl) => Task.CompletedTask;
 }
 
-// The title ticker of the upload progress (F1 Start/End).
+// The title ticker of the upload progress (Start/End).
 internal sealed class TitleService
 {
     private List<string> titles = new();
