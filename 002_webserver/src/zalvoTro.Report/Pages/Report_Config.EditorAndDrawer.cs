@@ -149,7 +149,7 @@ public partial class Report_Config
         builder.CloseElement();
         builder.AddMarkupContent(814, "\n");
         builder.OpenComponent<MudTable<ReportRawFormat>>(815);
-        builder.AddComponentParameter(816, nameof(MudTable<ReportRawFormat>.Items), (IEnumerable<ReportRawFormat>)rawFormats);
+        builder.AddComponentParameter(816, nameof(MudTable<ReportRawFormat>.Items), rawFormats);
         builder.AddComponentParameter(817, nameof(MudTable<ReportRawFormat>.Hover), currentSettings.Config.GridHover);
         builder.AddComponentParameter(818, nameof(MudTable<ReportRawFormat>.Dense), currentSettings.Config.GridDense);
         builder.AddComponentParameter(819, nameof(MudTable<ReportRawFormat>.Bordered), currentSettings.Config.GridBordered);

@@ -210,9 +210,7 @@ public partial class Report_Config
 
             ReportGenerator reportGenerator = new ReportGenerator(Socket);
             reportGenerator.Callback += this.OnAlriTecProcessCallback;
-            ReportDefinitions reportDefinitionTemp = await reportGenerator.GetReportLayoutAsync(data, this.MyBufferRecordSize, this.LocalLanguageService.languagePrefix).ConfigureAwait(true);
-
-            this._reportDefinitions = reportDefinitionTemp;
+            this._reportDefinitions = await reportGenerator.GetReportLayoutAsync(data, this.MyBufferRecordSize, this.LocalLanguageService.languagePrefix).ConfigureAwait(true);
 
             this.DeleteSession(this._sessioninfo);
             this.SetLoading(false);

@@ -87,7 +87,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.CloseComponent();
 
         b.OpenComponent<MudTable<MappingRow>>(8);
-        b.AddComponentParameter(9, "Items", (IEnumerable<MappingRow>)mMappingRows);
+        b.AddComponentParameter(9, "Items", mMappingRows);
         b.AddComponentParameter(10, "Hover", mSettings.Config.GridHover);
         b.AddComponentParameter(11, "Dense", mSettings.Config.GridDense);
         b.AddComponentParameter(12, "Bordered", mSettings.Config.GridBordered);
@@ -104,14 +104,14 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.OpenComponent<MudTextField<string>>(19);
         b.AddComponentParameter(20, "Label", Translate(""));
         b.AddComponentParameter(21, "Value", mSqlParamsInput);
-        b.AddComponentParameter(22, "ValueChanged", EventCallback.Factory.Create<string>(this, (Action<string>)(v => mSqlParamsInput = v)));
+        b.AddComponentParameter(22, "ValueChanged", EventCallback.Factory.Create<string>(this, v => mSqlParamsInput = v));
         b.CloseComponent();
 
         b.OpenComponent<MudButton>(23);
         b.AddComponentParameter(24, "StartIcon", "");
         b.AddComponentParameter(25, "Variant", Variant.Filled);
         b.AddComponentParameter(26, "Color", Color.Primary);
-        b.AddComponentParameter(27, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(RunMappingAsync)));
+        b.AddComponentParameter(27, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, RunMappingAsync));
         b.AddComponentParameter(28, "Disabled", mBusy);
         b.AddAttribute(29, "ChildContent", (RenderFragment)RenderRunButtonContent);
         b.CloseComponent();
@@ -120,7 +120,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.AddComponentParameter(31, "StartIcon", "");
         b.AddComponentParameter(32, "Variant", Variant.Filled);
         b.AddComponentParameter(33, "Color", Color.Warning);
-        b.AddComponentParameter(34, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => ResetMappingAsync(selectedReport))));
+        b.AddComponentParameter(34, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => ResetMappingAsync(selectedReport)));
         b.AddAttribute(35, "ChildContent", (RenderFragment)RenderResetButtonContent);
         b.CloseComponent();
 
@@ -128,7 +128,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.AddComponentParameter(37, "StartIcon", "");
         b.AddComponentParameter(38, "Color", Color.Error);
         b.AddComponentParameter(39, "Variant", Variant.Filled);
-        b.AddComponentParameter(40, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(ClearMappingAsync)));
+        b.AddComponentParameter(40, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, ClearMappingAsync));
         b.AddAttribute(41, "ChildContent", (RenderFragment)RenderClearButtonContent);
         b.CloseComponent();
 
@@ -164,7 +164,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             s.AddComponentParameter(2, "Color", Color.Primary);
             s.AddComponentParameter(3, "Variant", Variant.Filled);
             s.AddComponentParameter(4, "Size", Size.Small);
-            s.AddComponentParameter(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(RevalidateMappingAsync)));
+            s.AddComponentParameter(5, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, RevalidateMappingAsync));
             s.AddAttribute(6, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
             s.CloseComponent();
 
@@ -173,7 +173,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             s.AddComponentParameter(9, "Color", Color.Secondary);
             s.AddComponentParameter(10, "Variant", Variant.Filled);
             s.AddComponentParameter(11, "Size", Size.Small);
-            s.AddComponentParameter(12, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(DismissValidationAsync)));
+            s.AddComponentParameter(12, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, DismissValidationAsync));
             s.AddAttribute(13, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
             s.CloseComponent();
         }));
@@ -186,7 +186,7 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.AddComponentParameter(1, "StartIcon", "");
         b.AddComponentParameter(2, "Variant", Variant.Filled);
         b.AddComponentParameter(3, "Color", Color.Primary);
-        b.AddComponentParameter(4, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(RefreshMappingRows)));
+        b.AddComponentParameter(4, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, RefreshMappingRows));
         b.AddAttribute(5, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
         b.CloseComponent();
 
@@ -194,12 +194,12 @@ public partial class Report_Config : ComponentBase, IDisposable
         b.AddComponentParameter(7, "StartIcon", "");
         b.AddComponentParameter(8, "Variant", Variant.Filled);
         b.AddComponentParameter(9, "Color", Color.Tertiary);
-        b.AddComponentParameter(10, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => EditNodeAsync(mSelectedNode))));
+        b.AddComponentParameter(10, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => EditNodeAsync(mSelectedNode)));
         b.AddAttribute(11, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
         b.CloseComponent();
 
         b.OpenComponent<MudBadge>(12);
-        b.AddComponentParameter(13, "Content", (object)(mLockedAnswers.Count + mUnlockedWhich.Count));
+        b.AddComponentParameter(13, "Content", mLockedAnswers.Count + mUnlockedWhich.Count);
         b.AddComponentParameter(14, "Color", Color.Warning);
         b.AddComponentParameter(15, "Overlap", true);
         b.AddComponentParameter(16, "Visible", mLockedAnswers.Count > 0 || mUnlockedWhich.Count > 0);
@@ -210,7 +210,7 @@ public partial class Report_Config : ComponentBase, IDisposable
             g.AddComponentParameter(1, "StartIcon", "");
             g.AddComponentParameter(2, "Variant", Variant.Filled);
             g.AddComponentParameter(3, "Color", Color.Warning);
-            g.AddComponentParameter(4, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => OpenLockDialogAsync(mSelectedNode))));
+            g.AddComponentParameter(4, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OpenLockDialogAsync(mSelectedNode)));
             g.AddAttribute(5, "ChildContent", (RenderFragment)(t => t.AddContent(0, Translate(""))));
             g.CloseComponent();
         }));

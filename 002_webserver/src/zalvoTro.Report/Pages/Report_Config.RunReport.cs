@@ -94,7 +94,6 @@ public partial class Report_Config
         _reportModel.Dialog = _reportModel.Dialog;
         var reportJson = JsonSerializer.Serialize(_reportModel);
 
-        var _httpClient = AppPluginService.ApiHttpClient;
         _sessioninfo = new SessionDto();
         
         var mappingConfig = new MappingConfig() {

@@ -33,9 +33,7 @@ public partial class Report_Config : IDisposable
             return;
         }
 
-        var settings_ = await GetSettingsAsync();
-        var settings = settings_;
-        currentSettings = settings;
+        currentSettings = await GetSettingsAsync();
 
         MyBreakAfterPage = currentSettings.Magic.BreakAfterPage;
         MyCandidateStartPart = currentSettings.Magic.CandidateStartPart;

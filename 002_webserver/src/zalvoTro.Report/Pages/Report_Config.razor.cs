@@ -210,7 +210,7 @@ namespace zalvoTro.Report.Pages
             builder.AddComponentParameter(20, ho.쟴잴(), ho.쟴쟏());
             builder.AddComponentParameter(21, ho.읺(), Variant.Filled);
             builder.AddComponentParameter(22, ho.쟫(), Color.Surface);
-            builder.AddComponentParameter(23, ho.쟱(), EventCallback.Factory.Create<MouseEventArgs>(this, new Action(OnHeaderButtonClick)));
+            builder.AddComponentParameter(23, ho.쟱(), EventCallback.Factory.Create<MouseEventArgs>(this, OnHeaderButtonClick));
             builder.AddAttribute(24, ho.쟄(), new RenderFragment(RenderHeaderButtonText));
             builder.CloseComponent();
             builder.AddMarkupContent(26, ho.쟴쟉());
@@ -218,7 +218,7 @@ namespace zalvoTro.Report.Pages
             builder.AddComponentParameter(28, ho.쟑(), ho.쟴임());
             builder.AddComponentParameter(29, ho.읺(), Variant.Outlined);
             builder.AddComponentParameter(30, ho.쟫(), Color.Info);
-            builder.AddComponentParameter(31, ho.쟱(), EventCallback.Factory.Create<MouseEventArgs>(this, new Action(ToggleHelpDrawer)));
+            builder.AddComponentParameter(31, ho.쟱(), EventCallback.Factory.Create<MouseEventArgs>(this, ToggleHelpDrawer));
             builder.AddComponentParameter(32, ho.쟴쟎(), Translate(ho.쟴쟤()));
             builder.CloseComponent();
         }
