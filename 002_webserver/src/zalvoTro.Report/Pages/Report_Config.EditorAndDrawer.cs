@@ -349,7 +349,7 @@ public partial class Report_Config
         builder.AddComponentParameter(1008, nameof(MudButton.Variant), Variant.Filled);
         builder.AddComponentParameter(1009, nameof(MudButton.FullWidth), true);
         builder.AddComponentParameter(1010, nameof(MudButton.Class), "mt-2");
-        builder.AddAttribute(1011, nameof(MudButton.ChildContent), (RenderFragment)RenderSaveButtonContent);
+        builder.AddAttribute(1011, nameof(MudButton.ChildContent), (RenderFragment)FirstCloseButtonText);
         builder.CloseComponent();
     }
 

@@ -39,8 +39,7 @@ public partial class Report_Config
         await LocalLanguageService.InitializeAndLoad(AppPluginService, AppHelper);
     }
 
-    // the Excel storage of the product this start-up comes from: the ERP stand-in has none; the roots' children
-    // come from the ERP when a folder is opened (OnNodeSelected)
+    // the Excel storage: there is none here; the roots' children come from the ERP when a folder is opened (OnNodeSelected)
     private Task LadeExcelAblageAsync() => Task.CompletedTask;
 
     // ---- tree (RenderGeneratorTree): a report opens its layout, a folder loads its children (OnNodeSelected)

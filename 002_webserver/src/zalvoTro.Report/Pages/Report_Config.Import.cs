@@ -170,7 +170,7 @@ namespace zalvoTro.Report.Pages
                                         ParentId = selectedReport.ParentId
                                     };
                                     selectedFolder.Children.Add(node);
-                                    ApplyNodeFilter(selectedFolder);
+                                    SortNode(selectedFolder);
                                 }
 
                                 SnackbarRef.Add(translatedMappingFileSuccessfullyLoaded.Replace(fileNamePlaceholder, fileName), Severity.Success);

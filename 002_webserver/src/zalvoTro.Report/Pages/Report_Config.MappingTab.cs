@@ -231,10 +231,10 @@ public partial class Report_Config : ComponentBase, IDisposable
         {
             t => t.AddContent(0, Translate("")),
             t => t.AddContent(0, Translate("")),
-            RenderKeywordMapHeader,
-            RenderSqlIdHeader,
-            RenderSqlDomainHeader,
-            RenderSqlRemarkHeader,
+            RenderMappingColumn1Header,
+            RenderMappingColumn2Header,
+            RenderMappingColumn3Header,
+            RenderMappingColumn4Header,
         };
         foreach (var cell in cells)
         {

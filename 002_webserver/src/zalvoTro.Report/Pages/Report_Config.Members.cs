@@ -23,9 +23,7 @@ public partial class Report_Config
     private bool loading;
     private string statusText = string.Empty;
     private void SetLoading(bool value) { loading = value; if (!value) statusText = string.Empty; }
-    private void winOpen(bool value) => SetLoading(value);
     private void ZobrazitProgres(bool value) => SetLoading(value);
-    private void ActiveInformation(bool value) => SetLoading(value);
     private string NoStatusText() => string.Empty;
     // the report's dialog: loaded, its answers locked, being created (the dialog-answer editor and ResetDialogState)
     private bool dialogLoaded;
@@ -149,13 +147,10 @@ public partial class Report_Config
     private Task SaveReportsAsync(ReportWrapper wrapper) => SaveReportData(wrapper);
     private Task SaveReports(ReportWrapper wrapper) => SaveReportData(wrapper);
     private Task UploadFilesAsync(string fileName, bool addNode) => SaveOutputFile(fileName, addNode);
-    private Task LoadDocument(string fileName, bool addNode) => SaveOutputFile(fileName, addNode);
     private string GetColumnFormat(string kind, string type) => ResolveFormat(kind, type);
     private MappingValidationResult ValidateMapping() => ValidateMappingData();
     private MappingValidationResult ValidateReportDefinitionOnLoad() => ValidateMappingData();
     private void RefreshNode(ReportNode? node) => SortNode(node);
-    private void UpdateById(ReportNode? node) => SortNode(node);
-    private void ApplyNodeFilter(ReportNode? node) => SortNode(node);
     private ReportNode GetNode(List<ReportNode> nodes, string nodeId) => FindNode(nodes, nodeId);
     private void OnCorrect(List<MappingValidationDialog.Correction> corrections) => OnMappingValidationCorrectionsApplied(corrections);
     private Task<List<ReportNode>> LoadChildrenAsync(string nodeId) => GetReportNodesAsync(nodeId);
@@ -170,11 +165,6 @@ public partial class Report_Config
     private string MappingRowClass(MappingRow row, int index) => GetRowClass(row, index);
     private void RenderTablePager(RenderTreeBuilder b) => RenderDefinitionPager(b);
     private void RenderClearButtonContent(RenderTreeBuilder b) => FirstActionButtonText(b);
-    private void RenderSaveButtonContent(RenderTreeBuilder b) => FirstCloseButtonText(b);
-    private void RenderKeywordMapHeader(RenderTreeBuilder b) => RenderMappingColumn1Header(b);
-    private void RenderSqlIdHeader(RenderTreeBuilder b) => RenderMappingColumn2Header(b);
-    private void RenderSqlDomainHeader(RenderTreeBuilder b) => RenderMappingColumn3Header(b);
-    private void RenderSqlRemarkHeader(RenderTreeBuilder b) => RenderMappingColumn4Header(b);
     private bool Matches(MappingFileEntry entry, string fileName) => string.Equals(entry.FileName, fileName, StringComparison.OrdinalIgnoreCase);
     private bool Matches(ReportNode node, string nodeId) => node.NodeId == nodeId && node.FileName == selectedReport?.FileName;
     private bool IsSameFile(string? rowFile, string? definitionFile) => !string.IsNullOrEmpty(rowFile) && string.Equals(rowFile, definitionFile, StringComparison.OrdinalIgnoreCase);

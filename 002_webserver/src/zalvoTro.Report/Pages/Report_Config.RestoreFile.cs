@@ -123,7 +123,7 @@ namespace zalvoTro.Report.Pages
                         string parentId = _selectedNode.ParentId.Replace(a.ho.잩(), a.ho.잿()).Replace(a.ho.쟳(), a.ho.잿());
                         string guid = Guid.NewGuid().ToString(a.ho.잎());
                         string fileName = $"{parentId}{a.ho.쟊쟠()}{_selectedNode!.Id}{a.ho.쟊쟠()}{guid}{a.ho.읻()}";
-                        await LoadDocument(fileName, true);
+                        await SaveOutputFile(fileName, true);
                         if (_selectedNode.FileName != fileName) return;
 
                         _selectedNode.FileName = fileName;

@@ -147,7 +147,7 @@ public partial class Report_Config : IDisposable
     async Task ReportSelectedHandler(ReportNode node)
     {
         selectedReport = node;
-        ActiveInformation(true);
+        SetLoading(true);
         nodeText = GetCsString(PageText("t"));
 
         stationLabel = selectedReport.Name;

@@ -35,7 +35,7 @@ public partial class Report_Config : ComponentBase
             return;
         }
 
-        this.winOpen(true);
+        this.SetLoading(true);
         statusText = Translate(TreeStrings.LoadingKey);
         await this.InvokeAsync(this.StateHasChanged);
 
@@ -63,7 +63,7 @@ public partial class Report_Config : ComponentBase
                         parent.Children[index] = loaded;
                         loaded.ParentId = parent.NodeId;
                         replaced = true;
-                        this.UpdateById(parent);
+                        this.SortNode(parent);
                         break;
                     }
                 }
@@ -71,7 +71,7 @@ public partial class Report_Config : ComponentBase
                 if (!replaced && !node.Children.Any(child => child.Id == loaded.Id && child.FileName == loaded.FileName))
                 {
                     node.Children.Add(loaded);
-                    this.UpdateById(node);
+                    this.SortNode(node);
                 }
             }
 
@@ -134,7 +134,7 @@ public partial class Report_Config : ComponentBase
         }
 
         node.ChildrenLoaded = true;
-        this.winOpen(false);
+        this.SetLoading(false);
         statusText = NoStatusText();
         await this.InvokeAsync(this.StateHasChanged);
 
