@@ -12,12 +12,12 @@ using static AlriTec.ReportGenerator;
 
 namespace zalvoTro.Report.Pages;
 
-// Handlers the render pieces call and no fragment writes; each leads to the fragment that does the work.
+// Handlers the render methods call; each leads to the method that does the work.
 public partial class Report_Config
 {
     private readonly TitleService titleService = new();
 
-    // ---- start-up (OnInitializedAsync, F14): the names of its JavaScript check and tree roots
+    // ---- start-up (OnInitializedAsync): the names of its JavaScript check and tree roots
     private static readonly Dictionary<string, string> JsNames = new()
     {
         ["a"] = "reportConfig", ["b"] = ".", ["c"] = "library", ["d"] = "Path", ["j"] = "zalvoTro.Plugins",
@@ -29,8 +29,8 @@ public partial class Report_Config
         ["v"] = " - ", ["w"] = "ReportConfig.Report.DataSet", ["x"] = "", ["y"] = ": ", ["z"] = " .. ", ["aa"] = "", ["ab"] = "01", ["ac"] = "02",
         ["cs_serviceUI_"] = "ReportConfig.Tree.",
     };
-    private static string Ji(params string[] keys) => string.Concat(keys.Select(key => JsNames.GetValueOrDefault(key, key)));
-    private static string Jn(string key) => Names.GetValueOrDefault(key, key);
+    private static string JsName(params string[] keys) => string.Concat(keys.Select(key => JsNames.GetValueOrDefault(key, key)));
+    private static string PageText(string key) => Names.GetValueOrDefault(key, key);
 
     // the plug-in's path in the file store and the user's language, before the page asks for its script
     private async Task ConfigurePluginJsPathResolverAsync()
@@ -39,37 +39,36 @@ public partial class Report_Config
         await LocalLanguageService.InitializeAndLoad(AppPluginService, AppHelper);
     }
 
-    // the Excel storage of the product this start-up comes from: the ERP stand-in has none; the roots' children
-    // come from the ERP when a folder is opened (OnNodeSelected)
+    // the Excel storage: there is none here; the roots' children come from the ERP when a folder is opened (OnNodeSelected)
     private Task LadeExcelAblageAsync() => Task.CompletedTask;
 
-    // ---- tree (F2 RenderGeneratorTree): a report opens its layout, a folder loads its children (F12 OnNodeSelected)
+    // ---- tree (RenderGeneratorTree): a report opens its layout, a folder loads its children (OnNodeSelected)
     private async Task OnSelectGeneratorAsync(ReportNode node)
     {
         if (node == null)
             return;
-        kj = node;
+        selectedTreeNode = node;
         if (node.IsLeaf)
         {
-            kl = FindNode(menus, node.ParentId) ?? kl;
+            selectedFolder = FindNode(menus, node.ParentId) ?? selectedFolder;
             await ReportSelectedHandler(node);
             return;
         }
-        kl = node;
+        selectedFolder = node;
         await OnNodeSelected(node);
         node.IsExpanded = true;
     }
 
     private async Task OnEditItemAsync(MappingFileEntry? entry)
     {
-        var node = kj?.Children.FirstOrDefault(child => child.FileName == entry?.FileName && entry != null);
+        var node = selectedTreeNode?.Children.FirstOrDefault(child => child.FileName == entry?.FileName && entry != null);
         if (node != null)
             await OnSelectGeneratorAsync(node);
     }
 
-    private bool IsGeneratorMenuDisabled() => kk == null;
+    private bool IsGeneratorMenuDisabled() => selectedReport == null;
 
-    // ---- export and import (F21 OnApply, F21 export-all, F12 file picker, F13 import)
+    // ---- export and import (OnApply, ExportAllMappingsAsync, the file picker, OnMappingFileSelected)
     private Task OnMappingDownloadAsync() => OnApply();
     private Task OnDownloadCustomizedMappingAsync() => ExportAllMappingsAsync();
     private Task OnUploadMappingAsync() => JSRuntime.InvokeVoidAsync("reportConfig.openFile", "report-config-import").AsTask();
@@ -81,8 +80,8 @@ public partial class Report_Config
         await HandleSubmitAsync();
     }
 
-    // ---- the dialog-answer editor (R1, ReportDialogAnswers)
-    private Task OnEditClick() => EditNodeAsync(kk);
+    // ---- the dialog-answer editor (ReportDialogAnswers)
+    private Task OnEditClick() => EditNodeAsync(selectedReport);
 
     private async Task EditNodeAsync(ReportNode? node)
     {
@@ -97,22 +96,23 @@ public partial class Report_Config
             return;
         if (_reportModel.Dialog == null || !_reportModel.Dialog.Any())
             await OpenReportEditor(node);
-        ky = true;
+        dialogEditorOpen = true;
     }
 
-    // ---- mapping: sample run and generation (F15 RunReportParallel, F6 GenerovatMapovani), re-sync (F6), validation (F18, F11)
+    // ---- mapping: sample run and generation (RunReportParallel, GenerovatMapovani), re-sync (AktualizovatMapovaniZeSablony),
+    // validation (ValidateMappingData, ShowMappingValidationDialog)
     private async Task RunMappingAsync()
     {
-        if (kk != null && _reportModel.Id != kk.NodeId)
+        if (selectedReport != null && _reportModel.Id != selectedReport.NodeId)
         {
-            _reportModel = new ReportModel { Id = kk.NodeId, Name = kk.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
+            _reportModel = new ReportModel { Id = selectedReport.NodeId, Name = selectedReport.Name, Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Dialog = new List<ReportDialog>() };
             await LoadReportDialogs();
         }
         // the sample run returns the cells the model names: all cells of the report's layout
         _reportModel.Data ??= _reportDefinitions.reportDefinition.Select(d => d.CELL).Distinct().Select(cell => new ReportColumn { KEY = cell }).ToList();
         await RunReportParallel();
         await GenerovatMapovani();
-        lf = ValidateMappingData();
+        mappingValidation = ValidateMappingData();
         await InvokeAsync(StateHasChanged);
     }
 
@@ -120,8 +120,8 @@ public partial class Report_Config
 
     private async Task RevalidateMappingAsync()
     {
-        lf = ValidateMappingData();
-        if (lf.IsValid)
+        mappingValidation = ValidateMappingData();
+        if (mappingValidation.IsValid)
         {
             SnackbarRef.Add(Translate("ReportConfig.Validation.Ok"), Severity.Success);
             return;
@@ -131,17 +131,17 @@ public partial class Report_Config
 
     private Task DismissValidationAsync()
     {
-        lf = null;
+        mappingValidation = null;
         return Task.CompletedTask;
     }
 
-    // the report's questions from the ERP for the page's dialog model (F21 OnNext), in a session of the page
+    // the report's questions from the ERP for the page's dialog model (OnNext), in a session of the page
     private async Task LoadReportDialogs()
     {
         await EnsureSessionAsync();
         await AppState.GetInfoAsync();
         await OnNext();
-        jt = false;
+        CreatingDialog = false;
     }
 
     // a new mapping file of the selected report in the registry (report.xml), under its generator (the report's folder, its
@@ -151,14 +151,14 @@ public partial class Report_Config
         var wrapper = await LoadReportWrapperAsync();
         if (!wrapper.Reports.TryGetValue(node.ParentId, out var report))
             wrapper.Reports[node.ParentId] = report = new ReportInfo { Generator = node.ParentId[2..] };
-        report.Files.Add(new MappingFileEntry { Id = node.Id, FileName = fileName, Title = node.Name, CreatedBy = AppPluginService.UserId, Note = lg.Any() ? lg : null });
+        report.Files.Add(new MappingFileEntry { Id = node.Id, FileName = fileName, Title = node.Name, CreatedBy = AppPluginService.UserId, Note = notes.Any() ? notes : null });
         await SaveReportData(wrapper);
         _reports = wrapper.Reports.Values.OrderBy(r => r.Name).ToList();
         node.FileName = fileName;
-        kk = node;
+        selectedReport = node;
     }
 
-    // F7 DialogAccessValue: the first field of the data set the dialog asks for
+    // DialogAccessValue: the first field of the data set the dialog asks for
     private ReportSettingsModalReader ReportSettingsModal { get; } = new();
 
     private sealed class ReportSettingsModalReader
@@ -179,7 +179,7 @@ public partial class Report_Config
     }
 }
 
-// The resource names the F2 render pieces pass to Lang (nameof).
+// The resource names the tree and layout render methods pass to Lang (nameof).
 public static class ReportGeneratorText
 {
     public const string ReportGenerator_Action_Manual = "", ReportGenerator_Action_Search = "", ReportGenerator_Report_Actions = "",
@@ -189,60 +189,60 @@ public static class ReportGeneratorText
         ReportGenerator_Report_Tab_Definition = "", ReportGenerator_Report_Tab_Layout = "", ReportGenerator_Report_Template = "";
 }
 
-// String keys of the ReportConfig fragment (plugin-report/src/Plugin.Report/Pages/ReportConfig.razor.cs).
-public static class што
+// String keys of the tree's node handler (OnNodeSelected, Report_Config.TreeNodes.cs).
+public static class ReportConfigStrings
 {
-    public static class zt
+    public static class TreeStrings
     {
-        public const string bm = "Node selected: ", bo = " ", chf = " (parent ", chi = ")", bd = ",", cz = "*", ct = "#", cw = "~",
-            cv = "ReportConfig.Tree.Loading";
+        public const string NodeSelected = "Node selected: ", Space = " ", ParentStart = " (parent ", ParentEnd = ")", DataSetsRootId = ",", AllReportsRootId = "*", HashPrefix = "#", TildePrefix = "~",
+            LoadingKey = "ReportConfig.Tree.Loading";
     }
 }
 
-// The dialog-answer editor's names (ReportDialogAnswers.razor) for the handlers of internal/_/___/Report_Config.razor.cs.
+// The dialog-answer editor's names (ReportDialogAnswers.razor) for the handlers of Report_Config.RowsAndQuestions.cs.
 public partial class Report_Config
 {
     internal string UpdateFrom = string.Empty;
     internal bool DialogHelpOpen;
 
-    internal bool IsSimpleText(string question) => IsQuestionLocked(question);
+    internal bool IsLockedQuestion(string question) => IsQuestionLocked(question);
     internal bool IsDateQuestion(string question) => IsQuestionFixed(question);
-    internal void setIsSimpleText(string question) => ToggleLock(question);
+    internal void setIsLocked(string question) => ToggleLock(question);
     internal void setIsDateQuestion(string question) => ToggleFixed(question);
     internal LockedDialogAnswer getLockedDialogAnswer(string question) => GetLockedAnswer(question);
     internal DateTime? parseDateItem(string value) => ParseDate(value);
     internal void setDateItem(ReportDialog item, DateTime? date) => SetDialogDate(item, date);
     internal DateTime? parseDate() => ActionDate;
     internal void setDate(DateTime? date) => ActionDate = date;
-    internal bool isMenuDisabled() => kk == null;
+    internal bool isMenuDisabled() => selectedReport == null;
 
-    // lock: the answers of the questions marked locked are stored with the mapping (F15 PostReport)
+    // lock: the answers of the questions marked locked are stored with the mapping (PostReport)
     internal Task handleLockAnswers() => PostReport();
 
     internal Task handleUnlockAnswers()
     {
-        foreach (var question in lc)
+        foreach (var question in lockedQuestions)
             dialogUnLock.Add(question);
-        lc.Clear();
+        lockedQuestions.Clear();
         _lockedDialogAnswers.Clear();
         return InvokeAsync(StateHasChanged);
     }
 
-    // the report's questions from the ERP (F21 OnNext)
+    // the report's questions from the ERP (OnNext)
     internal async Task handleCreateLockedDialogs()
     {
         await EnsureSessionAsync();
         await OnNext();
-        js = lc.Count > 0;
+        AnswersLocked = lockedQuestions.Count > 0;
     }
 
     // the user's answers of this report, kept for the next time (the file LoadUserDialogAnswersAsync reads)
     internal async Task handleCreateDialog()
     {
-        if (kk == null || _reportModel.Dialog == null)
+        if (selectedReport == null || _reportModel.Dialog == null)
             return;
         var answers = await LoadUserDialogAnswersAsync();
-        answers.Reports[kk.NodeId] = _reportModel.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
+        answers.Reports[selectedReport.NodeId] = _reportModel.Dialog.Select(d => new DialogAnswer { Question = d.Question, Answer = d.Answer }).ToList();
         await AppHelper.SaveFile(AppPluginService, JsonSerializer.Serialize(answers), a.ho.쟓쟗() + AppPluginService.UserId + a.ho.읻());
         _selectedUserAnswers = answers;
         SnackbarRef.Add(Translate("ReportConfig.Dialog.Saved"), Severity.Success);
@@ -251,16 +251,16 @@ public partial class Report_Config
     internal Task deleteAllSettings()
     {
         _lockedDialogAnswers.Clear();
-        lc.Clear();
-        le.Clear();
-        ld.Clear();
+        lockedQuestions.Clear();
+        dateQuestions.Clear();
+        mappingDateQuestions.Clear();
         return InvokeAsync(StateHasChanged);
     }
 
     internal async Task resetToSavedAsync()
     {
-        if (kk != null)
-            await LoadMappingConfigAsync(kk);
+        if (selectedReport != null)
+            await LoadMappingConfigAsync(selectedReport);
         ApplyLockedAnswers();
         await InvokeAsync(StateHasChanged);
     }
