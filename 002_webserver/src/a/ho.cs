@@ -28,7 +28,7 @@ namespace a
         public static string 쟄읽() => "{file}";
         public static string 잶() => "{cell}";
 
-        // Nav menu entry of the Report plug-in (TranslateReport/Registration.cs)
+        // Nav menu entry of the Report plug-in (Registration.cs)
         public static string 잤() => "Reports";
         public static string 쟣() => Icons.Material.Filled.Assessment;
         public static string 잜() => "report.favorite";

@@ -11,7 +11,7 @@ using zalvoTro.Report.Resources.Language;
 
 namespace zalvoTro.Report.Pages;
 
-// The Settings page: the members that its pieces (Report.Settings.razor and the partial files of Report_Settings) use.
+// The Settings page: the members that its pieces (Report_Settings.razor and the partial files of Report_Settings) use.
 public partial class Report_Settings
 {
     [Inject] private AppHelper 쟋쟣 { get; set; } = null!;
