@@ -43,12 +43,12 @@ public partial class Report_Settings : ComponentBase
 
     private void RenderIntroTitle(RenderTreeBuilder builder)
     {
-        builder.AddContent(654, 잕("反 インターネット アクセス制限"));
+        builder.AddContent(654, Localize("反 インターネット アクセス制限"));
     }
 
     private void RenderIntroBody(RenderTreeBuilder builder)
     {
-        builder.AddContent(660, 잕("あなたは、Memonaギアーズ（以下「サービス」といいます。）における『反 インターネット アクセス制限』をダウンロードしていただくために、以下のMemonaギアーズ（以下「本規約」といいます。）へ同意いただく必要がございます。"));
+        builder.AddContent(660, Localize("あなたは、Memonaギアーズ（以下「サービス」といいます。）における『反 インターネット アクセス制限』をダウンロードしていただくために、以下のMemonaギアーズ（以下「本規約」といいます。）へ同意いただく必要がございます。"));
     }
 
     private void RenderActionStack(RenderTreeBuilder builder)
@@ -67,7 +67,7 @@ public partial class Report_Settings : ComponentBase
         builder.AddComponentParameter(671, "Color", Color.Primary);
         builder.AddComponentParameter(672, "StartIcon", Icons.Material.Filled.Download);
         builder.AddComponentParameter(673, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, DownloadAsync));
-        builder.AddComponentParameter(674, "Disabled", 쟴쟦);
+        builder.AddComponentParameter(674, "Disabled", downloading);
         builder.AddAttribute(675, "ChildContent", (RenderFragment)RenderDownloadButtonContent);
         builder.CloseComponent();
         builder.AddMarkupContent(684, "\n");
@@ -77,14 +77,14 @@ public partial class Report_Settings : ComponentBase
         builder.AddComponentParameter(688, "StartIcon", Icons.Material.Filled.InstallDesktop);
         builder.AddComponentParameter(689, "HtmlTag", "label"); // opens the hidden InputFile whose OnChange is InstallAsync
         builder.AddAttribute(689, "for", "settings-zip");
-        builder.AddComponentParameter(690, "Disabled", 쟴쟮);
+        builder.AddComponentParameter(690, "Disabled", installing);
         builder.AddAttribute(691, "ChildContent", (RenderFragment)RenderInstallButtonContent);
         builder.CloseComponent();
     }
 
     private void RenderDownloadButtonContent(RenderTreeBuilder builder)
     {
-        if (쟴쟦)
+        if (downloading)
         {
             builder.OpenComponent<MudProgressCircular>(676);
             builder.AddComponentParameter(677, "Size", Size.Small);
@@ -93,16 +93,16 @@ public partial class Report_Settings : ComponentBase
             builder.AddMarkupContent(679, "\n");
             builder.OpenElement(680, "span");
             builder.AddAttribute(681, "class", "ms-2");
-            builder.AddContent(682, 잕("ダウンロード中です"));
+            builder.AddContent(682, Localize("ダウンロード中です"));
             builder.CloseElement();
             return;
         }
-        builder.AddContent(683, 잕("ダウンロード"));
+        builder.AddContent(683, Localize("ダウンロード"));
     }
 
     private void RenderInstallButtonContent(RenderTreeBuilder builder)
     {
-        if (쟴쟮)
+        if (installing)
         {
             builder.OpenComponent<MudProgressCircular>(692);
             builder.AddComponentParameter(693, "Size", Size.Small);
@@ -111,11 +111,11 @@ public partial class Report_Settings : ComponentBase
             builder.AddMarkupContent(695, "\n");
             builder.OpenElement(696, "span");
             builder.AddAttribute(697, "class", "ms-2");
-            builder.AddContent(698, 잕("インストール中です"));
+            builder.AddContent(698, Localize("インストール中です"));
             builder.CloseElement();
             return;
         }
-        builder.AddContent(699, 잕("インストール"));
+        builder.AddContent(699, Localize("インストール"));
     }
 
     private void RenderNoticeItem(RenderTreeBuilder builder)
@@ -129,7 +129,7 @@ public partial class Report_Settings : ComponentBase
 
     private void RenderNoticeText(RenderTreeBuilder builder)
     {
-        builder.AddContent(709, 잕("※サービスは、利用者の利便性向上のために、予告なく本規約の変更を行うことがあります。"));
+        builder.AddContent(709, Localize("※サービスは、利用者の利便性向上のために、予告なく本規約の変更を行うことがあります。"));
     }
 
     private void RenderDialogActions(RenderTreeBuilder builder)
@@ -149,7 +149,7 @@ public partial class Report_Settings : ComponentBase
         builder.AddComponentParameter(727, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, DeleteAsync));
         builder.AddAttribute(728, "ChildContent", (RenderFragment)RenderDeleteLabel);
         builder.CloseComponent();
-        if (CanReset())
+        if (IsPersonalScope())
         {
             builder.OpenComponent<MudSpacer>(730);
             builder.CloseComponent();
@@ -165,22 +165,22 @@ public partial class Report_Settings : ComponentBase
 
     private void RenderSaveLabel(RenderTreeBuilder builder)
     {
-        builder.AddContent(721, 잕("保存"));
+        builder.AddContent(721, Localize("保存"));
     }
 
     private void RenderDeleteLabel(RenderTreeBuilder builder)
     {
-        builder.AddContent(729, 잕("削除"));
+        builder.AddContent(729, Localize("削除"));
     }
 
     private void RenderResetLabel(RenderTreeBuilder builder)
     {
-        builder.AddContent(737, 잕("リセット"));
+        builder.AddContent(737, Localize("リセット"));
     }
 
     private void SetShowTerms(bool value)
     {
-        쟴쟠 = value;
+        showTerms = value;
     }
 
     private void RenderTermsDrawer(RenderTreeBuilder builder)
@@ -211,7 +211,7 @@ public partial class Report_Settings : ComponentBase
         builder.AddComponentParameter(753, "Class", "me-2");
         builder.CloseComponent();
         builder.AddMarkupContent(754, " ");
-        builder.AddContent(755, 잕("利用規約"));
+        builder.AddContent(755, Localize("利用規約"));
     }
 
     private void RenderTermsContent(RenderTreeBuilder builder)
@@ -238,7 +238,7 @@ public partial class Report_Settings : ComponentBase
         builder.OpenComponent<MudAlert>(837);
         builder.AddComponentParameter(838, "Severity", Severity.Info);
         builder.AddComponentParameter(839, "Dense", true);
-        builder.AddAttribute(840, "ChildContent", (RenderFragment)IconTextFragment);
+        builder.AddAttribute(840, "ChildContent", (RenderFragment)RenderTermsNotice);
         builder.CloseComponent();
         builder.AddMarkupContent(849, "\n");
         builder.OpenComponent<MudButton>(850);
@@ -248,7 +248,7 @@ public partial class Report_Settings : ComponentBase
         builder.AddComponentParameter(854, "FullWidth", true);
         builder.AddComponentParameter(855, "Class", "mt-2");
         builder.AddComponentParameter(856, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, ClearAndNavigateAsync));
-        builder.AddAttribute(857, "ChildContent", (RenderFragment)FourthContent);
+        builder.AddAttribute(857, "ChildContent", (RenderFragment)RenderClearLabel);
         builder.CloseComponent();
         builder.AddMarkupContent(859, "\n");
         builder.OpenComponent<MudButton>(860);
@@ -257,59 +257,59 @@ public partial class Report_Settings : ComponentBase
         builder.AddComponentParameter(863, "Variant", Variant.Filled);
         builder.AddComponentParameter(864, "FullWidth", true);
         builder.AddComponentParameter(865, "Class", "mt-2");
-        builder.AddAttribute(866, "ChildContent", (RenderFragment)FifthContent);
+        builder.AddAttribute(866, "ChildContent", (RenderFragment)RenderCloseLabel);
         builder.CloseComponent();
     }
 
     private void RenderTermsTitle(RenderTreeBuilder builder)
     {
-        builder.AddContent(765, 잕("反 インターネット アクセス制限"));
+        builder.AddContent(765, Localize("反 インターネット アクセス制限"));
     }
 
     private void RenderTermsIntro(RenderTreeBuilder builder)
     {
-        builder.AddContent(770, 잕("あなたは、Memonaギアーズ（以下「サービス」といいます。）における『反 インターネット アクセス制限』をダウンロードしていただくために、以下のMemonaギアーズ（以下「本規約」といいます。）へ同意いただく必要がございます。"));
+        builder.AddContent(770, Localize("あなたは、Memonaギアーズ（以下「サービス」といいます。）における『反 インターネット アクセス制限』をダウンロードしていただくために、以下のMemonaギアーズ（以下「本規約」といいます。）へ同意いただく必要がございます。"));
     }
 
     private void RenderTermsPanels(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MudExpansionPanel>(774);
-        builder.AddComponentParameter(775, "Text", 잕("1. 規約への同意"));
+        builder.AddComponentParameter(775, "Text", Localize("1. 規約への同意"));
         builder.AddAttribute(776, "ChildContent", (RenderFragment)RenderTermsPanel1);
         builder.CloseComponent();
         builder.AddMarkupContent(780, "\n");
         builder.OpenComponent<MudExpansionPanel>(781);
-        builder.AddComponentParameter(782, "Text", 잕("2. 規約への同意"));
+        builder.AddComponentParameter(782, "Text", Localize("2. 規約への同意"));
         builder.AddAttribute(783, "ChildContent", (RenderFragment)RenderTermsPanel2);
         builder.CloseComponent();
         builder.AddMarkupContent(787, "\n");
         builder.OpenComponent<MudExpansionPanel>(788);
-        builder.AddComponentParameter(789, "Text", 잕("3. 規約への同意"));
+        builder.AddComponentParameter(789, "Text", Localize("3. 規約への同意"));
         builder.AddAttribute(790, "ChildContent", (RenderFragment)RenderTermsPanel3);
         builder.CloseComponent();
         builder.AddMarkupContent(794, "\n");
         builder.OpenComponent<MudExpansionPanel>(795);
-        builder.AddComponentParameter(796, "Text", 잕("4. 規約への同意"));
+        builder.AddComponentParameter(796, "Text", Localize("4. 規約への同意"));
         builder.AddAttribute(797, "ChildContent", (RenderFragment)RenderTermsPanel4);
         builder.CloseComponent();
         builder.AddMarkupContent(801, "\n");
         builder.OpenComponent<MudExpansionPanel>(802);
-        builder.AddComponentParameter(803, "Text", 잕("5. 規約への同意"));
+        builder.AddComponentParameter(803, "Text", Localize("5. 規約への同意"));
         builder.AddAttribute(804, "ChildContent", (RenderFragment)RenderTermsPanel5);
         builder.CloseComponent();
         builder.AddMarkupContent(808, "\n");
         builder.OpenComponent<MudExpansionPanel>(809);
-        builder.AddComponentParameter(810, "Text", 잕("6. 規約への同意"));
+        builder.AddComponentParameter(810, "Text", Localize("6. 規約への同意"));
         builder.AddAttribute(811, "ChildContent", (RenderFragment)FirstTextFragment);
         builder.CloseComponent();
         builder.AddMarkupContent(815, "\n");
         builder.OpenComponent<MudExpansionPanel>(816);
-        builder.AddComponentParameter(817, "Text", 잕("7. 規約への同意"));
+        builder.AddComponentParameter(817, "Text", Localize("7. 規約への同意"));
         builder.AddAttribute(818, "ChildContent", (RenderFragment)SecondTextFragment);
         builder.CloseComponent();
         builder.AddMarkupContent(822, "\n");
         builder.OpenComponent<MudExpansionPanel>(823);
-        builder.AddComponentParameter(824, "Text", 잕("8. 規約への同意"));
+        builder.AddComponentParameter(824, "Text", Localize("8. 規約への同意"));
         builder.AddAttribute(825, "ChildContent", (RenderFragment)ThirdTextFragment);
         builder.CloseComponent();
     }
@@ -323,7 +323,7 @@ public partial class Report_Settings : ComponentBase
 
     private void RenderTermsPanel1Text(RenderTreeBuilder builder)
     {
-        builder.AddContent(779, 잕("HELP_SETTINGS_PANEL1"));
+        builder.AddContent(779, Localize("HELP_SETTINGS_PANEL1"));
     }
 
     private void RenderTermsPanel2(RenderTreeBuilder builder)
@@ -335,7 +335,7 @@ public partial class Report_Settings : ComponentBase
 
     private void RenderTermsPanel2Text(RenderTreeBuilder builder)
     {
-        builder.AddContent(786, 잕("HELP_SETTINGS_PANEL2"));
+        builder.AddContent(786, Localize("HELP_SETTINGS_PANEL2"));
     }
 
     private void RenderTermsPanel3(RenderTreeBuilder builder)
@@ -347,7 +347,7 @@ public partial class Report_Settings : ComponentBase
 
     private void RenderTermsPanel3Text(RenderTreeBuilder builder)
     {
-        builder.AddContent(793, 잕("HELP_SETTINGS_PANEL3"));
+        builder.AddContent(793, Localize("HELP_SETTINGS_PANEL3"));
     }
 
     private void RenderTermsPanel4(RenderTreeBuilder builder)
@@ -359,13 +359,13 @@ public partial class Report_Settings : ComponentBase
 
     private void RenderTermsPanel4Text(RenderTreeBuilder builder)
     {
-        builder.AddContent(800, 잕("HELP_SETTINGS_PANEL4"));
+        builder.AddContent(800, Localize("HELP_SETTINGS_PANEL4"));
     }
 
     private void RenderTermsPanel5(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MudText>(805);
-        builder.AddAttribute(806, "ChildContent", (RenderFragment)TitleContent);
+        builder.AddAttribute(806, "ChildContent", (RenderFragment)RenderTermsPanel5Text);
         builder.CloseComponent();
     }
 }

@@ -16,62 +16,62 @@ namespace zalvoTro.Report.Pages
         {
             try
             {
-                await 쟋쟣.InitializeAndSetPath();
-                Lang.languagePrefix = (await 쟋잔.ApiHttpClient.GetFromJsonAsync<UserDto>("api/user/settings/" + 쟋잔.UserId))?.LanguageCode1 ?? "en";
-                await Lang.InitializeAndLoad(쟋잔, 쟋쟣);
-                var json = await 쟊(a.ho.쟓잼());
-                쟴잢 = json ?? new PluginSettings.Settings();
-                var f = await 쟊(자());
-                if (f != null)
+                await AppHelper.InitializeAndSetPath();
+                Lang.languagePrefix = (await PluginService.ApiHttpClient.GetFromJsonAsync<UserDto>("api/user/settings/" + PluginService.UserId))?.LanguageCode1 ?? "en";
+                await Lang.InitializeAndLoad(PluginService, AppHelper);
+                var json = await LoadSettingsFileAsync(a.ho.쟓잼());
+                globalSettings = json ?? new PluginSettings.Settings();
+                var userSettings = await LoadSettingsFileAsync(UserSettingsFile());
+                if (userSettings != null)
                 {
-                    쟴잇 = a.ho.쟊인();
-                    쟴잘 = f;
+                    settingsScope = a.ho.쟊인();
+                    settings = userSettings;
                 }
                 else
                 {
-                    쟴잇 = 쟋쟣.ScopeSettings ?? a.ho.쟊잻();
-                    쟴잘 = 잿(쟴잢);
+                    settingsScope = AppHelper.ScopeSettings ?? a.ho.쟊잻();
+                    settings = Clone(globalSettings);
                 }
 
                 ParseColours();
 
-                var dir = await 쟋잲.InvokeAsync<string>(a.ho.쟓잰(), a.ho.쟊쟤());
-                잿(dir);
+                var dir = await JSRuntime.InvokeAsync<string>(a.ho.쟓잰(), a.ho.쟊쟤());
+                SetTextDirection(dir);
             }
             catch (Exception ex)
             {
                 Console.WriteLine(a.ho.쟍쟬() + ex.Message);
-                if (쟴잢 == null) 쟴잢 = new PluginSettings.Settings();
-                if (쟴잘 == null) 쟴잘 = 잿(쟴잢);
+                if (globalSettings == null) globalSettings = new PluginSettings.Settings();
+                if (settings == null) settings = Clone(globalSettings);
             }
             finally
             {
-                쟴잡 = false;
+                loading = false;
             }
         }
         private void ParseColours()
         {
                 // PartsColor 파싱
-                쟴잾 = new Dictionary<string, string>();
-                쟴쟨 = new Dictionary<string, double>();
-                var sourceParts = 쟴잘.PartsColor;
+                partColors = new Dictionary<string, string>();
+                partAlphas = new Dictionary<string, double>();
+                var sourceParts = settings.PartsColor;
                 if (sourceParts != null)
                 {
                     foreach (var kv in sourceParts)
                     {
-                        if (잿(kv.Value, out var r, out var g, out var b, out var alpha))
+                        if (TryParseRgba(kv.Value, out var r, out var g, out var b, out var alpha))
                         {
-                            쟴잾[kv.Key] = 잿(r, g, b);
-                            쟴쟨[kv.Key] = alpha;
+                            partColors[kv.Key] = ToHex(r, g, b);
+                            partAlphas[kv.Key] = alpha;
                         }
-                        else if (자(kv.Value)) { 쟴잾[kv.Key] = kv.Value; 쟴쟨[kv.Key] = 1.0; }
-                        else { 쟴잾[kv.Key] = a.ho.쟍쟃(); 쟴쟨[kv.Key] = 1.0; }
+                        else if (IsHexColor(kv.Value)) { partColors[kv.Key] = kv.Value; partAlphas[kv.Key] = 1.0; }
+                        else { partColors[kv.Key] = a.ho.쟍쟃(); partAlphas[kv.Key] = 1.0; }
                     }
                 }
 
                 // Source Color 파싱
-                쟴잩 = new Dictionary<string, string>();
-                var sourceSrc = 쟴잘.SourceColor;
+                sourceColors = new Dictionary<string, string>();
+                var sourceSrc = settings.SourceColor;
                 if (sourceSrc != null)
                 {
                     foreach (var kv in sourceSrc)
@@ -79,13 +79,13 @@ namespace zalvoTro.Report.Pages
                         var val = kv.Value?.Trim() ?? a.ho.쟍쟃();
                         if (val.EndsWith(a.ho.쟫잴()))
                             val = val.TrimEnd(';').Trim();
-                        쟴잩[kv.Key] = 자(val) ? val : a.ho.쟍쟃();
+                        sourceColors[kv.Key] = IsHexColor(val) ? val : a.ho.쟍쟃();
                     }
                 }
 
                 // Mapped Color 파싱
-                쟴쟳 = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                var srcMapped = 쟴잘.MappedColor;
+                tableColors = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                var srcMapped = settings.MappedColor;
                 if (srcMapped != null)
                 {
                     foreach (var kv in srcMapped)
@@ -93,15 +93,15 @@ namespace zalvoTro.Report.Pages
                         var val = kv.Value?.Trim() ?? a.ho.쟍쟃();
                         if (val.EndsWith(a.ho.쟫잴()))
                             val = val.TrimEnd(';').Trim();
-                        쟴쟳[kv.Key] = 자(val) ? val : a.ho.쟍쟃();
+                        tableColors[kv.Key] = IsHexColor(val) ? val : a.ho.쟍쟃();
                     }
                 }
         }
-        private async Task<PluginSettings.Settings?> 쟊(string t)
+        private async Task<PluginSettings.Settings?> LoadSettingsFileAsync(string fileName)
         {
             try
             {
-                var json = await 쟋쟣.GetFile(쟋잔, t);
+                var json = await AppHelper.GetFile(PluginService, fileName);
                 if (string.IsNullOrWhiteSpace(json))
                     return null;
                 return JsonSerializer.Deserialize<PluginSettings.Settings>(json, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
@@ -113,18 +113,18 @@ namespace zalvoTro.Report.Pages
         }
         public async Task InstallAsync(InputFileChangeEventArgs e)
         {
-            쟴쟮 = true;
+            installing = true;
             await InvokeAsync(StateHasChanged);
             try
             {
                 var file = e.File;
                 if (file == null || !file.Name.EndsWith(a.ho.쟊잮(), StringComparison.OrdinalIgnoreCase))
                 {
-                    await 쟋잤.ShowMessageBox(잕(a.ho.쟍임()), 잕(a.ho.쟍쟎()), 잕(a.ho.쟫쟅()));
+                    await DialogService.ShowMessageBox(Localize(a.ho.쟍임()), Localize(a.ho.쟍쟎()), Localize(a.ho.쟫쟅()));
                     return;
                 }
 
-                var confirmed = await 쟋잤.ShowMessageBox(잕(a.ho.쟍쟤()), (MarkupString)잕(a.ho.쟍쟯()), 잕(a.ho.쟫쟅()), 잕(a.ho.쟫잺()));
+                var confirmed = await DialogService.ShowMessageBox(Localize(a.ho.쟍쟤()), (MarkupString)Localize(a.ho.쟍쟯()), Localize(a.ho.쟫쟅()), Localize(a.ho.쟫잺()));
                 if (confirmed != true)
                 {
                     return;
@@ -158,7 +158,7 @@ namespace zalvoTro.Report.Pages
                         }
 
                         var fn = a.ho.쟄쟵() + entry.FullName;
-                        await 쟋쟣.SaveFile(쟋잔, text, fn);
+                        await AppHelper.SaveFile(PluginService, text, fn);
                         saved++;
                     }
                     catch (Exception ex)
@@ -167,24 +167,24 @@ namespace zalvoTro.Report.Pages
                         skipped++;
                     }
                 }
-                var message = 잕(a.ho.쟍읺()).Replace(a.ho.쟴쟊(), saved.ToString());
+                var message = Localize(a.ho.쟍읺()).Replace(a.ho.쟴쟊(), saved.ToString());
                 if (skipped > 0)
                 {
-                    message += a.ho.쟙쟅() + 잕(a.ho.쟍읾()).Replace(a.ho.쟴쟊(), skipped.ToString());
+                    message += a.ho.쟙쟅() + Localize(a.ho.쟍읾()).Replace(a.ho.쟴쟊(), skipped.ToString());
                 }
 
-                await 쟋잤.ShowMessageBox(잕(a.ho.쟍쟱()), message, 잕(a.ho.쟫쟅()));
+                await DialogService.ShowMessageBox(Localize(a.ho.쟍쟱()), message, Localize(a.ho.쟫쟅()));
 
                 await OnInitializedAsync();
             }
             catch (Exception ex)
             {
                 Console.WriteLine(a.ho.쟍쟋() + ex.Message);
-                await 쟋잤.ShowMessageBox(잕(a.ho.쟍임()), 잕(a.ho.쟍쟉()) + a.ho.장() + ex.Message, 잕(a.ho.쟫쟅()));
+                await DialogService.ShowMessageBox(Localize(a.ho.쟍임()), Localize(a.ho.쟍쟉()) + a.ho.장() + ex.Message, Localize(a.ho.쟫쟅()));
             }
             finally
             {
-                쟴쟮 = false;
+                installing = false;
                 await InvokeAsync(StateHasChanged);
             }
         }

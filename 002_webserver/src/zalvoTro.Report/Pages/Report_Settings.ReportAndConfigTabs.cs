@@ -11,31 +11,31 @@ public partial class Report_Settings
         __builder.OpenComponent<MudText>(228);
         __builder.AddAttribute(229, "ChildContent", new RenderFragment(__builder5 =>
         {
-            __builder5.AddContent(230, 잕("⇒Report.SummaryTextColor"));
+            __builder5.AddContent(230, Localize("⇒Report.SummaryTextColor"));
         }));
         __builder.CloseComponent();
         __builder.AddMarkupContent(231, " ");
         __builder.OpenElement(232, "input");
         __builder.AddAttribute(233, "type", "color");
-        __builder.AddAttribute(234, "value", (string)쟴잘.Report.SummaryTextColor);
-        __builder.AddAttribute<ChangeEventArgs>(235, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => 쟴잘.Report.SummaryTextColor = e.Value?.ToString()));
+        __builder.AddAttribute(234, "value", (string)settings.Report.SummaryTextColor);
+        __builder.AddAttribute<ChangeEventArgs>(235, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => settings.Report.SummaryTextColor = e.Value?.ToString()));
         __builder.AddAttribute(236, "title", "templ<page_settings_report:fileReport.summaryTextColor.descr>");
         __builder.CloseElement();
         __builder.AddMarkupContent(237, " ");
         __builder.OpenComponent<MudTextField<string>>(238);
         __builder.AddComponentParameter(239, "Placeholder", "#RRGGBB");
-        __builder.AddComponentParameter(240, "Value", (string)(쟴잘.Report.SummaryTextColor));
-        __builder.AddComponentParameter(241, "ValueChanged", EventCallback.Factory.Create<string>(this, __value => 쟴잘.Report.SummaryTextColor = __value));
+        __builder.AddComponentParameter(240, "Value", (string)(settings.Report.SummaryTextColor));
+        __builder.AddComponentParameter(241, "ValueChanged", EventCallback.Factory.Create<string>(this, __value => settings.Report.SummaryTextColor = __value));
         __builder.CloseComponent();
     }
 
     private void GlobalValidationOnRunSection(RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<MudCheckBox<bool>>(247);
-        __builder.AddAttribute(248, "Label", (string)(잕("⇒Report.ValidationOnRun")));
+        __builder.AddAttribute(248, "Label", (string)(Localize("⇒Report.ValidationOnRun")));
         __builder.AddAttribute(249, "Color", (global::MudBlazor.Color)(global::MudBlazor.Color.Primary));
-        __builder.AddAttribute(250, "Value", (bool)(쟴잘.Report.ValidationOnRun));
-        __builder.AddAttribute(251, "ValueChanged", (EventCallback<bool>)EventCallback.Factory.Create<bool>(this, __value => 쟴잘.Report.ValidationOnRun = __value));
+        __builder.AddAttribute(250, "Value", (bool)(settings.Report.ValidationOnRun));
+        __builder.AddAttribute(251, "ValueChanged", (EventCallback<bool>)EventCallback.Factory.Create<bool>(this, __value => settings.Report.ValidationOnRun = __value));
         __builder.CloseComponent();
     }
 
@@ -45,7 +45,7 @@ public partial class Report_Settings
         __builder.AddComponentParameter(258, "Typo", (object)(global::MudBlazor.Typo.subtitle2));
         __builder.AddAttribute(259, "ChildContent", new RenderFragment(__builder5 =>
         {
-            __builder5.AddContent(260, 잕("⇒Report.GridOptions"));
+            __builder5.AddContent(260, Localize("⇒Report.GridOptions"));
         }));
         __builder.CloseComponent();
     }
@@ -53,64 +53,64 @@ public partial class Report_Settings
     private void GlobalGridDenseSection(RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<MudCheckBox<bool>>(265);
-        __builder.AddComponentParameter(266, "Label", 잕("word:dense"));
+        __builder.AddComponentParameter(266, "Label", Localize("word:dense"));
         __builder.AddComponentParameter(267, "Color", global::MudBlazor.Color.Primary);
-        __builder.AddComponentParameter(268, "Value", 쟴잘.Report.GridDense);
-        __builder.AddComponentParameter(269, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => 쟴잘.Report.GridDense = __value));
+        __builder.AddComponentParameter(268, "Value", settings.Report.GridDense);
+        __builder.AddComponentParameter(269, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => settings.Report.GridDense = __value));
         __builder.CloseComponent();
     }
 
     private void GlobalGridHoverSection(RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<MudCheckBox<bool>>(274);
-        __builder.AddComponentParameter(275, "Label", 잕("word:hover"));
+        __builder.AddComponentParameter(275, "Label", Localize("word:hover"));
         __builder.AddComponentParameter(276, "Color", global::MudBlazor.Color.Primary);
-        __builder.AddComponentParameter(277, "Value", 쟴잘.Report.GridHover);
-        __builder.AddComponentParameter(278, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => 쟴잘.Report.GridHover = __value));
+        __builder.AddComponentParameter(277, "Value", settings.Report.GridHover);
+        __builder.AddComponentParameter(278, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => settings.Report.GridHover = __value));
         __builder.CloseComponent();
     }
 
     private void GlobalGridBorderedSection(RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<MudCheckBox<bool>>(283);
-        __builder.AddComponentParameter(284, "Label", 잕("word:border"));
+        __builder.AddComponentParameter(284, "Label", Localize("word:border"));
         __builder.AddComponentParameter(285, "Color", global::MudBlazor.Color.Primary);
-        __builder.AddComponentParameter(286, "Value", 쟴잘.Report.GridBordered);
-        __builder.AddComponentParameter(287, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => 쟴잘.Report.GridBordered = __value));
+        __builder.AddComponentParameter(286, "Value", settings.Report.GridBordered);
+        __builder.AddComponentParameter(287, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => settings.Report.GridBordered = __value));
         __builder.CloseComponent();
     }
 
     private void GlobalGridStripedSection(RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<MudCheckBox<bool>>(292);
-        __builder.AddComponentParameter(293, "Label", 잕("word:striped"));
+        __builder.AddComponentParameter(293, "Label", Localize("word:striped"));
         __builder.AddComponentParameter(294, "Color", global::MudBlazor.Color.Primary);
-        __builder.AddComponentParameter(295, "Value", 쟴잘.Report.GridStriped);
-        __builder.AddComponentParameter(296, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => 쟴잘.Report.GridStriped = __value));
+        __builder.AddComponentParameter(295, "Value", settings.Report.GridStriped);
+        __builder.AddComponentParameter(296, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => settings.Report.GridStriped = __value));
         __builder.CloseComponent();
     }
 
     private void GlobalGridElevationSection(RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<MudNumericField<int>>(301);
-        __builder.AddComponentParameter(302, "Label", (object)잕("⇒Report.Elevation"));
+        __builder.AddComponentParameter(302, "Label", (object)Localize("⇒Report.Elevation"));
         __builder.AddComponentParameter(303, "Min", (object)(0));
         __builder.AddComponentParameter(304, "Max", (object)(25));
-        __builder.AddComponentParameter(305, "Value", (object)(쟴잘.Report.GridElevation));
-        __builder.AddComponentParameter(306, "ValueChanged", (object)(EventCallback.Factory.Create<int>(this, __value => 쟴잘.Report.GridElevation = __value)));
+        __builder.AddComponentParameter(305, "Value", (object)(settings.Report.GridElevation));
+        __builder.AddComponentParameter(306, "ValueChanged", (object)(EventCallback.Factory.Create<int>(this, __value => settings.Report.GridElevation = __value)));
         __builder.CloseComponent();
     }
 
     private void GlobalGridClassSection(RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<MudTextField<string>>(311);
-        __builder.AddComponentParameter(312, "Label", 잕("⇒Report.CssClass"));
-        __builder.AddComponentParameter(313, "Value", 쟴잘.Report.GridClass);
-        __builder.AddComponentParameter(314, "ValueChanged", EventCallback.Factory.Create<string>(this, __value => 쟴잘.Report.GridClass = __value));
+        __builder.AddComponentParameter(312, "Label", Localize("⇒Report.CssClass"));
+        __builder.AddComponentParameter(313, "Value", settings.Report.GridClass);
+        __builder.AddComponentParameter(314, "ValueChanged", EventCallback.Factory.Create<string>(this, __value => settings.Report.GridClass = __value));
         __builder.CloseComponent();
     }
 
-    private void PlanetSpecificGridSettings(RenderTreeBuilder __builder)
+    private void ConfigurationTabContent(RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<MudPaper>(319);
         __builder.AddComponentParameter(320, "Class", (object)("section-paper"));
@@ -128,7 +128,7 @@ public partial class Report_Settings
                     __builder7.AddComponentParameter(329, "Typo", (object)(global::MudBlazor.Typo.subtitle2));
                     __builder7.AddAttribute(330, "ChildContent", new RenderFragment(__builder8 =>
                     {
-                        __builder8.AddContent(331, 잕("grid options<i>Planet tankerplay table...</i>"));
+                        __builder8.AddContent(331, Localize("grid options<i>Planet tankerplay table...</i>"));
                     }));
                     __builder7.CloseComponent();
                 }));
@@ -139,10 +139,10 @@ public partial class Report_Settings
                 __builder6.AddAttribute(335, "ChildContent", new RenderFragment(__builder7 =>
                 {
                     __builder7.OpenComponent<MudCheckBox<bool>>(336);
-                    __builder7.AddComponentParameter(337, "Label", 잕("word:dense"));
+                    __builder7.AddComponentParameter(337, "Label", Localize("word:dense"));
                     __builder7.AddComponentParameter(338, "Color", global::MudBlazor.Color.Primary);
-                    __builder7.AddComponentParameter(339, "Value", 쟴잘.Config.GridDense);
-                    __builder7.AddComponentParameter(340, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => 쟴잘.Config.GridDense = __value));
+                    __builder7.AddComponentParameter(339, "Value", settings.Config.GridDense);
+                    __builder7.AddComponentParameter(340, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => settings.Config.GridDense = __value));
                     __builder7.CloseComponent();
                 }));
                 __builder6.CloseComponent();
@@ -152,10 +152,10 @@ public partial class Report_Settings
                 __builder6.AddAttribute(344, "ChildContent", new RenderFragment(__builder7 =>
                 {
                     __builder7.OpenComponent<MudCheckBox<bool>>(345);
-                    __builder7.AddComponentParameter(346, "Label", 잕("word:hover"));
+                    __builder7.AddComponentParameter(346, "Label", Localize("word:hover"));
                     __builder7.AddComponentParameter(347, "Color", global::MudBlazor.Color.Primary);
-                    __builder7.AddComponentParameter(348, "Value", 쟴잘.Config.GridHover);
-                    __builder7.AddComponentParameter(349, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => 쟴잘.Config.GridHover = __value));
+                    __builder7.AddComponentParameter(348, "Value", settings.Config.GridHover);
+                    __builder7.AddComponentParameter(349, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => settings.Config.GridHover = __value));
                     __builder7.CloseComponent();
                 }));
                 __builder6.CloseComponent();
@@ -165,10 +165,10 @@ public partial class Report_Settings
                 __builder6.AddAttribute(353, "ChildContent", new RenderFragment(__builder7 =>
                 {
                     __builder7.OpenComponent<MudCheckBox<bool>>(354);
-                    __builder7.AddComponentParameter(355, "Label", 잕("word:border"));
+                    __builder7.AddComponentParameter(355, "Label", Localize("word:border"));
                     __builder7.AddComponentParameter(356, "Color", global::MudBlazor.Color.Primary);
-                    __builder7.AddComponentParameter(357, "Value", 쟴잘.Config.GridBordered);
-                    __builder7.AddComponentParameter(358, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => 쟴잘.Config.GridBordered = __value));
+                    __builder7.AddComponentParameter(357, "Value", settings.Config.GridBordered);
+                    __builder7.AddComponentParameter(358, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => settings.Config.GridBordered = __value));
                     __builder7.CloseComponent();
                 }));
                 __builder6.CloseComponent();
@@ -178,10 +178,10 @@ public partial class Report_Settings
                 __builder6.AddAttribute(362, "ChildContent", new RenderFragment(__builder7 =>
                 {
                     __builder7.OpenComponent<MudCheckBox<bool>>(363);
-                    __builder7.AddComponentParameter(364, "Label", 잕("word:striped"));
+                    __builder7.AddComponentParameter(364, "Label", Localize("word:striped"));
                     __builder7.AddComponentParameter(365, "Color", global::MudBlazor.Color.Primary);
-                    __builder7.AddComponentParameter(366, "Value", 쟴잘.Config.GridStriped);
-                    __builder7.AddComponentParameter(367, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => 쟴잘.Config.GridStriped = __value));
+                    __builder7.AddComponentParameter(366, "Value", settings.Config.GridStriped);
+                    __builder7.AddComponentParameter(367, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => settings.Config.GridStriped = __value));
                     __builder7.CloseComponent();
                 }));
                 __builder6.CloseComponent();
@@ -195,7 +195,7 @@ public partial class Report_Settings
                     __builder7.AddComponentParameter(374, "Typo", (object)(global::MudBlazor.Typo.subtitle1));
                     __builder7.AddAttribute(375, "ChildContent", new RenderFragment(__builder8 =>
                     {
-                        __builder8.AddContent(376, 잕("info<br>Experimental / test"));
+                        __builder8.AddContent(376, Localize("info<br>Experimental / test"));
                     }));
                     __builder7.CloseComponent();
                 }));
@@ -206,10 +206,10 @@ public partial class Report_Settings
                 __builder6.AddAttribute(380, "ChildContent", new RenderFragment(__builder7 =>
                 {
                     __builder7.OpenComponent<MudNumericField<int>>(381);
-                    __builder7.AddComponentParameter(382, "Label", (object)잕("page_settings_general:magicBreakAfterPage"));
+                    __builder7.AddComponentParameter(382, "Label", (object)Localize("page_settings_general:magicBreakAfterPage"));
                     __builder7.AddComponentParameter(383, "Min", (object)(2));
-                    __builder7.AddComponentParameter(384, "Value", (object)(쟴잘.Magic.BreakAfterPage));
-                    __builder7.AddComponentParameter(385, "ValueChanged", (object)(EventCallback.Factory.Create<int>(this, __value => 쟴잘.Magic.BreakAfterPage = __value)));
+                    __builder7.AddComponentParameter(384, "Value", (object)(settings.Magic.BreakAfterPage));
+                    __builder7.AddComponentParameter(385, "ValueChanged", (object)(EventCallback.Factory.Create<int>(this, __value => settings.Magic.BreakAfterPage = __value)));
                     __builder7.CloseComponent();
                 }));
                 __builder6.CloseComponent();
@@ -219,10 +219,10 @@ public partial class Report_Settings
                 __builder6.AddAttribute(389, "ChildContent", new RenderFragment(__builder7 =>
                 {
                     __builder7.OpenComponent<MudNumericField<int>>(390);
-                    __builder7.AddComponentParameter(391, "Label", (object)잕("page_settings_general:magicDistinctCount"));
+                    __builder7.AddComponentParameter(391, "Label", (object)Localize("page_settings_general:magicDistinctCount"));
                     __builder7.AddComponentParameter(392, "Min", (object)(1));
-                    __builder7.AddComponentParameter(393, "Value", (object)(쟴잘.Magic.DistinctCount));
-                    __builder7.AddComponentParameter(394, "ValueChanged", (object)(EventCallback.Factory.Create<int>(this, __value => 쟴잘.Magic.DistinctCount = __value)));
+                    __builder7.AddComponentParameter(393, "Value", (object)(settings.Magic.DistinctCount));
+                    __builder7.AddComponentParameter(394, "ValueChanged", (object)(EventCallback.Factory.Create<int>(this, __value => settings.Magic.DistinctCount = __value)));
                     __builder7.CloseComponent();
                 }));
                 __builder6.CloseComponent();
@@ -232,73 +232,73 @@ public partial class Report_Settings
                 __builder6.AddAttribute(398, "ChildContent", new RenderFragment(__builder7 =>
                 {
                     __builder7.OpenComponent<MudNumericField<int>>(399);
-                    __builder7.AddComponentParameter(400, "Label", (object)잕("page_settings_general:magicCandidateStartPart"));
+                    __builder7.AddComponentParameter(400, "Label", (object)Localize("page_settings_general:magicCandidateStartPart"));
                     __builder7.AddComponentParameter(401, "Min", (object)(1));
                     __builder7.AddComponentParameter(402, "Max", (object)(8));
-                    __builder7.AddComponentParameter(403, "Value", (object)(쟴잘.Magic.CandidateStartPart));
-                    __builder7.AddComponentParameter(404, "ValueChanged", (object)(EventCallback.Factory.Create<int>(this, __value => 쟴잘.Magic.CandidateStartPart = __value)));
+                    __builder7.AddComponentParameter(403, "Value", (object)(settings.Magic.CandidateStartPart));
+                    __builder7.AddComponentParameter(404, "ValueChanged", (object)(EventCallback.Factory.Create<int>(this, __value => settings.Magic.CandidateStartPart = __value)));
                     __builder7.CloseComponent();
                 }));
                 __builder6.CloseComponent();
                 __builder6.AddMarkupContent(405, "\n");
                 __builder6.OpenComponent<MudItem>(406);
                 __builder6.AddComponentParameter(407, "xs", (object)(6));
-                __builder6.AddAttribute(408, "ChildContent", new RenderFragment(PlanetGridContent1));
+                __builder6.AddAttribute(408, "ChildContent", new RenderFragment(MagicCandidateEndPartField));
                 __builder6.CloseComponent();
                 __builder6.AddMarkupContent(415, "\n\n");
                 __builder6.OpenComponent<MudItem>(416);
                 __builder6.AddComponentParameter(417, "xs", (object)(6));
-                __builder6.AddAttribute(418, "ChildContent", new RenderFragment(PlanetGridContent2));
+                __builder6.AddAttribute(418, "ChildContent", new RenderFragment(MagicHoldFactorField));
                 __builder6.CloseComponent();
                 __builder6.AddMarkupContent(424, "\n\n");
                 __builder6.OpenComponent<MudItem>(425);
                 __builder6.AddComponentParameter(426, "xs", (object)(12));
                 __builder6.AddComponentParameter(427, "Class", (object)("section-block"));
-                __builder6.AddAttribute(428, "ChildContent", new RenderFragment(PlanetGridContent3));
+                __builder6.AddAttribute(428, "ChildContent", new RenderFragment(PartColorsSection));
                 __builder6.CloseComponent();
                 __builder6.AddMarkupContent(457, "\n");
                 __builder6.OpenComponent<MudItem>(458);
                 __builder6.AddComponentParameter(459, "xs", (object)(12));
                 __builder6.AddComponentParameter(460, "Class", (object)("section-block"));
-                __builder6.AddAttribute(461, "ChildContent", new RenderFragment(PlanetGridContent4));
+                __builder6.AddAttribute(461, "ChildContent", new RenderFragment(SourceColorsSection));
                 __builder6.CloseComponent();
                 __builder6.AddMarkupContent(482, "\n");
                 __builder6.OpenComponent<MudItem>(483);
                 __builder6.AddComponentParameter(484, "xs", (object)(12));
                 __builder6.AddComponentParameter(485, "Class", (object)("section-block"));
-                __builder6.AddAttribute(486, "ChildContent", new RenderFragment(PlanetGridContent5));
+                __builder6.AddAttribute(486, "ChildContent", new RenderFragment(TableColorsSection));
                 __builder6.CloseComponent();
                 __builder6.AddMarkupContent(521, "\n\n");
                 __builder6.OpenComponent<MudItem>(522);
                 __builder6.AddComponentParameter(523, "xs", (object)(12));
                 __builder6.AddComponentParameter(524, "Class", (object)("section-block"));
-                __builder6.AddAttribute(525, "ChildContent", new RenderFragment(PlanetGridContent6));
+                __builder6.AddAttribute(525, "ChildContent", new RenderFragment(TextRowsTitle));
                 __builder6.CloseComponent();
                 __builder6.AddMarkupContent(530, "\n");
                 __builder6.OpenComponent<MudItem>(531);
                 __builder6.AddComponentParameter(532, "xs", (object)(6));
-                __builder6.AddAttribute(533, "ChildContent", new RenderFragment(PlanetGridContent7));
+                __builder6.AddAttribute(533, "ChildContent", new RenderFragment(TextRowBackgroundColorField));
                 __builder6.CloseComponent();
                 __builder6.AddMarkupContent(549, "\n");
                 __builder6.OpenComponent<MudItem>(550);
                 __builder6.AddComponentParameter(551, "xs", (object)(6));
-                __builder6.AddAttribute(552, "ChildContent", new RenderFragment(PlanetGridContent8));
+                __builder6.AddAttribute(552, "ChildContent", new RenderFragment(TextRowTextColorField));
                 __builder6.CloseComponent();
                 __builder6.AddMarkupContent(568, "\n\n");
                 __builder6.OpenComponent<MudItem>(569);
                 __builder6.AddComponentParameter(570, "xs", (object)(12));
                 __builder6.AddComponentParameter(571, "Class", (object)("section-block"));
-                __builder6.AddAttribute(572, "ChildContent", new RenderFragment(PlanetGridContent9));
+                __builder6.AddAttribute(572, "ChildContent", new RenderFragment(BufferedReadingTitle));
                 __builder6.CloseComponent();
                 __builder6.AddMarkupContent(577, "\n\n");
                 __builder6.OpenComponent<MudItem>(578);
                 __builder6.AddComponentParameter(579, "xs", (object)(6));
-                __builder6.AddAttribute(580, "ChildContent", new RenderFragment(PlanetGridContent10));
+                __builder6.AddAttribute(580, "ChildContent", new RenderFragment(UseBufferReadingSwitch));
                 __builder6.CloseComponent();
                 __builder6.AddMarkupContent(586, "\n");
                 __builder6.OpenComponent<MudItem>(587);
                 __builder6.AddComponentParameter(588, "xs", (object)(6));
-                __builder6.AddAttribute(589, "ChildContent", new RenderFragment(PlanetGridContent11));
+                __builder6.AddAttribute(589, "ChildContent", new RenderFragment(BufferRecordSizeField));
                 __builder6.CloseComponent();
             }));
             __builder5.CloseComponent();
