@@ -3,7 +3,7 @@ using PluginServer.Core.Component;
 
 namespace zalvoTro.Report.Components;
 
-// The template editor's services and helpers, declared once from what its code uses.
+// The template editor's services and helpers.
 public partial class TemplateFileCntEditor
 {
     [Inject] private ProviderContext ProviderContext { get; set; } = default!;

@@ -8,7 +8,7 @@ using zalvoTro.Report.Models;
 
 namespace zalvoTro.Report.Pages
 {
-    // The picking export's state and the helpers its code calls, declared once from what their users imply.
+    // The picking export's state and the helpers its code calls.
     public partial class PickingExport
     {
         [Inject] private IConfiguration Configuration { get; set; } = null!;

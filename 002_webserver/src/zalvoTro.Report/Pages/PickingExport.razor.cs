@@ -88,10 +88,10 @@ namespace zalvoTro.Report.Pages
                             var ascending = Math.Sign(sortPair.Value) == -1;
 
                             // Get the selected column option (SoldToCode or Quantity)
-                            var _selectedCO = report.ColumnOptions.FirstOrDefault(co => co.Id == report.BaseFields[sortPair.Key].A);
+                            var selectedColumn = report.ColumnOptions.FirstOrDefault(co => co.Id == report.BaseFields[sortPair.Key].A);
 
                             // If no selected column option, handle fallback (for example, 0 or empty)
-                            var selectedValue = _selectedCO != null ? r[_selectedCO.Id] : 0;
+                            var selectedValue = selectedColumn != null ? r[selectedColumn.Id] : 0;
 
                             // If Ascending is true, invert the value by making it negative
                             selectedValue = ascending ? -selectedValue :
@@ -106,10 +106,10 @@ namespace zalvoTro.Report.Pages
                         .ToList();
 
                     // The selected values in the columns' sort priority order
-                    var groupedByValueYX = sortValues
+                    var sortKeys = sortValues
                         .Select(sv => sv.SelectedValue);
 
-                    return groupedByValueYX;
+                    return sortKeys;
                 }, SortKeyComparer);
 
             var output = new List<PickingRequestModel>();

@@ -26,11 +26,11 @@ namespace zalvoTro.Report.Pages
 
         private sealed record PluginFiles(string PluginPath);
 
-        private readonly PluginFiles _pluginService = new("plugins/Report");
-        private SessionDto? _clientState;
+        private readonly PluginFiles _pluginFiles = new("plugins/Report");
+        private SessionDto? _session;
         private string serverPath = string.Empty;
         private string companyFolderName = string.Empty;
-        private MudDataGrid<ColumnOption>? _reportBuilderDialog;
+        private MudDataGrid<ColumnOption>? _optionsGrid;
         private List<ColumnOption> _columnOptions = [];
         private BuilderAnswers _dialogAnswers = new();
 
@@ -50,11 +50,11 @@ namespace zalvoTro.Report.Pages
         protected override async Task OnInitializedAsync()
         {
             var response = await _clientService.ApiHttpClient.PostAsync("api/session/start", null);
-            _clientState = await response.Content.ReadFromJsonAsync<SessionDto>();
+            _session = await response.Content.ReadFromJsonAsync<SessionDto>();
             _isShowingInitialSpinner = false;
         }
 
-        private string StateHasExports() => "xlsx";
+        private string ExcelExportFormat() => "xlsx";
 
         private void OnDialogVisibilityChanged(bool visible) => _showDialog = visible;
 
@@ -91,7 +91,7 @@ namespace zalvoTro.Report.Pages
             var name = _dialogAnswers.ReportName.Trim();
             if (name.Length == 0 || await DialogService.ShowMessageBox("Export Report", $"Save report '{name}'?", "Save", cancelText: "Cancel") != true)
                 return;
-            var path = $"{_pluginService.PluginPath}/ReportBuilder/{name}.json";
+            var path = $"{_pluginFiles.PluginPath}/ReportBuilder/{name}.json";
             var json = JsonSerializer.Serialize(new { Answers = _dialogAnswers, Columns = _columnOptions });
             using var form = new MultipartFormDataContent { { new StringContent(json), path, name + ".json" } };
             var response = await _clientService.ApiHttpClient.PostAsync(path, form);
@@ -100,8 +100,8 @@ namespace zalvoTro.Report.Pages
 
         public void Dispose()
         {
-            if (_clientState is not null)
-                _ = _clientService.ApiHttpClient.DeleteAsync($"api/session/end/{_clientState.SessionId}");
+            if (_session is not null)
+                _ = _clientService.ApiHttpClient.DeleteAsync($"api/session/end/{_session.SessionId}");
         }
     }
 }

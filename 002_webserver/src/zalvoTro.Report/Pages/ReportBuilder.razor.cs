@@ -20,15 +20,15 @@ namespace zalvoTro.Report.Pages
         {
             if (string.IsNullOrWhiteSpace(codename))
                 return null;
-            var paths = new[] { ".txt", ".frm", ".grf", ".grp" };
+            var extensions = new[] { ".txt", ".frm", ".grf", ".grp" };
             byte[]? result = null;
             var client = _clientService.ApiHttpClient;
             try
             {
-                using GarpSocket socket = new(client!, _clientState!.SessionId!, _clientService.CompanyId);
+                using GarpSocket socket = new(client!, _session!.SessionId!, _clientService.CompanyId);
                 GarpSystem garpSystem = new(socket);
                 garpSystem.path = serverPath;
-                foreach (var ext in paths)
+                foreach (var ext in extensions)
                 {
                     var fullPath = $"{serverPath}{socket.OSGarpDirectorySeparator}{companyFolderName}{codename}{ext}";
                     var fhandle = await garpSystem.OpenServerFile(fullPath, true).ConfigureAwait(true);
@@ -48,7 +48,7 @@ namespace zalvoTro.Report.Pages
         public async Task<string?> FindValidReportCategoryKey(string categoryCode)
         {
             var code = string.Empty;
-            var sessionId = _clientState?.SessionId;
+            var sessionId = _session?.SessionId;
             var client = _clientService.ApiHttpClient;
             try
             {
@@ -75,8 +75,8 @@ namespace zalvoTro.Report.Pages
                 item.IsSelected = value;
             OnSelectedOptions(_columnOptions.Where(c => c.IsSelected == true).Select(s => s.GarpLabel).ToList());
             await InvokeAsync(StateHasChanged);
-            if (_reportBuilderDialog != null)
-                await _reportBuilderDialog.ReloadServerData();
+            if (_optionsGrid != null)
+                await _optionsGrid.ReloadServerData();
         }
 
         public async Task GroupedOption(string name, bool value)
@@ -86,13 +86,13 @@ namespace zalvoTro.Report.Pages
                 item.IsGrouped = value;
             OnGroupedOptions(_columnOptions.Where(c => c.IsGrouped == true).Select(s => s.GarpLabel).ToList());
             await InvokeAsync(StateHasChanged);
-            if (_reportBuilderDialog != null)
-                await _reportBuilderDialog.ReloadServerData();
+            if (_optionsGrid != null)
+                await _optionsGrid.ReloadServerData();
         }
 
         private async Task<GlobalLockedDialogAnswers> LoadGlobalLockedDialogAnswers()
         {
-            var path = Path.Combine(_pluginService.PluginPath, "GlobalLockedDialogAnswers.json");
+            var path = Path.Combine(_pluginFiles.PluginPath, "GlobalLockedDialogAnswers.json");
             try
             {
                 var bytes = await _clientService.ApiHttpClient.GetByteArrayAsync(path);

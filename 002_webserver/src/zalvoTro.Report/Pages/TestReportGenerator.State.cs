@@ -6,7 +6,7 @@ using zalvoTro.Report.Models;
 
 namespace zalvoTro.Report.Pages;
 
-// The test-report generator's services and state, declared once from what its code and markup use.
+// The test-report generator's services and state.
 public partial class TestReportGenerator
 {
     [Inject] private JsService JsService { get; set; } = default!;
