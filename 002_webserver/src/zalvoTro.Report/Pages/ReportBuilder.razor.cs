@@ -53,8 +53,7 @@ namespace zalvoTro.Report.Pages
             try
             {
                 using var socket = new GarpSocket(client, sessionId!, _clientService.CompanyId);
-                var result = new GarpDataSet();
-                result = await GarpTable.InitTableAsync(socket, "garp", ["CATH_NO", "CATH_CODE", "CATH_DESC"]).ConfigureAwait(true);
+                var result = await GarpTable.InitTableAsync(socket, "garp", ["CATH_NO", "CATH_CODE", "CATH_DESC"]).ConfigureAwait(true);
                 if (await result.Find("CATH_CODE = " + categoryCode).ConfigureAwait(true))
                 {
                     code = result.GetFieldByName("CATH_DESC").Value().Substring(29, 1).Trim();
