@@ -8,7 +8,7 @@ namespace AlriTec
 {
     public partial class ReportGenerator : IDisposable
     {
-        public async Task<ReportDefinitions> GereteReportDefinitions(string programName, int readCounter, string textPackageId)
+        public async Task<ReportDefinitions> GenerateReportDefinitions(string programName, int readCounter, string textPackageId)
         {
             ReportDefinitions reportDefinitions = new ReportDefinitions();
             reportDefinitions.reportDefinition = new List<ReportDefinition>();
